@@ -1,0 +1,66 @@
+using Cyravex.Base.AppComponents;
+using Cyravex.Business.Model;
+using Cyravex.Collections.Generic;
+using Cyravex.DesignPatterns;
+using Cyravex.Graph;
+using Cyravex.Messaging;
+using Cyravex.Units;
+
+namespace Cyravex.Base.Services
+{
+    /// <summary>
+    /// Message kinds used by SendMessage and SubscribeMessage of the wizard service.
+    /// </summary>
+    public enum MessageTypes
+    {
+        GoNextMessage,
+        WizardEndingMessage,
+        GoToOrderListMessage,
+    }
+
+    /// <summary>
+    /// Option kinds checked by IsOptionType.
+    /// </summary>
+    public enum OptionTypes
+    {
+        OptionList,
+        ArticleOption,
+        OptionNumber,
+        OptionText,
+        OptionBool,
+        OptionHeader,
+        OptionGraphic,
+        OptionInformation
+    }
+
+    /// <summary>
+    /// Each member combines a group kind with the template condition that GetGroups applies.
+    /// </summary>
+    public enum ReturnGroupTypes
+    {
+        AllGroups,
+        OnlySubGroup,
+        OnlySubGroupAndNoTemplate,
+        OnlySubGroupAndTemplate,
+        OnlyNormalGroup,
+        OnlyNormalGroupAndNoTemplate,
+        OnlyNormalGroupAndTemplate,
+        AllGroupsAndNoTemplate,
+    }
+
+    /// <summary>
+    /// Application is pinned to 3, so Technical is 4 and later members follow on; no member has the
+    /// value 2. Changing the order changes these numbers.
+    /// </summary>
+    public enum TextTypes
+    {
+        Text,
+        Description,
+        Application = 3,
+        Technical,
+        SummaryText,
+        Value,
+        BasicEquipment,
+        TechnicalValue,
+    }
+}

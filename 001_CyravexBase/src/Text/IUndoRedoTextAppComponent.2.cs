@@ -1,0 +1,19 @@
+using System;
+
+using Cyravex.Undo;
+
+
+namespace Cyravex.Base.Text
+{
+    public interface IUndoRedoTextAppComponent
+    {
+        string GetRedoText();
+
+        string GetUndoText();
+
+        /// <summary>
+        /// Carries the new patch group so labels from GetUndoText and GetRedoText can be refreshed.
+        /// </summary>
+        event Action<IPatchGroup> CurrentPatchGroupChanged;
+    }
+}

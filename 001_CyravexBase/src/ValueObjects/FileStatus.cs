@@ -1,0 +1,21 @@
+namespace Cyravex.Base.ValueObjects
+{
+    /// <summary>
+    /// Numeric values are explicit; keep them stable wherever they are stored or compared as
+    /// integers.
+    /// </summary>
+    public enum FileStatus
+    {
+        Standard = 0,
+
+        Locked = 1,
+
+        ReadOnly = 2,
+
+        NotFound = 3,
+
+        Unauthorized = 4,
+
+        Gone = 5
+    }
+}

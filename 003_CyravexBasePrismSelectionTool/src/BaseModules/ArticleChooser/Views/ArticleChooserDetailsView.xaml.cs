@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser.Views
+{
+    public partial class ArticleChooserDetailsView : UserControl
+    {
+        public ArticleChooserDetailsView()
+        {
+            InitializeComponent();
+        }
+    }
+}

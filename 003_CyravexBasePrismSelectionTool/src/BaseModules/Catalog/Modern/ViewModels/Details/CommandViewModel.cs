@@ -1,0 +1,18 @@
+using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ValueObjects;
+using Cyravex.Business.SelectionTool.Model;
+
+namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels.Details
+{
+    /// <summary>
+    /// Adds no members of its own; the constructor passes both arguments unchanged to
+    /// CatalogItemViewModel.
+    /// </summary>
+    internal class CommandViewModel : CatalogItemViewModel
+    {
+        public CommandViewModel( CatalogItem catalogItem, CatalogMetaInfos metaInfos )
+            : base( catalogItem, metaInfos )
+        {
+
+        }
+    }
+}

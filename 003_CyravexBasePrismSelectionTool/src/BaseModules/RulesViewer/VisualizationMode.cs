@@ -1,0 +1,12 @@
+namespace Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer
+{
+    /// <summary>
+    /// OnlyIcon is listed first, so it is the value of default(VisualizationMode).
+    /// </summary>
+    public enum VisualizationMode
+    {
+        OnlyIcon,
+        IconWithText,
+        IconWithTextTile
+    }
+}

@@ -1,0 +1,16 @@
+namespace Cyravex.Base.Prism.SelectionTool.Commands.Applications
+{
+    public enum MailContexts
+    {
+        #region enums
+
+        /// <summary>
+        /// Unknown is listed first, so default(MailContexts) is Unknown.
+        /// </summary>
+        Unknown,
+        OrderList,
+        EditContacts
+
+        #endregion
+    }
+}

@@ -1,0 +1,22 @@
+using Cyravex.Base.Locale;
+using Cyravex.Base.Services;
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Services;
+
+namespace Cyravex.Base.Prism.SelectionTool.DeviceCreation
+{
+    /// <summary>
+    /// Factory for handheld systems; all behaviour comes from BasicDeviceFactory with a fixed type
+    /// id.
+    /// </summary>
+    internal class HandheldSystemsDeviceFactory : BasicDeviceFactory
+    {
+        public HandheldSystemsDeviceFactory(ILocaleAppComponent localeAppComponent, IAccessoryTypeService accessoryTypeService, IProductService productService,
+            ISolutionGraph solutionGraph, bool modifyExistingDevice)
+            : base(localeAppComponent, accessoryTypeService, productService, solutionGraph, modifyExistingDevice)
+        {
+        }
+
+        protected override string DeviceType => "HandheldSystems";
+    }
+}

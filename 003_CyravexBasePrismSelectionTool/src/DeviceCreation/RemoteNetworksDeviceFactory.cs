@@ -1,0 +1,18 @@
+using Cyravex.Base.Locale;
+using Cyravex.Base.Services;
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Services;
+
+namespace Cyravex.Base.Prism.SelectionTool.DeviceCreation
+{
+    internal class RemoteNetworksDeviceFactory : BasicDeviceFactory
+    {
+        public RemoteNetworksDeviceFactory(ILocaleAppComponent localeAppComponent, IAccessoryTypeService accessoryTypeService, IProductService productService,
+            ISolutionGraph solutionGraph, bool modifyExistingDevice)
+            : base(localeAppComponent, accessoryTypeService, productService, solutionGraph, modifyExistingDevice)
+        {
+        }
+
+        protected override string DeviceType => "RemoteNetworksDevice";
+    }
+}

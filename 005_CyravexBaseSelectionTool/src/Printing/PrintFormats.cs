@@ -1,0 +1,29 @@
+namespace Cyravex.Base.SelectionTool.Printing
+{
+    /// <summary>
+    /// enum with the defined print formats for SGA
+    /// </summary>
+    public enum PrintFormats
+    {
+        /// <summary>
+        /// pdf format
+        /// </summary>
+        Pdf,
+        /// <summary>
+        /// stream wich can be shown in the preview or the portal
+        /// </summary>
+        PdfStream,
+        /// <summary>
+        /// print to printer
+        /// </summary>
+        Printer,
+        /// <summary>
+        /// xps format
+        /// </summary>
+        Xps,
+        /// <summary>
+        /// doc-format
+        /// </summary>
+        Docx,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Cyravex.Base.SelectionTool.States
+{
+
+    /// <summary>
+    /// Adds nothing to the base module selection state; the type itself tells the context apart.
+    /// </summary>
+    public class ModuleInPortalWizardSelectedState : ApplicationModuleSelectedState
+    {
+
+    }
+}

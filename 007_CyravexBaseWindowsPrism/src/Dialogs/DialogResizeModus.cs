@@ -1,0 +1,11 @@
+namespace Cyravex.Base.Windows.Prism.Dialogs
+{
+    /// <summary>
+    /// No has the implicit value 0; Resize is explicitly 2.
+    /// </summary>
+    public enum DialogResizeModus
+    {
+        No,
+        Resize = 2
+    }
+}

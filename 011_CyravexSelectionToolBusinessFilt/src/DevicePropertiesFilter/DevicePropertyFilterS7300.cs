@@ -1,0 +1,36 @@
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Services;
+using Cyravex.PropertyGrid;
+using Cyravex.SelectionTool.Business.Filters.Helper;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Cyravex.SelectionTool.Business.Filters.DevicePropertiesFilter
+{
+    /// <summary>
+    /// Handles the extreme-rail option and the Siplus catalog setting for this family.
+    /// </summary>
+    public class DevicePropertyFilterS7300 : IDevicePropertyFilter
+    {
+        public IList<PropertyGridItem> GetFilteredPropertyItems(DeviceFamily deviceFamily, Device device, IProductService productService)
+        {
+            IList<PropertyGridItem> deviceProperties = productService.GetDeviceProperties(deviceFamily,
+                new DeviceType(device.DeviceTypeId, deviceFamily));
+
+            if (deviceProperties == null)
+                return null;
+            var siplusExtremeRail = device.GetProperty("SiplusExtremeRail") as string;
+            // An empty value or "None" means no extreme-rail variant, so T1TX keeps its loaded
+            // state.
+            if (!string.IsNullOrEmpty(siplusExtremeRail) && siplusExtremeRail != "None")
+            {
+                var itemsiplus = deviceProperties.FirstOrDefault(prop => prop.SettingName == "SiplusExtremeRail.T1TX");
+                if (itemsiplus != null)
+                    itemsiplus.Enabled = true;
+            }
+            FilterHelperSiplus.SetSimaticSiplusCatalogProperty(deviceProperties, device);
+
+            return deviceProperties;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System.Globalization;
+
+namespace Cyravex.Business.ProductDefinition.Helper
+{
+    /// <summary>
+    /// This class offers support for checking and parsing integer values.
+    /// </summary>
+    public class IntegerValueHelper
+    {
+        /// <summary>
+        /// NumberStyles.Any accepts thousands separators, currency signs and exponents, but the
+        /// value must still fit an int exactly. A null value throws on ToString.
+        /// </summary>
+        public static bool IsInteger(object value)
+        {
+            var dummy = 0;
+            var isInt = int.TryParse(value.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out dummy);
+            return isInt;
+        }
+
+        public static int ParseToInt(object value)
+        {
+            // Same style and culture as IsInteger, so a value that passes IsInteger parses here.
+            var intval = int.Parse(value.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture);
+            return intval;
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Model.Constants;
+using Cyravex.Business.SelectionTool.Model.Helper;
+using Cyravex.Business.SelectionTool.Rule;
+using Cyravex.Rule;
+
+namespace Cyravex.SelectionTool.Business.Rules.Base
+{
+	/// <summary>
+	/// Clears the ConfigurationIncomplete flag on every selected device.
+	/// </summary>
+	public abstract class BaseSetConfigurationIncompleteAutoRule : BaseDeviceAutoRule
+	{
+		protected BaseSetConfigurationIncompleteAutoRule()
+		{
+			RuleType = "Auto";
+		}
+
+		protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
+		{
+			WhenResults.Add(new RuleConstraint(deviceGraph, this));
+		}
+
+		public override void Then()
+		{
+			foreach (var result in GetWhenResultObjects<ISolutionGraph>())
+			{
+				var device = GetDevice(result);
+
+				device.SetProperty(PropertyNames.ConfigurationIncomplete, false, true);
+
+				// The subgraph is replaced every time, whether or not the property changed.
+				RuleHelper.ReplaceDeviceSubGraph(result, device, this, SolutionGraph, FactLocator);
+			}
+		}
+	}
+}

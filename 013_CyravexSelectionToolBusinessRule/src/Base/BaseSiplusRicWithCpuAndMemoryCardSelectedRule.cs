@@ -1,0 +1,63 @@
+using System.Linq;
+using System.Collections.Generic;
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Model.Constants;
+using Cyravex.Business.SelectionTool.Model.Helper;
+using Cyravex.Business.Rules;
+using Cyravex.Business.SelectionTool.Rule;
+using Cyravex.Rule;
+
+namespace Cyravex.SelectionTool.Business.Rules.Base
+{
+    /// <summary>
+    /// Warns once per device when a SIPLUS RIC accessory is present and some CPU or interface
+    /// module carries a memory card.
+    /// </summary>
+    public class BaseSiplusRicWithCpuAndMemoryCardSelectedRule : PureBaseDeviceRule, IAcknowledgebalRule
+    {
+        public BaseSiplusRicWithCpuAndMemoryCardSelectedRule()
+        {
+            RuleType = "Warning";
+        }
+
+        protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
+        {
+            var affectedDevice = GetDevice(deviceGraph);
+            var devices = DeviceHelper.GetRacks(deviceGraph, affectedDevice, false);
+
+            var accessories = DeviceHelper.GetArticles<Accessory>(deviceGraph, affectedDevice, false);
+
+            // Without a SIPLUS RIC accessory there is nothing to warn about.
+            if (!accessories.Any(accessory => ProductService.IsMemberOfDeviceType(accessory.Mlfb, DeviceNames.SiplusRic)))
+            {
+                return;
+            }
+
+            foreach (var rack in devices)
+            {
+                var pluggedModules = RackHelper.GetPluggedModules(deviceGraph, rack);
+                foreach (var module in pluggedModules)
+                {
+                    if (ProductService.IsMemberOfArticleGroup(module.Mlfb, ArticleGroupNames.Cpu) ||
+                        ProductService.IsMemberOfArticleGroup(module.Mlfb, ArticleGroupNames.Interfacemodule))
+                    {
+                        var mcs = ModuleHelper.GetAccessories(deviceGraph, module);
+
+                        if (ContainsMemoryCard(mcs))
+                        {
+                            ConstraintViolations.Add(new RuleConstraintViolation(affectedDevice, this));
+                            // The break leaves only the module loop. Another rack with a memory
+                            // card adds a further violation for the same device.
+                            break;
+                        }
+                    }
+                }
+            }
+        }
+
+        private bool ContainsMemoryCard(IEnumerable<Accessory> accessories)
+        {
+            return accessories.Any(accessory => ProductService.IsMemberOfArticleGroup(accessory.Mlfb, ArticleGroupNames.MemoryCard));
+        }
+    }
+}

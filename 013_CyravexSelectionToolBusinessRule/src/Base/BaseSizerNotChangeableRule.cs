@@ -1,0 +1,61 @@
+using System.Linq;
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Model.Constants;
+using Cyravex.Business.SelectionTool.Model.Helper;
+using Cyravex.Business.SelectionTool.Rule;
+using Cyravex.Rule;
+
+namespace Cyravex.SelectionTool.Business.Rules.Base
+{
+    /// <summary>
+    /// Error rule for devices created by the sizer: the device must keep a sizer base CPU.
+    /// </summary>
+    public class BaseSizerNotChangeableRule : PureBaseDeviceRule
+    {
+        public BaseSizerNotChangeableRule()
+        {
+            RuleType = "Error";
+        }
+
+        protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
+        {
+            var thisDevice = GetDevice(deviceGraph);
+            if (!thisDevice.Properties.ContainsKey(PropertyNames.CreatedBySizer))
+            {
+                return;
+            }
+
+            // Only devices with the CreatedBySizer property reach Then.
+            WhenResults.Add(new RuleConstraint(deviceGraph, this));
+        }
+
+        public override void Then()
+        {
+            foreach (var device in GetWhenResultObjects<ISolutionGraph>())
+            {
+                var deviceObject = GetDevice(device);
+
+                // A recorded sizer base CPU article number means the device is still valid.
+                if (!string.IsNullOrEmpty(GraphPropertiesHelper.GetStringPropery(deviceObject, "SizerBasisCpuMlfb")))
+                {
+                    continue;
+                }
+
+                // A CPU that was itself created by the sizer and is still plugged also counts as
+                // valid.
+                var hasSizerCpu = DeviceHelper.GetArticlesPluggedInRacks(device, deviceObject).Where(article => article.Properties.ContainsKey(PropertyNames.CreatedBySizer)).ToList().FirstOrDefault(article=>
+                    ProductService.IsMemberOfArticleGroup(article.Mlfb, ArticleGroupNames.Cpu)) != null;
+
+                if (hasSizerCpu)
+                {
+                    continue;
+                }
+
+                ConstraintViolations.Add(new RuleConstraintViolation { Object = deviceObject, Rule = this });
+                // The device and its graph are retracted so later rules no longer see them.
+                FactLocator.Retract(deviceObject);
+                FactLocator.Retract(device);
+            }
+        }
+    }
+}

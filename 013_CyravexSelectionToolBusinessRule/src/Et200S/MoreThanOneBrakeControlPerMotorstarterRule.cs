@@ -1,0 +1,78 @@
+using System;
+using Cyravex.SelectionTool.Business.Rules.ET200S.Facts;
+using Cyravex.Rule;
+using System.Linq;
+using Cyravex.Business.SelectionTool.Helper;
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Collections.Generic;
+using Cyravex.Semantics;
+
+namespace Cyravex.SelectionTool.Business.Rules.ET200S
+{
+    /// <summary>
+    /// Flags two brake control modules sitting in directly adjacent slots; ProfiSafe devices are
+    /// exempt.
+    /// </summary>
+    public class MoreThanOneBrakeControlPerMotorstarterRule : BaseDeviceRuleEt200S
+    {
+        public MoreThanOneBrakeControlPerMotorstarterRule()
+        {
+            RuleType = "Error";
+        }
+
+        protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
+        {
+            var device = GetDevice(deviceGraph);
+
+            if (device.Properties.GetKeyValue("FailsafeType") as string == "ProfiSafe")
+            {
+                return;
+            }
+
+            // Ordering by rack position makes the reported module the leftmost of the first
+            // adjacent pair found.
+            var breakCtrlMods = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "BrakeControl", deviceGraph, ProductService).OrderBy(mod => ArticleHelper.GetSlot(deviceGraph, mod).SlotPositionInRack);
+
+            // only one slot means no more than one brake control!
+            if (breakCtrlMods.Count() < 2)
+            {
+                // With zero or one brake control no adjacent pair can exist.
+                return;
+            }
+
+            foreach (var breakmod in breakCtrlMods)
+            {
+                // A module in the last slot has no successor and is passed over.
+                var slot = SlotHelper.GetSuccessorSlot(deviceGraph, ArticleHelper.GetSlot(deviceGraph, breakmod));
+                if (null != slot)
+                {
+                    var successor = SlotHelper.GetModule(deviceGraph, slot);
+                    if (null == successor)
+                    {
+                        // An empty successor slot ends the whole check, so later brake controls
+                        // are not examined.
+                        return;
+                    }
+                    // if successor is not empty and one brake control
+                    if (breakCtrlMods.Contains(successor))
+                    {
+                        ConstraintViolations.Add(new RuleConstraintViolation() { Object = device, Rule = this, InvolvedObjects = new object[] { breakmod } });
+                        FactLocator.Retract(device);
+                        FactLocator.Retract(deviceGraph);
+                        return;
+                    }
+                }
+            }
+        }
+
+        public override bool When()
+        {
+            if (!base.When())
+            {
+                return false;
+            }
+
+            return IterateDevices(d => "ET200_S" == d.DeviceTypeId);
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using Cyravex.Business.Rules;
+
+namespace Cyravex.SelectionTool.Business.Rules.IndustrialControls
+{
+    /// <summary>
+    ///     Rule to check device configuration for value x(1).
+    /// </summary>
+    public class DeratingX1InfoRule : DeratingBaseRule, IAcknowledgebalRule
+    {
+        public DeratingX1InfoRule()
+        {
+            // Info variant; it reports without retracting facts.
+            RuleType = "Info";
+        }
+
+        protected override string DeratingType
+        {
+            // Matched exactly against NotSupported.
+            get { return "x(1)"; }
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using Cyravex.Business.Rules;
+
+namespace Cyravex.SelectionTool.Business.Rules.IndustrialControls
+{
+    /// <summary>
+    ///     Rule to check device configuration for value x(2).
+    /// </summary>
+    public class DeratingX2InfoRule : DeratingBaseRule, IAcknowledgebalRule
+
+    {
+        public DeratingX2InfoRule()
+        {
+            // Info variant; it reports without retracting facts.
+            RuleType = "Info";
+        }
+
+        protected override string DeratingType
+        {
+            // Matched exactly against NotSupported.
+            get { return "x(2)"; }
+        }
+    }
+}

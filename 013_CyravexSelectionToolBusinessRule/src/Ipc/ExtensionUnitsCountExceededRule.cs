@@ -1,0 +1,30 @@
+using Cyravex.Business.Model;
+using Cyravex.Rule.Extensions;
+using Cyravex.SelectionTool.Base.Properties;
+using Cyravex.SelectionTool.Business.Rules.Base;
+
+namespace Cyravex.SelectionTool.Business.Rules.Ipc
+{
+    /// <summary>
+    /// Error rule allowing at most two extension racks on the two panel PC types; counting is done
+    /// in the base rule.
+    /// </summary>
+    public class ExtensionUnitsCountExceededRule : BaseRackCountExceededRule
+    {
+	    public ExtensionUnitsCountExceededRule()
+	    {
+            RuleType = RuleTypes.Error;
+	    }
+
+        protected override int MaxRackCount => 2;
+        
+        public override bool When()
+        {
+            if (!base.When()) return false;
+            return
+                IterateDevices(
+                    device =>
+                        Model.DeviceTypes.IpcCh.PanelIpc477DPro == device.DeviceTypeId || Model.DeviceTypes.IpcCh.IndustrialFlatPanelWide == device.DeviceTypeId);
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Rule.Fact;
+using Cyravex.SelectionTool.Business.Rules.Base;
+
+namespace Cyravex.SelectionTool.Business.Rules.ScalanceXF200.Auto
+{
+	/// <summary>
+	/// Automatically adds a 24 V Voltage interface module, if necessary.
+	/// </summary>
+	public class CreateDc24VoltNetworkInterfaceAutoRule : BaseSwitchDc24VoltNetworkInterfaceAutoRule
+	{
+		/// <summary>
+		/// Adds new facts as action
+		/// </summary>
+		public override void Then()
+		{
+			base.Then();
+
+			MarkAsDone<CreateDc24VoltNetworkInterfaceAutoRule>();
+		}
+
+		/// <summary>
+		/// Conditions this instance
+		/// </summary>
+		/// <returns>
+		/// true, if the rule has facts to process
+		/// </returns>
+		public override bool When()
+		{
+			if (base.When())
+			{
+				// The result is ignored; returning true always lets Then run, so the done fact is
+				// set even when no device matches.
+				IterateDevices(device => device.DeviceTypeId == Device.ScalanceXF200);
+			}
+
+			return true;
+		}
+	}
+}

@@ -1,0 +1,21 @@
+using System.Linq;
+using Cyravex.Business.Messages;
+using Cyravex.Business.SelectionTool.Model.Network;
+
+namespace Cyravex.Business.SelectionTool.Messages
+{
+    /// <summary>
+    /// Carries exactly one network.
+    /// </summary>
+    public class NetworkCreatedMessage : IdentifiableCreatedMessage
+    {
+        public NetworkCreatedMessage(object sender, Network network) : base(sender, network)
+        {
+        }
+
+        /// <summary>
+        /// Null when the item is not a Network.
+        /// </summary>
+        public Network Network => Identifiables.First() as Network;
+    }
+}

@@ -1,0 +1,10 @@
+namespace Cyravex.Collections.Specialized
+{
+    /// <summary>
+    /// Lets change notifications be turned off temporarily.
+    /// </summary>
+    public interface INotificationSwitchable
+    {
+        bool NotificationEnabled { get; set; }
+    }
+}

@@ -1,0 +1,24 @@
+namespace Cyravex.ComponentModel
+{
+    /// <summary>
+    /// The kind of change an ObjectChanged event reports.
+    /// </summary>
+    public enum ObjectChangedAction
+    {
+        CollectionChanged,
+
+        ObjectChanged,
+
+        PropertyChanged
+    }
+
+    public delegate void ObjectChangedEventHandler(object sender, ObjectChangedEventArgs e);
+
+    /// <summary>
+    /// Raised when an object changes.
+    /// </summary>
+    public interface INotifyObjectChanged
+    {
+        event ObjectChangedEventHandler ObjectChanged;
+    }
+}

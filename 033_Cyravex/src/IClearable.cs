@@ -1,0 +1,10 @@
+namespace Cyravex
+{
+    /// <summary>
+    /// Something whose content can be emptied.
+    /// </summary>
+    public interface IClearable
+    {
+        void Clear();
+    }
+}

@@ -1,0 +1,11 @@
+namespace Cyravex.Net
+{
+	public enum WebMethode
+	{
+		/// <summary>
+		/// Only GET and POST are modelled; Get is 0, the default.
+		/// </summary>
+		Get,
+		Post
+	}
+}

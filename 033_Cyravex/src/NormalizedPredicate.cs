@@ -1,0 +1,47 @@
+using System;
+
+namespace Cyravex
+{
+  public abstract class NormalizedPredicate : NormalizedDelegate
+  {
+    public bool Execute(object obj)
+    {
+      try
+      {
+        // The method's result is unboxed to bool, so a non-bool return type makes the cast fail,
+        // and that failure is wrapped too.
+        return (bool)Method.Invoke(Target, new object[] { obj });
+      }
+      catch (Exception ex)
+      {
+        throw new MethodInvokeException(Method, ex);
+      }
+    }
+
+    public virtual bool IsOfInstance<T>(Predicate<T> predicate)
+    {
+      if (predicate == null)
+        return false;
+
+      if (Method != predicate.Method)
+        return false;
+
+      // Is predicate of an instance method
+      if (Target != null)
+      {
+        if (Target != predicate.Target)
+          return false;
+      }
+      // Is predicate of a static method
+      else
+      {
+        // With a null Target this reads predicate.Target, which throws when the given predicate is
+        // static.
+        if (Method.DeclaringType != predicate.Target.GetType())
+          return false;
+      }
+
+      return true;
+    }
+  }
+}

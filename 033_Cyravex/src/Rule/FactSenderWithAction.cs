@@ -1,0 +1,7 @@
+namespace Cyravex.Rule
+{
+    public class FactSenderWithAction : FactSender, IFactSenderWithAction
+    {
+        public FactSenderAction Action { get; set; }
+    }
+}

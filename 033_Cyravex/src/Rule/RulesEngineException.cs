@@ -1,0 +1,12 @@
+using System;
+
+namespace Cyravex.Rule
+{
+    public class RulesEngineException : Exception
+    {
+        public RulesEngineException(string message)
+            : base(message)
+        {
+        }
+    }
+}

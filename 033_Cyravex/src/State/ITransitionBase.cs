@@ -1,0 +1,26 @@
+using Cyravex.Collections.Specialized;
+using Cyravex.ComponentModel;
+using Cyravex.Graph;
+
+namespace Cyravex.State
+{
+	/// <summary>
+	/// Represents an edge which is a transition between two states.
+	/// </summary>
+	public interface ITransitionBase : IEdge<IState>
+	{
+		#region Properties
+
+		/// <summary>
+		/// Gets the source state.
+		/// </summary>
+		IState Source { get; set; }
+
+		/// <summary>
+		/// Gets the target state.
+		/// </summary>
+		IState Target { get; set; }
+
+		#endregion
+	}
+}

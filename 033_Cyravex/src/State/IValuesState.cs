@@ -1,0 +1,12 @@
+using System.Collections;
+
+namespace Cyravex.State
+{
+    public interface IValuesState : IState, IResetable
+    {
+        /// <summary>
+        /// Non-generic IList, so items are stored as object.
+        /// </summary>
+        IList Values { get; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Cyravex.Windows.Controls.NumericUpDown
+{
+    /// <summary>
+    /// Display variants for the numeric up-down control.
+    /// </summary>
+    public enum NumericUpDownStyles
+    {
+        Normal,
+        Simple,
+        Limits,
+    }
+}

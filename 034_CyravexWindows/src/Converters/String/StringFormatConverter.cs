@@ -1,0 +1,35 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Windows;
+using System.Windows.Data;
+
+namespace Cyravex.Windows.Converters.String
+{
+    /// <summary>
+    /// Formats the bound values with the converter parameter as the format string.
+    /// </summary>
+    public class StringFormatConverter : IMultiValueConverter
+    {
+        public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
+        {
+            var args = parameter != null ? parameter.ToString() : null;
+
+            if (args == null)
+            {
+                throw new ArgumentException(string.Format("{0} is not set", "parameter"));
+            }
+
+            // Nulls are dropped and unset values are moved to the end as empty strings, so
+            // placeholder indexes shift, e.g. (null, "a") puts "a" in {0}.
+            object[] validValues = values.Where(x => x != null && x != DependencyProperty.UnsetValue).Concat(values.Where(x => x == DependencyProperty.UnsetValue).Select(x => string.Empty)).ToArray();
+
+            return string.Format(args, validValues);
+        }
+
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

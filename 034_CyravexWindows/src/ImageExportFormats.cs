@@ -1,0 +1,16 @@
+namespace Cyravex.Windows
+{
+    /// <summary>
+    /// Object defines all available image export files.
+    /// </summary>
+    public enum ImageExportFormats
+    {
+        /// <summary>
+        /// Selects how an exported image is returned: bytes, bitmap, control or file path.
+        /// </summary>
+        ByteArray,
+        BitmapSource,
+        ContentControl,
+        ImagePath
+    }
+}

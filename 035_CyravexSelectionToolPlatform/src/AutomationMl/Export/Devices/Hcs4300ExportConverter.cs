@@ -1,0 +1,22 @@
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Model.Network;
+using Cyravex.Business.SelectionTool.Services;
+using Cyravex.SelectionTool.Platform.AutomationMl.Model.AutomationMl;
+namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices
+{
+    internal class Hcs4300ExportConverter : HcsExportConverterBase
+    {
+        public Hcs4300ExportConverter(
+            ISolutionGraph solutionGraph,
+            IProductService productService,
+            ProfibusSystemCounter profibusSystemCounter
+        ) : base(solutionGraph, productService, profibusSystemCounter)
+        {
+        }
+
+        /// <summary>
+        /// Yields the name HCS4300 and the order number 6BK1943-1AA00-0AA* through the base class.
+        /// </summary>
+        protected override string HcsTypeNumber => "3";
+    }
+}

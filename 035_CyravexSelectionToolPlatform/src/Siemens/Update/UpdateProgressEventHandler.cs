@@ -1,0 +1,7 @@
+namespace Cyravex.SelectionTool.Platform.Siemens.Update
+{
+    /// <summary>
+    /// Reports update progress to subscribers.
+    /// </summary>
+    public delegate void UpdateProgressEventHandler(ProgressEventArgs args);
+}

@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using Cyravex.Base.Globalization;
+using Cyravex.Graph;
+using Cyravex.ServiceLocation;
+using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
+using Cyravex.Business.SelectionTool.Services;
+using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Helper;
+using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ValueObjects;
+
+namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredActions.Settings
+{
+    /// <summary>
+    /// Keeps the derived ISO code option in step with the selected country; runs whenever the
+    /// "Country" option changes.
+    /// </summary>
+    class InternalCountryIso : WlanDistanceConfiguratorTriggeredAction
+    {
+        public InternalCountryIso(WlanDistanceConfiguratorMetaInfos wlanDistanceConfiguratorMetaInfos) : base(wlanDistanceConfiguratorMetaInfos)
+        {
+        }
+    
+        public override IEnumerable<string> Triggers
+        {
+            get { yield return "Country"; }
+        }
+    
+        public override void Execute(IGraph model, IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)
+        {
+            var countryTo = WlanDistanceStructureHelper.GetCountryOption(model);
+            var countryTo2 = WlanDistanceStructureHelper.GetCountryIsoOption(model);
+    
+            // With no country selected the ISO option is left as it was, not cleared, so it can
+            // hold a code from an earlier selection.
+            if (!countryTo.HasValue)
+            {
+                return;
+            }
+    
+            var productService = ServiceLocator.Current.GetInstance<IProductService>();
+            countryTo2.Value = productService.GetCountryIsoCode(countryTo.Value);
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using Cyravex.Windows.Controls.PropertyGrid;
+using Cyravex.Windows.Prism;
+
+namespace Cyravex.SelectionTool.Program.Modules.HwConfigAccessoryImport.ViewModel
+{
+    public class AccessoryChoiceViewModel : ViewModelBase
+    {
+        /// <summary>
+        /// Holds the device type and its editable settings together for one accessory choice; both
+        /// are set only here.
+        /// </summary>
+        public AccessoryChoiceViewModel(string deviceType, PropertyGridKeyValueContainerNotificationObject settings)
+        {
+            Settings = settings;
+            DeviceType = deviceType;
+        }
+
+        public string DeviceType { get; private set; }
+
+        public PropertyGridKeyValueContainerNotificationObject Settings { get; private set; }
+    }
+}

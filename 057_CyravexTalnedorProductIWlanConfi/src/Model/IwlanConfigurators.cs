@@ -1,0 +1,8 @@
+namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model
+{
+    internal enum IwlanConfigurators
+    {
+        IwlanConfigurator,
+        IwlanSystemConfigurator
+    }
+}

@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
+using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
+using Cyravex.Talnedor.Product.SiriusConfigurator.Configurator.ViewModels;
+using Cyravex.Talnedor.Product.SiriusConfigurator.ConfigurationWizard.ViewModels;
+
+namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Configurator.ViewModels
+{
+    public abstract class SiriusConfiguratorFilterOptionViewModel : SiriusPlantConfiguratorBasePageViewModel
+    {
+
+        #region Protected Methods
+        /// <summary>
+        /// Receives the chooser's option collection. It may return it unchanged or return a new
+        /// filtered one.
+        /// </summary>
+        protected abstract ObservableCollection<OptionViewModelBase> Filter(ObservableCollection<OptionViewModelBase> options);
+        #endregion
+
+        #region Constructors
+        protected SiriusConfiguratorFilterOptionViewModel(IUserSelectionConfiguratorCore core, UserSelectionConfiguratorComposition pageModel, ChooseMainModuleViewModel chooserMainModuleViewModel) 
+            : base(core, pageModel, chooserMainModuleViewModel)
+        {
+        }
+        #endregion
+
+        #region Public Properties
+        public override bool DisableIfInvisible => false;
+
+        /// <summary>
+        /// Recomputed on every read. The chooser is cast to ChooseModuleViewModel, which throws for
+        /// any other chooser type, and its options pass through Filter each time.
+        /// </summary>
+        public IEnumerable<OptionViewModelBase> OriginalOptions => Filter(((ChooseModuleViewModel)ChooserViewModel).Options);
+
+        #endregion
+ 
+    }
+}

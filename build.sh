@@ -1,0 +1,31 @@
+#!/usr/bin/env bash
+# Builds every project of SelectionTool.sln and runs every test assembly under Mono.
+# Ends with one line: "tests: N passed, N failed"; exits non-zero when a build or a test fails.
+set -u
+cd "$(dirname "$0")"
+
+if ! command -v mono >/dev/null 2>&1; then
+  apt-get update && apt-get install -y mono-complete || exit 1
+fi
+
+dotnet build SelectionTool.sln -v quiet -nologo || exit 1
+
+runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
+export MONO_IOMAP=all
+passed=0
+failed=0
+status=0
+mkdir -p test-results
+for dll in tests/*/bin/Debug/*.Tests.dll; do
+  [ -e "$dll" ] || continue
+  name=$(basename "$dll" .dll)
+  mono "$runner" "$dll" -noshadow -xml "test-results/$name.xml" || status=1
+  ok=$(grep -o 'passed="[0-9]*"' "test-results/$name.xml" | head -1 | grep -o '[0-9]*')
+  fails=$(grep -o 'failed="[0-9]*"' "test-results/$name.xml" | head -1 | grep -o '[0-9]*')
+  errors=$(grep -o 'errors="[0-9]*"' "test-results/$name.xml" | head -1 | grep -o '[0-9]*')
+  passed=$((passed + ${ok:-0}))
+  failed=$((failed + ${fails:-0} + ${errors:-0}))
+done
+
+echo "tests: $passed passed, $failed failed"
+[ "$failed" -eq 0 ] && [ "$status" -eq 0 ]

@@ -9,8 +9,9 @@ namespace Cyravex
       try
       {
         // The method's result is unboxed to bool, so a non-bool return type makes the cast fail,
-        // and that failure is wrapped too.
-        return (bool)Method.Invoke(Target, new object[] { obj });
+        // and that failure is wrapped too. The delegate itself is invoked, because the Method of a
+        // compiled expression takes its closure as an extra first parameter.
+        return (bool)((System.Delegate)Delegate).DynamicInvoke(obj);
       }
       catch (Exception ex)
       {

@@ -112,7 +112,7 @@ namespace Cyravex.Windows
             return null;
         }
 
-        public static void RegistControlEvent<T>(FrameworkElement element, string eventName, string callbackMethod)
+        public static void RegistControlEvent<T>(this FrameworkElement element, string eventName, string callbackMethod)
         {
             if (null == element)
             {
@@ -174,7 +174,7 @@ namespace Cyravex.Windows
             }
         }
 
-        public static void RegistControlEvent(FrameworkElement element, string eventName, Action<object, EventArgs> callbackMethod, bool autoUnregist = true)
+        public static void RegistControlEvent(this FrameworkElement element, string eventName, Action<object, EventArgs> callbackMethod, bool autoUnregist = true)
         {
             if (null == element)
             {
@@ -233,7 +233,7 @@ namespace Cyravex.Windows
             }
         }
 
-        public static void RegistControlEvent(FrameworkElement element, RoutedEvent routedEvent, Action callbackMethod, bool autoUnregist = true)
+        public static void RegistControlEvent(this FrameworkElement element, RoutedEvent routedEvent, Action callbackMethod, bool autoUnregist = true)
         {
             if (null == element)
             {
@@ -317,7 +317,7 @@ namespace Cyravex.Windows
             }
         }
 
-        public static void RegistEvent(FrameworkContentElement element, RoutedEvent routedEvent, Action callbackMethod, bool autoUnregist = true)
+        public static void RegistEvent(this FrameworkContentElement element, RoutedEvent routedEvent, Action callbackMethod, bool autoUnregist = true)
         {
             if (null == element)
             {

@@ -149,7 +149,7 @@
                             break;
 
                         case FileType.Excel:
-                            var fileInfo = new FileInfo(filePath);
+                            var fileInfo = new System.IO.FileInfo(filePath);
                             // The extension test is case-sensitive. "Book.xlsx" loads as OpenXml,
                             // while "Book.XLSX" or ".xls" files load with the default format.
                             book.Load(fileStream, fileInfo.Extension == XlsxExtension ? FileFormat.OpenXml : FileFormat.Default, true);

@@ -8,23 +8,12 @@ namespace Cyravex.Graph
     /// <summary>
     /// Directed edge from Source to Target carrying an aggregation kind.
     /// </summary>
-    public interface IEdge<TNode> : IGraphElement, ICloneableAndUpdateable, INotificationSwitchable
+    public partial interface IEdge<TNode> : IGraphElement, ICloneableAndUpdateable, INotificationSwitchable
         where TNode : INode
     {
-        AggregationType Aggregation { get; }
-
         /// <summary>
         /// Used to filter edges by aggregation kind, with All covering every kind.
         /// </summary>
         bool IsOfAggregation(AggregationType aggregation);
-
-        TNode Source { get; set; }
-
-        TNode Target { get; set; }
-
-        /// <summary>
-        /// The nodes this edge joins.
-        /// </summary>
-        IEnumerable<TNode> Nodes { get; }
     }
 }

@@ -17,7 +17,7 @@ namespace Cyravex.Graph
 	/// </summary>
 	/// <typeparam name="TNode">An <see cref="INode"/> based type.</typeparam>
 	[CLSCompliant(false)]
-	public interface IEdge<TNode> : IGraphElement where TNode : INode
+	public partial interface IEdge<TNode> : IGraphElement where TNode : INode
 	{
 		#region Properties
 		/// <summary>

@@ -9,7 +9,7 @@ namespace Cyravex.Graph
 	/// <summary>
 	/// Represents a node in a graph which allows only bidirectional edges
 	/// </summary>
-	public interface IXNode : INode
+	public interface IXNode : INode, IClearable
 	{
 		/// <summary>
 		/// Gets all <see cref="IXEdge"/>s of this node

@@ -9,6 +9,16 @@ namespace Cyravex.IO
         /// Declaration order fixes the values: Local is 0 and Cloud is 1.
         /// </summary>
         Local,
-        Cloud
+        Cloud,
+
+        /// <summary>
+        /// A file kept on a SharePoint site.
+        /// </summary>
+        SharePoint,
+
+        /// <summary>
+        /// A file that is valid on every platform.
+        /// </summary>
+        Any
     }
 }

@@ -6,6 +6,16 @@ namespace Cyravex.MailInfo
 		/// Tia is 0 and Csv is 1, by declaration order.
 		/// </summary>
 		Tia,
-		Csv
+		Csv,
+
+		/// <summary>
+		/// Every attachment type at once.
+		/// </summary>
+		All,
+
+		/// <summary>
+		/// The name the mail viewer reads for the Tia project file.
+		/// </summary>
+		SimaticSelectionToolFile = Tia
 	}
 }

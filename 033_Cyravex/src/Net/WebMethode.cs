@@ -6,6 +6,12 @@ namespace Cyravex.Net
 		/// Only GET and POST are modelled; Get is 0, the default.
 		/// </summary>
 		Get,
-		Post
+		Post,
+
+		/// <summary>
+		/// The spelling of the HTTP method names, as some callers write them.
+		/// </summary>
+		GET = Get,
+		POST = Post
 	}
 }

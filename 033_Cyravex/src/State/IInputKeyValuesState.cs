@@ -6,7 +6,7 @@ namespace Cyravex.State
 	/// <summary>
 	/// Represents a special state where each key should be added to it.
 	/// </summary>
-	public interface IInputKeyValuesState
+	public partial interface IInputKeyValuesState
 	{
 		/// <summary>
 		/// Untyped access to the input keys, for callers without TKey.
@@ -17,7 +17,7 @@ namespace Cyravex.State
 	/// <summary>
 	/// Represents a special state where each key should be added to it.
 	/// </summary>
-	public interface IInputKeyValuesState<TKey> : IInputKeyValuesState, IResetable<object>
+	public partial interface IInputKeyValuesState<TKey> : IInputKeyValuesState, IResetable<object>
 	{
 		#region Properties
 

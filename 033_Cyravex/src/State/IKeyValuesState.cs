@@ -6,7 +6,7 @@ namespace Cyravex.State
 	/// <summary>
 	/// Represents a state at which key values are added.
 	/// </summary>
-	public interface IKeyValuesState : IState, IResetable<object>
+	public partial interface IKeyValuesState : IState, IResetable<object>
 	{
 		#region Methods
 
@@ -34,7 +34,7 @@ namespace Cyravex.State
 	/// <summary>
 	/// Represents a state at which key values are added.
 	/// </summary>
-	public interface IKeyValuesState<TKey> : IKeyValuesState
+	public partial interface IKeyValuesState<TKey> : IKeyValuesState
 	{
 		#region Properties
 

@@ -7,7 +7,7 @@ namespace Cyravex.State
 	/// <summary>
 	/// Represents an edge which is a transition between two states.
 	/// </summary>
-	public interface ITransitionBase : IEdge<IState>
+	public interface ITransitionBase : IEdge<IState>, IEdge
 	{
 		#region Properties
 

@@ -2,7 +2,7 @@ using System.Collections;
 
 namespace Cyravex.State
 {
-    public interface IValuesState : IState, IResetable
+    public partial interface IValuesState : IState, IResetable
     {
         /// <summary>
         /// Non-generic IList, so items are stored as object.

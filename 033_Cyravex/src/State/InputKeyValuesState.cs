@@ -7,14 +7,12 @@ using Cyravex.Collections.Generic;
 
 namespace Cyravex.State
 {
-  public interface IInputKeyValuesState<TKey> : IInputKeyValuesState
+  public partial interface IInputKeyValuesState<TKey> : IInputKeyValuesState
   {
-    IList<TKey> InputKeys { get; }
   }
 
-  public interface IInputKeyValuesState : IKeyValuesState
+  public partial interface IInputKeyValuesState : IKeyValuesState
   {
-    IEnumerator GetInputKeysEnumerator();
   }
 
   public class InputKeyValuesState : InputKeyValuesState<string>

@@ -10,27 +10,15 @@ namespace Cyravex.State
   /// <summary>
   /// extends an IState by an untyped key/value store
   /// </summary>
-  public interface IKeyValuesState<TKey> : IKeyValuesState
+  public partial interface IKeyValuesState<TKey> : IKeyValuesState
   {
-    IDictionary<TKey, object> KeyValues { get; }
   }
 
   /// <summary>
   /// extends an IState by an untyped key/value store
   /// </summary>
-  public interface IKeyValuesState : IState, IResetable<object>
+  public partial interface IKeyValuesState : IState, IResetable<object>
   {
-    void ClearKeyValues();
-
-    void AddKeyValue(object key, object value);
-
-    void AddKeyValue(object keyValuePair);
-
-    bool HasKey(object key);
-
-    object GetValue(object key);
-
-    IEnumerator GetKeyValuesEnumerator();
   }
 
   public class KeyValuesState : KeyValuesState<string>

@@ -4,9 +4,8 @@ using System.Collections.Generic;
 
 namespace Cyravex.State
 {
-    public interface IValuesState : IState, IResetable
+    public partial interface IValuesState : IState, IResetable
     {
-        IList Values { get; }
     }
 
     public class ValuesState : State, IValuesState

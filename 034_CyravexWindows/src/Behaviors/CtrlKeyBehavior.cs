@@ -77,7 +77,7 @@ namespace Cyravex.Windows.Behaviors
         {
             // Only the press is marked handled. The release preview event still arrives, so
             // Ctrl-click commands in this class run even when blocking is on.
-            if (Keyboard.Modifiers == ModifierKeys.Control)
+            if (System.Windows.Input.Keyboard.Modifiers == ModifierKeys.Control)
                 e.Handled = true;
         }
 
@@ -133,7 +133,7 @@ namespace Cyravex.Windows.Behaviors
         private static void OnCtrlAndClick(object sender, MouseButtonEventArgs e)
         {
             // Exact match: Ctrl combined with Shift or Alt is ignored.
-            if (Keyboard.Modifiers != ModifierKeys.Control)
+            if (System.Windows.Input.Keyboard.Modifiers != ModifierKeys.Control)
                 return;
 
             var button = sender as UIElement;
@@ -152,7 +152,7 @@ namespace Cyravex.Windows.Behaviors
         {
             // Any key press, repeats included, while exactly Ctrl or exactly Shift is held runs
             // the command.
-            if (Keyboard.Modifiers != ModifierKeys.Control && Keyboard.Modifiers != ModifierKeys.Shift)
+            if (System.Windows.Input.Keyboard.Modifiers != ModifierKeys.Control && System.Windows.Input.Keyboard.Modifiers != ModifierKeys.Shift)
                 return;
 
             var window = sender as UIElement;
@@ -173,7 +173,7 @@ namespace Cyravex.Windows.Behaviors
             // Runs whenever a key release leaves neither Ctrl alone nor Shift alone. For example,
             // releasing Shift with nothing else held runs it, while releasing Ctrl with Shift
             // still down does not.
-            if (Keyboard.Modifiers == ModifierKeys.Control || Keyboard.Modifiers == ModifierKeys.Shift)
+            if (System.Windows.Input.Keyboard.Modifiers == ModifierKeys.Control || System.Windows.Input.Keyboard.Modifiers == ModifierKeys.Shift)
                 return;
 
             var window = sender as UIElement;
@@ -191,7 +191,7 @@ namespace Cyravex.Windows.Behaviors
         {
             // Alt, Ctrl+Shift or no modifier all pass. Only an exact Ctrl or an exact Shift is
             // skipped.
-            if (Keyboard.Modifiers == ModifierKeys.Control || Keyboard.Modifiers == ModifierKeys.Shift)
+            if (System.Windows.Input.Keyboard.Modifiers == ModifierKeys.Control || System.Windows.Input.Keyboard.Modifiers == ModifierKeys.Shift)
                 return;
 
             var button = sender as UIElement;
@@ -208,7 +208,7 @@ namespace Cyravex.Windows.Behaviors
         private static void OnShiftAndClick(object sender, MouseButtonEventArgs e)
         {
             // Exact match: Shift combined with Ctrl or Alt does not run this command.
-            if (Keyboard.Modifiers != ModifierKeys.Shift)
+            if (System.Windows.Input.Keyboard.Modifiers != ModifierKeys.Shift)
                 return;
 
             var button = sender as UIElement;

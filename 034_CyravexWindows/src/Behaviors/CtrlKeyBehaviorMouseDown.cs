@@ -78,7 +78,7 @@ namespace Cyravex.Windows.Behaviors
             // Exact match, so Ctrl+Shift or Ctrl+Alt presses are not blocked. Setting Handled also
             // skips handlers for this event on the same element that were added after this one,
             // including a Ctrl-click command attached later.
-            if (Keyboard.Modifiers == ModifierKeys.Control)
+            if (System.Windows.Input.Keyboard.Modifiers == ModifierKeys.Control)
                 e.Handled = true;
         }
 
@@ -134,7 +134,7 @@ namespace Cyravex.Windows.Behaviors
         private static void OnCtrlAndClick(object sender, MouseButtonEventArgs e)
         {
             // Exact match: Ctrl+Shift+click does not run this command.
-            if (Keyboard.Modifiers != ModifierKeys.Control)
+            if (System.Windows.Input.Keyboard.Modifiers != ModifierKeys.Control)
                 return;
 
             var button = sender as UIElement;
@@ -153,7 +153,7 @@ namespace Cyravex.Windows.Behaviors
         {
             // Runs for any key press, auto-repeat included, while the modifier state is exactly
             // Ctrl or exactly Shift. Both modifiers therefore share this one command.
-            if (Keyboard.Modifiers != ModifierKeys.Control && Keyboard.Modifiers != ModifierKeys.Shift)
+            if (System.Windows.Input.Keyboard.Modifiers != ModifierKeys.Control && System.Windows.Input.Keyboard.Modifiers != ModifierKeys.Shift)
                 return;
 
             var window = sender as UIElement;
@@ -175,7 +175,7 @@ namespace Cyravex.Windows.Behaviors
             // Runs on any key release that leaves neither Ctrl alone nor Shift alone held.
             // Releasing a letter with no modifier held also runs it. Releasing Ctrl while Shift
             // stays down does not.
-            if (Keyboard.Modifiers == ModifierKeys.Control || Keyboard.Modifiers == ModifierKeys.Shift)
+            if (System.Windows.Input.Keyboard.Modifiers == ModifierKeys.Control || System.Windows.Input.Keyboard.Modifiers == ModifierKeys.Shift)
                 return;
 
             var window = sender as UIElement;
@@ -193,7 +193,7 @@ namespace Cyravex.Windows.Behaviors
         {
             // Skips only an exact Ctrl or an exact Shift. Alt, or Ctrl+Shift together, still
             // counts as "no key" here.
-            if (Keyboard.Modifiers == ModifierKeys.Control || Keyboard.Modifiers == ModifierKeys.Shift)
+            if (System.Windows.Input.Keyboard.Modifiers == ModifierKeys.Control || System.Windows.Input.Keyboard.Modifiers == ModifierKeys.Shift)
                 return;
 
             var button = sender as UIElement;
@@ -211,7 +211,7 @@ namespace Cyravex.Windows.Behaviors
         private static void OnShiftAndClick(object sender, MouseButtonEventArgs e)
         {
             // Exact match: Shift combined with Ctrl or Alt does not run this command.
-            if (Keyboard.Modifiers != ModifierKeys.Shift)
+            if (System.Windows.Input.Keyboard.Modifiers != ModifierKeys.Shift)
                 return;
 
             var button = sender as UIElement;

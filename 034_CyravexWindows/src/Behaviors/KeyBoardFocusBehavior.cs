@@ -84,7 +84,7 @@ namespace Cyravex.Windows.Behaviors
             if (target == null)
                 return;
 
-            element.Loaded += (s, e) => Keyboard.Focus(target);
+            element.Loaded += (s, e) => System.Windows.Input.Keyboard.Focus(target);
         }
 
         private static void OnFrameworkElementPreviewMouseLeftButtonDown(object sender,
@@ -96,7 +96,7 @@ namespace Cyravex.Windows.Behaviors
             if (fe != null && !string.IsNullOrEmpty(_clickOnException) && fe.Name == _clickOnException)
                 return;
 
-            Keyboard.Focus(sender as IInputElement ?? _target);
+            System.Windows.Input.Keyboard.Focus(sender as IInputElement ?? _target);
         }
     }
 }

@@ -17,7 +17,7 @@ namespace Cyravex.Windows.Behaviors
 
         private static void BlockDeselectListBoxItemShortcut(object sender, KeyEventArgs args)
         {
-            if (args.Key == Key.Space && Keyboard.Modifiers == ModifierKeys.Control)
+            if (args.Key == Key.Space && System.Windows.Input.Keyboard.Modifiers == ModifierKeys.Control)
                 args.Handled = true;
         }
 

@@ -32,7 +32,7 @@ namespace Cyravex.Windows.Behaviors
                 // Only KeyGesture bindings are matched, and the modifiers must equal the current
                 // ones exactly; Ctrl+S does not fire while Ctrl+Shift+S is held.
                 if (key != null)
-                    if (key.Key == e.Key && key.Modifiers == Keyboard.Modifiers)
+                    if (key.Key == e.Key && key.Modifiers == System.Windows.Input.Keyboard.Modifiers)
                         if (shortcut.Command != null)
                         {
                             shortcut.Command.Execute(0);

@@ -28,11 +28,11 @@ namespace Cyravex.Windows.Converters
                 return !string.IsNullOrEmpty(value.ToString());
             }
             // A double within double.Epsilon of zero counts as empty, so 0.0 gives false.
-            if (value is double && Math.Abs((double) value) < double.Epsilon)
+            if (value is double && System.Math.Abs((double) value) < double.Epsilon)
             {
                 return false;
             }
-            if (value is double? && Math.Abs((double) value) < double.Epsilon)
+            if (value is double? && System.Math.Abs((double) value) < double.Epsilon)
             {
                 return false;
             }

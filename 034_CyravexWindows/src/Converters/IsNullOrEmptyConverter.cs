@@ -32,11 +32,11 @@ namespace Cyravex.Windows.Converters
             }
             // Zero doubles count as empty, so a numeric 0.0 binding is treated like a missing
             // value.
-            if (value is double && Math.Abs((double) value) < double.Epsilon)
+            if (value is double && System.Math.Abs((double) value) < double.Epsilon)
             {
                 return true;
             }
-            if (value is double? && Math.Abs((double) value) < double.Epsilon)
+            if (value is double? && System.Math.Abs((double) value) < double.Epsilon)
             {
                 return true;
             }

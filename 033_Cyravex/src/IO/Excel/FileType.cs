@@ -7,6 +7,12 @@ namespace Cyravex.IO.Excel
         /// </summary>
         Csv,
         Excel,
-        ExcelStream
+        ExcelStream,
+
+        /// <summary>
+        /// Names callers use for an .xlsx workbook, which is an Excel file.
+        /// </summary>
+        Xlsx = Excel,
+        XLSX = Excel
     }
 }

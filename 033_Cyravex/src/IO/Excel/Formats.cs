@@ -13,5 +13,14 @@ namespace Cyravex.IO.Excel
 		/// Two dimensional array of type <see cref="ExcelInCell"/>.
 		/// </summary>
 		TwoDimensionArray,
+		/// <summary>
+		/// The names the excel readers use for the two result shapes.
+		/// </summary>
+		Table = DataTable,
+		ArrayData = TwoDimensionArray,
+		/// <summary>
+		/// Comma separated text, read as a table.
+		/// </summary>
+		Csv,
 	}
 }

@@ -18,6 +18,18 @@ namespace Cyravex.IO.Zip
 		/// <summary>
 		/// Replaces a existing item. If item not exists, nothing happens.
 		/// </summary>
-		OnlyReplace
+		OnlyReplace,
+
+		/// <summary>
+		/// The names the zip service reads: Add replaces, AddNew never replaces, Update only replaces.
+		/// </summary>
+		Add = AddAndReplace,
+		AddNew = AddAndNoReplace,
+		Update = OnlyReplace,
+
+		/// <summary>
+		/// Keeps the folder structure of the packed sources, so unpacking recreates it.
+		/// </summary>
+		CreateCompleteFileStructure
 	}
 }

@@ -143,7 +143,7 @@ namespace Cyravex.Windows.Controls.ComboBoxs
             }
             // Needs a template with a Popup named PART_Popup; a custom template without it makes
             // every mouse move throw while auto open is on.
-            var popup = (Popup)Template.FindName( "PART_Popup", this );
+            var popup = (System.Windows.Controls.Primitives.Popup)Template.FindName( "PART_Popup", this );
             if( popup == null )
             {
                 throw new Exception( "no items presenter with name 'PART_Popup'" );

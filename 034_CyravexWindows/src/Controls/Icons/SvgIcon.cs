@@ -162,7 +162,7 @@ namespace Cyravex.Windows.Controls.Icons
 			var path = iconSource.ToString();
 			if (!String.IsNullOrEmpty(path))
 			{
-				if (path.TryExists())
+				if (PathHelper.TryExists(path))
 					return XElement.Load(path);
 				Uri uri;
 				if (Uri.TryCreate(path, UriKind.Absolute, out uri))

@@ -287,7 +287,7 @@ namespace Cyravex.Windows.Controls.Icons
 			var globalStyleClasses = svgPart.Attribute("class")?.Value;
 
 			if (!String.IsNullOrEmpty(globalStyleClasses) && _globalStyles.ContainsKey(globalStyleClasses))
-				collection.Add(SvgPropertiesConverter.GetStyles(_globalStyles.GetKeyValue(globalStyleClasses)));
+				collection.AddRange(SvgPropertiesConverter.GetStyles(_globalStyles.GetKeyValue(globalStyleClasses)));
 
 			var styleAttribute = svgPart.Attribute("style")?.Value;
 			var rules = SvgPropertiesConverter.GetStyles(styleAttribute);

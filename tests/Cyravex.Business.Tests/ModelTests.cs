@@ -1,0 +1,42 @@
+using System;
+using Cyravex.Business.Model;
+using Cyravex.Business.Model.Helper;
+using Cyravex.Graph;
+using Xunit;
+
+namespace Cyravex.Business.Tests
+{
+    public class ModelTests
+    {
+        private class BusinessNode : Node, IBusinessObject
+        {
+        }
+
+        [Fact]
+        public void GetPropertyValueReadsTheStoredValueTyped()
+        {
+            var node = new BusinessNode();
+            node.SetProperty("Count", 3);
+
+            Assert.Equal(3, BusinessObjectHelper.GetPropertyValue<int>(node, "Count"));
+        }
+
+        [Fact]
+        public void GetPropertyValueMissingGivesDefaultAndWrongTypeThrows()
+        {
+            var node = new BusinessNode();
+            node.SetProperty("Count", 3);
+
+            Assert.Equal(0, BusinessObjectHelper.GetPropertyValue<int>(node, "Missing"));
+            Assert.Null(BusinessObjectHelper.GetPropertyValue<string>(node, "Missing"));
+            Assert.Throws<InvalidCastException>(() => BusinessObjectHelper.GetPropertyValue<long>(node, "Count"));
+        }
+
+        [Fact]
+        public void GetPropertyValueRejectsMissingArguments()
+        {
+            Assert.Equal("businessObject", Assert.Throws<ArgumentNullException>(() => BusinessObjectHelper.GetPropertyValue<int>(null, "Count")).ParamName);
+            Assert.Equal("propertyKey", Assert.Throws<ArgumentNullException>(() => BusinessObjectHelper.GetPropertyValue<int>(new BusinessNode(), "")).ParamName);
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using Cyravex.Undo;
+using Xunit;
+
+namespace Cyravex.Tests
+{
+    public class UndoRedoTests
+    {
+        /// <summary>A group whose single patch inserts <paramref name="text"/> at the front, already applied.</summary>
+        private static PatchGroup<string> AppliedInsert(string start, string text, out Patch<string, int, string> patch)
+        {
+            var root = new Patch<string, int, string>(start);
+            patch = new Patch<string, int, string>(root, 0, text, new InsertTextAction(), new RemoveTextAction());
+            var group = new PatchGroup<string>();
+            group.AddPatches(new AbstractPatch<string>[] { root, patch });
+            group.CallPatchActions();
+            return group;
+        }
+
+        [Fact]
+        public void UndoAndRedo_RunTheInverseAndTheActionAgain()
+        {
+            var manager = new UndoRedoManager<PatchGroup<string>>();
+            Patch<string, int, string> patch;
+            manager.AddPatchGroup(AppliedInsert("lo", "hel", out patch));
+            Assert.Equal("hello", patch.Value);
+
+            manager.Undo();
+            Assert.Equal("lo", patch.Value);
+            Assert.False(manager.CanUndo);
+            Assert.True(manager.CanRedo);
+
+            manager.Redo();
+            Assert.Equal("hello", patch.Value);
+            Assert.True(manager.CanUndo);
+        }
+
+        [Fact]
+        public void AddingAfterUndo_DropsRedo_AndTheMaximumTrimsTheOldest()
+        {
+            var manager = new UndoRedoManager<PatchGroup<string>>(2);
+            Patch<string, int, string> first, second, third, fourth;
+            manager.AddPatchGroup(AppliedInsert("a", "1", out first));
+            var secondGroup = AppliedInsert("b", "2", out second);
+            manager.AddPatchGroup(AppliedInsert("d", "4", out fourth));
+            manager.Undo();
+            manager.AddPatchGroup(AppliedInsert("c", "3", out third));
+            Assert.False(manager.CanRedo);
+
+            manager.AddPatchGroup(AppliedInsert("d", "4", out fourth));
+            manager.Undo();
+            manager.Undo();
+            manager.Undo();
+            // Only two groups are kept, so the first insert is no longer undone.
+            Assert.Equal("1a", first.Value);
+            Assert.Equal("c", third.Value);
+            Assert.Equal("d", fourth.Value);
+            Assert.Throws<UndoRedoManagerException>(() => manager.MaxPatchGroupCount = 0);
+        }
+    }
+}

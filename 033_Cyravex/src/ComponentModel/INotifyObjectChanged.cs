@@ -9,7 +9,11 @@ namespace Cyravex.ComponentModel
 
         ObjectChanged,
 
-        PropertyChanged
+        PropertyChanged,
+
+        Added,
+
+        Replaced
     }
 
     public delegate void ObjectChangedEventHandler(object sender, ObjectChangedEventArgs e);

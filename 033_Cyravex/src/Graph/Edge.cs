@@ -221,12 +221,14 @@ namespace Cyravex.Graph
 		public bool IsOfAggregation(AggregationType aggregation)
 		{
 			// All matches any edge. None matches only an unaggregated edge, and Shared matches
-			// only Shared; Composite, the default kind, matches Composite and unaggregated edges.
+			// only Shared, Container only Container; Composite, the default kind, matches Composite and unaggregated edges.
 			if (AggregationType.All == aggregation)
 				return true;
 			if ((aggregation == AggregationType.None) && (Aggregation == AggregationType.None))
 				return true;
 			if ((AggregationType.Shared == aggregation) && (AggregationType.Shared == Aggregation))
+				return true;
+			if ((AggregationType.Container == aggregation) && (AggregationType.Container == Aggregation))
 				return true;
 			if ((AggregationType.Composite == aggregation) && (AggregationType.Composite == Aggregation || AggregationType.None == Aggregation))
 				return true;

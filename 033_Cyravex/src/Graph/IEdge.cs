@@ -68,5 +68,9 @@ namespace Cyravex.Graph
 		///  Defines a generic value to resemble all possible aggregation.
 		/// </summary>
 		All = 3,
+		/// <summary>
+		///  Defines a container aggregation, whose parts are shared by reference and are not walked as part of their container.
+		/// </summary>
+		Container = 4,
 	}
 }

@@ -161,6 +161,14 @@ namespace Cyravex.Collections.ObjectModel
         }
 
         /// <summary>
+        /// The value of the key, or the default value when the key is missing.
+        /// </summary>
+        public TValue GetKeyValue(TKey key)
+        {
+            return DictionaryExtensions.GetKeyValue(this, key);
+        }
+
+        /// <summary>
         /// Adds the key or replaces its value.
         /// </summary>
         public void SetKeyValue(TKey key, TValue value)

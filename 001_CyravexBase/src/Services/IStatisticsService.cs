@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Collections.Generic;
 
 namespace Cyravex.Base.Services

@@ -5,12 +5,8 @@ using Cyravex.Undo;
 
 namespace Cyravex.Base.Text
 {
-    public interface IUndoRedoTextAppComponent
+    public partial interface IUndoRedoTextAppComponent
     {
-        string GetRedoText();
-
-        string GetUndoText();
-
         /// <summary>
         /// Carries the new patch group so labels from GetUndoText and GetRedoText can be refreshed.
         /// </summary>

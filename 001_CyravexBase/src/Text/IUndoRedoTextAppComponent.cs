@@ -7,9 +7,8 @@ namespace Cyravex.Base.Text
     /// <summary>
     /// Localized undo and redo captions, plus notice when the current patch group changes.
     /// </summary>
-    public interface IUndoRedoTextAppComponent
+    public partial interface IUndoRedoTextAppComponent
     {
-        event Action<IPatchGroup> CurrentPatchGroupChanged;
         string GetRedoText();
         string GetTextFromPatchGroup(IStatePatchGroup<PatchGroupState> patchGroup);
         string GetUndoText();

@@ -35,13 +35,13 @@ namespace Cyravex.Base.Text
         /// <inheritdoc />
         public string GetText(string uid)
         {
-           return _localeTextService.GetText(uid, CurrentCulture, EditionsFilterMode.All);
+           return _localeTextService.GetText(uid, CurrentCulture, EditionsFilterMode.None);
         }
 
         /// <inheritdoc />
         public string GetTextPreview(string uid)
         {
-            return _localeTextService.GetText(uid, CurrentCulturePreview, EditionsFilterMode.All);
+            return _localeTextService.GetText(uid, CurrentCulturePreview, EditionsFilterMode.None);
         }
 
         /// <inheritdoc />

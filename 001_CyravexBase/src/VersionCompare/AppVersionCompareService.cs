@@ -10,6 +10,7 @@ using Cyravex.Base.VersionCompare.ValueObjects;
 using Cyravex.Collections;
 using Cyravex.Logging;
 using Cyravex.Text;
+using Version = Cyravex.Base.VersionCompare.ValueObjects.Version;
 
 namespace Cyravex.Base.VersionCompare
 {

@@ -1,5 +1,5 @@
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.DeviceTypes;
+using static Cyravex.Business.SelectionTool.Model.DeviceTypes;
 using Cyravex.Business.SelectionTool.Services;
 using System;
 using System.Collections.Generic;
@@ -24,7 +24,7 @@ namespace Cyravex.Business.SelectionTool.Helper
         {
             if (null == allMlfbs) { return new List<string>(); }
 
-            var allAvailableMlfbs = productService.GetAllMlfb(EditionsFilterMode.NoRefferedArticle);
+            var allAvailableMlfbs = productService.GetAllMlfb(EditionsFilterMode.None);
             // Except also removes duplicates, so each invalid MLFB is reported only once.
             var invalidMlfbs = allMlfbs.Except(allAvailableMlfbs);
 

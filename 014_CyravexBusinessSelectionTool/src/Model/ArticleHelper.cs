@@ -488,7 +488,7 @@ namespace Cyravex.Business.SelectionTool.Model
 			// Only slots whose source is this article by Id, i.e. its own direct slots even though
 			// the search is breadth first.
 			return Search<IGraph, INode, IEdge>.BreathFirst.OutgoingEdges(graph, article,
-				edge =>
+				predicate: edge =>
 					edge is Slot && ((edge.Source != null) && (edge.Source.Id == article.Id)))
 				.OfType<Slot>();
 		}

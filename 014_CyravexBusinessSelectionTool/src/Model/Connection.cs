@@ -18,7 +18,7 @@ namespace Cyravex.Business.SelectionTool.Model
 		public Connection()
 		{
 			// Connections are always hard aggregations, whether newly created or deserialized.
-			Aggregation = AggregationType.Hard;
+			Aggregation = AggregationType.Shared;
 			this.Type = "Connection";
 		}
 
@@ -31,7 +31,7 @@ namespace Cyravex.Business.SelectionTool.Model
 			// Only ConnectionType is stored; Aggregation is not serialized and is reset to Hard on
 			// load.
 			ConnectionType = info.GetString("ConnectionType");
-			Aggregation = AggregationType.Hard;
+			Aggregation = AggregationType.Shared;
 		}
 
 		string _connectionType;

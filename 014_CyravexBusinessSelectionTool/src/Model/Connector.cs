@@ -4,7 +4,7 @@ using Cyravex.Graph;
 
 namespace Cyravex.Business.SelectionTool.Model
 {
-	public interface IConnector : IIdentifiable<string>
+	public interface IConnector : INode
 	{
 		ConnectorTypes ConnectorType { get; }
 	}

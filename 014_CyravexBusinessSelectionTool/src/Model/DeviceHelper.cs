@@ -19,7 +19,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// Adds an article to a device with a direct edge.
         /// Use this method for all articles that are not being plugged, e.g. a Module to a Draw
         /// </summary>
-        public static void AddArticle(ISolutionGraph graph, Device device, params Article[] article)
+        public static void AddArticle(this ISolutionGraph graph, Device device, params Article[] article)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (device == null) throw new ArgumentNullException("device");
@@ -154,7 +154,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// Returns all articles in the in the device.
         /// </summary>
         /// <param name="includeOrderOnly">Determines whether OrderOnly-Articles are returned</param>
-        public static IEnumerable<T> GetArticles<T>(ISolutionGraph graph, Device device,
+        public static IEnumerable<T> GetArticles<T>(this ISolutionGraph graph, Device device,
             bool includeOrderOnly = false) where T : Article
         {
             if (graph == null) throw new ArgumentNullException("graph");
@@ -276,7 +276,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <summary>
         /// Returns all modules plugged in racks.
         /// </summary>
-        public static IEnumerable<Module> GetModulesPluggedInRacks(ISolutionGraph graph, Device device)
+        public static IEnumerable<Module> GetModulesPluggedInRacks(this ISolutionGraph graph, Device device)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (device == null) throw new ArgumentNullException("device");

@@ -7,7 +7,7 @@ namespace Cyravex.Business.SelectionTool.Model
 	/// Builds and queries the selection tree: device family or catalog layer, then group, category
 	/// and option.
 	/// </summary>
-	public interface IDecisionGraph
+	public interface IDecisionGraph : Cyravex.Graph.IGraph
 	{
 		bool HasFilteredItem { get; }
 

@@ -8,7 +8,7 @@ namespace Cyravex.Business.SelectionTool.Model
 	/// <summary>
 	/// Builds the solution tree: solution, project, device, rack, slot, module, accessory.
 	/// </summary>
-	public interface ISolutionGraph : INotifyObjectChanged, ICloneableAndUpdateable
+	public interface ISolutionGraph : IGraph, INotifyObjectChanged, ICloneableAndUpdateable
 	{
 		void Add(Solution solution);
 
@@ -143,6 +143,8 @@ namespace Cyravex.Business.SelectionTool.Model
 		void Plug(Slot slot, Article article);
 
 		void Remove(INode node);
+
+		void Remove(INode node, bool throwExceptions);
 
 		void Remove(IdentifiableAssociation association);
 

@@ -91,7 +91,7 @@ namespace Cyravex.Business.SelectionTool.Model
             return GetArticles(graph, slot).Where(item=>filter.Invoke(item)).ToList();
         }
 
-        public static Article GetMasterArticle(ISolutionGraph graph, Slot slot)
+        public static Article GetMasterArticle(this ISolutionGraph graph, Slot slot)
         {
             if (graph == null)
                 throw new ArgumentNullException("graph");
@@ -162,8 +162,8 @@ namespace Cyravex.Business.SelectionTool.Model
             INode parent = childSlot.Source;
             // The parent slot is an association that enters the parent node and does not also
             // appear among its outgoing associations; the first such Slot is taken.
-            var existingOutEdges = graph.GetOutgoingEdges(parent, AggregationType.Association);
-            return graph.GetIncomingEdges(parent, AggregationType.Association).Except(existingOutEdges).OfType<Slot>().FirstOrDefault();
+            var existingOutEdges = graph.GetOutgoingEdges(parent, AggregationType.None);
+            return graph.GetIncomingEdges(parent, AggregationType.None).Except(existingOutEdges).OfType<Slot>().FirstOrDefault();
         }
 
         public static Slot GetPredecessorSlot(ISolutionGraph graph, Slot slot, bool throwException = true)

@@ -172,7 +172,7 @@ namespace Cyravex.Business.SelectionTool.Model
             // The next free position is the count of existing slot edges, so slots are numbered
             // from 0 in insertion order. A rack with 3 slots numbers two new ones 3 and 4.
             // Positions that were removed are not reused and may collide.
-            var slotsInRack = GetOutgoingEdges(rack, AggregationType.Composition).Where(n => n.Type == "Slot");
+            var slotsInRack = GetOutgoingEdges(rack, AggregationType.Composite).Where(n => n.Type == "Slot");
             if (slotsInRack != null)
             {
                 slotPosition = slotsInRack.Count();
@@ -193,7 +193,7 @@ namespace Cyravex.Business.SelectionTool.Model
             if (false == ExistsNode(rack)) throw new SolutionGraphException("rack does not exist");
 
             var slotPosition = 0;
-            var slotsInRack = GetOutgoingEdges(rack, AggregationType.Composition).Where(n => n.Type == "Slot");
+            var slotsInRack = GetOutgoingEdges(rack, AggregationType.Composite).Where(n => n.Type == "Slot");
             if (slotsInRack != null)
             {
                 slotPosition = slotsInRack.Count();
@@ -378,7 +378,7 @@ namespace Cyravex.Business.SelectionTool.Model
             var edgesWithoutNodes = new List<IEdge>();
             foreach (var edge in subgraph.Edges)
             {
-                if (false == edge.IsOfAggregation(AggregationType.Composition))
+                if (false == edge.IsOfAggregation(AggregationType.Composite))
                 {
                     if (false == subgraph.Nodes.Contains(edge.Source)
                         || false == subgraph.Nodes.Contains(edge.Target))
@@ -577,7 +577,7 @@ namespace Cyravex.Business.SelectionTool.Model
 
         public Slot GetSlot(Rack rack, int slotPosition)
         {
-            var slot = GetOutgoingEdges(rack, AggregationType.Composition).OfType<Slot>()
+            var slot = GetOutgoingEdges(rack, AggregationType.Composite).OfType<Slot>()
                 .FirstOrDefault(s => s.SlotPositionInRack == slotPosition);
             if (null == slot) return null;
             return slot;
@@ -585,7 +585,7 @@ namespace Cyravex.Business.SelectionTool.Model
 
         public IEnumerable<Slot> GetSlots(Rack rack)
         {
-            return GetOutgoingEdges(rack, AggregationType.Composition)
+            return GetOutgoingEdges(rack, AggregationType.Composite)
                 .OfType<Slot>()
                 .OrderBy(e => e.SlotPositionInRack);
         }
@@ -815,7 +815,7 @@ namespace Cyravex.Business.SelectionTool.Model
 
             // Only the target nodes are removed, through the base RemoveNode, not through the
             // cascading Remove here, so their own children are not walked.
-            foreach (var edge in GetOutgoingEdges(project, AggregationType.Composition))
+            foreach (var edge in GetOutgoingEdges(project, AggregationType.Composite))
             {
                 RemoveNode(edge.Target);
             }
@@ -826,7 +826,7 @@ namespace Cyravex.Business.SelectionTool.Model
             if (null == solution)
                 throw new ArgumentNullException("solution");
 
-            foreach (var edge in GetOutgoingEdges(solution, AggregationType.Composition))
+            foreach (var edge in GetOutgoingEdges(solution, AggregationType.Composite))
             {
                 RemoveNode(edge.Target);
             }
@@ -871,7 +871,7 @@ namespace Cyravex.Business.SelectionTool.Model
                 // Incoming composition edges that are slots, ports on a connector or physical
                 // connections on a transmission medium are kept and pointed back at their own
                 // source, so the container keeps an empty position instead of losing it.
-                var incoming = this.GetIncomingEdges(current, AggregationType.Composition);
+                var incoming = this.GetIncomingEdges(current, AggregationType.Composite);
                 edgeStack.Push(incoming);
                 while (0 < edgeStack.Count)
                 {
@@ -886,7 +886,7 @@ namespace Cyravex.Business.SelectionTool.Model
                     else
                         this.RemoveEdges(new IEdge[] { edge });
                 }
-                var outgoing = this.GetOutgoingEdges(current, AggregationType.Composition);
+                var outgoing = this.GetOutgoingEdges(current, AggregationType.Composite);
                 edgeStack.Push(outgoing);
                 while (0 < edgeStack.Count)
                 {
@@ -895,8 +895,8 @@ namespace Cyravex.Business.SelectionTool.Model
                 }
                 // Association edges in both directions are removed too, so no edge is left
                 // pointing at a node that is gone.
-                var other = this.GetIncomingEdges(current, AggregationType.Association);
-                other = other.Union(this.GetOutgoingEdges(current, AggregationType.Association));
+                var other = this.GetIncomingEdges(current, AggregationType.None);
+                other = other.Union(this.GetOutgoingEdges(current, AggregationType.None));
                 edgeStack.Push(other);
                 while (0 < edgeStack.Count)
                 {
@@ -911,7 +911,7 @@ namespace Cyravex.Business.SelectionTool.Model
             // comes from a Solution, meaning nothing else in the graph holds it any more.
             foreach (var net in networkRoots)
             {
-                if(this.GetIncomingEdges(net, AggregationType.Composition).All(edge => edge.Source is Solution))
+                if(this.GetIncomingEdges(net, AggregationType.Composite).All(edge => edge.Source is Solution))
                     this.Remove(net);
             }
         }
@@ -942,7 +942,7 @@ namespace Cyravex.Business.SelectionTool.Model
                 if (false == ExistsNode(item))
                     throw new SolutionGraphException(String.Format("{0} does not exist", item.Type));
 
-                var incomingEdges = GetIncomingEdges(item, AggregationType.Composition).ToList();
+                var incomingEdges = GetIncomingEdges(item, AggregationType.Composite).ToList();
                 var slotEdges = incomingEdges.Where(e => e is Slot).ToList();
                 // Slot edges are taken out of the list so they survive; every other incoming
                 // composition edge is removed below.

@@ -77,7 +77,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
         /// Walks up the parent chain to the first item typed "DeviceFamily", checking the item
         /// itself first. Reaching the root without one returns null.
         /// </summary>
-        public static DeviceFamily TryGetDeviceFamily(CatalogItem catalogItem)
+        public static DeviceFamily TryGetDeviceFamily(this CatalogItem catalogItem)
         {
             while (true)
             {

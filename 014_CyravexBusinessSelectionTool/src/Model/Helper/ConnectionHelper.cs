@@ -51,13 +51,13 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
             // Breadth-first search collects connections in both directions. A connection reached
             // both ways appears twice, since the result is not deduplicated.
             var connections = Search<IGraph, INode, IEdge>.BreathFirst
-                .OutgoingEdges((IGraph)graph, identifiable, AggregationType.Source)
+                .OutgoingEdges((IGraph)graph, identifiable, null, AggregationType.Shared)
                 .OfType<Connection>()
                 .Where(conn => conn.ConnectionType == connectionType)
                 .ToList();
 
             connections.AddRange(Search<IGraph, INode, IEdge>.BreathFirst
-                .IncomingEdges((IGraph)graph, identifiable, AggregationType.Source)
+                .IncomingEdges((IGraph)graph, identifiable, null, AggregationType.Shared)
                 .OfType<Connection>()
                 .Where(conn => conn.ConnectionType == connectionType));
 
@@ -83,14 +83,14 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
             if (!identifiableIsTarget)
             {
                 return Search<IGraph, INode, IEdge>.BreathFirst
-                .OutgoingEdges((IGraph)graph, identifiable, AggregationType.Source)
+                .OutgoingEdges((IGraph)graph, identifiable, null, AggregationType.Shared)
                 .OfType<Connection>()
                 .Where(item => predicate(item));
             }
             else
             {
                 return Search<IGraph, INode, IEdge>.BreathFirst
-                .IncomingEdges((IGraph)graph, identifiable, AggregationType.Source)
+                .IncomingEdges((IGraph)graph, identifiable, null, AggregationType.Shared)
                 .OfType<Connection>()
                 .Where(item => predicate(item));
             }
@@ -100,7 +100,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
         /// An empty type list returns an empty sequence. Any other list on a graph that is not a
         /// Graph.Graph returns null instead, so callers must handle both cases.
         /// </summary>
-        public static IEnumerable<Connection> GetConnections(ISolutionGraph solutionGraph, params string[] connectionTypes)
+        public static IEnumerable<Connection> GetConnections(this ISolutionGraph solutionGraph, params string[] connectionTypes)
         {
             Graph.Graph graph = solutionGraph as Graph.Graph;
 
@@ -118,7 +118,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
         /// <summary>
         /// Unlike GetConnections, this only looks at edges that touch the identifiable directly.
         /// </summary>
-        public static IEnumerable<Connection> GetDirectIncomingConnections(ISolutionGraph graph, Identifiable identifiable, Func<Connection, bool> predicate = null)
+        public static IEnumerable<Connection> GetDirectIncomingConnections(this ISolutionGraph graph, Identifiable identifiable, Func<Connection, bool> predicate = null)
         {
             if (null == graph)
                 throw new ArgumentNullException("graph");
@@ -133,12 +133,12 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
                 predicate = connection => true;
 
             return ((IGraph)graph)
-                .GetIncomingEdges(identifiable, AggregationType.Source)
+                .GetIncomingEdges(identifiable, AggregationType.Shared)
                 .OfType<Connection>()
                 .Where(item => predicate(item));
         }
 
-        public static IEnumerable<Connection> GetDirectOutgoingConnections(ISolutionGraph graph, Identifiable identifiable, Func<Connection, bool> predicate = null)
+        public static IEnumerable<Connection> GetDirectOutgoingConnections(this ISolutionGraph graph, Identifiable identifiable, Func<Connection, bool> predicate = null)
         {
             if (null == graph)
                 throw new ArgumentNullException("graph");
@@ -153,7 +153,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
                 predicate = connection => true;
 
             return ((IGraph)graph)
-                .GetOutgoingEdges(identifiable, AggregationType.Source)
+                .GetOutgoingEdges(identifiable, AggregationType.Shared)
                 .OfType<Connection>()
                 .Where(item => predicate(item));
         }

@@ -1,6 +1,6 @@
 namespace Cyravex.Business.SelectionTool.Model.Network
 {
-	public interface INetworkInterface
+	public interface INetworkInterface : Cyravex.Graph.INode
 	{
 		string Address { get; set; }
 

@@ -348,7 +348,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
 
             // The existing addresses are passed in as they stand, including the added default, and
             // null is passed as the second argument.
-            return IpAddressHelper.FindNextFreeIp(existingAddresses, null, subnetMask);
+            return IpAddressHelper.FindNextFreeIp(existingAddresses, null, maxIPAddress);
         }
 
         public static IEnumerable<NetworkInterface> GetAllNetworkInterfaces(ISolutionGraph solutionGraph, Device device, string networkType)

@@ -1,0 +1,28 @@
+namespace Cyravex.Business.SelectionTool.Model
+{
+    /// <summary>
+    /// A condition of a property grid category: Type "Inclusion" or "Exclusion" of the articles
+    /// whose property Key has the Value.
+    /// </summary>
+    public class Condition
+    {
+        public Condition(string groupId, string categoryId, string key, string value, string type)
+        {
+            GroupId = groupId;
+            CategoryId = categoryId;
+            Key = key;
+            Value = value;
+            Type = type;
+        }
+
+        public string GroupId { get; private set; }
+
+        public string CategoryId { get; private set; }
+
+        public string Key { get; private set; }
+
+        public string Value { get; private set; }
+
+        public string Type { get; private set; }
+    }
+}

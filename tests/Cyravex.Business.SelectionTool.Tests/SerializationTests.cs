@@ -1,0 +1,48 @@
+using System.Linq;
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Model.Network;
+using Cyravex.Business.SelectionTool.Model.Helper;
+using Cyravex.Graph;
+using Xunit;
+
+namespace Cyravex.Business.SelectionTool.Tests
+{
+    public class SerializationTests
+    {
+        [Fact]
+        public void SerializesAndReloadsTheSolutionGraph()
+        {
+            Project project;
+            var graph = SolutionGraphTests.NewGraph(out project);
+            var network = SolutionFactory.CreateNetwork("Ethernet");
+            SolutionHelper.AddNetwork(graph, graph.GetSolution(), network);
+            Slot slot;
+            var module = SolutionGraphTests.NewDeviceWithModule(graph, project, "D1", out slot);
+            var ni = NetworkTests.AddInterface(graph, module, network, "192.168.0.1");
+            var second = SolutionGraphTests.NewDeviceWithModule(graph, project, "D2", out slot);
+            var connection = SolutionFactory.CreateConnection();
+            connection.ConnectionType = "IoDevice";
+            connection.Source = ni;
+            connection.Target = NetworkTests.AddInterface(graph, second, network, "192.168.0.2");
+            graph.AddEdge(connection);
+
+            var xml = GraphXmlSerializer.Serialize(graph);
+            var reloaded = (ISolutionGraph)GraphXmlSerializer.Deserialize(xml, new SolutionGraphFactory());
+
+            Assert.IsType<SolutionGraph>(reloaded);
+            Assert.Equal(graph.Nodes.Count(), reloaded.Nodes.Count());
+            Assert.Equal(graph.Edges.Count(), reloaded.Edges.Count());
+            var reloadedProject = reloaded.GetProjects(reloaded.GetSolution()).Single();
+            var device = reloaded.GetDevices(reloadedProject).Single(d => d.Name == "D1");
+            var reloadedModule = reloaded.GetModulesPluggedInRacks(device).Single();
+            Assert.Equal("CPU-D1", reloadedModule.Mlfb);
+            Assert.Equal(0, reloaded.GetSlot(reloadedModule).SlotPositionInRack);
+            var reloadedNetwork = reloaded.GetIdentifiable<Network>(network.Id);
+            Assert.Equal(new[] { "D1", "D2" }, NetworkHelper.GetConnectedDevices(reloaded, reloadedNetwork).Select(d => d.Name).OrderBy(n => n));
+            Assert.True(reloadedNetwork.NetworkingVisibility);
+            var reloadedInterface = reloaded.GetIdentifiable<NetworkInterface>(ni.Id);
+            Assert.Equal("192.168.0.1", reloadedInterface.Address);
+            Assert.Equal(AggregationType.Shared, reloaded.GetDirectOutgoingConnections(reloadedInterface).Single().Aggregation);
+        }
+    }
+}

@@ -10,6 +10,16 @@ namespace Cyravex
         /// None is the zero value, so an unset field of this type means no filter.
         /// </summary>
         None,
-        Use
+        Use,
+
+        /// <summary>
+        /// Filters by edition, listing the device placeholders of the edition.
+        /// </summary>
+        DevicePlaceholderByEdition,
+
+        /// <summary>
+        /// Filters by edition, listing the devices of the edition.
+        /// </summary>
+        DeviceByEdition
     }
 }

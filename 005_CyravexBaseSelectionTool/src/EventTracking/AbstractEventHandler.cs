@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
-using Cyravex.Base.SelectionTool.DependencyInjection.Locator;
 using Cyravex.Base.SelectionTool.Helper;
 using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Base.SelectionTool.States;
@@ -12,10 +11,8 @@ using Cyravex.Business.Model;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.ComponentModel;
 using Cyravex.DesignPatterns;
-using Cyravex.IoC;
 using Cyravex.State;
 using Cyravex.Transaction;
-using Environment = Cyravex.Base.SelectionTool.DependencyInjection.Locator.Environment;
 
 namespace Cyravex.Base.SelectionTool.EventTracking
 {

@@ -11,8 +11,7 @@ namespace Cyravex.Base.SelectionTool.Helper
         /// </summary>
         public static void SetDefaultEditorUser(IAppSettings appSettings, Project project)
         {
-            project.Properties.SetKeyValue(new System.Collections.Generic.KeyValuePair<string, object>("Editor",
-                appSettings.DefaultEditorUser));
+            project.Properties.SetKeyValue("Editor", appSettings.DefaultEditorUser);
         }
     }
 }

@@ -10,9 +10,9 @@ namespace Cyravex.Base.SelectionTool.Message
         public ApplicationClosingOnErrorTechMessage(object sender, string lastAppModule)
             : base(sender)
         {
-            LastAppModule = lastAppModule;
+            LastApplicationModule = lastAppModule;
         }
 
-        public string LastAppModule { get; private set; }
+        public string LastApplicationModule { get; private set; }
     }
 }

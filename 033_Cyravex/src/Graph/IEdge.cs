@@ -72,5 +72,9 @@ namespace Cyravex.Graph
 		///  Defines a container aggregation, whose parts are shared by reference and are not walked as part of their container.
 		/// </summary>
 		Container = 4,
+		/// <summary>
+		///  Defines an association, whose target is only referenced and is not walked as part of its source.
+		/// </summary>
+		Association = 8,
 	}
 }

@@ -1,4 +1,3 @@
-using Cyravex.Base.SelectionTool.Printing.PrintProvider.PdfProvider;
 using Cyravex.Base.Text;
 using Cyravex.ServiceLocation;
 

@@ -24,7 +24,7 @@ namespace Cyravex.Business.SelectionTool.Specific
             return mlfbs.Where(mlfb => !productService.IsMemberOfArticleGroup(mlfb, GroupKeyIsForeignProduct));
         }
 
-        public static IEnumerable<string> ExceptMotorstarterBaseUnits(IProductService productService, IEnumerable<string> mlfbs)
+        public static IEnumerable<string> ExceptMotorstarterBaseUnits(this IProductService productService, IEnumerable<string> mlfbs)
         {
             const string GroupKeyIsMotorstarterBaseUnit = "MotorStarterBaseUnit";
             return mlfbs.Where(mlfb => !productService.IsMemberOfArticleGroup(mlfb, GroupKeyIsMotorstarterBaseUnit));
@@ -36,7 +36,7 @@ namespace Cyravex.Business.SelectionTool.Specific
             return mlfbs.Where(mlfb => !productService.IsMemberOfArticleGroup(mlfb, GroupKeyIsPseudoArticle));
         }
 
-        public static IEnumerable<string> ExceptSiplus(IProductService productService, IEnumerable<string> mlfbs)
+        public static IEnumerable<string> ExceptSiplus(this IProductService productService, IEnumerable<string> mlfbs)
         {
             const string GroupKeyIsSiplus = "Siplus";
             return mlfbs.Where(mlfb => !productService.IsMemberOfArticleGroup(mlfb, GroupKeyIsSiplus));
@@ -52,7 +52,7 @@ namespace Cyravex.Business.SelectionTool.Specific
             return
                 mlfbs.Where(
                     mlfb =>
-                        productService.GetDeviceTypesForArticle(mlfb,EditionsFilterMode.ProductionAndLifeCycleAndRepairAndOnlyForSales)
+                        productService.GetDeviceTypesForArticle(mlfb,EditionsFilterMode.Use)
                             .All(deviceType => deviceType.Name != deviceTypeSiplusRic));
         }
 

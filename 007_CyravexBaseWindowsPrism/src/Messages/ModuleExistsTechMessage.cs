@@ -1,5 +1,4 @@
 using Cyravex.Messaging;
-using Cyravex.Uiverse;
 
 namespace Cyravex.Base.Windows.Prism.Messages
 {

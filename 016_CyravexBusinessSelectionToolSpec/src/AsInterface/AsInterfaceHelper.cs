@@ -50,7 +50,7 @@ namespace Cyravex.Business.SelectionTool.Specific.AsInterface
                 RunningMode = "Slave"
             };
 
-            solutionGraph.AddNetworkInterfaceAndPorts(module, asInterfacePort, null);
+            ArticleHelper.AddNetworkInterfaceAndPorts(solutionGraph, module, asInterfacePort, null);
             return asInterfacePort;
         }
 
@@ -75,7 +75,7 @@ namespace Cyravex.Business.SelectionTool.Specific.AsInterface
         {
             //get addresses of network interfaces connected to network
             var takenAddresses =
-                solutionGraph.GetConnectedNetworkInterfaces(network).ToList().Select(port => port.Address).ToList();
+                NetworkHelper.GetConnectedNetworkInterfaces(solutionGraph, network).ToList().Select(port => port.Address).ToList();
 
             if (ignorOwnAddress && !string.IsNullOrEmpty(networkInterface.Address))
             {
@@ -96,7 +96,7 @@ namespace Cyravex.Business.SelectionTool.Specific.AsInterface
                 }
             }
 
-            var article = solutionGraph.GetArticle(networkInterface);
+            var article = ArticleHelper.GetArticle(solutionGraph, networkInterface);
 
             // Without an article there is nothing to check for B addresses, so only A addresses
             // are offered.

@@ -79,7 +79,7 @@ namespace Cyravex.Business.SelectionTool.Specific.IoLink
 		{
 			// Masters are counted in plug order up to the given one, so the position is 1-based.
 			// If the master is not in the rack, the result is the number of masters plus one.
-			return rack.GetPluggedModules(solutionGraph)
+			return RackHelper.GetPluggedModules(solutionGraph, rack)
 				.Where(module => productService.IsMemberOfArticleGroup(module.Mlfb, "IoLinkMaster")).ToList()
 					.TakeWhile(masterModule => master != masterModule)
 					.Count() + 1;
@@ -135,7 +135,7 @@ namespace Cyravex.Business.SelectionTool.Specific.IoLink
 			if (!modulesInSlot.Any())
 			{
 				return solutionGraph.GetModules(device)
-				                    .Where(module => solutionGraph.GetNetworkInterfaces(module, NetworkHelper.ConnectionMode.Free)
+				                    .Where(module => NetworkHelper.GetNetworkInterfaces(solutionGraph, module).Where(net => !NetworkHelper.IsConnected(solutionGraph, net))
 				                                                  .Any(net => net.NetworkType == "IoLink"))
 				                    .ToList();
 			}
@@ -143,7 +143,7 @@ namespace Cyravex.Business.SelectionTool.Specific.IoLink
 			// take the first rack in that device because we currently only support one rack in a device.
 			var slaveRack = modulesInSlot.FirstOrDefault();
 			// Empty slots give null entries, so the list keeps one entry per slot in slot order.
-			return slaveRack.GetSlots(solutionGraph).Select(item => item.GetModule(solutionGraph)).ToList();
+			return RackHelper.GetSlots(solutionGraph, slaveRack).Select(item => SlotHelper.GetModule(solutionGraph, item)).ToList();
 		}
 
 		/// <summary>
@@ -153,7 +153,7 @@ namespace Cyravex.Business.SelectionTool.Specific.IoLink
 		public static ValueWithUnit GetAvailableAddressSpace(IProductService productService, ISolutionGraph graph, Article masterArticle)
 		{
 			var incomingConnections = graph.GetDirectIncomingConnections(masterArticle, c => c.ConnectionType == "IdentCommunication");
-			var outgoingConnections = graph.GetConnections(masterArticle, outgoing: false, predicate: c => c.ConnectionType == "IoLinkDevice");
+			var outgoingConnections = ConnectionHelper.GetConnections(graph, masterArticle, identifiableIsTarget: false, predicate: c => c.ConnectionType == "IoLinkDevice");
 			var connectedModules = incomingConnections.Select(c => c.Source).Concat(outgoingConnections.Select(c => c.Target)).OfType<Device>().SelectMany(d => IoLinkBusinessHelper.GetModulesForAddressSpace(productService, graph, d));
 
 			var masterApsMax = productService.GetArticlePropertyValue(masterArticle.Mlfb, "IoLinkAddressSpaceMax");
@@ -169,13 +169,13 @@ namespace Cyravex.Business.SelectionTool.Specific.IoLink
 		private static IEnumerable<Article> GetModulesForAddressSpace(IProductService productService, ISolutionGraph graph, Device device)
 		{
 			// First we look if there is a reader module which is member of the Reader group.
-			var readerModule = device.GetArticles<Article>(graph).FirstOrDefault(a => productService.IsMemberOfArticleGroup(a.Mlfb, "Reader"));
+			var readerModule = graph.GetArticles<Article>(device).FirstOrDefault(a => productService.IsMemberOfArticleGroup(a.Mlfb, "Reader"));
 			if (null != readerModule)
 			{
 				return readerModule.Yield();
 			}
 
-			return device.GetModulesPluggedInRacks(graph);
+			return graph.GetModulesPluggedInRacks(device);
 		}
 
 		public static int GetPortCount(IProductService productService, string masterMlfb)
@@ -214,7 +214,7 @@ namespace Cyravex.Business.SelectionTool.Specific.IoLink
 		/// </summary>
 		private static bool IsReader(IProductService productService, ISolutionGraph graph, Device device)
 		{
-			return device.GetArticles<Article>(graph).Any(a => productService.IsMemberOfArticleGroup(a.Mlfb, "Reader"));
+			return graph.GetArticles<Article>(device).Any(a => productService.IsMemberOfArticleGroup(a.Mlfb, "Reader"));
 		}
 
 		/// <summary>
@@ -224,7 +224,7 @@ namespace Cyravex.Business.SelectionTool.Specific.IoLink
 		{
 			// Only articles placed directly in the device are checked here, while the plain reader
 			// check looks at all of the device's articles.
-			return device.GetArticlesDirectlyInDevice<Article>(graph, true).Any(article => IsReaderRf600(productService, article.Mlfb));
+			return DeviceHelper.GetArticlesDirectlyInDevice<Article>(graph, device, true).Any(article => IsReaderRf600(productService, article.Mlfb));
 		}
 
 		/// <summary>

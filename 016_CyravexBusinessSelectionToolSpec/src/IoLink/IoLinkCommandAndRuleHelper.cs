@@ -162,7 +162,7 @@ namespace Cyravex.Business.SelectionTool.Specific.IoLink
         /// Articles without an IO-Link interface are left unconnected.
         /// </summary>
         public static void ConnectArticleToMasterNetwork(Article article, bool isSlave, ISolutionGraph solutionGraph,
-            Network masterNetwork, string slotPosition = null)
+            Model.Network.Network masterNetwork, string slotPosition = null)
         {
             var network = NetworkHelper.GetNetworkInterfaces(solutionGraph, article, NetworkHelper.ConnectionMode.All)
                 .FirstOrDefault(networkInterface => networkInterface.NetworkType == "IoLink");

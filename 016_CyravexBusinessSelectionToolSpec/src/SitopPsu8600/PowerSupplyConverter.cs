@@ -164,7 +164,7 @@ namespace Cyravex.Business.SelectionTool.Specific.SitopPsu8600
         private void SwitchNetworkInterfaces(Article source, Article target)
         {
             var networkInterface = NetworkHelper.GetNetworkInterfaces(_solutionGraph, source,
-                NetworkHelper.ConnectionMode.Input);
+                NetworkHelper.ConnectionMode.All);
 
             foreach (var ni in networkInterface)
             {

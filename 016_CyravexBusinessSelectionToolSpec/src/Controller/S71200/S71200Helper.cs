@@ -32,7 +32,7 @@ namespace Cyravex.Business.SelectionTool.Specific.Controller.S71200
             var returnSlots = new List<Slot>();
             foreach (var slot in slots.Select(SolutionFactory.CreateSlot))
             {
-                solutionGraph.AddSlot(rack, new[] { slot });
+                RackHelper.AddSlot(solutionGraph, rack, new[] { slot });
                 returnSlots.Add(slot);
             }
 

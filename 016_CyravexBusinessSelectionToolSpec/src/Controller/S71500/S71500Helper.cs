@@ -32,7 +32,7 @@ namespace Cyravex.Business.SelectionTool.Specific.Controller.S71500
 
             foreach (var slot in slots)
             {
-                solutionGraph.AddSlot(rack, new[] { slot });
+                RackHelper.AddSlot(solutionGraph, rack, new[] { slot });
             }
         }
 

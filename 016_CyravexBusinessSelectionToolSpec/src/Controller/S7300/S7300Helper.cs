@@ -3,7 +3,7 @@ namespace Cyravex.Business.SelectionTool.Specific.Controller.S7300
     using System.Collections.Generic;
     using System.Linq;
     using Model;
-    using Services;
+    using Cyravex.Business.SelectionTool.Services;
 
     /// <summary>
     /// Creates S7-300 racks and their slots.
@@ -34,7 +34,7 @@ namespace Cyravex.Business.SelectionTool.Specific.Controller.S7300
             foreach (var slotType in slotTypes)
             {
                 var slot = SolutionFactory.CreateSlot(slotType);
-                solutionGraph.AddSlot(rack, new[] { slot });
+                RackHelper.AddSlot(solutionGraph, rack, new[] { slot });
             }
         }
     }

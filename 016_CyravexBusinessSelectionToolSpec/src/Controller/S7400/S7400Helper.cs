@@ -39,7 +39,7 @@ namespace Cyravex.Business.SelectionTool.Specific.Controller.S7400
             foreach (var slotType in slotTypes)
             {
                 var slot = SolutionFactory.CreateSlot(slotType);
-                solutionGraph.AddSlot(rack, new[] { slot });
+                RackHelper.AddSlot(solutionGraph, rack, new[] { slot });
             }
         }
     }

@@ -31,7 +31,7 @@ namespace Cyravex.Business.SelectionTool.Specific.IndustrialControls.SimocodePro
 			foreach (var slotType in productService.GetSlotTypes(rack.Mlfb, "SimocodeProS", "Central").OrderBy(item => item.SlotPositionInRack))
 			{
 				var slot = SolutionFactory.CreateSlot(slotType);
-				solutionGraph.AddSlot(rack, slot);
+				RackHelper.AddSlot(solutionGraph, rack, slot);
 			}
 		}
 	}

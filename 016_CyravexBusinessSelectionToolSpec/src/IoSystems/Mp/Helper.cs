@@ -56,7 +56,7 @@ namespace Cyravex.Business.SelectionTool.Specific.IoSystems.Mp
                                                    Device device)
         {
             return
-                device.GetPluggedModulesInRacksByArticleGroup("ImBasic", solutionGraph, productService).Any();
+                SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "ImBasic", solutionGraph, productService).Any();
         }
 
         public static bool IsArticleNotSupportedByBasicIm(IProductService productService, Article article)

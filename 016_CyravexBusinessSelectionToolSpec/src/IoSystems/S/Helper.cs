@@ -292,7 +292,7 @@ namespace Cyravex.Business.SelectionTool.Specific.IoSystems.S
 				// the check below.
 				if (productService.IsMemberOfArticleGroup(plaggedModule.Mlfb, "PowermoduleConnectionPmx"))
 				{
-					var slot = plaggedModule.GetSlot(solutionGraph);
+					var slot = ArticleHelper.GetSlot(solutionGraph, plaggedModule);
 
 					var slotBefore = SlotHelper.GetPredecessorSlot(solutionGraph, slot, true);
 					if (null != slotBefore)
@@ -399,7 +399,7 @@ namespace Cyravex.Business.SelectionTool.Specific.IoSystems.S
 			// 3RK1903-0BA00 opens a group only when a PMX connection module sits in the next slot.
 			if (module.Mlfb == "3RK1903-0BA00")
 			{
-				var loadingPowerModulSlot = module.GetSlot(solutionGraph);
+				var loadingPowerModulSlot = ArticleHelper.GetSlot(solutionGraph, module);
 				if (null != loadingPowerModulSlot)
 				{
 					var slot = SlotHelper.GetSuccessorSlot(solutionGraph, loadingPowerModulSlot);

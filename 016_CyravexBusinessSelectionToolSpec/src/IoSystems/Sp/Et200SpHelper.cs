@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Mlfbs.Et200Sp;
+using static Cyravex.Business.SelectionTool.Model.Mlfbs.Et200Sp;
 using Cyravex.Business.SelectionTool.Specific.SumCurrent;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Units;

@@ -5,8 +5,7 @@ using System.Globalization;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.ArticleProperties.Properties;
-using Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
+using static Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
 using Cyravex.Business.SelectionTool.Services;
@@ -47,7 +46,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
                 // if no Width for ServerModule
                 if (null == widthServerModule)
                 {
-                    return new CalculationResult(basisWidth, CalculationStatus.NotCompleted);
+                    return new CalculationResult(basisWidth, CalculationStatus.Incomplete);
                 }
                 basisWidth += widthServerModule;
             }
@@ -189,7 +188,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
                 }
             }
 
-            var status = countAllValues ? CalculationStatus.Completed : CalculationStatus.NotCompleted;
+            var status = countAllValues ? CalculationStatus.Complete : CalculationStatus.Incomplete;
 
             return new CalculationResult(result, status);
         }
@@ -266,7 +265,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
                     result += CalculateAdressSpaceAnalogOutput(countModule, productService);
                 }
             }
-            var status = countAllValues ? CalculationStatus.Completed : CalculationStatus.NotCompleted;
+            var status = countAllValues ? CalculationStatus.Complete : CalculationStatus.Incomplete;
             return new CalculationResult(result, status);
         }
 
@@ -325,17 +324,17 @@ namespace Cyravex.SelectionTool.Business.Calculation
         {
             if (null == device)
             {
-                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.NotCompleted);
+                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.Incomplete);
             }
 
             if (null == solutionGraph)
             {
-                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.NotCompleted);
+                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.Incomplete);
             }
 
             if (null == productService)
             {
-                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.NotCompleted);
+                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.Incomplete);
             }
 
             var modulesInRacks = DeviceHelper.GetModulesPluggedInRacks(solutionGraph, device).ToList();
@@ -343,7 +342,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
             // A device with no plugged modules gives 0 m marked NotCompleted.
             if (!modulesInRacks.Any())
             {
-                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.NotCompleted);
+                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.Incomplete);
             }
 
             return CalculateDimensionInDouble(modulesInRacks.Select(module => productService.GetArticlePropertyValue(module.Mlfb, "Depth")));
@@ -353,17 +352,17 @@ namespace Cyravex.SelectionTool.Business.Calculation
         {
             if (null == currentDevice)
             {
-                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.NotCompleted);
+                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.Incomplete);
             }
 
             if (null == solutionGraph)
             {
-                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.NotCompleted);
+                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.Incomplete);
             }
 
             if (null == productService)
             {
-                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.NotCompleted);
+                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.Incomplete);
             }
 
             // Pseudo articles are excluded so they do not affect the width. With no real racks,
@@ -387,17 +386,17 @@ namespace Cyravex.SelectionTool.Business.Calculation
         {
             if (null == currentDevice)
             {
-                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.NotCompleted);
+                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.Incomplete);
             }
 
             if (null == solutionGraph)
             {
-                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.NotCompleted);
+                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.Incomplete);
             }
 
             if (null == productService)
             {
-                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.NotCompleted);
+                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.Incomplete);
             }
 
             var racks = DeviceHelper.GetRacks(solutionGraph, currentDevice, false).Where(rack => !productService.IsMemberOfArticleGroup(rack.Mlfb, "PseudoArticle")).ToList();
@@ -415,24 +414,24 @@ namespace Cyravex.SelectionTool.Business.Calculation
         {
             if (null == currentDevice)
             {
-                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.NotCompleted);
+                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.Incomplete);
             }
 
             if (null == solutionGraph)
             {
-                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.NotCompleted);
+                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.Incomplete);
             }
 
             if (null == productService)
             {
-                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.NotCompleted);
+                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.Incomplete);
             }
 
             var modulesInRacks = DeviceHelper.GetModulesPluggedInRacks(solutionGraph, currentDevice).ToList();
 
             if (!modulesInRacks.Any())
             {
-                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.NotCompleted);
+                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.Incomplete);
             }
 
             return CalculateDimensionInDouble(modulesInRacks.Select(
@@ -451,7 +450,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
             {
                 if (modulesProperty.IsNull)
                 {
-                    results.Add(new CalculationResult("0".As(Unit.Meter), CalculationStatus.NotCompleted));
+                    results.Add(new CalculationResult("0".As(Unit.Meter), CalculationStatus.Incomplete));
                     countAllValues = false;
                 }
                 else
@@ -462,11 +461,11 @@ namespace Cyravex.SelectionTool.Business.Calculation
 
             if (!results.Any())
             {
-                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.NotCompleted);
+                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.Incomplete);
             }
 
             var max = results.Select(item => item.ValueWithUnit).Max();
-            var status = countAllValues ? CalculationStatus.Completed : CalculationStatus.NotCompleted;
+            var status = countAllValues ? CalculationStatus.Complete : CalculationStatus.Incomplete;
             return new CalculationResult(max, status);
         }
 
@@ -482,7 +481,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
             {
                 if (null == modulesProperty)
                 {
-                    results.Add(new CalculationResult("0".As(Unit.Meter), CalculationStatus.NotCompleted));
+                    results.Add(new CalculationResult("0".As(Unit.Meter), CalculationStatus.Incomplete));
                     countAllValues = false;
                 }
                 else
@@ -493,12 +492,12 @@ namespace Cyravex.SelectionTool.Business.Calculation
 
             if (!results.Any())
             {
-                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.NotCompleted);
+                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.Incomplete);
             }
 
             var maxProperty = results.Max(item => item.Value);
             var max = results.First(item => item.Value == maxProperty);
-            var status = countAllValues ? CalculationStatus.Completed : CalculationStatus.NotCompleted;
+            var status = countAllValues ? CalculationStatus.Complete : CalculationStatus.Incomplete;
             return new CalculationResult(max.ValueWithUnit, status);
         }
 
@@ -512,7 +511,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
 
             if (!modulesInRacks.Any())
             {
-                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.NotCompleted);
+                return new CalculationResult("0".As(Unit.Meter), CalculationStatus.Incomplete);
             }
 
             var rackWidth = new Dictionary<Rack, CalculationResult>();
@@ -535,7 +534,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
                 // over it, so the incomplete mark does not survive.
                 if (null == moduleWidth)
                 {
-                    rackWidth.SetKeyValue(rack, new CalculationResult(sum, CalculationStatus.NotCompleted));
+                    rackWidth.SetKeyValue(rack, new CalculationResult(sum, CalculationStatus.Incomplete));
                 }
                 else
                 {
@@ -544,7 +543,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
                 }
             }
 
-            var status = rackWidth.Values.All(rack => rack.IsCompleted) ? CalculationStatus.Completed : CalculationStatus.NotCompleted;
+            var status = rackWidth.Values.All(rack => rack.IsCompleted) ? CalculationStatus.Complete : CalculationStatus.Incomplete;
             // The widest rack's total is the device width, and for ET200_SP the server module
             // width is added on top.
             return AddSpecialModuleWidth(new CalculationResult(rackWidth.Values.Select(v => v.ValueWithUnit).Max(), status),
@@ -558,7 +557,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
 
             if (!modulesProperties.Any())
             {
-                return new CalculationResult("0".As(Unit.Gram), CalculationStatus.NotCompleted);
+                return new CalculationResult("0".As(Unit.Gram), CalculationStatus.Incomplete);
             }
 
             // Weights are summed, and any missing weight marks the total NotCompleted.
@@ -735,7 +734,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
                 .Where(module => !productService.IsMemberOfArticleGroup(module.Mlfb, "PowerSupply")).ToList();
             if (!modulesInRacks.Any())
             {
-                return new CalculationResult("0".As(Unit.Watt), CalculationStatus.NotCompleted);
+                return new CalculationResult("0".As(Unit.Watt), CalculationStatus.Incomplete);
             }
 
             return CalculateTotalSumFromPropertiesInDouble(
@@ -782,7 +781,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
                     }
                     else
                     {
-                        currentPowerConsumption = new CalculationResult(ValueWithUnit.CreateNull(Unit.Watt), CalculationStatus.NotCompleted);
+                        currentPowerConsumption = new CalculationResult(ValueWithUnit.CreateNull(Unit.Watt), CalculationStatus.Incomplete);
                     }
 
                     resultTable.Rows.Add(
@@ -863,11 +862,11 @@ namespace Cyravex.SelectionTool.Business.Calculation
                 {
                     throw new UnitException("Could not create ValueWithUnit without an Unit");
                 }
-                return new CalculationResult(ValueWithUnit.CreateNull(unit), CalculationStatus.NotCompleted);
+                return new CalculationResult(ValueWithUnit.CreateNull(unit), CalculationStatus.Incomplete);
             }
             var moduleList = modulesProperties.ToList();
             var sum = moduleList.DefaultIfEmpty(ValueWithUnit.CreateNull(unit)).Sum();
-            var status = moduleList.Any(x => x.IsNull) ? CalculationStatus.NotCompleted : CalculationStatus.Completed;
+            var status = moduleList.Any(x => x.IsNull) ? CalculationStatus.Incomplete : CalculationStatus.Complete;
 
             return new CalculationResult(sum, status);
         }
@@ -884,11 +883,11 @@ namespace Cyravex.SelectionTool.Business.Calculation
                     throw new UnitException("Could not create ValueWithUnit without an Unit");
                 }
 
-                return new CalculationResult(ValueWithUnit.CreateNull(unit), CalculationStatus.NotCompleted);
+                return new CalculationResult(ValueWithUnit.CreateNull(unit), CalculationStatus.Incomplete);
             }
             var moduleList = modulesProperties.ToList();
             var sum = moduleList.DefaultIfEmpty(ValueWithUnit.CreateNull(unit)).Max();
-            var status = moduleList.Any(x => x.IsNull) ? CalculationStatus.NotCompleted : CalculationStatus.Completed;
+            var status = moduleList.Any(x => x.IsNull) ? CalculationStatus.Incomplete : CalculationStatus.Complete;
 
             return new CalculationResult(sum, status);
         }
@@ -900,7 +899,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
         {
             var moduleList = modulesProperties.ToList();
             var sum = moduleList.DefaultIfEmpty(ValueWithUnit.CreateNull(unit)).Sum();
-            var status = moduleList.Any(x => x.IsNull) ? CalculationStatus.NotCompleted : CalculationStatus.Completed;
+            var status = moduleList.Any(x => x.IsNull) ? CalculationStatus.Incomplete : CalculationStatus.Complete;
 
             return new CalculationResult(sum, status);
         }

@@ -9,7 +9,7 @@ using System.Xml;
 using System.Xml.Linq;
 using Cyravex.Base.Services.Resources;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
+using static Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
@@ -18,7 +18,7 @@ using Cyravex.Business.ValueObjects;
 using Cyravex.Collections;
 using Cyravex.ServiceLocation;
 using Cyravex.Units;
-using Cyravex.Business.SelectionTool.Specific.PropertyCalculation;
+using Module = Cyravex.Business.SelectionTool.Model.Module;
 
 namespace Cyravex.SelectionTool.Business.Calculation
 {

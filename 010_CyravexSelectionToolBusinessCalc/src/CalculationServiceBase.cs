@@ -129,7 +129,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
       var dataTable = DetailedCalculationHelper.GetEmptyDataTableWithColumns(columnNames.Length, columnNames);
       // The motion load is shown as a whole percentage.
       var motionLast = MotionCalculationHelper.CalculateMotionCpuLoadSum(ProductService, solutionGraph, device).
-        AsUnit(Unit.Percent).Round();
+        AsUnit(Unit.Percent).Round(0);
       var marker = ValueWithUnit.Create("Limits.Motion.Sum", Unit.String);
       dataTable.Rows.Add(new object[2]
       {

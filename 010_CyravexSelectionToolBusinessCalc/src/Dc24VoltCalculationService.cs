@@ -5,9 +5,7 @@ using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Model.Network;
-using Cyravex.Business.SelectionTool.Model.Solution;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Business.SelectionTool.Services.SelectionTool;
 using Cyravex.Collections;
 using Cyravex.SelectionTool.Business.Calculation.Dc24Volt;
 using Cyravex.SelectionTool.Business.Calculation.Switch;
@@ -43,7 +41,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
 			// The new interface gets the next position after the highest one already on the
 			// article. Interfaces without a position count as -1, so an article with none yields
 			// position 0.
-			var maxPositionInArticle = Model.Network.NetworkHelper.GetNetworkInterfaces(solutionGraph, article)
+			var maxPositionInArticle = NetworkHelper.GetNetworkInterfaces(solutionGraph, article)
 				.Select(ni => ni.PositionInArticle ?? -1)
 				.DefaultIfEmpty(-1)
 				.Max() + 1;
@@ -53,7 +51,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
 			// Marks the interface as created automatically and records its 24 V role.
 			// HasDc24VoltType and GetFirstDc24VoltNetworkInterfaceOnDevice match on the
 			// "Dc24VoltInterfaceType" property.
-			networkInterface.SetBooleanProperty("CreatedByAutoRule", true);
+			GraphPropertiesHelper.SetBooleanProperty(networkInterface, "CreatedByAutoRule", true);
 			networkInterface.SetProperty("Dc24VoltInterfaceType", interfaceType);
 			ArticleHelper.AddNetworkInterfaceAndPorts(solutionGraph, article, networkInterface, null);
 			networkInterface.PositionInArticle = maxPositionInArticle;
@@ -76,7 +74,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
 
 			// Modules are walked in reverse rack order, so separate infeeds are tried from the
 			// last plugged module backwards.
-			var articlesPluggedInRacks = graph.GetArticlesPluggedInRacks(device)
+			var articlesPluggedInRacks = DeviceHelper.GetArticlesPluggedInRacks(graph, device)
 				.Reverse()
 				.ToList();
 
@@ -147,7 +145,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
 
 		private Dc24VoltCalculatorBase GetCalculator(ISolutionGraph solutionGraph, NetworkInterface networkInterface)
 		{
-			var article = Model.Network.NetworkHelper.GetArticleForNetworkInterface(solutionGraph, networkInterface);
+			var article = NetworkHelper.GetArticleForNetworkInterface(solutionGraph, networkInterface);
 			return GetCalculator(solutionGraph, article);
 		}
 
@@ -233,7 +231,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
 			ISolutionGraph solutionGraph,
 			Network network)
 		{
-			return Model.Network.NetworkHelper.GetConnectedNetworkInterfaces(solutionGraph, network)
+			return NetworkHelper.GetConnectedNetworkInterfaces(solutionGraph, network)
 				.Where(ni => IsConsumerNetworkInterface(solutionGraph, ni));
 		}
 
@@ -305,7 +303,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
 				return calculator.GetCurrentConsumptionMax(solutionGraph, networkInterface);
 			}
 
-			var article = Model.Network.NetworkHelper.GetArticleForNetworkInterface(solutionGraph, networkInterface);
+			var article = NetworkHelper.GetArticleForNetworkInterface(solutionGraph, networkInterface);
 			var dc2LCurrent = article.GetProperty("ModifiedL2Sum");
 			if (dc2LCurrent != null)
 			{
@@ -325,7 +323,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
 			ISolutionGraph solutionGraph,
 			Device device)
 		{
-			return Model.Network.NetworkHelper.GetNetworkInterfaces(solutionGraph, device)
+			return NetworkHelper.GetNetworkInterfaces(solutionGraph, device)
 				.Where(ni => ni.NetworkType == "Dc24Volt");
 		}
 
@@ -340,7 +338,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
 		{
 			return graph.GetModulesPluggedInRacks(device)
 				.ToList()
-				.SelectMany(module => Model.Network.NetworkHelper.GetNetworkInterfaces(
+				.SelectMany(module => NetworkHelper.GetNetworkInterfaces(
 					graph,
 					module))
 				.Select(ni => new
@@ -464,7 +462,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
 		{
 			foreach (var networkInterface in networkInterfaces)
 			{
-				Model.Network.NetworkHelper.DisconnectAndRemoveNetworkInterface(solutionGraph, networkInterface);
+				NetworkHelper.DisconnectAndRemoveNetworkInterface(solutionGraph, networkInterface);
 			}
 		}
 

@@ -17,7 +17,7 @@ namespace Cyravex.TstCloud.Business.Web.Models
         /// The cast selects the Identifiable base constructor, which throws on null before the
         /// check below runs. Properties come from that base constructor.
         /// </summary>
-        public WebProject(Project project) : base((Identifiable)project)
+        public WebProject(global::Cyravex.Business.SelectionTool.Model.Project project) : base((Identifiable)project)
         {
             if (null == project)
             {

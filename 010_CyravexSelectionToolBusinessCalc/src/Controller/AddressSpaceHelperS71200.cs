@@ -2,7 +2,6 @@ using System;
 
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Language;
 using Cyravex.Units;
 
 namespace Cyravex.SelectionTool.Business.Calculation.Controller

@@ -1,6 +1,5 @@
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Language;
 using Cyravex.Units;
 
 namespace Cyravex.SelectionTool.Business.Calculation.Controller

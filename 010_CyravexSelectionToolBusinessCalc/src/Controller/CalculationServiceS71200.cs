@@ -4,7 +4,7 @@ using System.Data;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
+using static Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Units;
@@ -100,7 +100,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
             // Slot "103" only acts as a presence check here; the modules summed come from the
             // CPU-position filter in GetAllFilteredArticlesInRack.
-            var currentSlot = solutionGraph.GetSlot(rack, slot => slot.Name == "103");
+            var currentSlot = RackHelper.GetSlot(solutionGraph, rack, slot => slot.Name == "103");
             if (null == currentSlot)
             {
                 return new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere));
@@ -126,7 +126,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
             // Unlike the bus current calculation, this does not check for a missing rack; GetSlot
             // is handed whatever FirstOrDefault returned.
-            var currentSlot = solutionGraph.GetSlot(rack, slot => slot.Name == "103");
+            var currentSlot = RackHelper.GetSlot(solutionGraph, rack, slot => slot.Name == "103");
             // A missing slot "103" is treated as a broken device configuration and raises an
             // exception, rather than yielding a null result.
             if (null == currentSlot)
@@ -177,7 +177,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
         {
             // SingleOrDefault throws when the device has more than one rack; a device with no rack
             // yields a null count.
-            var rack = solutionGraph.GetRacks(currentDevice, false).SingleOrDefault();
+            var rack = DeviceHelper.GetRacks(solutionGraph, currentDevice, false).SingleOrDefault();
             if (null == rack)
             {
                 return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number));
@@ -304,11 +304,11 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
                     var derlotResult = new CalculationResult(name);
                     // A module in an input group with no input data gets a Warning status on its
                     // value. A module in no input group gets an empty cell instead.
-                    var calculatedInputResult = hasAi ? new CalculationResult(inputSum.AsUnit(Unit.Byte),hasInput ? CalculationStatus.Only0 : CalculationStatus.Warning) : new CalculationResult(ValueWithUnit.CreateNull(inputSum.Unit));
+                    var calculatedInputResult = hasAi ? new CalculationResult(inputSum.AsUnit(Unit.Byte),hasInput ? CalculationStatus.Complete : CalculationStatus.Incomplete) : new CalculationResult(ValueWithUnit.CreateNull(inputSum.Unit));
                     // Max columns stay empty per row; the limit is shown only by the total, not
                     // per slot.
                     var calculatedInputMaxResult = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
-                    var calculatedOutputResult = hasAo ? new CalculationResult(outputSum.AsUnit(Unit.Byte), hasOutput ? CalculationStatus.Only0 : CalculationStatus.Warning) : new CalculationResult(ValueWithUnit.CreateNull(outputSum.Unit));
+                    var calculatedOutputResult = hasAo ? new CalculationResult(outputSum.AsUnit(Unit.Byte), hasOutput ? CalculationStatus.Complete : CalculationStatus.Incomplete) : new CalculationResult(ValueWithUnit.CreateNull(outputSum.Unit));
                     var calculatedOutputMaxResult = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
 
 
@@ -333,7 +333,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
             // Same family-wide CPU slot lookup as GetAllFilteredArticlesInRack. The detail rows
             // then blank consumption for modules at or left of that position.
-            var cpu = ProductService.GetArticleGroupMembers("S7_1200", EditionsFilterMode.IncludeMembersOfDescendantAG, new[] { "Cpu" }).FirstOrDefault();
+            var cpu = ProductService.GetArticleGroupMembers("S7_1200", EditionsFilterMode.None, new[] { "Cpu" }).FirstOrDefault();
             var cpuSlotPosition = ProductService.GetSlotAssignment(cpu).First().SlotPositionInRack;
             foreach (var rack in racks)
             {
@@ -356,7 +356,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
                     var derlotResult = new CalculationResult(name);
                     // Missing catalogue data shows as a warning. A present value, including 0, is
                     // marked Only0.
-                    var calculatedCurrentConsumption = new CalculationResult(currentConsumption, currentConsumption.IsNull ? CalculationStatus.Warning : CalculationStatus.Only0);
+                    var calculatedCurrentConsumption = new CalculationResult(currentConsumption, currentConsumption.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
 
                     var isSignalModule = ProductService.IsMemberOfArticleGroup(article.Mlfb, "Signalboard");
 
@@ -391,7 +391,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             foreach (var rack in racks)
             {
 
-                foreach (var module in solutionGraph.GetPluggedModules(rack))
+                foreach (var module in RackHelper.GetPluggedModules(solutionGraph, rack))
                 {
                     // CPUs, power supplies and other non-periphery modules are dropped before the
                     // position check, so each remaining module counts as exactly 1.
@@ -481,7 +481,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
                     var derlotResult = new CalculationResult(slotValue);
                     // A missing PowerLoss still produces a row, with a null value and a Warning
                     // status, so the gap is visible to the user.
-                    var calcResult = new CalculationResult(powerLossValue.IsNull ? ValueWithUnit.CreateNull(powerLossValue.Unit) : powerLossValue, powerLoss.IsNull ? CalculationStatus.Warning : CalculationStatus.Only0);
+                    var calcResult = new CalculationResult(powerLossValue.IsNull ? ValueWithUnit.CreateNull(powerLossValue.Unit) : powerLossValue, powerLoss.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
 
                     result.Rows.Add(sumResult, derlotResult, calcResult);
 
@@ -587,7 +587,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             // The maximum is converted from bits to bytes and rounded up. Example: 1028 bits gives
             // 128.5 bytes, which becomes 129 bytes. A catalogue value of 0 is flagged as a
             // warning.
-            return new CalculationResult(result.AsUnit(Unit.Byte).Ceiling(), result.NumberValueIsEqual(0) ? CalculationStatus.Warning : CalculationStatus.Only0);
+            return new CalculationResult(result.AsUnit(Unit.Byte).Ceiling(), result.NumberValueIsEqual(0) ? CalculationStatus.Incomplete : CalculationStatus.Complete);
         }
 
         private CalculationResult CalculateMaxAdressSpaceOutput(Device currentDevice, ISolutionGraph solutionGraph)
@@ -600,7 +600,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             }
 
             var result = AddressSpaceHelperS71200.MaxOutput(ProductService, cpu.Mlfb);
-            return new CalculationResult(result.AsUnit(Unit.Byte).Ceiling(), result.NumberValueIsEqual(0) ? CalculationStatus.Warning : CalculationStatus.Only0);
+            return new CalculationResult(result.AsUnit(Unit.Byte).Ceiling(), result.NumberValueIsEqual(0) ? CalculationStatus.Incomplete : CalculationStatus.Complete);
         }
 
         private CalculationResult CalculateMaxBackplaneBusCurrent(Device device, ISolutionGraph solutionGraph)
@@ -610,11 +610,11 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             {
                 // The maximum bus current comes from the CPU's supply property. Without a CPU, or
                 // without that property, the result is a null with a warning.
-                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere), CalculationStatus.Warning);
+                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere), CalculationStatus.Incomplete);
             }
 
             var result = ProductService.GetArticlePropertyValue(cpu.Mlfb, "CurrentSupplyBackplaneBus");
-            return result.IsNull ? new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere), CalculationStatus.Warning) : new CalculationResult(result);
+            return result.IsNull ? new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere), CalculationStatus.Incomplete) : new CalculationResult(result);
         }
 
         private CalculationResult CalculateMaxBackplaneBusWidth(Device currentDevice, ISolutionGraph solutionGraph)
@@ -636,11 +636,11 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             var cpu = GetCpuModule(currentDevice, solutionGraph);
             if (null == cpu)
             {
-                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Warning);
+                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Incomplete);
             }
 
             var result = ProductService.GetArticlePropertyValue(cpu.Mlfb, "MaxModuleCount");
-            return result.IsNull ? new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Warning) : new CalculationResult(result);
+            return result.IsNull ? new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Incomplete) : new CalculationResult(result);
         }
 
         private CalculationResult CalculatePowerLoss(Device device, ISolutionGraph solutionGraph)
@@ -653,7 +653,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
             var pluggedSignalBoards = GetPluggedSignalBoards(solutionGraph, device);
             var accessoriesWithSignalModules =
-                solutionGraph.GetAccessoriesInModules(device)
+                DeviceHelper.GetAccessoriesInModules(solutionGraph, device)
                     .Where(accessory => DetailedCalculationHelper.CheckIfModuleBelongsToSignalGroup(accessory.Mlfb, ProductService));
 
             var allArticles = new List<Article>();
@@ -664,7 +664,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             // An empty station gives a null with a warning rather than a 0 W total.
             if (!allArticles.Any())
             {
-                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Watt), CalculationStatus.Warning);
+                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Watt), CalculationStatus.Incomplete);
             }
 
             return CalculationHelper.CalculateTotalSumFromPropertiesInDouble(allArticles.Select(
@@ -680,10 +680,10 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
         private IEnumerable<Article> GetAllArticlesInRack(Device device, ISolutionGraph solutionGraph, Rack currentRack)
         {
             var pluggedModules = new List<Article>();
-            var modules = solutionGraph.GetPluggedModules(currentRack);
+            var modules = RackHelper.GetPluggedModules(solutionGraph, currentRack);
             // Accessories and signal boards are taken from the whole device, not this rack. With
             // several racks they are repeated under every rack.
-            var accessoriesWithSignalModules = solutionGraph.GetAccessoriesInModules(device)
+            var accessoriesWithSignalModules = DeviceHelper.GetAccessoriesInModules(solutionGraph, device)
                         .Where(accessory => DetailedCalculationHelper.CheckIfModuleBelongsToSignalGroup(accessory.Mlfb, ProductService));
 
             pluggedModules.AddRange(modules);
@@ -699,15 +699,15 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             // from the CPU actually plugged. Every CPU is assumed to share one slot assignment.
             // First() throws if that CPU has no slot assignment.
             var cpu =
-                ProductService.GetArticleGroupMembers("S7_1200", EditionsFilterMode.IncludeMembersOfDescendantAG, new[] { "Cpu" }).FirstOrDefault();
+                ProductService.GetArticleGroupMembers("S7_1200", EditionsFilterMode.None, new[] { "Cpu" }).FirstOrDefault();
             var cpuSlotPosition = ProductService.GetSlotAssignment(cpu).First().SlotPositionInRack;
 
             // Only slots strictly to the right of the CPU position contribute, so the CPU's own
             // consumption and anything to its left are left out.
             var slotsAfterCpu = solutionGraph.GetSlots(rack).Where(slot => slot.SlotPositionInRack > cpuSlotPosition).ToList();
 
-            var modulesAfterCpu = solutionGraph.GetModules(slotsAfterCpu);
-            var accessoriesWithSignalModules = solutionGraph.GetAccessoriesInModules(device)
+            var modulesAfterCpu = SlotHelper.GetModules(solutionGraph, slotsAfterCpu);
+            var accessoriesWithSignalModules = DeviceHelper.GetAccessoriesInModules(solutionGraph, device)
                         .Where(accessory => DetailedCalculationHelper.CheckIfModuleBelongsToSignalGroup(accessory.Mlfb, ProductService));
 
             var allArticlesAfterCpu = new List<Article>();
@@ -735,7 +735,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             var pluggedModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(device,
                 articleGroups, solutionGraph, ProductService);
                 var pluggedAccessory = SolutionProductHelper.GetAccessoriesInDeviceByArticleGroups(device,
-                articleGroups, solutionGraph, ProductService);
+                articleGroups, solutionGraph, ProductService, null);
 
             // A signal board is kept only if it belongs to one of the requested groups, the same
             // filter applied to rack modules and accessories.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Cyravex.Base.Math;
 using Cyravex.Business.Model;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
@@ -11,11 +10,10 @@ using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections;
 using Cyravex.Collections.Generic;
 using Cyravex.Units;
-using Cyravex.Business.SelectionTool.Model.Specific;
 
 namespace Cyravex.SelectionTool.Business.Calculation.Controller
 {
-  public class CalculationServiceS7400 : CalculationServiceBase
+  public partial class CalculationServiceS7400 : CalculationServiceBase
   {
     private const string Powersupply = "PowerSupply";
     private const string Rack = "Rack";
@@ -101,13 +99,13 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
       if (cpuRackBackplaneBusCurrent.Rows.Count > 0)
       {
-        return new CalculationResult(cpuRackBackplaneBusCurrent, CalculationStatus.FinishedSuccessfully);
+        return new CalculationResult(cpuRackBackplaneBusCurrent, CalculationStatus.Complete);
       }
 
       // With no racks the result still has one row of null currents, so consumers always get at
       // least one row, marked Undefined.
       cpuRackBackplaneBusCurrent.Rows.Add(new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere)), new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere)), new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere)));
-      return new CalculationResult(cpuRackBackplaneBusCurrent, CalculationStatus.Undefined);
+      return new CalculationResult(cpuRackBackplaneBusCurrent, CalculationStatus.Incomplete);
     }
 
     private ValueWithUnit CalculateCentralRackBackplaneBusCurrentModule(Module module)
@@ -179,7 +177,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
           var backplaneCurrentSource = new CalculationResult(ValueWithUnit.Create(nameForPowerSupply, Unit.String));
           // The flag is true when the value is complete: true gives FinishedSuccessfully and false
           // marks the row Undefined.
-          var currentConsumption = new CalculationResult(backplaneBusCurrent, currentConsumptionIsNull ? CalculationStatus.FinishedSuccessfully : CalculationStatus.Undefined);
+          var currentConsumption = new CalculationResult(backplaneBusCurrent, currentConsumptionIsNull ? CalculationStatus.Complete : CalculationStatus.Incomplete);
           var maxCurrentInfo = new CalculationResult(maxBackplaneBusCurrent);
 
           dataTable.Rows.Add(orderNumber, mdcSlot, backplaneCurrentSource, currentConsumption, maxCurrentInfo);
@@ -249,8 +247,8 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
           ValueWithUnit depthValue = _productService.GetArticlePropertyValue(module.Mlfb, "Depth");
           ValueWithUnit widthValue = heightValue;
           ValueWithUnit depthOfDedicatedModule = depthValue;
-          var height = new CalculationResult(widthValue, heightValue.IsNull ? CalculationStatus.Undefined : CalculationStatus.FinishedSuccessfully);
-          var depth = new CalculationResult(depthOfDedicatedModule, depthValue.IsNull ? CalculationStatus.Undefined : CalculationStatus.FinishedSuccessfully);
+          var height = new CalculationResult(widthValue, heightValue.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+          var depth = new CalculationResult(depthOfDedicatedModule, depthValue.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
           var width = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
 
           dataTable.Rows.Add(orderNumber, mdcSlot, height, depth, width);
@@ -286,7 +284,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
       // Undefined.
       if (marginBetweenRacks.IsStringAndNullOrEmpty() || racks.Count <= 0)
       {
-        return new CalculationResult(heightInDeviceProperties, CalculationStatus.Undefined);
+        return new CalculationResult(heightInDeviceProperties, CalculationStatus.Incomplete);
       }
 
       // The device property holds the spacing as a string in millimetres.
@@ -327,7 +325,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
     {
       // With several CPUs the maximum comes from the per-CPU comparison instead of the first CPU's
       // value.
-      if (currentDevice.GetPluggedModulesInRacksByArticleGroups(new List<string> { "Cpu" }, solutionGraph, _productService).ToList().Count > 1)
+      if (SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(currentDevice, new List<string> { "Cpu" }, solutionGraph, _productService).ToList().Count > 1)
       {
         return new CalculationResult(CalculateMaxAdressSpaceInputLessCpu(currentDevice, solutionGraph));
       }
@@ -347,7 +345,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
     /// </summary>
     public ValueWithUnit CalculateMaxAdressSpaceInputAllCpuMax(Device currentDevice, ISolutionGraph solutionGraph)
     {
-      var cpuModules = currentDevice.GetPluggedModulesInRacksByArticleGroups(new List<string> { "Cpu" }, solutionGraph, _productService).ToList();
+      var cpuModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(currentDevice, new List<string> { "Cpu" }, solutionGraph, _productService).ToList();
       var maxAdressSpaceInputCpus =
         cpuModules.Select(cpu => _productService.GetArticlePropertyValue(cpu.Mlfb, "AdressSpaceInput")).ToList();
 
@@ -360,7 +358,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
     public ValueWithUnit CalculateMaxAdressSpaceInputLessCpu(Device currentDevice, ISolutionGraph solutionGraph)
     {
-      var cpuModule = currentDevice.GetPluggedModulesInRacksByArticleGroups(new List<string> {"Cpu"}, solutionGraph, _productService).ToList();
+      var cpuModule = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(currentDevice, new List<string> {"Cpu"}, solutionGraph, _productService).ToList();
       // Below two CPUs this defers to CalculateMaxAdressSpaceInput. That method calls back here
       // only when there are more than one CPU, so the two do not recurse.
       if (cpuModule.Count < 2)
@@ -386,7 +384,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
     private CalculationResult CalculateMaxAdressSpaceOutput(Device currentDevice, ISolutionGraph solutionGraph)
     {
-      if (currentDevice.GetPluggedModulesInRacksByArticleGroups(new List<string> { "Cpu" }, solutionGraph, _productService).ToList().Count > 1)
+      if (SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(currentDevice, new List<string> { "Cpu" }, solutionGraph, _productService).ToList().Count > 1)
       {
         return new CalculationResult(CalculateMaxAdressSpaceOutputLessCpu(currentDevice, solutionGraph));
       }
@@ -401,12 +399,12 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
       ValueWithUnit propertyValue = _productService.GetArticlePropertyValue(cpuModule.Mlfb, "AdressSpaceOutput");
 
       // A missing CPU property is passed on with status Undefined instead of as a successful null.
-      return !propertyValue.IsNull ? new CalculationResult(propertyValue) : new CalculationResult(propertyValue, CalculationStatus.Undefined);
+      return !propertyValue.IsNull ? new CalculationResult(propertyValue) : new CalculationResult(propertyValue, CalculationStatus.Incomplete);
     }
 
     public ValueWithUnit CalculateMaxAdressSpaceOutputAllCpu(Device currentDevice, ISolutionGraph solutionGraph)
     {
-      var cpuModules = currentDevice.GetPluggedModulesInRacksByArticleGroups(new List<string> { "Cpu" }, solutionGraph, _productService).ToList();
+      var cpuModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(currentDevice, new List<string> { "Cpu" }, solutionGraph, _productService).ToList();
       var maxAdressSpaceOutputCpus = cpuModules.Select(cpu => _productService.GetArticlePropertyValue(cpu.Mlfb, "AdressSpaceOutput")).ToList();
 
       if (cpuModules.Count >= 2)
@@ -419,7 +417,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
     public ValueWithUnit CalculateMaxAdressSpaceOutputLessCpu(Device currentDevice, ISolutionGraph solutionGraph)
     {
 
-      var cpuModule = currentDevice.GetPluggedModulesInRacksByArticleGroups(new List<string> { "Cpu" }, solutionGraph, _productService).ToList();
+      var cpuModule = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(currentDevice, new List<string> { "Cpu" }, solutionGraph, _productService).ToList();
       // Below two CPUs this defers to CalculateMaxAdressSpaceOutput. That method calls back here
       // only for more than one CPU, which prevents endless recursion.
       if (cpuModule.Count < 2)
@@ -446,7 +444,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
     private CalculationResult CalculateMaxModuleCount(Device currentDevice, ISolutionGraph solutionGraph)
     {
       if (
-        currentDevice.GetPluggedModulesInRacksByArticleGroups(new List<string> { "Cpu" }, solutionGraph,
+        SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(currentDevice, new List<string> { "Cpu" }, solutionGraph,
           _productService).ToList().Count > 1)
       {
         return new CalculationResult(CalculateMaxModuleCountLessCpu(currentDevice, solutionGraph));
@@ -461,7 +459,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
       ValueWithUnit maxModuleCountProperty = _productService.GetArticlePropertyValue(cpuModule.Mlfb, "MaxModuleCount");
 
       // A missing MaxModuleCount gives status Undefined.
-      return !maxModuleCountProperty.IsNull ? new CalculationResult(maxModuleCountProperty) : new CalculationResult(maxModuleCountProperty, CalculationStatus.Undefined);
+      return !maxModuleCountProperty.IsNull ? new CalculationResult(maxModuleCountProperty) : new CalculationResult(maxModuleCountProperty, CalculationStatus.Incomplete);
     }
 
     /// <summary>
@@ -472,7 +470,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
     {
 
       var cpuModules =
-        currentDevice.GetPluggedModulesInRacksByArticleGroups(new List<string> {"Cpu"}, solutionGraph,
+        SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(currentDevice, new List<string> {"Cpu"}, solutionGraph,
           _productService).ToList();
       if (cpuModules.Count >= 2)
       {
@@ -488,7 +486,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
     /// </summary>
     public ValueWithUnit CalculateMaxModuleCountLessCpu(Device currentDevice, ISolutionGraph solutionGraph)
     {
-      var cpuModule = currentDevice.GetPluggedModulesInRacksByArticleGroups(new List<string> { "Cpu" }, solutionGraph, _productService).ToList();
+      var cpuModule = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(currentDevice, new List<string> { "Cpu" }, solutionGraph, _productService).ToList();
       if (cpuModule.Count < 2)
       {
         return CalculateMaxModuleCount(currentDevice, solutionGraph).ValueWithUnit;
@@ -553,7 +551,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
     private Article GetCpuModule(Device currentDevice, ISolutionGraph solutionGraph)
     {
-      var cpuModules = currentDevice.GetPluggedModulesInRacksByArticleGroups(new List<string> { "Cpu" }, solutionGraph, _productService);
+      var cpuModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(currentDevice, new List<string> { "Cpu" }, solutionGraph, _productService);
       // Returns null when the device has no CPU, and callers then report a null value.
       return cpuModules?.FirstOrDefault();
     }
@@ -582,8 +580,8 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
           // are Undefined.
           if (null == powerSupplyPerRack)
           {
-            result.Rows.Add(new CalculationResult(nameForPowerSupply), new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Undefined),
-                            new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Undefined));
+            result.Rows.Add(new CalculationResult(nameForPowerSupply), new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Incomplete),
+                            new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Incomplete));
           }
           else
           {
@@ -595,7 +593,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             CalculationResult backplaneBusCurrent = CalculationHelper.CalculateTotalSumFromPropertiesInDouble(modules.Select(module => _productService.GetArticlePropertyValue(module.Mlfb, "CurrentConsumptionBackplaneBus")), Unit.Watt);
             ValueWithUnit backplaneBusCurrentValue = backplaneBusCurrent.ValueWithUnit;
 
-            result.Rows.Add(new CalculationResult(nameForPowerSupply), new CalculationResult(backplaneBusCurrentValue, backplaneBusCurrent.Status), new CalculationResult(currentFormBackPlaneBus, maxBackplaneBusCurrent.IsNull ? CalculationStatus.Undefined : CalculationStatus.FinishedSuccessfully));
+            result.Rows.Add(new CalculationResult(nameForPowerSupply), new CalculationResult(backplaneBusCurrentValue, backplaneBusCurrent.Status), new CalculationResult(currentFormBackPlaneBus, maxBackplaneBusCurrent.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete));
           }
         }
       }

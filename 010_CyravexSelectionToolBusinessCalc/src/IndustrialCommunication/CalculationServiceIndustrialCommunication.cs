@@ -4,7 +4,6 @@ using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Language;
 using Cyravex.Units;
 
 namespace Cyravex.SelectionTool.Business.Calculation.IndustrialCommunication
@@ -45,7 +44,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IndustrialCommunication
 		{
 			// The current draw for the article is turned into a maximum value by way of its normal
 			// value.
-			return CalculationHelperDc24V.CalculateCurrentConsumptionForSingleArticle(ProductService, article).CalculateMaxFromNormal();
+			return CalculationHelperDc24V.CalculateMaxFromNormal(CalculationHelperDc24V.CalculateCurrentConsumptionForSingleArticle(ProductService, article));
 		}
 
 		public override DataTable CalculateDetails(string valueName, Device device, ISolutionGraph solutionGraph)

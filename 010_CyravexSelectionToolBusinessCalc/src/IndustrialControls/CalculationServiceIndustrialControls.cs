@@ -3,12 +3,6 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.SelectionTool.Model.Graph.Helper;
-using Cyravex.SelectionTool.Specific.IndustrialControls.CalculationLogic.Communication.ProfiNet;
-using Cyravex.SelectionTool.Specific.IndustrialControls.CalculationLogic.Communication.ProfiNet.Et200;
-using Cyravex.SelectionTool.Specific.IndustrialControls.CalculationLogic.Communication.ProfiNet.Et200.Mp;
-using Cyravex.SelectionTool.Specific.IndustrialControls.CalculationLogic.Communication.ProfiNet.Et200.Sp;
-using Cyravex.SelectionTool.Specific.IndustrialControls.CalculationLogic.Communication.ProfiNet.Hcs;
 using Cyravex.Units;
 
 namespace Cyravex.SelectionTool.Business.Calculation.IndustrialControls

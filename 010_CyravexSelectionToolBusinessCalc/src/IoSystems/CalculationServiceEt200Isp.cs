@@ -7,7 +7,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
     using System.Linq;
     using Cyravex.Business.SelectionTool.Helper;
     using Cyravex.Business.SelectionTool.Model;
-    using Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
+    using static Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
     using Cyravex.Business.SelectionTool.Model.ValueObjects;
     using Cyravex.Business.SelectionTool.Services;
     using Cyravex.Collections.Generic;
@@ -88,8 +88,8 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             // The value stays a Limit only if the base calculation completed and every usage read
             // as a string. Otherwise it becomes a Warning.
             var resultStatus = resultFlawless && calculationResult.IsCompleted
-                ? CalculationStatus.Limit
-                : CalculationStatus.Warning;
+                ? CalculationStatus.Complete
+                : CalculationStatus.Incomplete;
 
             return new CalculationResult(resultValue, resultStatus);
         }
@@ -172,9 +172,9 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
                         var limitInput = modulesGroups.Intersect(ArticleGroup.SignalInputModules).Any();
                         var limitOutput = modulesGroups.Intersect(ArticleGroup.SignalOutputModules).Any();
-                        CalculationStatus adressStatus = isFlawless ? CalculationStatus.Limit : CalculationStatus.Warning;
+                        CalculationStatus adressStatus = isFlawless ? CalculationStatus.Complete : CalculationStatus.Incomplete;
 
-                        string slotName = plugedModule.GetSlot(solutionGraph).Name;
+                        string slotName = ArticleHelper.GetSlot(solutionGraph, plugedModule).Name;
 
                         if (showRack)
                         {
@@ -229,7 +229,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                 var pluggedModules = RackHelper.GetPluggedModules(solutionGraph, rack);
                 foreach (var plugedModule in pluggedModules)
                 {
-                    string slotName = plugedModule.GetSlot(solutionGraph).Name;
+                    string slotName = ArticleHelper.GetSlot(solutionGraph, plugedModule).Name;
 
                     if (showRack)
                     {
@@ -240,7 +240,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                     var valueDepth = this.ProductService.GetArticlePropertyValue(plugedModule.Mlfb, "Depth");
                     // Only the first accessory in the terminal module group is used. If there is
                     // none, the width stays null and the row is marked as a Warning.
-                    var terminalModule = plugedModule.GetAccessories(solutionGraph)
+                    var terminalModule = ModuleHelper.GetAccessories(solutionGraph, plugedModule)
                         .FirstOrDefault(acc => this.ProductService.IsMemberOfArticleGroup(acc.Mlfb, "Terminalmodule"));
                     var valueWidth = ValueWithUnit.CreateNull(Unit.String);
 
@@ -251,9 +251,9 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
                     var calcModuleMlfb = new CalculationResult(ValueWithUnit.Create(plugedModule.Mlfb, Unit.String));
                     var calcSlotName = new CalculationResult(ValueWithUnit.Create(slotName, Unit.String));
-                    var calcHeight = new CalculationResult(valueHeight, valueHeight.IsNull ? CalculationStatus.Warning : CalculationStatus.Limit);
-                    var calcWidth = new CalculationResult(valueWidth, valueWidth.IsNull ? CalculationStatus.Warning : CalculationStatus.Limit);
-                    var calcDepth = new CalculationResult(valueDepth, valueDepth.IsNull ? CalculationStatus.Warning : CalculationStatus.Limit);
+                    var calcHeight = new CalculationResult(valueHeight, valueHeight.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                    var calcWidth = new CalculationResult(valueWidth, valueWidth.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                    var calcDepth = new CalculationResult(valueDepth, valueDepth.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
                     var calcWidthMax = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
 
                     dataResult.Rows.Add(
@@ -316,7 +316,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                         continue;
                     }
 
-                    string slotName = plugedModule.GetSlot(solutionGraph).Name;
+                    string slotName = ArticleHelper.GetSlot(solutionGraph, plugedModule).Name;
 
                     if (showRack)
                     {
@@ -327,7 +327,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
                     var calcModuleMlfb = new CalculationResult(ValueWithUnit.Create(plugedModule.Mlfb, Unit.String));
                     var calcSlotName = new CalculationResult(ValueWithUnit.Create(slotName, Unit.String));
-                    var calcCurrentConsumtionCurrent = new CalculationResult(valueCurrentConsumtion, valueCurrentConsumtion.IsNull ? CalculationStatus.Warning : CalculationStatus.Limit);
+                    var calcCurrentConsumtionCurrent = new CalculationResult(valueCurrentConsumtion, valueCurrentConsumtion.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
                     var calcCurrentConsumtionMax = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
 
                     if (this.ProductService.IsMemberOfArticleGroup(plugedModule.Mlfb, "Reservemodule"))
@@ -386,7 +386,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                 CalculationHelper.CalculateTotalSumFromPropertiesInDouble(
                     DeviceHelper.GetModulesPluggedInRacks(solutionGraph, device)
                         .ToList()
-                        .SelectMany(item => item.GetAccessories(solutionGraph))
+                        .SelectMany(item => ModuleHelper.GetAccessories(solutionGraph, item))
                         .Where(module => this.ProductService.IsMemberOfArticleGroup(module.Mlfb, "Terminalmodule"))
                         .Select(module => this.ProductService.GetArticlePropertyValue(module.Mlfb, "Width")),
                         Unit.Meter);
@@ -483,7 +483,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var valueMaxAdress = this.ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxAdressSpaceInput");
             if (valueMaxAdress.IsNull)
             {
-                return new CalculationResult(valueMaxAdress, CalculationStatus.Warning);
+                return new CalculationResult(valueMaxAdress, CalculationStatus.Incomplete);
             }
 
             return new CalculationResult(valueMaxAdress);
@@ -508,7 +508,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var valueMaxAdress = this.ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxAdressSpaceOutput");
             if (valueMaxAdress.IsNull)
             {
-                return new CalculationResult(valueMaxAdress, CalculationStatus.Warning);
+                return new CalculationResult(valueMaxAdress, CalculationStatus.Incomplete);
             }
 
             return new CalculationResult(valueMaxAdress);
@@ -533,7 +533,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var valueMaxWidth = this.ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxBackplaneBusWidth");
             if (valueMaxWidth.IsNull)
             {
-                return new CalculationResult(valueMaxWidth, CalculationStatus.Warning);
+                return new CalculationResult(valueMaxWidth, CalculationStatus.Incomplete);
             }
 
             return new CalculationResult(valueMaxWidth);
@@ -558,7 +558,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var valueMaxModuleCount = this.ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxModuleCount");
             if (valueMaxModuleCount.IsNull)
             {
-                return new CalculationResult(valueMaxModuleCount, CalculationStatus.Warning);
+                return new CalculationResult(valueMaxModuleCount, CalculationStatus.Incomplete);
             }
 
             return new CalculationResult(valueMaxModuleCount);
@@ -613,7 +613,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var valueMaxAdress = this.ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxReferenceDataAdressSpace");
             if (valueMaxAdress.IsNull)
             {
-                return new CalculationResult(valueMaxAdress, CalculationStatus.Warning);
+                return new CalculationResult(valueMaxAdress, CalculationStatus.Incomplete);
             }
 
             return new CalculationResult(valueMaxAdress);
@@ -657,7 +657,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                 {
                     // This table shows the numeric slot position in invariant culture. The other
                     // tables use the slot name instead.
-                    var slot = plugedModule.GetSlot(solutionGraph).SlotPositionInRack.ToString(CultureInfo.InvariantCulture);
+                    var slot = ArticleHelper.GetSlot(solutionGraph, plugedModule).SlotPositionInRack.ToString(CultureInfo.InvariantCulture);
 
                     if (showRack)
                     {
@@ -673,7 +673,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
                         var calculatedModName = new CalculationResult(ValueWithUnit.Create(plugedModule.Mlfb, Unit.String));
                         var slotName = new CalculationResult(ValueWithUnit.Create(slot, Unit.String));
-                        var powerLoss = new CalculationResult(powerLossForModule, powerLossForModule.IsNull ? CalculationStatus.Warning : CalculationStatus.Limit);
+                        var powerLoss = new CalculationResult(powerLossForModule, powerLossForModule.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
 
                         dataResult.Rows.Add(calculatedModName, slotName, powerLoss);
                     }
@@ -695,7 +695,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
                         var calculatedModName = new CalculationResult(ValueWithUnit.Create(plugedModule.Mlfb, Unit.String));
                         var slotName = new CalculationResult(ValueWithUnit.Create(slot, Unit.String));
-                        var powerLoss = new CalculationResult(powerLossForModule, powerLossForModule.IsNull ? CalculationStatus.Warning : CalculationStatus.Limit);
+                        var powerLoss = new CalculationResult(powerLossForModule, powerLossForModule.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
 
                         dataResult.Rows.Add(calculatedModName, slotName, powerLoss);
                     }
@@ -749,7 +749,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             // The result is a Limit only when both partial sums completed. If either had a missing
             // property, the whole value becomes a Warning.
             var calculationFlawless = powerSupplyResult.IsCompleted && modulesResult.IsCompleted;
-            return new CalculationResult(calculatedValue, calculationFlawless ? CalculationStatus.Limit : CalculationStatus.Warning);
+            return new CalculationResult(calculatedValue, calculationFlawless ? CalculationStatus.Complete : CalculationStatus.Incomplete);
         }
 
         /// <summary>

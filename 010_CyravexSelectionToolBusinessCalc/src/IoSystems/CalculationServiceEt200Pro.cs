@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Linq;
-using Cyravex.Business.SelectionTool.Api;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
@@ -12,7 +11,6 @@ using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.Specific;
 using Cyravex.Collections;
 using Cyravex.Collections.Generic;
-using Cyravex.SelectionTool.Business.Calculation.Helper;
 using Cyravex.SelectionTool.Business.Calculation.Motion;
 using Cyravex.Units;
 
@@ -263,11 +261,11 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
                         if (currentConsumption.IsNull == false)
                         {
-                            current = new CalculationResult(currentConsumption, CalculationStatus.Result);
+                            current = new CalculationResult(currentConsumption, CalculationStatus.Complete);
                         }
                         else
                         {
-                            current = new CalculationResult(currentConsumption, CalculationStatus.MissingRule);
+                            current = new CalculationResult(currentConsumption, CalculationStatus.Incomplete);
                         }
                     }
 
@@ -327,11 +325,11 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                         var currentConsumption = CalculateCurrent2LForModule(nextModule).AsUnit(Unit.MilliAmpere);
                         if (currentConsumption.IsNull == false)
                         {
-                            current = new CalculationResult(currentConsumption, CalculationStatus.Result);
+                            current = new CalculationResult(currentConsumption, CalculationStatus.Complete);
                         }
                         else
                         {
-                            current = new CalculationResult(currentConsumption, CalculationStatus.MissingRule);
+                            current = new CalculationResult(currentConsumption, CalculationStatus.Incomplete);
                         }
                     }
 
@@ -403,7 +401,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                     var loadgroupQuantity = new CalculationResult(ValueWithUnit.Create(nextLoadGroup.Count, Unit.Number));
                     // A module without "SumCurrent400V" is marked missing rule. In the non-400V
                     // table the current stays unmarked.
-                    var current = new CalculationResult(sumOfLoadGroupCurrentWithUnit.AsUnit(Unit.Ampere), sumOfLoadGroupCurrentWithUnit.IsNull ? CalculationStatus.MissingRule : CalculationStatus.Result);
+                    var current = new CalculationResult(sumOfLoadGroupCurrentWithUnit.AsUnit(Unit.Ampere), sumOfLoadGroupCurrentWithUnit.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
                     var currentMax = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
 
                     dataTable.Rows.Add(mlfb, slotResult, loadgroupQuantity, current, currentMax);
@@ -428,7 +426,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             {
                 foreach (var nextModule in RackHelper.GetPluggedModules(solutionGraph, nextRack))
                 {
-                    const Unit noUnit = Unit.String;
+                    Unit noUnit = Unit.String;
 
                     // Interface modules and power supplies are not counted. Every other module
                     // counts as 1.
@@ -596,7 +594,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
             if (currentInModules.NumberValueIsEqual(0))
             {
-                return new CalculationResult(ValueWithUnit.CreateNull(Unit.MilliAmpere), CalculationStatus.MissingRule);
+                return new CalculationResult(ValueWithUnit.CreateNull(Unit.MilliAmpere), CalculationStatus.Incomplete);
             }
 
             // Rounded up to whole milliamperes, so a partial milliampere never understates the
@@ -620,7 +618,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             // A zero L2 sum is treated as missing data rather than as a real 0 A.
             if (currentInModules.NumberValueIsEqual(0))
             {
-                return new CalculationResult(currentInModules, CalculationStatus.MissingRule);
+                return new CalculationResult(currentInModules, CalculationStatus.Incomplete);
             }
 
             return new CalculationResult(currentInModules.AsUnit(Unit.MilliAmpere).Ceiling());
@@ -662,7 +660,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                         new CalculationResult(ValueWithUnit.Create(nextLoadGroup.Count, Unit.Number)),
                         new CalculationResult(ValueWithUnit.Create(slot.Name, Unit.String)),
                         loadGroupCurrent,
-                        new CalculationResult(maxSumCurrent, maxSumCurrentFromPowerModule.IsNull ? CalculationStatus.MissingRule : CalculationStatus.Result));
+                        new CalculationResult(maxSumCurrent, maxSumCurrentFromPowerModule.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete));
                 }
             }
             else
@@ -798,7 +796,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                         new CalculationResult(ValueWithUnit.Create(nextLoadGroup.Count, Unit.Number)),
                         new CalculationResult(ValueWithUnit.Create(moduleWithSupplyslot.Name, Unit.String)),
                         new CalculationResult(sumOfLoadGroupCurrent.ValueWithUnit.AsUnit(Unit.Ampere)),
-                        new CalculationResult(maxLoadGroupCurrent.AsUnit(Unit.Ampere), maxLoadGroupCurrentFromPowerModule.IsNull ? CalculationStatus.MissingRule : CalculationStatus.Result));
+                        new CalculationResult(maxLoadGroupCurrent.AsUnit(Unit.Ampere), maxLoadGroupCurrentFromPowerModule.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete));
                 }
             }
             else
@@ -908,7 +906,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var maxAdressSpaceInput = ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxAdressSpaceInput");
             if (maxAdressSpaceInput.IsNull)
             {
-                return new CalculationResult(maxAdressSpaceInput, CalculationStatus.MissingRule);
+                return new CalculationResult(maxAdressSpaceInput, CalculationStatus.Incomplete);
             }
 
             return new CalculationResult(maxAdressSpaceInput);
@@ -929,7 +927,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var maxAdressSpaceOutput = ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxAdressSpaceOutput");
             if (maxAdressSpaceOutput.IsNull)
             {
-                return new CalculationResult(maxAdressSpaceOutput, CalculationStatus.MissingRule);
+                return new CalculationResult(maxAdressSpaceOutput, CalculationStatus.Incomplete);
             }
 
             return new CalculationResult(maxAdressSpaceOutput);
@@ -956,7 +954,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var currentSupplyL1 = ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "CurrentSupplyL1");
             if (currentSupplyL1.IsNull)
             {
-                return new CalculationResult(currentSupplyL1, CalculationStatus.MissingRule);
+                return new CalculationResult(currentSupplyL1, CalculationStatus.Incomplete);
             }
 
             return new CalculationResult(currentSupplyL1.AsUnit(Unit.MilliAmpere));
@@ -1011,7 +1009,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var maxModuleCount = ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxModuleCount");
             if (maxModuleCount.IsNull)
             {
-                return new CalculationResult(maxModuleCount, CalculationStatus.MissingRule);
+                return new CalculationResult(maxModuleCount, CalculationStatus.Incomplete);
             }
 
             return new CalculationResult(maxModuleCount);

@@ -81,7 +81,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
             // Only the exact value "Ac230" counts as standard voltage. Any other or missing value
             // selects the non-standard curve.
-            var standardVoltage = device.GetStringPropery("SupplyVoltage230V277Vac") == "Ac230";
+            var standardVoltage = GraphPropertiesHelper.GetStringPropery(device, "SupplyVoltage230V277Vac") == "Ac230";
             var maxTemperature = Helper.GetMaxOrDefaultTemperature(device);
             var powerCapacities = Helper.GetPowerOutputModulesPowerCapacity(pomModules);
             return GetCountPomsAboveDiagram(powerCapacities, maxTemperature, standardVoltage);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
+using static Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections.Generic;
@@ -548,32 +548,32 @@ namespace Cyravex.SelectionTool.Business.Calculation.Motion
             // motion, unsuitable CPUs and limit violations win over any load rating.
             if (!IsMotionEnabled(device))
             {
-                return MotionPerformance.Deactivated;
+                return MotionPerformance.Null;
             }
 
             // Articles in this group cannot run motion at all, whatever the load.
             if (productService.IsMemberOfArticleGroup(cpuMlfb, "NoMotion"))
             {
-                return MotionPerformance.NotSuitabled;
+                return MotionPerformance.NoMotionSupport;
             }
 
             // This call and the cam-disc check below can throw when the CPU article lacks its
             // credit values.
             if (IsCpuMotionCreditSystemExceeded(productService,device, cpuMlfb))
             {
-                return MotionPerformance.CreditSystemLimitExceeded;
+                return MotionPerformance.CreditSystemNotFulfilledDisabled;
             }
 
             if (IsCamDiscUsageNotFulfilled(productService, device,cpuMlfb))
             {
-                return MotionPerformance.CamDiscUsageNotFulFilled;
+                return MotionPerformance.CamDiscUsageNotFulfilledDisabled;
             }
 
             // A missing technology CPU yields Undefined, the same status as an overload on a CPU
             // without the overload flag.
             if (IsTechnologyCpuRequirementNotFulFilled(productService, device, cpuMlfb))
             {
-                return MotionPerformance.Undefined;
+                return MotionPerformance.NotFulfilledDisabled;
             }
 
             var motionCpuLoad = CalculateMotionCpuLoad(productService,device, cpuMlfb);
@@ -582,25 +582,25 @@ namespace Cyravex.SelectionTool.Business.Calculation.Motion
             // reported as Deactivated.
             if (motionCpuLoad.IsNull)
             {
-                return MotionPerformance.Deactivated;
+                return MotionPerformance.Null;
             }
 
             // A load up to and including 50 % is rated Optimal, and a load up to and including 75
             // % is rated CpuLoad.
             if (motionCpuLoad <= ValueWithUnit.Create(50, Unit.Percent))
             {
-                return MotionPerformance.Optimal;
+                return MotionPerformance.Fulfilled;
             }
 
             if (motionCpuLoad <= ValueWithUnit.Create(75, Unit.Percent))
             {
-                return MotionPerformance.CpuLoad;
+                return MotionPerformance.Critical;
             }
 
             // Above 75 %, the article flag decides between CpuLoadNotFulFilled and Undefined.
             return IsCpuNoDisableByOverloadForMotion(productService, cpuMlfb)
-                ? MotionPerformance.CpuLoadNotFulFilled
-                : MotionPerformance.Undefined;
+                ? MotionPerformance.NotFulfilledEnabled
+                : MotionPerformance.NotFulfilledDisabled;
         }
 
         /// <summary>

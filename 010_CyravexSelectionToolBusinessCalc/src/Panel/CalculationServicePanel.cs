@@ -51,7 +51,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Panel {
         /// </summary>
         private CalculationResult CalculateCurrentConsumptionSummary(Device device, ISolutionGraph solutionGraph) {
             var modules = DeviceHelper.GetArticlesDirectlyInDevice<Module>(solutionGraph, device, false);
-            return CalculationHelperDc24V.CalculateCurrentConsumptionSummary(ProductService, modules, addModuleCombinations:false);
+            return CalculationHelperDc24V.CalculateCurrentConsumptionSummary(ProductService, modules, false);
         }
 
         /// <summary>
@@ -93,7 +93,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Panel {
         private CalculationResult CalculateDeviceDimensionWidth(Device currentDevice, ISolutionGraph solutionGraph) {
             var mlfbs = DeviceHelper.GetArticles<Article>(solutionGraph, currentDevice, false).ToList();
             if (!mlfbs.Any()) {
-                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Meter), CalculationStatus.NoValueButRequested);
+                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Meter), CalculationStatus.Incomplete);
             }
 
             return CalculationHelper.CalculateTotalSumFromPropertiesInDouble(mlfbs.Select(module => ProductService.GetArticlePropertyValue(module.Mlfb, "Width")), Unit.Meter);

@@ -87,7 +87,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.PowerDistribution
             // With no modules, a null metre value stands in as the maximum, so only the rack depth
             // is added.
             return CalculationHelper.CalculateTotalSumFromPropertiesInDouble(new List<ValueWithUnit>
-                {rackDepth, EnumerableExtensions.Max(modulesDepth.DefaultIfEmpty(ValueWithUnit.CreateNull(Unit.Meter)))},
+                {rackDepth, ValueWithUnitSequenceExtensions.Max(modulesDepth.DefaultIfEmpty(ValueWithUnit.CreateNull(Unit.Meter)))},
                 Unit.Meter);
         }
 

@@ -1,7 +1,6 @@
 using System;
 using Cyravex.Collections.Generic;
 using Cyravex.Graph;
-using Cyravex.Linq.Expressions;
 
 namespace Cyravex.Business.SelectionTool.Model
 {

@@ -11,7 +11,6 @@ using Cyravex.Collections.Generic;
 using Cyravex.Collections.ObjectModel;
 using Cyravex.ComponentModel;
 using Cyravex.Graph;
-using Cyravex.Utilities;
 using Type = System.Type;
 
 namespace Cyravex.Business.SelectionTool.Model

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.Serialization;
-using Cyravex.Business.Data;
 using Cyravex.Business.Model;
 using JetBrains.Annotations;
 

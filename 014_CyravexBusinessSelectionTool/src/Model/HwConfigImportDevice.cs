@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using Cyravex.Collections.Generic;
-using Cyravex.Serialization;
 
 namespace Cyravex.Business.SelectionTool.Model
 {

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Business.Model;
-using Cyravex.Business.Selection;
-using Cyravex.Business.SelectionTool.Extensions;
 using Cyravex.Collections.Generic;
-using Cyravex.Linq.Expressions;
 
 namespace Cyravex.Business.SelectionTool.Model
 {

@@ -1,4 +1,3 @@
-using Cyravex.Business.Data;
 using JetBrains.Annotations;
 
 namespace Cyravex.Business.SelectionTool.Model

@@ -6,10 +6,8 @@ using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Graph;
-using Cyravex.KeyValueContainer;
 using Cyravex.ServiceLocation;
 using Cyravex.Text;
-using Cyravex.TstCloud.Business.Helper;
 using Article = Cyravex.Business.SelectionTool.Model.Article;
 using System.Runtime.Serialization;
 
@@ -100,7 +98,7 @@ namespace Cyravex.TstCloud.Business.Web.Models.Search
         /// Queries the product service each time it is read, not once at construction.
         /// </summary>
         [DataMember(Name = "goToConfiguratorAfterCreation")]
-        public bool GoToConfiguratorAfterCreation => IsSingleIpc || _directToConfiguratorList.Intersect(_productService.GetDeviceTypesIdForArticle(Id, EditionsFilterMode.Default)).Any() ||
+        public bool GoToConfiguratorAfterCreation => IsSingleIpc || _directToConfiguratorList.Intersect(_productService.GetDeviceTypesIdForArticle(Id, EditionsFilterMode.None)).Any() ||
                                                      _directToConfiguratorList.Contains(Id);
 
         [DataMember(Name = "createArticleInSelectedDeviceName")]

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Reflection;
 using System.Runtime.Serialization;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 
 namespace Cyravex.TstCloud.Business.Web.Models.Statistics
 {
@@ -12,7 +12,7 @@ namespace Cyravex.TstCloud.Business.Web.Models.Statistics
     {
         /// <summary>
         /// The getter returns the description of EventId, or null if there is none. The setter
-        /// resolves the text to an event id. Empty or unknown text yields MissingStatisticEventId,
+        /// resolves the text to an event id. Empty or unknown text yields Unknown,
         /// and the raw text is kept in Parameters under that id's description.
         /// </summary>
         [DataMember(Name = "eventDescription")]
@@ -21,13 +21,13 @@ namespace Cyravex.TstCloud.Business.Web.Models.Statistics
             get => EventId?.GetDescription();
             set
             {
-                EventId = GetEventId(value, StatisticsEventIds.MissingStatisticEventId);
+                EventId = GetEventId(value, StatisticsEventIds.Unknown);
 
-                if (EventId == StatisticsEventIds.MissingStatisticEventId)
+                if (EventId == StatisticsEventIds.Unknown)
                 {
                     // Dictionary.Add throws when the key exists, so setting two unknown
                     // descriptions on one object fails.
-                    Parameters.Add(StatisticsEventIds.MissingStatisticEventId.GetDescription(), value);
+                    Parameters.Add(StatisticsEventIds.Unknown.GetDescription(), value);
                 }
             }
         }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Cyravex.Collections;
 using Cyravex.Collections.Specialized;
 using Cyravex.Graph;
-using Cyravex.Helpers.Extensions;
 
 namespace Cyravex.Graph
 {

@@ -1,4 +1,3 @@
-using Cyravex.Helpers.Extensions;
 
 namespace Cyravex.IO
 {

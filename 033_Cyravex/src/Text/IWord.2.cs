@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Cyravex.Collections.Generic;
-using Cyravex.Helpers.Extensions;
 
 namespace Cyravex.Text
 {

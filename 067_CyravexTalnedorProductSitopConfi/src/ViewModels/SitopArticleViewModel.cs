@@ -65,8 +65,8 @@ namespace Cyravex.Talnedor.Product.SitopConfigurator.ViewModels
 
         private void DefineEcRows(Article article)
         {
-            ERows = article.GetEcRowsAsRawText(Environment.NewLine, false, ArticleProperties.Values.RowTypes.EW);
-            CRows = article.GetEcRowsAsRawText(Environment.NewLine, false, ArticleProperties.Values.RowTypes.CW);
+            ERows = ArticleHelper.GetEcRowsAsRawText(article, Environment.NewLine, false, ArticleProperties.Values.RowTypes.E);
+            CRows = ArticleHelper.GetEcRowsAsRawText(article, Environment.NewLine, false, ArticleProperties.Values.RowTypes.C);
             RaisePropertyChanged(() => ERows);
             RaisePropertyChanged(() => CRows);
         }

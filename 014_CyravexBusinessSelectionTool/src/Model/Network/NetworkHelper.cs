@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Net;
-using Cyravex.Business.SelectionTool.Model.Sorter;
 
 #endregion
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 namespace Cyravex.Business.SelectionTool.Services.Editions
 {
-    using Cyravex.Configuration;
     using Cyravex.Graph;
     using Cyravex.Person;
     using Cyravex.ServiceLocation;

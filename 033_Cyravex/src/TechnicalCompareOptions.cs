@@ -1,0 +1,13 @@
+namespace Cyravex
+{
+    /// <summary>
+    /// Options passed with the additional infos of a technical compare area.
+    /// </summary>
+    public enum TechnicalCompareOptions
+    {
+        ShowComparedArticleList,
+        Groupselector,
+        TwoColumns,
+        TrustGraph
+    }
+}

@@ -8,6 +8,9 @@ namespace Cyravex
         ShowComparedArticleList,
         Groupselector,
         TwoColumns,
-        TrustGraph
+        TrustGraph,
+        SelectArticle,
+        Highlightcompare,
+        EnableArticleSelection
     }
 }

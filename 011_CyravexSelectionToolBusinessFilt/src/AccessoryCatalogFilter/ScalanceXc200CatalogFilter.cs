@@ -45,7 +45,7 @@ namespace Cyravex.SelectionTool.Business.Filters.AccessoryCatalogFilter
         {
             // Only the first rack directly under the device is checked; inherited racks are left
             // out.
-            var rack = _solutionGraph.GetRacks(_device, includeInheritedNodes: false).FirstOrDefault();
+            var rack = _solutionGraph.GetRacks(_device).FirstOrDefault();
             items = items.Where(item => CheckForPlugableModulesFolder(rack, item, _productService));
 
             return items;
@@ -158,7 +158,7 @@ namespace Cyravex.SelectionTool.Business.Filters.AccessoryCatalogFilter
         {
             // The first directly placed module in the Switch group decides the voltage; with no
             // such module or no VoltageType value the list stays unchanged.
-            var module = _solutionGraph.GetModules(_device, includeInheritedNodes: false)
+            var module = _solutionGraph.GetModules(_device)
                 .FirstOrDefault(item => _productService.IsMemberOfArticleGroup(item.Mlfb, "Switch"));
 
             if (module == null) return items;
@@ -210,7 +210,7 @@ namespace Cyravex.SelectionTool.Business.Filters.AccessoryCatalogFilter
         {
             // Only the first module placed directly on the device is checked; the LC bus adapters
             // are hidden only for these two order numbers.
-            var mlfb = _solutionGraph.GetModules(_device, includeInheritedNodes: false).FirstOrDefault()?.Mlfb;
+            var mlfb = _solutionGraph.GetModules(_device).FirstOrDefault()?.Mlfb;
             if (mlfb != "6GK5204-2AA00-2GF2"
                 && mlfb != "6GK5204-2AA00-2BD2")
                 return items;

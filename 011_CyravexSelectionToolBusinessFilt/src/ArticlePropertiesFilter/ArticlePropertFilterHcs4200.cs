@@ -5,6 +5,9 @@ using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.Specific.IoSystems.Siplus_Hcs;
 using Cyravex.Collections.Generic;
 using Cyravex.PropertyGrid;
+using ArticleProperty = Cyravex.Business.SelectionTool.Model.ArticleProperties.Keys;
+using ArticleGroup = Cyravex.Business.SelectionTool.Model.ArticleProperties.Values.ArticleGroup;
+using SupplyVoltage = Cyravex.Business.SelectionTool.Model.DeviceProperties.Values.SupplyVoltage230V277Vac;
 
 namespace Cyravex.SelectionTool.Business.Filters.ArticlePropertiesFilter
 {
@@ -18,7 +21,7 @@ namespace Cyravex.SelectionTool.Business.Filters.ArticlePropertiesFilter
 
     private static bool CheckIfStandardPowerSupply(Cyravex.Business.Model.IBusinessObject device)
     {
-      return GraphPropertiesHelper.GetStringPropery((Cyravex.Graph.IGraphElement)device, DeviceProperties.SupplyVoltage230V277Vac) == SupplyVoltage.Ac230;
+      return GraphPropertiesHelper.GetStringPropery((Cyravex.Graph.IGraphElement)device, DeviceProperties.Keys.SupplyVoltage230V277Vac) == SupplyVoltage.Ac230;
     }
 
     /// <summary>

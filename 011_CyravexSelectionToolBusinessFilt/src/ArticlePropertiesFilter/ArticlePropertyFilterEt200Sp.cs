@@ -7,6 +7,7 @@ using Cyravex.Business.SelectionTool.Specific.IoSystems.Sp;
 using Cyravex.Collections.Generic;
 using Cyravex.PropertyGrid;
 using Cyravex.Units;
+using ArticleProperty = Cyravex.Business.SelectionTool.Model.ArticleProperties.Keys;
 
 namespace Cyravex.SelectionTool.Business.Filters.ArticlePropertiesFilter
 {
@@ -116,7 +117,7 @@ namespace Cyravex.SelectionTool.Business.Filters.ArticlePropertiesFilter
 
     private static bool IsAlArticle(Article module, IProductService productService)
     {
-      return productService.IsMemberOfDeviceType(module.Mlfb, DeviceTypes.Et200_AL);
+      return productService.IsMemberOfDeviceType(module.Mlfb, DeviceTypes.IoSystems.Al);
     }
 
     /// <summary>
@@ -172,7 +173,7 @@ namespace Cyravex.SelectionTool.Business.Filters.ArticlePropertiesFilter
       }
       var device = solutionGraph.GetDevice(module);
 
-      var configurationControlEnabled = device.GetProperty(DeviceProperties.ConfigurationControl) as string;
+      var configurationControlEnabled = device.GetProperty(DeviceProperties.Keys.ConfigurationControl) as string;
       return configurationControlEnabled != null && bool.Parse(configurationControlEnabled);
     }
   }

@@ -14,28 +14,28 @@ namespace Cyravex.SelectionTool.Business.Filters.ArticlePropertiesFilter
     {
       switch (deviceTypeId)
       {
-        case DeviceTypes.Et200_S:
+        case DeviceTypes.IoSystems.S:
           return new ArticlePropertyFilterEt200S();
-        case DeviceTypes.Et200_Sp:
+        case DeviceTypes.IoSystems.Sp:
           return new ArticlePropertyFilterEt200Sp();
-        case DeviceTypes.Et200_Pro:
+        case DeviceTypes.IoSystems.Pro:
           return new ArticlePropertyFilterEt200Pro();
-        case DeviceTypes.Et200_M:
+        case DeviceTypes.IoSystems.M:
           return new ArticlePropertyFilterEt200M();
-        case DeviceTypes.SiplusHcs4200:
+        case DeviceTypes.IoSystems.Siplus_Hcs4200:
           return new ArticlePropertFilterHcs4200();
-        case DeviceTypes.Et200_Eco:
-        case DeviceTypes.Et200_EcoPn:
-        case DeviceTypes.Logo8:
-        case DeviceTypes.Logo:
-        case DeviceTypes.S7_300:
-        case DeviceTypes.S7_400:
+        case DeviceTypes.IoSystems.Eco:
+        case DeviceTypes.IoSystems.EcoPn:
+        case DeviceTypes.Controller.LOGO8:
+        case DeviceTypes.Controller.LOGO:
+        case DeviceTypes.Controller.S300:
+        case DeviceTypes.Controller.S400:
           // These device types share the same two actions: sum current and 24 V DC infeed.
           return new ConfigurableArticlePropertiesFilter(new []{FilterActions.SumCurrent, FilterActions.Dc24VInfeed});
-        case DeviceTypes.S7_1200:
+        case DeviceTypes.Controller.S1200:
           return new ConfigurableArticlePropertiesFilter(new[] { FilterActions.SumCurrent });
-        case DeviceTypes.S7_1500:
-        case DeviceTypes.Et200_MP:
+        case DeviceTypes.Controller.S1500:
+        case DeviceTypes.IoSystems.Mp:
           // S7-1500 and ET 200MP use their own variants of the sum current and infeed actions.
           return new ConfigurableArticlePropertiesFilter(new[] { FilterActions.SumCurrentS71500Et200Mp, FilterActions.Dc24VInfeedS71500Et200Mp });
         default:

@@ -1,6 +1,6 @@
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
-using Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
+using static Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections.Generic;
 using Cyravex.SelectionTool.Business.Filters.Helper;
@@ -190,7 +190,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
 
         private static bool CheckArticleIsAllowedInSlot(Device device, Slot slot, CatalogItem catalogItem, IProductService productService, ISolutionGraph solutionGraph)
         {
-            var hasBackplane = device.GetBooleanPropery("ActiveBackplaneBus");
+            var hasBackplane = GraphPropertiesHelper.GetBooleanPropery(device, "ActiveBackplaneBus");
             // Only the exact value "StandardAndFailsafe" counts as fail-safe mode. An empty or
             // missing value is treated as standard, the same way the fail-safe article check
             // treats it.

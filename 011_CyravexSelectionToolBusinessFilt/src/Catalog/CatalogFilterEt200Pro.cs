@@ -50,7 +50,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
         /// </summary>
         private static bool CheckArticleDeviceNetEthernetIp(Device device, CatalogItem catalogItem, ISolutionGraph solutionGraph, IProductService productService)
         {
-            Module interfaceModule = device.GetPluggedModulesInRacksByArticleGroup("Interfacemodule", solutionGraph, productService).FirstOrDefault();
+            Module interfaceModule = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "Interfacemodule", solutionGraph, productService).FirstOrDefault();
             if (null == interfaceModule)
             {
                 return true;
@@ -125,7 +125,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
                 return false;
             }
 
-            Slot preSlot = currentSlot.GetPredecessorSlot(solutionGraph, true);
+            Slot preSlot = SlotHelper.GetPredecessorSlot(solutionGraph, currentSlot, true);
             if (null == preSlot)
             {
                 return false;
@@ -138,7 +138,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
                 return false;
             }
 
-            Module preModule = preSlot.GetModule(solutionGraph);
+            Module preModule = SlotHelper.GetModule(solutionGraph, preSlot);
             if (null == preModule)
             {
                 return false;
@@ -201,7 +201,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
                 }
             }
 
-            Slot preSlot = currentSlot.GetPredecessorSlot(solutionGraph, true);
+            Slot preSlot = SlotHelper.GetPredecessorSlot(solutionGraph, currentSlot, true);
             if (null == preSlot)
             {
                 return false;
@@ -266,7 +266,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
                 return false;
             }
 
-            Slot preSlot = currentSlot.GetPredecessorSlot(solutionGraph, true);
+            Slot preSlot = SlotHelper.GetPredecessorSlot(solutionGraph, currentSlot, true);
             if (null == preSlot)
             {
                 return false;
@@ -281,7 +281,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
             // they are not behind an F-switch group.
             if (productService.IsMemberOfArticleGroup(catalogItem.Mlfb, "Failsafe"))
             {
-                Module preModule = preSlot.GetModule(solutionGraph);
+                Module preModule = SlotHelper.GetModule(solutionGraph, preSlot);
 
                 DisconnectingGroupModule disconnectionGroup = CalculationServiceEt200Pro.GetDisconnectionGroups(device, solutionGraph, productService).FirstOrDefault(group => group.Modules.Contains(preModule));
                 if (null == disconnectionGroup)
@@ -300,7 +300,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
 
                 // A disconnection module earlier in the rack than this slot means the group is not
                 // headed by an F-switch, so the failsafe converter is disabled.
-                if (disconnectionGroup.Modules.Any(m => productService.IsMemberOfArticleGroup(m.Mlfb, "DisconnectionModule") && m.GetSlot(solutionGraph).SlotPositionInRack < currentSlot.SlotPositionInRack))
+                if (disconnectionGroup.Modules.Any(m => productService.IsMemberOfArticleGroup(m.Mlfb, "DisconnectionModule") && ArticleHelper.GetSlot(solutionGraph, m).SlotPositionInRack < currentSlot.SlotPositionInRack))
                 {
                     catalogItem.IsEnabled = false;
                     catalogItem.IsEnabledTextId = CatalogDisabledTextIdFFrequencyConverterOnlyWithFSwitch;
@@ -332,7 +332,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
                 return false;
             }
 
-            Slot preSlot = currentSlot.GetPredecessorSlot(solutionGraph, true);
+            Slot preSlot = SlotHelper.GetPredecessorSlot(solutionGraph, currentSlot, true);
             if (null == preSlot)
             {
                 return false;
@@ -372,7 +372,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
                 return true;
             }
 
-            Module preModule = preSlot.GetModule(solutionGraph);
+            Module preModule = SlotHelper.GetModule(solutionGraph, preSlot);
             // Directly after an electronic power module, a new group can start, so no group check
             // is needed.
             if (productService.IsMemberOfArticleGroup(preModule.Mlfb, "PowermoduleElectronic"))
@@ -467,7 +467,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
                 return false;
             }
 
-            Slot preSlot = currentSlot.GetPredecessorSlot(solutionGraph, true);
+            Slot preSlot = SlotHelper.GetPredecessorSlot(solutionGraph, currentSlot, true);
             if (null == preSlot)
             {
                 return false;
@@ -494,7 +494,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
             // otherwise need a disconnection module earlier in the rack than the previous module.
             if (productService.IsMemberOfArticleGroup(catalogItem.Mlfb, "ElectronicMotorStarter"))
             {
-                Module preModule = preSlot.GetModule(solutionGraph);
+                Module preModule = SlotHelper.GetModule(solutionGraph, preSlot);
 
                 if (null == preModule)
                 {
@@ -518,7 +518,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
                     return true;
                 }
 
-                if (!disconnectionGroup.Modules.Any(m => productService.IsMemberOfArticleGroup(m.Mlfb, "DisconnectionModule") && m.GetSlot(solutionGraph).SlotPositionInRack < preModule.GetSlot(solutionGraph).SlotPositionInRack))
+                if (!disconnectionGroup.Modules.Any(m => productService.IsMemberOfArticleGroup(m.Mlfb, "DisconnectionModule") && ArticleHelper.GetSlot(solutionGraph, m).SlotPositionInRack < ArticleHelper.GetSlot(solutionGraph, preModule).SlotPositionInRack))
                 {
                     return false;
                 }
@@ -540,7 +540,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
                 return false;
             }
 
-            Slot preSlot = currentSlot.GetPredecessorSlot(solutionGraph, true);
+            Slot preSlot = SlotHelper.GetPredecessorSlot(solutionGraph, currentSlot, true);
             if (null == preSlot)
             {
                 return false;
@@ -577,7 +577,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
                 return false;
             }
 
-            Slot preSlot = currentSlot.GetPredecessorSlot(solutionGraph, true);
+            Slot preSlot = SlotHelper.GetPredecessorSlot(solutionGraph, currentSlot, true);
             if (null == preSlot)
             {
                 return false;
@@ -595,12 +595,12 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
 
             // A repair switch is also rejected when a disconnection module sits between it and an
             // earlier repair switch.
-            Slot prepreSlot = preSlot.GetPredecessorSlot(solutionGraph, true);
+            Slot prepreSlot = SlotHelper.GetPredecessorSlot(solutionGraph, preSlot, true);
             if (null != prepreSlot)
             {
                 if (preSlot.GetModuleArticleGroups(solutionGraph, productService).Any(articleGroup => articleGroup == "DisconnectionModule"))
                 {
-                    Module prepreModule = prepreSlot.GetModule(solutionGraph);
+                    Module prepreModule = SlotHelper.GetModule(solutionGraph, prepreSlot);
 
                     if (null != prepreModule)
                     {
@@ -644,7 +644,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
         /// </summary>
         private static bool FswitchDisconnectingGroup(Device device, Slot preSlot, ISolutionGraph solutionGraph, IProductService productService)
         {
-            Module preModule = preSlot.GetModule(solutionGraph);
+            Module preModule = SlotHelper.GetModule(solutionGraph, preSlot);
             List<DisconnectingGroupModule> groups = CalculationServiceEt200Pro.GetDisconnectionGroups(device, solutionGraph, productService).ToList();
             if (!groups.Any())
             {
@@ -753,7 +753,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
 
             // The motion filter runs on the already filtered list, so it sees only entries that
             // passed the slot rules.
-            filteredCatalogItems = filteredCatalogItems.ApplyMotionFiter(productService, solutionGraph, device);
+            filteredCatalogItems = FilterHelperMotion.ApplyMotionFiter(filteredCatalogItems, productService, solutionGraph, device);
 
             return filteredCatalogItems;
         }
@@ -801,7 +801,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
         /// </summary>
         private static bool NonFrailModuleAndDisconnectingGroup(Device device, Slot preSlot, ISolutionGraph solutionGraph, IProductService productService)
         {
-            Module preModule = preSlot.GetModule(solutionGraph);
+            Module preModule = SlotHelper.GetModule(solutionGraph, preSlot);
             List<DisconnectingGroupModule> groups = CalculationServiceEt200Pro.GetDisconnectionGroups(device, solutionGraph, productService).ToList();
             if (!groups.Any())
             {

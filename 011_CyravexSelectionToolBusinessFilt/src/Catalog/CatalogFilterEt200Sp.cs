@@ -189,7 +189,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
                 return true;
             }
 
-            if (!solutionGraph.GetPluggedModules(rack).ToList().Any())
+            if (!RackHelper.GetPluggedModules(solutionGraph, rack).ToList().Any())
             {
                 return true;
             }
@@ -376,7 +376,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
             // A SIPLUS folder with the device's SiplusCatalog flag set is shown whatever its
             // limits.
             bool deviceAllowsSiplus = catalogItem.Id == "SIPLUS";
-            bool productForScene = device.GetBooleanPropery("SiplusCatalog");
+            bool productForScene = GraphPropertiesHelper.GetBooleanPropery(device, "SiplusCatalog");
 
             if (deviceAllowsSiplus && productForScene)
             {
@@ -440,7 +440,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
             {
                 // A missing predecessor slot or module leaves the item enabled by this rule. Only
                 // a plugged module outside the listed groups disables it.
-                Slot previousSlot = solutionGraph.GetPredecessorSlot(slot, true);
+                Slot previousSlot = SlotHelper.GetPredecessorSlot(solutionGraph, slot, true);
                 if (null != previousSlot)
                 {
                     Module previousModule = solutionGraph.GetModule(previousSlot);

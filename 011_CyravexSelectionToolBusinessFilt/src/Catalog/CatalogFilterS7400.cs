@@ -2,11 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
+using static Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections.Generic;
 using Cyravex.SelectionTool.Business.Filters.Helper;
+using ArticleProperty = Cyravex.Business.SelectionTool.Model.ArticleProperties.Keys;
 
 namespace Cyravex.SelectionTool.Business.Filters.Catalog
 {
@@ -40,10 +41,10 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
       var failsafe = device.GetProperty("Failsafe")?.ToString();
       if (string.IsNullOrEmpty(failsafe))
       {
-        failsafe = ArticleGroup.FailsafeValues.Standard;
+        failsafe = DeviceProperties.Values.Failsafe.Standard;
       }
 
-      if (failsafe == ArticleGroup.FailsafeValues.StandardAndFailsafe)
+      if (failsafe == DeviceProperties.Values.Failsafe.StandardAndFailsafe)
       {
         return true;
       }
@@ -58,7 +59,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
       }
 
       // On a Standard device, only electronic modules outside the "Failsafe" group stay enabled.
-      if (failsafe == ArticleGroup.FailsafeValues.Standard && !groupNames.Contains("Failsafe"))
+      if (failsafe == DeviceProperties.Values.Failsafe.Standard && !groupNames.Contains("Failsafe"))
       {
         return true;
       }
@@ -83,7 +84,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
         return true;
       }
 
-      if (!productService.IsMemberOfArticleGroup(catalogItem.Mlfb, ArticleGroup.Cpu))
+      if (!productService.IsMemberOfArticleGroup(catalogItem.Mlfb, ArticleGroup.CPU))
       {
         return true;
       }
@@ -145,9 +146,9 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
         throw new ArgumentNullException("catalogItem");
       }
 
-      var minTemp = device.Properties.GetKeyValue(DeviceProperties.TemperatureMin);
-      var maxTemp = device.Properties.GetKeyValue(DeviceProperties.TemperatureMin);
-      string installationPosition = device.Properties.GetKeyValue(DeviceProperties.InstallationPosition) as string;
+      var minTemp = device.Properties.GetKeyValue(DeviceProperties.Keys.TemperatureMin);
+      var maxTemp = device.Properties.GetKeyValue(DeviceProperties.Keys.TemperatureMax);
+      string installationPosition = device.Properties.GetKeyValue(DeviceProperties.Keys.InstallationPosition) as string;
       bool isInstallationPositionVertical = !string.IsNullOrEmpty(installationPosition) && installationPosition == "vertical";      
       
       return FilterHelperS7.CheckArticleTemperature(catalogItem.Mlfb, Convert.ToInt32(minTemp), Convert.ToInt32(maxTemp), isInstallationPositionVertical, productService, device.DeviceTypeId);
@@ -194,7 +195,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
 
         // The CPU availability rule applies to CPU articles only, and the I/O rule only to
         // input/output module articles.
-        if (isArticle && CatalogFilterHelper.IsCatalogItemOfGroup(catalogItem, ArticleGroup.Cpu, productService))
+        if (isArticle && CatalogFilterHelper.IsCatalogItemOfGroup(catalogItem, ArticleGroup.CPU, productService))
         {
           if (!CheckCpuHighlyAvailable(device, catalogItem, productService))
           {

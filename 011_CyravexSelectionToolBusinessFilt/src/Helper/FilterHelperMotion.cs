@@ -1,5 +1,5 @@
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
+using static Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.SelectionTool.Business.Calculation.Motion;
 using System.Collections.Generic;
@@ -38,23 +38,23 @@ namespace Cyravex.SelectionTool.Business.Filters.Helper
 
                 switch (performance)
                 {
-                    case MotionPerformance.BetterThanExpected:
+                    case MotionPerformance.Fulfilled:
                         c.ColorStatus = "Green";
                         c.ColorStatusToolTip = ToolTipGreen;
                         break;
-                    case MotionPerformance.EqualToSpec:
+                    case MotionPerformance.Critical:
                         c.ColorStatus = "Yellow";
                         c.ColorStatusToolTip = ToolTipYellow;
                         break;
                     // Blocking results turn the item red and disable it. The text id is the reason
                     // shown to the user.
-                    case MotionPerformance.WorstThanSpecBlockingIntegrated:
+                    case MotionPerformance.NotFulfilledDisabled:
                         c.ColorStatus = "Red";
                         c.ColorStatusToolTip = ToolTipRed;
                         c.IsEnabled = false;
                         c.IsEnabledTextId = CatalogDisabledTextIdMotionIntegrated;
                         break;
-                    case MotionPerformance.WorstThanSpecCamDiscUsageNotFulfilled:
+                    case MotionPerformance.CamDiscUsageNotFulfilledDisabled:
                         c.ColorStatus = "Red";
                         c.ColorStatusToolTip = ToolTipRed;
                         c.IsEnabled = false;
@@ -62,11 +62,11 @@ namespace Cyravex.SelectionTool.Business.Filters.Helper
                         break;
                     // A plain worse-than-spec result only colours the item red. IsEnabled is left
                     // as it was, so the item stays selectable.
-                    case MotionPerformance.WorstThanSpec:
+                    case MotionPerformance.NotFulfilledEnabled:
                         c.ColorStatus = "Red";
                         c.ColorStatusToolTip = ToolTipRed;
                         break;
-                    case MotionPerformance.WorstThanSpecBlockingIntegratedWithError:
+                    case MotionPerformance.CreditSystemNotFulfilledDisabled:
                         c.ColorStatus = "Red";
                         c.ColorStatusToolTip = ToolTipRed;
                         c.IsEnabled = false;
@@ -75,7 +75,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Helper
 
                     // The colour is cleared but the tooltip is left untouched. The item is
                     // disabled with the integrated-motion text.
-                    case MotionPerformance.NotIntegrated:
+                    case MotionPerformance.NoMotionSupport:
                         c.ColorStatus = null;
                         c.IsEnabled = false;
                         c.IsEnabledTextId = CatalogDisabledTextIdMotionIntegrated;

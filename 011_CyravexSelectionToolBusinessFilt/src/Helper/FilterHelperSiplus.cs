@@ -83,8 +83,8 @@ namespace Cyravex.SelectionTool.Business.Filters.Helper
             bool deviceHasEnvironmentSettings = CheckDeviceForLimits(device);
             // ParentCatalogItem is dereferenced without a null check.
             bool isChildOfSiplus = catalogItem.ParentCatalogItem.Id == Siplus;
-            bool isSimatic = device.GetBooleanPropery("SimaticCatalog");
-            bool isSiplus = device.GetBooleanPropery("SiplusCatalog");
+            bool isSimatic = GraphPropertiesHelper.GetBooleanPropery(device, "SimaticCatalog");
+            bool isSiplus = GraphPropertiesHelper.GetBooleanPropery(device, "SiplusCatalog");
             if(isSimatic == false && isSiplus == false)
                 isSimatic = true;
 
@@ -308,11 +308,11 @@ namespace Cyravex.SelectionTool.Business.Filters.Helper
         /// </summary>
         public static bool HasSiplusConditions(Device device)
         {
-            if(device.GetBooleanPropery("AdvancedEnvironmentalConditions"))
+            if(GraphPropertiesHelper.GetBooleanPropery(device, "AdvancedEnvironmentalConditions"))
                 return true;
-            if(device.GetBooleanPropery("ConformalCoating"))
+            if(GraphPropertiesHelper.GetBooleanPropery(device, "ConformalCoating"))
                 return true;
-            var siplusExtremeRail = device.GetStringPropery("SiplusExtremeRail");
+            var siplusExtremeRail = GraphPropertiesHelper.GetStringPropery(device, "SiplusExtremeRail");
             if(string.IsNullOrEmpty(siplusExtremeRail) == false && siplusExtremeRail != "None")
             {
                 return true;

@@ -36,7 +36,7 @@ namespace Cyravex.Business.ProductDefinition.Debugging
             }
             
             // Any DefinedIn value other than Family is written as "Type".
-            debugInfo.AddPropertyWithValue("DefinedIn", deliveryElement.DefinedIn == DefinedIn.Family ? "Family" : "Type");
+            debugInfo.AddPropertyWithValue("DefinedIn", deliveryElement.DefinedIn == ProductLevels.ProductFamily ? "Family" : "Type");
             debugInfo.AddPropertyWithValue("Delivery", deliveryElement.Delivery.ToString());
 
             if (deliveryElement is Option)
@@ -180,7 +180,7 @@ namespace Cyravex.Business.ProductDefinition.Debugging
             di.AddPropertyWithValue("DefaultMlfb", article.DefaultMlfb);
             di.AddPropertyWithValue("Mlfb", article.Mlfb);
             di.AddPropertyWithValue("ArticleType", article.ArticleType.ToString());
-            di.AddPropertyWithValue("DefinedIn", article.DefinedIn == DefinedIn.Family ? "Family" : "Type");
+            di.AddPropertyWithValue("DefinedIn", article.DefinedIn == ProductLevels.ProductFamily ? "Family" : "Type");
             di.AddPropertyWithValue("Delivery", article.Delivery.ToString());
 
 

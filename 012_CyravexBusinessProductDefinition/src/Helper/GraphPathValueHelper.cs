@@ -149,7 +149,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
 
             // Text options are never compared with a default. The fallback mode takes any
             // non-empty user value.
-            var selectedOptionText = selectMode == GraphPathValuesSelectMode.SelectOptionsWithUserInputOrNonDefaultOptionValuesOnly
+            var selectedOptionText = selectMode == GraphPathValuesSelectMode.UseHasUserValue
                                          ? graph.GetInputElements<OptionText>().Where(o => o.HasUserValue)
                                          : graph.GetInputElements<OptionText>().Where(o => !String.IsNullOrEmpty(o.UserValue));
 
@@ -194,7 +194,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
 
         private static bool HasUserSelection(OptionNumber o, GraphPathValuesSelectMode selectMode)
         {
-            if (selectMode == GraphPathValuesSelectMode.SelectOptionsWithUserInputOrNonDefaultOptionValuesOnly)
+            if (selectMode == GraphPathValuesSelectMode.UseHasUserValue)
                 return o.HasUserValue;
 
             return !string.IsNullOrEmpty(o.UserValue) && !o.DefaultValue.Equals(ParseDouble(o.UserValue));
@@ -202,7 +202,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
 
         private static bool HasUserSelection(OptionBool o, GraphPathValuesSelectMode selectMode)
         {
-            if(selectMode == GraphPathValuesSelectMode.SelectOptionsWithUserInputOrNonDefaultOptionValuesOnly)
+            if(selectMode == GraphPathValuesSelectMode.UseHasUserValue)
                 return o.HasUserValue;
 
             if (string.IsNullOrEmpty(o.UserValue)) return false;
@@ -235,7 +235,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
         /// copied element for each found element.</param>
         /// <param name="logger">An optional logger for warnings.</param>
         /// <returns>False if every node was found</returns>
-        public static bool SetProductDefinitionGraphValues(IProductDefinitionGraph graph, IEnumerable<KeyValuePair<string, IScalarTypeDictionary<string, object>>> graphPathValues, ConditionedActionProcessor processor, ILogger logger)
+        public static bool SetProductDefinitionGraphValues(IProductDefinitionGraph graph, IEnumerable<KeyValuePair<string, IScalarTypeDictionary<string, object>>> graphPathValues, ConditionedActionProcessor processor, ILogger logger = null)
         {
             // A null graph or null input yields false, the same result as a full restore.
             if (graph == null || graphPathValues == null) return false;

@@ -1,4 +1,5 @@
 using System;
+using Cyravex.Base.Services;
 using Cyravex.Business.ProductDefinition.Model;
 
 namespace Cyravex.Business.ProductDefinition.Helper

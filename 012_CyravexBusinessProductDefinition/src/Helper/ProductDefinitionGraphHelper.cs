@@ -37,7 +37,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
             // Takes the source of the first composition edge that ends at this element. First
             // throws when the element has no such incoming edge, and the result is null when that
             // source is not an InputElement.
-            return currentElement.Edges.First(ed => ed.Aggregation == AggregationType.COMPOSITION && ed.Target == currentElement).Source as InputElement;
+            return currentElement.Edges.First(ed => ed.Aggregation == AggregationType.Composite && ed.Target == currentElement).Source as InputElement;
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
             // ProductType, so elements defined on the type level are taken from the file while
             // family and mapping elements already present are kept.
             MergeTool.Merge(productDefinitionGraph, newProductDefinitionGraph,
-                MergeTool.MergeAction.replaceRefrenceOfOldElementByNew,
+                MergeTool.MergeAction.ReplaceLeftToRight,
                 n => n is InputElement && ((InputElement)n).DefinedIn != levelForPredicate,
                 e => ((IdentifiableAssociation)e).DefinedIn != levelForPredicate);
 
@@ -412,7 +412,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
             {
                 // A type group still referenced by an operand is kept, so conditions that name it
                 // stay resolvable. Mapping groups are also kept.
-                var incomingEdges = productDefinitionGraph.GetIncomingAssociations<Operand>(groupToRemove, AggregationType.REFERENCE).ToList();
+                var incomingEdges = productDefinitionGraph.GetIncomingAssociations<Operand>(groupToRemove, AggregationType.All).ToList();
                 if (incomingEdges.Any()) continue;
                 if (groupToRemove.IsMapping) continue;
                 productDefinitionGraph.RemoveNode(groupToRemove);                
@@ -436,9 +436,9 @@ namespace Cyravex.Business.ProductDefinition.Helper
                 // An article is kept when it has an incoming reference edge defined on type or
                 // family level, or a composition edge defined on type level. Any other article is
                 // removed.
-                var incRefList = article.GetIncomingEdges(AggregationType.REFERENCE).OfType<IdentifiableAssociation>().
+                var incRefList = article.GetIncomingEdges(AggregationType.All).OfType<IdentifiableAssociation>().
                     Where(edge => edge.DefinedIn == ProductLevels.ProductType || edge.DefinedIn == ProductLevels.ProductFamily);
-                var incCampList = article.GetIncomingEdges(AggregationType.COMPOSITION).OfType<IdentifiableAssociation>();
+                var incCampList = article.GetIncomingEdges(AggregationType.Composite).OfType<IdentifiableAssociation>();
                 if (!incCampList.Any(edge => edge.DefinedIn == ProductLevels.ProductType) && !incRefList.Any())
                     productDefinitionGraph.RemoveNode(article);
             }

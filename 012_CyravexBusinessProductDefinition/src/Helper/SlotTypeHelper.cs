@@ -72,7 +72,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
         /// </summary>
         public static IEnumerable<SlotType> GetSlotTypes(IProductDefinitionGraph graph, Article article)
         {
-            if (article.ArticleType == ArticleType.Accessory)
+            if (article.ArticleType == ArticleTypes.Accessory)
             {
                 return GetMappingForAccessory(graph, article)
                     .SelectMany(graph.GetSlotTypesForArticleMapping)
@@ -147,7 +147,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
         public static bool IsLooseAccessory(IProductDefinitionGraph graph, ArticleOptionValue articleOptionValue)
         {
             var article = articleOptionValue.Edges.Select(e => e.Target).OfType<Article>().First();
-            if (article.ArticleType != ArticleType.Accessory)
+            if (article.ArticleType != ArticleTypes.Accessory)
             {
                 return false;
             }

@@ -1,7 +1,5 @@
 using System;
-using Cyravex.Business.ProductDefinition.Model.CPQ;
 using Cyravex.Business.Services;
-using Cyravex.Infrastructure;
 using Cyravex.Units;
 
 namespace Cyravex.Business.ProductDefinition.Helper

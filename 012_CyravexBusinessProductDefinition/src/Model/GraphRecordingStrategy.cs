@@ -41,13 +41,13 @@ namespace Cyravex.Business.ProductDefinition.Model
             // throws NullReferenceException on the next line.
             var args2 = args as ObjectChangedEventArgs;
             // Changes on the graph object itself are ignored and are not recorded.
-            if (args2.ChangedObject is IXGraph)
+            if (args2.Source is IXGraph)
             {
                 return;
             }
 
             // Only the old value is captured, and NewValue is always null here.
-            var changeInfo = new ChangeInfo(args2.ChangedObject, args2.PropertyChangedEventArgs.PropertyName, args2.OldValue, null);
+            var changeInfo = new ChangeInfo(args2.Source, args2.PropertyChangedEventArgs.PropertyName, args2.OldValue, null);
 
             _recordedObjects.Add(changeInfo);
         }

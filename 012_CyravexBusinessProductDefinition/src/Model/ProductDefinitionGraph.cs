@@ -22,6 +22,8 @@ namespace Cyravex.Business.ProductDefinition.Model
     using Cyravex.Graph;
     using Cyravex.Graph.Algorithms;
 
+    using Group = Cyravex.Business.ProductDefinition.Model.Structure.Group;
+
     [Serializable]
     public class ProductDefinitionGraph : XGraph, IProductDefinitionGraph
     {
@@ -69,7 +71,7 @@ namespace Cyravex.Business.ProductDefinition.Model
 
             foreach (var target in targets)
             {
-                this.Add(source, target, AggregationType.Composition);
+                this.Add(source, target, AggregationType.Composite);
             }
         }
 
@@ -180,7 +182,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         {
             foreach (var expression in actionExpression)
             {
-                this.Add<ActionAssociation>(conditionedAction, expression, AggregationType.Composition);
+                this.Add<ActionAssociation>(conditionedAction, expression, AggregationType.Composite);
             }
         }
 
@@ -188,7 +190,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         /// Each article is linked to parent by a composition DefaultAssociation and gets the
         /// graph's level.
         /// </summary>
-        public void AddArticle(InputElement parent, params Article[] articles)
+        public void AddArticle(InputElement parent, params Article.Article[] articles)
         {
             if (null == articles)
             {
@@ -219,7 +221,7 @@ namespace Cyravex.Business.ProductDefinition.Model
                 throw new ProductDefinitionGraphException("productDefinition node does not exist");
             }
 
-            this.Add<IdentifiableAssociation>(productDefinition, articleGroup, AggregationType.Composition);
+            this.Add<IdentifiableAssociation>(productDefinition, articleGroup, AggregationType.Composite);
         }
 
         public void AddArticleMappingConnection(ArticleMapping moduleMapping, ArticleMapping accessoryMapping, string associatedName)
@@ -243,7 +245,7 @@ namespace Cyravex.Business.ProductDefinition.Model
             this.Add(
                 this.GetProductDefinition(), 
                 articleMappingContainer, 
-                AggregationType.Composition);
+                AggregationType.Composite);
         }
 
         public void AddArticleMappings(ArticleMappingContainer articleMappingContainer, params ArticleMapping[] articleMappings)
@@ -266,7 +268,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         /// z.B. Baugröße 1, 30A, 160A
         /// Auch im Katalog angezeigt als "Unser Angebot Hauptkomponenten"
         /// </summary>
-        public void AddArticleOption(ArticleOption option, params Tuple<Article, ArticleOptionValue>[] articles)
+        public void AddArticleOption(ArticleOption option, params Tuple<Article.Article, ArticleOptionValue>[] articles)
         {
             foreach (var article in articles)
             {
@@ -277,7 +279,7 @@ namespace Cyravex.Business.ProductDefinition.Model
                                 { 
                                     Source = option,
                                     Target = article.Item2, 
-                                    Aggregation = AggregationType.Composition, 
+                                    Aggregation = AggregationType.Composite, 
                                     DefinedIn = this.ProductLevel
                                 };
 
@@ -382,7 +384,7 @@ namespace Cyravex.Business.ProductDefinition.Model
 
         public void AddConditionedAction(ConditionedAction conditionedAction, ConditionedActionGroup parentGroup)
         {
-            this.Add<IdentifiableAssociation>(parentGroup, conditionedAction, AggregationType.Composition);
+            this.Add<IdentifiableAssociation>(parentGroup, conditionedAction, AggregationType.Composite);
         }
 
         public void AddConditionedAction(ConditionedAction conditionedAction)
@@ -393,24 +395,24 @@ namespace Cyravex.Business.ProductDefinition.Model
             }
 
             // Actions with MappingMode.None are rejected before anything is linked.
-            if (MappingModes.None == conditionedAction.MappingMode)
+            if (MappingMode.None == conditionedAction.MappingMode)
             {
                 throw new ProductDefinitionGraphException("ConditionedAction with MappingMode.None cannot be added to graph");
             }
 
             var productDefinition = this.GetProductDefinition();
-            this.Add<IdentifiableAssociation>(productDefinition, conditionedAction, AggregationType.Composition);
+            this.Add<IdentifiableAssociation>(productDefinition, conditionedAction, AggregationType.Composite);
         }
 
         public void AddConditionedActionGroup(ConditionedActionGroup parentGroup, ConditionedActionGroup conditionedActionGroup)
         {
-            this.Add<IdentifiableAssociation>(parentGroup, conditionedActionGroup, AggregationType.Composition);
+            this.Add<IdentifiableAssociation>(parentGroup, conditionedActionGroup, AggregationType.Composite);
         }
 
         public void AddConditionedActionGroup(ConditionedActionGroup groupToAdd)
         {
             var productDefinition = this.GetProductDefinition();
-            this.Add<IdentifiableAssociation>(productDefinition, groupToAdd, AggregationType.Composition);
+            this.Add<IdentifiableAssociation>(productDefinition, groupToAdd, AggregationType.Composite);
         }
 
         public void AddExpressions(LogicalOperator logicalOperator, params ConditionExpression[] expressions)
@@ -476,7 +478,7 @@ namespace Cyravex.Business.ProductDefinition.Model
 
             foreach (var graphicArea in graphicAreas)
             {
-                this.Add(option, graphicArea, AggregationType.Composition);
+                this.Add(option, graphicArea, AggregationType.Composite);
             }
         }
 
@@ -491,7 +493,7 @@ namespace Cyravex.Business.ProductDefinition.Model
                 throw new ProductDefinitionGraphException("Destination group must be a product type");
             }
 
-            this.Add<IpcAssociation>(ipcProductTypeGroup, ipcProperties, AggregationType.Composition);
+            this.Add<IpcAssociation>(ipcProductTypeGroup, ipcProperties, AggregationType.Composite);
         }
 
         /// <summary>
@@ -502,7 +504,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         public void AddLogicalOperator(ConditionedAction action, LogicalOperator @operator)
         {
             // The edge between an action and its operator is a Condition.
-            this.Add<Condition>(action, @operator, AggregationType.Composition);
+            this.Add<Condition>(action, @operator, AggregationType.Composite);
         }
 
         /// <summary>
@@ -570,7 +572,7 @@ namespace Cyravex.Business.ProductDefinition.Model
                 throw new ProductDefinitionGraphException("parent node does not exist");
             }
 
-            this.Add<IdentifiableAssociation>(parent, networkInterfaces, AggregationType.Composition);
+            this.Add<IdentifiableAssociation>(parent, networkInterfaces, AggregationType.Composite);
         }
 
         public void AddNetworkPort(NetworkInterface parent, params NetworkPort[] networkPorts)
@@ -585,7 +587,7 @@ namespace Cyravex.Business.ProductDefinition.Model
                 throw new ProductDefinitionGraphException("parent node does not exist");
             }
 
-            this.Add<IdentifiableAssociation>(parent, networkPorts, AggregationType.Composition);
+            this.Add<IdentifiableAssociation>(parent, networkPorts, AggregationType.Composite);
         }
 
         public void AddOperandsToExpression(Operand leftOperand, IEnumerable<Operand> rightOperands)
@@ -612,7 +614,7 @@ namespace Cyravex.Business.ProductDefinition.Model
 
         public void AddOption(Expression expression, Option option)
         {
-            this.Add<Operand>(expression, option, AggregationType.Composition);
+            this.Add<Operand>(expression, option, AggregationType.Composite);
         }
 
         public void AddOptions(Group group, params Option[] options)
@@ -632,7 +634,7 @@ namespace Cyravex.Business.ProductDefinition.Model
 
         public void AddPreConfiguredIpc(IpcProperties ipcProperties, PreConfiguredIpc preConfiguredIpc)
         {
-            this.Add<IpcAssociation>(ipcProperties, preConfiguredIpc, AggregationType.Composition);
+            this.Add<IpcAssociation>(ipcProperties, preConfiguredIpc, AggregationType.Composite);
         }
 
         /// <summary>
@@ -641,7 +643,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         /// </summary>
         public void AddPrice(DeliveryElement targetElement, Price price)
         {
-            this.Add<IpcAssociation>(targetElement, price, AggregationType.Composition);
+            this.Add<IpcAssociation>(targetElement, price, AggregationType.Composite);
         }
 
         /// <summary>
@@ -650,7 +652,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         /// </summary>
         public void AddPriceGroup(PriceGroup priceGroup)
         {
-            this.Add<IpcAssociation>(this.GetProductDefinition(), priceGroup, AggregationType.Composition);
+            this.Add<IpcAssociation>(this.GetProductDefinition(), priceGroup, AggregationType.Composite);
         }
 
         public void AddPriceOperation(DeliveryElement sourceElement, DeliveryElement targetElement, PriceOperation priceOp, PriceType priceType)
@@ -664,7 +666,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         /// </summary>
         public void AddProductDefinition(ProductDefinition productDefinition, Group defaultGroup)
         {
-            this.Add(productDefinition, defaultGroup, AggregationType.Composition);
+            this.Add(productDefinition, defaultGroup, AggregationType.Composite);
         }
 
         public void AddProductDefinition(ProductDefinition productDefinition)
@@ -694,7 +696,7 @@ namespace Cyravex.Business.ProductDefinition.Model
                 throw new ArgumentNullException("parentSlotType");
             }
 
-            this.Add(parentSlotType, newSlot, AggregationType.Composition);
+            this.Add(parentSlotType, newSlot, AggregationType.Composite);
         }
 
         public void AddSlotType(SlotType slotType)
@@ -703,7 +705,7 @@ namespace Cyravex.Business.ProductDefinition.Model
             {
                 throw new ArgumentNullException("slotType");
             }
-            this.Add(this.GetProductDefinition(), slotType, AggregationType.Composition);
+            this.Add(this.GetProductDefinition(), slotType, AggregationType.Composite);
         }
 
         public void AddSubGroups(Group group, IEnumerable<Group> subGroups)
@@ -734,12 +736,12 @@ namespace Cyravex.Business.ProductDefinition.Model
 
         public void AddTemplateSubGroups(ProductDefinition productDefinition, params Group[] subGroups)
         {
-            this.Add<TemplateAssociation>(productDefinition, subGroups, AggregationType.Composition);
+            this.Add<TemplateAssociation>(productDefinition, subGroups, AggregationType.Composite);
         }
 
         public void AddTranslatedText(InputElement sourceElement, TranslatedTextElement translatedText)
         {
-            this.Add<IdentifiableAssociation>(sourceElement, translatedText, AggregationType.Composition);
+            this.Add<IdentifiableAssociation>(sourceElement, translatedText, AggregationType.Composite);
         }
 
         public void AssignElementToPriceGroup(DeliveryElement targetElement, PriceGroup priceGroup)
@@ -750,7 +752,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         public void ClearExpression(Expression expression)
         {
             var edgesToRemove = this
-                .GetOutgoingEdges(expression, AggregationType.Association)
+                .GetOutgoingEdges(expression, AggregationType.Composite)
                 .OfType<Operand>();
 
             // Only the operand edges are removed. The nodes they point to stay in the graph.
@@ -849,7 +851,7 @@ namespace Cyravex.Business.ProductDefinition.Model
             return base.CreateSubGraphFromOutgoingEdges(new ProductDefinitionGraph(ProductLevels.Mapping), inputElement) as IProductDefinitionGraph;
         }
 
-        public void DeleteArticle(Article article)
+        public void DeleteArticle(Article.Article article)
         {
             if (null == article)
             {
@@ -990,7 +992,7 @@ namespace Cyravex.Business.ProductDefinition.Model
             if (IsArticleMappingConnectedToSlotType(mapping, slotType))
             {
                 // Removes the single edge from the mapping into the slot, whatever its type.
-                NodeHelper.RemoveEdge(mapping.Edges.Single(e => e.Target.Id == slotType.Id), AggregationType.NotSet);
+                NodeHelper.RemoveEdge(mapping.Edges.Single(e => e.Target.Id == slotType.Id), AggregationType.All);
             }
         }
 
@@ -1009,7 +1011,7 @@ namespace Cyravex.Business.ProductDefinition.Model
             // Only direct composition children of type A are returned. Module mappings in the same
             // container are left out.
             return articleMappingContainer
-                .GetOutgoingEdges(AggregationType.Composition)
+                .GetOutgoingEdges(AggregationType.Composite)
                 .Select(edge => edge.Target)
                 .OfType<ArticleMapping>()
                 .Where(article => article.ArticleMappingType == ArticleMappingType.A);
@@ -1046,7 +1048,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         {
             // Requires a product definition node. GetProductDefinition is called again for every
             // incoming edge checked.
-            return GetAllSlotTypes().Where(slot => slot.GetIncomingEdges(AggregationType.Composition).Any(edge => edge.Source.Id == GetProductDefinition().Id));
+            return GetAllSlotTypes().Where(slot => slot.GetIncomingEdges(AggregationType.Composite).Any(edge => edge.Source.Id == GetProductDefinition().Id));
         }
 
         public IEnumerable<ArticleMappingContainer> GetAllMappingContainers(ArticleMappingContainerType articleMappingContainerType)
@@ -1063,7 +1065,7 @@ namespace Cyravex.Business.ProductDefinition.Model
 
             // Only direct composition children of type M are returned.
             return articleMappingContainer
-                .GetOutgoingEdges(AggregationType.Composition)
+                .GetOutgoingEdges(AggregationType.Composite)
                 .Select(edge => edge.Target)
                 .OfType<ArticleMapping>()
                 .Where(article => ArticleMappingType.M == article.ArticleMappingType);
@@ -1102,7 +1104,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         public IEnumerable<SlotType> GetAllSlotTypesForCompositeSlot(SlotType slotType)
         {
             // Only direct child slots are returned.
-            return slotType.GetOutgoingEdges(AggregationType.Composition).Select(e => e.Target).OfType<SlotType>();
+            return slotType.GetOutgoingEdges(AggregationType.Composite).Select(e => e.Target).OfType<SlotType>();
         }
 
         public IEnumerable<Group> GetAllSubFamilies()
@@ -1133,11 +1135,11 @@ namespace Cyravex.Business.ProductDefinition.Model
             return firstRange.Concat(firstRange.SelectMany(this.GetGroupsFromParent)).Where(group => group.IsSubFamily);
         }
 
-        public Article GetArticle(ArticleOptionValue articleOptionValue)
+        public Article.Article GetArticle(ArticleOptionValue articleOptionValue)
         {
             // No article raises ProductDefinitionGraphException. More than one makes
             // SingleOrDefault throw InvalidOperationException before the null test is reached.
-            var articleNode = this.GetNodesFromOutgoingEdges<Article>(articleOptionValue, AggregationType.Association).SingleOrDefault();
+            var articleNode = this.GetNodesFromOutgoingEdges<Article.Article>(articleOptionValue, AggregationType.Association).SingleOrDefault();
 
             if (null == articleNode)
             {
@@ -1150,7 +1152,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         public CountAssociation GetArticleAssociation(ArticleOptionValue articleOptionValue)
         {
             var articleCountAssociations = articleOptionValue.Edges
-                                                            .Where(edge => edge.Target is Article)
+                                                            .Where(edge => edge.Target is Article.Article)
                                                             .OfType<CountAssociation>()
                                                             .ToList();
             // Unlike GetArticle, a value without an article gives null here. Only several articles
@@ -1179,7 +1181,7 @@ namespace Cyravex.Business.ProductDefinition.Model
                 // Associations come out in the Sorting order of the option values. Any value
                 // without an article makes GetOrderedArticles throw first.
                 var result = article.Item2.Edges
-                    .Where(edge => edge.Target is Article)
+                    .Where(edge => edge.Target is Article.Article)
                     .OfType<CountAssociation>();
 
                 associations.AddRange(result);
@@ -1220,10 +1222,10 @@ namespace Cyravex.Business.ProductDefinition.Model
         /// <summary>
         /// Liefert die Artikel, die dem Produkt zugeordnet sind (article mapping)
         /// </summary>
-        public IEnumerable<Article> GetArticles()
+        public IEnumerable<Article.Article> GetArticles()
         {
             return this.Nodes
-                .OfType<Article>();
+                .OfType<Article.Article>();
         }
 
         /// <summary>
@@ -1296,7 +1298,7 @@ namespace Cyravex.Business.ProductDefinition.Model
 
             // Climbs nested logical operators until one hangs directly under a ConditionedAction.
             // It returns null when the top operator has no action above it.
-            var incomingEdge = this.GetIncomingEdges(logicalOperator, AggregationType.Composition)
+            var incomingEdge = this.GetIncomingEdges(logicalOperator, AggregationType.Composite)
                              .FirstOrDefault(edge => edge.Source is ConditionedAction);
 
             if (incomingEdge != null)
@@ -1331,7 +1333,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         public ConditionedActionGroup GetConditionedActionGroup(ConditionedAction conditionedAction)
         {
             var incomingConditionedActionGroupEdge = conditionedAction.Edges.FirstOrDefault(
-                edge => edge.Source is ConditionedActionGroup && edge.IsOfAggregation(AggregationType.Composition));
+                edge => edge.Source is ConditionedActionGroup && edge.IsOfAggregation(AggregationType.Composite));
 
             if (incomingConditionedActionGroupEdge != null)
             {
@@ -1344,7 +1346,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         public ConditionedActionGroup GetConditionedActionGroup(ConditionedActionGroup conditionedActionGroup)
         {
             var incomingConditionedActionGroupEdge = conditionedActionGroup.Edges.FirstOrDefault(
-                edge => edge.Source is ConditionedActionGroup && edge.IsOfAggregation(AggregationType.Composition));
+                edge => edge.Source is ConditionedActionGroup && edge.IsOfAggregation(AggregationType.Composite));
 
             if (incomingConditionedActionGroupEdge != null)
             {
@@ -1542,7 +1544,7 @@ namespace Cyravex.Business.ProductDefinition.Model
 
             // A mapping must sit in exactly one container. Zero or several make Single throw
             // InvalidOperationException.
-            return mapping.GetIncomingEdges(AggregationType.Composition)
+            return mapping.GetIncomingEdges(AggregationType.Composite)
                 .Select(e => e.Source)
                 .OfType<ArticleMappingContainer>()
                 .Single();
@@ -1667,7 +1669,7 @@ namespace Cyravex.Business.ProductDefinition.Model
             // Only composition DefaultAssociations count, so subgroups linked by
             // TemplateAssociation are left out.
             return
-                this.GetOutgoingEdges(parentGroup, AggregationType.Composition)
+                this.GetOutgoingEdges(parentGroup, AggregationType.Composite)
                 .OfType<DefaultAssociation>()
                 .Where(edge => edge.Target is Group)
                 .Select(defaultAssociation => defaultAssociation.Target as Group)
@@ -1677,7 +1679,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         public IEnumerable<Group> GetGroupsFromParent(ProductDefinition productDefinition)
         {
             return
-                this.GetOutgoingEdges(productDefinition, AggregationType.Composition)
+                this.GetOutgoingEdges(productDefinition, AggregationType.Composite)
                 .OfType<DefaultAssociation>()
                 .Where(edge => edge.Target is Group)
                 .Select(defaultAssociation => defaultAssociation.Target as Group)
@@ -1734,7 +1736,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         /// <summary>
         /// Composition edges are the default when no aggregation is given.
         /// </summary>
-        public IEnumerable<T> GetIncomingAssociations<T>(InputElement inputElement, AggregationType aggregationType = AggregationType.Composition) where T : IdentifiableAssociation
+        public IEnumerable<T> GetIncomingAssociations<T>(InputElement inputElement, AggregationType aggregationType = AggregationType.Composite) where T : IdentifiableAssociation
         {
             return this.GetIncomingEdges(inputElement, aggregationType).OfType<T>();
         }
@@ -1753,7 +1755,7 @@ namespace Cyravex.Business.ProductDefinition.Model
                 throw new InvalidCastException("predicate");
             }
 
-            return this.GetIncomingEdges(inputElement, AggregationType.Composition)
+            return this.GetIncomingEdges(inputElement, AggregationType.Composite)
                 .Where(edgePredicate)
                 .OfType<T>();
         }
@@ -1810,7 +1812,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         {
             LogicalOperator logicalOperator = null;
             var edge = this
-                .GetIncomingEdges(expression, AggregationType.Composition)
+                .GetIncomingEdges(expression, AggregationType.Composite)
                 .FirstOrDefault(incoming => incoming.Source is LogicalOperator);
 
             if (edge != null)
@@ -1881,7 +1883,7 @@ namespace Cyravex.Business.ProductDefinition.Model
 
         public IEnumerable<Operand> GetOperands(Expression expression)
         {
-            return this.GetOutgoingEdges(expression, AggregationType.Association).OfType<Operand>();
+            return this.GetOutgoingEdges(expression, AggregationType.Composite).OfType<Operand>();
         }
 
         /// <summary>
@@ -1903,7 +1905,7 @@ namespace Cyravex.Business.ProductDefinition.Model
             // Operands are sorted by Sorting and copied into a list, so later graph changes do not
             // alter the result.
             return
-                this.GetOutgoingEdges(expression, AggregationType.Association)
+                this.GetOutgoingEdges(expression, AggregationType.Composite)
                 .OfType<Operand>()
                 .Where(edge => edge.Position == position)
                 .OrderBy(edge => edge.Sorting)
@@ -1946,7 +1948,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         /// </returns>
         public IEnumerable<DefaultAssociation> GetOptionListAssociations(Option option)
         {
-            return this.GetOutgoingEdges(option, AggregationType.Composition)
+            return this.GetOutgoingEdges(option, AggregationType.Composite)
                 .OfType<DefaultAssociation>()
                 .Select(edge => edge)
                 .ToList();
@@ -1997,19 +1999,19 @@ namespace Cyravex.Business.ProductDefinition.Model
             return this.GetNodesFromOutgoingEdges<OptionValue>(option);
         }
 
-        public IEnumerable<Tuple<Article, ArticleOptionValue>> GetOrderedArticles(ArticleOption option)
+        public IEnumerable<Tuple<Article.Article, ArticleOptionValue>> GetOrderedArticles(ArticleOption option)
         {
-            var result = new List<Tuple<Article, ArticleOptionValue>>();
+            var result = new List<Tuple<Article.Article, ArticleOptionValue>>();
             foreach (var node in this.GetNodesFromOutgoingEdges<ArticleOptionValue>(option)
                 .OrderBy(node => node.Sorting))
             {
                 // all articleOptions with a defaultAssociation to an article
-                var article = this.GetNodesFromOutgoingEdges<Article>(node, AggregationType.Association)
+                var article = this.GetNodesFromOutgoingEdges<Article.Article>(node, AggregationType.Association)
                     .SingleOrDefault();
 
                 if (null != article)
                 {
-                    result.Add(new Tuple<Article, ArticleOptionValue>(article, node));
+                    result.Add(new Tuple<Article.Article, ArticleOptionValue>(article, node));
                 }
                 else
                 {
@@ -2020,7 +2022,7 @@ namespace Cyravex.Business.ProductDefinition.Model
             return result;
         }
 
-        public IEnumerable<Article> GetOrderedArticles(ProductDefinitionElement baseElement = null)
+        public IEnumerable<Article.Article> GetOrderedArticles(ProductDefinitionElement baseElement = null)
         {
             Func<IEnumerable<IXNode>, bool> compareElementInIEnumerable;
             // With no baseElement, every article reached through an option value passes the
@@ -2033,8 +2035,8 @@ namespace Cyravex.Business.ProductDefinition.Model
             {
                 compareElementInIEnumerable = parents => parents.Contains(baseElement);
             }
-            var listOfArticles = new List<Article>();
-            foreach (var article in this.Nodes.OfType<Article>())
+            var listOfArticles = new List<Article.Article>();
+            foreach (var article in this.Nodes.OfType<Article.Article>())
             {
                 foreach(var countAssociation in this.GetIncomingEdges(article, AggregationType.Association).OfType<CountAssociation>())
                 {
@@ -2073,12 +2075,12 @@ namespace Cyravex.Business.ProductDefinition.Model
         /// </summary>
         public IEnumerable<T> GetOutgoingAssociations<T>(InputElement inputElement) where T : IdentifiableAssociation
         {
-            return this.GetOutgoingEdges(inputElement, AggregationType.Composition).OfType<T>();
+            return this.GetOutgoingEdges(inputElement, AggregationType.Composite).OfType<T>();
         }
 
         public IEnumerable<T> GetOutgoingAssociations<T>(InputElement inputElement, Func<T, bool> predicate) where T : IdentifiableAssociation
         {
-            return Search<IXGraph, IXNode, IXEdge>.BreathFirst.OutgoingEdges(this, inputElement, null, AggregationType.Composition, predicate as Func<IXEdge, bool>).OfType<T>();
+            return Search<IXGraph, IXNode, IXEdge>.BreathFirst.OutgoingEdges(this, inputElement, null, AggregationType.Composite, predicate as Func<IXEdge, bool>).OfType<T>();
         }
 
         public InputElement GetParent(InputElement inputElement)
@@ -2122,7 +2124,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         {
             // Only DefaultAssociation composition edges count, so a template source is not taken
             // as the parent.
-            return this.GetIncomingEdges(group, AggregationType.Composition)
+            return this.GetIncomingEdges(group, AggregationType.Composite)
                 .OfType<DefaultAssociation>()
                 .FirstOrDefault(edge => edge.Source is Group)?.Source as Group;
         }
@@ -2130,7 +2132,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         public LogicalOperator GetParentLogicalOperator(LogicalOperator logicalOperator)
         {
             LogicalOperator logicalOperatorResult = null;
-            var incomingEdge = this.GetIncomingEdges(logicalOperator, AggregationType.Composition)
+            var incomingEdge = this.GetIncomingEdges(logicalOperator, AggregationType.Composite)
                              .FirstOrDefault(edge => edge.Source is LogicalOperator);
 
             if (incomingEdge != null)
@@ -2213,7 +2215,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         {
             // Only incoming composition TemplateAssociations from a Group mark the template. The
             // first one found is returned.
-            var target = this.GetIncomingEdges(subGroup, AggregationType.Composition)
+            var target = this.GetIncomingEdges(subGroup, AggregationType.Composite)
                                                             .OfType<TemplateAssociation>()
                                                             .FirstOrDefault(edge => edge.Source is Group);
 
@@ -2234,7 +2236,7 @@ namespace Cyravex.Business.ProductDefinition.Model
 
             // Looks only at direct child slots.
             return slotType
-                .GetOutgoingEdges(AggregationType.Composition)
+                .GetOutgoingEdges(AggregationType.Composite)
                 .Select(edge => edge.Target)
                 .OfType<SlotType>()
                 .Any();
@@ -2248,7 +2250,7 @@ namespace Cyravex.Business.ProductDefinition.Model
             }
 
             var edges = slotType
-                .GetIncomingEdges(AggregationType.Composition)
+                .GetIncomingEdges(AggregationType.Composite)
                 .Select(edge => edge.Source)
                 .OfType<SlotType>()
                 .ToList();

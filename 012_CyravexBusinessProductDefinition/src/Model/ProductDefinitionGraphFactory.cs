@@ -1,5 +1,4 @@
 namespace Cyravex.Business.ProductDefinition.Model {
-    using Cyravex.Business.ProductDefinition.Extensions;
     using Cyravex.Business.ProductDefinition.Model.Associations;
     using Cyravex.Business.ProductDefinition.Model.Structure;
     using Cyravex.FrameworkExtension.Graph;
@@ -67,7 +66,7 @@ namespace Cyravex.Business.ProductDefinition.Model {
 
             foreach (Option newOption in ((IXGraph<IXGraph, IXNode, IXEdge>)newGraph).Nodes.OfType<Option>()) {
                 Option oldOption = oldOptions[newOption.Id];
-                if (oldOption.Value == null && oldOption.Value == null)
+                if (oldOption.Value is null && oldOption.Value is null)
                     continue;
 
                 // The list is cleared before the new Value replaces it, so a list shared with the
@@ -79,7 +78,7 @@ namespace Cyravex.Business.ProductDefinition.Model {
                 // UserValue is only replaced when the source has one; otherwise the cleared copy
                 // stays in place.
                 newOption.UserValue?.ListValue?.Clear();
-                if (oldOption.UserValue != null) {
+                if (oldOption.UserValue is not null) {
                     Value newOptionUserValue = CloneValue(newOptions, oldOption.UserValue);
                     // Assigning UserValue marks it as user-set; ResetUserValue stores the value
                     // without that mark, so HasUserValue in the copy matches the source.

@@ -51,11 +51,11 @@ namespace Cyravex.Business.ProductDefinition.Rules
             if ( !containsValidDeliveryValue )
                 return false;
 
-            var outgoingConditionedActions = Algorithms.Search< IXGraph, IXNode, IXEdge >.BreathFirst
-                .OutgoingNodes( productDefinitionGraph, fact.Object, null, AggregationType.Recursive );
+            var outgoingConditionedActions = Graph.Algorithms.Search< IXGraph, IXNode, IXEdge >.BreathFirst
+                .OutgoingNodes( productDefinitionGraph, fact.Object, null, AggregationType.All );
 
-            var incomingNodes = Algorithms.Search< IXGraph, IXNode, IXEdge >.BreathFirst
-                .IncomingNodes( productDefinitionGraph, fact.Object, null, AggregationType.Recursive );
+            var incomingNodes = Graph.Algorithms.Search< IXGraph, IXNode, IXEdge >.BreathFirst
+                .IncomingNodes( productDefinitionGraph, fact.Object, null, AggregationType.All );
 
             // Incoming nodes are scanned before outgoing ones, and the scan stops at the first
             // node that has actions.

@@ -26,10 +26,10 @@ namespace Cyravex.Business.ProductDefinition.Rules
             {
                 // Everything that depends on the removed element is gathered recursively, but only
                 // its direct targets.
-                var incomingNodes = Algorithms.Search< IXGraph, IXNode, IXEdge >.BreathFirst
-                    .IncomingNodes( productDefinitionGraph, elementRemove.Object, null, AggregationType.Recursive ).ToList();
-                var outgoingNodes = Algorithms.Search< IXGraph, IXNode, IXEdge >.BreathFirst
-                    .OutgoingNodes( productDefinitionGraph, elementRemove.Object, null, AggregationType.Direct ).ToList();
+                var incomingNodes = Graph.Algorithms.Search< IXGraph, IXNode, IXEdge >.BreathFirst
+                    .IncomingNodes( productDefinitionGraph, elementRemove.Object, null, AggregationType.All ).ToList();
+                var outgoingNodes = Graph.Algorithms.Search< IXGraph, IXNode, IXEdge >.BreathFirst
+                    .OutgoingNodes( productDefinitionGraph, elementRemove.Object, null, AggregationType.Composite ).ToList();
                 // Distinct stops an element from being reported twice when it is both a source and
                 // a target.
                 var allRelatedInputElements = incomingNodes.Concat( outgoingNodes ).OfType< InputElement >().Distinct();
@@ -67,12 +67,12 @@ namespace Cyravex.Business.ProductDefinition.Rules
         private IEnumerable< ConditionedAction > GetConditionedActionsForInputElement(
             InputElement inputElement, IProductDefinitionGraph productDefinitionGraph )
         {
-            return inputElement.GetIncomingEdges(AggregationType.Recursive)
+            return inputElement.GetIncomingEdges(AggregationType.All)
                 .OfType< Operand >()
                 .SelectMany(
                     operand =>
-                        Algorithms.Search< IXGraph, IXNode, IXEdge >.BreathFirst.IncomingNodes(
-                            productDefinitionGraph, operand.Source, AggregationType.Direct ) )
+                        Graph.Algorithms.Search< IXGraph, IXNode, IXEdge >.BreathFirst.IncomingNodes(
+                            productDefinitionGraph, operand.Source, AggregationType.Composite ) )
                 .OfType< ConditionedAction >()
                 .Distinct();
         }

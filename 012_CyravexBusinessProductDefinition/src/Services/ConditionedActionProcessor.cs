@@ -692,7 +692,7 @@ namespace Cyravex.Business.ProductDefinition.Services
 		/// </summary>
 		private static bool HaveToClearSubItems(IProductDefinitionGraph productDefinitionGraph)
 		{
-			if (productDefinitionGraph.ProductLevel == ProductLevels.Family)
+			if (productDefinitionGraph.ProductLevel == ProductLevels.ProductFamily)
 			{
 				if (productDefinitionGraph.GetProductDefinition().ClearSubItemsOnChange)
 				{

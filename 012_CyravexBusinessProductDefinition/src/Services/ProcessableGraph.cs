@@ -37,14 +37,14 @@ namespace Cyravex.Business.ProductDefinition.Services
         }
 
         public IEnumerable< KeyValuePair< string, IScalarTypeDictionary< string, object > > > GetGraphPathValues(
-            GraphPathValuesSelectMode selectMode = GraphPathValuesSelectMode.SelectExisting)
+            GraphPathValuesSelectMode selectMode = GraphPathValuesSelectMode.UseUserValueAndDefaultValue)
         {
             return GraphPathValueHelper.GetGraphPathValues(this, selectMode);
         }
 
         public void Process()
         {
-            _processor.Process();
+            _processor.Process(null);
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace Business.ProductDefinition.Extension.Structure
             get
             {
                 return
-                    this.GetOutgoingEdges(AggregationType.Aggregation)
+                    this.GetOutgoingEdges(AggregationType.Composite)
                         .Where(edge => edge.Target is InputElementProperties)
                         .Select(item => item.Target)
                         .OfType<InputElementProperties>();

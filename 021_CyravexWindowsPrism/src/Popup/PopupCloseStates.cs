@@ -14,6 +14,7 @@ namespace Cyravex.Windows.Prism.Popup
         Ok = 0,
         Yes = 1,
         Create = 7,
+        Action = 8,
         Exception = 99
     }
 }

@@ -297,7 +297,7 @@ namespace Cyravex.Windows.Extensions.ComponentOne.Zip
         var bytes = File.ReadAllBytes(archivePath);
         zipArchiv.Open(new MemoryStream(bytes));
 
-        var paths = (preferredPaths as List<string>) ?? new List<string>();
+        var paths = preferredPaths?.ToList() ?? new List<string>();
 
         // A null or empty filter returns every entry.
         if (paths.Any() == false)
@@ -324,7 +324,7 @@ namespace Cyravex.Windows.Extensions.ComponentOne.Zip
       if (properties == null) throw new ArgumentNullException("properties");
       // A preset ZipAction wins; otherwise the callback decides, and its answer is stored on
       // properties so later calls reuse it.
-      var action = properties.ZipAction ?? GetActionOnException(status);
+      var action = properties.ZipAction ?? GetActionOnException?.Invoke(status);
       if (action == null) throw new ZipException("no zip action defined");
       properties.ZipAction = action;
       return properties.ZipAction.Value;

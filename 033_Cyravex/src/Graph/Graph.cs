@@ -393,11 +393,11 @@ namespace Cyravex.Graph
         }
 
         /// <summary>
-        /// A change of a node or edge is passed on only while RaiseAggregatesObjectChanged is set.
+        /// A change of a node or edge is passed on, with the changed element as sender, only while RaiseAggregatesObjectChanged is set.
         /// </summary>
         void OnElementObjectChanged(object sender, ObjectChangedEventArgs e)
         {
-            if (RaiseAggregatesObjectChanged) OnObjectChanged(this, new ObjectChangedEventArgs(e));
+            if (RaiseAggregatesObjectChanged) OnObjectChanged(sender, e);
         }
 
         protected void OnNodesCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)

@@ -157,7 +157,8 @@ namespace Cyravex.Windows.Threading
         {
             // check if sender is a subscriber
             var currentSubscriber = sender as IAsynchronousSubscriber<T>;
-            if (currentSubscriber == null)
+            // A late reply of a former subscriber is dropped; kept, it would stop every round from completing.
+            if (currentSubscriber == null || _subscriberEntries.All(e => !ReferenceEquals(e.Subscriber, currentSubscriber)))
             {
                 return;
             }

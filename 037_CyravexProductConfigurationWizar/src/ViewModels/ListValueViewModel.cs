@@ -66,7 +66,7 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
             refreshedArticles = _configurationWizardModel.ConfigurationWizardService.EditOption(
               _configurationWizardModel.ProductDefinitionGraph,
               _parentOptionList, _optionListValue,
-              IsSelected);
+              IsSelected, 0);
           }
           break;
 
@@ -75,7 +75,7 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
         case "Multi":
           refreshedArticles = _configurationWizardModel.ConfigurationWizardService.EditOption(
             _configurationWizardModel.ProductDefinitionGraph, _parentOptionList, 
-            _optionListValue, IsSelected);
+            _optionListValue, IsSelected, 0);
           break;
       }
       
@@ -182,7 +182,7 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
         // Unlike the other getters, this dereferences _configurationWizardModel, so it must not be
         // read after Dispose while OptionListValue is still set.
         return OptionListValue == null ? null : _configurationWizardModel.ConfigurationWizardService.GetLocaleText(
-          OptionListValue, TextTypes.None, null);
+          OptionListValue, TextTypes.Text, null);
       }
     }
 

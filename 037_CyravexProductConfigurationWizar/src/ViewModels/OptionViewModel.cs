@@ -123,7 +123,7 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
 			get
 			{
 				// Only yes/no options carry an icon; every other type reports "None".
-				if (!this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option, OptionTypes.Boolean))
+				if (!this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option, OptionTypes.OptionBool))
 				{
 					return "None";
 				}
@@ -146,7 +146,7 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
 		{
 			get
 			{
-				if (this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option, OptionTypes.Number))
+				if (this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option, OptionTypes.OptionNumber))
 				{
 					return ConfigurationWizardHelper.PropertyDoubleValue(this._option, "MaxValue");
 				}
@@ -161,7 +161,7 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
 		{
 			get
 			{
-				if (this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option, OptionTypes.Number))
+				if (this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option, OptionTypes.OptionNumber))
 				{
 					return ConfigurationWizardHelper.PropertyDoubleValue(this._option, "MinValue");
 				}
@@ -177,9 +177,9 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
 				// Selection mode applies only to list and article options; other types return
 				// null, which is why ManageMultiOption's "SingleCount" check fails for them.
 				bool isSingleOption = this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option,
-				                                                                                             OptionTypes.List);
+				                                                                                             OptionTypes.OptionList);
 				bool isArticleOption = this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option,
-				                                                                                              OptionTypes.Article);
+				                                                                                              OptionTypes.ArticleOption);
 
 				if (isSingleOption || isArticleOption)
 				{
@@ -194,7 +194,7 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
 		{
 			get
 			{
-				if (this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option, OptionTypes.Number))
+				if (this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option, OptionTypes.OptionNumber))
 				{
 					return ConfigurationWizardHelper.PropertyDoubleValue(this._option, "StepSize");
 				}
@@ -284,17 +284,17 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
 				if (required && string.IsNullOrEmpty(value))
 				{
 					description = this._configurationWizardModel.ConfigurationWizardService.GetLocaleText(
-						"ConfigurationWizard_Option_Required_WithoutValue", TextTypes.Resource);
+						"ConfigurationWizard_Option_Required_WithoutValue", TextTypes.Application);
 				}
 				else if (required && !string.IsNullOrEmpty(value))
 				{
 					description = this._configurationWizardModel.ConfigurationWizardService.GetLocaleText(
-						"ConfigurationWizard_Option_Required_WithValue", TextTypes.Resource);
+						"ConfigurationWizard_Option_Required_WithValue", TextTypes.Application);
 				}
 				else if (!required)
 				{
 					description = this._configurationWizardModel.ConfigurationWizardService.GetLocaleText(
-						"ConfigurationWizard_Option_NotRequired", TextTypes.Resource);
+						"ConfigurationWizard_Option_NotRequired", TextTypes.Application);
 				}
 
 				return description;
@@ -320,7 +320,7 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
 			// be set here; after Dispose, _option is null and the early return above protects this
 			// call.
 			IEnumerable<IArticle> resultArticles = this._configurationWizardModel.ConfigurationWizardService.EditOption(
-				this._configurationWizardModel.ProductDefinitionGraph, this._option, null, this.OptionValue);
+				this._configurationWizardModel.ProductDefinitionGraph, this._option, null, this.OptionValue, 0);
 
 			if (this._configurationWizardModel != null && this._configurationWizardModel.IsAssistent)
 			{
@@ -411,11 +411,11 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
 		/// </summary>
 		private void ManageMultiOption()
 		{
-			bool isListOption = this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option, OptionTypes.List);
+			bool isListOption = this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option, OptionTypes.OptionList);
 			bool isArticleOption = this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option,
-			                                                                                             OptionTypes.Article);
+			                                                                                             OptionTypes.ArticleOption);
 			bool isGraphicOption = this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option,
-			                                                                                            OptionTypes.Graphic);
+			                                                                                            OptionTypes.OptionGraphic);
 
 			// Read before the type check so it is ready for the final selection step.
 			object defaultValue =

@@ -1,4 +1,3 @@
-using Cyravex.Base.BL.Services;
 using Cyravex.Base.Locale;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.SelectionTool.Program.DecsionGraphEditor.Model;

@@ -6,11 +6,8 @@ using System.Linq;
 using Cyravex.Base.AppComponents;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Compatibility;
 using Cyravex.Business.SelectionTool.Model.Network;
-using Cyravex.Business.Services.Exceptions;
 using Cyravex.Graph;
-using Cyravex.Serialization;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ValueObjects;
 
@@ -120,7 +117,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Core
 			foreach (Identifiable identifiable in ResultSolutionGraph.GetDirectChildren<Identifiable>(mainProject))
 				yield return identifiable;
 
-			foreach (Network network in ResultSolutionGraph.GetNetworks(solution))
+			foreach (Network network in SolutionHelper.GetNetworks(ResultSolutionGraph, solution))
 				yield return network;
 		}
 

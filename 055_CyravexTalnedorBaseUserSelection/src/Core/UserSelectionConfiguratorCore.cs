@@ -19,7 +19,6 @@ using Cyravex.Text;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
-using Cyravex.Talnedor.Base.UserSelection.Model.Functional;
 
 namespace Cyravex.Talnedor.Base.UserSelection.Engine.Core
 {
@@ -327,7 +326,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Core
 
             // Only a Replace of a key/value entry on a collection counts as the processor
             // overwriting a restored value.
-            if (e.Action != ObjectChangedAction.CollectionChange || e.NotifyCollectionChangedEventArgs == null)
+            if (e.Action != ObjectChangedAction.CollectionChanged || e.NotifyCollectionChangedEventArgs == null)
             {
                 return;
             }

@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 
 using Cyravex.ComponentModel;
-using Cyravex.Talnedor.Base.SelectionTool.Engine.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 

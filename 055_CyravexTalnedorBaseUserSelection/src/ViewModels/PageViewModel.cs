@@ -1,5 +1,4 @@
 using Cyravex.Graph;
-using Cyravex.Talnedor.Base.SelectionTool.Engine.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.ServiceLocation;

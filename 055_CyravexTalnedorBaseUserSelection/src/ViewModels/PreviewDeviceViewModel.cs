@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 
 using Cyravex.Graph;
-using Cyravex.Talnedor.Base.SelectionTool.Engine.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ValueObjects;
 using Cyravex.Windows.Prism;

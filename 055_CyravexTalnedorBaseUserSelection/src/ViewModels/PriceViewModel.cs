@@ -2,7 +2,6 @@ using System.Linq.Expressions;
 
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Text;
-using Cyravex.Talnedor.Base.SelectionTool.Engine.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ValueObjects;
 using Cyravex.Windows.Prism;

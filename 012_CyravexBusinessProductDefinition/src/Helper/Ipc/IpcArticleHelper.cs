@@ -65,9 +65,9 @@ namespace Cyravex.Business.ProductDefinition.Helper.Ipc
 
             // The right operand is the constant "1", assigned to the article's Count, so the
             // article is ordered once.
-            var rightOperand = ProductDefinitionFactory.CreateOperand(OperandPositions.Right, "1", actionExpression);
+            var rightOperand = ProductDefinitionFactory.CreateOperand(OperandPositions.Right, "1", actionExpression, 0);
             var leftOperand = ProductDefinitionFactory.CreateOperand(OperandPositions.Left, article, @"Count",
-                actionExpression);
+                actionExpression, 0);
 
             graph.AddActionExpressions(createdConditionedAction, new[] {actionExpression});
             graph.AddOperandsToExpression(leftOperand, new[] {rightOperand});

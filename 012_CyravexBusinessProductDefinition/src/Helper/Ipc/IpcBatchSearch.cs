@@ -92,7 +92,7 @@ namespace Cyravex.Business.ProductDefinition.Helper.Ipc
         private static void RunConditionedActionProcessor(ProductDefinitionGraph candidateIpcGraph)
         {
             var conditionedActionProcessor = new ConditionedActionProcessor(candidateIpcGraph, ServiceLocator.Current.GetInstance<ILogger>(), ServiceLocator.Current.GetInstance<IBaseProductService>());
-            conditionedActionProcessor.Process();
+            conditionedActionProcessor.Process(null);
         }
 
         public static IXGraph FindIpcTypeGraphForMlfb(IEnumerable<IXGraph> graphs, string searchMlfb)

@@ -9,7 +9,6 @@ using Cyravex.Business.ProductDefinition.Model.Ipc;
 using Cyravex.Business.ProductDefinition.Model.Prices;
 using Cyravex.Business.ProductDefinition.Model.Structure;
 using Cyravex.Business.ProductDefinition.Model.Article;
-using Cyravex.Extensions;
 using Cyravex.Logging;
 using Cyravex.ServiceLocation;
 

@@ -4,11 +4,9 @@ namespace Cyravex.Business.ProductDefinition.Model.Article
     using System.Linq.Expressions;
     using System.Runtime.Serialization;
     using Cyravex.Business.ProductDefinition.Attributes;
-    using Cyravex.Business.ProductDefinition.Model.ArticleResult;
     using Cyravex.Business.ProductDefinition.Model.BaseObjects;
     using Cyravex.Collections.Generic;
     using Cyravex.ComponentModel;
-    using Cyravex.Formula;
     using System.Diagnostics;
 
     [DebuggerDisplay("Article, Mlfb={Mlfb}, Text={Text}, Count={Count}, Id={Id}, ArticleType={ArticleType}")]

@@ -37,7 +37,7 @@ namespace Cyravex.Business.ProductDefinition.Model.Article
         /// </summary>
         public Boolean IsRoot
         {
-            get { return this.GetIncomingEdges(AggregationType.Composition).First().Nodes.First() is ProductDefinition; }
+            get { return this.GetIncomingEdges(AggregationType.Composite).First().Nodes.First() is ProductDefinition; }
         }
 
         #endregion IsRoot

@@ -8,19 +8,8 @@ using System.Linq.Expressions;
 
 using Cyravex.Graph;
 using Cyravex.Logging;
-using Cyravex.Extensions;
-using Cyravex.Validation;
-using Cyravex.Business.ProductDefinition.Validation;
-using Cyravex.Business.ProductDefinition.Model.ProductDefinition.ChangeElementState;
-using Cyravex.Business.ProductDefinition.Model.Documents;
-using Cyravex.Business.ProductDefinition.Model.Mappings;
-using Cyravex.Business.ProductDefinition.Model.Articles;
-using Cyravex.Business.ProductDefinition.Model.Documents.DocumentSettings;
 using Cyravex.Business.ProductDefinition.Model.BaseObjects;
 using Cyravex.Business.ProductDefinition.Model.Associations;
-using Cyravex.Business.ProductDefinition.Model.Products;
-using Cyravex.Business.ProductDefinition.Model.ProductDefinitions;
-using Cyravex.Business.ProductDefinition.Model.ProductDefinition.Transfer;
 
 namespace Cyravex.Business.ProductDefinition.Model.BaseObjects
 {

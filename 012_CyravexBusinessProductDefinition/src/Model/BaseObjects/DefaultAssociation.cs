@@ -6,7 +6,6 @@ using System.Runtime.Serialization;
 using System.Linq.Expressions;
 using Cyravex.Business.ProductDefinition.Model.BaseObjects;
 using Cyravex.Business.ProductDefinition.Model.Associations;
-using Cyravex.Business.ProductDefinition.Validation;
 using Cyravex.Graph;
 
 namespace Cyravex.Business.ProductDefinition.Model.BaseObjects

@@ -8,14 +8,6 @@ using System.Linq.Expressions;
 
 using Cyravex.Graph;
 using Cyravex.Logging;
-using Cyravex.Extensions;
-using Cyravex.Validation;
-using Cyravex.Business.ProductDefinition.Validation;
-using Cyravex.Business.ProductDefinition.Model.ProductDefinition.ChangeElementState;
-using Cyravex.Business.ProductDefinition.Model.Documents;
-using Cyravex.Business.ProductDefinition.Model.Mappings;
-using Cyravex.Business.ProductDefinition.Model.Articles;
-using Cyravex.Business.ProductDefinition.Model.Documents.DocumentSettings;
 
 namespace Cyravex.Business.ProductDefinition.Model.BaseObjects
 {

@@ -6,7 +6,6 @@ using System.Runtime.Serialization;
 using System.Linq.Expressions;
 using Cyravex.Business.ProductDefinition.Model.BaseObjects;
 using Cyravex.Business.ProductDefinition.Attributes;
-using Cyravex.Business.ProductDefinition.Model.ProductDefinitions;
 using Cyravex.Graph;
 
 namespace Cyravex.Business.ProductDefinition.Model.BaseObjects

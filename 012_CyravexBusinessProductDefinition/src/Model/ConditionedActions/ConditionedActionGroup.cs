@@ -20,7 +20,7 @@ namespace Cyravex.Business.ProductDefinition.Model.ConditionedActions
             // Derived on every read and never stored. It is true when the first node of the first
             // incoming edge with AggregationType.None is a ProductDefinition. First() throws
             // InvalidOperationException when there is no such edge or the edge has no nodes.
-            get { return GetIncomingEdges(AggregationType.None).First().Nodes.First() is global::Cyravex.Business.ProductDefinition.Model.ProductDefinitions.ProductDefinition; }
+            get { return GetIncomingEdges(AggregationType.None).First().Nodes.First() is global::Cyravex.Business.ProductDefinition.Model.ProductDefinition; }
         }
 
         [PersistentAttribute]

@@ -82,7 +82,7 @@ namespace Cyravex.Business.ProductDefinition.Model.ConditionedActions
         private void Initialize(OperandPositions position)
         {
             this.Position = position;
-            Aggregation = AggregationType.Composition;
+            Aggregation = AggregationType.Composite;
         }
 
         #endregion

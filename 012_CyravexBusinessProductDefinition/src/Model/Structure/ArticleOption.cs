@@ -6,9 +6,7 @@
     using System.Runtime.Serialization;
 
     using Cyravex.Business.ProductDefinition.Attributes;
-    using Cyravex.Business.ProductDefinition.Extensions;
     using Cyravex.Business.ProductDefinition.Model.Associations;
-    using Cyravex.Framework.Operands;
     using Cyravex.Graph;
 
     /// <summary>
@@ -94,7 +92,7 @@
             IEnumerable<OptionValue> selectedOff = this.GetOptionValues().Where(optionValue => optionValue.Selected);
             foreach (OptionValue optionValue in selectedOff) {
                 if (!optionValue.UserSelected) {
-                    foreach (CountAssociation edge in optionValue.GetOutgoingEdges(AggregationType.Dynamic).OfType<CountAssociation>()) {
+                    foreach (CountAssociation edge in optionValue.GetOutgoingEdges(AggregationType.Association).OfType<CountAssociation>()) {
                         edge.Count = 1;
                     }
                 }

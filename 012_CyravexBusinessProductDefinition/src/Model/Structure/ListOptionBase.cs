@@ -156,7 +156,7 @@ namespace Cyravex.Business.ProductDefinition.Model.Structure {
     private void AddValues(ICollection<OptionValue> list, Value value, bool setByUser) {
       // Null changes nothing, not even in single mode, and it leaves the EmptyUserSelection flag
       // alone.
-      if (null == value) {
+      if (value is null) {
         return;
       }
 
@@ -204,7 +204,7 @@ namespace Cyravex.Business.ProductDefinition.Model.Structure {
     }
 
     protected IEnumerable<OptionValue> GetOptionValues() {
-      return GetOutgoingEdges().Select(edge => edge.Target).OfType<OptionValue>();
+      return GetOutgoingEdges(Graph.AggregationType.All).Select(edge => edge.Target).OfType<OptionValue>();
     }
 
     public bool IsSingleSelection() {

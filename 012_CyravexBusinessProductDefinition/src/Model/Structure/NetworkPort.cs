@@ -2,7 +2,6 @@
 
     using Cyravex.Business.ProductDefinition.Model.BaseObjects;
     using Cyravex.Business.ProductDefinition.Model.Structure;
-    using Cyravex.Framework.Operands;
     using Cyravex.Graph;
 
     /// <summary>

@@ -172,7 +172,7 @@ namespace Cyravex.Business.ProductDefinition.Model.Structure
                 if (this.Required && this.Visible && this.Active)
                 {
                     // A required option with no Value object at all is incomplete.
-                    if (this.Value == null)
+                    if (this.Value is null)
                     {
                         result = CompletionState.incomplete;
                     }

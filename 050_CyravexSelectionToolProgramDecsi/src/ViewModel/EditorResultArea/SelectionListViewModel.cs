@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Cyravex.Base.Locale;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections.Generic;
 using Cyravex.SelectionTool.Program.DecsionGraphEditor.Model;
 using Cyravex.ServiceLocation;

@@ -66,7 +66,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels.Popups
 			base.Refresh();
 			DefineCompareArea();
 			// The mlfbs are copied into a list; the second list is empty and both flags are false.
-			CompareArea?.Refresh(mlfbsToCompare.ToList(), new List<string>(), confirmed: false, discardChanges: false);
+			CompareArea?.Refresh(mlfbsToCompare.ToList(), new List<string>(), resetAll: false, ignoreProductGroups: false);
 		}
 	}
 }

@@ -43,7 +43,7 @@ namespace Cyravex.Business.ProductDefinition.Rules.Auto.Articles
 
             foreach (var article in articleFact.Objects)
             {
-                if (article.ArticleType == ArticleType.Plain)
+                if (article.ArticleType == ArticleTypes.Plain)
                 {
                     var prices = PriceHelper.GetFixedPricesForElement(graph, article);
 

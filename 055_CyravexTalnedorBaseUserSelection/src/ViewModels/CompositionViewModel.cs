@@ -1,0 +1,182 @@
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Linq;
+using System.Reflection;
+using Cyravex.ComponentModel;
+using Cyravex.Talnedor.Base.UserSelection.Engine.Attributes;
+using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
+using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
+using Cyravex.Windows.Prism;
+
+namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels
+{
+    /// <summary>
+    /// Base of the view models shown for one composition of the model. On Refresh it fills its
+    /// properties marked with an option or list attribute from the composition's children and
+    /// refreshes them; Reset releases them again.
+    /// </summary>
+    public abstract class CompositionViewModel : ViewModelBase
+    {
+        private readonly List<ObservableUserSelectionList> _lists = new List<ObservableUserSelectionList>();
+        private readonly List<ViewModelBase> _options = new List<ViewModelBase>();
+
+        protected CompositionViewModel(IUserSelectionConfiguratorCore core, UserSelectionConfiguratorComposition compositionModel)
+        {
+            Core = core;
+            CompositionModel = compositionModel;
+        }
+
+        public UserSelectionConfiguratorComposition CompositionModel { get; }
+
+        public IUserSelectionConfiguratorCore Core { get; }
+
+        /// <summary>
+        /// True when a visible option shown here is required and has no value.
+        /// </summary>
+        public virtual bool HasErrors => _options.OfType<OptionalValueViewModelBase>().Any(option => option.Option != null && option.Option.Visible && !option.Status);
+
+        public virtual bool Visible => CompositionModel.Visible;
+
+        protected virtual void OnCompositionObjectChanged(object sender, ObjectChangedEventArgs e)
+        {
+            RaisePropertyChanged(() => Visible);
+        }
+
+        protected virtual void OnListChanged(ObservableUserSelectionList sender)
+        {
+        }
+
+        protected virtual void OnOptionChanged(object sender, PropertyChangedEventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Option and list view models are created on the first call only and kept afterwards, so
+        /// bindings to them stay valid.
+        /// </summary>
+        public override void Refresh()
+        {
+            base.Refresh();
+            CompositionModel.ObjectChanged -= OnCompositionObjectChanged;
+            CompositionModel.ObjectChanged += OnCompositionObjectChanged;
+
+            if (_options.Count == 0 && _lists.Count == 0)
+            {
+                CreateChildren();
+            }
+
+            foreach (var option in _options)
+            {
+                option.Refresh();
+            }
+
+            foreach (var list in _lists)
+            {
+                list.Refresh();
+            }
+        }
+
+        public override void Reset()
+        {
+            CompositionModel.ObjectChanged -= OnCompositionObjectChanged;
+
+            foreach (var option in _options)
+            {
+                option.Reset();
+            }
+
+            foreach (var list in _lists)
+            {
+                list.Reset();
+            }
+
+            base.Reset();
+        }
+
+        protected UserSelectionConfiguratorOptionalBool RefreshOptionBool(UserSelectionConfiguratorOptionalBool option, string name, ObjectChangedEventHandler onOptionChanged)
+        {
+            return RefreshOption(option, name, onOptionChanged);
+        }
+
+        protected UserSelectionConfiguratorOptionalDouble RefreshOptionDouble(UserSelectionConfiguratorOptionalDouble option, string name, ObjectChangedEventHandler onOptionChanged)
+        {
+            return RefreshOption(option, name, onOptionChanged);
+        }
+
+        protected UserSelectionConfiguratorOptionalInt RefreshOptionInt(UserSelectionConfiguratorOptionalInt option, string name, ObjectChangedEventHandler onOptionChanged)
+        {
+            return RefreshOption(option, name, onOptionChanged);
+        }
+
+        protected UserSelectionConfiguratorOptionalString RefreshOptionString(UserSelectionConfiguratorOptionalString option, string name, ObjectChangedEventHandler onOptionChanged)
+        {
+            return RefreshOption(option, name, onOptionChanged);
+        }
+
+        protected UserSelectionConfiguratorOptionalBool ResetOptionBool(UserSelectionConfiguratorOptionalBool option, ObjectChangedEventHandler onOptionChanged)
+        {
+            return ResetOption(option, onOptionChanged);
+        }
+
+        protected UserSelectionConfiguratorOptionalDouble ResetOptionDouble(UserSelectionConfiguratorOptionalDouble option, ObjectChangedEventHandler onOptionChanged)
+        {
+            return ResetOption(option, onOptionChanged);
+        }
+
+        protected UserSelectionConfiguratorOptionalInt ResetOptionInt(UserSelectionConfiguratorOptionalInt option, ObjectChangedEventHandler onOptionChanged)
+        {
+            return ResetOption(option, onOptionChanged);
+        }
+
+        protected UserSelectionConfiguratorOptionalString ResetOptionString(UserSelectionConfiguratorOptionalString option, ObjectChangedEventHandler onOptionChanged)
+        {
+            return ResetOption(option, onOptionChanged);
+        }
+
+        private void CreateChildren()
+        {
+            foreach (var property in GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
+            {
+                var optionAttribute = property.GetCustomAttribute<UserSelectionOptionAttribute>();
+                if (optionAttribute != null)
+                {
+                    var option = optionAttribute.CreateOption(Core, CompositionModel);
+                    option.PropertyChanged += OnOptionChanged;
+                    property.SetValue(this, option);
+                    _options.Add(option);
+                }
+
+                var listAttribute = property.GetCustomAttribute<UserSelectionListAttribute>();
+                if (listAttribute != null)
+                {
+                    var list = new ObservableUserSelectionList(Core, CompositionModel, listAttribute.ListName);
+                    list.CollectionChanged += (sender, e) => OnListChanged(list);
+                    property.SetValue(this, list);
+                    _lists.Add(list);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Moves the handler from the previous option to the child of that name.
+        /// </summary>
+        private T RefreshOption<T>(T option, string name, ObjectChangedEventHandler onOptionChanged) where T : UserSelectionConfiguratorBusinessObject
+        {
+            ResetOption(option, onOptionChanged);
+            var newOption = (T)Core.GetCompositionChild(CompositionModel, name);
+            newOption.ObjectChanged += onOptionChanged;
+            return newOption;
+        }
+
+        private static T ResetOption<T>(T option, ObjectChangedEventHandler onOptionChanged) where T : UserSelectionConfiguratorBusinessObject
+        {
+            if (option != null)
+            {
+                option.ObjectChanged -= onOptionChanged;
+            }
+
+            return null;
+        }
+    }
+}

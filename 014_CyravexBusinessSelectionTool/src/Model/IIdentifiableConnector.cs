@@ -6,7 +6,7 @@ namespace Cyravex.Business.SelectionTool.Model
 	/// Allows connecting two <see cref="Identifiable"/> <see cref="Connector"/>s.
 	/// </para>
 	/// </summary>
-	public interface IIdentifiableConnector<T> : IEndToEndConnector<T> where T : Identifiable
+	public partial interface IIdentifiableConnector<T> : IEndToEndConnector<T> where T : Identifiable
 	{
 	}
 }

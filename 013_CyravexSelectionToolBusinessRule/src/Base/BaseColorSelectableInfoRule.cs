@@ -1,12 +1,7 @@
 using System.Linq;
 using Cyravex.Business.Model;
-using Cyravex.Business.Rules.Contract;
+using Cyravex.Business.Rules;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Rules;
-using Cyravex.Business.Service.Product;
-using Cyravex.Common.Container;
-using Cyravex.Graph.Rack;
-using Cyravex.Helper;
 using Cyravex.Rule;
 using Cyravex.Units;
 

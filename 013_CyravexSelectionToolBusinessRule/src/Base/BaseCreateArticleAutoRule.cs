@@ -1,13 +1,7 @@
 using System.Linq;
-using Cyravex.Business.Service.Product;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Rules;
-using Cyravex.Common.Container;
-using Cyravex.Graph.Rack;
-using Cyravex.Helper;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.Rule.Fact.Contract;
 
 namespace Cyravex.SelectionTool.Business.Rules.Base {
 	/// <summary>

@@ -1,4 +1,3 @@
-using Cyravex.Business.SelectionTool.Rule;
 using Cyravex.Business.SelectionTool.Services;
 
 namespace Cyravex.SelectionTool.Business.Rules.Base

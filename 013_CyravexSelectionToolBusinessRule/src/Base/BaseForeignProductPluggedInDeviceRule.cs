@@ -1,7 +1,5 @@
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Constants;
-using Cyravex.Business.SelectionTool.Rule;
 using Cyravex.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.Base
@@ -25,7 +23,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Base
                 return;
             }
 
-            if (DeviceHelper.GetModulesPluggedInRacks(deviceGraph, thisDevice).Any(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, ArticleGroupNames.ForeignProduct)))
+            if (DeviceHelper.GetModulesPluggedInRacks(deviceGraph, thisDevice).Any(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, ArticleProperties.Values.ArticleGroup.ForeignProduct)))
             {
                 ConstraintViolations.Add(new RuleConstraintViolation(thisDevice, this));
             }

@@ -1,6 +1,5 @@
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Rule;
 using Cyravex.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.Base

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Constants;
 using Cyravex.Business.SelectionTool.Model.Helper;
-using Cyravex.Business.SelectionTool.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.Base
 {
@@ -25,7 +23,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Base
             // Slots are enabled when the end slot is empty or holds an accessory that is not a
             // reader.
             var isEnabled = accessory == null ||
-                            !ProductService.IsMemberOfArticleGroup(accessory.Mlfb, ArticleGroupNames.Reader);
+                            !ProductService.IsMemberOfArticleGroup(accessory.Mlfb, ArticleProperties.Values.ArticleGroup.Reader);
 
             // A reader in the last slot blocks the two slots before it, and one in the first slot
             // blocks the two after it.

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Rule;
 using Cyravex.Graph;
 using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Filters.ArticlePropertiesFilter;

@@ -1,7 +1,5 @@
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Constants;
 using Cyravex.Business.SelectionTool.Model.Helper;
-using Cyravex.Business.SelectionTool.Rule;
 using Cyravex.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.Base
@@ -27,7 +25,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Base
 			{
 				var device = GetDevice(result);
 
-				device.SetProperty(PropertyNames.ConfigurationIncomplete, false, true);
+				device.SetProperty(DeviceProperties.Keys.ConfigurationIncomplete, false, true);
 
 				// The subgraph is replaced every time, whether or not the property changed.
 				RuleHelper.ReplaceDeviceSubGraph(result, device, this, SolutionGraph, FactLocator);

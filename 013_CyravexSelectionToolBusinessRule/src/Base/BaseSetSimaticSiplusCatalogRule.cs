@@ -1,7 +1,5 @@
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Constants;
 using Cyravex.Business.SelectionTool.Model.Helper;
-using Cyravex.Business.SelectionTool.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.Base
 {

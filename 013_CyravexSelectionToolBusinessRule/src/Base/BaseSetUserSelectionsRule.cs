@@ -2,10 +2,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Constants;
 using Cyravex.Business.SelectionTool.Model.Helper;
-using Cyravex.Business.SelectionTool.Rule;
 using Cyravex.ComponentModel;
+using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.GeneralFinal;
 using Cyravex.Transaction;
 
@@ -54,7 +53,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Base
                 // The new connection always uses the SoftwareControllerIpc type, whatever
                 // connectionType was passed. connectionType only selects which existing
                 // connections count.
-                AddConnection(source, target, ConnectionTypeNames.SoftwareControllerIpc);
+                AddConnection(source, target, ConnectionTypes.SoftwareControllerIpc);
             }
         }
 

@@ -1,10 +1,8 @@
 using System.Linq;
 using System.Collections.Generic;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Constants;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.Rules;
-using Cyravex.Business.SelectionTool.Rule;
 using Cyravex.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.Base
@@ -28,7 +26,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Base
             var accessories = DeviceHelper.GetArticles<Accessory>(deviceGraph, affectedDevice, false);
 
             // Without a SIPLUS RIC accessory there is nothing to warn about.
-            if (!accessories.Any(accessory => ProductService.IsMemberOfDeviceType(accessory.Mlfb, DeviceNames.SiplusRic)))
+            if (!accessories.Any(accessory => ProductService.IsMemberOfDeviceType(accessory.Mlfb, DeviceTypes.Software.SiplusRic)))
             {
                 return;
             }
@@ -38,8 +36,8 @@ namespace Cyravex.SelectionTool.Business.Rules.Base
                 var pluggedModules = RackHelper.GetPluggedModules(deviceGraph, rack);
                 foreach (var module in pluggedModules)
                 {
-                    if (ProductService.IsMemberOfArticleGroup(module.Mlfb, ArticleGroupNames.Cpu) ||
-                        ProductService.IsMemberOfArticleGroup(module.Mlfb, ArticleGroupNames.Interfacemodule))
+                    if (ProductService.IsMemberOfArticleGroup(module.Mlfb, ArticleProperties.Values.ArticleGroup.CPU) ||
+                        ProductService.IsMemberOfArticleGroup(module.Mlfb, ArticleProperties.Values.ArticleGroup.Interfacemodule))
                     {
                         var mcs = ModuleHelper.GetAccessories(deviceGraph, module);
 
@@ -57,7 +55,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Base
 
         private bool ContainsMemoryCard(IEnumerable<Accessory> accessories)
         {
-            return accessories.Any(accessory => ProductService.IsMemberOfArticleGroup(accessory.Mlfb, ArticleGroupNames.MemoryCard));
+            return accessories.Any(accessory => ProductService.IsMemberOfArticleGroup(accessory.Mlfb, ArticleProperties.Values.ArticleGroup.MemoryCard));
         }
     }
 }

@@ -1,8 +1,6 @@
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Constants;
 using Cyravex.Business.SelectionTool.Model.Helper;
-using Cyravex.Business.SelectionTool.Rule;
 using Cyravex.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.Base
@@ -20,7 +18,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Base
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
         {
             var thisDevice = GetDevice(deviceGraph);
-            if (!thisDevice.Properties.ContainsKey(PropertyNames.CreatedBySizer))
+            if (!thisDevice.Properties.ContainsKey(GraphProperties.Device.CreatedBySizer))
             {
                 return;
             }
@@ -43,8 +41,8 @@ namespace Cyravex.SelectionTool.Business.Rules.Base
 
                 // A CPU that was itself created by the sizer and is still plugged also counts as
                 // valid.
-                var hasSizerCpu = DeviceHelper.GetArticlesPluggedInRacks(device, deviceObject).Where(article => article.Properties.ContainsKey(PropertyNames.CreatedBySizer)).ToList().FirstOrDefault(article=>
-                    ProductService.IsMemberOfArticleGroup(article.Mlfb, ArticleGroupNames.Cpu)) != null;
+                var hasSizerCpu = DeviceHelper.GetArticlesPluggedInRacks(device, deviceObject).Where(article => article.Properties.ContainsKey(GraphProperties.Article.CreatedBySizer)).ToList().FirstOrDefault(article=>
+                    ProductService.IsMemberOfArticleGroup(article.Mlfb, ArticleProperties.Values.ArticleGroup.CPU)) != null;
 
                 if (hasSizerCpu)
                 {

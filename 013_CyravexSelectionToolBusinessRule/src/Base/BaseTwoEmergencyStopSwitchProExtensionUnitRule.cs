@@ -1,7 +1,5 @@
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Constants;
-using Cyravex.Business.SelectionTool.Rule;
 using Cyravex.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.Base
@@ -25,7 +23,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Base
                 var device = GetDevice(result);
                 // True when any single rack holds more emergency stop switches than allowed. The
                 // limit applies per rack, not to the device total.
-                var emergenyStopSwitchCount = DeviceHelper.GetRacks(result, device, false).ToList().Select(rack => RackHelper.GetPluggedModules(SolutionGraph, rack)).ToList().Select(module => module.Count(m => ProductService.IsMemberOfArticleGroup(m.Mlfb, ArticleGroupNames.EmergencyStopSwitch))).Any(emergencyStop => emergencyStop > MaxEmergencyStopSwitchesCount);
+                var emergenyStopSwitchCount = DeviceHelper.GetRacks(result, device, false).ToList().Select(rack => RackHelper.GetPluggedModules(SolutionGraph, rack)).ToList().Select(module => module.Count(m => ProductService.IsMemberOfArticleGroup(m.Mlfb, ArticleProperties.Values.ArticleGroup.EmergencyStopSwitch))).Any(emergencyStop => emergencyStop > MaxEmergencyStopSwitchesCount);
 
                 if (!emergenyStopSwitchCount)
                 {

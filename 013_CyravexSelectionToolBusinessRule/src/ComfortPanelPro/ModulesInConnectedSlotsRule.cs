@@ -1,17 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cyravex.Business.Service.Product;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Rules;
-using Cyravex.Hmi;
-using Cyravex.Hmi.Touch.Articles;
-using Cyravex.Helper;
-using Cyravex.Persistence;
 using Cyravex.Rule;
 using Cyravex.Rule.Attributes;
 using Cyravex.Rule.Fact;
-using Cyravex.Rule.Fact.Contract;
 
 namespace Cyravex.SelectionTool.Business.Rules.ComfortPanelPro {
 	/// <summary>
@@ -23,7 +16,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ComfortPanelPro {
 			RuleType = "Error";
 		}
 
-		private int GetConnectedSlotIndex(IArticle rack) {
+		private int GetConnectedSlotIndex(Cyravex.Business.Model.IArticle rack) {
 			// The catalog gives, per rack article, how many slots from the front are paired with
 			// their mirror slots from the back.
 			return ProductService.GetArticlePropertyValue(rack.Mlfb, "ControlElementsDependenceSlotIndex").AsInt();

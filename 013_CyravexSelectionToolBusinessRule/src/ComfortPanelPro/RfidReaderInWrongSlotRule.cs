@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cyravex.Helper;
 using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules.Base;
 

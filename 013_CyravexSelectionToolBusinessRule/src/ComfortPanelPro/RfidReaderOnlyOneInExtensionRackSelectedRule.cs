@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cyravex.Common.Extension;
 using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules.Base;
 
 
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.Service.Product;
-using Cyravex.Helper;
 
 namespace Cyravex.SelectionTool.Business.Rules.ComfortPanelPro {
 	/// <summary>

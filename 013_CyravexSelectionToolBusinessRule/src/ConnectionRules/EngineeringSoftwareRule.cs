@@ -8,7 +8,6 @@ using Cyravex.Collections.Generic;
 using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.GeneralFinal;
-using Cyravex.Unity;
 
 namespace Cyravex.SelectionTool.Business.Rules.ConnectionRules
 {
@@ -31,7 +30,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ConnectionRules
                 IEnumerable<Article> articles = SolutionGraph.GetArticles(device);
                 // The group lookup does not depend on the device, yet it is repeated for every
                 // S7_1500 device in the loop.
-                var energySuiteArticles = ProductService.GetArticleGroupMembers(string.Empty, EditionsFilterMode.IncludeActiveAndPhasingOut, new[] { "EnergySuiteArticles" }).ToList();
+                var energySuiteArticles = ProductService.GetArticleGroupMembers(string.Empty, EditionsFilterMode.Use, new[] { "EnergySuiteArticles" }).ToList();
 
                 // Lazy filter, evaluated by Any below; matches articles whose Mlfb is in the
                 // energy suite group.
@@ -83,7 +82,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ConnectionRules
         {
                 // Adds "STEP7V14" as installed engineering software for the violating device; the
                 // violation object must be a Device or the cast throws.
-                var conStat = new SoftwareDeviceMetaInfos(SolutionGraphExtension.GetProject(SolutionGraph, (Identifiable)((Device)violation.Object)), ((Device)violation.Object), "STEP7V14", default(Device), SoftwareDeviceMetaInfos.Actions.Installed, "EngineeringSoftware");
+                var conStat = new SoftwareDeviceMetaInfos(SolutionGraph.GetProject((Identifiable)((Device)violation.Object)), ((Device)violation.Object), "STEP7V14", default(Device), SoftwareDeviceMetaInfos.Actions.Installed, "EngineeringSoftware");
             var updater = FactLocator.ResolveGlobal<ISoftwareForHardwareUpdater>();
             updater.Update(conStat.Yield());
             return true;

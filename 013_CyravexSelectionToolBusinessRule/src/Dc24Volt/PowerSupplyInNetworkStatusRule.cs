@@ -35,7 +35,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt
             // networks are not checked.
             var network = GetWhenResultObjects<Network>().First();
 
-            foreach (var powerSupply in graph.GetConnectedDevices(network).Where(Dc24VoltNetworkHelper.IsPowerSupply).Where(IsNotOk))
+            foreach (var powerSupply in NetworkHelper.GetConnectedDevices(graph, network).Where(Dc24VoltNetworkHelper.IsPowerSupply).Where(IsNotOk))
             {
                 var errorText = Dc24VoltNetworkHelper.GetDc24VoltNetworkErrorText(powerSupply);
                 var violation = new RuleConstraintViolation { Object = powerSupply, Rule = this, InvolvedObjects = new object[] { errorText } };

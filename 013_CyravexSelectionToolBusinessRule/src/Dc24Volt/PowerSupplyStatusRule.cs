@@ -63,7 +63,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt
 
             foreach (var network in networks)
             {
-                devices.AddRange(SolutionGraph.GetConnectedDevices(network));
+                devices.AddRange(NetworkHelper.GetConnectedDevices(SolutionGraph, network));
             }
 
             foreach (var device in devices.Distinct())

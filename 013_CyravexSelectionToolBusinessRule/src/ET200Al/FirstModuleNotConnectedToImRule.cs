@@ -56,7 +56,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200Al
             }
 
             var connections =
-                deviceGraph.GetConnections(firstInterfaceModule).ToList();
+                ConnectionHelper.GetConnections(deviceGraph, firstInterfaceModule).ToList();
 
             foreach (var rack in racks)
             {

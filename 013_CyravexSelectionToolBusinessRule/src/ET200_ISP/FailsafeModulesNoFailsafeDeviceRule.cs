@@ -1,7 +1,6 @@
 using System.Linq;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Rules;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;
 

@@ -1,5 +1,4 @@
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Rules;
 using Cyravex.Rule;
 using Cyravex.Units;
 

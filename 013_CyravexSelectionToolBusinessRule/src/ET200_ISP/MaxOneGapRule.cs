@@ -1,6 +1,5 @@
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Rules;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Rules;
 using Cyravex.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200_ISP

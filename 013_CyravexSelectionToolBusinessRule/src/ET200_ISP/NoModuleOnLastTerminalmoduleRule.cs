@@ -1,6 +1,5 @@
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Rules;
 using Cyravex.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200_ISP

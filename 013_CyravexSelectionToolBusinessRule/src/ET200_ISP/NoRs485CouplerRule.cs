@@ -1,7 +1,6 @@
 using System.Linq;
 using Cyravex.Business.Rules;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Rules;
 using Cyravex.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200_ISP

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Rules;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;
 using Cyravex.Units;

@@ -27,7 +27,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4200
                 return false;
             }
 
-            return IterateDevices(d => DeviceTypes.SIPLUS_HCS4200 == d.DeviceTypeId);
+            return IterateDevices(d => DeviceTypes.IoSystems.Siplus_Hcs4200 == d.DeviceTypeId);
         }
 
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
@@ -81,7 +81,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4200
                 }
 
                 var deviceFamily = SolutionFactory.CreateDeviceFamily("IoSystems");
-                var deviceType = SolutionFactory.CreateDeviceType(DeviceTypes.SIPLUS_HCS4200, deviceFamily);
+                var deviceType = SolutionFactory.CreateDeviceType(DeviceTypes.IoSystems.Siplus_Hcs4200, deviceFamily);
                 var calcultionService = CalculationServiceLocator.GetCalculationService(deviceType, ProductService);
 
                 // The derated output power is rounded to a whole number before the division.

@@ -26,7 +26,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4200
             }
 
             var deviceFamily = SolutionFactory.CreateDeviceFamily("IoSystems");
-            var deviceType = SolutionFactory.CreateDeviceType(DeviceTypes.SIPLUS_HCS4200, deviceFamily);
+            var deviceType = SolutionFactory.CreateDeviceType(DeviceTypes.IoSystems.Siplus_Hcs4200, deviceFamily);
 
             // The derated output power is taken from the calculation service of this device type.
             var declaratedEnergy =
@@ -77,7 +77,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4200
                 return false;
             }
 
-            return IterateDevices(d => DeviceTypes.SIPLUS_HCS4200 == d.DeviceTypeId);
+            return IterateDevices(d => DeviceTypes.IoSystems.Siplus_Hcs4200 == d.DeviceTypeId);
         }
     }
 }

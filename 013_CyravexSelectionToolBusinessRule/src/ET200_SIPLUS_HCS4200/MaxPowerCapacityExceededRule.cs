@@ -1,7 +1,7 @@
 using System.Linq;
 using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules.Base;
-using Cyravex.SelectionTool.Helper;
+using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Specific.IoSystems.Siplus_Hcs;
 using Cyravex.Business.SelectionTool.Model;
@@ -64,7 +64,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4200
                 return false;
             }
 
-            return IterateDevices(d => DeviceTypes.SIPLUS_HCS4200 == d.DeviceTypeId);
+            return IterateDevices(d => DeviceTypes.IoSystems.Siplus_Hcs4200 == d.DeviceTypeId);
         }
     }
 }

@@ -3,6 +3,7 @@ using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Model;
+using static Cyravex.Business.SelectionTool.Model.DeviceProperties.Values;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4200
 {
@@ -73,7 +74,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4200
                 return false;
             }
 
-            return IterateDevices(d => DeviceTypes.SIPLUS_HCS4200 == d.DeviceTypeId);
+            return IterateDevices(d => DeviceTypes.IoSystems.Siplus_Hcs4200 == d.DeviceTypeId);
         }
     }
 }

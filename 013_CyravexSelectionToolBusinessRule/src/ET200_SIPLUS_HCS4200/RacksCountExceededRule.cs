@@ -53,7 +53,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4200
                 return false;
             }
 
-            return IterateDevices(d => DeviceTypes.SIPLUS_HCS4200 == d.DeviceTypeId);
+            return IterateDevices(d => DeviceTypes.IoSystems.Siplus_Hcs4200 == d.DeviceTypeId);
         }
     }
 }

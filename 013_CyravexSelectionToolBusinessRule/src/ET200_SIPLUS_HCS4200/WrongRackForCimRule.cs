@@ -68,7 +68,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4200
                     ConstraintViolations.Add(new RuleConstraintViolation
                     {
                         Object = device,
-                        InvolvedObjects = new object[] { new Controls.TextId(interfceModule.Mlfb, Controls.TextId.TextTypes.ProductText ) },
+                        InvolvedObjects = new object[] { new TextId(interfceModule.Mlfb, TextId.TextTypes.ProductText ) },
                         Rule = this
                     });
                 }
@@ -87,7 +87,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4200
                 return false;
             }
 
-            return IterateDevices(d => DeviceTypes.SIPLUS_HCS4200 == d.DeviceTypeId);
+            return IterateDevices(d => DeviceTypes.IoSystems.Siplus_Hcs4200 == d.DeviceTypeId);
         }
     }
 }

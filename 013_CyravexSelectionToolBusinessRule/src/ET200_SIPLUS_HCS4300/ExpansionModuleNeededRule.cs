@@ -1,7 +1,6 @@
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.SelectionTool.Business.Rules.Base;
-using Cyravex.SelectionTool.Business.Rules.Helpers;
 using Cyravex.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4300

@@ -1,7 +1,6 @@
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
-using Cyravex.SelectionTool.Business.Rules.ET200_SP.Base;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
 {

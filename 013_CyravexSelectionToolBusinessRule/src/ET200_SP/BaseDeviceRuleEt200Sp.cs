@@ -7,8 +7,6 @@ using Cyravex.SelectionTool.Business.Rules.ET200_SP.Auto;
 using Cyravex.SelectionTool.Business.Rules.ET200_SP.Facts;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.Rule.Util;
-using Cyravex.Rule.Util.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
 {

@@ -7,8 +7,6 @@ using Cyravex.Collections.Generic;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.Rule.Util;
-using Cyravex.Rule.Util.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
 {

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.SelectionTool.Business.Rules.Helpers;
+using Cyravex.Annotations;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.Business.SelectionTool.Services;
+using Cyravex.Business.Rules;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
 {

@@ -1,4 +1,3 @@
-using Cyravex.Business.SelectionTool.Base;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
 using Cyravex.Collections.Generic;

@@ -8,8 +8,6 @@ using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.ET200_SP.Facts;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.Rule.Util;
-using Cyravex.Rule.Util.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
 {
@@ -59,7 +57,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
                     List<Module> lgFailsafeModules = loadGroup.Modules.Where(mod => !ProductService.IsMemberOfArticleGroup(mod.Mlfb, "SupportsPmeFInfeed")).ToList();
 
                     // all articles of the ET200 AL device type
-                    List<string> alFailsafeModules = ProductService.GetArticlesForDeviceType("ET200_AL").ToList();
+                    List<string> alFailsafeModules = ProductService.GetArticlesForDeviceType("ET200_AL", false, EditionsFilterMode.None).ToList();
 
                     List<Module> pluggedAlModules = new List<Module>();
                     lgFailsafeModules.ForEach(module =>

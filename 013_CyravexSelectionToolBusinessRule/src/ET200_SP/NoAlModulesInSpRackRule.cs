@@ -23,7 +23,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
             {
                 // A module that also lists ET200_AL as a device type is reported too, even if it
                 // supports ET200_SP.
-                if (deviceGraph.GetPluggedModules(rack).Any(mod => ProductService.GetDeviceTypesForArticle(mod.Mlfb).Any(dt => dt.Name == "ET200_AL")))
+                if (deviceGraph.GetPluggedModules(rack).Any(mod => ProductService.GetDeviceTypesForArticle(mod.Mlfb, EditionsFilterMode.Use).Any(dt => dt.Name == "ET200_AL")))
                 {
                     ConstraintViolations.Add(new RuleConstraintViolation { Object = device, Rule = this });
                     // One finding per station is enough, so the scan stops at the first hit.

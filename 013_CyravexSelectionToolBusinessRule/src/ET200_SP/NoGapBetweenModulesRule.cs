@@ -2,6 +2,7 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using System;
 using System.Linq;
+using Cyravex.Business.Rules;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
 {

@@ -25,7 +25,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
                 foreach (var module in deviceGraph.GetPluggedModules(rack))
                 {
                     // Articles with no device type data are skipped rather than reported.
-                    var deviceTypes = ProductService.GetDeviceTypesForArticle(module.Mlfb);
+                    var deviceTypes = ProductService.GetDeviceTypesForArticle(module.Mlfb, EditionsFilterMode.Use);
                     if (null != deviceTypes)
                     {
                         var deviceTypesList = deviceTypes as IList<DeviceType> ?? deviceTypes.ToList();

@@ -38,7 +38,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
                         continue;
                     }
 
-                    var isEt200Al = ProductService.GetDeviceTypesForArticle(module.Mlfb).FirstOrDefault(item => item.Name == "ET200_AL") != null;
+                    var isEt200Al = ProductService.GetDeviceTypesForArticle(module.Mlfb, EditionsFilterMode.Use).FirstOrDefault(item => item.Name == "ET200_AL") != null;
                     if (isEt200Al)
                     {
                         // special handling for ET200 AL modules because they do not have or need a base unit

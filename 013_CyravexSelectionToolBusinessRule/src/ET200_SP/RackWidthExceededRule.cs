@@ -28,7 +28,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
         {
             Device device = GetDevice(deviceGraph);
 
-            List<Rack> racks = DeviceHelper.GetRacks(deviceGraph, device, false);
+            List<Rack> racks = new List<Rack>(DeviceHelper.GetRacks(deviceGraph, device, false));
 
             // One-based rack counter, used only as the fallback name, e.g. "Rack 2" for the second
             // unnamed rack.

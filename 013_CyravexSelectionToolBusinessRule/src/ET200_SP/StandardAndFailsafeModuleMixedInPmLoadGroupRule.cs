@@ -8,7 +8,6 @@ using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.ET200_SP.Facts;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.Rule.Util;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
 {

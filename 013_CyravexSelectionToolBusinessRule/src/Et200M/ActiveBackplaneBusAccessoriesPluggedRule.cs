@@ -1,6 +1,6 @@
 using Cyravex.Business.Rules;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
+using static Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;
 using System;
@@ -12,7 +12,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
     {
         public ActiveBackplaneBusAccessoriesPluggedRule()
         {
-            RuleType = RuleType.Error;
+            RuleType = RuleTypes.Error;
         }
 
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)

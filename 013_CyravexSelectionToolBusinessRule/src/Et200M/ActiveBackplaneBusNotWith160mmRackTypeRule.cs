@@ -1,11 +1,12 @@
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
+using Cyravex.Business.Rules;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Et200M;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
+using static Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
 using Cyravex.SelectionTool.Business.Rules.GeneralInitial;
 
 namespace Cyravex.SelectionTool.Business.Rules.Et200M
@@ -14,7 +15,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
     {
         public ActiveBackplaneBusNotWith160mmRackTypeRule()
         {
-            RuleType = RuleType.Error;
+            RuleType = RuleTypes.Error;
         }
 
         public override bool When()

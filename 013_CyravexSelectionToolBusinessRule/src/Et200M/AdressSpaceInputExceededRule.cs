@@ -12,7 +12,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
     {
         public AdressSpaceInputExceededRule()
         {
-            RuleType = RuleType.Error;
+            RuleType = RuleTypes.Error;
         }
 
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)

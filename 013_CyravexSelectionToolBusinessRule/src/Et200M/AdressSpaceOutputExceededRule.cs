@@ -7,7 +7,7 @@ using Cyravex.SelectionTool.Business.Rules.Et200M;
 using Cyravex.SelectionTool.Business.Rules.GeneralInitial;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
+using static Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
 
 namespace Cyravex.SelectionTool.Business.Rules.Et200M
 {
@@ -15,7 +15,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
     {
         public AdressSpaceOutputExceededRule()
         {
-            RuleType = RuleType.Error;
+            RuleType = RuleTypes.Error;
         }
 
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)

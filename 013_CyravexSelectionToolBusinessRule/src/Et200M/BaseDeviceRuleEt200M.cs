@@ -42,7 +42,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
                 }
                 // A new service lookup runs on each access, always for device type "ET200_M" with
                 // its product family.
-                return SelectionTool.Business.Rules.Et200M.CalculationServiceLocator.GetCalculationService(new DeviceType("ET200_M", productService.GetDeviceFamily("ET200_M")), productService);
+                return CalculationServiceLocator.GetCalculationService(new DeviceType("ET200_M", productService.GetDeviceFamily("ET200_M")), productService);
             }
         }
     }

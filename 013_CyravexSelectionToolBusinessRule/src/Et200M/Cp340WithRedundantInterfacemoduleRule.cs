@@ -3,10 +3,10 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
 using System.Linq;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
+using static Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
 using Cyravex.Collections.Generic;
+using Cyravex.Business.Rules;
 using Cyravex.Rule;
-using Cyravex.SelectionTool.Business.Rules.Et200M.Constants.ParametrieranlageFirmware;
 
 /// <summary>
 /// Reports an error when a redundant interface module is configured and any plugged module belongs
@@ -25,7 +25,7 @@ public class Cp340WithRedundantInterfacemoduleRule : BaseDeviceRuleEt200M
 
         // Every rack module is listed before the redundancy flag is read, even when the flag is
         // off.
-        var modulesPluggedInRacks = device.GetModulesPluggedInRacks(deviceGraph).ToList();
+        var modulesPluggedInRacks = DeviceHelper.GetModulesPluggedInRacks(deviceGraph, device).ToList();
 
         // This is the same "True" string test the other rules use for the redundancy flag.
         var hasRedundantInterfaceModule = (device.Properties.GetKeyValue("RedundantInterfacemodule") as string == bool.TrueString);

@@ -1,5 +1,6 @@
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
+using Cyravex.Business.Rules;
 using Cyravex.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.Et200M

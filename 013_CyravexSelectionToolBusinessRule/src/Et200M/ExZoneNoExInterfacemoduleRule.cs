@@ -4,6 +4,7 @@ using System.Linq;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
+using Cyravex.Business.Rules;
 using Cyravex.Rule;
 
 /// <summary>
@@ -35,7 +36,7 @@ public class ExZoneNoExInterfacemoduleRule : BaseDeviceRuleEt200M
         }
 
         var interfaceModules = SolutionProductHelper
-            .GetPluggedModulesInRacksByArticleGroup(device, ArticleGroupNames.Interfacemodule, deviceGraph, ProductService);
+            .GetPluggedModulesInRacksByArticleGroup(device, ArticleProperties.Values.ArticleGroup.Interfacemodule, deviceGraph, ProductService);
 
         if (!interfaceModules.Any())
         {
@@ -45,7 +46,7 @@ public class ExZoneNoExInterfacemoduleRule : BaseDeviceRuleEt200M
         var first = interfaceModules.First();
 
         // Only the first interface module found is tested against the group.
-        if (!ProductService.IsMemberOfArticleGroup(first.Mlfb, ArticleGroupNames.Im1531))
+        if (!ProductService.IsMemberOfArticleGroup(first.Mlfb, ArticleProperties.Values.ArticleGroup.Im1531))
         {
             return;
         }

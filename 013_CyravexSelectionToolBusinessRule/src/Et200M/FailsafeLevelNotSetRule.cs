@@ -2,6 +2,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
 {
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.Rules;
 using Cyravex.Rule;
 
 /// <summary>
@@ -18,7 +19,7 @@ public class FailsafeLevelNotSetRule : BaseDeviceRuleEt200M
     protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
     {
         var device = GetDevice(deviceGraph);
-        var modules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, ArticleGroupNames.SeparatorModuleRequired, deviceGraph, ProductService);
+        var modules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, ArticleProperties.Values.ArticleGroup.SeparatorModuleRequired, deviceGraph, ProductService);
         foreach (var module in modules)
         {
             object failsafetype;

@@ -4,6 +4,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
+using Cyravex.Business.Rules;
 using Cyravex.Rule;
     using Cyravex.SelectionTool.Business.Rules.Et200M.Constants;
 
@@ -33,7 +34,7 @@ using Cyravex.Rule;
                 return;
             }
 
-            var failsafeModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, ArticleGroupNames.Failsafe, deviceGraph, this.ProductService);
+            var failsafeModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, ArticleProperties.Values.ArticleGroup.Failsafe, deviceGraph, this.ProductService);
 
             if (!failsafeModules.Any())
             {

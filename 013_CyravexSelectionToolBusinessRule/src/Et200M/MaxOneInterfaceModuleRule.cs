@@ -3,6 +3,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
+using Cyravex.Business.Rules;
 using Cyravex.Rule;
 
 /// <summary>
@@ -29,9 +30,9 @@ public class MaxOneInterfaceModuleRule : BaseDeviceRuleEt200M
             return;
         }
 
-        var amountOfInterfaceModules = device
-            .GetModulesPluggedInRacks(deviceGraph)
-            .Count(module => ProductService.IsMemberOfArticleGroup(module.Mlfb, ArticleGroupNames.Interfacemodule));
+        var amountOfInterfaceModules = deviceGraph
+            .GetModulesPluggedInRacks(device)
+            .Count(module => ProductService.IsMemberOfArticleGroup(module.Mlfb, ArticleProperties.Values.ArticleGroup.Interfacemodule));
 
         if (amountOfInterfaceModules > 1)
         {

@@ -3,8 +3,9 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
 using System.Linq;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
+using static Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
 using Cyravex.Collections.Generic;
+using Cyravex.Business.Rules;
 using Cyravex.Rule;
 
 public class ModuleInWrongSlotRule : BaseDeviceRuleEt200M
@@ -73,17 +74,17 @@ public class ModuleInWrongSlotRule : BaseDeviceRuleEt200M
         }
 
         var articleGroups = ProductService.GetArticleGroupNames(module.Mlfb);
-        wrongSlot = module.GetSlot(deviceGraph);
+        wrongSlot = ArticleHelper.GetSlot(deviceGraph, module);
 
         // An interface module is valid only in an interface slot. For example, with both
         // redundancy flags set, slots 2 and 3 qualify.
-        if (articleGroups.Contains(ArticleGroupNames.Interfacemodule)) //Inferfacemodules must be in Slot1(not on redundant PowerSupply) or Slot2 (on redundant PowerSupply)
+        if (articleGroups.Contains(ArticleProperties.Values.ArticleGroup.Interfacemodule)) //Inferfacemodules must be in Slot1(not on redundant PowerSupply) or Slot2 (on redundant PowerSupply)
         {
             return IsInterfaceSlot(device, wrongSlot);
         }
 
         // A power supply is valid only in the slot named "PS".
-        if (articleGroups.Contains(ArticleGroupNames.PowerSupply))
+        if (articleGroups.Contains(ArticleProperties.Values.ArticleGroup.PowerSupply))
         {
             return wrongSlot.Name == PowerSupplySlotName;
         }
@@ -102,7 +103,7 @@ public class ModuleInWrongSlotRule : BaseDeviceRuleEt200M
         }
 
         // Only the first misplaced module is reported. The device is then retracted.
-        foreach (var module in device.GetModulesPluggedInRacks(deviceGraph))
+        foreach (var module in DeviceHelper.GetModulesPluggedInRacks(deviceGraph, device))
         {
             Slot wrongSlot;
             if (!HasModuleRightSlotPosition(device, module, out wrongSlot, deviceGraph))

@@ -3,6 +3,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
 using System.Linq;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.Rules;
 using Cyravex.Rule;
 
 /// <summary>
@@ -25,8 +26,8 @@ public class ModuleNotForStandardInterfacemoduleRule : BaseDeviceRuleEt200M
             return;
         }
 
-        var modules = device.GetModulesPluggedInRacks(deviceGraph)
-            .Where(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, ArticleGroupNames.NotForStandardInterfacemodule));
+        var modules = DeviceHelper.GetModulesPluggedInRacks(deviceGraph, device)
+            .Where(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, ArticleProperties.Values.ArticleGroup.NotForStandardInterfacemodule));
 
         // If no restricted module is plugged, there is nothing to check, so the interface module
         // lookup is skipped.
@@ -35,7 +36,7 @@ public class ModuleNotForStandardInterfacemoduleRule : BaseDeviceRuleEt200M
             return;
         }
 
-        var interfaceModules = device.GetPluggedModulesInRacksByArticleGroup(ArticleGroupNames.Interfacemodule, deviceGraph, ProductService).ToArray();
+        var interfaceModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, ArticleProperties.Values.ArticleGroup.Interfacemodule, deviceGraph, ProductService).ToArray();
 
         if (!interfaceModules.Any())
         {
@@ -44,7 +45,7 @@ public class ModuleNotForStandardInterfacemoduleRule : BaseDeviceRuleEt200M
 
         // Only the first interface module decides the outcome. Any further interface modules are
         // left to MaxOneInterfaceModuleRule.
-        if (!ProductService.IsMemberOfArticleGroup(interfaceModules.First().Mlfb, ArticleGroupNames.ImStandard))
+        if (!ProductService.IsMemberOfArticleGroup(interfaceModules.First().Mlfb, ArticleProperties.Values.ArticleGroup.ImStandard))
         {
             return;
         }

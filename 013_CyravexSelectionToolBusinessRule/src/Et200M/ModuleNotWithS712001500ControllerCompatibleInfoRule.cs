@@ -14,7 +14,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
     {
         public ModuleNotWithS712001500ControllerCompatibleInfoRule()
         {
-            RuleType = RuleType.Info;
+            RuleType = RuleTypes.Info;
         }
 
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
@@ -27,7 +27,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
 
             // Any plugged module in the article group "NotWithS712001500ControllerCompatible"
             // raises a single info per device, naming the device.
-            if (device.GetPluggedModulesInRacksByArticleGroup("NotWithS712001500ControllerCompatible", deviceGraph, ProductService).Any())
+            if (SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "NotWithS712001500ControllerCompatible", deviceGraph, ProductService).Any())
             {
                 ConstraintViolations.Add(new RuleConstraintViolation { Object = device, Rule = this, InvolvedObjects = new object[] { device.Name } });
             }

@@ -3,8 +3,9 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
 using System.Linq;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
+using static Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
 using Cyravex.Collections.Generic;
+using Cyravex.Business.Rules;
 using Cyravex.Rule;
 
 /// <summary>
@@ -30,11 +31,11 @@ public class ModuleOnWrongBusmoduleRule : BaseDeviceRuleEt200M
         }
 
         // Width is compared as a number against 80.0, so the unit of the stored value must match.
-        var backplaneModules = device.GetModulesPluggedInRacks(deviceGraph)
+        var backplaneModules = DeviceHelper.GetModulesPluggedInRacks(deviceGraph, device)
                                      .Where(module => ProductService.GetArticlePropertyValue(module.Mlfb, "Width").NumberValueIsEqual(80.0))
                                      .ToList();
 
-        var modules = device.GetPluggedModulesInRacksByArticleGroup(ArticleGroupNames.SeparatorModule, deviceGraph, ProductService).ToList();
+        var modules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, ArticleProperties.Values.ArticleGroup.SeparatorModule, deviceGraph, ProductService).ToList();
 
         // Union removes modules that are both 80 mm wide and separator modules, so each is checked
         // once.
@@ -68,29 +69,29 @@ public class ModuleOnWrongBusmoduleRule : BaseDeviceRuleEt200M
     /// </summary>
     private bool IsPluggedOnRightHalfOf2X40MmBackplaneModule(ISolutionGraph deviceGraph, Module module)
     {
-        var slotWithModule = module.GetSlot(deviceGraph);
+        var slotWithModule = ArticleHelper.GetSlot(deviceGraph, module);
 
         if (null == slotWithModule)
         {
             return false;
         }
 
-        var busUnit = slotWithModule.GetArticles(deviceGraph).FirstOrDefault(
-                art => ProductService.IsMemberOfArticleGroup(art.Mlfb, ArticleGroupNames.BusModule));
+        var busUnit = SlotHelper.GetArticles(deviceGraph, slotWithModule).FirstOrDefault(
+                art => ProductService.IsMemberOfArticleGroup(art.Mlfb, ArticleProperties.Values.ArticleGroup.BusModule));
 
         // A matching bus unit in the module's own slot counts as a hit directly.
         if (null != busUnit && ActivBusModules.GetBusUnitsForTwo40MmModules.Contains(busUnit.Mlfb))
         {
             return true;
         }
-        var predecessorSlot = slotWithModule.GetPredecessorSlot(deviceGraph, true);
+        var predecessorSlot = SlotHelper.GetPredecessorSlot(deviceGraph, slotWithModule, true);
         if (null == predecessorSlot)
         {
             return false;
         }
 
-        var buModule = predecessorSlot.GetArticles(deviceGraph).FirstOrDefault(
-                        art => ProductService.IsMemberOfArticleGroup(art.Mlfb, ArticleGroupNames.BusModule));
+        var buModule = SlotHelper.GetArticles(deviceGraph, predecessorSlot).FirstOrDefault(
+                        art => ProductService.IsMemberOfArticleGroup(art.Mlfb, ArticleProperties.Values.ArticleGroup.BusModule));
 
         if (null == buModule)
         {
@@ -102,7 +103,7 @@ public class ModuleOnWrongBusmoduleRule : BaseDeviceRuleEt200M
             return false;
         }
 
-        var nextSlotAfterBuModule = buModule.GetSlots(deviceGraph);
+        var nextSlotAfterBuModule = ArticleHelper.GetSlots(deviceGraph, buModule);
 
         // If the bus unit spans more or fewer than one slot, the module is not treated as sitting
         // on its right half.

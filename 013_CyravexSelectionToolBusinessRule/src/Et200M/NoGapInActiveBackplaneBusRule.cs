@@ -3,7 +3,7 @@ using System.Linq;
 using Cyravex.Business.Rules;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
+using static Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules.Et200M;
@@ -11,7 +11,7 @@ using Cyravex.SelectionTool.Business.Rules.Et200M;
 namespace Cyravex.SelectionTool.Business.Rules.Et200M {
 	public class NoGapInActiveBackplaneBusRule : BaseDeviceRuleEt200M {
 		public NoGapInActiveBackplaneBusRule() {
-			RuleType = RuleType.Warning;
+			RuleType = RuleTypes.Warning;
 		}
 
 		protected override void OnDeviceSelected(ISolutionGraph deviceGraph) {
@@ -29,7 +29,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M {
 					.OrderBy(s => s.SlotPositionInRack)
 					.Where(slot => slot.SlotPositionInRack >= 3)) {
 					// A slot counts as occupied when it holds any article, of any kind.
-					bool slotIsOccupied = deviceGraph.GetArticles(slot, false, false).Any();
+					bool slotIsOccupied = SlotHelper.GetArticles(deviceGraph, slot, false, false).Any();
 					//Slot is free right now, remember it as free
 					if (!slotIsOccupied) {
 						// Overwritten on each free slot; once an occupied slot follows any free

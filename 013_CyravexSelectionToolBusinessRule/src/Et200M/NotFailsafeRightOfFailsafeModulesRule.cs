@@ -1,7 +1,7 @@
 using Cyravex.Business.Rules;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
+using static Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;
 using System.Linq;
@@ -13,7 +13,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
     {
         public NotFailsafeRightOfFailsafeModulesRule()
         {
-            RuleType = RuleType.Error;
+            RuleType = RuleTypes.Error;
         }
 
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
@@ -29,7 +29,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
             {
                 return;
             }
-            var allFailsafeModules = device.GetPluggedModulesInRacksByArticleGroup("Failsafe", deviceGraph, ProductService).ToList();
+            var allFailsafeModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "Failsafe", deviceGraph, ProductService).ToList();
             if (!allFailsafeModules.Any())
             {
                 return;
@@ -49,7 +49,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
             // Example: SIL3 modules at positions 4 and 6 give 6, so any non-failsafe module at 7
             // or later is an error.
             int rightMostFsSlot = allSil3Modules.Max(mod => deviceGraph.GetSlot(mod).SlotPositionInRack);
-            var standartInterfaceModule = deviceGraph.GetPluggedModules(rack).Where(mod => !ProductService.GetArticleGroupNames(mod.Mlfb).Contains("Failsafe")).Where(mod => deviceGraph.GetSlot(mod).SlotPositionInRack > rightMostFsSlot).FirstOrDefault();
+            var standartInterfaceModule = RackHelper.GetPluggedModules(deviceGraph, rack).Where(mod => !ProductService.GetArticleGroupNames(mod.Mlfb).Contains("Failsafe")).Where(mod => deviceGraph.GetSlot(mod).SlotPositionInRack > rightMostFsSlot).FirstOrDefault();
             if (null == standartInterfaceModule)
             {
                 return;

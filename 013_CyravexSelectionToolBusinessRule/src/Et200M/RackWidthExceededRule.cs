@@ -1,6 +1,7 @@
 namespace Cyravex.SelectionTool.Business.Rules.Et200M
 {
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.Rules;
 using Cyravex.Rule;
 using Cyravex.Units;
 
@@ -19,7 +20,7 @@ public class RackWidthExceededRule : BaseDeviceRuleEt200M
     {
         var device = GetDevice(deviceGraph);
 
-        var racks = device.GetRacks(deviceGraph);
+        var racks = DeviceHelper.GetRacks(deviceGraph, device);
 
         // The limit is calculated against the global solution graph, not the device graph passed
         // in.

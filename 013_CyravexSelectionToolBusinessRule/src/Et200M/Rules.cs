@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Cyravex.Business.Rules;
-using Cyravex.Business.SelectionTool.Data;
-using Cyravex.Business.SelectionTool.Edu.Et200M;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
@@ -13,7 +11,6 @@ using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Calculation;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.Facts;
-using Cyravex.SelectionTool.Model.Helper;
 using Cyravex.Units;
 
 namespace Cyravex.SelectionTool.Business.Rules.Et200M

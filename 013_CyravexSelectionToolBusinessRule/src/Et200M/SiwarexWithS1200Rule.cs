@@ -1,6 +1,6 @@
 using Cyravex.Business.Rules;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
+using static Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Rule;
 using System;
@@ -13,7 +13,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
     {
         public SiwarexWithS1200Rule()
         {
-            RuleType = RuleType.Warning;
+            RuleType = RuleTypes.Warning;
         }
 
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
@@ -35,11 +35,11 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
                 throw new NullReferenceException("solutionGraph");
             }
 
-            IEnumerable<Network> networks = solutionGraph.GetNetworks(device);
+            IEnumerable<Network> networks = NetworkHelper.GetNetworks(solutionGraph, device);
             // Warns if any device connected to any network of this station is an S7_1200,
             // including through several networks.
             if (networks
-                .SelectMany(network => solutionGraph.GetConnectedDevices(network))
+                .SelectMany(network => NetworkHelper.GetConnectedDevices(solutionGraph, network))
                 .Any(d => d.DeviceTypeId == "S7_1200"))
             {
                 ConstraintViolations.Add(new RuleConstraintViolation { Object = device, Rule = this });

@@ -4,7 +4,7 @@ using System.Linq;
 using Cyravex.Business.Rules;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
+using static Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules.Et200M;
@@ -13,7 +13,7 @@ using Cyravex.Units;
 namespace Cyravex.SelectionTool.Business.Rules.Et200M {
 	public class TwoBusModulesInActiveBackplaneBusSlotRule : BaseDeviceRuleEt200M {
 		public TwoBusModulesInActiveBackplaneBusSlotRule() {
-			RuleType = RuleType.Error;
+			RuleType = RuleTypes.Error;
 		}
 
 		/// <summary>
@@ -21,11 +21,11 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M {
 		/// covers this slot.
 		/// </summary>
 		private bool LeftModuleBusModuleCoversCurrentSlot(ISolutionGraph deviceGraph, Slot slot) { 
-			Slot leftSlot = deviceGraph.GetPredecessorSlot(slot, true);
+			Slot leftSlot = SlotHelper.GetPredecessorSlot(deviceGraph, slot, true);
 			if (null == leftSlot) {
 				return false;
 			}
-			Article busModule = deviceGraph.GetArticles(leftSlot, false, false)
+			Article busModule = SlotHelper.GetArticles(deviceGraph, leftSlot, false, false)
 				.FirstOrDefault(a => ProductService.IsMemberOfArticleGroup(a.Mlfb, "BusModule"));
 			if (null == busModule) {
 				return false;
@@ -36,7 +36,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M {
 			if (busModuleSlotCapacity.IsNull || busModuleSlotCapacity.NumberValueIsEqual(2) == false) {
 				return false;
 			}
-			IEnumerable<Slot> plugbasedBusModulSlots = deviceGraph.GetSlots(busModule);
+			IEnumerable<Slot> plugbasedBusModulSlots = ArticleHelper.GetSlots(deviceGraph, busModule);
 			// If the two slots taken by the bus module are known and neither is this slot, the
 			// module does not reach here.
 			if (plugbasedBusModulSlots.Count() == 2 && plugbasedBusModulSlots.All(busModuleSlot => busModuleSlot != slot)) {
@@ -62,7 +62,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M {
 			}
 			foreach (Rack rack in deviceGraph.GetRacks(device)) {
 				foreach (Slot slot in deviceGraph.GetSlots(rack)) {
-					IEnumerable<Article> busModules = deviceGraph.GetArticles(slot, false, false)
+					IEnumerable<Article> busModules = SlotHelper.GetArticles(deviceGraph, slot, false, false)
 						.Where(article => ProductService.IsMemberOfArticleGroup(article.Mlfb, "BusModule"));
 					if (busModules.Any()) {
 						// Two bus modules in one slot, or one here while the left two-slot bus

@@ -4,8 +4,8 @@ using System.Linq;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
+using Cyravex.Business.Rules;
 using Cyravex.Rule;
-using Cyravex.SelectionTool.Business.Rules.Et200M.Constants.ParametrieranlageFirmware;
 
 /// <summary>
 /// Reports an error when redundancy is configured but no plugged interface module belongs to the
@@ -27,7 +27,7 @@ public class WrongRedundantInterfacemoduleRule : BaseDeviceRuleEt200M
             return;
         }
 
-        var interfacemodules = device.GetPluggedModulesInRacksByArticleGroup(ArticleGroupNames.Interfacemodule, deviceGraph, ProductService).ToList();
+        var interfacemodules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, ArticleProperties.Values.ArticleGroup.Interfacemodule, deviceGraph, ProductService).ToList();
 
         // Without any interface module the rule stays silent, even when redundancy is configured.
         if (!interfacemodules.Any())
@@ -36,7 +36,7 @@ public class WrongRedundantInterfacemoduleRule : BaseDeviceRuleEt200M
         }
 
         // One redundant-capable interface module among those plugged is enough to pass.
-        var redundantInterfaceModules = interfacemodules.Any(im => this.ProductService.IsMemberOfArticleGroup(im.Mlfb, ArticleGroupNames.Redundant));
+        var redundantInterfaceModules = interfacemodules.Any(im => this.ProductService.IsMemberOfArticleGroup(im.Mlfb, ArticleProperties.Values.ArticleGroup.Redundant));
         var hasRedundantInterfaceModule = (device.Properties.GetKeyValue("RedundantInterfacemodule") as string == bool.TrueString);
 
         if (!hasRedundantInterfaceModule)

@@ -25,7 +25,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Mp
 
         private bool HasPluggedMemberOfArticleGroup(ISolutionGraph deviceGraph, Device device,string articleGroup)
         {
-            return device.GetPluggedModulesInRacksByArticleGroup(articleGroup, deviceGraph, ProductService).Any();
+            return SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, articleGroup, deviceGraph, ProductService).Any();
         }
 
         /// <summary>

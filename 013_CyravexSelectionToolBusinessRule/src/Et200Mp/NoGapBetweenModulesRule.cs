@@ -41,7 +41,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Mp
                 // reported.
                 for (var slotCounter = firstEmptySlotPosition; slotCounter < slots.Count; slotCounter++)
                 {
-                    int articlesCount = deviceGraph.GetArticles(slots[slotCounter], false, false).Count();
+                    int articlesCount = SlotHelper.GetArticles(deviceGraph, slots[slotCounter], false, false).Count();
 
                     if (articlesCount > 0)
                     {

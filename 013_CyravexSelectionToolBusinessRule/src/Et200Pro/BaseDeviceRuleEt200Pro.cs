@@ -35,7 +35,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Pro
         }
 
         // The device family is looked up from the product service each time this property is read.
-        return Calculation.CalculationServiceLocator.GetCalculationService(new DeviceType("ET200_PRO", productService.GetDeviceFamily("ET200_PRO")), productService);
+        return CalculationServiceLocator.GetCalculationService(new DeviceType("ET200_PRO", productService.GetDeviceFamily("ET200_PRO")), productService);
       }
     }
 

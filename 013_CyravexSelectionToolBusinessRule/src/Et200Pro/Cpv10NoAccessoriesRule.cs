@@ -36,7 +36,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Pro
 
       // The Info hint is shown whenever any CPV10 valve terminal is plugged; accessories are not
       // inspected here.
-      var pluggedModulesValveTerminal = device.GetPluggedModulesInRacksByArticleGroup("ValveTerminalCpv10", deviceGraph, ProductService);
+      var pluggedModulesValveTerminal = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "ValveTerminalCpv10", deviceGraph, ProductService);
 
       if (null == pluggedModulesValveTerminal)
       {

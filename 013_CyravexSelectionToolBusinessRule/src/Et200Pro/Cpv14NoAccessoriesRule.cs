@@ -35,7 +35,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Pro
 
       // The Info hint is shown whenever any CPV14 valve terminal is plugged; accessories are not
       // inspected here.
-      var pluggedModulesValveTerminal = device.GetPluggedModulesInRacksByArticleGroup("ValveTerminalCpv14", deviceGraph, ProductService);
+      var pluggedModulesValveTerminal = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "ValveTerminalCpv14", deviceGraph, ProductService);
 
       if (null == pluggedModulesValveTerminal)
       {

@@ -56,7 +56,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Pro
       // The list includes modules from the "Failsafe" article group as well as frequency
       // converters, so both are checked against the disconnect module; the final argument is
       // passed as true here.
-      var modulesWithFrequencyConverters = device.GetPluggedModulesInRacksByArticleGroups(new List<string> { "FrequencyConverter", "Failsafe" }, deviceGraph, ProductService, true).ToList();
+      var modulesWithFrequencyConverters = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(device, new List<string> { "FrequencyConverter", "Failsafe" }, deviceGraph, ProductService, true).ToList();
 
       if (!modulesWithFrequencyConverters.Any())
       {

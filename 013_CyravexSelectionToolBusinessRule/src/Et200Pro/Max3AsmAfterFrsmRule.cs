@@ -18,7 +18,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Pro
             var device = GetDevice(deviceGraph);
             if (null == device) return;
 
-            var pluggedRepairSwitchModules = device.GetPluggedModulesInRacksByArticleGroup("RepairSwitchSaftyLocal", deviceGraph, ProductService);
+            var pluggedRepairSwitchModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "RepairSwitchSaftyLocal", deviceGraph, ProductService);
             if(pluggedRepairSwitchModules == null || !pluggedRepairSwitchModules.Any()) return;
 
             foreach (var repairSwitchModule in pluggedRepairSwitchModules)

@@ -24,7 +24,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Pro
             var maxLength = 1.As(Unit.Meter);
             var device = GetDevice(deviceGraph);
 
-            if (deviceGraph.GetModules(device, false).Any(module => ProductService.IsMemberOfArticleGroup(module.Mlfb, "Im150cm")))
+            if (DeviceHelper.GetModules(deviceGraph, device, false).Any(module => ProductService.IsMemberOfArticleGroup(module.Mlfb, "Im150cm")))
             {
                 maxLength = 1.5.As(Unit.Meter);
             }

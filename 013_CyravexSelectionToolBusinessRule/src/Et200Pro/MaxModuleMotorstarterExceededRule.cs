@@ -38,7 +38,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Pro
         // Counts plugged modules whose order number matches any module in those groups, so several
         // modules sharing an order number are each counted; the group query is re-run for every
         // module.
-        int countOfModules = deviceGraph.GetModulesPluggedInRacks(device).Count(m => device.GetPluggedModulesInRacksByArticleGroups(moduleGroups, deviceGraph, ProductService, false).Select(mo => mo.Mlfb).Contains(m.Mlfb));
+        int countOfModules = deviceGraph.GetModulesPluggedInRacks(device).Count(m => SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(device, moduleGroups, deviceGraph, ProductService, false).Select(mo => mo.Mlfb).Contains(m.Mlfb));
 
         // More than 8 is an error; exactly 8 is allowed.
         if (countOfModules > 8)

@@ -4,7 +4,6 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules.Base;
-using Cyravex.SelectionTool.Model.Utils;
 
 namespace Cyravex.SelectionTool.Business.Rules.Et200Pro
 {

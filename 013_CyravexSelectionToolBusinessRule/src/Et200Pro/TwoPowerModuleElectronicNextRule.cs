@@ -3,7 +3,6 @@ using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules.Base;
-using Cyravex.SelectionTool.Model.Utils;
 
 namespace Cyravex.SelectionTool.Business.Rules.Et200Pro
 {

@@ -1,5 +1,5 @@
 using System.Linq;
-using Business.Rules;
+using Cyravex.Business.Rules;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;

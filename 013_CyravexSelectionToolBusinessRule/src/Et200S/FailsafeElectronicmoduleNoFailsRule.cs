@@ -5,7 +5,6 @@ using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;
-using Cyravex.Semantics;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200S
 {

@@ -3,7 +3,6 @@ using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Collections.Generic;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
-using Cyravex.SelectionTool.Business.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200S
 {

@@ -1,5 +1,4 @@
 using System;
-using Cyravex.SelectionTool.Business.Rule;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 

@@ -1,5 +1,4 @@
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Interface;
 using Cyravex.Rule;
 using System.Linq;
 

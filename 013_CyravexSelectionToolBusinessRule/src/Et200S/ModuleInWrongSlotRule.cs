@@ -38,7 +38,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S
 
             var moduleArticleGroups = ProductService.GetArticleGroupNames( module.Mlfb ).ToList();
 
-            slot = module.GetSlot( deviceGraph );
+            slot = ArticleHelper.GetSlot( deviceGraph, module );
 
             string imSlot = ImSlot;
             string pmSlot = PmSlot;

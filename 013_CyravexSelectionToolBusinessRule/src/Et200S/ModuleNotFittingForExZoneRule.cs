@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Business.Rules;
+using Cyravex.Business.Rules;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;

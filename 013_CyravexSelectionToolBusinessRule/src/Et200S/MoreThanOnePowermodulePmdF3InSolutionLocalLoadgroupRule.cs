@@ -4,7 +4,6 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules.ET200S.Facts;
-using Cyravex.Semantics;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200S
 {

@@ -1,8 +1,6 @@
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
-using Cyravex.Business.Calculation;
-using Cyravex.Business.SelectionTool.Model.Interface;
 using System;
 using System.Linq;
 
@@ -52,7 +50,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S
                 if( null != module )
                 {
                     var actualSlot = deviceGraph.GetSlot( rack, i );
-                    actualSlot.RePlug( deviceGraph, module );
+                    SlotHelper.RePlug( deviceGraph, actualSlot, module );
                 }
             }
 
@@ -74,7 +72,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S
                 Slot lastEmptySlot = null;
                 for( var index = 0; index < slots.Count; index++ )
                 {
-                    var pluggedCount = slots[ index ].GetArticles( deviceGraph ).Count();
+                    var pluggedCount = SlotHelper.GetArticles( deviceGraph, slots[ index ] ).Count();
                     if( pluggedCount > 0 && emptyCounter > 0 )
                     {
                         ConstraintViolations.Add( new RuleConstraintViolation

@@ -4,7 +4,6 @@ using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules.ET200S.Facts;
 using System;
 using System.Linq;
-using Cyravex.Semantics;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200S
 {

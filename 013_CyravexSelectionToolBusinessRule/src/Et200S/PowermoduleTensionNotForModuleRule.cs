@@ -8,7 +8,6 @@ using Cyravex.Rule;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Specific;
 using Cyravex.Business.SelectionTool.Specific.IoSystems.S;
-using Cyravex.Semantics;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200S
 {

@@ -1,4 +1,4 @@
-using Business.Rules;
+using Cyravex.Business.Rules;
 using Cyravex.Business.SelectionTool;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;

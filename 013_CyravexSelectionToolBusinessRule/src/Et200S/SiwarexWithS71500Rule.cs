@@ -1,6 +1,6 @@
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
+using static Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.Rules;
 using Cyravex.Rule;

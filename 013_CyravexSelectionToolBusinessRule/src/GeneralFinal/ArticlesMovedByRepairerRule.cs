@@ -2,7 +2,6 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules.Base;
-using Cyravex.DroolsIntegration;
 using Cyravex.Business.Rules;
 
 namespace Cyravex.SelectionTool.Business.Rules.GeneralFinal

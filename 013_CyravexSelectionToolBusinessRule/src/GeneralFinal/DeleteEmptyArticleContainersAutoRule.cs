@@ -62,7 +62,7 @@ namespace Cyravex.SelectionTool.Business.Rules.GeneralFinal
             {
                 // A container counts as empty when it has no articles of any kind, order deltas
                 // included.
-                if (!solutionGraph.GetArticles<Article>(articleContainer).Any())
+                if (!ArticleContainerHelper.GetArticles<Article>(solutionGraph, articleContainer).Any())
                 {
                     WhenResults.Add(new RuleConstraint(articleContainer, this));
                 }

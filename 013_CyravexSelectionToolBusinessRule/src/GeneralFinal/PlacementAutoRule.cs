@@ -4,8 +4,10 @@ using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
 using Cyravex.Business.SelectionTool.Services;
+using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.ServiceLocation;
+using Network = Cyravex.Business.SelectionTool.Model.Network;
 
 namespace Cyravex.SelectionTool.Business.Rules.GeneralFinal
 {

@@ -53,9 +53,9 @@ namespace Cyravex.SelectionTool.Business.Rules.GeneralFinal
             var softwareConnectionMode = SoftwareConnectionsHelper.GetConnectionMode(ProductService, softwareDevice, connection.ConnectionType);
             var thisConnectionMode = SoftwareConnectionsHelper.GetConnectionMode(ProductService, thisDevice, connection.ConnectionType);
 
-            if (softwareConnectionMode != SoftwareConnectionMode.Allowed && softwareConnections.Any())
+            if (softwareConnectionMode != SoftwareConnectionMode.Multiple && softwareConnections.Any())
                 RepairConnections(connection, softwareDevice, softwareConnectionMode, softwareConnections);
-            if (thisConnectionMode != SoftwareConnectionMode.Allowed && thisConnections.Any())
+            if (thisConnectionMode != SoftwareConnectionMode.Multiple && thisConnections.Any())
                 RepairConnections(connection, thisDevice, thisConnectionMode, thisConnections);
         }
 
@@ -95,10 +95,10 @@ namespace Cyravex.SelectionTool.Business.Rules.GeneralFinal
             var allConnections = new List<Connection>(otherConnections) { connection };
             switch (connectionMode)
             {
-                case SoftwareConnectionMode.SingleConnection:
+                case SoftwareConnectionMode.Single:
                     DeleteOldConnection(allConnections);
                     break;
-                case SoftwareConnectionMode.SinglePerDriveType:
+                case SoftwareConnectionMode.OneForType:
                     // SinglePerDriveType allows one connection for each far-end device type; for
                     // example, two connections to the same device type become one.
                     var grouped = allConnections.Select(conn => CreateConnectionInfo(conn, thisDevice)).GroupBy(connectionInfo => connectionInfo.DeviceType);
@@ -108,7 +108,7 @@ namespace Cyravex.SelectionTool.Business.Rules.GeneralFinal
                         DeleteOldConnection(group.Select(connectionInfo => connectionInfo.Connection).ToList());
                     }
                     break;
-                case SoftwareConnectionMode.Allowed:
+                case SoftwareConnectionMode.Multiple:
                     break;
                 default:
                     throw new ArgumentOutOfRangeException("connectionMode");
@@ -129,7 +129,8 @@ namespace Cyravex.SelectionTool.Business.Rules.GeneralFinal
 
             // Distinct prevents removing the same connection twice when it was found from both of
             // its ends.
-            SolutionGraph.Remove(_connectionsToRemove.Distinct().ToArray());
+            foreach (var connectionToRemove in _connectionsToRemove.Distinct())
+                SolutionGraph.Remove(connectionToRemove);
             MarkAsDone<SoftwareConnectionsAutoRule>();
         }
 

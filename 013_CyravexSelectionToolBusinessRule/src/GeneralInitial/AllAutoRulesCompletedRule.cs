@@ -2,11 +2,7 @@ using System.Linq;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;
-using Cyravex.SelectionTool.Business.Rules.Ct1500Et200Sp.Auto;
-using Cyravex.SelectionTool.Business.Rules.Ct1500Et200Sp.Manual;
 using Cyravex.SelectionTool.Business.Rules.Et200Mp.Auto;
-using Cyravex.SelectionTool.Business.Rules.S120Et200Sp.Auto;
-using Cyravex.SelectionTool.Business.Rules.S120Et200Sp.Manual;
 
 namespace Cyravex.SelectionTool.Business.Rules.GeneralInitial
 {
@@ -42,7 +38,7 @@ namespace Cyravex.SelectionTool.Business.Rules.GeneralInitial
             {
                 return false;
             }
-            if (FactLocator.Resolve<IRulePassedFact<ModuleInWrongSlotRule>>(this).FirstOrDefault() == null)
+            if (FactLocator.Resolve<IRulePassedFact<Et200Mp.ModuleInWrongSlotRule>>(this).FirstOrDefault() == null)
             {
                 return false;
             }

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Concurrent;
-using Cyravex.DroolsIntegration;
 
 namespace Cyravex.SelectionTool.Business.Rules.GeneralInitial
 {

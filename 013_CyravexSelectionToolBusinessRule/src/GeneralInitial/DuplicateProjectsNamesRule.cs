@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.DroolsIntegration;
 using Cyravex.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.GeneralInitial

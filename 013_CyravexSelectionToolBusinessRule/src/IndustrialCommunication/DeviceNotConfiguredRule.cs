@@ -23,7 +23,7 @@ namespace Cyravex.SelectionTool.Business.Rules.IndustrialCommunication
             // unconfigured.
             if (DeviceHelper.GetArticles<Article>(deviceGraph, device, false).Count(art => !(art is Rack)) < 1)
             {
-                ConstraintViolations.Add(new RuleConstraintViolation
+                ConstraintViolations.Add(new Cyravex.Rule.RuleConstraintViolation
                 {
                     Object = device,
                     Rule = this,

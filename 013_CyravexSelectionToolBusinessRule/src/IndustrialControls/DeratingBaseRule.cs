@@ -3,7 +3,6 @@ using System.Linq;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
-using Cyravex.Business.SelectionTool.Specific.Helper;
 using Cyravex.Business.SelectionTool.Specific.SimocodeDerating;
 using Cyravex.Collections;
 using Cyravex.Rule;

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cyravex.Business.Exceptions;
 using Cyravex.Business.Services;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.SelectionTool.Business.Rules.Base;
-using Cyravex.SelectionTool.Helper;
 
 namespace Cyravex.SelectionTool.Business.Rules.IndustrialControls
 {

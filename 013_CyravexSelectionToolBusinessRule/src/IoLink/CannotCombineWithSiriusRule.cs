@@ -39,7 +39,7 @@ namespace Cyravex.SelectionTool.Business.Rules.IoLink
         {
             // Every module that is not a Sirius compact starter fails; only the first such slot is
             // reported.
-            var modulesToCheck = slotsWithModules.Select(slot => slot.GetModule(deviceGraph)).Where(module => !ProductService.IsMemberOfArticleGroup(module.Mlfb, "SiriusCompactStarter"));
+            var modulesToCheck = slotsWithModules.Select(slot => SlotHelper.GetModule(deviceGraph, slot)).Where(module => !ProductService.IsMemberOfArticleGroup(module.Mlfb, "SiriusCompactStarter"));
 
             if (modulesToCheck.Any())
             {
@@ -71,10 +71,10 @@ namespace Cyravex.SelectionTool.Business.Rules.IoLink
                     return;
                 }
 
-                var slotsWithModule = allSlotsList.Where(slot => slot.HasModule(deviceGraph)).ToList();
+                var slotsWithModule = allSlotsList.Where(slot => SlotHelper.HasModule(deviceGraph, slot)).ToList();
                 // The first module is fetched from the full SolutionGraph, while the other modules
                 // use deviceGraph.
-                var module = slotsWithModule.Select(item => item.GetModule(SolutionGraph)).ToList().FirstOrDefault();
+                var module = slotsWithModule.Select(item => SlotHelper.GetModule(SolutionGraph, item)).ToList().FirstOrDefault();
 
                 // No plugged module in this rack also ends the whole device check.
                 if (module == null)

@@ -43,7 +43,7 @@ namespace Cyravex.SelectionTool.Business.Rules.IoLink
             var modulesToCheck = slotsWithModules.Select(slotsWithModule => new
             {
                 slotsWithModule,
-                module = slotsWithModule.GetModule(deviceGraph)
+                module = SlotHelper.GetModule(deviceGraph, slotsWithModule)
             }).Where(a => !IsNonSiriusQuadruplet(a.module)).Select(a => a.slotsWithModule);
 
             // Unlike the Sirius rule, every non-quadruplet slot is reported and the device is
@@ -93,8 +93,8 @@ namespace Cyravex.SelectionTool.Business.Rules.IoLink
                     return;
                 }
 
-                var slotsWithModule = allSlotsList.Where(slot => slot.HasModule(deviceGraph)).ToList();
-                var module = slotsWithModule.Select(item => item.GetModule(SolutionGraph)).ToList().FirstOrDefault();
+                var slotsWithModule = allSlotsList.Where(slot => SlotHelper.HasModule(deviceGraph, slot)).ToList();
+                var module = slotsWithModule.Select(item => SlotHelper.GetModule(SolutionGraph, item)).ToList().FirstOrDefault();
 
                 if (module == null)
                 {

@@ -41,7 +41,7 @@ namespace Cyravex.SelectionTool.Business.Rules.IoLink
             {
                 // Occupied slots sorted by position; the first one must be at position 0, so a gap
                 // before the first module is an error.
-                var allSlotsList = RackHelper.GetSlots(deviceGraph, rack).Where(slot => slot.HasModule(deviceGraph)).OrderBy(slot => slot.SlotPositionInRack);
+                var allSlotsList = RackHelper.GetSlots(deviceGraph, rack).Where(slot => SlotHelper.HasModule(deviceGraph, slot)).OrderBy(slot => slot.SlotPositionInRack);
 
                 // For example, modules in positions 2 and 3 make slot 2 the reported slot.
                 if (allSlotsList.Any() && allSlotsList.First().SlotPositionInRack != 0)

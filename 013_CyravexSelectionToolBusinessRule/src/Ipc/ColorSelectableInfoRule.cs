@@ -2,9 +2,6 @@ using Cyravex.Business.Rules;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.SelectionTool.ApplicationService;
-using Cyravex.SelectionTool.Base.Parameters;
-using Cyravex.SelectionTool.Base.Properties;
 using Cyravex.SelectionTool.Business.Rules.Base;
 
 namespace Cyravex.SelectionTool.Business.Rules.Ipc
@@ -21,7 +18,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
             return
                 IterateDevices(
                     device =>
-                        Model.DeviceTypes.IpcCh.PanelIpc477DPro == device.DeviceTypeId || Model.DeviceTypes.IpcCh.IndustrialFlatPanelWide == device.DeviceTypeId);
+                        DeviceTypes.Ipc.PanelIpc477DPro == device.DeviceTypeId || DeviceTypes.Ipc.IndustrialFlatPanelWide == device.DeviceTypeId);
         }
     }
 }

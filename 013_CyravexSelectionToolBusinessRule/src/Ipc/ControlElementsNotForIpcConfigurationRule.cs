@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Business.Rules;
-using Cyravex.Business.SelectionTool.BusinessEvents;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Specific.IPC;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.SelectionTool.Base.Properties;
 using Cyravex.SelectionTool.Business.Rules.Ipc.Auto;
 
 namespace Cyravex.SelectionTool.Business.Rules.Ipc
@@ -35,14 +33,14 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
 
             // Accessories of control elements go too, so nothing is left that only made sense
             // alongside the removed elements.
-            var controlElementsToDelete = device.GetArticles<Model.Article>(SolutionGraph)
+            var controlElementsToDelete = DeviceHelper.GetArticles<Article>(SolutionGraph, device)
                 .Where(article => ProductService.IsMemberOfArticleGroup(article.Mlfb, "ControlElement") ||
                                   ProductService.IsMemberOfArticleGroup(article.Mlfb, "ControlElementsAccessory"));
             // Articles are removed before the racks that hold them.
             SolutionGraph.Remove(controlElementsToDelete);
 
             // Every rack of the device goes, not only those that held control elements.
-            var racksToDelete = device.GetRacks(SolutionGraph);
+            var racksToDelete = DeviceHelper.GetRacks(SolutionGraph, device);
             SolutionGraph.Remove(racksToDelete);
 
             return true;
@@ -60,7 +58,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
             foreach (var deviceGraph in deviceGraphs)
             {
                 var device = GetDevice(deviceGraph);
-                var ipcMlfbs = device.GetArticles<Model.Article>(deviceGraph).ToList();
+                var ipcMlfbs = DeviceHelper.GetArticles<Article>(deviceGraph, device).ToList();
 
                 if (!ipcMlfbs.Any()) continue;
 
@@ -72,9 +70,9 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
                 if (IpcMlfbsForControlElementsHelper.DoesIpcSupportControlElements(ipcMlfb.Mlfb, device))
                     continue;
 
-                var controlElements = device.GetArticlesPluggedInRacks(deviceGraph)
+                var controlElements = DeviceHelper.GetArticlesPluggedInRacks(deviceGraph, device)
                     .Any(article => ProductService.IsMemberOfArticleGroup(article.Mlfb, "ControlElement"));
-                var racks = device.GetRacks(deviceGraph);
+                var racks = DeviceHelper.GetRacks(deviceGraph, device);
                 // An empty extension rack alone is enough to raise the violation.
                 if (controlElements || racks.Any())
                 {
@@ -89,8 +87,8 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
             return
                 IterateDevices(
                     device =>
-                        Model.DeviceTypes.IpcCh.PanelIpc477DPro == device.DeviceTypeId ||
-                        Model.DeviceTypes.IpcCh.IndustrialFlatPanelWide == device.DeviceTypeId);
+                        DeviceTypes.Ipc.PanelIpc477DPro == device.DeviceTypeId ||
+                        DeviceTypes.Ipc.IndustrialFlatPanelWide == device.DeviceTypeId);
         }
     }
 }

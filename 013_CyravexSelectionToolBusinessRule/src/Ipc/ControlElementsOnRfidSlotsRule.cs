@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cyravex.Business.SelectionTool.BusinessEvents;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.SelectionTool.Base.Properties;
 using Cyravex.SelectionTool.Business.Rules.Base;
 
 namespace Cyravex.SelectionTool.Business.Rules.Ipc
@@ -55,7 +53,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
                 // relies on positions matching the order that GetSlots returns.
                 var currentSlot = rfidSlotAndAllSlots.Item2[slotsCounter(rfidSlotAndAllSlots.Item1.SlotPositionInRack, i)];
 
-                if (currentSlot.HasModule(deviceGraph))
+                if (SlotHelper.HasModule(deviceGraph, currentSlot))
                 {
                     return false;
                 }
@@ -67,7 +65,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
         {
             var device = GetDevice(deviceGraph);
             var rfidModulesPluggedIntoRacks =
-                device.GetArticlesPluggedInRacks(deviceGraph)
+                DeviceHelper.GetArticlesPluggedInRacks(deviceGraph, device)
                     .Any(article => ProductService.IsMemberOfArticleGroup(article.Mlfb, "Rfid"));
 
             // Devices without any RFID module in a rack are not passed to Then.
@@ -84,17 +82,17 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
             foreach (var deviceGraph in deviceGraphs)
             {
                 var device = GetDevice(deviceGraph);
-                var rackList = device.GetRacks(deviceGraph);
+                var rackList = DeviceHelper.GetRacks(deviceGraph, device);
                 foreach (var rack in rackList)
                 {
                     var rfidModules =
-                        deviceGraph.GetPluggedModules(rack).ToList()
+                        RackHelper.GetPluggedModules(deviceGraph, rack).ToList()
                             .Where(article => ProductService.IsMemberOfArticleGroup(article.Mlfb, "Rfid"))
                             .ToList();
 
                     var allSlots = deviceGraph.GetSlots(rack).ToList();
 
-                    var rfidSlots = rfidModules.Select(module => module.GetSlot(deviceGraph));
+                    var rfidSlots = rfidModules.Select(module => ArticleHelper.GetSlot(deviceGraph, module));
 
                     foreach (var rfidSlot in rfidSlots)
                     {
@@ -122,8 +120,8 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
             return
                 IterateDevices(
                     device =>
-                        Model.DeviceTypes.IpcCh.PanelIpc477DPro == device.DeviceTypeId ||
-                        Model.DeviceTypes.IpcCh.IndustrialFlatPanelWide == device.DeviceTypeId);
+                        DeviceTypes.Ipc.PanelIpc477DPro == device.DeviceTypeId ||
+                        DeviceTypes.Ipc.IndustrialFlatPanelWide == device.DeviceTypeId);
         }
     }
 }

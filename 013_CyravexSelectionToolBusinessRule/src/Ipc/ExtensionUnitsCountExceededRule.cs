@@ -1,6 +1,4 @@
 using Cyravex.Business.Model;
-using Cyravex.Rule.Extensions;
-using Cyravex.SelectionTool.Base.Properties;
 using Cyravex.SelectionTool.Business.Rules.Base;
 
 namespace Cyravex.SelectionTool.Business.Rules.Ipc
@@ -24,7 +22,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
             return
                 IterateDevices(
                     device =>
-                        Model.DeviceTypes.IpcCh.PanelIpc477DPro == device.DeviceTypeId || Model.DeviceTypes.IpcCh.IndustrialFlatPanelWide == device.DeviceTypeId);
+                        Cyravex.Business.SelectionTool.Model.DeviceTypes.Ipc.PanelIpc477DPro == device.DeviceTypeId || Cyravex.Business.SelectionTool.Model.DeviceTypes.Ipc.IndustrialFlatPanelWide == device.DeviceTypeId);
         }
     }
 }

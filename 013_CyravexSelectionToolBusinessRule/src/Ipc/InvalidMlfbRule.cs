@@ -1,10 +1,8 @@
 using System.Linq;
-using Cyravex.Business.SelectionTool.BusinessEvents;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.SelectionTool.Base.Properties;
 
 namespace Cyravex.SelectionTool.Business.Rules.Ipc
 {
@@ -15,14 +13,14 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
     {
         public InvalidMlfbRule()
         {
-            RuleType = RuleTypes.Warning;
+            RuleType = Cyravex.Business.Rules.RuleTypes.Warning;
         }
 
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
         {
             var device = GetDevice(deviceGraph);
             // Only the first module is inspected; it is taken to be the device's main article.
-            var module = device.GetModules(deviceGraph).FirstOrDefault();
+            var module = DeviceHelper.GetModules(deviceGraph, device).FirstOrDefault();
             if(null == module) return;
             
             var flag = module.Properties.GetKeyValue("IsInvalidIpcConfiguration");
@@ -55,7 +53,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
             if (!base.When()) return false;
             return
                 IterateDevices(
-                    device => Model.DeviceTypes.Ipc.GetAll().Contains(device.DeviceTypeId));
+                    device => DeviceTypes.Ipc.GetAll().Contains(device.DeviceTypeId));
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
 
             // Counts connections of type "SoftwareControllerIpc" on the device; a count of 0 or 1
             // is accepted, so only a second controller produces the error.
-            var softwareControllerCount = ServiceLocator.Current.GetInstance<ISolutionGraph>().GetConnections(device, true)
+            var softwareControllerCount = ConnectionHelper.GetConnections(ServiceLocator.Current.GetInstance<ISolutionGraph>(), device, true)
                 .Where(conn => conn.ConnectionType == "SoftwareControllerIpc")
                 .Count();
 

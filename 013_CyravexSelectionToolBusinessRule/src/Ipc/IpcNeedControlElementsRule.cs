@@ -1,11 +1,9 @@
 using System.Linq;
 using Cyravex.Business.Rules;
-using Cyravex.Business.SelectionTool.BusinessEvents;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Specific.IPC;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.SelectionTool.Base.Properties;
 using Cyravex.SelectionTool.Business.Rules.Ipc.Auto;
 
 namespace Cyravex.SelectionTool.Business.Rules.Ipc
@@ -33,14 +31,14 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
             foreach (var deviceGraph in deviceGraphs)
             {
                 var device = GetDevice(deviceGraph);
-                var ipcMlfb = device.GetArticles<Model.Article>(deviceGraph).FirstOrDefault(article => ProductService.IsIpc(article.Mlfb));
+                var ipcMlfb = DeviceHelper.GetArticles<Article>(deviceGraph, device).FirstOrDefault(article => ProductService.IsIpc(article.Mlfb));
                 
                 // A device without an IPC article is skipped rather than reported.
                 if (ipcMlfb == null) continue;
                 if (!IpcMlfbsForControlElementsHelper.DoesIpcNeedControlElements(ipcMlfb.Mlfb))
                     continue;
 
-                var controlElements = device.GetArticlesPluggedInRacks(deviceGraph)
+                var controlElements = DeviceHelper.GetArticlesPluggedInRacks(deviceGraph, device)
                     .Where(article => ProductService.IsMemberOfArticleGroup(article.Mlfb, "ControlElement")).Any();
 
                 // Only members of the "ControlElement" group count; accessories or other modules
@@ -64,7 +62,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
             return
                 IterateDevices(
                     device =>
-                        Model.DeviceTypes.IpcCh.PanelIpc477DPro == device.DeviceTypeId);
+                        DeviceTypes.Ipc.PanelIpc477DPro == device.DeviceTypeId);
         }
     }
 }

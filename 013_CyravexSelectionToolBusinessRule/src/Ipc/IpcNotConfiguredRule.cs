@@ -1,11 +1,9 @@
 using System.Linq;
 using Cyravex.Business.Rules;
-using Cyravex.Business.SelectionTool.BusinessEvents;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.SelectionTool.Base.Properties;
 
 namespace Cyravex.SelectionTool.Business.Rules.Ipc
 {
@@ -23,7 +21,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
         {
             var device = GetDevice(deviceGraph);
-            var module = device.GetModules(deviceGraph).FirstOrDefault();
+            var module = DeviceHelper.GetModules(deviceGraph, device).FirstOrDefault();
             if (null == module) return;
             
             var flag = module.Properties.GetKeyValue("MlfbChanged") as string;
@@ -43,7 +41,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
         public override bool When()
         {
             if (!base.When()) return false;
-            return IterateDevices(device => Model.DeviceTypes.Ipc.GetAll().Contains(device.DeviceTypeId));
+            return IterateDevices(device => DeviceTypes.Ipc.GetAll().Contains(device.DeviceTypeId));
         }
     }
 }

@@ -1,9 +1,7 @@
 using System.Linq;
-using Cyravex.Business.SelectionTool.BusinessEvents;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.SelectionTool.Base.Properties;
 
 namespace Cyravex.SelectionTool.Business.Rules.Ipc
 {
@@ -15,7 +13,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
     {
         public MaxControlsCountExceededRule()
         {
-            RuleType = RuleTypes.Error;
+            RuleType = Cyravex.Business.Rules.RuleTypes.Error;
         }
 
         private const int MaxControlElementsCount = 8;
@@ -33,11 +31,11 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
             {
                 var device = GetDevice(deviceGraph);
                 // Profinet racks are not subject to the limit.
-                var racks = device.GetRacks(deviceGraph).Where(rack => !ProductService.IsMemberOfArticleGroup(rack.Mlfb, "Profinet"));
+                var racks = DeviceHelper.GetRacks(deviceGraph, device).Where(rack => !ProductService.IsMemberOfArticleGroup(rack.Mlfb, "Profinet"));
 
                 foreach (var rack in racks)
                 {
-                    var controlElements = deviceGraph.GetPluggedModules(rack).Where(article => ProductService.IsMemberOfArticleGroup(article.Mlfb, "ControlElement")).ToList();
+                    var controlElements = RackHelper.GetPluggedModules(deviceGraph, rack).Where(article => ProductService.IsMemberOfArticleGroup(article.Mlfb, "ControlElement")).ToList();
                     var emergencyElements =
                         controlElements.Where(element => ProductService.IsMemberOfArticleGroup(element.Mlfb, "EmergencyStopSwitch")).ToList();
 
@@ -68,7 +66,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
             return
                 IterateDevices(
                     device =>
-                        Model.DeviceTypes.IpcCh.PanelIpc477DPro == device.DeviceTypeId || Model.DeviceTypes.IpcCh.IndustrialFlatPanelWide == device.DeviceTypeId);
+                        DeviceTypes.Ipc.PanelIpc477DPro == device.DeviceTypeId || DeviceTypes.Ipc.IndustrialFlatPanelWide == device.DeviceTypeId);
         }
     }
 }

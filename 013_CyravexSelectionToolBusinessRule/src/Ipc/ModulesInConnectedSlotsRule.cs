@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cyravex.Business.SelectionTool.BusinessEvents;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.SelectionTool.Base.Properties;
 
 namespace Cyravex.SelectionTool.Business.Rules.Ipc
 {
@@ -17,10 +15,10 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
     {
         public ModulesInConnectedSlotsRule()
         {
-            RuleType = RuleTypes.Error;
+            RuleType = Cyravex.Business.Rules.RuleTypes.Error;
         }
 
-        private int GetConnectedSlotIndex(Model.IArticle rack)
+        private int GetConnectedSlotIndex(Cyravex.Business.Model.IArticle rack)
         {
             // The number of connected pairs comes from the rack article's property; 0 means the
             // rack has no connected slots.
@@ -40,7 +38,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
             {
                 var device = GetDevice(deviceGraph);
 
-                foreach (var rack in device.GetRacks(deviceGraph))
+                foreach (var rack in DeviceHelper.GetRacks(deviceGraph, device))
                 {
                     var slots = deviceGraph.GetSlots(rack).ToList();
                     if (!slots.Any()) continue;
@@ -102,7 +100,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
 
             if (slot == null) return null;
 
-            var module = slot.GetModule(deviceGraph);
+            var module = SlotHelper.GetModule(deviceGraph, slot);
 
             if (module == null) return null;
 
@@ -115,7 +113,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
             return
                 IterateDevices(
                     device =>
-                        Model.DeviceTypes.IpcCh.PanelIpc477DPro == device.DeviceTypeId || Model.DeviceTypes.IpcCh.IndustrialFlatPanelWide == device.DeviceTypeId);
+                        DeviceTypes.Ipc.PanelIpc477DPro == device.DeviceTypeId || DeviceTypes.Ipc.IndustrialFlatPanelWide == device.DeviceTypeId);
         }
     }
 }

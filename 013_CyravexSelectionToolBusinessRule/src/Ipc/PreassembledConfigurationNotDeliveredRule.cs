@@ -44,7 +44,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
                 return false;
             }
 
-            return IterateDevices(d => DeviceTypes.PanelIpc477DPro == d.DeviceTypeId || DeviceTypes.IndustrialFlatPanelWide == d.DeviceTypeId);
+            return IterateDevices(d => DeviceTypes.Ipc.PanelIpc477DPro == d.DeviceTypeId || DeviceTypes.Ipc.IndustrialFlatPanelWide == d.DeviceTypeId);
         }
     }
 }

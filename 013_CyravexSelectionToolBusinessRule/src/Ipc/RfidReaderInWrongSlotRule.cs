@@ -14,8 +14,8 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
     {
         protected override IEnumerable<string> GetDeviceTypes()
         {
-            yield return DeviceTypes.PanelIpc477DPro;
-            yield return DeviceTypes.IndustrialFlatPanelWide;
+            yield return DeviceTypes.Ipc.PanelIpc477DPro;
+            yield return DeviceTypes.Ipc.IndustrialFlatPanelWide;
         }
 
         public override bool When()

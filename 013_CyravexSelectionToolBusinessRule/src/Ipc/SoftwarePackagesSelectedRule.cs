@@ -1,10 +1,8 @@
 using System.Linq;
 using Cyravex.Business.Rules;
-using Cyravex.Business.SelectionTool.BusinessEvents;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.SelectionTool.Base.Properties;
 
 namespace Cyravex.SelectionTool.Business.Rules.Ipc
 {
@@ -25,7 +23,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
 
             // The group name is kept spelled as the product data defines it; changing the spelling
             // would stop any package from matching.
-            var packagesCount = device.GetArticlesDirectlyInDevice<Model.Accessory>(deviceGraph, true)
+            var packagesCount = DeviceHelper.GetArticlesDirectlyInDevice<Accessory>(deviceGraph, device, true)
                 .Where(acc => ProductService.IsMemberOfArticleGroup(acc.Mlfb, "SoftwarePagages")).Any();
 
             if (packagesCount)
@@ -41,7 +39,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
 
         public override bool When()
         {
-            return base.When() && IterateDevices(device => Model.DeviceTypes.Ipc.GetAll().Contains(device.DeviceTypeId));
+            return base.When() && IterateDevices(device => DeviceTypes.Ipc.GetAll().Contains(device.DeviceTypeId));
         }
     }
 }

@@ -16,8 +16,8 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
             return
                 IterateDevices(
                     device =>
-                        Model.DeviceTypes.IpcCh.PanelIpc477DPro == device.DeviceTypeId ||
-                        Model.DeviceTypes.IpcCh.IndustrialFlatPanelWide == device.DeviceTypeId);
+                        Cyravex.Business.SelectionTool.Model.DeviceTypes.Ipc.PanelIpc477DPro == device.DeviceTypeId ||
+                        Cyravex.Business.SelectionTool.Model.DeviceTypes.Ipc.IndustrialFlatPanelWide == device.DeviceTypeId);
         }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Cyravex.Business.Rules;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
+using static Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
 using Cyravex.Graph;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;

@@ -1,6 +1,6 @@
 using System;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
+using static Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Graph;
 using Cyravex.Rule;
@@ -38,7 +38,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Motion
 			var cpu = CalculationHelper.GetCpuMlfb(deviceE, deviceGraph, productService);
 			var motionStatus = MotionCalculationHelper.CalculateMotionStatus(productService, deviceE, cpu);
 
-			if (motionStatus != MotionPerformance.Disabled)
+			if (motionStatus != MotionPerformance.NotFulfilledDisabled)
 			{
 				return;
 			}

@@ -23,8 +23,8 @@ namespace Cyravex.SelectionTool.Business.Rules.PowerSupplies
             if (null == device)
                 return;
 
-            var currentDistributionCount = (device.GetProperty(PropertyKeys.CurrentDistributionCount))?.ToString();
-            var selectivityRequiredCount = (device.GetProperty(PropertyKeys.SelectivityRequiredCount))?.ToString();
+            var currentDistributionCount = (device.GetProperty(ArticleProperties.Keys.CurrentDistributionCount))?.ToString();
+            var selectivityRequiredCount = (device.GetProperty(ArticleProperties.Keys.SelectivityRequiredCount))?.ToString();
 
             // A missing or empty count on either side means no warning.
             if (string.IsNullOrEmpty(currentDistributionCount) || string.IsNullOrEmpty(selectivityRequiredCount))

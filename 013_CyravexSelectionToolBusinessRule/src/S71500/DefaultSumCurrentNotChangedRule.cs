@@ -29,7 +29,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500
 			var device = GetDevice(deviceGraph);
 			// The global product service and the locator instance are both used. Both are expected
 			// to give the same data.
-			var digitalOutputArticles = device.GetModules(deviceGraph).Where(module => ProductService.IsMemberOfArticleGroup(module.Mlfb, "DigitalOutput"));
+			var digitalOutputArticles = DeviceHelper.GetModules(deviceGraph, device).Where(module => ProductService.IsMemberOfArticleGroup(module.Mlfb, "DigitalOutput"));
 
 			foreach (var articleNode in digitalOutputArticles)
 			{

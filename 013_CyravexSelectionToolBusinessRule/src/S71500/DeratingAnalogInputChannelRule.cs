@@ -3,7 +3,6 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.Rule.Service;
 using Cyravex.Business.SelectionTool.Helper;
 
 namespace Cyravex.SelectionTool.Business.Rules.S71500

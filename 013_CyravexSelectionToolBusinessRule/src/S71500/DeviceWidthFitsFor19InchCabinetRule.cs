@@ -1,5 +1,6 @@
 using System.Globalization;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Collections.Generic;
 using Cyravex.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.S71500

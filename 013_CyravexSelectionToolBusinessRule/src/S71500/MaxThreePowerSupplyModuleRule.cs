@@ -29,7 +29,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500
             {
                 // First() throws when the device has no rack, but racks exist whenever more than
                 // two supplies were counted.
-                Slot powerSupplyTwoSlot = deviceGraph.GetSlot(deviceGraph.GetRacks(device, false).First(),
+                Slot powerSupplyTwoSlot = RackHelper.GetSlot(deviceGraph, DeviceHelper.GetRacks(deviceGraph, device, false).First(),
                    slo => slo.Name == "0");
                 // Three supplies with one in slot "0" pass; four or more always fail.
                 if (null != deviceGraph.GetModule(powerSupplyTwoSlot) && powerSupplyModuleCount == 3)

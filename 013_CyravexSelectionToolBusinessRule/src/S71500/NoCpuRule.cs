@@ -19,11 +19,11 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500
 
             // Any article in any slot of a rack belonging to the Cpu group satisfies the rule, so
             // the first hit returns.
-            foreach (Rack rack in deviceGraph.GetRacks(device, false))
+            foreach (Rack rack in DeviceHelper.GetRacks(deviceGraph, device, false))
             {
                 foreach (Slot slot in deviceGraph.GetSlots(rack))
                 {
-                    foreach (Article article in deviceGraph.GetArticles(slot, false, false))
+                    foreach (Article article in SlotHelper.GetArticles(deviceGraph, slot, false, false))
                     {
                         if (ProductService.IsMemberOfArticleGroup(article.Mlfb, "Cpu"))
                         {

@@ -37,7 +37,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500
 			}
 
 			// Modules in any rack count, though only the first rack is reported.
-			if (!device.GetModulesPluggedInRacks(deviceGraph).Any(IsPowerModule))
+			if (!DeviceHelper.GetModulesPluggedInRacks(deviceGraph, device).Any(IsPowerModule))
 			{
 				ConstraintViolations.Add(new RuleConstraintViolation
 				{
@@ -80,7 +80,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500
 			foreach (var rack in DeviceHelper.GetRacks(deviceGraph, device))
 			{
 				// Every article in each slot is checked, not only the plugged modules.
-				if (!rack.GetSlots(deviceGraph).Any(slot => slot.GetArticles(deviceGraph).Any(article => ProductService.IsMemberOfArticleGroup(article.Mlfb, "PowerSupply"))))
+				if (!RackHelper.GetSlots(deviceGraph, rack).Any(slot => SlotHelper.GetArticles(deviceGraph, slot).Any(article => ProductService.IsMemberOfArticleGroup(article.Mlfb, "PowerSupply"))))
 				{
 					ConstraintViolations.Add(new RuleConstraintViolation
 					{

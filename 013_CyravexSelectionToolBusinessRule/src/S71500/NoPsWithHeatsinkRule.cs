@@ -25,7 +25,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500
 			}
 
 			// Only the first CPU found in the racks decides the outcome.
-			var module = device.GetModulesPluggedInRacks(deviceGraph).FirstOrDefault(x => ProductService.IsMemberOfArticleGroup(x.Mlfb, "Cpu"));
+			var module = DeviceHelper.GetModulesPluggedInRacks(deviceGraph, device).FirstOrDefault(x => ProductService.IsMemberOfArticleGroup(x.Mlfb, "Cpu"));
 
 			if (null == module)
 			{
@@ -40,8 +40,8 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500
 			}
 
 			// Slot 1 is kept free for the heat sink. Any article plugged there is a violation.
-			var slot = rack.GetSlot(deviceGraph, 1);
-			var articles = slot.GetArticles(deviceGraph);
+			var slot = RackHelper.GetSlot(deviceGraph, rack, 1);
+			var articles = SlotHelper.GetArticles(deviceGraph, slot);
 
 			if (articles.Any())
 			{

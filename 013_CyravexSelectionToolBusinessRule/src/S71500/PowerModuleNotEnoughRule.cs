@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.SelectionTool.Business.Calculation.Service;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Specific.Controller.S71500;
 using Cyravex.Rule;

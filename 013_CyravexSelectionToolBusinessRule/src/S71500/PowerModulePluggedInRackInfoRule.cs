@@ -32,7 +32,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500
 				return;
 			}
 
-			var plugged = rack.GetPluggedModules(deviceGraph);
+			var plugged = RackHelper.GetPluggedModules(deviceGraph, rack);
 
 			// One power module is enough to raise the notice. The device name is passed for the
 			// message.

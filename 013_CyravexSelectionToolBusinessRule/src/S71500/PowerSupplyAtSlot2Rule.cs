@@ -37,7 +37,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500
 			}
 
 			var powerSupplys =
-				rack.GetPluggedModules(deviceGraph).Where(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, "PowerSupply")).ToList();
+				RackHelper.GetPluggedModules(deviceGraph, rack).Where(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, "PowerSupply")).ToList();
 
 			if (!powerSupplys.Any())
 			{
@@ -45,7 +45,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500
 			}
 
 			var powerSupplyInSlot2 =
-				powerSupplys.FirstOrDefault(po => po.GetSlot(deviceGraph).Name == Slot2);
+				powerSupplys.FirstOrDefault(po => ArticleHelper.GetSlot(deviceGraph, po).Name == Slot2);
 
 			if (null != powerSupplyInSlot2)
 			{

@@ -2,7 +2,6 @@ using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Rule;
-using Cyravex.Rule.Service;
 
 namespace Cyravex.SelectionTool.Business.Rules.S71500
 {

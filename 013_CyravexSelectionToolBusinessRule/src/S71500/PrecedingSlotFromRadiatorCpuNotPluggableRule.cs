@@ -49,7 +49,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500
 
 			var rack = racks.FirstOrDefault();
 
-			var slot = radiatorCpu.GetSlot(deviceGraph);
+			var slot = ArticleHelper.GetSlot(deviceGraph, radiatorCpu);
 
 			if (slot == null)
 			{
@@ -58,14 +58,14 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500
 
 			// A CPU in the lowest slot yields position minus one, which finds no slot, so nothing
 			// is reported.
-			var precedingSlot = rack.GetSlot(deviceGraph, slot.SlotPositionInRack - 1);
+			var precedingSlot = RackHelper.GetSlot(deviceGraph, rack, slot.SlotPositionInRack - 1);
 
 			if (precedingSlot == null)
 			{
 				return;
 			}
 
-			var precedingModule = precedingSlot.GetModule(deviceGraph);
+			var precedingModule = SlotHelper.GetModule(deviceGraph, precedingSlot);
 
 			if (precedingModule == null)
 			{

@@ -17,7 +17,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500
             // Racks without a name are shown as "Rack 1", "Rack 2" and so on in iteration order.
             int rackCounter = 1;
 
-            foreach (Rack rack in deviceGraph.GetRacks(device, false))
+            foreach (Rack rack in DeviceHelper.GetRacks(deviceGraph, device, false))
             {
                 var rackWidth = CalculationHelper.CalculateRackWidth(rack, device, deviceGraph, ProductService);
 

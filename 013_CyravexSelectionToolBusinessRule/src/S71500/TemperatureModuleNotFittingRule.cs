@@ -24,12 +24,12 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500
 
             // Only the first module outside the device's temperature range is reported before the
             // method returns.
-            foreach (var moduleWithWrongTemperature in deviceGraph.GetModules(device, false).Where(module => !module.Mlfb.CheckArticleTemperature(device, ProductService)))
+            foreach (var moduleWithWrongTemperature in DeviceHelper.GetModules(deviceGraph, device, false).Where(module => !CalculationHelper.CheckArticleTemperature(module.Mlfb, device, ProductService)))
             {
                 // Both limits are formatted for display with a null culture so the message can
                 // show the allowed range.
-                var minTemperature = moduleWithWrongTemperature.Mlfb.GetAllowedMinTemperature(device, ProductService).AsDisplayValue((CultureInfo)null, false);
-                var maxTemperature = moduleWithWrongTemperature.Mlfb.GetAllowedMaxTemperature(device, ProductService).AsDisplayValue((CultureInfo)null, false);
+                var minTemperature = CalculationHelper.GetAllowedMinTemperature(moduleWithWrongTemperature.Mlfb, device, ProductService).AsDisplayValue((CultureInfo)null, false);
+                var maxTemperature = CalculationHelper.GetAllowedMaxTemperature(moduleWithWrongTemperature.Mlfb, device, ProductService).AsDisplayValue((CultureInfo)null, false);
                 ConstraintViolations.Add(
                     new RuleConstraintViolation
                     {

@@ -36,7 +36,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500
 			foreach (var deviceGraph in GetWhenResultObjects<ISolutionGraph>())
 			{
 				var device = GetDevice(deviceGraph);
-				var modules = device.GetPluggedModulesRecursively(deviceGraph);
+				var modules = DeviceHelper.GetPluggedModulesRecursively(deviceGraph, device);
 				var dc24VCalculationService = CalculationServiceLocator.GetDc24VoltCalculationService(ProductService);
 				// One module needing the network interface is enough to flag an external supply.
 				var useExternalPowerSupply = modules.Any(m => dc24VCalculationService.NeedsNetworkInterface2L(deviceGraph, m));

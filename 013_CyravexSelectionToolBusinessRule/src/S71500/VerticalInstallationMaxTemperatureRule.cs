@@ -1,5 +1,6 @@
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Collections.Generic;
 using Cyravex.Rule;
 using Cyravex.Units;
 

@@ -63,10 +63,10 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
 
       // Counts data decoupling modules attached as direct articles of masters that already have
       // accessories. Masters with no accessories add nothing here.
-      int foundAsiAccessoryCount = mastersWithAccessories.SelectMany(master => deviceGraph.GetDirectArticles(master)).Count(accessory => ProductService.IsMemberOfArticleGroup(accessory.Mlfb, ArticleGroup.DataDecouplingModule));
+      int foundAsiAccessoryCount = mastersWithAccessories.SelectMany(master => ArticleHelper.GetDirectArticles(deviceGraph, master)).Count(accessory => ProductService.IsMemberOfArticleGroup(accessory.Mlfb, ArticleProperties.Values.ArticleGroup.DataDecouplingModule));
       // Decoupling modules plugged as modules in a rack also count toward the total, alongside
       // those hanging off masters.
-      int moduleCount = modules.Count(module => ProductService.IsMemberOfArticleGroup(module.Mlfb, ArticleGroup.DataDecouplingModule));
+      int moduleCount = modules.Count(module => ProductService.IsMemberOfArticleGroup(module.Mlfb, ArticleProperties.Values.ArticleGroup.DataDecouplingModule));
 
       // Build up the absolute counter value, we're interested only by the distance (evaluating the absolute value).
       int trueAsiAccessoryCount = foundAsiAccessoryCount + moduleCount - mastersWithAccessories.Count();
@@ -94,7 +94,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
         return false;
       }
 
-      return this.IterateDevices(d => SpecificDeviceType.S7_1200.Entry == d.DeviceTypeId);
+      return this.IterateDevices(d => DeviceTypes.Controller.S1200 == d.DeviceTypeId);
     }
     #endregion
   }

@@ -57,7 +57,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
           throw new RuleException(this, "No IProductService");
         }
 
-        return CalculationServiceLocator.GetCalculationService(new DeviceType(SpecificDeviceType.S7_1200.Entry, productService.GetDeviceFamily(SpecificDeviceType.S7_1200.Entry)), productService);
+        return CalculationServiceLocator.GetCalculationService(new DeviceType(DeviceTypes.Controller.S1200, productService.GetDeviceFamily(DeviceTypes.Controller.S1200)), productService);
       }
     }
   }

@@ -1,6 +1,5 @@
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
-using Cyravex.Rule.Interface;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using System;
 using System.Linq;
@@ -16,7 +15,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
     {
         public Cpu1212WrongSlotsSignalmodulesRule()
         {
-            RuleType = RuleConstant.TypeError;
+            RuleType = RuleTypes.Error;
         }
 
         /// <summary>
@@ -73,7 +72,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
                     // If a fitting article is found, process it
                     var cpu = deviceGraph.GetModule(slot);
 
-                    if (null != cpu && ProductService.IsMemberOfArticleGroup(cpu.Mlfb, ArticleGroupConstants.Cpu1212C))
+                    if (null != cpu && ProductService.IsMemberOfArticleGroup(cpu.Mlfb, ArticleProperties.Values.ArticleGroup.Cpu1212C))
                     {
                         // At this point we have a cpu 1212 and the comlete rack.
                         // We can execute the check in the checking method.

@@ -17,7 +17,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
     /// </summary>
     public DistinctExtensionModuleCountExceededRule()
     {
-      this.RuleType = RuleTypes.Error;
+      this.RuleType = Cyravex.Business.Rules.RuleTypes.Error;
     }
     #endregion
 
@@ -50,7 +50,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
       // distinct article.
       foreach (var kv in this.GetModulesCount(deviceGraph, device))
       {
-        var maxModuleCount = ProductService.GetArticlePropertyValue(kv.Key.Mlfb, PropertyName.MaxModuleCountPerCpu);
+        var maxModuleCount = ProductService.GetArticlePropertyValue(kv.Key.Mlfb, ArticleProperties.Keys.MaxModuleCountPerCpu);
         // Articles without a per-CPU limit are not restricted by this rule.
         if (maxModuleCount.IsNull)
         {
@@ -77,7 +77,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
         return false;
       }
 
-      return this.IterateDevices(d => SpecificDeviceType.S7_1200.Entry == d.DeviceTypeId);
+      return this.IterateDevices(d => DeviceTypes.Controller.S1200 == d.DeviceTypeId);
     }
 
     #endregion

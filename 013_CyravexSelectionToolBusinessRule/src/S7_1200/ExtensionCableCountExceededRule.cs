@@ -18,7 +18,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
     /// </summary>
     public ExtensionCableCountExceededRule()
     {
-      this.RuleType = RuleTypes.Error;
+      this.RuleType = Cyravex.Business.Rules.RuleTypes.Error;
     }
     #endregion
 

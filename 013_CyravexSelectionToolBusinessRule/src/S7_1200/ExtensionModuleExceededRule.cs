@@ -15,7 +15,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
     /// </summary>
     public ExtensionModuleExceededRule()
     {
-      this.RuleType = RuleTypes.Error;
+      this.RuleType = Cyravex.Business.Rules.RuleTypes.Error;
     }
     #endregion
 
@@ -76,7 +76,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
         return false;
       }
 
-      return this.IterateDevices(d => SpecificDeviceType.S7_1200.Entry == d.DeviceTypeId);
+      return this.IterateDevices(d => DeviceTypes.Controller.S1200 == d.DeviceTypeId);
     }
 
     #endregion

@@ -18,7 +18,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
     /// </summary>
     public FailsafeDeviceNoFailsafeCpuRule()
     {
-      this.RuleType = RuleTypes.Error;
+      this.RuleType = Cyravex.Business.Rules.RuleTypes.Error;
     }
     #endregion
 
@@ -40,12 +40,12 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
 
       // Devices flagged "Standard" need no failsafe CPU. Any other value, including a missing
       // property, is treated as failsafe.
-      if (device.GetProperty(PropertyName.Failsafe) as string == "Standard")
+      if (device.GetProperty(DeviceProperties.Keys.Failsafe) as string == "Standard")
       {
         return;
       }
 
-      var cpus = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, ArticleGroup.Cpu, deviceGraph, this.ProductService).ToList();
+      var cpus = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, ArticleProperties.Values.ArticleGroup.CPU, deviceGraph, this.ProductService).ToList();
       // With no CPU plugged there is nothing to compare against. That case is left to other rules.
       if (!cpus.Any())
       {
@@ -55,7 +55,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
       // Only the first CPU found is checked. Any further CPUs are ignored.
       var cpu = cpus.First();
 
-      if (this.ProductService.IsMemberOfArticleGroup(cpu.Mlfb, ArticleGroup.Failsafe))
+      if (this.ProductService.IsMemberOfArticleGroup(cpu.Mlfb, ArticleProperties.Values.ArticleGroup.Failsafe))
       {
         // All fine
         return;
@@ -77,7 +77,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
         return false;
       }
 
-      return this.IterateDevices(d => SpecificDeviceType.S7_1200.Entry == d.DeviceTypeId);
+      return this.IterateDevices(d => DeviceTypes.Controller.S1200 == d.DeviceTypeId);
     }
     #endregion
   }

@@ -36,7 +36,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
       }
 
       // Restricts the shared check to S7-1200 devices.
-      return this.IterateDevices(d => SpecificDeviceType.S7_1200.Entry == d.DeviceTypeId);
+      return this.IterateDevices(d => DeviceTypes.Controller.S1200 == d.DeviceTypeId);
     }
     #endregion
   }

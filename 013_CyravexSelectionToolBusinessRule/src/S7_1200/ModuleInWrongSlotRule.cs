@@ -19,7 +19,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
     /// </summary>
     public ModuleInWrongSlotRule()
     {
-      this.RuleType = RuleTypes.Error;
+      this.RuleType = Cyravex.Business.Rules.RuleTypes.Error;
     }
     #endregion
 
@@ -81,7 +81,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
         return;
       }
 
-      foreach(var rack in deviceGraph.GetRacks(device, false))
+      foreach(var rack in DeviceHelper.GetRacks(deviceGraph, device, false))
       {
         var avaiableSlots = this.ProductService.GetSlotTypes(rack.Mlfb, device.DeviceTypeId).ToList();
 
@@ -117,7 +117,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
         return false;
       }
 
-      return this.IterateDevices(d => SpecificDeviceType.S7_1200.Entry == d.DeviceTypeId);
+      return this.IterateDevices(d => DeviceTypes.Controller.S1200 == d.DeviceTypeId);
     }
     #endregion
   }

@@ -1,6 +1,5 @@
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
-using Cyravex.Rule.Interface;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using System;
 using System.Linq;
@@ -14,7 +13,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
     {
         public MoreThanOneCpuSelectedRule()
         {
-            RuleType = RuleConstant.TypeError;
+            RuleType = RuleTypes.Error;
         }
 
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
@@ -23,7 +22,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
             var device = GetDevice(deviceGraph);
 
             // Get the count of cpus
-            var cpuCount = DeviceHelper.GetModulesPluggedInRacks(deviceGraph, device).Count(module => ProductService.IsMemberOfArticleGroup(module.Mlfb, ArticleGroupConstants.Cpu));
+            var cpuCount = DeviceHelper.GetModulesPluggedInRacks(deviceGraph, device).Count(module => ProductService.IsMemberOfArticleGroup(module.Mlfb, ArticleProperties.Values.ArticleGroup.CPU));
 
             // Check count
             if (cpuCount > 1)

@@ -1,6 +1,5 @@
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
-using Cyravex.Rule.Interface;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using System;
 using System.Linq;
@@ -14,7 +13,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
     {
         public MoreThanOneDataDecouplingModulesRule()
         {
-            RuleType = RuleConstant.TypeError;
+            RuleType = RuleTypes.Error;
         }
 
         /// <summary>
@@ -22,7 +21,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
         /// </summary>
         private int CountAsiCmModules(System.Collections.Generic.IEnumerable<Article> modules)
         {
-            return modules.Count(module => ProductService.IsMemberOfArticleGroup(module.Mlfb, ArticleGroupConstants.AsiModule));
+            return modules.Count(module => ProductService.IsMemberOfArticleGroup(module.Mlfb, ArticleProperties.Values.ArticleGroup.AsiModule));
         }
 
         /// <summary>
@@ -30,7 +29,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
         /// </summary>
         private int CountAsiDcmModules(System.Collections.Generic.IEnumerable<Article> modules)
         {
-            return modules.Count(module => ProductService.IsMemberOfArticleGroup(module.Mlfb, ArticleGroupConstants.DataDecouplingModule));
+            return modules.Count(module => ProductService.IsMemberOfArticleGroup(module.Mlfb, ArticleProperties.Values.ArticleGroup.DataDecouplingModule));
         }
 
         /// <summary>

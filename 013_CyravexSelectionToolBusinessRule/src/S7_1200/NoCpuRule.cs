@@ -1,6 +1,5 @@
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
-using Cyravex.Rule.Interface;
 using Cyravex.SelectionTool.Business.Rules.Base;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_1200
@@ -12,7 +11,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
     {
         public NoCpuRule()
         {
-            RuleType = RuleConstant.TypeWarning;
+            RuleType = RuleTypes.Warning;
         }
 
         /// <summary>
@@ -37,7 +36,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
                     {
                         // If an article is a member in a cpu group, this rule succeeds
                         // because there is an cpu placed within any of the slots.
-                        if (ProductService.IsMemberOfArticleGroup(article.Mlfb, ArticleGroupConstants.Cpu))
+                        if (ProductService.IsMemberOfArticleGroup(article.Mlfb, ArticleProperties.Values.ArticleGroup.CPU))
                             return;
                     }
                 }

@@ -1,7 +1,6 @@
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
-using Cyravex.Rule.Interface;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.Units;
 using System;
@@ -17,7 +16,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
     {
         public PowerSupplyNotEnoughRule()
         {
-            RuleType = RuleConstant.TypeError;
+            RuleType = RuleTypes.Error;
         }
 
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
@@ -32,7 +31,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
 
             // The check runs only when a CPU is plugged. Without one the bus current is not
             // evaluated.
-            var cpus = new List<string> { ArticleGroupConstants.Cpu };
+            var cpus = new List<string> { ArticleProperties.Values.ArticleGroup.CPU };
 
             // Try to get plugged modules
             var modules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(device, cpus, deviceGraph, ProductService, false);

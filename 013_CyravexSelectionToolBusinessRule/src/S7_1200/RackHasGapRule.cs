@@ -1,6 +1,5 @@
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
-using Cyravex.Rule.Interface;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using System;
 using System.Linq;
@@ -16,7 +15,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
     {
         public RackHasGapRule()
         {
-            RuleType = RuleConstant.TypeWarning;
+            RuleType = RuleTypes.Warning;
         }
 
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)

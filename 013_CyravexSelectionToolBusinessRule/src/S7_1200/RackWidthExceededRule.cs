@@ -19,7 +19,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
     /// </summary>
     public RackWidthExceededRule()
     {
-      this.RuleType = RuleTypes.Error;
+      this.RuleType = Cyravex.Business.Rules.RuleTypes.Error;
     }
     #endregion
 
@@ -38,16 +38,16 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
       int rackNumber = 1;
 
       // first calculate all installed modules widths and compare it with the racks width
-      foreach (Rack rack in deviceGraph.GetRacks(device, false))
+      foreach (Rack rack in DeviceHelper.GetRacks(deviceGraph, device, false))
       {
         var moduleWidth = CalculationHelper.CalculateRackWidth(rack, device, deviceGraph, this.ProductService);
         // The usable length is preferred because it can be shorter than the overall rack width.
-        var rackWidth = this.ProductService.GetArticlePropertyValue(rack.Mlfb, PropertyName.LengthUsable);
+        var rackWidth = this.ProductService.GetArticlePropertyValue(rack.Mlfb, ArticleProperties.Keys.LengthUsable);
 
         if (rackWidth.IsNull)
         {
           // if no concrete width available, use width then
-          rackWidth = this.ProductService.GetArticlePropertyValue(rack.Mlfb, PropertyName.Width);
+          rackWidth = this.ProductService.GetArticlePropertyValue(rack.Mlfb, ArticleProperties.Keys.Width);
         }
 
         // We need to check via IsNull, as we could not resolve the DataType
@@ -81,7 +81,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
         return false;
       }
 
-      return this.IterateDevices(d => SpecificDeviceType.S7_1200.Entry == d.DeviceTypeId);
+      return this.IterateDevices(d => DeviceTypes.Controller.S1200 == d.DeviceTypeId);
     }
     #endregion
   }

@@ -2,8 +2,6 @@ using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;
-using Cyravex.Rule.Interface;
-using Cyravex.SelectionTool.Business.Helpers;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using System.Linq;
 
@@ -13,7 +11,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
     {
         public SignalboardCountExceededRule()
         {
-            RuleType = RuleConstant.TypeWarning;
+            RuleType = RuleTypes.Warning;
         }
 
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
@@ -24,7 +22,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
             if (null == device) return;
 
             // Get all signalboards from device
-            var signalboards = DeviceHelper.GetArticles<Accessory>(deviceGraph, device, false).Where(acc => ProductService.IsMemberOfArticleGroup(acc.Mlfb, ArticleGroupConstants.Signalboard)).ToList();
+            var signalboards = DeviceHelper.GetArticles<Accessory>(deviceGraph, device, false).Where(acc => ProductService.IsMemberOfArticleGroup(acc.Mlfb, ArticleProperties.Values.ArticleGroup.Signalboard)).ToList();
 
             // This rule is not applicable for more than one signalboard
             if (signalboards.Count() > 1)
@@ -39,10 +37,10 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
             }
 
             // Get all cpu modules in racks
-            foreach (var module in SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, ArticleGroupConstants.Cpu, deviceGraph, ProductService))
+            foreach (var module in SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, ArticleProperties.Values.ArticleGroup.CPU, deviceGraph, ProductService))
             {
                 // Get all signalboards for module and check involved signalboards
-                if (ModuleHelper.GetAccessories(deviceGraph, module).Where(acc => ProductService.IsMemberOfArticleGroup(acc.Mlfb, ArticleGroupConstants.Signalboard)).Intersect(signalboards, new LambdaComparer<Accessory>((acc1, acc2) => acc1.Id == acc2.Id)).Distinct().Count() > 1)
+                if (ModuleHelper.GetAccessories(deviceGraph, module).Where(acc => ProductService.IsMemberOfArticleGroup(acc.Mlfb, ArticleProperties.Values.ArticleGroup.Signalboard)).Intersect(signalboards, new LambdaComparer<Accessory>((acc1, acc2) => acc1.Id == acc2.Id)).Distinct().Count() > 1)
                 {
                     ConstraintViolations.Add(new RuleConstraintViolation
                     {

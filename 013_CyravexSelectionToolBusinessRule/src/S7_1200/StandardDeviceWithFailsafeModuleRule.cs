@@ -19,7 +19,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
     /// </summary>
     public StandardDeviceWithFailsafeModuleRule()
     {
-      this.RuleType = RuleTypes.Error;
+      this.RuleType = Cyravex.Business.Rules.RuleTypes.Error;
     }
     #endregion
 
@@ -41,12 +41,12 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
 
       // Only "StandardAndFailsafe" permits failsafe modules. Any other value, including a missing
       // property, is checked.
-      if (device.GetProperty(PropertyName.Failsafe) as string == "StandardAndFailsafe")
+      if (device.GetProperty(DeviceProperties.Keys.Failsafe) as string == "StandardAndFailsafe")
       {
         return;
       }
       
-      IEnumerable<Module> failsafeModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, ArticleGroup.Failsafe, deviceGraph, this.ProductService).ToList();
+      IEnumerable<Module> failsafeModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, ArticleProperties.Values.ArticleGroup.Failsafe, deviceGraph, this.ProductService).ToList();
       if (!failsafeModules.Any())
       {
         return;
@@ -54,7 +54,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
 
       // Failsafe articles that are not electronic modules, such as a failsafe CPU, do not trigger
       // this rule.
-      if (!failsafeModules.Any(module => this.ProductService.IsMemberOfArticleGroup(module.Mlfb, ArticleGroup.ElectronicModule)))
+      if (!failsafeModules.Any(module => this.ProductService.IsMemberOfArticleGroup(module.Mlfb, ArticleProperties.Values.ArticleGroup.ElectronicModule)))
       {
         return;
       }
@@ -76,7 +76,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
         return false;
       }
 
-      return this.IterateDevices(d => SpecificDeviceType.S7_1200.Entry == d.DeviceTypeId);
+      return this.IterateDevices(d => DeviceTypes.Controller.S1200 == d.DeviceTypeId);
     }
     #endregion
   }

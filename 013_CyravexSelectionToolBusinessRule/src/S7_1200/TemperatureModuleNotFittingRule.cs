@@ -1,15 +1,11 @@
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
-using Cyravex.Rule.Interface;
 using Cyravex.SelectionTool.Business.Calculation;
-using Cyravex.SelectionTool.Business.CalculationService;
 using Cyravex.SelectionTool.Business.Rules.Base;
-using Cyravex.SelectionTool.Business.Service;
 using Cyravex.Collections.Generic;
 using System;
 using System.Linq;
-using Cyravex.Business.SelectionTool.CalculationService;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_1200
 {
@@ -21,7 +17,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
         /// </summary>
         public TemperatureModuleNotFittingRule()
         {
-            RuleType = RuleConstant.TypeError;
+            RuleType = RuleTypes.Error;
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
     /// </summary>
     public WidthExceededRule()
     {
-      this.RuleType = RuleTypes.Error;
+      this.RuleType = Cyravex.Business.Rules.RuleTypes.Error;
     }
     #endregion
 
@@ -36,7 +36,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
       // The width is calculated before the limit is read, even when the device turns out to have
       // no limit.
       double width = this.CalculationService.CalculateValueWithUnit("Limits.DeviceDimensionModules.Width", device, deviceGraph).AsDouble();
-      var maxDeviceWidth = device.Properties.GetKeyValue(PropertyName.MaxDeviceWidth) as string;
+      var maxDeviceWidth = device.Properties.GetKeyValue(DeviceProperties.Keys.MaxDeviceWidth) as string;
       // A device without a maximum width property is never checked.
       if (string.IsNullOrEmpty(maxDeviceWidth))
       {
@@ -66,7 +66,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
         return false;
       }
 
-      return this.IterateDevices(d => SpecificDeviceType.S7_1200.Entry == d.DeviceTypeId);
+      return this.IterateDevices(d => DeviceTypes.Controller.S1200 == d.DeviceTypeId);
     }
     #endregion
   }

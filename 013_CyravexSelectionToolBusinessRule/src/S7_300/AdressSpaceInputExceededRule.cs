@@ -30,7 +30,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
             //get the device
             var device = GetDevice(deviceGraph);
             //get All modules plugged in device Racks
-            var pluggedModules = device.GetModulesPluggedInRacks(deviceGraph);
+            var pluggedModules = DeviceHelper.GetModulesPluggedInRacks(deviceGraph, device);
 
             //if no modules planned
             if (!pluggedModules.Any())

@@ -28,7 +28,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
         {
             var device = GetDevice(deviceGraph);
-            var pluggedModules = device.GetModulesPluggedInRacks(deviceGraph);
+            var pluggedModules = DeviceHelper.GetModulesPluggedInRacks(deviceGraph, device);
 
             // Without modules, or without a CPU among them, there is nothing to compare.
             if (!pluggedModules.Any())

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Services.Product;
+using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_300
@@ -18,7 +18,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
             : base()
         {
             // A rack count above the CPU limit is reported as an error.
-            this.RuleType = Cyravex.Rule.RuleType.Error;
+            this.RuleType = Cyravex.Business.Rules.RuleTypes.Error;
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
 
             // The first CPU module found decides the limit; if the catalog has no rack count for
             // it, four racks are assumed. A setup with five racks then yields a violation.
-            int maxRackCount = this.ProductService.GetArticlePropertyValue(currentModule.Mlfb, SimaticArticleProperties.MaxRackCount).ReplaceNullValue(4.0).AsInt();
+            int maxRackCount = this.ProductService.GetArticlePropertyValue(currentModule.Mlfb, ArticleProperties.Keys.MaxRackCount).ReplaceNullValue(4.0).AsInt();
 
             if (maxRackCount < rackCount)
             {

@@ -4,7 +4,7 @@ using System.Linq;
 using Cyravex.Business.Rules;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Products;
+using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_300
@@ -19,7 +19,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
         /// </summary>
         public FrontConnectorDifferentTechRule()
         {
-            this.RuleType = Cyravex.Rule.RuleType.Info;
+            this.RuleType = Cyravex.Business.Rules.RuleTypes.Info;
         }
 
         /// <summary>

@@ -25,11 +25,11 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
         {
             var device = GetDevice(deviceGraph);
-            var racks = new List<Rack>(device.GetRacks(deviceGraph, false));
+            var racks = new List<Rack>(DeviceHelper.GetRacks(deviceGraph, device, false));
 
             // Both one rack and three or more racks fail; with no Im365 module, the rack count is
             // not checked.
-            if (device.GetModulesPluggedInRacks(deviceGraph).Any(im => ProductService.IsMemberOfArticleGroup(im.Mlfb, "Im365"))
+            if (DeviceHelper.GetModulesPluggedInRacks(deviceGraph, device).Any(im => ProductService.IsMemberOfArticleGroup(im.Mlfb, "Im365"))
                     && racks.Count() != 2)
             {
                 ConstraintViolations.Add(new RuleConstraintViolation

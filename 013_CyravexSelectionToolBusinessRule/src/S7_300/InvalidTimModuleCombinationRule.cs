@@ -36,9 +36,9 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
         {
             var device = GetDevice(deviceGraph);
-            foreach (var rack in device.GetRacks(deviceGraph, false))
+            foreach (var rack in DeviceHelper.GetRacks(deviceGraph, device, false))
             {
-                var pluggedModules = rack.GetPluggedModules(deviceGraph).ToList();
+                var pluggedModules = RackHelper.GetPluggedModules(deviceGraph, rack).ToList();
                 // Counts TIM modules per rack, not across the device; two TIM modules in different
                 // racks do not trigger the rule.
                 var tim4Pf = pluggedModules.Count(module => ProductService.IsMemberOfArticleGroup(module.Mlfb, "TimModule"));

@@ -30,7 +30,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
             var modules = new List<Module>();
             var device = GetDevice(deviceGraph);
 
-            var extensionRacks = device.GetRacks(deviceGraph, false).Where(ra => ra.RackType == "Extension");
+            var extensionRacks = DeviceHelper.GetRacks(deviceGraph, device, false).Where(ra => ra.RackType == "Extension");
             if (!extensionRacks.Any())
                 return;
 
@@ -39,7 +39,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
             {
                 // Collects modules whose "Kbus" property is true; only extension racks are
                 // searched.
-                foreach (var module in rack.GetPluggedModules(deviceGraph))
+                foreach (var module in RackHelper.GetPluggedModules(deviceGraph, rack))
                 {
                     //if one module has kbus on board
                     if (ProductService.GetArticlePropertyValue(module.Mlfb, "Kbus").AsBool())
@@ -52,12 +52,12 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
 
             foreach (var currentModule in modules)
             {
-                var currentRack = currentModule.GetSlot(deviceGraph).GetRack(deviceGraph);
+                var currentRack = SlotHelper.GetRack(deviceGraph, ArticleHelper.GetSlot(deviceGraph, currentModule));
 
                 //check in the rack of the module for an activation module
-                foreach (var slot in currentRack.GetSlots(deviceGraph))
+                foreach (var slot in RackHelper.GetSlots(deviceGraph, currentRack))
                 {
-                    var actModule = slot.GetModule(deviceGraph);
+                    var actModule = SlotHelper.GetModule(deviceGraph, slot);
                     // Empty slots and modules that are not activation modules are ignored.
                     if (actModule == null || !ProductService.IsMemberOfArticleGroup(actModule.Mlfb, "ActivationModule"))
                         continue;

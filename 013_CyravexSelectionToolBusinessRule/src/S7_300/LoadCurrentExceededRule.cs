@@ -31,7 +31,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
             if (null == device)
                 return;
 
-            var pluggedModules = device.GetModulesPluggedInRacks(deviceGraph);
+            var pluggedModules = DeviceHelper.GetModulesPluggedInRacks(deviceGraph, device);
 
             if (!pluggedModules.Any())
                 return;

@@ -26,7 +26,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
         {
             var device = GetDevice(deviceGraph);
-            var count =  device.GetRacks(deviceGraph, false).Count(ra => ra.RackType == "Central");
+            var count =  DeviceHelper.GetRacks(deviceGraph, device, false).Count(ra => ra.RackType == "Central");
             // Zero central racks also returns here; NoCentralRackRule warns about that case.
             if(count <= 1)
                 return;

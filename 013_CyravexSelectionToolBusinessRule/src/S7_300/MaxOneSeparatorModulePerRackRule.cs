@@ -25,13 +25,13 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
         {
             var device = GetDevice(deviceGraph);
-            foreach (var rack in device.GetRacks(deviceGraph, false).ToList())
+            foreach (var rack in DeviceHelper.GetRacks(deviceGraph, device, false).ToList())
             {
                 // The counter is reset for each rack, so separator modules in different racks do
                 // not add up.
                 var i = 0;
 
-                foreach (var modul in rack.GetSlots(deviceGraph).Select(s => s.GetModule(deviceGraph)))
+                foreach (var modul in RackHelper.GetSlots(deviceGraph, rack).Select(s => SlotHelper.GetModule(deviceGraph, s)))
                 {
                     if (null == modul)
                         continue;

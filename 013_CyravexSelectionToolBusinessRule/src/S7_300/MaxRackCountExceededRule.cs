@@ -24,7 +24,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
         {
             var device = GetDevice(deviceGraph);
-            var count = device.GetRacks(deviceGraph, false).Count();
+            var count = DeviceHelper.GetRacks(deviceGraph, device, false).Count();
             // Up to four racks of any type are allowed; a fifth rack triggers the error.
             if(4 >= count)
                 return;

@@ -26,7 +26,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
         {
             var device = GetDevice(deviceGraph);
-            var count = device.GetRacks(deviceGraph, false).Count(ra => ra.RackType == "Central");
+            var count = DeviceHelper.GetRacks(deviceGraph, device, false).Count(ra => ra.RackType == "Central");
             // One or more central racks passes; MaxOneCentralRackRule checks for more than one.
             if(1 <= count)
                 return;

@@ -18,7 +18,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
         public NoGapBetweenModulesRule()
             : base()
         {
-            this.RuleType = Cyravex.Rule.RuleType.Warning;
+            this.RuleType = Cyravex.Business.Rules.RuleTypes.Warning;
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
             // One-based position used to name racks that have no name of their own, giving "Rack
             // 1", "Rack 2" and so on.
             var rackCount = 1;
-            foreach (var rack in device.GetRacks(deviceGraph, false))
+            foreach (var rack in DeviceHelper.GetRacks(deviceGraph, device, false))
             {
                 //calculate the Rack Width for each rack
                 var calculatedRackWidth = CalculationHelper.CalculateRackWidth(rack, device, deviceGraph, ProductService);

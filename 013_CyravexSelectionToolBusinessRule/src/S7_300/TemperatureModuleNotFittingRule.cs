@@ -2,7 +2,6 @@ using System.Linq;
 using Cyravex.SelectionTool.Business.Calculation;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
-using Cyravex.Business.SelectionTool.Services.Product;
 using Cyravex.Rule.Fact;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_300
@@ -18,7 +17,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
         public TemperatureModuleNotFittingRule()
             : base()
         {
-            this.RuleType = Cyravex.Rule.RuleType.Error;
+            this.RuleType = Cyravex.Business.Rules.RuleTypes.Error;
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ using System.Linq;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.SelectionTool.Business.Calculation;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Products;
 using Cyravex.Collections.Generic;
 using Cyravex.Units;
 using Cyravex.Rule;
@@ -22,7 +21,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
         public WidthExceededRule()
             : base()
         {
-            this.RuleType = Cyravex.Rule.RuleType.Error;
+            this.RuleType = Cyravex.Business.Rules.RuleTypes.Error;
         }
 
         /// <summary>
@@ -51,7 +50,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
             ValueWithUnit width = this.CalculationService.CalculateValueWithUnit("Limits.DeviceDimensionModules.Width", device, deviceGraph);
 
             // fetch property from device as string
-            string maxWidth = device.Properties.GetKeyValue(DeviceProperties.MaxDeviceWidth) as string;
+            string maxWidth = device.Properties.GetKeyValue(DeviceProperties.Keys.MaxDeviceWidth) as string;
 
             // If the device has no maximum width, the width check is skipped.
             if (string.IsNullOrEmpty(maxWidth))

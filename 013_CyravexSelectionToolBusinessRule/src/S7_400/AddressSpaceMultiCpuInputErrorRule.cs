@@ -47,7 +47,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
                 return;
             }
 
-            List<Module> cpuList = device.GetPluggedModulesInRacksByArticleGroup("Cpu", deviceGraph, ProductService).ToList();
+            List<Module> cpuList = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "Cpu", deviceGraph, ProductService).ToList();
 
             // The limit compared here is the sum across all CPUs, so the check only applies with
             // two or more CPUs. A single CPU is covered by other rules.

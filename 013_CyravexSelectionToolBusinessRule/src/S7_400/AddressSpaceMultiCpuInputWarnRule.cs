@@ -6,7 +6,6 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.SelectionTool.Business.Helper;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.Facts;
 using Cyravex.SelectionTool.Business.Rules.S7_400.Auto;
@@ -33,7 +32,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
             if (!deviceGraph.GetModulesPluggedInRacks(device).Any())
                 return;
 
-            var cpu = device.GetPluggedModulesInRacksByArticleGroup("Cpu", deviceGraph, ProductService).ToList();
+            var cpu = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "Cpu", deviceGraph, ProductService).ToList();
 
             // Only devices with two or more CPUs are handled here. A single CPU is left to
             // AdressSpaceInputExceededRule.

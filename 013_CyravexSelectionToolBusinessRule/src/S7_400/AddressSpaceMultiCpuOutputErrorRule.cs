@@ -45,7 +45,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
                 return;
             }
 
-            List<Module> cpuList = device.GetPluggedModulesInRacksByArticleGroup("Cpu", deviceGraph, ProductService).ToList();
+            List<Module> cpuList = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "Cpu", deviceGraph, ProductService).ToList();
 
             // The all-CPU output limit only applies to multi-CPU setups, so fewer than two CPUs
             // means nothing to check.

@@ -46,7 +46,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
                 return;
             }
 
-            List<Module> cpuList = device.GetPluggedModulesInRacksByArticleGroup("Cpu", deviceGraph, ProductService).ToList();
+            List<Module> cpuList = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "Cpu", deviceGraph, ProductService).ToList();
 
             // The reduced-CPU limit is only meaningful with two or more CPUs.
             if (!cpuList.Any() || cpuList.Count < 2)

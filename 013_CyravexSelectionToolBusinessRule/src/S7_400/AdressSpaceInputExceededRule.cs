@@ -3,7 +3,6 @@ using System.Linq;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
-using Cyravex.Rule.ActNew;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_400
 {
@@ -25,7 +24,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
             if (!pluggedModulesInDevice.Any())
                 return;
             
-            var cpus = device.GetPluggedModulesInRacksByArticleGroup("Cpu", deviceGraph, ProductService).ToList();
+            var cpus = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "Cpu", deviceGraph, ProductService).ToList();
 
             // Applies only with exactly one CPU. Several CPUs are handled by
             // AddressSpaceMultiCpuInputWarnRule.

@@ -2,7 +2,6 @@ using System.Globalization;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
-using Cyravex.Rule.ActNew;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_400
 {

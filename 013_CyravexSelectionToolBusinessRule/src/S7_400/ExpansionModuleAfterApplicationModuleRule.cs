@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
-using Cyravex.Rule.ActNew;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_400
 {
@@ -70,11 +69,11 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
         {
             var device = GetDevice(deviceGraph);
-            var racks = deviceGraph.GetRacks(device, false);
+            var racks = DeviceHelper.GetRacks(deviceGraph, device, false);
 
             foreach (var rack in racks)
             {
-                var pluggedModules = deviceGraph.GetPluggedModules(rack);
+                var pluggedModules = RackHelper.GetPluggedModules(deviceGraph, rack);
                 var applicationModules = pluggedModules.Where(module => module.Mlfb == "6DD1607-0AA2");
                 var expensionModules = pluggedModules.Where(module => Mlfbs.S7400.ExpensionModules.GetExpensionModules.Contains(module.Mlfb));
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.Rules;
 using Cyravex.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_400

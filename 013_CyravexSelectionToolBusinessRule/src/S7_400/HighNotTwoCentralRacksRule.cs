@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Cyravex.Rule;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Filters;
 using Cyravex.Collections.Generic;
 using System.Linq;
 

@@ -2,7 +2,6 @@ using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;
-using Cyravex.Rule.ActNew;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_400
 {
@@ -29,7 +28,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
                 return;
 
             
-            var central = deviceGraph.GetRacks(device, false).Where(ra => ra.RackType == "Central").ToList();
+            var central = DeviceHelper.GetRacks(deviceGraph, device, false).Where(ra => ra.RackType == "Central").ToList();
             // Only one or two central racks are checked.
             if (central.Count<1 || central.Count > 2) 
                 return; 
@@ -44,7 +43,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
 
                 else
                 {
-                    if (deviceGraph.GetPluggedModules(rack).Where(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, "Cpu")).ToList().Count < 2) 
+                    if (RackHelper.GetPluggedModules(deviceGraph, rack).Where(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, "Cpu")).ToList().Count < 2) 
                     {
                         ConstraintViolations.Add(new RuleConstraintViolation {Object = device, Rule = this}); 
                     }
@@ -54,7 +53,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
             {
                 // With two central racks, each must carry at least one CPU. One empty rack
                 // triggers the warning.
-                if (!central.Any(rack => deviceGraph.GetPluggedModules(rack).Count(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, "Cpu")) < 1))
+                if (!central.Any(rack => RackHelper.GetPluggedModules(deviceGraph, rack).Count(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, "Cpu")) < 1))
                 { 
                     return;
                 }

@@ -40,7 +40,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
         {
             Device device = GetDevice(deviceGraph);
 
-            List<Module> cpuList = device.GetPluggedModulesInRacksByArticleGroups(new List<string>{ "Cpu" }, deviceGraph, ProductService, false).ToList();
+            List<Module> cpuList = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(device, new List<string>{ "Cpu" }, deviceGraph, ProductService, false).ToList();
 
             // Only exactly one CPU skips this rule. Zero CPUs, or two and more, still go through
             // the count check.

@@ -40,7 +40,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
         {
             Device device = GetDevice(deviceGraph);
 
-            List<Module> cpuList = device.GetPluggedModulesInRacksByArticleGroups(new List<string>{ "Cpu" }, deviceGraph, ProductService, false).ToList();
+            List<Module> cpuList = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(device, new List<string>{ "Cpu" }, deviceGraph, ProductService, false).ToList();
 
             // The all-CPU maximum only applies when two or more CPUs are plugged in.
             if (cpuList.Count < 2)

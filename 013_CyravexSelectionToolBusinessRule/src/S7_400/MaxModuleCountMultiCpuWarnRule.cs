@@ -42,7 +42,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
             Device device = GetDevice(deviceGraph);
 
             // Only the number of CPUs matters here; the modules themselves are not used.
-            int amountCpus = device.GetPluggedModulesInRacksByArticleGroups(new List<string> { "Cpu" }, deviceGraph, ProductService, false).ToList().Count;
+            int amountCpus = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(device, new List<string> { "Cpu" }, deviceGraph, ProductService, false).ToList().Count;
 
             if (amountCpus < 2)
             {

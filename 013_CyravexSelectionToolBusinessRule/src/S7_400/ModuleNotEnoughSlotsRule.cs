@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Rule;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Filters;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_400
 {

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Collections.Generic;
 using Cyravex.Rule;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Filters;
 using Cyravex.Collections.Generic;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_400

@@ -1,5 +1,6 @@
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.Rules;
 using Cyravex.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_400

@@ -1,7 +1,6 @@
 using System.Linq;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Rule;
-using Cyravex.SelectionTool.Business.Rules.Base.S7_LOGO;
 using Cyravex.Business.SelectionTool.Model;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO
@@ -26,7 +25,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO
                 return;
             }
 
-            var cmrModules = device.GetPluggedModulesInRacksByArticleGroup("LogoCmr", deviceGraph, ProductService);
+            var cmrModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "LogoCmr", deviceGraph, ProductService);
 
             if (cmrModules.Any())
             {

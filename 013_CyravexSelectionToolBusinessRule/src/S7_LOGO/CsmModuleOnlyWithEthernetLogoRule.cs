@@ -1,7 +1,6 @@
 using System.Linq;
 using Cyravex.Rule;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.SelectionTool.Business.Rules.Base.S7_LOGO;
 using Cyravex.Business.SelectionTool.Model.Network;
 using NetworkInterface = Cyravex.Business.SelectionTool.Model.Network.NetworkInterface;
 
@@ -36,7 +35,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO
                 return;
             }
 
-            var networkInterfacesOfCpu = NetworkHelper.GetNetworkInterfaces(deviceGraph, cpu, NetworkHelper.ConnectionMode.C);
+            var networkInterfacesOfCpu = NetworkHelper.GetNetworkInterfaces(deviceGraph, cpu, NetworkHelper.ConnectionMode.All);
 
             // A single Ethernet interface on the CPU is enough to pass.
             if (networkInterfacesOfCpu.Any(network => network.NetworkType == "Ethernet"))

@@ -2,7 +2,6 @@ using System.Linq;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
-using Cyravex.SelectionTool.Business.Rules.Base.S7_LOGO;
 using Cyravex.Units;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO

@@ -39,7 +39,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO
 			//Starting at 1 because 0 is filled with the logic module
 			for (var i = 1; i < slots.Count; i++)
 			{
-				var modules = deviceGraph.GetArticles(slots[i], false, false).Count();
+				var modules = SlotHelper.GetArticles(deviceGraph, slots[i], false, false).Count();
                 // The error only fires when a module follows at least two empty slots; for
                 // example, [logic, empty, empty, module] fails, while trailing empty slots never
                 // fail.

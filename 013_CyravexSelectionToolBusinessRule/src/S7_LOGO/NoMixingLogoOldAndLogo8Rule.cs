@@ -1,7 +1,6 @@
 using System.Linq;
 using Cyravex.Rule;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.SelectionTool.Business.Rules.Base.S7_LOGO;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO
 {

@@ -36,9 +36,9 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO
                     // this throws instead of skipping the check.
                     throw new RuleException(this, "a plugged module has no suitable slot.");
                 }
-				var rackOfDevice = deviceGraph.GetRacks(device, false).FirstOrDefault();
+				var rackOfDevice = DeviceHelper.GetRacks(deviceGraph, device, false).FirstOrDefault();
 				if (null == rackOfDevice) return;
-				var allModules = deviceGraph.GetPluggedModules(rackOfDevice);
+				var allModules = RackHelper.GetPluggedModules(deviceGraph, rackOfDevice);
 				// Other communication modules are excluded, so several communication modules may
 				// follow one another at the end of the rack.
 				var otherModules = allModules.Except(commModules);

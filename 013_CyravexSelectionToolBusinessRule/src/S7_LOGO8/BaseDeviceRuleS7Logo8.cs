@@ -36,7 +36,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO8
                     throw new RuleException(this, "No IProductService");
 
                 var deviceType = new Cyravex.Business.SelectionTool.Model.DeviceType("LOGO8", productService.GetDeviceFamily("LOGO8"));
-                return Services.CalculationServiceLocator.GetCalculationService(deviceType, productService);
+                return CalculationServiceLocator.GetCalculationService(deviceType, productService);
             }
         }
     }

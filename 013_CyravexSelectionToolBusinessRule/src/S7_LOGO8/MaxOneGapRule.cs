@@ -35,7 +35,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO8
             // slots[0] = baseslot
             for (int i = 1; i < slots.Count; i++)
             {
-                int count = deviceGraph.GetArticles(slots[i], false, false).Count();
+                int count = SlotHelper.GetArticles(deviceGraph, slots[i], false, false).Count();
                 // Empty slots are counted in total, not consecutively: slots 1 empty, 2 filled, 3
                 // empty, 4 filled reports at slot 4.
                 if (count > 0 && slotsCounter > 1)

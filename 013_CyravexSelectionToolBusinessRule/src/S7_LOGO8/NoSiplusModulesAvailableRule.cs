@@ -20,7 +20,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO8
             if (null == device) return;
 
             // The note applies only when the device is set to the Siplus catalog.
-            if (!device.GetBooleanPropery("SiplusCatalog")) return;
+            if (!GraphPropertiesHelper.GetBooleanPropery(device, "SiplusCatalog")) return;
 
             // Candidate articles are the LOGO8 members of the Cpu and ExpansionModule groups.
             var possibleArticles = ProductService.GetArticleGroupMembers("LOGO8", EditionsFilterMode.None, "Cpu", "ExpansionModule");

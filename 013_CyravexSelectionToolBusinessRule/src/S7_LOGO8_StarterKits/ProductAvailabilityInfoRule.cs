@@ -2,7 +2,6 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.StarterKits;
-using Cyravex.SelectionTool.Business.Rules.SharedRuleHelper;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.SelectionTool.Business.Rules.S7_LOGO8_StarterKits.Auto;

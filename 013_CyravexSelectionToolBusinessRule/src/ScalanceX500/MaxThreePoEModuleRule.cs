@@ -19,7 +19,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceX500
 		/// </summary>
 		public MaxThreePoEModuleRule()
 		{
-			RuleType = Rule.Base.RuleTypes.Error;
+			RuleType = Rules.Base.RuleTypes.Error;
 		}
 
 		/// <summary>
@@ -70,7 +70,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceX500
 				return false;
 			}
 
-			return IterateDevices(d => Device.ScalanceX500 == d.DeviceTypeId);
+			return IterateDevices(d => DeviceTypes.IndustrialCommunication.ScalanceX500 == d.DeviceTypeId);
 		}
 	}
 }

@@ -128,7 +128,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceX500
 				return false;
 			}
 
-			return IterateDevices(d => Device.ScalanceX500 == d.DeviceTypeId);
+			return IterateDevices(d => DeviceTypes.IndustrialCommunication.ScalanceX500 == d.DeviceTypeId);
 		}
 	}
 }

@@ -15,7 +15,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceX500
 		{
 			// An empty slot is only a warning, so it does not block the configuration the way the
 			// error rules do.
-			RuleType = Rule.Base.RuleTypes.Warning;
+			RuleType = Rules.Base.RuleTypes.Warning;
 		}
 		/// <summary>
 		/// Evaluates if the rule should be executed
@@ -32,7 +32,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceX500
 
 			// The check itself comes from the base class; this subclass only limits it to
 			// ScalanceX500 devices.
-			return IterateDevices(d => Device.ScalanceX500 == d.DeviceTypeId);
+			return IterateDevices(d => DeviceTypes.IndustrialCommunication.ScalanceX500 == d.DeviceTypeId);
 		}
 	}
 }

@@ -52,7 +52,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceXM400
 					throw new Rule.RuleException(this, "No IProductService");
 				}
 
-				return SelectionTool.Business.Services.CalculationServiceLocator.GetCalculationService(new DeviceType(Device.ScalanceXM400, productService.GetDeviceFamily(Device.ScalanceXM400)), productService);
+				return CalculationServiceLocator.GetCalculationService(new DeviceType(DeviceTypes.IndustrialCommunication.ScalanceXM400, productService.GetDeviceFamily(DeviceTypes.IndustrialCommunication.ScalanceXM400)), productService);
 			}
 		}
 	}

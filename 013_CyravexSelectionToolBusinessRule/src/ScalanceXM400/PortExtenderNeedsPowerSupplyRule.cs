@@ -1,3 +1,4 @@
+using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using System.Linq;
 
@@ -29,7 +30,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceXM400
 				return false;
 			}
 
-			return IterateDevices(d => Device.ScalanceXM400 == d.DeviceTypeId);
+			return IterateDevices(d => DeviceTypes.IndustrialCommunication.ScalanceXM400 == d.DeviceTypeId);
 		}
 
 		/// <summary>
@@ -50,7 +51,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceXM400
 			}
 
 			// Without a Central rack the device is left to other rules.
-			var centralRack = deviceGraph.GetRacks(device).FirstOrDefault(rack => rack.RackType == RackTypes.Central);
+			var centralRack = deviceGraph.GetRacks(device).FirstOrDefault(rack => rack.RackType == GraphProperties.Rack.RackType.Central);
 			if (null == centralRack)
 			{
 				return;
@@ -60,7 +61,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceXM400
 			// to raise the warning.
 			var extensionRacks =
 				deviceGraph.GetRacks(device)
-					.Where(ra => ra.RackType == RackTypes.Extension)
+					.Where(ra => ra.RackType == GraphProperties.Rack.RackType.Extension)
 					.Where(rack => ProductService.IsMemberOfArticleGroup(rack.Mlfb, ArticleGroups.PoePortExtender)).ToList();
 
 			if (!extensionRacks.Any())

@@ -1,3 +1,4 @@
+using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules.ScalanceXM400.Auto;
@@ -50,7 +51,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceXM400
 				return;
 			}
 
-			var centralRack = deviceGraph.GetRacks(device).FirstOrDefault(rack => rack.RackType == RackTypes.Central);
+			var centralRack = deviceGraph.GetRacks(device).FirstOrDefault(rack => rack.RackType == GraphProperties.Rack.RackType.Central);
 			if (null == centralRack)
 			{
 				return;
@@ -63,11 +64,11 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceXM400
 			}
 
 			// The limit comes from the article property of the central rack, not from a constant.
-			int maxPossiblePowerSupplyRacks = ProductService.GetArticlePropertyValue(centralRack.Mlfb, Properties.ScalanceXm400.MaxPowerSupplyRacks).AsInt();
+			int maxPossiblePowerSupplyRacks = ProductService.GetArticlePropertyValue(centralRack.Mlfb, ArticleProperties.Keys.MaxPowerSupplyRacks).AsInt();
 
 			int actualPowerSupplyRacks =
 				deviceGraph.GetRacks(device)
-					.Where(ra => ra.RackType == RackTypes.Extension)
+					.Where(ra => ra.RackType == GraphProperties.Rack.RackType.Extension)
 					.Where(IsRackPowerSupply).Count();
 
 			// Reaching the limit is allowed; only going over it is an error. For example, with a
@@ -99,7 +100,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceXM400
 				return false;
 			}
 
-			return IterateDevices(d => Device.ScalanceXM400 == d.DeviceTypeId);
+			return IterateDevices(d => DeviceTypes.IndustrialCommunication.ScalanceXM400 == d.DeviceTypeId);
 		}
 	}
 }

@@ -5,8 +5,6 @@ using System.Text;
 using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Extensions;
-using Cyravex.SelectionTool.Services;
 
 namespace Cyravex.SelectionTool.Business.Rules.ScalanceXR300
 {

@@ -1,4 +1,3 @@
-using Cyravex.SelectionTool.Model.Extensions;
 
 namespace Cyravex.SelectionTool.Business.Rules.ScalanceXR300
 {

@@ -15,7 +15,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Sirius
     {
         public DeviceNotConfiguredRule()
         {
-            RuleType = RuleType.Warning;
+            RuleType = RuleTypes.Warning;
         }
 
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)

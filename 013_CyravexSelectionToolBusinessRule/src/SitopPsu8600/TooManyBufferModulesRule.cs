@@ -4,7 +4,6 @@ namespace Cyravex.SelectionTool.Business.Rules.SitopPsu8600 {
     using System;
     using System.Linq;
     using Cyravex.SelectionTool.Business.Rules.Base;
-    using Cyravex.Rule.Fact.Base;
     using Cyravex.ServiceLocation;
 
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Specific.Software;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;
 

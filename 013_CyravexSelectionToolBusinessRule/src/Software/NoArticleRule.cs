@@ -5,7 +5,6 @@ namespace Cyravex.SelectionTool.Business.Rules.Software {
     using Cyravex.Rule.Fact;
     using Cyravex.SelectionTool.Business.Rules.Base;
     using Cyravex.Business.SelectionTool.Model;
-    using Cyravex.Rule.Fact.Base;
 
     /// <summary>
     /// Warning rule for software devices: reports a device that has no article of type Article

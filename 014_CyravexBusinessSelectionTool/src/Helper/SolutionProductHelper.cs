@@ -278,12 +278,12 @@ namespace Cyravex.Business.SelectionTool.Helper
       return networkCompatibleArticles.Distinct();
     }
 
-    public static IEnumerable<Module> GetPluggedModulesInRacksByArticleGroup(Device device, string articleGroup, ISolutionGraph graph, IProductService productService)
+    public static IEnumerable<Module> GetPluggedModulesInRacksByArticleGroup(this Device device, string articleGroup, ISolutionGraph graph, IProductService productService)
     {
       return DeviceHelper.GetModulesPluggedInRacks(graph, device).Where(module => productService.IsMemberOfArticleGroup(module.Mlfb, articleGroup)).ToList();
     }
 
-    public static IEnumerable<Module> GetPluggedModulesInRacksByArticleGroups(Device device, IEnumerable<string> articleGroups, ISolutionGraph graph, IProductService productService, bool intersection = false)
+    public static IEnumerable<Module> GetPluggedModulesInRacksByArticleGroups(this Device device, IEnumerable<string> articleGroups, ISolutionGraph graph, IProductService productService, bool intersection = false)
     {
       var found = new List<Module>();
       var modulesInDevice = DeviceHelper.GetModulesPluggedInRacks(graph, device);
@@ -329,7 +329,7 @@ namespace Cyravex.Business.SelectionTool.Helper
       return ArticleHelper.GetDirectArticles(solutionGraph, article).Any(subArticles => IsNetworkCompatible(subArticles, solutionGraph, networkTypes, true));
     }
 
-    public static void SetNetworkInterfacesAndPortsToArticle(Article article, ISolutionGraph solutionGraph, IProductService productService)
+    public static void SetNetworkInterfacesAndPortsToArticle(this Article article, ISolutionGraph solutionGraph, IProductService productService)
     {
       if (null == article) { throw new ArgumentNullException("article"); }
       if (solutionGraph == null) { throw new ArgumentNullException("solutionGraph"); }

@@ -35,7 +35,7 @@ namespace Cyravex.Business.SelectionTool.Model
 		/// <param name="graph">graph must be complete</param>
 		/// <param name="article">article must exists</param>
 		/// <param name="accessory">var args parameter must not be null, accessories must not exits</param>
-		public static void AddAccessory(ISolutionGraph graph, Article article, params Accessory[] accessory)
+		public static void AddAccessory(this ISolutionGraph graph, Article article, params Accessory[] accessory)
 		{
 			if (null == graph)
 			{
@@ -79,7 +79,7 @@ namespace Cyravex.Business.SelectionTool.Model
 			}
 		}
 
-		public static void AddNetworkInterfaceAndPorts(ISolutionGraph solutionGraph, Article article,
+		public static void AddNetworkInterfaceAndPorts(this ISolutionGraph solutionGraph, Article article,
 			NetworkInterface networkInterface, IEnumerable<Port> ports = null)
 		{
 			if (null == solutionGraph)
@@ -260,7 +260,7 @@ namespace Cyravex.Business.SelectionTool.Model
 			return graph.GetParent<ArticleContainer>(article);
 		}
 
-		public static IEnumerable<T> GetArticles<T>(ISolutionGraph graph, Article article, bool includeOrderOnly = false)
+		public static IEnumerable<T> GetArticles<T>(this ISolutionGraph graph, Article article, bool includeOrderOnly = false)
 			where T : Article
 		{
 			if (null == graph)
@@ -283,7 +283,7 @@ namespace Cyravex.Business.SelectionTool.Model
 					.Distinct();
 		}
 
-		public static IEnumerable<T> GetArticles<T>(ISolutionGraph graph, OrderDelta orderDelta, bool includeOrderOnly = false)
+		public static IEnumerable<T> GetArticles<T>(this ISolutionGraph graph, OrderDelta orderDelta, bool includeOrderOnly = false)
 			where T : Article
 		{
 			if (null == graph)
@@ -319,7 +319,7 @@ namespace Cyravex.Business.SelectionTool.Model
 			return graph.GetParent<Device>(article);
 		}
 
-		public static IEnumerable<Article> GetDirectArticles(ISolutionGraph graph, Article article)
+		public static IEnumerable<Article> GetDirectArticles(this ISolutionGraph graph, Article article)
 		{
 			if (null == graph)
 			{
@@ -336,7 +336,7 @@ namespace Cyravex.Business.SelectionTool.Model
 			return graph.GetNodesFromOutgoingEdges<Article>(article);
 		}
 
-		public static IEnumerable<NetworkInterface> GetDirectNetworkInterfaces(ISolutionGraph graph, Article article)
+		public static IEnumerable<NetworkInterface> GetDirectNetworkInterfaces(this ISolutionGraph graph, Article article)
 		{
 			if (null == graph)
 			{
@@ -415,7 +415,7 @@ namespace Cyravex.Business.SelectionTool.Model
 			return result;
 		}
 
-		public static IEnumerable<NetworkInterface> GetNetworkInterfaces(ISolutionGraph graph, Article article)
+		public static IEnumerable<NetworkInterface> GetNetworkInterfaces(this ISolutionGraph graph, Article article)
 		{
 			if (null == graph)
 			{
@@ -428,7 +428,7 @@ namespace Cyravex.Business.SelectionTool.Model
 			return Search<IGraph, INode, IEdge>.BreathFirst.OutgoingNodes(graph, article).OfType<NetworkInterface>();
 		}
 
-		public static IEnumerable<Port> GetPorts(ISolutionGraph graph, Article article)
+		public static IEnumerable<Port> GetPorts(this ISolutionGraph graph, Article article)
 		{
 			if (null == graph)
 			{
@@ -460,7 +460,7 @@ namespace Cyravex.Business.SelectionTool.Model
 		/// <param name="graph">graph to search</param>
 		/// <param name="article">start node</param>
 		/// <returns>slots or an empty enumeration</returns>
-		public static IEnumerable<Slot> GetSlots(ISolutionGraph graph, Article article)
+		public static IEnumerable<Slot> GetSlots(this ISolutionGraph graph, Article article)
 		{
 			// do not take slots from incoming edges that lead from a rack to a module or a module to a module
 			Func<IEdge, bool> filter = edge => edge is Slot && !(edge.Target is Rack) && !(edge.Source == article);

@@ -97,7 +97,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// Adds a rack to a device with a cable (association) and sets the 
         /// specified rackPositionInDevice as association property
         /// </summary>
-        public static void AddRack(ISolutionGraph graph, Device device, Rack rack, int rackPositionInDevice)
+        public static void AddRack(this ISolutionGraph graph, Device device, Rack rack, int rackPositionInDevice)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (device == null) throw new ArgumentNullException("device");
@@ -143,7 +143,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <summary>
         /// Returns all accessory articles in all modules in a device.
         /// </summary>
-        public static IEnumerable<Accessory> GetAccessoriesInModules(ISolutionGraph graph, Device device)
+        public static IEnumerable<Accessory> GetAccessoriesInModules(this ISolutionGraph graph, Device device)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (device == null) throw new ArgumentNullException("device");
@@ -178,7 +178,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// This method doesn't search any plugged Modules or Racks!
         /// </summary>
         /// <param name="withOrderDelta">Determines whether OrderDelta-Articles are returned</param>
-        public static IEnumerable<T> GetArticlesDirectlyInDevice<T>(ISolutionGraph graph, Device device,
+        public static IEnumerable<T> GetArticlesDirectlyInDevice<T>(this ISolutionGraph graph, Device device,
             bool withOrderDelta = true) where T : Article
         {
             var nodes = graph.GetNodesFromOutgoingEdges<T>(device);
@@ -190,7 +190,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <summary>
         /// Returns only articles pluged in Racks.
         /// </summary>
-        public static IEnumerable<Article> GetArticlesPluggedInRacks(ISolutionGraph graph, Device device)
+        public static IEnumerable<Article> GetArticlesPluggedInRacks(this ISolutionGraph graph, Device device)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (device == null) throw new ArgumentNullException("device");
@@ -247,7 +247,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <summary>
         /// Returns all modules NOT plugged in Racks but directly plugged in the device.
         /// </summary>
-        public static IEnumerable<Module> GetModules(ISolutionGraph graph, Device device, bool includeOrderOnly = false)
+        public static IEnumerable<Module> GetModules(this ISolutionGraph graph, Device device, bool includeOrderOnly = false)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (device == null) throw new ArgumentNullException("device");
@@ -264,7 +264,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// Get all modules directly plugged in this device without checking the slots position the modules are plugged in.
         /// Use this methods when you don't know the device's type or only want to access the modules without their corresponding slot
         /// </summary>
-        public static IEnumerable<Module> GetModulesNotPlugged(ISolutionGraph graph, Device device)
+        public static IEnumerable<Module> GetModulesNotPlugged(this ISolutionGraph graph, Device device)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (device == null) throw new ArgumentNullException("device");
@@ -352,7 +352,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <summary>
         /// Retrieves all racks plugged into the specified device and sorts the racks if specified by the parameter <paramref name="withRackSorting"/>
         /// </summary>
-        public static IEnumerable<Rack> GetRacks(ISolutionGraph graph, Device device, bool withRackSorting = false)
+        public static IEnumerable<Rack> GetRacks(this ISolutionGraph graph, Device device, bool withRackSorting = false)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (device == null) throw new ArgumentNullException("device");
@@ -376,7 +376,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// Returns all unplugged articles hanging directly at device.
         /// This method doesn't search any plugged Modules or Racks!
         /// </summary>
-        public static IEnumerable<T> GetUnpluggedArticles<T>(ISolutionGraph graph, Device device) where T : Article
+        public static IEnumerable<T> GetUnpluggedArticles<T>(this ISolutionGraph graph, Device device) where T : Article
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (device == null) throw new ArgumentNullException("device");

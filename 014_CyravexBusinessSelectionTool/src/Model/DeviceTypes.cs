@@ -741,6 +741,7 @@ namespace Cyravex.Business.SelectionTool.Model
         public struct Accessories
         {
             public const string NetworkAccessories = "NetworkAccessories";
+            public const string BusAdapter = "BusAdapter";
         }
 
         //to mark artificial helper devices

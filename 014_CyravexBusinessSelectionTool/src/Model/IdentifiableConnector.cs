@@ -48,7 +48,7 @@ namespace Cyravex.Business.SelectionTool.Model
 		/// <param name="article2"></param>
 		/// <param name="article2Port"></param>
 		/// <param name="connector"></param>
-		public static void Connect(ISolutionGraph graph, Article article1, string article1Port, Article article2, string article2Port, ConnectorArticle connector)
+		public static void Connect(this ISolutionGraph graph, Article article1, string article1Port, Article article2, string article2Port, ConnectorArticle connector)
 		{
 			// Empty port names are rejected as well as null ones, since a port must be named to
 			// find the connection later.

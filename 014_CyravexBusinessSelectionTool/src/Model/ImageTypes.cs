@@ -25,6 +25,9 @@ namespace Cyravex.Business.SelectionTool.Model
 		AntennaTriple,
 		Thumbnail,
 		NetworkMdc,
+		LogicalParallel,
+		PhysicalParallel,
+		Dc24VoltParallel,
 		/// <summary>
 		/// Fixed value, so it keeps its number when members are added above it.
 		/// </summary>

@@ -64,7 +64,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// Appends slots after the module's existing ones. With three slots already present and two
         /// passed, they get positions 3 and 4.
         /// </summary>
-        public static void AddSlot(ISolutionGraph graph, Module module, params Slot[] slot)
+        public static void AddSlot(this ISolutionGraph graph, Module module, params Slot[] slot)
         {
             if (graph == null)
             {
@@ -106,7 +106,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// The slot is an edge, so it is added with AddEdge before Plug fixes its endpoints and
         /// position.
         /// </summary>
-        public static void AddSlot(ISolutionGraph graph, Module module, int slotPosition, Slot slot)
+        public static void AddSlot(this ISolutionGraph graph, Module module, int slotPosition, Slot slot)
         {
             if (graph == null)
             {
@@ -245,7 +245,7 @@ namespace Cyravex.Business.SelectionTool.Model
             return graph.GetIdentifiableAssociations(e => e.Source as Module == module && e.Target as Module == module).FirstOrDefault();
         }
 
-        public static IEnumerable<Slot> GetSlotsIncomming(ISolutionGraph graph, Module module)
+        public static IEnumerable<Slot> GetSlotsIncomming(this ISolutionGraph graph, Module module)
         {
             if (graph == null)
             {
@@ -261,7 +261,7 @@ namespace Cyravex.Business.SelectionTool.Model
             return graph.GetIncomingEdges(module).OfType<Slot>();
         }
 
-        public static IEnumerable<Slot> GetSlotsOutgoing(ISolutionGraph graph, Module module)
+        public static IEnumerable<Slot> GetSlotsOutgoing(this ISolutionGraph graph, Module module)
         {
             if (graph == null)
             {

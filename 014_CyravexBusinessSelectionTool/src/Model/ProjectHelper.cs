@@ -85,7 +85,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <summary>
         /// Uses GetDirectChildren with false as the second argument.
         /// </summary>
-        public static IEnumerable<Device> GetDirectDevices(ISolutionGraph graph, Project project, bool nameSorted = false)
+        public static IEnumerable<Device> GetDirectDevices(this ISolutionGraph graph, Project project, bool nameSorted = false)
         {
             if (graph == null)
             {

@@ -36,7 +36,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <param name="graph">The graph.</param>
         /// <param name="rack"><see cref="Rack"/>.</param>
         /// <param name="slot"><see cref="Slot"/>.</param>
-        public static void AddSlot(ISolutionGraph graph, Rack rack, params Slot[] slot)
+        public static void AddSlot(this ISolutionGraph graph, Rack rack, params Slot[] slot)
         {
             if (null == graph)
             {
@@ -79,7 +79,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <param name="rack"><see cref="Rack"/>.</param>
         /// <param name="slotPositionInRack">Position of slot in the rack.</param>
         /// <param name="slot"><see cref="Slot"/>.</param>
-        public static void AddSlot(ISolutionGraph graph, Rack rack, int slotPositionInRack, Slot slot)
+        public static void AddSlot(this ISolutionGraph graph, Rack rack, int slotPositionInRack, Slot slot)
         {
             if (null == graph)
             {
@@ -239,7 +239,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <returns>
         /// All modules that are plugged into a slot of the rack
         /// </returns>
-        public static IEnumerable<Module> GetPluggedModules(ISolutionGraph graph, Rack rack)
+        public static IEnumerable<Module> GetPluggedModules(this ISolutionGraph graph, Rack rack)
         {
             if (null == graph)
             {
@@ -349,7 +349,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <param name="graph"> <see cref="ISolutionGraph"/>.</param>
         /// <param name="rack"><see cref="Rack"/>.</param>
         /// <returns>list of slot.</returns>
-        public static IEnumerable<Slot> GetSlots(ISolutionGraph graph, Rack rack)
+        public static IEnumerable<Slot> GetSlots(this ISolutionGraph graph, Rack rack)
         {
             if (null == graph)
             {
@@ -371,7 +371,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <param name="rack"><see cref="Rack"/>.</param>
         /// <param name="predicate">condition of slot.</param>
         /// <returns>list of slot.</returns>
-        public static IEnumerable<Slot> GetSlots(ISolutionGraph graph, Rack rack, Func<Slot, bool> predicate)
+        public static IEnumerable<Slot> GetSlots(this ISolutionGraph graph, Rack rack, Func<Slot, bool> predicate)
         {
             if (null == predicate)
             {
@@ -391,7 +391,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <param name="allowDuplicate">set duplicate.</param>
         /// <exception cref="T:ArgumentNullException">Is thrown when at last one of the parameters <paramref name="graph"/>, <paramref name="rack"/> or <paramref name="slot"/> is null.</exception>
         /// <exception cref="T:SolutionGraphException">Is thrown when <paramref name="allowDuplicate"/> is <c>false</c> and <paramref name="slot"/> already exists or when <paramref name="rack"/> does not exist.</exception>
-        public static void InsertSlot(ISolutionGraph graph, Rack rack, int slotPositionInRack, Slot slot, bool allowDuplicate = false)
+        public static void InsertSlot(this ISolutionGraph graph, Rack rack, int slotPositionInRack, Slot slot, bool allowDuplicate = false)
         {
             if (null == graph)
             {
@@ -578,7 +578,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <param name="graph"> <see cref="ISolutionGraph"/>.</param>
         /// <param name="rack"><see cref="Rack"/>.</param>
         /// <param name="slotPositionInRack">Position of slot.</param>
-        public static void RemoveSlot(ISolutionGraph graph, Rack rack, int slotPositionInRack)
+        public static void RemoveSlot(this ISolutionGraph graph, Rack rack, int slotPositionInRack)
         {
             if (null == graph)
             {
@@ -626,7 +626,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <param name="graph"> <see cref="ISolutionGraph"/>.</param>
         /// <param name="rack"><see cref="Rack"/>.</param>
         /// <param name="slot"><see cref="Slot"/>.</param>
-        public static void RemoveSlot(ISolutionGraph graph, Rack rack, Slot slot)
+        public static void RemoveSlot(this ISolutionGraph graph, Rack rack, Slot slot)
         {
             if (null == graph)
             {
@@ -668,7 +668,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <param name="graph"> <see cref="ISolutionGraph"/>.</param>
         /// <param name="rack"><see cref="Rack"/>.</param>
         /// <param name="slots">list of slot.</param>
-        public static void RemoveSlots(ISolutionGraph graph, Rack rack, IEnumerable<Slot> slots)
+        public static void RemoveSlots(this ISolutionGraph graph, Rack rack, IEnumerable<Slot> slots)
         {
             if (null == graph)
             {

@@ -15,7 +15,7 @@ namespace Cyravex.Business.SelectionTool.Model
     {
         #region public methods
 
-        public static void AddArticle(ISolutionGraph graph, Slot slot, Article article)
+        public static void AddArticle(this ISolutionGraph graph, Slot slot, Article article)
         {
             if (graph == null)
                 throw new ArgumentNullException("graph");
@@ -47,7 +47,7 @@ namespace Cyravex.Business.SelectionTool.Model
             return graph.Edges.Any(edge => edge.Id == slot.Id);
         }
 
-        public static IEnumerable<Article> GetArticles(ISolutionGraph graph, Slot slot, bool includeOrderOnly = false, bool ignorNetworkArticles = false)
+        public static IEnumerable<Article> GetArticles(this ISolutionGraph graph, Slot slot, bool includeOrderOnly = false, bool ignorNetworkArticles = false)
         {
             if (graph == null)
                 throw new ArgumentNullException("graph"); 
@@ -77,7 +77,7 @@ namespace Cyravex.Business.SelectionTool.Model
                   (!includeOrderOnly || !node.IsOrderOnly()));
         }
 
-        public static IEnumerable<Article> GetArticles(ISolutionGraph graph, Slot slot, Func<Article, bool> filter)
+        public static IEnumerable<Article> GetArticles(this ISolutionGraph graph, Slot slot, Func<Article, bool> filter)
         {
             if (graph == null)
                 throw new ArgumentNullException("graph");
@@ -127,7 +127,7 @@ namespace Cyravex.Business.SelectionTool.Model
             return null;
         }
 
-        public static IEnumerable<Module> GetModules(ISolutionGraph graph, List<Slot> slots)
+        public static IEnumerable<Module> GetModules(this ISolutionGraph graph, List<Slot> slots)
         {
             if (graph == null)
                 throw new ArgumentNullException("graph");
@@ -166,7 +166,7 @@ namespace Cyravex.Business.SelectionTool.Model
             return graph.GetIncomingEdges(parent, AggregationType.None).Except(existingOutEdges).OfType<Slot>().FirstOrDefault();
         }
 
-        public static Slot GetPredecessorSlot(ISolutionGraph graph, Slot slot, bool throwException = true)
+        public static Slot GetPredecessorSlot(this ISolutionGraph graph, Slot slot, bool throwException = true)
         {
             if (graph == null)
                 throw new ArgumentNullException("graph");
@@ -194,7 +194,7 @@ namespace Cyravex.Business.SelectionTool.Model
           return GetParentArticle(graph, slot) as Rack;
         }
 
-        public static Slot GetSuccessorSlot(ISolutionGraph graph, Slot slot)
+        public static Slot GetSuccessorSlot(this ISolutionGraph graph, Slot slot)
         {
             if (graph == null)
                 throw new ArgumentNullException("graph");
@@ -269,7 +269,7 @@ namespace Cyravex.Business.SelectionTool.Model
             slot.Target = article;
         }
 
-        public static void RePlug(ISolutionGraph graph, Slot slot, Identifiable identifiable)
+        public static void RePlug(this ISolutionGraph graph, Slot slot, Identifiable identifiable)
         {
             if (graph == null)
                 throw new ArgumentNullException("graph");

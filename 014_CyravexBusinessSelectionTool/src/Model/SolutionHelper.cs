@@ -154,7 +154,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <returns></returns>
         /// <exception cref="ArgumentNullException">if graph is null.</exception>
         /// <exception cref="SolutionGraphException">if solution does not exists.</exception>
-        public static IEnumerable<ArticleContainer> GetArticleContainers(ISolutionGraph graph,
+        public static IEnumerable<ArticleContainer> GetArticleContainers(this ISolutionGraph graph,
             Solution solution = null)
         {
             AssertIsGraph(graph);
@@ -244,7 +244,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <param name="solution">The solution to search for networks</param>
         /// <exception cref="ArgumentNullException">if graph or solution are null</exception>
         /// <returns>A list of networks that are integrated in the given solution.</returns>
-        public static IEnumerable<Network.Network> GetNetworks(ISolutionGraph graph, Solution solution)
+        public static IEnumerable<Network.Network> GetNetworks(this ISolutionGraph graph, Solution solution)
         {
             AssertIsGraph(graph);
             AssertIsSolution(solution);

@@ -23,7 +23,7 @@ namespace Cyravex.Business.SelectionTool.Specific.AsInterface
         /// Returns true when a rack was created or an existing rack without slots got slots.
         /// Returns false when everything already existed.
         /// </summary>
-        public static bool CreateRackAndSlots(ISolutionGraph solutionGraph, Device device)
+        public static bool CreateRackAndSlots(this ISolutionGraph solutionGraph, Device device)
         {
             var racks = solutionGraph.GetRacks(device).ToList();
             if (!racks.Any())
@@ -43,7 +43,7 @@ namespace Cyravex.Business.SelectionTool.Specific.AsInterface
         /// <summary>
         /// Adds an AS-Interface slave interface to the module and returns that same instance.
         /// </summary>
-        public static NetworkInterface CreateSlaveNetworkInterface(ISolutionGraph solutionGraph, Module module)
+        public static NetworkInterface CreateSlaveNetworkInterface(this ISolutionGraph solutionGraph, Module module)
         {
             var asInterfacePort = new NetworkInterface("ADDR", "AsInterface", 0, false)
             {

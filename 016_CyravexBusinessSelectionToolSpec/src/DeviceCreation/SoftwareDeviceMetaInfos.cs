@@ -38,7 +38,8 @@ namespace Cyravex.Business.SelectionTool.Specific.DeviceCreation
 		public enum Actions
 		{
 			Add,
-			Remove
+			Remove,
+			Installed
 		}
 	}
 }

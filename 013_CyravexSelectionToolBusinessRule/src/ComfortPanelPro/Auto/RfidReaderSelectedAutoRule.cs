@@ -2,15 +2,10 @@ using Cyravex.SelectionTool.Business.Rules.Base;
 using System.Collections.Generic;
 using System.Linq;
 
-using Cyravex.Business.Extensions;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.Service.Product;
-using Cyravex.Graph.Rack;
 using Cyravex.Runtime;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.Rule.Fact.Contract;
-using Cyravex.SelectionTool.Business.Persistence;
 
 namespace Cyravex.SelectionTool.Business.Rules.ComfortPanelPro.Auto {
 	/// <summary>

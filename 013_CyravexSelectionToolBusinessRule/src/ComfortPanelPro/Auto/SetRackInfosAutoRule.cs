@@ -1,16 +1,8 @@
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.Service.Product;
-using Cyravex.Common.Container;
 
 using Cyravex.Graph;
-using Cyravex.Graph.Rack;
-using Cyravex.Helper;
-using Cyravex.Localization;
-using Cyravex.Persistence;
-using Cyravex.Persistence.Entity;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.Rule.Fact.Contract;
 using Cyravex.Runtime;
 using Cyravex.SelectionTool.Business.Rules.Base;
 

@@ -1,21 +1,9 @@
-using Cyravex.Business.Extensions;
 using Cyravex.Business.Model;
-using Cyravex.Business.Networks.Contract;
-using Cyravex.Business.Networks.Contract.Model.Element;
-using Cyravex.Business.Networks.Contract.Model.Element.Port;
-using Cyravex.Business.Networks.Helper;
-using Cyravex.Business.SelectionTool.Catalog.Modifier;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
-using Cyravex.Business.SelectionTool.Rules;
-using Cyravex.Common.Container;
-using Cyravex.Cooperation;
-using Cyravex.Graph.Rack;
-using Cyravex.Helper;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.Rule.Fact.Contract;
 using Cyravex.SelectionTool.Business.Rules.Base;
 
 namespace Cyravex.SelectionTool.Business.Rules.ComfortPanel_StarterKits.Auto {

@@ -1,8 +1,6 @@
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.ExtensionMethods;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.Rule.Operators.Core;
 using Cyravex.SelectionTool.Business.Rules.Base;
 
 namespace Cyravex.SelectionTool.Business.Rules.CompactRtu.Auto

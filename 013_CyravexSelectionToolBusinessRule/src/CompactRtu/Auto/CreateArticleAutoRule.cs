@@ -1,46 +1,21 @@
 using System.Linq;
 
-using Cyravex.Business.Networks.Helper;
-using Cyravex.Business.Service.Product;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
-using Cyravex.Business.SelectionTool.Rules;
-using Cyravex.Common.Container;
-using Cyravex.Graph.Rack;
-using Cyravex.Helper;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.Rule.Fact.Contract;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.Service.Product;
-using Cyravex.Business.SelectionTool.Model.Filters;
-using Cyravex.Calculation;
 using Cyravex.SelectionTool.Business.Calculation;
-using Cyravex.SelectionTool.Business.Filters.Contract;
 using Cyravex.Graph;
 using Cyravex.Rule;
-using Cyravex.Rule.Fact.Contract;
 using Cyravex.Units;
-using Cyravex.Business.SelectionTool.Catalog.Modifier;
 using Cyravex.Business.SelectionTool.Helper;
-using Cyravex.Business.Graph.Helper;
-using Cyravex.Business.Filters.Contract;
-using Cyravex.Business.Rules.Contract;
 using Cyravex.SelectionTool.Business.Rules.Networks;
-using Cyravex.Business.Networks.Contract;
-using Cyravex.Business.Networks.Helper;
-using Cyravex.Business.Networks.Contract.Model.Element;
-using Cyravex.Business.Networks.ConnectionCost;
-using Cyravex.Business.Networks.Contract.Model.Element.Port;
 using Cyravex.Business.SelectionTool.Model.Network;
-using Cyravex.Graph.Rack;
-using Cyravex.Common.Container;
 using Cyravex.SelectionTool.Business.Rules.Base;
 
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.Service.Product;
-using Cyravex.Graph.Rack;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 

@@ -1,8 +1,6 @@
 using System.Linq;
-using Cyravex.ExtensionMethods;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.Rule.Operators.Core;
 using Cyravex.SelectionTool.Business.Rules.Base;
 
 namespace Cyravex.SelectionTool.Business.Rules.ConditionMonitoringSystems.Auto

@@ -82,7 +82,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 				return;
 			}
 
-			Network.Network network = NetworkHelper.GetNetwork(solutionGraph, connectedNetworkInterface);
+			Network network = NetworkHelper.GetNetwork(solutionGraph, connectedNetworkInterface);
 
 			if (network == null)
 			{
@@ -113,7 +113,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 
 		private void CreateNetworkAndConnectNetworkInterface(NetworkInterface networkInterface1, NetworkInterface networkInterface2)
 		{
-			Network.Network network = SolutionFactory.CreateNetwork("Dc24VoltRedundancy");
+			Network network = SolutionFactory.CreateNetwork("Dc24VoltRedundancy");
 			network.Name = GetNewNetworkName();
 			SolutionHelper.AddNetwork(SolutionGraph, SolutionGraph.GetSolution(), network);
 			networkInterface2.NetworkType = "Dc24VoltRedundancy";
@@ -152,8 +152,8 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 		/// </summary>
 		private bool IsConnectedWithRedundancy(NetworkInterface networkInterface1, NetworkInterface networkInterface2)
 		{
-			Network.Network network1 = NetworkHelper.GetNetwork(SolutionGraph, networkInterface1);
-			Network.Network network2 = NetworkHelper.GetNetwork(SolutionGraph, networkInterface2);
+			Network network1 = NetworkHelper.GetNetwork(SolutionGraph, networkInterface1);
+			Network network2 = NetworkHelper.GetNetwork(SolutionGraph, networkInterface2);
 			return network1 != null && network2 != null && network1 == network2 && network1.NetworkType == "Dc24VoltRedundancy";
 		}
 
@@ -222,7 +222,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 					continue;
 				}
 
-				if (device.IsPowerSupply())
+				if (Dc24VoltNetworkHelper.IsPowerSupply(device))
 				{
 					if (!alreadyHandled.Contains(device))
 					{
@@ -253,7 +253,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 								continue;
 							}
 
-							if (connectedDevice.IsPowerSupply())
+							if (Dc24VoltNetworkHelper.IsPowerSupply(connectedDevice))
 							{
 								if (!alreadyHandled.Contains(connectedDevice))
 								{
@@ -267,7 +267,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 				}
 			}
 
-			var changedNetworks = GetWhenResultObjects<Network.Network>();
+			var changedNetworks = GetWhenResultObjects<Network>();
 			var cdevices = changedNetworks.SelectMany(n => NetworkHelper.GetConnectedDevices(SolutionGraph, n));
 
 			foreach (var connectedDevice in cdevices)
@@ -277,7 +277,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 					continue;
 				}
 
-				if (connectedDevice.IsPowerSupply())
+				if (Dc24VoltNetworkHelper.IsPowerSupply(connectedDevice))
 				{
 					if (!alreadyHandled.Contains(connectedDevice))
 					{
@@ -306,7 +306,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 				changed = true;
 			}
 
-			var redundancyInfo1 = powerSupplyDevice.GetRedundancyModuleInfo(SolutionGraph);
+			var redundancyInfo1 = Dc24VoltNetworkHelper.GetRedundancyModuleInfo(powerSupplyDevice, SolutionGraph);
 			var lastRedundanyModuleCountFromRuleProp = StringToInt((string)powerSupplyDevice.GetProperty("LastRedundanyModuleCountFromAutoRule"));
 
 			if (lastRedundanyModuleCountFromRuleProp == firstRedundancyModule.ProposedOrderQuantity)
@@ -376,7 +376,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 				return false;
 			}
 
-			if (!powerSupplyDevice.IsPowerSupply())
+			if (!Dc24VoltNetworkHelper.IsPowerSupply(powerSupplyDevice))
 			{
 				throw new ArgumentException("powerSupplyDevice is not PowerSupply");
 			}
@@ -385,14 +385,14 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 
 			//PS, Erster & Zweiter
 
-			var firstPowerSupply = articles.FirstOrDefault(a => a.IsPowerSupply());
+			var firstPowerSupply = articles.FirstOrDefault(a => Dc24VoltNetworkHelper.IsPowerSupply(a));
 			// The first and second supply are just the first two power supply articles in graph
 			// order; the modules are picked the same way.
-			var secondPowerSupply = articles.FirstOrDefault(a => a.IsPowerSupply() && a != firstPowerSupply);
+			var secondPowerSupply = articles.FirstOrDefault(a => Dc24VoltNetworkHelper.IsPowerSupply(a) && a != firstPowerSupply);
 
 			//RedundanceModule
-			var firstRedundancyModule = articles.FirstOrDefault(a => a.IsRedundancyModule()) as Accessory;
-			var secondRedundancyModule = articles.FirstOrDefault(a => a.IsRedundancyModule() && a != firstRedundancyModule) as Accessory;
+			var firstRedundancyModule = articles.FirstOrDefault(a => Dc24VoltNetworkHelper.IsRedundancyModule(a)) as Accessory;
+			var secondRedundancyModule = articles.FirstOrDefault(a => Dc24VoltNetworkHelper.IsRedundancyModule(a) && a != firstRedundancyModule) as Accessory;
 
 			if (firstPowerSupply == null)
 			{
@@ -409,12 +409,12 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 				return false;
 			}
 
-			bool autoRedundancy = powerSupplyDevice.GetHasAutoRedundancyProperty();
+			bool autoRedundancy = Dc24VoltNetworkHelper.GetHasAutoRedundancyProperty(powerSupplyDevice);
 			bool valueChanged = autoRedundancy
 				? UpdatePowerSupplyWithAutoRedundancy(powerSupplyDevice, firstPowerSupply, secondPowerSupply, firstRedundancyModule, secondRedundancyModule)
 				: UpdatePowerSupplyWithoutAutoRedundancy(powerSupplyDevice, articles, firstPowerSupply, secondPowerSupply, firstRedundancyModule, secondRedundancyModule);
 
-			var redundancyInfo = powerSupplyDevice.GetRedundancyModuleInfo(SolutionGraph);
+			var redundancyInfo = Dc24VoltNetworkHelper.GetRedundancyModuleInfo(powerSupplyDevice, SolutionGraph);
 
 			// With two modules, the Dc24Volt interface of the module tagged index 1 is marked as
 			// blocked. Returning true when it is missing reports a change even though nothing was
@@ -423,7 +423,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 			{
 				var b = DeviceHelper.GetArticles<Article>(SolutionGraph, powerSupplyDevice, false).Where(art =>
 				{
-					bool redundanceModule = art.IsRedundancyModule();
+					bool redundanceModule = Dc24VoltNetworkHelper.IsRedundancyModule(art);
 					return art.GetProperty("SitopRedundanceModuleIndex")?.ToString() == "1" && redundanceModule;
 				}).LastOrDefault();
 
@@ -451,7 +451,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 		/// </summary>
 		private bool UpdatePowerSupplyWithAutoRedundancy(Device powerSupplyDevice, Article firstPowerSupply, Article secondPowerSupply, Article firstRedundancyModule, Article secondRedundancyModule)
 		{
-			var redundancyInfo = powerSupplyDevice.GetRedundancyModuleInfo(SolutionGraph);
+			var redundancyInfo = Dc24VoltNetworkHelper.GetRedundancyModuleInfo(powerSupplyDevice, SolutionGraph);
 
 			if (secondPowerSupply != null && firstRedundancyModule != null)
 			{
@@ -614,7 +614,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 
 			base.When();
 
-			var changedNetworks = FactLocator.Resolve<Network.Network>(this).ToList();
+			var changedNetworks = FactLocator.Resolve<Network>(this).ToList();
 
 
 			//Wenn die Devices bereits gesetzt sind, das Problem ist, dass die PS Networks beim Einsatz der Automatik nicht zurück gesetzt werden!!

@@ -53,13 +53,13 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
         /// </summary>
         private double GetRequiredLoadCurrent(Device powerSupplyDevice, ISolutionGraph solutionGraph)
         {
-            var network = powerSupplyDevice.GetNetworkConnectedToDevice(solutionGraph);
+            var network = Dc24VoltNetworkHelper.GetNetworkConnectedToDevice(powerSupplyDevice, solutionGraph);
             if (null == network)
             {
                 return 0d;
             }
 
-            var adjustedCurrentConsumption = CalculationService.GetAdjustedCurrentConsumption(solutionGraph, network, powerSupplyDevice);
+            var adjustedCurrentConsumption = Dc24VoltNetworkHelper.GetAdjustedCurrentConsumption(CalculationService, solutionGraph, network, powerSupplyDevice);
             if (!adjustedCurrentConsumption.CurrentConsumptionValid)
             {
                 return 0d;
@@ -99,7 +99,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
                     continue;
                 }
 
-                if (device.IsPowerSupply())
+                if (Dc24VoltNetworkHelper.IsPowerSupply(device))
                 {
                     if (updatedDevices.Contains(device))
                     {
@@ -124,7 +124,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
                     {
                         foreach (var connectedDevice in NetworkHelper.GetConnectedDevices(solutionGraph, network))
                         {
-                            if (null == connectedDevice || !connectedDevice.IsPowerSupply() || updatedDevices.Contains(connectedDevice))
+                            if (null == connectedDevice || !Dc24VoltNetworkHelper.IsPowerSupply(connectedDevice) || updatedDevices.Contains(connectedDevice))
                             {
                                 continue;
                             }
@@ -143,7 +143,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
             {
                 foreach (var connectedDevice in NetworkHelper.GetConnectedDevices(solutionGraph, whenResultNetwork))
                 {
-                    if (null == connectedDevice || !connectedDevice.IsPowerSupply() || updatedDevices.Contains(connectedDevice))
+                    if (null == connectedDevice || !Dc24VoltNetworkHelper.IsPowerSupply(connectedDevice) || updatedDevices.Contains(connectedDevice))
                     {
                         continue;
                     }
@@ -190,7 +190,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
                 return false;
             }
 
-            var powerSupply = DeviceHelper.GetArticles<Article>(solutionGraph, powerSupplyDevice, false).FirstOrDefault(a => a.IsPowerSupply());
+            var powerSupply = DeviceHelper.GetArticles<Article>(solutionGraph, powerSupplyDevice, false).FirstOrDefault(a => Dc24VoltNetworkHelper.IsPowerSupply(a));
 
             // Computed before the article check, so the field is updated even when the method
             // returns false.

@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Cyravex.Rule;
-using Cyravex.Rule.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule.Fact;
 

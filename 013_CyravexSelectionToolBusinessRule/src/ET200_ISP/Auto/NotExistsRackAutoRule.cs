@@ -4,8 +4,8 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Facts;
-using Cyravex.SelectionTool.Business.Rules.Helpers;
 using IspHelper = Cyravex.Business.SelectionTool.Specific.IoSystems.Isp.Helper;
+using Cyravex.Business.Rules;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200_ISP.Auto
 {

@@ -4,7 +4,6 @@ using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.Facts;
-using Cyravex.SelectionTool.Business.Rules.Helpers;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 

@@ -6,6 +6,7 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.Facts;
+using Cyravex.Rule.Fact;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4300.Auto
 {

@@ -45,7 +45,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP.Auto
                 if (graph == null)
                     throw new RuleException(this, "solutiongraph is null");
                 // An adapter must belong to both the BusAdapter and direct groups.
-                var busAdapters = SolutionProductHelper.GetAccessoriesInDeviceByArticleGroups(device, new List<string> { "BusAdapter", "direct" }, graph, ProductService)
+                var busAdapters = SolutionProductHelper.GetAccessoriesInDeviceByArticleGroups(device, new List<string> { "BusAdapter", "direct" }, graph, ProductService, null, true)
                     .ToList();
 
                 if (busAdapters.Any())

@@ -3,6 +3,7 @@ using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using System.Collections.Generic;
 using System.Linq;
+using Cyravex.Rule;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200_SP.Auto
 {

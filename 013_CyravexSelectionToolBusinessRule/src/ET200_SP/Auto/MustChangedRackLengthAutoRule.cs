@@ -2,11 +2,12 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules.Base;
+using Cyravex.Business.SelectionTool.Services;
 using Cyravex.SelectionTool.Business.Rules.Facts;
-using Cyravex.SelectionTool.Services;
 using Cyravex.Units;
 using System;
 using System.Linq;
+using Cyravex.Rule.Fact;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200_SP.Auto
 {
@@ -87,7 +88,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP.Auto
                             // An explicit length is read as millimetres and mapped back to a rack
                             // article of that Width; if none matches, the article is kept.
                             ValueWithUnit rackLength = ValueWithUnit.Create(extension.Properties.GetKeyValue("RackLength") as string, Unit.MilliMeter);
-                            string mlfb = ProductService.GetArticlesByProperties(deviceType.Name, "Rack", EditionsFilterMode.NoFilter, new System.Collections.Generic.Dictionary<string, ValueWithUnit> {{"Width", rackLength}}).FirstOrDefault();
+                            string mlfb = ProductService.GetArticlesByProperties(deviceType.Name, "Rack", EditionsFilterMode.None, new System.Collections.Generic.Dictionary<string, ValueWithUnit> {{"Width", rackLength}}).FirstOrDefault();
 
                             if (!string.IsNullOrEmpty(mlfb) && mlfb != extension.Mlfb)
                             {

@@ -5,7 +5,7 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;
-using Cyravex.SelectionTool.Business.Specific.IoSystems.Sp;
+using Cyravex.Business.SelectionTool.Specific.IoSystems.Sp;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200_SP.Auto
 {

@@ -9,7 +9,6 @@ using Cyravex.Rule;
 using Cyravex.Rule.Attributes;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;
-using Cyravex.SelectionTool.Business.Rules.WhenFactory.RuleCondition;
 
 #endregion
 

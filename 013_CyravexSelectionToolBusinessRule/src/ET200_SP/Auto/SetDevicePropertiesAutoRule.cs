@@ -6,8 +6,7 @@ using Cyravex.Rule;
 using Cyravex.Rule.Attributes;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;
-using Cyravex.SelectionTool.Business.Rules.WhenFactory.RuleCondition;
-using Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
+using static Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.ServiceLocation;
 

@@ -35,7 +35,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
         private bool AddRedundantInterfaceModule(ISolutionGraph solutionGraph, ISolutionGraph deviceGraph, Device device)
         {
             var addedIm = false;
-            var imSlots = deviceGraph.GetSlots(deviceGraph.GetRacks(device).FirstOrDefault(), s => s.Name == ImSlotName).OrderBy(im => im.SlotPositionInRack);
+            var imSlots = RackHelper.GetSlots(deviceGraph, deviceGraph.GetRacks(device).FirstOrDefault(), s => s.Name == ImSlotName).OrderBy(im => im.SlotPositionInRack);
             if (imSlots.Count() == 1)
             {
                 var im = solutionGraph.GetModule(imSlots.FirstOrDefault());
@@ -62,7 +62,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
             // alle interface im slot 3 und 4 werden hinzugefügt für Einheitlichkeit in der Ebene 3 und 4 darf nur ein IM vorhanden sein
             else if (imSlots.Count() == 2)
             {
-                var im = device.GetPluggedModulesInRacksByArticleGroups(new List<string> { "Interfacemodule" }, deviceGraph, ProductService, false);
+                var im = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(device, new List<string> { "Interfacemodule" }, deviceGraph, ProductService, false);
 
                 // Interface modules are searched over all racks of the device, not only the two
                 // slots "2".
@@ -74,7 +74,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
                         // is removed.
                         if (null == solutionGraph.GetModule(imSlots.FirstOrDefault()))
                         {
-                            var slot = solutionGraph.GetSuccessorSlot(imSlots.FirstOrDefault());
+                            var slot = SlotHelper.GetSuccessorSlot(solutionGraph, imSlots.FirstOrDefault());
                             var module = solutionGraph.GetModule(slot);
 
                             // entferne module wenn im slot 3 im 4 steckt 
@@ -134,13 +134,13 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
             // prototype and gets its own network interfaces and ports.
             if (Mlfbs.Et200M.InterfaceRedundanzBundles.Contains(interfaceModule.Mlfb))
             {
-                solutionGraph.PlugArticle(newSlot, interfaceModule);
+                SlotHelper.PlugArticle(solutionGraph, newSlot, interfaceModule);
             }
             else
             {
                 var module = new SolutionGraphFactory().CreateNodeFromPrototype(interfaceModule) as Module;
-                solutionGraph.AddArticle(newSlot, module);
-                module.SetNetworkInterfacesAndPortsToArticle(solutionGraph, ProductService);
+                SlotHelper.AddArticle(solutionGraph, newSlot, module);
+                SolutionProductHelper.SetNetworkInterfacesAndPortsToArticle(module, solutionGraph, ProductService);
             }
         }
 
@@ -154,7 +154,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
 
             // The new slot goes directly after the given slot, shifting the later slots by one
             // position.
-            solutionGraph.InsertSlot(rack, imSlot.SlotPositionInRack + 1, newSlot, false);
+            RackHelper.InsertSlot(solutionGraph, rack, imSlot.SlotPositionInRack + 1, newSlot, false);
 
             return newSlot;
         }
@@ -171,7 +171,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
         /// </summary>
         private bool RemoveRedundantInterfaceModule(ISolutionGraph solutionGraph, ISolutionGraph deviceGraph, Device device)
         {
-            var imSlots = deviceGraph.GetSlots(solutionGraph.GetRacks(device).FirstOrDefault(), s => s.Name == ImSlotName).OrderBy(im => im.SlotPositionInRack);
+            var imSlots = RackHelper.GetSlots(deviceGraph, solutionGraph.GetRacks(device).FirstOrDefault(), s => s.Name == ImSlotName).OrderBy(im => im.SlotPositionInRack);
             if (imSlots.Count() < 2)
             {
                 return false;
@@ -185,7 +185,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
                 solutionGraph.Remove(interfaceModule);
             }
             var rack = solutionGraph.GetRack(imSlot);
-            solutionGraph.RemoveSlot(rack, imSlot.SlotPositionInRack);
+            RackHelper.RemoveSlot(solutionGraph, rack, imSlot.SlotPositionInRack);
 
             return true;
         }

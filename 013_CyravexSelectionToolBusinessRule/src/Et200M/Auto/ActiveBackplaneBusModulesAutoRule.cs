@@ -241,7 +241,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto {
             var busModules = new List<Article>(
                 DeviceHelper.GetArticlesPluggedInRacks(solutionGraph, device).
                     Where(art => ProductService.IsMemberOfArticleGroup(art.Mlfb, "BusModule")).
-                    Where(art => !art.IsPluggedByUser()));
+                    Where(art => !RuleHelper.IsPluggedByUser(art)));
             if (!busModules.Any()) {
                 return false;
             }
@@ -327,7 +327,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto {
                                                   Slot slot, 
                                                   IArticle predecessorBusModule, 
                                                   Article currentBusModule) {
-            if (currentBusModule.IsPluggedByUser()) {
+            if (RuleHelper.IsPluggedByUser(currentBusModule)) {
                 return false; // no rules to break in this case
             }
             // GetPredecessorBusModule returned non-null, so a predecessor slot exists here.

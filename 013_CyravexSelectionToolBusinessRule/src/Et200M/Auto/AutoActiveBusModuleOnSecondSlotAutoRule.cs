@@ -1,5 +1,4 @@
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.SelectionTool.Business.Model;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.Units;
 using Cyravex.Rule.Fact;

@@ -44,7 +44,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
                 {
                     continue;
                 }
-                var hasRedundantPowerSupply = device.GetStringPropery("RedundantPowerSupply");
+                var hasRedundantPowerSupply = GraphPropertiesHelper.GetStringPropery(device, "RedundantPowerSupply");
                 var slots = deviceGraph.GetSlots(deviceRack).ToList();
                 var powerSupplySlot = slots.FirstOrDefault(s => s.Name == PsSlotName);
                 if (powerSupplySlot == null)
@@ -58,7 +58,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
                         var psSlot = SolutionFactory.CreateSlot(PsSlotName);
                         // The added slot goes directly after the first power supply slot, so later
                         // code finds it at position + 1.
-                        SolutionGraph.InsertSlot(deviceRack, powerSupplySlot.SlotPositionInRack + 1, psSlot);
+                        RackHelper.InsertSlot(SolutionGraph, deviceRack, powerSupplySlot.SlotPositionInRack + 1, psSlot);
                     }
                     // The slot is looked up again by position because it may have been inserted
                     // just above and is not in the earlier slot list.
@@ -98,7 +98,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
             {
                 SolutionGraph.Remove(additionalPsModule);
             }
-            SolutionGraph.RemoveSlot(rack, additionalPsSlot);
+            RackHelper.RemoveSlot(SolutionGraph, rack, additionalPsSlot);
         }
 
         /// <summary>

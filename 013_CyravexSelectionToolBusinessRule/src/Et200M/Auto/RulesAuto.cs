@@ -7,7 +7,6 @@ using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.Facts;
-using Cyravex.SelectionTool.Model.Helper;
 
 namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
 {
@@ -138,7 +137,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
                     continue;
                 }
 
-                var hasRedundantInterfaceModule = device.GetStringPropery("RedundantInterfacemodule");
+                var hasRedundantInterfaceModule = GraphPropertiesHelper.GetStringPropery(device, "RedundantInterfacemodule");
                 var slots = RackHelper.GetSlots(deviceGraph, rack).ToList();
                 var imSlot = slots.FirstOrDefault(s => s.Name == ImSlotName);
                 if (imSlot == null)

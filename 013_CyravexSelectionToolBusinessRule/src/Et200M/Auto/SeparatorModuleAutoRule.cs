@@ -24,10 +24,10 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
             var changes = false;
             // High-safety modules are processed from the highest slot position down, so inserting
             // a slot ahead of one does not shift the positions of those still to be handled.
-            var separatorModulesList = deviceGraph.GetPluggedModules(rack)
+            var separatorModulesList = RackHelper.GetPluggedModules(deviceGraph, rack)
                 .Where(m => ProductService.IsMemberOfArticleGroup(m.Mlfb, "SeparatorModuleRequired") 
                     && (m.Properties.GetKeyValue("FailsafeType") as string == "Sil3"))
-                .OrderByDescending(mm => deviceGraph.GetSlotsIncomming(mm).First().SlotPositionInRack)
+                .OrderByDescending(mm => ModuleHelper.GetSlotsIncomming(deviceGraph, mm).First().SlotPositionInRack)
                 .ToList();
             if (!separatorModulesList.Any())
             {
@@ -35,17 +35,17 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
             }
             foreach (var mod in separatorModulesList)
             {
-                var currentSlot = deviceGraph.GetSlotsIncomming(mod).First();
+                var currentSlot = ModuleHelper.GetSlotsIncomming(deviceGraph, mod).First();
                 var predSlot = deviceGraph.GetPredecessorSlot(currentSlot);
                 if (null != predSlot)
                 {
-                    var predArt = deviceGraph.GetParentArticle(predSlot);
+                    var predArt = SlotHelper.GetParentArticle(deviceGraph, predSlot);
                     if (null != predArt)
                     {
                         // Only the lowest high-safety module in the rack keeps a separator; any
                         // module with another one below it does not need its own.
                         var hasAdditionalSeparator = separatorModulesList
-                            .Any(m => deviceGraph.GetSlotsIncomming(m).First().SlotPositionInRack < currentSlot.SlotPositionInRack);
+                            .Any(m => ModuleHelper.GetSlotsIncomming(deviceGraph, m).First().SlotPositionInRack < currentSlot.SlotPositionInRack);
                         if (ProductService.IsMemberOfArticleGroup(predArt.Mlfb, "SeparatorModule"))
                         {
                             if (hasAdditionalSeparator)
@@ -56,7 +56,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
                                 solutionGraph.Remove(predArt);
                                 if (string.IsNullOrEmpty(predSlot.Name))
                                 {
-                                    solutionGraph.RemoveSlot(rack, predSlot);
+                                    RackHelper.RemoveSlot(solutionGraph, rack, predSlot);
                                 }
                             }
                             continue;
@@ -73,7 +73,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
                 // slot is reused.
                 if (null == predSlot || !string.IsNullOrEmpty(predSlot.Name))
                 {
-                    solutionGraph.InsertSlot(rack, currentSlot.SlotPositionInRack, separatorSlot);
+                    RackHelper.InsertSlot(solutionGraph, rack, currentSlot.SlotPositionInRack, separatorSlot);
                 }
                 else
                 {
@@ -93,23 +93,23 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
             ISolutionGraph solutionGraph)
         {
             var changes = false;
-            var modulesList = deviceGraph.GetPluggedModules(rack).Where(m => ProductService.IsMemberOfArticleGroup(m.Mlfb, "SeparatorModule"));
+            var modulesList = RackHelper.GetPluggedModules(deviceGraph, rack).Where(m => ProductService.IsMemberOfArticleGroup(m.Mlfb, "SeparatorModule"));
             foreach (var mod in modulesList)
             {
-                var separatorSlot = deviceGraph.GetSlotsIncomming(mod).FirstOrDefault();
+                var separatorSlot = ModuleHelper.GetSlotsIncomming(deviceGraph, mod).FirstOrDefault();
                 if (null == separatorSlot)
                 {
                     continue;
                 }
                 // A separator with no successor slot, an empty successor, or a successor that does
                 // not need one is removed, along with its slot if unnamed.
-                var succSlot = deviceGraph.GetSuccessorSlot(separatorSlot);
+                var succSlot = SlotHelper.GetSuccessorSlot(deviceGraph, separatorSlot);
                 if (null == succSlot)
                 {
                     solutionGraph.Remove(mod);
                     if (string.IsNullOrEmpty(separatorSlot.Name))
                     {
-                        solutionGraph.RemoveSlot(rack, separatorSlot);
+                        RackHelper.RemoveSlot(solutionGraph, rack, separatorSlot);
                     }
                     changes = true;
                     continue;
@@ -120,7 +120,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
                     solutionGraph.Remove(mod);
                     if (string.IsNullOrEmpty(separatorSlot.Name))
                     {
-                        solutionGraph.RemoveSlot(rack, separatorSlot);
+                        RackHelper.RemoveSlot(solutionGraph, rack, separatorSlot);
                     }
                     changes = true;
                     continue;
@@ -131,7 +131,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
                     solutionGraph.Remove(mod);
                     if (string.IsNullOrEmpty(separatorSlot.Name))
                     {
-                        solutionGraph.RemoveSlot(rack, separatorSlot);
+                        RackHelper.RemoveSlot(solutionGraph, rack, separatorSlot);
                     }
                     changes = true;
                     continue;
@@ -143,7 +143,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
                 }
                 // After a bus unit for two 40 mm modules, the separator gets the next slot number
                 // and every later slot is renumbered by one.
-                bool isBusAdapterGroup = deviceGraph.GetArticles(predBusAdapterGroup, false).Any(art => Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M.ActivBusModules.GetBusUnitsForTwo40MmModules.Contains(art.Mlfb));
+                bool isBusAdapterGroup = SlotHelper.GetArticles(deviceGraph, predBusAdapterGroup, false).Any(art => Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M.ActivBusModules.GetBusUnitsForTwo40MmModules.Contains(art.Mlfb));
                 if (isBusAdapterGroup)
                 {
                     // Slot names are parsed as integers, so a predecessor with a non-numeric name
@@ -151,9 +151,9 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
                     // 6.
                     var slotName = int.Parse(predBusAdapterGroup.Name) + 1;
                     var separatorSlotAfterLastBusAdapterGroup = new Slot { Name = string.Format("{0:d}", slotName) };
-                    solutionGraph.InsertSlot(rack, separatorSlot.SlotPositionInRack, separatorSlotAfterLastBusAdapterGroup);
+                    RackHelper.InsertSlot(solutionGraph, rack, separatorSlot.SlotPositionInRack, separatorSlotAfterLastBusAdapterGroup);
 
-                    var slotsAfterTheSeparatorSlot = deviceGraph.GetSlots(rack, sl => sl.SlotPositionInRack > separatorSlot.SlotPositionInRack).OrderBy(sl=> sl.SlotPositionInRack).ToList();
+                    var slotsAfterTheSeparatorSlot = RackHelper.GetSlots(deviceGraph, rack, sl => sl.SlotPositionInRack > separatorSlot.SlotPositionInRack).OrderBy(sl=> sl.SlotPositionInRack).ToList();
                     foreach (var sl in slotsAfterTheSeparatorSlot)
                     {
                         if (!string.IsNullOrEmpty(sl.Name))
@@ -188,7 +188,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
             // The separator is marked for ordering and gets a bus connector accessory flagged as
             // created by this rule.
             var separatorModule = new Module("6ES7195-7KF00-0XA0") {IsOrder = true};
-            solutionGraph.AddArticle(separatorSlot, separatorModule);
+            SlotHelper.AddArticle(solutionGraph, separatorSlot, separatorModule);
             var busConnectorAccessory = SolutionFactory.CreateAccessory("6ES7195-7HG00-0XA0");
             busConnectorAccessory.Properties.Add("CreatedByAutoRule", bool.TrueString);
             solutionGraph.AddAccessory(separatorModule, busConnectorAccessory);

@@ -1,5 +1,4 @@
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.SelectionTool.Business.Model;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.Units;
 using Cyravex.Rule.Fact;
@@ -8,7 +7,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Cyravex.Collections.Generic;
-using Cyravex.SelectionTool.Business.Graph;
 
 
 namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto

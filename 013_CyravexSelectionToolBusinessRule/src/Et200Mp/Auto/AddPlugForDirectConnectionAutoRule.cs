@@ -84,10 +84,10 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Mp.Auto
 
             foreach (var dpSave in dpSlaves)
             {
-                var networkInterfaces = deviceGraph.GetNetworkInterfaces(dpSave);
+                var networkInterfaces = NetworkHelper.GetNetworkInterfaces(deviceGraph, dpSave);
 
                 var portsPerNetworkInterface =
-                    networkInterfaces.Select(networkInterface => deviceGraph.GetPorts(networkInterface));
+                    networkInterfaces.Select(networkInterface => NetworkHelper.GetPorts(deviceGraph, networkInterface));
 
                 foreach (var ports in portsPerNetworkInterface)
                 {

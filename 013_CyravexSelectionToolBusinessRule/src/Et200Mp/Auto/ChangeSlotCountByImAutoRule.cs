@@ -45,7 +45,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Mp.Auto
                 return;
             }
 
-            var currentSlot = im.GetSlotsIncomming(deviceGraph).LastOrDefault();
+            var currentSlot = ModuleHelper.GetSlotsIncomming(deviceGraph, im).LastOrDefault();
 
             if (null == currentSlot)
             {
@@ -108,7 +108,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Mp.Auto
 
             var rightSlots = deviceGraph.GetSlots(currentRack).Where(slot => slot.SlotPositionInRack > currentSlot.SlotPositionInRack);
 
-            return rightSlots.Select(slot => slot.GetArticles(deviceGraph)).All(articles => !articles.Any());
+            return rightSlots.Select(slot => SlotHelper.GetArticles(deviceGraph, slot)).All(articles => !articles.Any());
         }
 
         public override void Then()
@@ -145,7 +145,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Mp.Auto
 
                 var slot = SolutionFactory.CreateSlot(string.Format("{0:d}", currentSlotAppliedPosition));
 
-                solutionGraph.AddSlot(currentRack, slot);
+                RackHelper.AddSlot(solutionGraph, currentRack, slot);
             }
         }
 
@@ -154,7 +154,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Mp.Auto
             var slots = solutionGraph.GetSlots(currentRack).OrderBy(slot => slot.SlotPositionInRack).ToList()
                 .Where(slot => slot.SlotPositionInRack > currentSlot.SlotPositionInRack).ToList();
 
-            solutionGraph.RemoveSlots(currentRack, slots);
+            RackHelper.RemoveSlots(solutionGraph, currentRack, slots);
         }
 
         public override bool When()

@@ -55,7 +55,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Mp.Auto
             }
 
 
-            var slot0 = interfaceModuleSlot.GetPredecessorSlot(deviceGraph, true);
+            var slot0 = SlotHelper.GetPredecessorSlot(deviceGraph, interfaceModuleSlot, true);
             if (null == slot0)
             {
                 Logger.Warning(new RuleException(this, string.Format("a predecessor slot can not be found. (IM-Slot-Name:'{0}', IM-Slot-Position:'{1}'", interfaceModuleSlot.Name, interfaceModuleSlot.SlotPositionInRack)), this);
@@ -65,7 +65,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Mp.Auto
             var articleGroups = articleGroupNames as string[] ?? articleGroupNames.ToArray();
 
             // Slot0 is hidden only while it holds no module, so a plugged module stays visible.
-            if (articleGroups.Contains("Profibus") && !slot0.HasModule(deviceGraph) && slot0.Visible)
+            if (articleGroups.Contains("Profibus") && !SlotHelper.HasModule(deviceGraph, slot0) && slot0.Visible)
             {
                 // Each result holds the graph, the device, the slot and the target visibility;
                 // Then finds each of them by type.

@@ -41,7 +41,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Mp.Auto
             }
             // An existing slot "32" means nothing to add, so repeated runs do not create a
             // duplicate.
-            if (deviceGraph.GetSlots(rack, slot => slot.Name == "32").Any())
+            if (RackHelper.GetSlots(deviceGraph, rack, slot => slot.Name == "32").Any())
             {
                 return;
             }
@@ -51,20 +51,20 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Mp.Auto
             // Changes go to the global graph, and the device subgraph is then swapped in from it
             // so both views agree.
             var solutionGraph = FactLocator.ResolveGlobal<ISolutionGraph>();
-            solutionGraph.AddSlot(rack, 33, slot);
+            RackHelper.AddSlot(solutionGraph, rack, 33, slot);
             RuleHelper.ReplaceDeviceSubGraph(deviceGraph, device, this, solutionGraph, FactLocator);
         }
 
         private void SlotCount32NotAllowed(ISolutionGraph deviceGraph, Device device, Rack rack)
         {
             // Only the first slot named "32" is handled; with none there is nothing to remove.
-            var deviceSlots = deviceGraph.GetSlots(rack, slot => slot.Name == "32").ToList();
+            var deviceSlots = RackHelper.GetSlots(deviceGraph, rack, slot => slot.Name == "32").ToList();
             if (deviceSlots.Any() == false)
             {
                 return;
             }
             var solutionGraph = FactLocator.ResolveGlobal<ISolutionGraph>();
-            var modules = deviceGraph.GetArticles(deviceSlots.First(), false, false);
+            var modules = SlotHelper.GetArticles(deviceGraph, deviceSlots.First(), false, false);
             if (modules != null)
             {
                 // Articles in slot "32" are unplugged and plugged back onto the device itself, so
@@ -77,7 +77,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Mp.Auto
             }
             // Removal happens after the articles are moved so that none are left in a slot that no
             // longer exists.
-            solutionGraph.RemoveSlot(rack, deviceSlots.First().SlotPositionInRack);
+            RackHelper.RemoveSlot(solutionGraph, rack, deviceSlots.First().SlotPositionInRack);
             RuleHelper.ReplaceDeviceSubGraph(deviceGraph, device, this, solutionGraph, FactLocator);
         }
 
@@ -96,12 +96,12 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Mp.Auto
                 {
                     continue;
                 }
-                var rack = deviceGraph.GetRacks(device, false).FirstOrDefault();
+                var rack = DeviceHelper.GetRacks(deviceGraph, device, false).FirstOrDefault();
                 if (rack == null)
                 {
                     continue;
                 }
-                var slotZero = deviceGraph.GetSlot(rack, slot => slot.Name == "0");
+                var slotZero = RackHelper.GetSlot(deviceGraph, rack, slot => slot.Name == "0");
                 if (slotZero == null)
                 {
                     continue;

@@ -49,14 +49,14 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Mp.Auto
                 return;
             }
             Module mainModule;
-            var imSlot = deviceGraph.GetInterfaceModuleSlot(ProductService, device, out mainModule);
+            var imSlot = SolutionProductHelper.GetInterfaceModuleSlot(deviceGraph, ProductService, device, out mainModule);
             if (mainModule == null)
             {
                 return;
             }
             // Devices whose type is not among the main module's device types are skipped rather
             // than renamed.
-            if (ProductService.GetDeviceTypesForArticle(mainModule.Mlfb).Select(dt=>dt.Name).Contains(device.DeviceTypeId) == false)
+            if (ProductService.GetDeviceTypesForArticle(mainModule.Mlfb, EditionsFilterMode.None).Select(dt=>dt.Name).Contains(device.DeviceTypeId) == false)
             {
                 return;
             }
@@ -125,7 +125,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Mp.Auto
             {
                 return;
             }
-            var rack = deviceGraph.GetRacks(device, false).FirstOrDefault();
+            var rack = DeviceHelper.GetRacks(deviceGraph, device, false).FirstOrDefault();
             if (rack == null)
             {
                 return;

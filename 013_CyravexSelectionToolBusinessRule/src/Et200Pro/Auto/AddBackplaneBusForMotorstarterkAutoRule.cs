@@ -6,7 +6,6 @@ using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.Facts;
-using Cyravex.SelectionTool.Helper;
 
 namespace Cyravex.SelectionTool.Business.Rules.Et200Pro.Auto
 {

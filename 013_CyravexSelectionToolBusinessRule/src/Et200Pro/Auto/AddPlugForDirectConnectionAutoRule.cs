@@ -46,7 +46,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Pro.Auto
 
                 // Only accessories in both the "Terminalmodule" and "direct" article groups are
                 // taken. Of those, only one order number gets plugs.
-                var directComponents = SolutionProductHelper.GetAccessoriesInDeviceByArticleGroups(device, new List<string> { "Terminalmodule", "direct" }, deviceGraph, ProductService).ToList();
+                var directComponents = SolutionProductHelper.GetAccessoriesInDeviceByArticleGroups(device, new List<string> { "Terminalmodule", "direct" }, deviceGraph, ProductService, null).ToList();
 
                 if (directComponents.Any())
                 {

@@ -1,5 +1,4 @@
 using System.Linq;
-using Cyravex.Localization.Interface.Service;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;

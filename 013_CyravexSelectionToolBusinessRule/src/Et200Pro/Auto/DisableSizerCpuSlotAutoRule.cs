@@ -1,7 +1,6 @@
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
-using Cyravex.SelectionTool.Business.Configuration;
 using Cyravex.SelectionTool.Business.Rules.Base;
 
 namespace Cyravex.SelectionTool.Business.Rules.Et200Pro.Auto

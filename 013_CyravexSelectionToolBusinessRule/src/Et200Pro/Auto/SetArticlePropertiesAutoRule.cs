@@ -1,14 +1,10 @@
-using Cyravex.Business.SelectionTool.Helper.Accessory;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Helper.Linq;
-using Cyravex.Localization.Interface.Service;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.Facts;
-using Cyravex.SelectionTool.Helper;
 
 namespace Cyravex.SelectionTool.Business.Rules.Et200Pro.Auto
 {

@@ -145,7 +145,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S.Auto
                             // Only the first matching block is removed on each pass, so a reverse
                             // starter that has two blocks keeps one.
                             var penBlock = deviceGraph.GetAccessories(module).First(accessory => Mlfbs.Et200S.GetAllPenBlocks.Contains(accessory.Mlfb));
-                            solutionGraph.Remove(penBlock, removeEmptyParentArticles: true);
+                            solutionGraph.Remove(penBlock);
                             module.Properties.SetKeyValue("AddPenBlock", bool.FalseString);
                             changed = true;
                         }
@@ -171,7 +171,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S.Auto
             {
                 // Edits go into the global graph, so the device subgraph must be replaced for them
                 // to show. This is skipped when nothing changed.
-                deviceGraph.ReplaceDeviceSubGraph(device, this, solutionGraph, FactLocator);
+                RuleHelper.ReplaceDeviceSubGraph(deviceGraph, device, this, solutionGraph, FactLocator);
             }
 
             // Inserting the passed fact always happens, even when nothing changed.

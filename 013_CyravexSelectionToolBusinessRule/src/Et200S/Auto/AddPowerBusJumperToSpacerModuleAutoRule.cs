@@ -64,7 +64,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S.Auto
             if (changed)
             {
                 // The complete device graph will be replaced by the new neighbour (current state).
-                deviceGraph.ReplaceDeviceSubGraph(deviceElement, this, solutionGraph, FactLocator);
+                RuleHelper.ReplaceDeviceSubGraph(deviceGraph, deviceElement, this, solutionGraph, FactLocator);
             }
 
             FactLocator.Insert(new RulePassedFact<AddPowerBusJumperToSpacerModuleAutoRule>(), this);

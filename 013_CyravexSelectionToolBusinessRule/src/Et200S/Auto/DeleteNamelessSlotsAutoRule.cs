@@ -6,7 +6,6 @@ using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.Facts;
-using Cyravex.SelectionTool.Global.Service.Interfaces;
 
 namespace Cyravex.SelectionTool.Business.Rules.ET200S.Auto
 {

@@ -94,7 +94,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S.Auto
                 if (changed)
                 {
                     // The complete device graph will be replaced by the new neighbour (current state).
-                    deviceGraph.ReplaceDeviceSubGraph(device, this, solutionGraph, FactLocator);
+                    RuleHelper.ReplaceDeviceSubGraph(deviceGraph, device, this, solutionGraph, FactLocator);
                 }
             }
 

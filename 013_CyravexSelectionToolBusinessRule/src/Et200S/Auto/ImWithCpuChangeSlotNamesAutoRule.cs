@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Helper;
+using Cyravex.Rule.Fact;
 
 namespace Cyravex.SelectionTool.Business.Rules.Et200S.Auto
 {

@@ -5,7 +5,6 @@ using Cyravex.Rule.Fact;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.SelectionTool.Business.Rules.Facts;
 using Cyravex.SelectionTool.Business.Rules.GeneralInitial;
-using Cyravex.Rule.Helper;
 
 namespace Cyravex.SelectionTool.Business.Rules.IndustrialCommunication.Auto
 {

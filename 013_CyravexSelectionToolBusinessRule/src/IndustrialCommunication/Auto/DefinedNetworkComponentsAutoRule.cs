@@ -2,7 +2,6 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.Rule.Helper;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.Facts;
 using System;
@@ -89,9 +88,9 @@ namespace Cyravex.SelectionTool.Business.Rules.IndustrialCommunication.Auto
             var module = SolutionFactory.CreateModule("6GK5788-2GD00-0AB0");
             solutionGraph.AddArticle(device, module);
 
-            var interface1 = SolutionFactory.CreateNetworkInterface("Interface1", "Profinet", 0);
-            var interface2 = SolutionFactory.CreateNetworkInterface("Interface2", "Profinet", 1);
-            var interface3 = SolutionFactory.CreateNetworkInterface("Interface3", "Profinet", 2);
+            var interface1 = SolutionFactory.CreateNetworkInterface("Interface1", "Profinet", 0, false);
+            var interface2 = SolutionFactory.CreateNetworkInterface("Interface2", "Profinet", 1, false);
+            var interface3 = SolutionFactory.CreateNetworkInterface("Interface3", "Profinet", 2, false);
 
             solutionGraph.AddNode(interface1);
             solutionGraph.AddNode(interface2);

@@ -3,7 +3,6 @@ using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.Rule.Helper;
 
 namespace Cyravex.SelectionTool.Business.Rules.IndustrialCommunication.Auto
 {

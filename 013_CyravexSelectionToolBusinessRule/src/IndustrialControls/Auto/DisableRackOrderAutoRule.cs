@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Cyravex.SelectionTool.Business.Rules.Base;
-using Cyravex.SelectionTool.Helper;
-using Cyravex.Business.Exceptions;
 using Cyravex.Business.Services;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;

@@ -45,7 +45,7 @@ namespace Cyravex.SelectionTool.Business.Rules.IndustrialControls.Auto
                 foreach (var slotType in ProductService.GetSlotTypes(rack.Mlfb, deviceTypeId, rack.RackType).OrderBy(item=> item.SlotPositionInRack))
                 {
                     var slot = SolutionFactory.CreateSlot(slotType);
-                    solutionGraph.AddSlot(rack, slot);
+                    RackHelper.AddSlot(solutionGraph, rack, slot);
                     hasCreatedAnySlot = true;
                 }
             }
@@ -53,7 +53,7 @@ namespace Cyravex.SelectionTool.Business.Rules.IndustrialControls.Auto
             if (!hasCreatedAnySlot)
             {
                 var slot = SolutionFactory.CreateSlot(string.Empty);
-                solutionGraph.AddSlot(rack, slot);
+                RackHelper.AddSlot(solutionGraph, rack, slot);
                 hasCreatedAnySlot = true;
             }
 

@@ -69,7 +69,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc.Auto
 
                     // Only the first module is compared, the same module SetOrderPropertyAutoRule
                     // treats as the IPC.
-                    var ipc = solutionGraph.GetModules(device, false).FirstOrDefault();
+                    var ipc = DeviceHelper.GetModules(solutionGraph, device, false).FirstOrDefault();
 
                     if (null == ipc)
                     {

@@ -26,7 +26,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc.Auto
 
             // hier steigen wir aus, wenn wir keinen Ipc haben
             // Die Prüfung ist das eigentliche Abbruchkriterium
-            var ipc = deviceGraph.GetModules(device, false).FirstOrDefault();
+            var ipc = DeviceHelper.GetModules(deviceGraph, device, false).FirstOrDefault();
 
             if (null == ipc)
             {

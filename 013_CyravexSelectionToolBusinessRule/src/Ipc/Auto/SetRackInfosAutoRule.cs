@@ -25,7 +25,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc.Auto
             {
                 var device = GetDevice(deviceGraph);
 
-                var racks = deviceGraph.GetRacks(device, false);
+                var racks = DeviceHelper.GetRacks(deviceGraph, device, false);
                 var ipcChanged = false;
 
                 foreach (Rack rack in racks)

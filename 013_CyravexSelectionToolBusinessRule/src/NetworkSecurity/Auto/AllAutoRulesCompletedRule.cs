@@ -13,7 +13,7 @@ namespace Cyravex.SelectionTool.Business.Rules.NetworkSecurity.Auto
     {
         public AllAutoRulesCompletedRule()
         {
-            RuleType = IncludedRuleTypes.Auto;
+            RuleType = RuleTypes.Auto;
         }
 
         public override void Then()

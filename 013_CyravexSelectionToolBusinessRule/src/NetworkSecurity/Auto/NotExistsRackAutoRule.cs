@@ -16,7 +16,7 @@ namespace Cyravex.SelectionTool.Business.Rules.NetworkSecurity.Auto
     {
         public NotExistsRackAutoRule()
         {
-            RuleType = IncludedRuleTypes.Auto;
+            RuleType = RuleTypes.Auto;
         }
 
         #region overrides
@@ -62,7 +62,7 @@ namespace Cyravex.SelectionTool.Business.Rules.NetworkSecurity.Auto
                 var newRack = SolutionFactory.CreateRack(rack.Mlfb);
                 // All template properties except Id are copied so the new rack keeps its own
                 // identity.
-                newRack.Properties.Add(rack.Properties, n => n.Key != PropertyKeys.Id);
+                newRack.Properties.Add(rack.Properties, n => n.Key != "Id");
                 newRack.ProposedOrderQuantity = 1;
                 newRack.RackType = rack.RackType;
                 newRack.IsOrder = device.IsOrder;

@@ -16,7 +16,7 @@ namespace Cyravex.SelectionTool.Business.Rules.NetworkSecurity.Auto
     {
         public SetRackInfoAutoRule()
         {
-            RuleType = IncludedRuleTypes.Auto;
+            RuleType = RuleTypes.Auto;
         }
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace Cyravex.SelectionTool.Business.Rules.NetworkSecurity.Auto
             var rackTypes = new List<string>();
             rackTypes.AddRange(racks.Select(ra => ra.RackType).ToList());
 
-            return rackTypes.Contains(ComponentRackTypes.Central) ? ComponentRackTypes.Extension : ComponentRackTypes.Central;
+            return rackTypes.Contains(GraphProperties.Rack.RackType.Central) ? GraphProperties.Rack.RackType.Extension : GraphProperties.Rack.RackType.Central;
         }
 
         #region overrides

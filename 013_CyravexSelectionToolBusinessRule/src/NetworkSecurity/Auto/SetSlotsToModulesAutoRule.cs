@@ -6,7 +6,6 @@ using Cyravex.Graph;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;
-using Cyravex.SelectionTool.Business.Services;
 
 namespace Cyravex.SelectionTool.Business.Rules.NetworkSecurity.Auto
 {

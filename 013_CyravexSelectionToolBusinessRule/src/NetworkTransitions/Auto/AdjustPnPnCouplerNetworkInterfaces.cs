@@ -101,7 +101,7 @@ namespace Cyravex.SelectionTool.Business.Rules.NetworkTransitions.Auto
                 if (HasTwoBusAdapters(module))
                 {
                     var networkInterfaces = SolutionGraph.GetNetworkInterfaces(module)
-                        .Where(n => n.NetworkType == NetworkType.Profinet && !n.IsVirtual)
+                        .Where(n => n.NetworkType == NetworkTypes.Profinet && !n.IsVirtual)
                         .ToList();
 
                     // The coupler must have exactly two physical PROFINET interfaces; otherwise
@@ -175,7 +175,7 @@ namespace Cyravex.SelectionTool.Business.Rules.NetworkTransitions.Auto
                 return false;
             }
 
-            IterateDevices(d => d.DeviceTypeId == DeviceTypes.NetworkTransitions);
+            IterateDevices(d => d.DeviceTypeId == DeviceTypes.IndustrialCommunication.NetworkTransitions);
 
             // Marked done inside When, even when no device matches, so dependent rules can
             // continue.

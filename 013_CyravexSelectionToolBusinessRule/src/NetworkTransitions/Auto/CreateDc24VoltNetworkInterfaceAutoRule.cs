@@ -37,7 +37,7 @@ namespace Cyravex.SelectionTool.Business.Rules.NetworkTransitions.Auto
         {
             if (base.When())
             {
-                IterateDevices(device => device.DeviceTypeId == DeviceTypes.NetworkTransitions);
+                IterateDevices(device => device.DeviceTypeId == DeviceTypes.IndustrialCommunication.NetworkTransitions);
             }
 
             // Returns true even when base.When() fails, so Then always marks the rule done.

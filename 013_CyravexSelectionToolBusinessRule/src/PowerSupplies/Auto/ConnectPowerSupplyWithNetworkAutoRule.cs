@@ -86,7 +86,7 @@ namespace Cyravex.SelectionTool.Business.Rules.PowerSupplies.Auto
 
         private static bool IsDc24VoltInterface(NetworkInterface networkInterface)
         {
-            return networkInterface.NetworkType == NetworkType.Dc24Volt;
+            return networkInterface.NetworkType == NetworkTypes.Dc24Volt;
         }
 
         private static bool IsNotConnected(ISolutionGraph solutionGraph, NetworkInterface networkInterface)
@@ -98,7 +98,7 @@ namespace Cyravex.SelectionTool.Business.Rules.PowerSupplies.Auto
         {
             // A power supply is any accessory whose article maps to at least one device type in
             // the power supply group, matched only on exact editions.
-            return ProductService.GetDeviceTypesForArticle(accessory.Mlfb, EditionsFilterMode.ExactEditions)
+            return ProductService.GetDeviceTypesForArticle(accessory.Mlfb, EditionsFilterMode.Use)
                 .Select(dt => dt.Name)
                 .Intersect(DeviceTypes.PowerSupplies.GetAll())
                 .Any();

@@ -13,7 +13,7 @@ namespace Cyravex.SelectionTool.Business.Rules.PowerSupplies.Auto
         private bool AllowedForDeviceCreation(Article article)
         {
             // Do not create if ArticleNotForDeviceCreation contains "True"
-            return !ProductService.GetArticlePropertyValue(article.Mlfb, PropertyKeys.ArticleNotForDeviceCreation).AsBool();
+            return !ProductService.GetArticlePropertyValue(article.Mlfb, ArticleProperties.Keys.ArticleNotForDeviceCreation).AsBool();
         }
 
         private IEnumerable<Article> GetArticlesToCheck(ISolutionGraph deviceGraph, Device device)

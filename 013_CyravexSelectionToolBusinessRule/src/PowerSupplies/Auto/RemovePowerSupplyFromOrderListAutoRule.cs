@@ -15,9 +15,9 @@ namespace Cyravex.SelectionTool.Business.Rules.PowerSupplies.Auto
         {
             // Matches only the single unspecified PowerSupply device type, not the wider power
             // supply group.
-            return ProductService.GetDeviceTypesForArticle(accessory.Mlfb, EditionsFilterMode.ExactEditions)
+            return ProductService.GetDeviceTypesForArticle(accessory.Mlfb, EditionsFilterMode.Use)
                 .Select(dt => dt.Name)
-                .Contains(DeviceTypes.PowerSupply);
+                .Contains(DeviceTypes.PowerSupplies.UnspecifiedPowerSupply);
         }
 
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
@@ -59,7 +59,7 @@ namespace Cyravex.SelectionTool.Business.Rules.PowerSupplies.Auto
         {
             if (base.When())
             {
-                IterateDevices(d => d.DeviceTypeId == DeviceTypes.PowerSupply);
+                IterateDevices(d => d.DeviceTypeId == DeviceTypes.PowerSupplies.UnspecifiedPowerSupply);
             }
 
             // Returns true even when base.When() fails, so Then always records the passed fact.

@@ -1,10 +1,8 @@
 using Cyravex.Business.Rules;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Business.SelectionTool.Services.Auto;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;
-using Cyravex.Rule.Execution;
 
 namespace Cyravex.SelectionTool.Business.Rules.S71500.Auto
 {

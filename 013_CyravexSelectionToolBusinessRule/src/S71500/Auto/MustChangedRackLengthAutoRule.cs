@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
@@ -55,7 +56,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500.Auto
 
                 // The cabinet flag is stored as a string; missing, empty or unparsable values all
                 // mean "not in a 19 inch cabinet".
-                var inInstallInto19InchCabinet = device.Properties.GetKeyValue(PropertyKeys.InsertInto19InchCabinet) as string;
+                var inInstallInto19InchCabinet = device.Properties.GetKeyValue(DeviceProperties.Keys.InsertInto19InchCabinet) as string;
 
                 var insertInto19InchCabinet = false;
 
@@ -78,8 +79,8 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500.Auto
                 {
                     // A device type is built just to look up the S7-1500 calculation service and
                     // rack list; it is not added to the graph.
-                    var deviceFamily = SolutionFactory.CreateDeviceFamily(DeviceFamilyIds.Controller);
-                    var deviceType = SolutionFactory.CreateDeviceType(DeviceTypeIds.S7_1500, deviceFamily);
+                    var deviceFamily = SolutionFactory.CreateDeviceFamily(DeviceFamilies.Controller);
+                    var deviceType = SolutionFactory.CreateDeviceType(DeviceTypes.Controller.S1500, deviceFamily);
                     var calculationService = CalculationServiceLocator.GetCalculationService(deviceType, ProductService);
 
                     if (calculationService == null)
@@ -91,10 +92,10 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500.Auto
 
                     foreach (var rack in racksToWorkWith)
                     {
-                        var rackLengthProperty = rack.Properties.GetKeyValue(PropertyKeys.RackLength) as string;
+                        var rackLengthProperty = rack.Properties.GetKeyValue(ArticleProperties.Keys.RackLength) as string;
                         // "Auto" picks the shortest rack that fits the calculated module width,
                         // converted to meters.
-                        if (rackLengthProperty == PropertyValues.RackLength.Auto)
+                        if (rackLengthProperty == ArticleProperties.Values.RackLength.Auto)
                         {
                             var rackWidth = CalculationHelper.CalculateRackWidth(rack, device, deviceGraph, ProductService);
                             var possibleRacks = RuleHelper.GetPossibleRacksForDeviceType(ProductService, deviceType); 
@@ -103,7 +104,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500.Auto
                         }
                         else if (string.IsNullOrEmpty(rackLengthProperty))
                         {
-                            rack.Properties.Add(PropertyKeys.RackLength, ProductService.GetArticlePropertyValue(rack.Mlfb, PropertyKeys.Width).AsUnit(Unit.MilliMeter).AsString());
+                            rack.Properties.Add(ArticleProperties.Keys.RackLength, ProductService.GetArticlePropertyValue(rack.Mlfb, ArticleProperties.Keys.Width).AsUnit(Unit.MilliMeter).AsString());
                         }
                         else
                         {
@@ -113,7 +114,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500.Auto
                             var rackArticlesForDeviceType = articles.Where(article => ProductService.IsMemberOfArticleGroup(article, "Rack"));
 
                             var rackLengthPropertyValueWithUnit = ValueWithUnit.Create(rackLengthProperty, Unit.MilliMeter);
-                            var newMlfbForMaxSize = rackArticlesForDeviceType.FirstOrDefault(ra => ProductService.GetArticlePropertyValue(ra, PropertyKeys.Width) == rackLengthPropertyValueWithUnit);
+                            var newMlfbForMaxSize = rackArticlesForDeviceType.FirstOrDefault(ra => ProductService.GetArticlePropertyValue(ra, ArticleProperties.Keys.Width) == rackLengthPropertyValueWithUnit);
                             // With no matching width the rack keeps its current article number.
                             if (!string.IsNullOrEmpty(newMlfbForMaxSize) && newMlfbForMaxSize != rack.Mlfb)
                             {
@@ -135,7 +136,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500.Auto
             if (!base.When()) // WhenPart not successful
                 return false;
 
-            return IterateDevices(d => DeviceTypeIds.S7_1500 == d.DeviceTypeId);
+            return IterateDevices(d => DeviceTypes.Controller.S1500 == d.DeviceTypeId);
         }
     }
 }

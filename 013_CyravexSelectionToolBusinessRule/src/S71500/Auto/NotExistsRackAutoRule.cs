@@ -28,7 +28,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500.Auto
             }
 
             //Apply to all Device Graphs
-            return IterateDevices(d => DeviceTypeIds.S7_1500 == d.DeviceTypeId);
+            return IterateDevices(d => DeviceTypes.Controller.S1500 == d.DeviceTypeId);
         }
 
         /// <summary>
@@ -47,11 +47,11 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500.Auto
                 // so MustChangedRackLengthAutoRule resizes it to fit the modules.
                 var rack = SolutionGraph.CreateRack(device, "6ES7590-1AB60-0AA0");
                 rack.ProposedOrderQuantity = 1;
-                rack.Properties.Add(PropertyKeys.RackLength, PropertyValues.RackLength.Auto);
-                rack.RackType = RackTypes.Central;
+                rack.Properties.Add(ArticleProperties.Keys.RackLength, ArticleProperties.Values.RackLength.Auto);
+                rack.RackType = GraphProperties.Rack.RackType.Central;
 
                 // The graph is replaced only if the product data yielded at least one slot type.
-                if (CreateSlots(SolutionGraph, DeviceTypeIds.S7_1500, rack))
+                if (CreateSlots(SolutionGraph, DeviceTypes.Controller.S1500, rack))
                 {
                     RuleHelper.ReplaceDeviceSubGraph(deviceGraph, device, this, SolutionGraph, FactLocator);
                 }
@@ -79,7 +79,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500.Auto
                 var existingSlots = deviceGraph.GetSlots(rack);
                 if (existingSlots.Any()) continue;
 
-                var created = CreateSlots(SolutionGraph, DeviceTypeIds.S7_1500, rack);
+                var created = CreateSlots(SolutionGraph, DeviceTypes.Controller.S1500, rack);
                 if (created) slotCreated = true;
             }
 

@@ -24,14 +24,14 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500.Auto
             var device = GetDevice(deviceGraph);
             // The "as string" cast makes a missing or non-string property compare unequal, so such
             // devices get their cam disc number reset too.
-            if ((device.GetProperty(ArticlePropertyKeys.SynchronizationFunctionality) as string) == "SynchronizationFunctionality.Absolute")
+            if ((device.GetProperty(DeviceProperties.Keys.SynchronizationFunctionality) as string) == "SynchronizationFunctionality.Absolute")
             {
                 return;
             }
 
             // Only this one property is written; ReplaceDeviceSubGraph then pushes the changed
             // device back into SolutionGraph.
-            device.Properties[PropertyKeys.CamDiscNumber] = 0;
+            device.Properties[DeviceProperties.Keys.CamDiscNumber] = 0;
             RuleHelper.ReplaceDeviceSubGraph(deviceGraph, device, this, SolutionGraph, FactLocator);
         }
 
@@ -47,7 +47,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500.Auto
 
             // Does a S71500 exist? Only then execute the Rule.
 
-            var foundS71500 = IterateDevices(d => DeviceTypeIds.S7_1500 == d.DeviceTypeId);
+            var foundS71500 = IterateDevices(d => DeviceTypes.Controller.S1500 == d.DeviceTypeId);
 
             // Marked done on every evaluation, even when no S7-1500 is present, so
             // AllAutoRulesCompletedRule is not blocked on configurations without one.

@@ -19,7 +19,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500.Auto
                 return false;
 
             // Restricted to configurations that contain an S7-1500 device.
-            return IterateDevices(d => DeviceTypeIds.S7_1500 == d.DeviceTypeId);
+            return IterateDevices(d => DeviceTypes.Controller.S1500 == d.DeviceTypeId);
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500.Auto
             {
                 // Is a S7_1500 in the List of Devices
 
-                IterateDevices(device => device.DeviceTypeId == DeviceTypeIds.S7_1500);
+                IterateDevices(device => device.DeviceTypeId == DeviceTypes.Controller.S1500);
             }
 
             // Always marked done and always true, so Then runs even with no queued graphs and
@@ -80,11 +80,11 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500.Auto
                     // Mandatory wins over optional; an article in both lists gets the flag set.
                     if (withMandatory.Contains(article))
                     {
-                        deviceChanged |= article.SetProperty(ArticlePropertyKeys.InfeedBySeparateDc24VoltPowerSupply, bool.TrueString);
+                        deviceChanged |= article.SetProperty(ArticleProperties.Keys.InfeedBySeparateDc24VoltPowerSupply, bool.TrueString);
                     }
                     else if (!withOptional.Contains(article))
                     {
-                        deviceChanged |= article.RemoveProperty(ArticlePropertyKeys.InfeedBySeparateDc24VoltPowerSupply);
+                        deviceChanged |= article.RemoveProperty(ArticleProperties.Keys.InfeedBySeparateDc24VoltPowerSupply);
                     }
                 }
 

@@ -17,7 +17,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500.Auto
 
             // Applies only when at least one S7-1500 device exists.
             return IterateDevices(d =>
-                DeviceTypeIds.S7_1500 == d.DeviceTypeId);
+                DeviceTypes.Controller.S1500 == d.DeviceTypeId);
         }
 
         /// <summary> Is called when passing of the WhenPart and When. Implement your modifications here.</summary>

@@ -1,10 +1,7 @@
-using Cyravex.Business.SelectionTool.CalculationService;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.SelectionTool.Business.ProductService;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.GeneralInitial;
-using Cyravex.SelectionTool.Business.Service;
 using System.Linq;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_1200.Auto
@@ -18,7 +15,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200.Auto
     {
         public AllAutoRulesCompletedRule()
         {
-            RuleType = RuleConstant.TypeAuto;
+            RuleType = RuleTypes.Auto;
         }
 
         public override void Then()

@@ -4,15 +4,9 @@ using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.Rule.Interface;
 using Cyravex.SelectionTool.Business.Rules.Base;
-using Cyravex.SelectionTool.Business.Service;
-using Cyravex.SelectionTool.Business.CalculationService;
-using Cyravex.SelectionTool.Business.ProductService;
-using Cyravex.Business.SelectionTool.CalculationService;
 using Cyravex.SelectionTool.Business.Filters;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.SelectionTool.Business.Repositories;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_1200.Auto
 {
@@ -47,7 +41,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200.Auto
                 if (ProductService.HasRackInformation(module.Mlfb, device.DeviceTypeId))
                 {
                     // Check types an create and assign new SlotContainer (or signalboard slot) for all slot types
-                    var slotTypes = ProductService.GetSlotTypes(module.Mlfb, device.DeviceTypeId, SlotKindConstants.Central);
+                    var slotTypes = ProductService.GetSlotTypes(module.Mlfb, device.DeviceTypeId, GraphProperties.Rack.RackType.Central);
                     // Slots are created in rack position order, one for each central slot type of
                     // the module.
                     foreach (var slot in slotTypes.OrderBy(st => st.SlotPositionInRack).Select(SolutionFactory.CreateSlot))

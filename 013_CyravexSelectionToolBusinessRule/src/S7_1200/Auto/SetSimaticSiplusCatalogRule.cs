@@ -1,8 +1,6 @@
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.Rule.Interface;
-using Cyravex.SelectionTool.Business.CalculationService;
 using Cyravex.SelectionTool.Business.Filters;
 using Cyravex.SelectionTool.Business.Rules.Base;
 

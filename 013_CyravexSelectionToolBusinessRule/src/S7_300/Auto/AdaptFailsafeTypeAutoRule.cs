@@ -20,7 +20,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300.Auto
         /// </summary>
         public AdaptFailsafeTypeAutoRule()
         {
-            this.RuleType = Cyravex.Rule.RuleType.Auto;
+            this.RuleType = Cyravex.Business.Rules.RuleTypes.Auto;
         }
 
         /// <summary>
@@ -35,13 +35,13 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300.Auto
                 return;
             }
             // A device with no failsafe setting is never changed.
-            var failsafe = device.Properties.GetKeyValue(DeviceProperties.Failsafe) as string;
+            var failsafe = device.Properties.GetKeyValue(DeviceProperties.Keys.Failsafe) as string;
             if (string.IsNullOrEmpty(failsafe))
             {
                 return;
             }
 
-            var failsafeType = device.Properties.GetKeyValue(DeviceProperties.FailsafeType) as string;
+            var failsafeType = device.Properties.GetKeyValue(DeviceProperties.Keys.FailsafeType) as string;
 
             // With "Standard", any failsafe type that is set gets removed. With
             // "StandardAndFailsafe" and no type set, Sil2 becomes the default. Any other failsafe
@@ -80,10 +80,10 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300.Auto
                     switch (failSafeaction)
                     {
                         case EmptyType:
-                            device.Properties.Remove(DeviceProperties.FailsafeType);
+                            device.Properties.Remove(DeviceProperties.Keys.FailsafeType);
                             break;
                         case Sil2:
-                            device.Properties.SetKeyValue(DeviceProperties.FailsafeType, Sil2);
+                            device.Properties.SetKeyValue(DeviceProperties.Keys.FailsafeType, Sil2);
                             break;
                         default:
                             break;

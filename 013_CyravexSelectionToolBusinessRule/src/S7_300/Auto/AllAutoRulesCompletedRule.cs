@@ -18,7 +18,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300.Auto
         public AllAutoRulesCompletedRule()
             : base()
         {
-            this.RuleType = Cyravex.Rule.RuleType.Auto;
+            this.RuleType = Cyravex.Business.Rules.RuleTypes.Auto;
         }
 
         /// <summary>

@@ -2,9 +2,8 @@ using System.Linq;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.SelectionTool.Business.Calculation;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Products;
+using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Business.SelectionTool.Services.Product;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
@@ -22,7 +21,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300.Auto
         public FrontConnectorCountChangeAutoRule()
             : base()
         {
-            this.RuleType = Cyravex.Rule.RuleType.Auto;
+            this.RuleType = Cyravex.Business.Rules.RuleTypes.Auto;
         }
 
         /// <summary>
@@ -46,7 +45,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300.Auto
                 if (front.Any())
                 {
                     // Howmany Frontconnectors are necessary
-                    int count = ProductService.GetArticlePropertyValue(module.Mlfb, Properties.FrontConnectorCount).ReplaceNullValue(1).AsInt() - front.Count;
+                    int count = ProductService.GetArticlePropertyValue(module.Mlfb, ArticleProperties.Keys.FrontConnectorCount).ReplaceNullValue(1).AsInt() - front.Count;
 
                     // Add Frontconnector to plugged Modules
                     if (count >= 1)

@@ -54,7 +54,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300.Auto
             if (null != im365CentralModule)
             {
                 AddIm365ToRack(extensionRack, solutionGraph, im365CentralModule);
-                deviceGraph.ReplaceDeviceSubGraph(device, this, solutionGraph, FactLocator);
+                RuleHelper.ReplaceDeviceSubGraph(deviceGraph, device, this, solutionGraph, FactLocator);
 
                 return;
             }
@@ -62,7 +62,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300.Auto
             if (null != im365ExtensionModule)
             {
                 AddIm365ToRack(centralRack, solutionGraph, im365ExtensionModule);
-                deviceGraph.ReplaceDeviceSubGraph(device, this, solutionGraph, FactLocator);
+                RuleHelper.ReplaceDeviceSubGraph(deviceGraph, device, this, solutionGraph, FactLocator);
             }
         }
 

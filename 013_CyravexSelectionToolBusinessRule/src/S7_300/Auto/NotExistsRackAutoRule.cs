@@ -46,7 +46,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300.Auto
                 rack.Properties.Add("RackLength", "Auto");
                 CreateSlots(SolutionGraph, device.DeviceTypeId, rack);
 
-                deviceGraph.ReplaceDeviceSubGraph(device, this, SolutionGraph, FactLocator);
+                RuleHelper.ReplaceDeviceSubGraph(deviceGraph, device, this, SolutionGraph, FactLocator);
             }
 
             // RackExistsFact is inserted even when no device needed a rack, so rules waiting on it
@@ -78,7 +78,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300.Auto
             }
             if (anyChanges)
             {
-                deviceGraph.ReplaceDeviceSubGraph(device, this, SolutionGraph, FactLocator);
+                RuleHelper.ReplaceDeviceSubGraph(deviceGraph, device, this, SolutionGraph, FactLocator);
             }
             // Devices without racks are only recorded here; the rack is created in Then.
             if (!racks.Any())

@@ -87,7 +87,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300.Auto
             // without effect from causing further evaluations.
             if (solutionChanged)
             {
-                deviceGraph.ReplaceDeviceSubGraph(device, this, solutionGraph, FactLocator);
+                RuleHelper.ReplaceDeviceSubGraph(deviceGraph, device, this, solutionGraph, FactLocator);
             }
         }
 

@@ -1,4 +1,3 @@
-using Cyravex.Business.SelectionTool.Products;
 using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.Rule.Fact;

@@ -51,7 +51,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300.Auto
 
             if (anythingForConfChanged)
             {
-                deviceGraph.ReplaceDeviceSubGraph(device, this, solutionGraph, FactLocator);
+                RuleHelper.ReplaceDeviceSubGraph(deviceGraph, device, this, solutionGraph, FactLocator);
             }
         }
 

@@ -1,6 +1,5 @@
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;
-using Cyravex.SelectionTool.Business.Rules.S7_300.Info;
 using Cyravex.SelectionTool.Business.Rules.S7_400;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_400.Auto

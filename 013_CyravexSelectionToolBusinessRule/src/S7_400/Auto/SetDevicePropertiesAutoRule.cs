@@ -5,7 +5,7 @@ using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.ServiceLocation;
-using static Cyravex.Rule.RuleHelper;
+using static Cyravex.SelectionTool.Business.Rules.RuleHelper;
 using System.Linq;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_400.Auto

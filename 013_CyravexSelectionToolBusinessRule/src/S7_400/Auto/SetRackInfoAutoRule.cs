@@ -6,9 +6,8 @@ using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.S7_300.Auto;
-using Cyravex.SelectionTool.Business.Rules.S7_300.Info;
 using Cyravex.Collections.Generic;
-using static Cyravex.Rule.RuleHelper;
+using static Cyravex.SelectionTool.Business.Rules.RuleHelper;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_400.Auto
 {

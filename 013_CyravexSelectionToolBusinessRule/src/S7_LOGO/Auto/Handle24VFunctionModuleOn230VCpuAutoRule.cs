@@ -6,7 +6,6 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;
-using Cyravex.SelectionTool.Business.Rules.SharedRuleHelper;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO.Auto
 {

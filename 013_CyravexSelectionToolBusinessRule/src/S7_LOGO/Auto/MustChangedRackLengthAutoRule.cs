@@ -10,7 +10,6 @@ using Cyravex.SelectionTool.Business.Calculation;
 using Cyravex.SelectionTool.Business.Filters;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.Facts;
-using Cyravex.SelectionTool.Business.Rules.SharedRuleHelper;
 using Cyravex.Units;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO.Auto

@@ -1,11 +1,9 @@
 using System.Linq;
-using Cyravex.Business.SelectionTool.Entities;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.Facts;
-using Cyravex.SelectionTool.Business.Rules.SharedRuleHelper;
 using System;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO.Auto
@@ -98,7 +96,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO.Auto
             foreach (var slotType in slotTypes)
             {
                 var slot = SolutionFactory.CreateSlot(slotType);
-                rack.AddSlot(solutionGraph, slot);
+                RackHelper.AddSlot(solutionGraph, rack, slot);
                 slotAdded = true;
             }
             // False when the catalog defines no slot types for this rack; the caller ignores the

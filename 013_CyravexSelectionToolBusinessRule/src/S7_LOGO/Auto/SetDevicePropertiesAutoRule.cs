@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Cyravex.Business.SelectionTool.Entities;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Graph;
@@ -9,7 +8,6 @@ using Cyravex.Rule.Fact;
 using Cyravex.ServiceLocation;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.Facts;
-using Cyravex.SelectionTool.Business.Rules.SharedRuleHelper;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO.Auto
 {

@@ -9,7 +9,6 @@ using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Calculation;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.Facts;
-using Cyravex.Services;
 using Cyravex.Units;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO8.Auto

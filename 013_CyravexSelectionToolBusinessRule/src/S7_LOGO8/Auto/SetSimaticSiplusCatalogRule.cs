@@ -1,4 +1,3 @@
-using Cyravex.Rule.ActNew;
 using Cyravex.SelectionTool.Business.Rules.Base;
 
 namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO8.Auto

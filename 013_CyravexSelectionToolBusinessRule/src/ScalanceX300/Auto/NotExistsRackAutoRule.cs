@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Cyravex.Collections.Generic;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
@@ -54,7 +55,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceX300.Auto
                     // The new rack takes its order flag from its device, not from the template.
                     racknew.IsOrder = device.IsOrder;                 
                     racknew.Name = rack.Name;
-                    DeviceHelper.AddRack(graph, device, racknew);
+                    DeviceHelper.AddRack(graph, device, racknew, 0);
                     RuleHelper.ReplaceDeviceSubGraph(deviceGraph, device, this, graph, FactLocator);
                 }
             }

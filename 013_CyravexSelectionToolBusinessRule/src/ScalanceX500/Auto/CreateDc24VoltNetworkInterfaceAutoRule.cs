@@ -42,7 +42,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceX500.Auto
 			{
 				// The result of IterateDevices is not used; When returns true anyway so that Then
 				// runs and marks the rule done.
-				IterateDevices(device => device.DeviceTypeId == Device.ScalanceX500);
+				IterateDevices(device => device.DeviceTypeId == DeviceTypes.IndustrialCommunication.ScalanceX500);
 			}
 
 			return true;

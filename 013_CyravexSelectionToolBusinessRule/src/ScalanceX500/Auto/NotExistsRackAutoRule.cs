@@ -66,7 +66,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceX500.Auto
 					// device is.
 					newRack.IsOrder = device.IsOrder;
 					newRack.Name = rack.Name;
-					DeviceHelper.AddRack(solutionGraph, device, newRack);
+					DeviceHelper.AddRack(solutionGraph, device, newRack, 0);
 					// The device subgraph is replaced so later rules see the rack that was just
 					// added.
 					RuleHelper.ReplaceDeviceSubGraph(deviceGraph, device, this, solutionGraph, FactLocator);
@@ -92,7 +92,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceX500.Auto
 				return false;
 			}
 
-			return IterateDevices(d => Device.ScalanceX500 == d.DeviceTypeId);
+			return IterateDevices(d => DeviceTypes.IndustrialCommunication.ScalanceX500 == d.DeviceTypeId);
 		}
 	}
 }

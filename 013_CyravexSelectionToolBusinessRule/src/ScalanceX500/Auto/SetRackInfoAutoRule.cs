@@ -39,9 +39,9 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceX500.Auto
 					// The first untyped rack becomes Central only if no Central rack exists yet;
 					// every later one becomes Extension. For example, three untyped racks become
 					// Central, Extension, Extension.
-					rack.RackType = racks.Count(ra => ra.RackType == RackTypes.Central) < 1
-						? RackTypes.Central
-						: RackTypes.Extension;
+					rack.RackType = racks.Count(ra => ra.RackType == GraphProperties.Rack.RackType.Central) < 1
+						? GraphProperties.Rack.RackType.Central
+						: GraphProperties.Rack.RackType.Extension;
 				}
 
 				// Slots are filled after the types are set, because the slot lookup depends on the
@@ -92,7 +92,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceX500.Auto
 				return false;
 			}
 
-			return IterateDevices(d => Device.ScalanceX500 == d.DeviceTypeId);
+			return IterateDevices(d => DeviceTypes.IndustrialCommunication.ScalanceX500 == d.DeviceTypeId);
 		}
 
 		/// <summary>

@@ -25,7 +25,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceX500.Auto
 				return false;
 			}
 
-			return IterateDevices(d => Device.ScalanceX500 == d.DeviceTypeId);
+			return IterateDevices(d => DeviceTypes.IndustrialCommunication.ScalanceX500 == d.DeviceTypeId);
 		}
 		/// <summary>
 		/// Called when a device is selected
@@ -50,7 +50,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceX500.Auto
 				{
 					// Slot types are always looked up as Central and sorted by position, so slots
 					// are added in rack order.
-					var slotTypes = ProductService.GetSlotTypes(module.Mlfb, device.DeviceTypeId, RackTypes.Central).OrderBy(st => st.SlotPositionInRack);
+					var slotTypes = ProductService.GetSlotTypes(module.Mlfb, device.DeviceTypeId, GraphProperties.Rack.RackType.Central).OrderBy(st => st.SlotPositionInRack);
 
 					foreach (var slot in slotTypes.Select(SolutionFactory.CreateSlot))
 					{

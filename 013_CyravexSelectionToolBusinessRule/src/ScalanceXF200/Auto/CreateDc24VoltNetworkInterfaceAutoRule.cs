@@ -31,7 +31,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceXF200.Auto
 			{
 				// The result is ignored; returning true always lets Then run, so the done fact is
 				// set even when no device matches.
-				IterateDevices(device => device.DeviceTypeId == Device.ScalanceXF200);
+				IterateDevices(device => device.DeviceTypeId == DeviceTypes.IndustrialCommunication.ScalanceXF200);
 			}
 
 			return true;

@@ -2,7 +2,6 @@ using System.Linq;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule.Fact;
-using ArticleGroup = Cyravex.Business.SelectionTool.Model.ArticleGroup;
 
 namespace Cyravex.SelectionTool.Business.Rules.ScalanceXM400.Auto
 {

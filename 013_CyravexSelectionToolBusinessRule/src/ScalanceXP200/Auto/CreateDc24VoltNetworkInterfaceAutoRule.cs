@@ -30,7 +30,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceXP200.Auto
 			if (base.When())
 			{
 				// The result is ignored; When always returns true so the done fact is always set.
-				IterateDevices(device => device.DeviceTypeId == Device.ScalanceXP200);
+				IterateDevices(device => device.DeviceTypeId == DeviceTypes.IndustrialCommunication.ScalanceXP200);
 			}
 
 			return true;

@@ -1,8 +1,6 @@
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Extensions;
 using Cyravex.Rule.Fact;
-using Cyravex.Rule.Extensions;
 using Cyravex.SelectionTool.Business.Rules.GeneralInitial;
 
 namespace Cyravex.SelectionTool.Business.Rules.ScalanceXR300.Auto

@@ -1,8 +1,6 @@
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Extensions;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;
-using Cyravex.Rule.Extensions;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using System.Linq;

@@ -1,10 +1,7 @@
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Extensions;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
-using Cyravex.SelectionTool.Model.Extensions;
-using Cyravex.SelectionTool.Services;
 
 namespace Cyravex.SelectionTool.Business.Rules.ScalanceXR300.Auto
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Extensions;
-using Cyravex.SelectionTool.Services;
 
 namespace Cyravex.SelectionTool.Business.Rules.ScalanceXR300WG.Auto
 {

@@ -1,7 +1,6 @@
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;
-using Cyravex.SelectionTool.Business.Rules.Helper;
 using Cyravex.Graph;
 using System.Linq;
 
@@ -14,7 +13,7 @@ namespace Cyravex.SelectionTool.Business.Rules.SimaticNetSoftware.Auto
     {
         public AllAutoRulesCompletedRule()
         {
-            RuleType = RuleType.Auto;
+            RuleType = RuleTypes.Auto;
         }
 
         public override void Then()

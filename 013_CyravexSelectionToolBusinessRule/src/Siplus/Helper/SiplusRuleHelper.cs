@@ -1,6 +1,5 @@
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Utils;
 using System.Linq;
 
 namespace Cyravex.SelectionTool.Business.Rules.Siplus.Helper

@@ -1,5 +1,4 @@
 namespace Cyravex.SelectionTool.Business.Rules.SitopPsu8600.Auto {
-    using Cyravex.Rule.Fact.Base;
     using Cyravex.Rule.Fact;
     using Cyravex.SelectionTool.Business.Rules.Base;
     using Cyravex.Business.SelectionTool.Model;

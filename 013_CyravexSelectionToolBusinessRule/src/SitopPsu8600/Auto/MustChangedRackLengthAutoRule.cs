@@ -3,16 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.CastEx;
 using Cyravex.Collections.Generic;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Calculation;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.Facts;
-using Cyravex.SelectionTool.Business.Rules.Helper;
 using Cyravex.Units;
-using Cyravex.SelectionTool.Business.Filters.ProductQuery;
 using Cyravex.SelectionTool.Business.Filters;
 
 namespace Cyravex.SelectionTool.Business.Rules.SitopPsu8600.Auto
@@ -25,7 +22,7 @@ namespace Cyravex.SelectionTool.Business.Rules.SitopPsu8600.Auto
     {
         public MustChangedRackLengthAutoRule()
         {
-            RuleType = RuleType.Auto;
+            RuleType = RuleTypes.Auto;
         }
 
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
@@ -84,11 +81,11 @@ namespace Cyravex.SelectionTool.Business.Rules.SitopPsu8600.Auto
                     // exclude racks based on ET200AL
                     foreach (
                         var rack in solutionGraph.GetRacks(device, false).Where(
-                            ra => ProductService.GetDeviceTypesForArticle(ra.Mlfb).All((DeviceType dt) => dt.Name != "ET200_AL")))
+                            ra => ProductService.GetDeviceTypesForArticle(ra.Mlfb, EditionsFilterMode.None).All((DeviceType dt) => dt.Name != "ET200_AL")))
                     {
 
                         // RackLength = Auto? Then calculate the required length and take the shortest fitting rack
-                        if (rack.Properties.GetKeyValue(ModelPropertyNames.RackLength) as string == ModelPropertyValues.RackLength.Auto)
+                        if (rack.Properties.GetKeyValue(ArticleProperties.Keys.RackLength) as string == ArticleProperties.Values.RackLength.Auto)
                         {
                             // Calculate rack length temporary
                             var rackLength = calculationService.CalculateValueWithUnit("Limits.DeviceDimensionModules.Width",
@@ -101,23 +98,23 @@ namespace Cyravex.SelectionTool.Business.Rules.SitopPsu8600.Auto
                                 rackLength.AsUnit(Unit.Meter).AsDouble());
                         }
                         // RackLength undefined? Then take the width of the current rack as rack length
-                        else if (string.IsNullOrEmpty(rack.Properties.GetKeyValue(ModelPropertyNames.RackLength) as string))
+                        else if (string.IsNullOrEmpty(rack.Properties.GetKeyValue(ArticleProperties.Keys.RackLength) as string))
                         {
                             // Records the current rack width in millimetres as its length, so the
                             // next pass takes the explicit-length branch and keeps this rack.
-                            rack.Properties.Add(ModelPropertyNames.RackLength,
+                            rack.Properties.Add(ArticleProperties.Keys.RackLength,
                                 ProductService.GetArticlePropertyValue(rack.Mlfb, "Width").AsUnit(Unit.MilliMeter).AsString());
                         }
                         else
                         {
                             // Look for rack with right rack length
                             var rackLength = ValueWithUnit.Create(
-                                rack.Properties.GetKeyValue(ModelPropertyNames.RackLength) as string, Unit.MilliMeter);
+                                rack.Properties.GetKeyValue(ArticleProperties.Keys.RackLength) as string, Unit.MilliMeter);
                             // The stored length is read in millimetres and matched against the
                             // article property Width; for example "480" selects a rack that is 480
                             // mm wide.
                             var filterCriteria = new Dictionary<string, ValueWithUnit>() { { "Width", rackLength } };
-                            var racksWithCorrectLength = ProductService.GetArticlesByProperties(psu8600.Name, "Rack", EditionsFilterMode.All, filterCriteria);
+                            var racksWithCorrectLength = ProductService.GetArticlesByProperties(psu8600.Name, "Rack", EditionsFilterMode.None, filterCriteria);
                             var rackMlfb = racksWithCorrectLength.FirstOrDefault();
                             // When no article has that width the rack keeps its article, and an
                             // unchanged article is not written again.

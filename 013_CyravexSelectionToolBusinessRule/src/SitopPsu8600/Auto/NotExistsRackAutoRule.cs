@@ -5,7 +5,6 @@ using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;
 using Cyravex.SelectionTool.Business.Rules.Facts;
-using Cyravex.SelectionTool.Business.Rules.Helper;
 
 namespace Cyravex.SelectionTool.Business.Rules.SitopPsu8600.Auto
 {
@@ -17,7 +16,7 @@ namespace Cyravex.SelectionTool.Business.Rules.SitopPsu8600.Auto
     {
         public NotExistsRackAutoRule()
         {
-            RuleType = RuleType.Auto;
+            RuleType = RuleTypes.Auto;
         }
 
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)

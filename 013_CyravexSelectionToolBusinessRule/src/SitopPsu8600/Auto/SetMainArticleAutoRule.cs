@@ -5,7 +5,6 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;
-using Cyravex.SelectionTool.Business.Rules.Helper;
 using Cyravex.Graph;
 
 namespace Cyravex.SelectionTool.Business.Rules.SitopPsu8600.Auto
@@ -18,7 +17,7 @@ namespace Cyravex.SelectionTool.Business.Rules.SitopPsu8600.Auto
     {
         public SetMainArticleAutoRule()
         {
-            RuleType = RuleType.Auto;
+            RuleType = RuleTypes.Auto;
         }
 
         private bool IsMainModule(string mlfb)

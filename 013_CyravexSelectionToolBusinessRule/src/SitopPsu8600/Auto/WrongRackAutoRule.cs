@@ -3,7 +3,6 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.Base;
-using Cyravex.SelectionTool.Business.Rules.Helper;
 using Cyravex.SelectionTool.Business.Rules.SitopPsu8600.ValueObjects;
 
 namespace Cyravex.SelectionTool.Business.Rules.SitopPsu8600.Auto
@@ -15,7 +14,7 @@ namespace Cyravex.SelectionTool.Business.Rules.SitopPsu8600.Auto
     {
         public WrongRackAutoRule()
         {
-            RuleType = RuleType.Auto;
+            RuleType = RuleTypes.Auto;
         }
 
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)

@@ -1,5 +1,4 @@
 namespace Cyravex.SelectionTool.Business.Rules.Software.Auto {
-    using Cyravex.Rule.Fact.Base;
     using Cyravex.Rule.Fact;
     using Cyravex.SelectionTool.Business.Rules.Base;
 

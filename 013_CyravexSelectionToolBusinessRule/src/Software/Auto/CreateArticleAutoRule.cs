@@ -4,7 +4,6 @@ namespace Cyravex.SelectionTool.Business.Rules.Software.Auto {
     using System;
     using System.Linq;
     using Cyravex.SelectionTool.Business.Rules.Base;
-    using Cyravex.Rule.Fact.Base;
     using Cyravex.Business.SelectionTool.Services;
     using Cyravex.ServiceLocation;
 

@@ -1,6 +1,5 @@
 namespace Cyravex.SelectionTool.Business.Rules.Software.Auto {
     using Cyravex.Business.SelectionTool.Model;
-    using Cyravex.Rule.Fact.Base;
     using Cyravex.SelectionTool.Business.Rules.Base;
 
     /// <summary>

@@ -8,7 +8,6 @@ using Cyravex.Rule;
 using Cyravex.Graph;
 using Cyravex.ServiceLocation;
 using System;
-using Cyravex.Business.SelectionTool.Specific.TransmissionMediumSublines;
 using Cyravex.Units;
 using System.Globalization;
 

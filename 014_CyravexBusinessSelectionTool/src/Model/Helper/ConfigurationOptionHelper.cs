@@ -181,7 +181,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
 			return solutionGraph.GetDirectChildren<ConfigurationOptionContainer>(solution, false);
 		}
 
-		public static IEnumerable<ConfigurationOption> GetConfigurationOptions(ISolutionGraph solutionGraph)
+		public static IEnumerable<ConfigurationOption> GetConfigurationOptions(this ISolutionGraph solutionGraph)
 		{
 			ConfigurationOptionContainer container = GetConfigurationOptionContainer(solutionGraph);
 
@@ -189,7 +189,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
 				.OrderBy(option => option.Sort);
 		}
 
-		public static IEnumerable<ConfigurationOption> GetConfigurationOptions(ISolutionGraph graph, Article article)
+		public static IEnumerable<ConfigurationOption> GetConfigurationOptions(this ISolutionGraph graph, Article article)
 		{
 			// Mirror of GetArticlesConnectedToOption: walks aggregation edges leading into the
 			// article and keeps the ConfigurationOption nodes.
@@ -198,14 +198,14 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
 				.OfType<ConfigurationOption>();
 		}
 
-		public static bool IsConnected(ISolutionGraph solutionGraph, ConfigurationOption configOption, Article article)
+		public static bool IsConnected(this ISolutionGraph solutionGraph, ConfigurationOption configOption, Article article)
 		{
 			return ConnectionHelper.GetConnections(solutionGraph, article, true,
 				conn => conn.ConnectionType == "ConfigurationOptionAssignment")
 				.Any(conn => ((IIdentifiable<string>)conn.Source).Id == configOption.Id);
 		}
 
-		public static bool IsConnected(ISolutionGraph solutionGraph, IEnumerable<ConfigurationOption> configOptions,
+		public static bool IsConnected(this ISolutionGraph solutionGraph, IEnumerable<ConfigurationOption> configOptions,
 			Article article)
 		{
 			return configOptions.Any(configurationOption => IsConnected(solutionGraph, configurationOption, article));

@@ -40,7 +40,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
             ((IGraph)graph).AddEdge(connection);
         }
 
-        public static IEnumerable<Connection> GetAllConnections(ISolutionGraph graph, Identifiable identifiable, string connectionType)
+        public static IEnumerable<Connection> GetAllConnections(this ISolutionGraph graph, Identifiable identifiable, string connectionType)
         {
             if (null == graph)
                 throw new ArgumentNullException("graph");
@@ -69,7 +69,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
         /// is set. It therefore reaches connections beyond the direct neighbours. A null predicate
         /// accepts everything.
         /// </summary>
-        public static IEnumerable<Connection> GetConnections(ISolutionGraph graph, Identifiable identifiable, bool identifiableIsTarget = false, Func<Connection, bool> predicate = null)
+        public static IEnumerable<Connection> GetConnections(this ISolutionGraph graph, Identifiable identifiable, bool identifiableIsTarget = false, Func<Connection, bool> predicate = null)
         {
             if (null == graph)
                 throw new ArgumentNullException("graph");

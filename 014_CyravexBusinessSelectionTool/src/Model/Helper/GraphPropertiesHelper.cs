@@ -14,7 +14,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
         /// <param name="graphElement">The graph element.</param>
         /// <param name="propertyKey">The property key.</param>
         /// <returns>The string value or null, if the property does not exist.</returns>
-        public static string GetStringPropery(IGraphElement graphElement, string propertyKey)
+        public static string GetStringPropery(this IGraphElement graphElement, string propertyKey)
         {
             // Values of other types also come back as null, not just missing properties.
             return graphElement.GetProperty(propertyKey) as string;
@@ -43,7 +43,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
         /// <param name="graphElement">The graph element.</param>
         /// <param name="propertyKey">The property key.</param>
         /// <returns>The boolean value. In addition false, if not exists.</returns>
-        public static bool GetBooleanPropery(IGraphElement graphElement, string propertyKey)
+        public static bool GetBooleanPropery(this IGraphElement graphElement, string propertyKey)
         {
             // The value is stored as a string. Reading with the invariant culture matches the
             // writer, so "True" and "False" round-trip.
@@ -59,7 +59,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
         /// <param name="graphElement">The graph element.</param>
         /// <param name="propertyKey">The property key.</param>
         /// <param name="value">The boolean value.</param>
-        public static void SetBooleanProperty(IGraphElement graphElement, string propertyKey, bool value)
+        public static void SetBooleanProperty(this IGraphElement graphElement, string propertyKey, bool value)
         {
             // The invariant culture gives "True" or "False" regardless of the thread culture.
             graphElement.SetProperty(propertyKey, value.ToString(CultureInfo.InvariantCulture), true);

@@ -58,7 +58,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
             return connector;
         }
 
-        public static void AddPhysicalConnection(ISolutionGraph graph, IConnector connector, PhysicalConnection physicalConnection)
+        public static void AddPhysicalConnection(this ISolutionGraph graph, IConnector connector, PhysicalConnection physicalConnection)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (connector == null) throw new ArgumentNullException("connector");
@@ -93,7 +93,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
         /// no source is given this interface as its source. A port whose source is another
         /// interface throws; ports handled earlier in the loop stay changed.
         /// </summary>
-        public static void AddPorts(ISolutionGraph graph, NetworkInterface networkInterface, IEnumerable<Port> ports)
+        public static void AddPorts(this ISolutionGraph graph, NetworkInterface networkInterface, IEnumerable<Port> ports)
         {
             if (null == graph) throw new ArgumentNullException("graph");
             if (null == networkInterface) throw new ArgumentNullException("networkInterface");
@@ -162,7 +162,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
         /// Connections are built by the factory, and a connection that matches an existing one
         /// throws instead of being added twice.
         /// </summary>
-        public static void Connect(ISolutionGraph graph, IConnector source, ITransmissionMedium target)
+        public static void Connect(this ISolutionGraph graph, IConnector source, ITransmissionMedium target)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (source == null) throw new ArgumentNullException("source");
@@ -177,7 +177,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
             graph.AddEdge(physicalConnection);
         }
 
-        public static void Connect(ISolutionGraph graph, INetworkInterface source, ITransmissionMedium target)
+        public static void Connect(this ISolutionGraph graph, INetworkInterface source, ITransmissionMedium target)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (source == null) throw new ArgumentNullException("source");
@@ -192,7 +192,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
             graph.AddEdge(physicalConnection);
         }
 
-        public static void Connect(ISolutionGraph graph, Port port, IConnector connector)
+        public static void Connect(this ISolutionGraph graph, Port port, IConnector connector)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (null == port) throw new ArgumentNullException("port");
@@ -207,7 +207,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
         /// Connections are built by the factory, and a connection that matches an existing one
         /// throws instead of being added twice.
         /// </summary>
-        public static void Connect(ISolutionGraph graph, NetworkInterface networkInterface, Network network)
+        public static void Connect(this ISolutionGraph graph, NetworkInterface networkInterface, Network network)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (null == networkInterface) throw new ArgumentNullException("networkInterface");
@@ -359,7 +359,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
                 .Where(ni => ni.NetworkType == networkType);
         }
 
-        public static Article GetArticleForNetworkInterface(ISolutionGraph graph, NetworkInterface networkInterface)
+        public static Article GetArticleForNetworkInterface(this ISolutionGraph graph, NetworkInterface networkInterface)
         {
             return graph.GetParent<Article>(networkInterface);
         }
@@ -393,14 +393,14 @@ namespace Cyravex.Business.SelectionTool.Model.Network
                 .ToList();
         }
 
-        public static IEnumerable<Device> GetConnectedDevices(ISolutionGraph graph, Network network)
+        public static IEnumerable<Device> GetConnectedDevices(this ISolutionGraph graph, Network network)
         {
             return Search<IGraph, INode, IEdge>.BreathFirst
                 .IncomingNodes(graph, network)
                 .OfType<Device>();
         }
 
-        public static IEnumerable<Device> GetConnectedDevices(ISolutionGraph solutionGraph, ITransmissionMedium transmissionMedium)
+        public static IEnumerable<Device> GetConnectedDevices(this ISolutionGraph solutionGraph, ITransmissionMedium transmissionMedium)
         {
             return GetNetworkInterfaces(solutionGraph, transmissionMedium)
                 .Select(networkInterface => GetDeviceForNetworkInterface(solutionGraph, networkInterface));
@@ -435,7 +435,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
             return modules.Union(otherModules);
         }
 
-        public static System.Collections.Generic.IEnumerable<NetworkInterface> GetConnectedNetworkInterfaces(ISolutionGraph graph, Device device)
+        public static System.Collections.Generic.IEnumerable<NetworkInterface> GetConnectedNetworkInterfaces(this ISolutionGraph graph, Device device)
         {
             var networkInterfaces = new List<NetworkInterface>();
             foreach (var article in DeviceHelper.GetArticles<Article>(graph, device, false))
@@ -445,14 +445,14 @@ namespace Cyravex.Business.SelectionTool.Model.Network
             return networkInterfaces;
         }
         
-        public static IEnumerable<NetworkInterface> GetConnectedNetworkInterfaces(ISolutionGraph graph, Network network)
+        public static IEnumerable<NetworkInterface> GetConnectedNetworkInterfaces(this ISolutionGraph graph, Network network)
         {
             return graph.GetIncomingEdges(network)
                 .OfType<LogicalConnection>()
                 .Select(connection => connection.NetworkInterface);
         }
 
-        public static System.Collections.Generic.IEnumerable<IConnector> GetConnectors(ISolutionGraph graph, NetworkInterface networkInterface)
+        public static System.Collections.Generic.IEnumerable<IConnector> GetConnectors(this ISolutionGraph graph, NetworkInterface networkInterface)
         {
             if (graph == null)
             {
@@ -467,7 +467,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
                 .OutgoingNodes(graph, networkInterface).OfType<IConnector>();
         }
 
-        public static IEnumerable<Tuple<IConnector, PhysicalConnection>> GetConnectors(ISolutionGraph graph, ITransmissionMedium transmissionMedium)
+        public static IEnumerable<Tuple<IConnector, PhysicalConnection>> GetConnectors(this ISolutionGraph graph, ITransmissionMedium transmissionMedium)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (transmissionMedium == null) throw new ArgumentNullException("transmissionMedium");
@@ -656,7 +656,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
         /// All mode returns a List sorted by PositionInArticle, with a missing position counted as
         /// 0. Direct mode hands over to ArticleHelper.
         /// </summary>
-        public static IEnumerable<NetworkInterface> GetNetworkInterfaces(ISolutionGraph graph, Article article, ConnectionMode mode = ConnectionMode.All)
+        public static IEnumerable<NetworkInterface> GetNetworkInterfaces(this ISolutionGraph graph, Article article, ConnectionMode mode = ConnectionMode.All)
         {
             switch (mode)
             {
@@ -671,13 +671,13 @@ namespace Cyravex.Business.SelectionTool.Model.Network
             }
         }
 
-        public static IEnumerable<NetworkInterface> GetNetworkInterfaces(ISolutionGraph graph, Device device)
+        public static IEnumerable<NetworkInterface> GetNetworkInterfaces(this ISolutionGraph graph, Device device)
         {
             return Search<IGraph, INode, IEdge>.BreathFirst
                 .OutgoingNodes(graph, device).OfType<NetworkInterface>();
         }
 
-        public static IEnumerable<NetworkInterface> GetNetworkInterfaces(ISolutionGraph graph, ITransmissionMedium transmissionMedium)
+        public static IEnumerable<NetworkInterface> GetNetworkInterfaces(this ISolutionGraph graph, ITransmissionMedium transmissionMedium)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (transmissionMedium == null) throw new ArgumentNullException("transmissionMedium");
@@ -686,7 +686,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
                 .IncomingNodes(graph, transmissionMedium).OfType<NetworkInterface>();
         }
 
-        public static IEnumerable<NetworkInterface> GetNetworkInterfaces(ISolutionGraph graph, Network network)
+        public static IEnumerable<NetworkInterface> GetNetworkInterfaces(this ISolutionGraph graph, Network network)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (null == network) throw new ArgumentNullException("network");
@@ -699,7 +699,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
         /// Interfaces reachable from several articles in the slot appear once. Virtual interfaces
         /// are always excluded.
         /// </summary>
-        public static IEnumerable<NetworkInterface> GetNetworkInterfaces(ISolutionGraph graph, Slot slot, IEnumerable<string> networkTypes)
+        public static IEnumerable<NetworkInterface> GetNetworkInterfaces(this ISolutionGraph graph, Slot slot, IEnumerable<string> networkTypes)
         {
             if (null == graph) throw new ArgumentNullException("graph");
             if (null == slot) throw new ArgumentNullException("slot");
@@ -716,7 +716,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
         /// <summary>
         /// Virtual interfaces are excluded unless withVirtual is set.
         /// </summary>
-        public static IEnumerable<NetworkInterface> GetNetworkInterfaces(ISolutionGraph solutionGraph, Article article, IEnumerable<string> networkTypes, bool withVirtual = false)
+        public static IEnumerable<NetworkInterface> GetNetworkInterfaces(this ISolutionGraph solutionGraph, Article article, IEnumerable<string> networkTypes, bool withVirtual = false)
         {
             return GetNetworkInterfaces(solutionGraph, article).Where(networlInterface => networkTypes.Contains(networlInterface.NetworkType) && (withVirtual || !networlInterface.IsVirtual)).ToList();
         }
@@ -724,7 +724,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
         /// <summary>
         /// A null type list allows every network type.
         /// </summary>
-        public static IEnumerable<Network> GetNetworks(ISolutionGraph graph, Device device, IEnumerable<string> allowedNetworkTypes)
+        public static IEnumerable<Network> GetNetworks(this ISolutionGraph graph, Device device, IEnumerable<string> allowedNetworkTypes)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (null == device) throw new ArgumentNullException("device");
@@ -732,17 +732,17 @@ namespace Cyravex.Business.SelectionTool.Model.Network
             return Search<IGraph, INode, IEdge>.BreathFirst.OutgoingNodes(graph, device).OfType<Network>().Where(network => allowedNetworkTypes == null || allowedNetworkTypes.Contains(network.NetworkType));
         }
 
-        public static IEnumerable<Network> GetNetworks(ISolutionGraph graph, Device device)
+        public static IEnumerable<Network> GetNetworks(this ISolutionGraph graph, Device device)
         {
             return GetNetworks(graph, device, null);
         }
 
-        public static IEnumerable<Network> GetNetworks(ISolutionGraph graph, string networkType)
+        public static IEnumerable<Network> GetNetworks(this ISolutionGraph graph, string networkType)
         {
             return graph.GetIdentifiables<Network>().Where(n => n.NetworkType == networkType);
         }
 
-        public static IEnumerable<Network> GetNetworks(ISolutionGraph graph, Article article)
+        public static IEnumerable<Network> GetNetworks(this ISolutionGraph graph, Article article)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (null == article) throw new ArgumentNullException("article");
@@ -758,7 +758,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
             return solutionGraph.GetOutgoingEdges(networkInterface).OfType<PhysicalConnection>().FirstOrDefault();
         }
 
-        public static IEnumerable<PhysicalConnection> GetPhysicalConnections(ISolutionGraph graph, Article article)
+        public static IEnumerable<PhysicalConnection> GetPhysicalConnections(this ISolutionGraph graph, Article article)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (null == article) throw new ArgumentNullException("article");
@@ -768,7 +768,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
                 .Where(edge => edge is PhysicalConnection).Cast<PhysicalConnection>();
         }
 
-        public static IEnumerable<PhysicalConnection> GetPhysicalConnections(ISolutionGraph graph, Device device)
+        public static IEnumerable<PhysicalConnection> GetPhysicalConnections(this ISolutionGraph graph, Device device)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (null == device) throw new ArgumentNullException("device");
@@ -777,7 +777,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
                 .SelectMany(article => GetPhysicalConnections(graph, article));
         }
 
-        public static IEnumerable<PhysicalConnection> GetPhysicalConnections(ISolutionGraph graph, IConnector connector)
+        public static IEnumerable<PhysicalConnection> GetPhysicalConnections(this ISolutionGraph graph, IConnector connector)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (connector == null) throw new ArgumentNullException("connector");
@@ -785,7 +785,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
             return graph.GetOutgoingEdges(connector as Identifiable).OfType<PhysicalConnection>();
         }
 
-        public static IEnumerable<PhysicalConnection> GetPhysicalConnections(ISolutionGraph graph, ITransmissionMedium transmissionMedium)
+        public static IEnumerable<PhysicalConnection> GetPhysicalConnections(this ISolutionGraph graph, ITransmissionMedium transmissionMedium)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (transmissionMedium == null) throw new ArgumentNullException("transmissionMedium");
@@ -797,7 +797,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
         /// Returns null, not an empty sequence, when the port has no connector. Callers must check
         /// for null.
         /// </summary>
-        public static IEnumerable<PhysicalConnection> GetPhysicalConnections(ISolutionGraph graph, Port port)
+        public static IEnumerable<PhysicalConnection> GetPhysicalConnections(this ISolutionGraph graph, Port port)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (null == port) throw new ArgumentNullException("port");
@@ -849,7 +849,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
         /// ends the walk with an empty list. Ports are never added to the result, so it stays
         /// empty.
         /// </summary>
-        public static IEnumerable<Port> GetPorts(ISolutionGraph graph, Port port)
+        public static IEnumerable<Port> GetPorts(this ISolutionGraph graph, Port port)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (null == port) throw new ArgumentNullException("port");
@@ -869,24 +869,24 @@ namespace Cyravex.Business.SelectionTool.Model.Network
             return ports;
         }
 
-        public static IEnumerable<Port> GetPorts(ISolutionGraph solutionGraph, NetworkInterface networkInterface)
+        public static IEnumerable<Port> GetPorts(this ISolutionGraph solutionGraph, NetworkInterface networkInterface)
         {
             return solutionGraph.GetOutgoingEdges(networkInterface).OfType<Port>();
         }
 
-        public static IEnumerable<Port> GetPorts(ISolutionGraph solutionGraph, ITransmissionMedium transmissionMedium)
+        public static IEnumerable<Port> GetPorts(this ISolutionGraph solutionGraph, ITransmissionMedium transmissionMedium)
         {
             return GetPhysicalConnections(solutionGraph, transmissionMedium)
                 .Select(physicalConnection => GetPort(solutionGraph, physicalConnection));
         }
 
-        public static IEnumerable<NetworkInterface> GetSlaveNetworkInterfaces(ISolutionGraph graph, Network network)
+        public static IEnumerable<NetworkInterface> GetSlaveNetworkInterfaces(this ISolutionGraph graph, Network network)
         {
             string runningMode = RunningModes.GetSlave(network.NetworkType);
             return GetConnectedNetworkInterfaces(graph, network).Where(port => port.RunningMode == runningMode);
         }
 
-        public static IEnumerable<ITransmissionMedium> GetTransmissionMediums(ISolutionGraph graph, Article article)
+        public static IEnumerable<ITransmissionMedium> GetTransmissionMediums(this ISolutionGraph graph, Article article)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (null == article) throw new ArgumentNullException("article");
@@ -895,7 +895,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
                 .OutgoingNodes(graph, article).OfType<ITransmissionMedium>();
         }
 
-        public static IEnumerable<ITransmissionMedium> GetTransmissionMediums(ISolutionGraph graph, Device device)
+        public static IEnumerable<ITransmissionMedium> GetTransmissionMediums(this ISolutionGraph graph, Device device)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (null == device) throw new ArgumentNullException("device");
@@ -905,7 +905,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
                 .OfType<ITransmissionMedium>();
         }
 
-        public static IEnumerable<ITransmissionMedium> GetTransmissionMediums(ISolutionGraph graph, IConnector connector)
+        public static IEnumerable<ITransmissionMedium> GetTransmissionMediums(this ISolutionGraph graph, IConnector connector)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (connector == null) throw new ArgumentNullException("connector");
@@ -944,7 +944,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
             return GetConnectedNetworkInterfaces(graph, network).Where(np => !string.IsNullOrEmpty(np.Address)).Any(nwif => nwif.Address == addressToCheck);
         }
 
-        public static bool IsConnected(ISolutionGraph solutionGraph, NetworkInterface networkInterface)
+        public static bool IsConnected(this ISolutionGraph solutionGraph, NetworkInterface networkInterface)
         {
             if (solutionGraph == null) throw new ArgumentNullException("solutionGraph");
             if (null == networkInterface) throw new ArgumentNullException("networkInterface");
@@ -1219,7 +1219,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
         /// Clears the device's physical layout data and resets each article. It returns every
         /// affected device, with duplicates possible.
         /// </summary>
-        public static void ResetPhysicalNetworkingProperties(ISolutionGraph graph, Device device, out List<Device> devices)
+        public static void ResetPhysicalNetworkingProperties(this ISolutionGraph graph, Device device, out List<Device> devices)
         {
             RemoveKeyValuePair(device, "PhysicalNetworkPlacement");
             RemoveKeyValuePair(device, "PhysicalNetworkVisibility");
@@ -1240,7 +1240,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
         /// Removes a transmission medium and detaches everything attached to it. It returns the
         /// devices whose connectors were affected; a device can appear more than once.
         /// </summary>
-        public static void ResetPhysicalNetworkingProperties(ISolutionGraph graph, ITransmissionMedium transmissionMedium, out List<Device> devices)
+        public static void ResetPhysicalNetworkingProperties(this ISolutionGraph graph, ITransmissionMedium transmissionMedium, out List<Device> devices)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (transmissionMedium == null) throw new ArgumentNullException("transmissionMedium");
@@ -1300,7 +1300,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
         /// Detaches the port from its connector and cleans up the connectors on the far side of its
         /// media. The returned devices include the port's own device and those neighbours.
         /// </summary>
-        public static void ResetPhysicalNetworkingProperties(ISolutionGraph graph, Port port, out List<Device> devices)
+        public static void ResetPhysicalNetworkingProperties(this ISolutionGraph graph, Port port, out List<Device> devices)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (null == port) throw new ArgumentNullException("port");
@@ -1365,7 +1365,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
         /// Resets all physical networking for the article's interfaces. Media are removed first,
         /// then each port is reset.
         /// </summary>
-        public static void ResetPhysicalNetworkingProperties(ISolutionGraph graph, Article article, out List<Device> devices)
+        public static void ResetPhysicalNetworkingProperties(this ISolutionGraph graph, Article article, out List<Device> devices)
         {
             devices = new List<Device>();
             // This cast relies on GetNetworkInterfaces in All mode returning a List. If that

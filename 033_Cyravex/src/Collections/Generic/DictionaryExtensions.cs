@@ -24,6 +24,18 @@ namespace Cyravex.Collections.Generic
         }
 
         /// <summary>
+        /// Writes the pairs of <paramref name="source"/> that match <paramref name="predicate"/>; an existing key
+        /// is overwritten.
+        /// </summary>
+        public static void Add<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, IDictionary<TKey, TValue> source, Func<KeyValuePair<TKey, TValue>, bool> predicate)
+        {
+            foreach (var pair in new List<KeyValuePair<TKey, TValue>>(source))
+            {
+                if (predicate(pair)) dictionary.SetKeyValue(pair.Key, pair.Value);
+            }
+        }
+
+        /// <summary>
         /// Writes every pair of <paramref name="source"/> into <paramref name="target"/>; keys only in
         /// the target stay.
         /// </summary>

@@ -18,7 +18,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Networks.AsInterface.Auto
     {
         public DefaultAddressAutoRule()
         {
-            RuleType = IncludedRuleTypes.Auto;
+            RuleType = RuleTypes.Auto;
         }
 
         public override bool When()
@@ -27,7 +27,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Networks.AsInterface.Auto
                 return false;
 
             var asiNetworkInterfaces = FactLocator.Resolve<NetworkInterface>(this).ToList();
-            asiNetworkInterfaces = asiNetworkInterfaces.Where(np => NetworkType.AsInterface == np.NetworkType && string.IsNullOrEmpty(np.Address)).ToList();
+            asiNetworkInterfaces = asiNetworkInterfaces.Where(np => NetworkTypes.AsInterface == np.NetworkType && string.IsNullOrEmpty(np.Address)).ToList();
 
             // With nothing left to address, the condition is marked completed and Then is skipped.
             if (!asiNetworkInterfaces.Any())
@@ -127,7 +127,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Networks.AsInterface.Auto
 
                     // B addresses are allowed either when the interface supports 62 slaves or when
                     // the article property permits B addresses.
-                    var slaveModuleBAddressPermitted =  ProductService.GetPropertyValueById(article.Mlfb, PropertyKeys.CanAsInterfaceBAdress).AsBool();
+                    var slaveModuleBAddressPermitted =  ProductService.GetPropertyValueById(article.Mlfb, ArticleProperties.Keys.CanAsInterfaceBAdress).AsBool();
 
                     // this network interface has the highest possible amount of slaves and therefore has to use the b address range
                     // another possibility is that some kind of device, like an interface module, is permitted to use b addresses in general since there might be

@@ -17,7 +17,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Networks.AsInterface.Auto
     {
         public DefaultRunningModeAutoRule()
         {
-            RuleType = IncludedRuleTypes.Auto;
+            RuleType = RuleTypes.Auto;
         }
 
         public override bool When()
@@ -93,7 +93,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Networks.AsInterface.Auto
                 if ((!NetworkHasMaster(graph, networkInterface) && runningModes.Master) || (runningModes.Master && !runningModes.Slave))
                 {
                     // erste gefundenes Interface mit Fähigkeit, den Bus beherrschen zu können, wird Master
-                    networkInterface.RunningMode = NetworkRunningModes.Master;
+                    networkInterface.RunningMode = RunningModes.AsInterface.Master;
 
                     // hier mit die Buscontroller rausholen
                     var network = NetworkHelper.GetNetwork(graph, networkInterface);
@@ -110,7 +110,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Networks.AsInterface.Auto
                 else if (runningModes.Slave)
                 {
                     // nur der erste Fall, dass nur 1 Fähigkeit hat wird auf Slave geschaltet
-                    networkInterface.RunningMode = NetworkRunningModes.Slave;
+                    networkInterface.RunningMode = RunningModes.AsInterface.Slave;
                 }
             }
 
@@ -130,7 +130,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Networks.AsInterface.Auto
             var scannedNetwork = ScannedNetworks.FirstOrDefault(t => t.Item1 == network);
             if (null == scannedNetwork)
             {
-                var networkHasMaster = NetworkHelper.GetConnectedNetworkInterfaces(graph, network).Any(np => np.RunningMode == NetworkRunningModes.Master);
+                var networkHasMaster = NetworkHelper.GetConnectedNetworkInterfaces(graph, network).Any(np => np.RunningMode == RunningModes.AsInterface.Master);
                 scannedNetwork = new Tuple<Network, bool>(network, networkHasMaster);
                 ScannedNetworks.Add(scannedNetwork);
             }

@@ -1,0 +1,113 @@
+using System;
+using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Model.Helper;
+using Cyravex.Business.SelectionTool.Services;
+using Cyravex.Rule;
+using Cyravex.Rule.Fact;
+using Cyravex.SelectionTool.Business.Rules.GeneralFinal;
+using Cyravex.SelectionTool.Business.Rules.GeneralInitial;
+using Xunit;
+
+namespace Cyravex.SelectionTool.Business.Rules.Tests
+{
+    public class RulesTests
+    {
+        /// <summary>
+        /// Stands in for the product catalogue database, which this repository does not hold. The
+        /// rules here only need it registered; any catalogue call fails.
+        /// </summary>
+        private class NoCatalogue : RealProxy
+        {
+            public NoCatalogue() : base(typeof(IProductService))
+            {
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                if (call.MethodName != "Equals")
+                    throw new NotSupportedException(call.MethodName);
+                return new ReturnMessage(ReferenceEquals(GetTransparentProxy(), call.Args[0]), null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        private static RulesEngine Fire(ISolutionGraph graph, object[] facts, params IRule[] rules)
+        {
+            var engine = new RulesEngine();
+            engine.AddGlobal(graph);
+            engine.AddGlobal(new NoCatalogue().GetTransparentProxy());
+            engine.Assert(facts);
+            foreach (var rule in rules)
+                engine.AddRule(rule);
+            engine.FireAllRules();
+            return engine;
+        }
+
+        [Fact]
+        public void DuplicateDeviceNamesInOneProjectRaiseOneError()
+        {
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "P1");
+            var p1 = graph.GetProjects(graph.GetSolution()).Single();
+            var p2 = graph.CreateProject(graph.GetSolution(), "P2");
+            var devices = new object[]
+            {
+                graph.CreateDevice(p1, "D1", "S7_300"), graph.CreateDevice(p1, "D1", "S7_300"), graph.CreateDevice(p1, "D1", "S7_300"),
+                graph.CreateDevice(p1, "D2", "S7_300"), graph.CreateDevice(p2, "D2", "S7_300")
+            };
+
+            var engine = Fire(graph, devices, new CreateDeviceGraphRule(), new DuplicateDevicesNamesRule());
+
+            var violation = engine.ConstraintViolations.Single();
+            Assert.Same(devices[2], violation.Object);
+            Assert.Equal(new object[] { "P1", "D1" }, violation.InvolvedObjects);
+            Assert.Equal(new[] { devices[3], devices[4] }, engine.Facts.OfType<Device>());
+        }
+
+        [Fact]
+        public void ContainersLeftEmptyByContextlessOrderDeltasAreRemoved()
+        {
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "P1");
+            var device = graph.CreateDevice(graph.GetProjects(graph.GetSolution()).Single(), "D1", "S7_300");
+            var emptied = SolutionFactory.CreateArticleContainer("Emptied");
+            var kept = SolutionFactory.CreateArticleContainer("Kept");
+            ArticleContainerHelper.AddArticles(graph, emptied, new Article[0]);
+            ArticleContainerHelper.AddArticles(graph, kept, new[] { SolutionFactory.CreateArticle("A") });
+            var contextless = SolutionFactory.CreateOrderDelta("B");
+            var matching = SolutionFactory.CreateOrderDelta("A");
+            ArticleContainerHelper.AddOrderDelta(graph, emptied, contextless);
+            ArticleContainerHelper.AddOrderDelta(graph, kept, matching);
+
+            Fire(graph, new object[] { device }, new CreateDeviceGraphRule(), new DeleteContextlessOrderDeltasAutoRule(), new DeleteEmptyArticleContainersAutoRule());
+
+            Assert.Equal(new[] { kept }, graph.GetArticleContainers());
+            Assert.False(graph.Exists(contextless));
+            Assert.True(graph.Exists(matching));
+        }
+
+        [Fact]
+        public void OnlyGroupedDevicesLoseTheirNetworkPositionsBeforePlacement()
+        {
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "P1");
+            var project = graph.GetProjects(graph.GetSolution()).Single();
+            var grouped = graph.CreateDevice(project, "D1", "S7_300");
+            var single = graph.CreateDevice(project, "D2", "S7_300");
+            grouped.SetProperty(DeviceProperties.Keys.NetworkingGroupId, "0.1.0.Vertical", true);
+            foreach (var placement in new[] { grouped.LogicalNetworkProperties, grouped.Dc24VoltProperties, single.LogicalNetworkProperties })
+            {
+                placement.X = 1;
+                placement.Placement = true;
+            }
+
+            var engine = Fire(graph, new object[] { grouped, single }, new CreateDeviceGraphRule(), new ResetDeviceLocationAutoRule());
+
+            Assert.Null(grouped.LogicalNetworkProperties.X);
+            Assert.False(grouped.Dc24VoltProperties.IsPlaced);
+            Assert.Equal(1, single.LogicalNetworkProperties.X);
+            Assert.True(single.LogicalNetworkProperties.IsPlaced);
+            Assert.Single(engine.Facts.OfType<IRulePassedFact<ResetDeviceLocationAutoRule>>());
+        }
+    }
+}

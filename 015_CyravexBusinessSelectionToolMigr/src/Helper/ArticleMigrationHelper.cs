@@ -10,11 +10,8 @@ using Cyravex.Business.SelectionTool.Constants;
 using Cyravex.Business.SelectionTool.Migration.Model;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
-using Cyravex.Business.SelectionTool.Rules;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.Specific;
-using Cyravex.Business.SelectionTool.ValueObjects;
-using Cyravex.Business.ValueObjects.Rules;
 using Cyravex.Logging;
 using Cyravex.ServiceLocation;
 using Cyravex.SelectionTool.Business.Calculation.IoSystems;
@@ -144,7 +141,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
             }
 
             logger.Info($"Front connector technology for {targetArticle.Mlfb} is '{frontConnectorTechnology}'", new object());
-            List<string> availableArticlesInExFrontConnectorGroup = productService.GetArticleGroupMembers(device.DeviceTypeId, EditionsFilterMode.Standard, frontConnectorTechnology).ToList();
+            List<string> availableArticlesInExFrontConnectorGroup = productService.GetArticleGroupMembers(device.DeviceTypeId, EditionsFilterMode.Use, frontConnectorTechnology).ToList();
             if (availableArticlesInExFrontConnectorGroup.Any())
             {
                 // Only the first member of the technology's article group is used.
@@ -406,7 +403,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
 
             // On an ET 200SP every article but an interface module only gets a base unit and
             // returns, so CPUs there get no memory card and no front connector from this method.
-            if ((newDevice.DeviceTypeId == DeviceTypes.ET200_SP) && (!newArticleGroups.Contains(ArticleGroupNames.Interfacemodule)))
+            if ((newDevice.DeviceTypeId == DeviceTypes.IoSystems.Sp) && (!newArticleGroups.Contains(ArticleGroupNames.Interfacemodule)))
             {
                 AddBaseUnit(newDevice, (Module)newArticle, slot, newArticleGroups, productService, migratedSolutionGraph, cultureInfo);
                 return;

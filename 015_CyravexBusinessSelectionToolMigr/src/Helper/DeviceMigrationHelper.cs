@@ -45,7 +45,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
             Dictionary<string, MigrationTargetInfo> migrationMappings)
         {
             // module with munliple accessories
-            var accessories = sourceModule.GetAccessories(sourceSolutionGraph).ToList();
+            var accessories = ModuleHelper.GetAccessories(sourceSolutionGraph, sourceModule).ToList();
 
             // Each replacement article gets its own copy of the source module's accessories,
             // because one source module can map to several new articles.
@@ -70,7 +70,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
                 else
                 {
                     infoManager.AddWarning(newDevice, "Migration.NotPluggedDuringMigration", newArticle);
-                    logger.Info(string.Format("  --> could not plug {0} ({1})", newArticle.Name, newArticle.Mlfb));
+                    logger.Info(string.Format("  --> could not plug {0} ({1})", newArticle.Name, newArticle.Mlfb), new object());
                 }
 
                 // add source module as CL to article in order to show a NonElectronical module in BOM

@@ -47,7 +47,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
             var currentImModuleCount = ValueWithUnit.Create(migratedSolutionGraph.GetSlots(newRack).Count(
                 slot =>
                 {
-                    var articles = slot.GetArticles(migratedSolutionGraph);
+                    var articles = SlotHelper.GetArticles(migratedSolutionGraph, slot);
                     return articles.Any();
                 }), Unit.Number);
 
@@ -59,7 +59,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
                 return false;
 
             logger.Info(string.Format("Max. number of slots ({0}) exceeded for this IM ({1})", maxImModuleCount,
-                interfaceModule.Mlfb));
+                interfaceModule.Mlfb), new object());
             infoManager.AddWarning(newArticle, "Migration.NoMoreFreeSlotsForThisIM");
 
             return true;
@@ -104,14 +104,14 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
         {
             // Walks the successors of the interface module slot and stops at the first slot
             // without a module. Returns null when the chain ends with no free slot.
-            var slot = interfaceModuleSlot.GetSuccessorSlot(migratedSolutionGraph);
+            var slot = SlotHelper.GetSuccessorSlot(migratedSolutionGraph, interfaceModuleSlot);
 
             while (null != slot)
             {
-                if (!slot.HasModule(migratedSolutionGraph))
+                if (!SlotHelper.HasModule(migratedSolutionGraph, slot))
                     break;
 
-                slot = slot.GetSuccessorSlot(migratedSolutionGraph);
+                slot = SlotHelper.GetSuccessorSlot(migratedSolutionGraph, slot);
             }
 
             return slot;
@@ -135,7 +135,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
             // The interface module is expected to sit in exactly one slot. Null means it is not
             // plugged, and the caller then skips the article.
             return
-                interfaceModule.GetSlotsIncomming(migratedSolutionGraph).FirstOrDefault();
+                ModuleHelper.GetSlotsIncomming(migratedSolutionGraph, interfaceModule).FirstOrDefault();
         }
 
         /// <summary>
@@ -147,19 +147,19 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
             // Scans the slots of all racks in rack order. When the device type defines
             // "FirstElectronicModuleSlotPosition", positions below it are skipped. Returns null
             // when every slot is occupied.
-            var racks = targetDevice.GetRacks(solutionGraph);
+            var racks = DeviceHelper.GetRacks(solutionGraph, targetDevice);
 
             var firstSlotPosition = productService.GetArticlePropertyValue(targetDevice.DeviceTypeId,
                 "FirstElectronicModuleSlotPosition");
 
             var slots = firstSlotPosition.IsNull
-                ? racks.SelectMany(rack => rack.GetSlots(solutionGraph))
-                : racks.SelectMany(rack => rack.GetSlots(solutionGraph)
+                ? racks.SelectMany(rack => RackHelper.GetSlots(solutionGraph, rack))
+                : racks.SelectMany(rack => RackHelper.GetSlots(solutionGraph, rack)
                     .Where(slot => slot.SlotPositionInRack >= firstSlotPosition.AsInt()));
 
             foreach (var slot in slots)
             {
-                var module = slot.GetModule(solutionGraph);
+                var module = SlotHelper.GetModule(solutionGraph, slot);
                 if (null == module)
                     return slot;
             }
@@ -168,18 +168,18 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
 
         private static Slot GetPowerModuleSlot(ISolutionGraph migratedSolutionGraph, Rack newRack)
         {
-            var powerModuleSlot = newRack.GetSlots(migratedSolutionGraph).FirstOrDefault(slot => slot.Name == Et200MpPowerModuleSlotName);
+            var powerModuleSlot = RackHelper.GetSlots(migratedSolutionGraph, newRack).FirstOrDefault(slot => slot.Name == Et200MpPowerModuleSlotName);
             // A missing or already occupied fixed slot is treated as an error rather than falling
             // back to a generic slot.
-            if (null == powerModuleSlot || powerModuleSlot.HasModule(migratedSolutionGraph))
+            if (null == powerModuleSlot || SlotHelper.HasModule(migratedSolutionGraph, powerModuleSlot))
                 throw new MigrationException("PowerModule slot cannot be used");
             return powerModuleSlot;
         }
 
         private static Slot GetPowerSupplySlot(ISolutionGraph migratedSolutionGraph, Rack newRack)
         {
-            var powerSupplySlot = newRack.GetSlots(migratedSolutionGraph).FirstOrDefault(slot => slot.Name == Et200MpPowerSupplySlotName);
-            if (null == powerSupplySlot || powerSupplySlot.HasModule(migratedSolutionGraph))
+            var powerSupplySlot = RackHelper.GetSlots(migratedSolutionGraph, newRack).FirstOrDefault(slot => slot.Name == Et200MpPowerSupplySlotName);
+            if (null == powerSupplySlot || SlotHelper.HasModule(migratedSolutionGraph, powerSupplySlot))
                 throw new MigrationException("PowerSupply slot cannot be used");
             return powerSupplySlot;
         }
@@ -206,7 +206,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
 
             // The device must be in the target graph before racks, slots and articles are attached
             // to it.
-            migratedSolutionGraph.AddDevice(targetProject, newDevice);
+            ProjectHelper.AddDevice(migratedSolutionGraph, targetProject, newDevice);
 
             // Warnings recorded during this migration are attributed to the new device until it is
             // reset at the end.
@@ -236,7 +236,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
                     continue; // accessories, submodule, plug module
 
                 logger.Info(string.Format("Migrating article(s): {0} - {1} ({2}x)",
-                        firstArticleOfSameMlfb.Name, firstArticleOfSameMlfb.Mlfb, articleWithSameMlfb.Count()));
+                        firstArticleOfSameMlfb.Name, firstArticleOfSameMlfb.Mlfb, articleWithSameMlfb.Count()), new object());
 
                 // migrate all articles with the same MLFB
                 var migratedArticles = ArticleMigrationHelper.MigrateArticles(productService, migratedSolutionGraph, migrationMappings,
@@ -297,11 +297,11 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
             if (migratedSolutionGraph.Exists(newArticle))
                 migratedSolutionGraph.Remove(newArticle);
 
-            slot.AddArticle(migratedSolutionGraph, newArticle);
+            SlotHelper.AddArticle(migratedSolutionGraph, slot, newArticle);
 
             newArticle.SetNetworkInterfacesAndPortsToArticle(migratedSolutionGraph, productService);
 
-            logger.Info(string.Format("  ---> module {0} plugged into slot #{1}", newArticle.Mlfb, slot.SlotPositionInRack));
+            logger.Info(string.Format("  ---> module {0} plugged into slot #{1}", newArticle.Mlfb, slot.SlotPositionInRack), new object());
 
             return slot;
         }
@@ -318,16 +318,16 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
             }
             else
             {
-                slot = newRack.GetSlots(migratedSolutionGraph).FirstOrDefault(s => s.Name == Et200MpInterfaceModuleSlotName);
+                slot = RackHelper.GetSlots(migratedSolutionGraph, newRack).FirstOrDefault(s => s.Name == Et200MpInterfaceModuleSlotName);
                 if (null == slot)
                     return null;
             }
 
             // Only one interface module per rack is allowed. A second one is reported and left
             // unplugged.
-            if (slot.HasModule(migratedSolutionGraph))
+            if (SlotHelper.HasModule(migratedSolutionGraph, slot))
             {
-                logger.Warning("Slot 0 already has a module plugged?");
+                logger.Warning("Slot 0 already has a module plugged?", new object());
                 infoManager.AddWarning(newArticle, "Migration.SlotAlreadyHasAnotherIM");
                 return null;
             }
@@ -338,11 +338,11 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
             if (!newArticle.IsOrder)
                 newArticle.IsOrder = true; // force its existence in bom
 
-            slot.AddArticle(migratedSolutionGraph, newArticle);
+            SlotHelper.AddArticle(migratedSolutionGraph, slot, newArticle);
 
             newArticle.SetNetworkInterfacesAndPortsToArticle(migratedSolutionGraph, productService);
 
-            logger.Info(string.Format("  ---> IM {0} plugged into slot #{1}", newArticle.Mlfb, slot.SlotPositionInRack));
+            logger.Info(string.Format("  ---> IM {0} plugged into slot #{1}", newArticle.Mlfb, slot.SlotPositionInRack), new object());
 
             return slot;
         }

@@ -3,20 +3,16 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Cyravex.Base.Windows.SelectionTool;
-using Cyravex.Business.SelectionTool.Filters;
 using Cyravex.Business.SelectionTool.Migration.Facts;
-using Cyravex.Business.SelectionTool.Migration.Facts.ValueObjects;
 using Cyravex.Business.SelectionTool.Migration.ValueObjects;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
-using Cyravex.Business.SelectionTool.Properties;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.Specific.IoSystems;
 using Cyravex.SelectionTool.Business.Calculation.IoSystems;
-using Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
+using static Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
 using Cyravex.Logging;
-using Cyravex.Business.SelectionTool.ValueObjects;
 using Cyravex.Business.SelectionTool.Specific;
 using Cyravex.Collections.Generic;
 using Cyravex.Graph;
@@ -268,7 +264,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
                     }
 
                     //calculate slot baseunit
-                    IEnumerable<string> foundSlotBaseUnitSet = metaData.ProductService.GetArticlesByProperties("ET200_SP", "BaseUnit", EditionsFilterMode.WithoutSiplus, baseUnitProperties);
+                    IEnumerable<string> foundSlotBaseUnitSet = metaData.ProductService.GetArticlesByProperties("ET200_SP", "BaseUnit", EditionsFilterMode.Use, baseUnitProperties);
 
                     // Only the first non-Siplus match is used. If nothing matches, no base unit is
                     // added for this module.
@@ -322,7 +318,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
                 baseUnitProperties.SetKeyValue("Einspeisung", "Mit");
 
                 //calculate slot baseunit
-                IEnumerable<string> foundSlotBaseUnitSet = metaData.ProductService.GetArticlesByProperties("ET200_SP", "BaseUnit", EditionsFilterMode.WithoutSiplus, baseUnitProperties);
+                IEnumerable<string> foundSlotBaseUnitSet = metaData.ProductService.GetArticlesByProperties("ET200_SP", "BaseUnit", EditionsFilterMode.Use, baseUnitProperties);
 
                 string foundSlotBaseUnitMlfb = MlfbFilterHelper.ExceptSiplus(metaData.ProductService, foundSlotBaseUnitSet).FirstOrDefault();
 

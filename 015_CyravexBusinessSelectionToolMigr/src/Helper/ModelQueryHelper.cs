@@ -5,12 +5,12 @@ using Cyravex.Business.SelectionTool.Migration.Model;
 
 namespace Cyravex.Business.SelectionTool.Migration.Helper
 {
-  public class ModelQueryHelper
+  public static class ModelQueryHelper
   {
     /// <summary>
     /// Returns false when the id is missing or does not belong to a BooleanOption.
     /// </summary>
-    public static bool GetBoolValue(IEnumerable<OptionGroup> option, Ids optionId)
+    public static bool GetBoolValue(this IEnumerable<OptionGroup> option, Ids optionId)
     {
       return (GetIdentifiable(option, optionId) as BooleanOption)?.Value ?? false;
     }
@@ -20,7 +20,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
     /// </summary>
     /// <param name="textIdentifiable">The text identifiable to iterate over.</param>
     /// <param name="id">The id to look for.</param>
-    public static TextIdentifiable GetIdentifiable(TextIdentifiable textIdentifiable, Ids id)
+    public static TextIdentifiable GetIdentifiable(this TextIdentifiable textIdentifiable, Ids id)
     {
       if (textIdentifiable == null)
       {
@@ -56,7 +56,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
       return valueOption.Values.Cast<TextIdentifiable>().FirstOrDefault(i => i.Id == id);
     }
 
-    public static TextIdentifiable GetIdentifiable(IEnumerable<TextIdentifiable> identifiables, Ids id)
+    public static TextIdentifiable GetIdentifiable(this IEnumerable<TextIdentifiable> identifiables, Ids id)
     {
       // Null entries in the list throw ArgumentNullException.
       return identifiables.Select(identifiable => GetIdentifiable(identifiable, id)).FirstOrDefault(i => i != null);

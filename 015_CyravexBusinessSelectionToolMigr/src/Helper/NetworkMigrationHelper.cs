@@ -25,7 +25,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
             {
                 // Only Profinet and Profibus connections are kept. The candidates passed in were
                 // already filtered for these types, so this mostly re-checks that.
-                var networks = solutionGraph.GetLogicalConnections(migrationCandidate.Source as Device).Where(nw => nw.Network.NetworkType == "Profinet" || nw.Network.NetworkType == "Profibus").ToList();
+                var networks = NetworkHelper.GetLogicalConnections(solutionGraph, migrationCandidate.Source as Device).Where(nw => nw.Network.NetworkType == "Profinet" || nw.Network.NetworkType == "Profibus").ToList();
 
                 if (networks.Any())
                 {
@@ -55,7 +55,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
 
             foreach (var migrationCandidate in migrationCandidates)
             {
-                var networks = solutionGraph.GetLogicalConnections(migrationCandidate.Source as Device).Where(nw => nw.Network.NetworkType == networkType).ToList();
+                var networks = NetworkHelper.GetLogicalConnections(solutionGraph, migrationCandidate.Source as Device).Where(nw => nw.Network.NetworkType == networkType).ToList();
 
                 if (networks.Any())
                 {

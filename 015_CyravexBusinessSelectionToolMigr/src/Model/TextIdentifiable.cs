@@ -79,7 +79,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Model
     }
 
 
-    public void Dispose()
+    public virtual void Dispose()
     {
     }
 

@@ -7,6 +7,7 @@ using Cyravex.Base.Windows.SelectionTool;
 using Cyravex.Business.SelectionTool.Migration.Helper;
 using Cyravex.Business.SelectionTool.Migration.Model;
 using Cyravex.Business.SelectionTool.Model;
+using BooleanOption = Cyravex.Business.SelectionTool.Migration.Model.BooleanOption;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Logging;

@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Base.Windows.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.Migration.Facts;
 using Cyravex.Business.SelectionTool.Migration.Helper;
 using Cyravex.Business.SelectionTool.Migration.Model;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
-using Cyravex.Business.SelectionTool.Specific.Flexible.Service;
 
 namespace Cyravex.Business.SelectionTool.Migration.Rules.Devices
 {

@@ -1,22 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Base.Services;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Export;
-using Cyravex.Business.SelectionTool.Model.Sources;
-using Cyravex.Business.SelectionTool.Specific.Flexible.Model;
-using Base.Windows.SelectionTool.Services;
 using Cyravex.Base.Windows.SelectionTool;
-using Cyravex.Business.Services.ProductService;
 using Cyravex.Business.SelectionTool.Migration.Builders;
-using Cyravex.Business.SelectionTool.Migration.Commands.Helpers;
 using Cyravex.Business.SelectionTool.Migration.Facts;
 using Cyravex.Business.SelectionTool.Migration.Helper;
 using Cyravex.Business.SelectionTool.Migration.Model;
 using Cyravex.Business.SelectionTool.Migration.ValueObjects;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
-using Cyravex.Business.SelectionTool.Specific.Flexible.Service;
 
 namespace Cyravex.Business.SelectionTool.Migration.Rules.Devices
 {

@@ -6,7 +6,6 @@ using Cyravex.Business.SelectionTool.Migration.Helper;
 using Cyravex.Business.SelectionTool.Migration.Model;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
-using Cyravex.Business.SelectionTool.Specific.Flexible.Service;
 using Cyravex.Rule;
 
 namespace Cyravex.Business.SelectionTool.Migration.Rules.Devices

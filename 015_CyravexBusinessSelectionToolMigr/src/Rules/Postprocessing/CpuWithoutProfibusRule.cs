@@ -25,7 +25,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Postprocessing
         {
             // Only Controller-1500 articles are searched, so a CM is only ever picked from that
             // family, whatever device type the graph holds.
-            var articles = ProductService.GetArticlesForDeviceType(DeviceTypeIds.S7_1500, false, EditionsFilterMode.ShowAll, false);
+            var articles = ProductService.GetArticlesForDeviceType(DeviceTypeIds.S7_1500, false, EditionsFilterMode.None, false);
             // Deferred query: it is re-run by Any() and again by each First() below; the same
             // first match is used for every device.
             var communicationProcessors = articles.Where(mlfb => ProductService.IsMemberOfArticleGroup(mlfb, ArticleGroupIds.CommunicationModule)
@@ -59,7 +59,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Postprocessing
 
                 // Only the first rack is used; if none exists, null is passed on to the plug
                 // helper.
-                var rack = solutionGraph.GetRacks(device, false).FirstOrDefault();
+                var rack = DeviceHelper.GetRacks(solutionGraph, device, false).FirstOrDefault();
                 S71500MigrationHelper.PlugArticle(ProductService, solutionGraph, rack, cm, device, Logger, MigrationInfoManager);
 
                 Logger.Info("Profibus CM was added to " + device.DeviceTypeId, this);
@@ -137,7 +137,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Postprocessing
         private static bool DeviceHasProfibusInterface(ISolutionGraph graph, Article article)
         {
             // Matches the network type by the exact string "Profibus".
-            return graph.GetNetworkInterfaces(article, NetworkHelper.ConnectionMode.Untyped).Any(ni => ni.NetworkType == "Profibus");
+            return graph.GetNetworkInterfaces(article, NetworkHelper.ConnectionMode.All).Any(ni => ni.NetworkType == "Profibus");
         }
 
         /// <inheritdoc />

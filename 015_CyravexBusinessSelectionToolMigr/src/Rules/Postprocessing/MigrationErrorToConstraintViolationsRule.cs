@@ -1,5 +1,4 @@
 using Cyravex.Business.SelectionTool.Migration.Model;
-using Cyravex.Business.SelectionTool.Migration.Services;
 
 
 namespace Cyravex.Business.SelectionTool.Migration.Rules.Postprocessing

@@ -5,7 +5,6 @@ using Cyravex.Business.SelectionTool.Migration.Model;
 using Cyravex.Business.SelectionTool.Migration.ValueObjects;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.SelectionTool.Business.Rules;
-using Cyravex.Business.SelectionTool.Migration.Services;
 using Cyravex.Rule;
 
 namespace Cyravex.Business.SelectionTool.Migration.Rules.Postprocessing
@@ -56,7 +55,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Postprocessing
                     Rule = this,
                     InvolvedObjects = new object[]
                                       {
-                                          new TextId( info.TextId ),
+                                          new TextId( info.TextId, TextId.TextTypes.ApplicationText ),
                                           info.SourceIdentifiable
                                       }
                 };

@@ -124,7 +124,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Postprocessing
                     return;
                 }
 
-                slot = deviceGraph.GetSlot(rack, (item) => item.Name == "0");
+                slot = RackHelper.GetSlot(deviceGraph, rack, (item) => item.Name == "0");
                 if (null == slot)
                 {
                     // no slot for 0 -> no power supply can be added
@@ -142,7 +142,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Postprocessing
 
 
             // add power supply and set slots
-            slot.AddArticle(deviceGraph, newArticle);
+            SlotHelper.AddArticle(deviceGraph, slot, newArticle);
             
             // add info and return success
             if (!MigrationInfoManager.InfoEntriesForIdentifiable(device, device).Any(item => item.TextId == PowerSupplyTextId.AddPowerSupply))

@@ -100,7 +100,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Postprocessing
 
         private static void InsertReplacementAccessory(ISolutionGraph migratedSolutionGraph, Article article, Module currentModule)
         {
-            migratedSolutionGraph.AddAccessory((Article)currentModule, article as Accessory);
+            ArticleHelper.AddAccessory(migratedSolutionGraph, (Article)currentModule, article as Accessory);
         }
 
         private Module InsertReplacementArticleInDevice(ISolutionGraph migratedSolutionGraph, Device migratedDevice, Rack rack,
@@ -193,7 +193,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Postprocessing
                 migratedSolutionGraph.Remove(currentIm);
             }
 
-            Rack rack = migratedSolutionGraph.GetRacks(migratedDevice, false).FirstOrDefault();
+            Rack rack = DeviceHelper.GetRacks(migratedSolutionGraph, migratedDevice, false).FirstOrDefault();
 
             AddReplacementArticles(migratedSolutionGraph, migratedDevice, replacementMlfbs, rack);
             // Concatenating the enumerable logs its type name, not the mlfbs.

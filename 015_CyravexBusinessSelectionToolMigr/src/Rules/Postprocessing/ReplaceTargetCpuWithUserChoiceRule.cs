@@ -84,7 +84,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Postprocessing
         {
             // The old CPU is removed first so the rack slot is free for the chosen CPU.
             RemoveCpuInDevice(migratedSolutionGraph, migratedDevice);
-            Rack rack = migratedSolutionGraph.GetRacks(migratedDevice, false).FirstOrDefault();
+            Rack rack = DeviceHelper.GetRacks(migratedSolutionGraph, migratedDevice, false).FirstOrDefault();
             // The replacement is always plugged with the S7-1500 helper.
             S71500MigrationHelper.PlugArticle(ProductService, migratedSolutionGraph, rack, replacementCpuChoice, migratedDevice, Logger, MigrationInfoManager);
             Logger.Info("Replacement CPU installed - " + replacementCpuChoice.Mlfb, this);

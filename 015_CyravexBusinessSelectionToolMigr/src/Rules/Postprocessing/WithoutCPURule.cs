@@ -106,7 +106,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Postprocessing
 
             var rack = migratedSolutionGraph.GetRacks(migratedDevice).FirstOrDefault();
             // Only a slot named "1" whose edge target is a Rack qualifies.
-            var slot = migratedSolutionGraph.GetSlot(rack, (item) => ((Edge<INode>)item).Target is Rack && item.Name == InterfaceModuleSlotName);
+            var slot = RackHelper.GetSlot(migratedSolutionGraph, rack, (item) => ((Edge<INode>)item).Target is Rack && item.Name == InterfaceModuleSlotName);
             if (null == slot)
             {
                 // no slot
@@ -114,7 +114,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Postprocessing
                 return;
             }
 
-            slot.AddArticle(migratedSolutionGraph, newArticle);
+            SlotHelper.AddArticle(migratedSolutionGraph, slot, newArticle);
 
             SolutionProductHelper.SetNetworkInterfacesAndPortsToArticle(newArticle, migratedSolutionGraph, ProductService);
 
@@ -127,7 +127,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Postprocessing
         {
             // Siplus variants are filtered out below. If several standard modules remain, the
             // first one is used and a warning is logged.
-            var interfaceModules = ProductService.GetArticleGroupMembers("ET200_MP", new []{"Interfacemodule"});
+            var interfaceModules = ProductService.GetArticleGroupMembers("ET200_MP", EditionsFilterMode.None, new []{"Interfacemodule"});
             if(interfaceModules == null)
             {
                 throw new MigrationException("No IM available for ET200_MP");

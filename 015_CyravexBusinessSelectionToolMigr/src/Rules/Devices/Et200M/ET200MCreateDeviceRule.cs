@@ -1,5 +1,4 @@
 using System.Linq;
-using Cyravex.Business.SelectionTool.Filters;
 using Cyravex.Business.SelectionTool.Migration.Facts;
 using Cyravex.Business.SelectionTool.Migration.Helper;
 using Cyravex.Business.SelectionTool.Migration.Model;

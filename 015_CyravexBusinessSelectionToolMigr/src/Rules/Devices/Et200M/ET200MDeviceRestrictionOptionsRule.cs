@@ -1,9 +1,7 @@
 using System.Linq;
-using Cyravex.Business.SelectionTool.Filters;
 using Cyravex.Business.SelectionTool.Migration.Facts;
 using Cyravex.Business.SelectionTool.Migration.Helper;
 using Cyravex.Business.SelectionTool.Migration.Model;
-using Cyravex.Business.SelectionTool.ProductData;
 using Cyravex.Rule;
 
 namespace Cyravex.Business.SelectionTool.Migration.Rules.Devices.Et200M

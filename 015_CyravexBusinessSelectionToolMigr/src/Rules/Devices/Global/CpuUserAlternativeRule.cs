@@ -121,7 +121,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Devices.Global
 		private void CreateS7_1500CpuListOption(SingleSelectionListOption listOption, string targetCpuMlfb)
 		{
 			var cpuMlfbsForDeviceS7_1500 = ProductService.GetArticlesForDeviceType(
-				"S7_1500").Where(mlfb => 
+				"S7_1500", false, EditionsFilterMode.None).Where(mlfb => 
 					ProductService.IsMemberOfArticleGroup(mlfb, "Cpu")
 					&& !ProductService.IsMemberOfArticleGroup(mlfb, "Siplus")
 					&& mlfb != targetCpuMlfb

@@ -5,6 +5,7 @@ using Cyravex.Business.SelectionTool.Migration.Facts;
 using Cyravex.Business.SelectionTool.Migration.Helper;
 using Cyravex.Business.SelectionTool.Migration.Model;
 using Cyravex.Business.SelectionTool.Model;
+using BooleanOption = Cyravex.Business.SelectionTool.Migration.Model.BooleanOption;
 using Cyravex.Collections;
 using Cyravex.Rule;
 

@@ -56,11 +56,13 @@ namespace Cyravex.Base.Services
     {
         Text,
         Description,
+        Name,
         Application = 3,
         Technical,
         SummaryText,
         Value,
         BasicEquipment,
         TechnicalValue,
+        MlfbText,
     }
 }

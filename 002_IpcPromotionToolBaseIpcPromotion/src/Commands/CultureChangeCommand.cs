@@ -1,7 +1,5 @@
 using System.Globalization;
 
-using Base.Services.FreeItemsSelection;
-using Cyravex.IpcPromotionTool.Base.Messages;
 using Cyravex.Messaging;
 using Cyravex.ServiceLocation;
 using IpcPromotionTool.Base.IpcPromotionTool.Locale;

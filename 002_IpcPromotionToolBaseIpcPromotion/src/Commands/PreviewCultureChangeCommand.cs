@@ -2,7 +2,6 @@ using System.Globalization;
 using Cyravex.Messaging;
 using Cyravex.ServiceLocation;
 using IpcPromotionTool.Base.IpcPromotionTool.Locale;
-using Base.Services.FreeItemsSelection;
 
 namespace IpcPromotionTool.Base.IpcPromotionTool.Commands
 {

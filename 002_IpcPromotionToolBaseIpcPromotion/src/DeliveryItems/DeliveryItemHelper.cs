@@ -130,7 +130,7 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.DeliveryItems
 
             // Computed once before the loop, since the order number match does not depend on the
             // view model.
-            var ipcTypeStuctureByMlfb = ipcTypeStructures.Where(ipcTypeStructure => ipcService.PreSelectIpcOptions(ipcTypeStructure, mlfbSearchObject))
+            var ipcTypeStuctureByMlfb = ipcTypeStructures.Where(ipcTypeStructure => ipcService.PreSelectIpcOptions(ipcTypeStructure, mlfbSearchObject, false))
                                                          .ToList();
 
             foreach (var deliveryItemViewModel in ipcDeviceTypesWithGraphics)

@@ -8,6 +8,7 @@ using Cyravex.SelectionTool.Business.Rules;
 using Cyravex.SelectionTool.Business.Rules.GeneralInitial;
 using Cyravex.SelectionTool.Business.Rules.Ipc;
 using Cyravex.SelectionTool.Business.Rules.Ipc.Auto;
+using AllAutoRulesCompletedRule = Cyravex.SelectionTool.Business.Rules.Ipc.Auto.AllAutoRulesCompletedRule;
 
 namespace IpcPromotionTool.Base.IpcPromotionTool.Rules
 {

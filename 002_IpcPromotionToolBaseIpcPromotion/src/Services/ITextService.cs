@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using Cyravex.Base.Extension;
 using Cyravex.Base.Services;
-using Cyravex.Base.Utilities;
 using Cyravex.Business.ProductDefinition.Model;
 using Cyravex.Business.ProductDefinition.Model.BaseObjects;
 using Cyravex.Graph;

@@ -27,6 +27,7 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Services
     using global::IpcPromotionTool.Base.IpcPromotionTool.DeliveryItems;
     using global::IpcPromotionTool.Base.IpcPromotionTool.Settings;
     using Article = Cyravex.Business.SelectionTool.Model.Article;
+    using NetworkInterface = Cyravex.Business.SelectionTool.Model.Network.NetworkInterface;
     using ProductArticle = Cyravex.Business.ProductDefinition.Model.Article.Article;
 
     public class ProductService : IProductService
@@ -478,13 +479,13 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Services
                 // locale text.
                 if (null == isBaseArticle || !Convert.ToBoolean(isBaseArticle))
                 {
-                    return _ipcService.GetLocaleText(structure, article);
+                    return _ipcService.GetLocaleText(structure, article, TextTypes.Text);
                 }
             }
 
             // A base article, or an mlfb that matches no article, is resolved by preselecting the
             // options the mlfb encodes; if that fails the method returns null.
-            if (!_ipcService.PreSelectIpcOptions(structure, mlfb))
+            if (!_ipcService.PreSelectIpcOptions(structure, mlfb, false))
             {
                 return null;
             }
@@ -497,16 +498,16 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Services
 
         public bool IsIpc(string mlfb)
         {
-            var ipcStructure = _ipcService.GetIpcFamilyStructure(preSelect:true);
+            var ipcStructure = _ipcService.GetIpcFamilyStructure(useCache: true);
 
 
             // The type structures are loaded lazily; FirstOrDefault stops at the first type whose
             // options accept the mlfb.
-            var ipcProducts = _ipcService.GetIpcTypes(ipcStructure).Select(ipcType => _ipcService.GetIpcTypeStructure(ipcType.Name, preSelect:true));
+            var ipcProducts = _ipcService.GetIpcTypes(ipcStructure).Select(ipcType => _ipcService.GetIpcTypeStructure(ipcType.Name, useCache: true));
 
             // PreSelectIpcOptions is used as a match test here, so it changes the selection state
             // of each structure it tries.
-            var product = ipcProducts.FirstOrDefault(ipcStructure1 => _ipcService.PreSelectIpcOptions(ipcStructure1, mlfb));
+            var product = ipcProducts.FirstOrDefault(ipcStructure1 => _ipcService.PreSelectIpcOptions(ipcStructure1, mlfb, false));
 
             if (product == null)
             {
@@ -517,7 +518,7 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Services
 
             // The preselection is applied a second time to the matching product, and the result of
             // that call is what gets returned.
-            return _ipcService.PreSelectIpcOptions(product, mlfb); 
+            return _ipcService.PreSelectIpcOptions(product, mlfb, true); 
         }
 
         public string GetArticleText(string mlfb, CultureInfo cultureInfo, Device device)
@@ -893,7 +894,7 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Services
 
             if (null != matchingArticleNode)
             {
-                return this._ipcService.GetLocaleText(null, matchingArticleNode);
+                return this._ipcService.GetLocaleText(null, matchingArticleNode, TextTypes.Text);
             }
 
             return identifiable;

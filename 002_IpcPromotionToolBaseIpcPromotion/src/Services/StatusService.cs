@@ -1,4 +1,3 @@
-using IpcPromotionTool.Base.IpcPromotionTool.Services.Interfaces;
 using System;
 
 namespace IpcPromotionTool.Base.IpcPromotionTool.Services

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Cyravex.Base.Settings;
-using Cyravex.Windows.ControlLibrary.Controls.Model;
 
 namespace IpcPromotionTool.Base.IpcPromotionTool.Settings
 {

@@ -64,5 +64,9 @@ namespace Cyravex.Base.Services
         BasicEquipment,
         TechnicalValue,
         MlfbText,
+        OptionList,
+        ListValue,
+        IpcProperties,
+        General,
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Cyravex.Base.Prism.SelectionTool.Commands.Helpers;
-using Cyravex.Base.Prism.Views;
 using Cyravex.Threading.Tasks;
 using Cyravex.Windows;
 using Microsoft.Practices.Prism.Commands;

@@ -74,7 +74,7 @@ namespace Cyravex.Base.Prism.SelectionTool.DeviceCreation
             // Device is assigned before the rack is built because AddRackWithSlots uses it.
             // CreateDevice assigns it again afterwards.
             Device = SolutionFactory.CreateDevice(name, "NetworkTransitions");
-            Helper.AddDevice(SolutionGraph, project, Device);
+            ProjectHelper.AddDevice(SolutionGraph, project, Device);
             AddRackWithSlots();
             Device.IsOrder = true;
             return Device;

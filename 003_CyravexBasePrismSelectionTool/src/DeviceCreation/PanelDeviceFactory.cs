@@ -53,7 +53,7 @@ namespace Cyravex.Base.Prism.SelectionTool.DeviceCreation
         public override Device CreateDeviceInternal(Project project, string name)
         {
             var device = SolutionFactory.CreateDevice(name, DeviceType);
-            Helper.AddDevice(SolutionGraph, project, device);
+            ProjectHelper.AddDevice(SolutionGraph, project, device);
             // The flag is set after the device is in the project; articles added later copy it.
             device.IsOrder = true;
 

@@ -6,7 +6,7 @@ using System.Security;
 using System.Text;
 using System.Windows;
 
-using Cyravex.Base.Prism.SelectionTool.Properties;
+using Cyravex.Base.Text;
 using Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting;
 using Cyravex.Data;
 using Cyravex.IO;

@@ -8,11 +8,10 @@ using System.Windows;
 
 using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Helper;
-using Cyravex.Base.Prism.SelectionTool.Properties;
 using Cyravex.Base.Services;
 using Cyravex.Base.Text;
 using Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting;
-using Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
+using static Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.IO;

@@ -494,7 +494,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
                 // the edition directory on load, so a plug-in is expected to sit in its edition's
                 // folder. An empty or invalid DllPath makes FileInfo throw, and the file is not
                 // saved.
-                var fi = new FileInfo(plugIn.DllPath);
+                var fi = new System.IO.FileInfo(plugIn.DllPath);
                 xPlugIn.SetAttributeValue("PlugInDll", fi.Name);
                 xPlugIn.SetAttributeValue("PlugInType", plugIn.Type);
                 plugInsElements.Add(xPlugIn);
@@ -697,8 +697,8 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Reviewed. Suppression is OK here.")]
         public static IEnumerable<string> GetAllMlfbWithoutPseudoArticle()
         {
-            var mlfbsComplete = ProductService.GetAllMlfb(EditionsFilterMode.OnlyMlfbsWithDifferences);
-            var mlfbsWithPseudoDevice = ProductService.GetArticleGroupMembers(null, EditionsFilterMode.OnlyMlfbsWithDifferences, new[] { "PseudoArticle" });
+            var mlfbsComplete = ProductService.GetAllMlfb(EditionsFilterMode.None);
+            var mlfbsWithPseudoDevice = ProductService.GetArticleGroupMembers(null, EditionsFilterMode.None, new[] { "PseudoArticle" });
 
             // Except also removes duplicates, so each Mlfb appears at most once.
             return mlfbsComplete.Except(mlfbsWithPseudoDevice);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
-using Cyravex.Base.Resources;
 using Cyravex.Base.Services.Resources;
 using Cyravex.Base.ValueObjects.Search;
 using Cyravex.Graph;
@@ -62,7 +61,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
 
             // The family-level graph is loaded first only to find which IPC model the prefix
             // belongs to. Only the first model found is used.
-            var ipcGraph = DeserializeIpcDeliveryGraph(xmlResourceService, productService, ProductLevels.Family, "Ipc");
+            var ipcGraph = DeserializeIpcDeliveryGraph(xmlResourceService, productService, ProductLevels.ProductFamily, "Ipc");
             var ipcModels = IpcBatchSearch.GetIpcModelsMatchingSearchPrefix(ipcGraph, searchMlfb);
             var ipcModel = ipcModels.FirstOrDefault();
             if (ipcModel == null)
@@ -73,7 +72,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
             if (!String.IsNullOrEmpty(deviceTypeFilter) && deviceTypeFilter != ipcModel.Name)
                 return Enumerable.Empty<SearchResult>();
 
-            var ipcModelGraph = DeserializeIpcDeliveryGraph(xmlResourceService, productService, ProductLevels.Model, ipcModel.Name);
+            var ipcModelGraph = DeserializeIpcDeliveryGraph(xmlResourceService, productService, ProductLevels.ProductType, ipcModel.Name);
             if (ipcModelGraph == null)
                 return Enumerable.Empty<SearchResult>();
 
@@ -116,7 +115,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
             var graph = new DeliveryXmlSerializer().Deserialize(xmlPath, typeId, productLevel);
             // Default values must be set before the conditioned actions run, because those actions
             // read them.
-            ProcessorValueHelper.SetDefaultValues(graph, MappingMode.GeneratorGraph | MappingMode.MlfbConfig); // For IPC all values has been necessary!
+            ProcessorValueHelper.SetDefaultValues(graph); // For IPC all values has been necessary!
             ILogger logger = ServiceLocator.Current.GetInstance<ILogger>();
             new ConditionedActionProcessor(graph, logger, productService).Process(null);
 
@@ -129,7 +128,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
             // not checked on this path.
             if (String.IsNullOrEmpty(searchText))
             {
-                return mlfbsValidInContext.Select(mlfb => new SearchResult(mlfb));
+                return mlfbsValidInContext.Select(mlfb => new SearchResult(mlfb, null));
             }
 
             var searchTermLowerCase = searchText.ToLower();
@@ -147,11 +146,11 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
                 // looked-up description.
                 if (String.IsNullOrEmpty(normalizedSearchText) == false && NormalizeMlfb(mlfb).ToLower().Contains(normalizedSearchText))
                 {
-                    filteredMlfbs.Add(new SearchResult(mlfb));
+                    filteredMlfbs.Add(new SearchResult(mlfb, null));
                 }
                 else if (textLookup(mlfb).ToLower().Contains(searchTermLowerCase))
                 {
-                    filteredMlfbs.Add(new SearchResult(mlfb));
+                    filteredMlfbs.Add(new SearchResult(mlfb, null));
                 }
             }
             return filteredMlfbs;
@@ -186,7 +185,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
         {
             // ignoresEdition widens the search to articles of every edition instead of only the
             // actual one.
-            EditionsFilterMode editionFilter = ignoresEdition ? EditionsFilterMode.None : EditionsFilterMode.ActualEdition;
+            EditionsFilterMode editionFilter = ignoresEdition ? EditionsFilterMode.None : EditionsFilterMode.Use;
 
             Boolean deviceFamilyFilterIsSet = !String.IsNullOrEmpty(familyFilter);
             Boolean deviceTypeFilterIsSet = !String.IsNullOrEmpty(deviceTypeFilter);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Base.Prism.SelectionTool.Printing.Utility;
+using PrintingHelper = Cyravex.Base.Prism.SelectionTool.Printing.Utility.PrintingHelper;
 using Cyravex.Base.Printing;
 using Cyravex.Base.SelectionTool.Printing;
 using Cyravex.Base.SelectionTool.Services;

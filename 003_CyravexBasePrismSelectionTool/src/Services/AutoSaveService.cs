@@ -57,7 +57,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                 return new List<string>();
             }
 
-            var documents = Directory.EnumerateFiles(AutoSaveDirectoryPath, "*.tia", SearchOption.TopDirectoryOnly);
+            var documents = Directory.EnumerateFiles(AutoSaveDirectoryPath, "*.tia", System.IO.SearchOption.TopDirectoryOnly);
             var currentFile = GetCurrentFilePath();
             // This session's own autosave file is left out, so only files from other sessions are
             // offered.

@@ -227,7 +227,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
         public IEnumerable<string> GetPossibleBaseUnitsByProperties(Dictionary<string, string> buProperties)
         {
             return _productService.GetArticlesByProperties("ET200_SP", "BaseUnit",
-                EditionsFilterMode.AllEditions, buProperties);
+                EditionsFilterMode.None, buProperties);
         }
 
         private string TryGetSpecialModuleBaseUnit(ISolutionGraph solutionGraph, IList<string> articleGroups,
@@ -309,7 +309,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                 return false;
             }
 
-            var predecessorModule = predecessorSlot.GetModule(solutionGraph);
+            var predecessorModule = SlotHelper.GetModule(solutionGraph, predecessorSlot);
             if (null == predecessorModule)
             {
                 return false;

@@ -59,6 +59,9 @@ using Microsoft.Practices.Prism.Commands;
 using Article = Cyravex.Business.ProductDefinition.Model.Article.Article;
 using SelectionToolArticle = Cyravex.Business.SelectionTool.Model.Article;
 using DeviceFamily = Cyravex.Business.SelectionTool.Model.DeviceFamily;
+using IdentifiableAssociation = Cyravex.Business.SelectionTool.Model.IdentifiableAssociation;
+using OptionTypes = Cyravex.Base.Services.OptionTypes;
+using Expression = Cyravex.Business.ProductDefinition.Model.ConditionedActions.Expression;
 
 namespace Cyravex.Base.Prism.SelectionTool.Services
 {
@@ -241,7 +244,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                 Mlfbs = articles.Select(article => Tuple.Create(article.Mlfb, 1)),
                 GraphPathValues = GetGraphPathValuesFromGraph(productDefinitionGraph),
                 IsIncomplete = IsConfigurationIncomplete(productDefinitionGraph, target)
-            }.Execute();
+            }.Execute(null);
         }
 
         /// <summary>
@@ -418,7 +421,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                             // A fresh graph is loaded for each product type information, so
                             // setting AdditionalType and Visible on it does not carry over to the
                             // next device.
-                            var pdGraph = DeserializeProductDefinitionGraph(deviceFamily.Name, ProductLevels.DeviceType, deviceType);
+                            var pdGraph = DeserializeProductDefinitionGraph(deviceFamily.Name, ProductLevels.ProductType, deviceType);
 
                             // Groups are matched by Id between the freshly loaded graph and the
                             // original one. When no group matches, no device is created for that
@@ -436,7 +439,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                                 // The mapping graph is built again from the per-type values, using
                                 // its own processor; that processor is later used to read the
                                 // final values.
-                                var productDefinitionGraphForMapping = GetProductDefinitionGraphForMapping(ProductLevels.DeviceType, deviceFamily.Name, productTypeGroup.Name, graphPathValuesForProductType,
+                                var productDefinitionGraphForMapping = GetProductDefinitionGraphForMapping(ProductLevels.ProductType, deviceFamily.Name, productTypeGroup.Name, graphPathValuesForProductType,
                                     out var processor, out var restoreError);
                                 if (null != productDefinitionGraphForMapping)
                                 {
@@ -483,7 +486,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                     createDevicesCommand.Devices.Add(deviceWithGraphPathValues);
                 }
 
-                createDevicesCommand.Execute();
+                createDevicesCommand.Execute(null);
             }
             finally
             {
@@ -516,7 +519,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                     Project = project,
                     DeviceTypeId = productTypeInformation.AdditionalType
                 };
-            command.Execute();
+            command.Execute(null);
         }
 
         private void CreateTelecontrolArticles(IProductDefinitionGraph productDefinitionGraph, Project project, Group productTypeGroup)
@@ -558,7 +561,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                     addDeviceCommand.Modules.AddRange(modules.Skip(1).Select(module => new ArticleWithAccessories(module.Mlfb, Enumerable.Empty<string>())));
                     addDeviceCommand.Project = project;
                     addDeviceCommand.DeviceTypeId = productTypeId;
-                    addDeviceCommand.Execute();
+                    addDeviceCommand.Execute(null);
                     break;
             }
         }
@@ -591,7 +594,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             {
                 throw new ArgumentNullException("option");
             }
-            if (!graph.ExistsNode(option))
+            if (!graph.ExistsNode((IXNode) option))
             {
                 throw new ConfigurationWizardServiceException("option is not a part of graph");
             }
@@ -661,18 +664,18 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
 
             // The product-type graph is loaded with the group name as its type id and merged in. A
             // failed load (null) is passed on to MergeNodes.
-            var pdGraph = DeserializeProductDefinitionGraph(productFamily, ProductLevels.DeviceType, group.Name);
+            var pdGraph = DeserializeProductDefinitionGraph(productFamily, ProductLevels.ProductType, group.Name);
 
             // Only plain input elements such as groups and options are merged; articles,
             // conditioned actions, logical operators and expressions are excluded by the
             // predicate.
             MergeTool.MergeNodes(graph as ProductDefinitionGraph, pdGraph, node => (node is InputElement) && !(node is Article) && !(node is ConditionedAction) && !(node is LogicalOperator) && !(node is Expression));
-            pdGraph.Replace(graph);
+            XGraphHelper.Replace(pdGraph, graph);
 
             // The shared processor is reset to its current mapping mode and run over the merged
             // graph, then reset so the next edit starts from a clean processor state.
             _conditionedActionProcessor.ResetCurrentMappingMode();
-            _conditionedActionProcessor.Process();
+            _conditionedActionProcessor.Process(null);
             _conditionedActionProcessor.Reset();
         }
 
@@ -682,13 +685,13 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
 
             if (currentState is ModuleInPortalSelectedState)
             {
-                return ApplicationViewStates.ModuleInPortal;
+                return ApplicationViewStates.Portal;
             }
             if (currentState is ModuleInProjectSelectedState)
             {
-                return ApplicationViewStates.ModuleInProject;
+                return ApplicationViewStates.Project;
             }
-            return ApplicationViewStates.Wizard;
+            return ApplicationViewStates.NotDefined;
         }
 
         public IArticle GetArticle(IXGraph graph, IBusinessObject businessObject)
@@ -847,7 +850,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
 
         private IProductDefinitionGraph GetGraphForFamily(string productFamily, string productType, IEnumerable<KeyValuePair<string, IScalarTypeDictionary<string,object>>> familyGraphPathValues, out ConditionedActionProcessor processor)
         {
-            var familyPDGraph = DeserializeProductDefinitionGraph(productFamily, ProductLevels.DeviceType, productType);
+            var familyPDGraph = DeserializeProductDefinitionGraph(productFamily, ProductLevels.ProductType, productType);
 
             // The key/value pairs are copied into a new list, so SetProductDefinitionGraphValues
             // works on a materialized sequence rather than a deferred query.
@@ -855,7 +858,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             processor = new ConditionedActionProcessor(familyPDGraph, _logger, _productService);
             SetProductDefinitionGraphValues(familyPDGraph, graphPathValues, processor);
 
-            processor.Process();
+            processor.Process(null);
             return familyPDGraph;
         }
 
@@ -902,7 +905,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             }
 
             var processableGraph = new ProcessableGraph((IProductDefinitionGraph) graph, processor);
-            return GraphPathValueHelper.GetGraphPathValues(processableGraph);
+            return GraphPathValueHelper.GetGraphPathValues(processableGraph, GraphPathValuesSelectMode.UseUserValueAndDefaultValue);
         }
 
         public IEnumerable<KeyValuePair<string, IScalarTypeDictionary<string, object>>> GetGraphPathValues(IProcessableGraph graph)
@@ -919,14 +922,14 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             // Values are set and processed twice because rules fired in the first pass can enable
             // options whose stored values are only accepted in the second pass.
             SetProductDefinitionGraphValues(productTypeDefinitionGraph, graphPathValues, deviceTypeProcessor);
-            deviceTypeProcessor.Process();
+            deviceTypeProcessor.Process(null);
 
             SetProductDefinitionGraphValues(productTypeDefinitionGraph, graphPathValues, deviceTypeProcessor);
-            deviceTypeProcessor.Process();
+            deviceTypeProcessor.Process(null);
 
             // The level is switched to ModuleType before the IPC init mapping, so the mapping run
             // sees the graph at module level.
-            productTypeDefinitionGraph.ProductLevel = ProductLevels.ModuleType;
+            productTypeDefinitionGraph.ProductLevel = ProductLevels.ProductType;
             deviceTypeProcessor.Process(null, out _, MappingMode.InitMapping | MappingMode.Ipc, index);
 
             return GetGraphPathValues(productTypeDefinitionGraph, deviceTypeProcessor);
@@ -949,7 +952,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             return GetGraphPathValues(graph, processor);
         }
 
-        public IEnumerable<IBusinessObject> GetGroups(IXGraph graph, IBusinessObject businessObject, ReturnGroupTypes returnGroupType = ReturnGroupTypes.Normal)
+        public IEnumerable<IBusinessObject> GetGroups(IXGraph graph, IBusinessObject businessObject, ReturnGroupTypes returnGroupType = ReturnGroupTypes.AllGroups)
         {
             var productDefinitionGraph = graph as ProductDefinitionGraph;
             if (productDefinitionGraph == null)
@@ -987,21 +990,21 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
 
             switch (returnGroupType)
             {
-                case ReturnGroupTypes.Normal:
+                case ReturnGroupTypes.AllGroups:
                     return groups;
-                case ReturnGroupTypes.All:
+                case ReturnGroupTypes.AllGroupsAndNoTemplate:
                     return groups.Where(group => !group.Template);
-                case ReturnGroupTypes.Subgroups:
+                case ReturnGroupTypes.OnlyNormalGroup:
                     return groups.Where(group => !group.IsSubGroup);
-                case ReturnGroupTypes.TemplateSubgroups:
+                case ReturnGroupTypes.OnlyNormalGroupAndTemplate:
                     return groups.Where(group => group.Template && !group.IsSubGroup);
-                case ReturnGroupTypes.NormalSubgroups:
+                case ReturnGroupTypes.OnlyNormalGroupAndNoTemplate:
                     return groups.Where(group => !group.Template && !group.IsSubGroup);
-                case ReturnGroupTypes.Templates:
+                case ReturnGroupTypes.OnlySubGroupAndTemplate:
                     return groups.Where(group => group.Template && group.IsSubGroup);
-                case ReturnGroupTypes.TemplatesWithInstances:
+                case ReturnGroupTypes.OnlySubGroup:
                     return groups.Where(group => group.IsSubGroup);
-                case ReturnGroupTypes.Instances:
+                case ReturnGroupTypes.OnlySubGroupAndNoTemplate:
                     return groups.Where(group => !group.Template && group.IsSubGroup);
                 default:
                     return null;
@@ -1122,7 +1125,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                 {
                     case TextTypes.General:
                         return _localeTextService.GetText(id, _localeAppComponent.CurrentCulture);
-                    case TextTypes.TechnicalText:
+                    case TextTypes.Technical:
                         return _productService.GetTechnicalText(id, _localeAppComponent.CurrentCulture);
                     case TextTypes.Text:
                         return _productService.GetIdText(id, _localeAppComponent.CurrentCulture);
@@ -1260,7 +1263,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             // This method replaces the service-wide processor; any later call that uses
             // _conditionedActionProcessor, for example EditOption, then works on this graph.
             _conditionedActionProcessor = new ConditionedActionProcessor(productDefinitionGraph, _logger, _productService);
-            _conditionedActionProcessor.Process();
+            _conditionedActionProcessor.Process(null);
 
             // The values are applied a second time after the first processing run, so options that
             // rules have only just enabled also receive their stored values. The return value
@@ -1313,7 +1316,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
 
         public IProcessableGraph GetProductDefinitionGraph(string filePath, string rootElementId)
         {
-            var productDefinitionGraph = new DeliveryXmlSerializer().Deserialize(filePath, rootElementId, ProductLevels.DeviceType);
+            var productDefinitionGraph = new DeliveryXmlSerializer().Deserialize(filePath, rootElementId, ProductLevels.ProductType);
 
             if (null == productDefinitionGraph)
             {
@@ -1323,7 +1326,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             ProcessorValueHelper.SetDefaultValues(productDefinitionGraph, MappingMode.InitMapping | MappingMode.ProductDefinitionGraph);
 
             var conditionedActionProcessor = new ConditionedActionProcessor(productDefinitionGraph, _logger, _productService);
-            conditionedActionProcessor.Process();
+            conditionedActionProcessor.Process(null);
             return new ProcessableGraph(productDefinitionGraph, conditionedActionProcessor);
         }
 
@@ -1351,7 +1354,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             processor = new ConditionedActionProcessor(productDefinitionGraph, _logger, _productService);
             SetProductDefinitionGraphValues(productDefinitionGraph, graphPathValues, processor);
             processor.Reset();
-            processor.Process();
+            processor.Process(null);
 
             restoreError = SetValuesAndProcess(processor, productDefinitionGraph, graphPathValues);
             UpdateGroupCompletionState(productDefinitionGraph);
@@ -1394,7 +1397,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             ProcessorValueHelper.SetDefaultValues(productDefinitionGraph, MappingMode.InitMapping | MappingMode.ProductDefinitionGraph);
             var newProcessor = new ConditionedActionProcessor(productDefinitionGraph, _logger, _productService);
             SetProductDefinitionGraphValues(productDefinitionGraph, graphPathValues, newProcessor);
-            newProcessor.Process();
+            newProcessor.Process(null);
 
             restoreError = SetValuesAndProcess(newProcessor, productDefinitionGraph, graphPathValues);
             return new ProcessableGraph(productDefinitionGraph, newProcessor);
@@ -1404,25 +1407,25 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
         {
             if (businessObject is IProduct || businessObject is IProductType)
             {
-                return ProductLevels.DeviceType;
+                return ProductLevels.ProductType;
             }
             if (businessObject is IProductFamily)
             {
-                return ProductLevels.DeviceFamily;
+                return ProductLevels.ProductFamily;
             }
             if (businessObject is Group)
             {
-                return ProductLevels.DeviceType;
+                return ProductLevels.ProductType;
             }
             if (businessObject is CatalogItem)
             {
                 // A catalog item whose source is "Family" loads the family-level graph; every
                 // other source loads a device-type graph.
                 return ((CatalogItem) businessObject).Source == "Family"
-                    ? ProductLevels.DeviceFamily
-                    : ProductLevels.DeviceType;
+                    ? ProductLevels.ProductFamily
+                    : ProductLevels.ProductType;
             }
-            return ProductLevels.DeviceFamily;
+            return ProductLevels.ProductFamily;
         }
 
         private static Group GetProductType(InputElement inputElement)
@@ -1664,36 +1667,36 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
 
             // Besides its own status, only incomplete subgroups that are active and visible, with
             // visible parents, count; hidden incomplete groups are ignored.
-            if (startGroup.Status == CompletionState.Incomplete)
+            if (startGroup.Status == CompletionState.incomplete)
             {
                 return true;
             }
 
             // Search for incomplete sub groups of this node:
             return graph.GetGroupsRecursive(startGroup)
-                .Where(group => group.Status == CompletionState.Incomplete && group.Active && group.Visible)
-                .Any(incompleteGroup => graph.IsParentVisible(incompleteGroup));
+                .Where(group => group.Status == CompletionState.incomplete && group.Active && group.Visible)
+                .Any(incompleteGroup => ProductDefinitionGraphHelper.IsParentVisible(graph, incompleteGroup));
         }
 
         public bool IsOptionType(IBusinessObject option, OptionTypes type)
         {
             switch (type)
             {
-                case OptionTypes.ArticleList:
+                case OptionTypes.ArticleOption:
                     return option is ArticleOption;
-                case OptionTypes.CheckboxList:
+                case OptionTypes.OptionList:
                     return option is OptionList;
-                case OptionTypes.Checkbox:
+                case OptionTypes.OptionBool:
                     return option is OptionBool;
-                case OptionTypes.TextInput:
+                case OptionTypes.OptionNumber:
                     return option is OptionNumber;
-                case OptionTypes.TextLabel:
+                case OptionTypes.OptionText:
                     return option is OptionText;
-                case OptionTypes.Header:
+                case OptionTypes.OptionHeader:
                     return option is HeaderOption;
-                case OptionTypes.Graphic:
+                case OptionTypes.OptionGraphic:
                     return option is GraphicOption;
-                case OptionTypes.Information:
+                case OptionTypes.OptionInformation:
                     return option is InformationOption;
                 default:
                     throw new ConfigurationWizardServiceException("unknown option type");
@@ -1706,9 +1709,9 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             {
                 case OptionValueTypes.OptionList:
                     return optionValue is OptionListValue;
-                case OptionValueTypes.Article:
+                case OptionValueTypes.ArticleOption:
                     return optionValue is ArticleOptionValue;
-                case OptionValueTypes.Graphic:
+                case OptionValueTypes.GraphicArea:
                     return optionValue is GraphicArea;
                 default:
                     throw new ArgumentOutOfRangeException("type", type, null);
@@ -1752,7 +1755,15 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             // The parent group is refreshed when there is one, so sibling groups' state is
             // included; otherwise the group itself is refreshed.
             var groupToRefresh = graph.GetParent<Group>(selectedGroup) ?? selectedGroup;
-            (graph as IProductDefinitionGraph).UpdateGroupCompletionState(groupToRefresh);
+            ProductDefinitionGraphHelper.UpdateGroupCompletionState(graph as IProductDefinitionGraph, groupToRefresh);
+        }
+
+        /// <summary>
+        /// Hands the module message to the application state machine, which then moves to that module.
+        /// </summary>
+        public void RegistOnApplicationStateMachine(object moduleInfo)
+        {
+            _applicationStateMachineClient.Process(moduleInfo);
         }
 
         public void RegistOnChangedTrackingService(IObserver observer, Func<object, object, IEnumerable<IEnumerable<object>>> notificationFilter)
@@ -1775,7 +1786,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             }
             switch (messageType)
             {
-                case MessageTypes.GoBackConfigurationToCreatingDevice:
+                case MessageTypes.GoNextMessage:
                 {
                         var view = _navigationManager.GetViewModelForModule("ProjectDeviceProperties");
                         // When the properties view model is missing, the message is still
@@ -1786,7 +1797,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                             : new GoNextTechMessage(sender, (view as ModuleViewModelBase), null));
                         break;
                 }
-                case MessageTypes.GoBackConfigurationToDeviceSummary:
+                case MessageTypes.GoToOrderListMessage:
                 {
                     var view = _navigationManager.GetViewModelForModule("OrderList");
                     if (view != null)
@@ -1825,7 +1836,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
         private bool SetValuesAndProcess(ConditionedActionProcessor processor, IProductDefinitionGraph productDefinitionGraph, IEnumerable<KeyValuePair<string, IScalarTypeDictionary<string, object>>> graphPathValuesList)
         {
             var restoreError = SetProductDefinitionGraphValues(productDefinitionGraph, graphPathValuesList, processor);
-            processor.Process();
+            processor.Process(null);
             return restoreError;
         }
 
@@ -1853,7 +1864,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             }
             switch (messageType)
             {
-                case MessageTypes.WizardEnded:
+                case MessageTypes.WizardEndingMessage:
                     _messenger.Subscribe<WizardEndedTechMessage>(action);
                     break;
             }
@@ -1911,7 +1922,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             // Cleaning loads a fresh family-level graph and copies the current values into it;
             // options left at their defaults therefore fall back to the original definition
             // instead of keeping rule-derived state.
-            var startGraph = DeserializeProductDefinitionGraph(pdRoot.ProductFamily.ToString(), ProductLevels.DeviceFamily, pdRoot.ProductFamily.ToString());
+            var startGraph = DeserializeProductDefinitionGraph(pdRoot.ProductFamily.ToString(), ProductLevels.ProductFamily, pdRoot.ProductFamily.ToString());
 
             // The new value must be written to the current graph before its graph path values are
             // read, so the fresh graph receives the user's latest choice as well.
@@ -1920,7 +1931,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
 
             // Replace moves the fresh graph's content into productDefinitionGraph, so the caller's
             // references to the graph stay valid while its nodes are new.
-            startGraph.Replace(productDefinitionGraph);
+            XGraphHelper.Replace(startGraph, productDefinitionGraph);
 
             if (null == metaInfo.Option)
             {
@@ -1956,7 +1967,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             }
             switch (messageType)
             {
-                case MessageTypes.WizardEnded:
+                case MessageTypes.WizardEndingMessage:
                     _messenger.Unsubscribe<WizardEndedTechMessage>(action);
                     break;
             }
@@ -1967,7 +1978,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             var pd = productDefinitionGraph.GetProductDefinition();
             foreach (var group in productDefinitionGraph.GetGroupsFromParent(pd))
             {
-                productDefinitionGraph.UpdateGroupCompletionState(@group);
+                ProductDefinitionGraphHelper.UpdateGroupCompletionState(productDefinitionGraph, @group);
             }
         }
 
@@ -1979,7 +1990,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             }
             var productDefinitionGraph = (IProductDefinitionGraph) graph;
 
-            var results = GraphPathValueHelper.GetSelectedObjects(productDefinitionGraph).ToList();
+            var results = GraphPathValueHelper.GetSelectedObjects(productDefinitionGraph, GraphPathValuesSelectMode.UseUserValueAndDefaultValue).ToList();
 
             #region Reset OptionBool default values
 
@@ -2054,7 +2065,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                 throw new ArgumentNullException("businessObject");
             }
             var device = (Device) businessObject;
-            var solutionGraphAssociation = _solutionGraph.GetDeviceExtension(device);
+            var solutionGraphAssociation = DeviceHelper.GetDeviceExtension(_solutionGraph, device);
 
             // Selections are always cleared first, so values from a previously shown device never
             // mix with this device's stored values.
@@ -2062,12 +2073,12 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             if (null == solutionGraphAssociation)
             {
                 // A device without a stored extension is processed from defaults only.
-                _conditionedActionProcessor.Process();
+                _conditionedActionProcessor.Process(null);
             }
             else
             {
                 SetProductDefinitionGraphValues(pdGraph, GetGraphPathValues(solutionGraphAssociation), _conditionedActionProcessor);
-                _conditionedActionProcessor.Process();
+                _conditionedActionProcessor.Process(null);
             }
         }
 

@@ -23,9 +23,9 @@ using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections.Generic;
 using Cyravex.Graph;
-using Cyravex.IpcPromotionTool.Base.IpcPromotionTool.Commands;
 using Cyravex.Logging;
 using Cyravex.Text;
+using IpcPromotionTool.Base.IpcPromotionTool.Commands;
 using CyravexBusiness = Cyravex.Business.Model;
 using LocalBusiness = Cyravex.Business.ProductDefinition.Model;
 using Cyravex.ServiceLocation;
@@ -130,7 +130,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
       if (_changeSetGraph != null)
         aggregatedPrices = PricesHelper.GetAllPrices(_changeSetGraph).ToDictionary(singlePrice => singlePrice.TargetBusinessObjectId, singlePrice => singlePrice.PriceCents);
 
-      var totalPrice = IpcHelper.GetTotalPriceForIpc(graph, PriceType.Default, GetIpcType(graph) as Group, article.Mlfb, aggregatedPrices);
+      var totalPrice = IpcHelper.GetTotalPriceForIpc(graph, PriceType.L, GetIpcType(graph) as Group, article.Mlfb, aggregatedPrices);
 
       // A Factor of 0 means no factor, and only the discount applies. Example: 1000 EUR with
       // Factor 1.2 and discount 0.9 gives 1080.
@@ -259,7 +259,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
       }
 
       var serializer = new DeliveryXmlSerializer();
-      var result = (IProductDefinitionGraph) serializer.Deserialize(capdFilePath, "Ipc", ProductLevels.IpcFamily);
+      var result = (IProductDefinitionGraph) serializer.Deserialize(capdFilePath, "Ipc", ProductLevels.ProductFamily);
 
       if (result == null)
       {
@@ -321,7 +321,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
 
       var result = new Dictionary<CyravexBusiness.IBusinessObject, IEnumerable<CyravexBusiness.IBusinessObject>>();
       var opListsToDisplay = structure.Nodes.OfType<OptionList>()
-                                      .Where(ol => ol.DefinedIn == ProductLevels.IpcType)
+                                      .Where(ol => ol.DefinedIn == ProductLevels.ProductType)
                                       .OrderBy(option => option.Sorting);
 
       foreach (var opListToDisplay in opListsToDisplay)
@@ -368,7 +368,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
       var serializer = new DeliveryXmlSerializer();
       try
       {
-        var result = (IProductDefinitionGraph) serializer.Deserialize(capdFilePath, ipcType, ProductLevels.IpcType);
+        var result = (IProductDefinitionGraph) serializer.Deserialize(capdFilePath, ipcType, ProductLevels.ProductType);
 
         if (result != null)
         {
@@ -423,11 +423,11 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
 
       switch (textType)
       {
-        case TextTypes.Local:
+        case TextTypes.Text:
         {
           return _textProvider.GetText(textId);
         }
-        case TextTypes.MlfbConfig:
+        case TextTypes.MlfbText:
         {
           var settings = GetIpcAppSettings();
           if ((null == settings) || string.IsNullOrEmpty(settings.IpcCapdFilePath) || !File.Exists(settings.IpcCapdFilePath))
@@ -452,11 +452,25 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
           // Options are preselected without running the processor, because only the text for this
           // order number is needed.
           PreSelectIpcOptions(ipcGraph, textId, false);
-          return GetLocaleText(ipcGraph, null, TextTypes.MlfbConfig);
+          return GetLocaleText(ipcGraph, null, TextTypes.MlfbText);
         }
         default:
           throw new Exception("This text case was not specified");
       }
+    }
+
+    /// <summary>
+    /// The mlfb text of a graph is the summary of its configuration; any other text is looked up for the business object.
+    /// </summary>
+    public string GetLocaleText(IXGraph ipcGraph, CyravexBusiness.IBusinessObject businessObject, TextTypes textType)
+    {
+      if (textType == TextTypes.MlfbText && null == businessObject)
+      {
+        var structure = ipcGraph as IProductDefinitionGraph;
+        return (null == structure) ? null : GetIpcConfigurationSummaryAsString(structure);
+      }
+
+      return GetText(ipcGraph, businessObject as IGraphElement, textType, "Text");
     }
 
     public int GetMlfbPosition(IXGraph ipcTypeStructure, CyravexBusiness.IBusinessObject ipcComponent)
@@ -480,7 +494,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
       }
 
       //special case of Z options or accessories
-      if (optionGroup.IsZOptionsGroup())
+      if (IpcZOptionsHelper.IsZOptionsGroup(optionGroup))
       {
         // Z option and accessory groups are sorted after all real order number positions, so they
         // get a fixed position of 99.
@@ -509,7 +523,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
       var priceGroup = PriceGroupHelper.GetPriceGroupForElement(structure, optionGroup);
       if ((_changeSetGraph != null) && (null != _appSettingsExtension) && (_appSettingsExtension.IsHeadquaterVersion))
       {
-        var regionalPriceGroup = _changeSetGraph.GetRegionalPriceGroup(priceGroup);
+        var regionalPriceGroup = PriceGroupsHelper.GetRegionalPriceGroup(_changeSetGraph, priceGroup);
         // At headquarters, only the regional price group is used. If there is none, null is
         // returned rather than falling back to the global group.
         return regionalPriceGroup ?? null;
@@ -634,7 +648,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
 
       // Z options toggle their current selection, so picking one again deselects it. Plain values
       // are always set to selected.
-      optionValue = opListValue.IsZOption() ? !opListValue.Selected : true;
+      optionValue = IpcZOptionsHelper.IsZOption(opListValue) ? !opListValue.Selected : true;
       ProcessorValueHelper.SetOptionValue(structure, opList, optionValue, opListValue, 0, true);
 
       // Defaults and conditioned actions must run again after the option change, so that dependent
@@ -772,7 +786,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
       var currentMlfb = IpcHelper.GetCurrentIpcConfigurationAsMlfb(structure);
 
       // we have selected a Z (accessories) option
-      if (opListValue.IsZOption())
+      if (IpcZOptionsHelper.IsZOption(opListValue))
       {
         currentMlfb = GetIpcMlfbWithSelectedZOption(opListValue, currentMlfb);
       }
@@ -824,12 +838,12 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
       if (businessObject is Group)
       {
         var optionGroup = businessObject as Group;
-        price = PriceHelper.GetPriceForElement(structure, optionGroup, PriceType.Default);
+        price = PriceHelper.GetPriceForElement(structure, optionGroup, PriceType.L);
       }
       else if (businessObject is OptionListValue)
       {
         var optionListValue = businessObject as OptionListValue;
-        price = PriceHelper.GetPriceForElement(structure, optionListValue, PriceType.Default);
+        price = PriceHelper.GetPriceForElement(structure, optionListValue, PriceType.L);
       }
       else if (businessObject is Device)
       {
@@ -851,11 +865,11 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
       else if (businessObject is Cyravex.Business.ProductDefinition.Model.Article.Article)
       {
         var ipcArticle = businessObject as Cyravex.Business.ProductDefinition.Model.Article.Article;
-        price = PriceHelper.GetPriceForElement(structure, ipcArticle, PriceType.Default);
+        price = PriceHelper.GetPriceForElement(structure, ipcArticle, PriceType.L);
       }
       else if (businessObject == null)
       {
-        price = IpcHelper.GetTotalPriceForIpc(structure, PriceType.Default);
+        price = IpcHelper.GetTotalPriceForIpc(structure, PriceType.L);
       }
       if (null == price)
       {
@@ -996,7 +1010,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
         return false;
       }
 
-      return PriceHelper.GetPriceForElement(structure, deliveryElement, PriceType.Default) != null;
+      return PriceHelper.GetPriceForElement(structure, deliveryElement, PriceType.L) != null;
     }
 
     public int GetFirstInvalidMlfbIndexForMlfb(IXGraph ipcTypeStructure, string mlfb)
@@ -1064,7 +1078,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
     private double GetAccessoryPrice(IEnumerable<IProductDefinitionGraph> ipcStructures, CyravexBusiness.IArticle article)
     {
       // Handle accessories
-      foreach (var structure in ipcStructures.Where(structure => structure.ProductLevel == ProductLevels.IpcType))
+      foreach (var structure in ipcStructures.Where(structure => structure.ProductLevel == ProductLevels.ProductType))
       {
         var artAcc = structure.GetArticles().FirstOrDefault(art => art.Mlfb == article.Mlfb);
         if (null != artAcc)
@@ -1090,7 +1104,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
 
       // Structures at IpcType level are searched before IpcFamily ones, so an article defined at
       // both levels is priced at type level.
-      foreach (var structure in ipcStructures.Where(structure => structure.ProductLevel == ProductLevels.IpcFamily))
+      foreach (var structure in ipcStructures.Where(structure => structure.ProductLevel == ProductLevels.ProductFamily))
       {
         var artAcc = structure.GetArticles().FirstOrDefault(art => art.Mlfb == article.Mlfb);
         if (null != artAcc)
@@ -1101,7 +1115,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             return (double)priceEdit;
           }
 
-          var price = PriceHelper.GetPriceForElement(structure, artAcc, PriceType.Default);
+          var price = PriceHelper.GetPriceForElement(structure, artAcc, PriceType.L);
           if (null == price)
           {
             return 0;
@@ -1238,7 +1252,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
       return result;
     }
 
-    private IProductDefinitionGraph IsIpcTypeStructure(IXGraph structure, ProductLevels? productLevel = ProductLevels.IpcType)
+    private IProductDefinitionGraph IsIpcTypeStructure(IXGraph structure, ProductLevels? productLevel = ProductLevels.ProductType)
     {
       var resultStructure = structure as IProductDefinitionGraph;
       if (resultStructure == null)

@@ -9,8 +9,8 @@ using Cyravex.Base.Services.Resources;
 using Cyravex.Base.ValueObjects.Search;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
+using Cyravex.Business.Services;
 using Cyravex.Collections;
-using Cyravex.Exceptions;
 
 namespace Cyravex.Base.Prism.SelectionTool.Services
 {

@@ -14,12 +14,8 @@ using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules;
 using Cyravex.ServiceLocation;
 using Cyravex.Text;
-using Cyravex.ThirdPartyExtensions.SpecExtensionsClass;
-using Cyravex.ThirdPartyExtensions.StringFormatting;
 using Cyravex.Units;
-using Cyravex.Business.SelectionTool.Rules.Helper;
 using Cyravex.Business.Rules;
-using Cyravex.Business.ProductDefinition.Extension;
 using Cyravex.Business.SelectionTool.Specific;
 
 namespace Cyravex.Base.Prism.SelectionTool.Services
@@ -317,10 +313,10 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                 // A text type other than Mlfb or Text keeps the ToString result.
                 switch (id.TextType)
                 {
-                    case TextId.TextTypes.Mlfb:
+                    case TextId.TextTypes.ProductText:
                         text = ProductService.GetIdText(id.Id, LocaleAppComponent.CurrentCulture, false);
                         break;
-                    case TextId.TextTypes.Text:
+                    case TextId.TextTypes.ApplicationText:
                         text = TextComponent.GetText(id.Id);
                         break;
                 }

@@ -29,6 +29,10 @@ namespace Cyravex.Business.SelectionTool.Model
 		PhysicalParallel,
 		Dc24VoltParallel,
 		/// <summary>
+		/// Logo shown on printed reports.
+		/// </summary>
+		Logo,
+		/// <summary>
 		/// Fixed value, so it keeps its number when members are added above it.
 		/// </summary>
 		NetworkDevice = 800,

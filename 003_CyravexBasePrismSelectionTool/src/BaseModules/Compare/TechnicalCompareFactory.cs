@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using Cyravex.Base;
 using Cyravex.Base.AppComponents;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.ViewModels;
-using ValueObjects = Cyravex.Base.Prism.SelectionTool.Data.ValueObjects.Compare;
 
 namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare
 {

@@ -205,7 +205,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image
 			{
 				case ImageEncoders.Png:
 					return new PngBitmapEncoder();
-				case ImageEncoders.Jpg:
+				case ImageEncoders.Jpeg:
 					return new JpegBitmapEncoder();
 				case ImageEncoders.Gif:
 					return new GifBitmapEncoder();
@@ -344,7 +344,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image
             }
             catch (Exception ex)
             {
-                ServiceLocator.Current.GetInstance<ILogger>().Error(ex);
+                ServiceLocator.Current.GetInstance<ILogger>().Error(ex, typeof(GraphicExportHelper));
                 // Failures are logged and reported as null, so callers must handle a null result.
                 return null;
             }
@@ -368,7 +368,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image
             {
                 // Only thread start-up errors land here; errors in the export itself surface on
                 // the worker thread.
-                ServiceLocator.Current.GetInstance<ILogger>().Error(ex);                
+                ServiceLocator.Current.GetInstance<ILogger>().Error(ex, typeof(GraphicExportHelper));                
             }        
 		}
 

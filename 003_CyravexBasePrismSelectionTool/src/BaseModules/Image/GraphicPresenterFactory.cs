@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cyravex.Base.Prism.SelectionTool.BaseModules.AttributeEditor.ValueObjects.ArticleAttributeProviders;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas;
-using Cyravex.Base.Prism.SelectionTool.Framework.EventLog;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects;
 
@@ -40,15 +38,15 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image
 					// In the device image a slot is drawn without pre-calculation, while a slot
 					// shown on its own is wrapped in the pre-calculated presenter.
 					if ( metaInfos.ImageType == ImageTypes.Device ) {
-						return new ArticleViewModel( imageSource as Slot, metaInfos ); //shall not be pre-calculatet
+						return new ArticleViewModel( imageSource as Slot, metaInfos, null ); //shall not be pre-calculatet
 					}
-					return new PreCalculatedGraphicViewModel( new ArticleViewModel( imageSource as Slot, metaInfos ) );
+					return new PreCalculatedGraphicViewModel( new ArticleViewModel( imageSource as Slot, metaInfos, null ) );
 				}
 				if ( imageSource is Rack ) {
 					return new RackViewModel( imageSource as Rack, metaInfos );
 				}
 				if ( imageSource is Module || imageSource is Accessory ) {
-					return new PreCalculatedGraphicViewModel( new ArticleViewModel( imageSource as Article, metaInfos ) );
+					return new PreCalculatedGraphicViewModel( new ArticleViewModel( imageSource as Article, metaInfos, null ) );
 				}
 				if ( imageSource is DeviceType ) {
 					return new DeviceViewModel( imageSource as DeviceType, metaInfos );

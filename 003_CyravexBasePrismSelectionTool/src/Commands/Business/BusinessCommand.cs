@@ -840,7 +840,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 				// The statistics event is recorded in finally, so it is sent even when connecting
 				// throws.
 				var parameters = new Dictionary<string, string> { { "ConnectionType", EventParametersCable } };
-				StatisticsService.RecordAsync(GlobalConstants.StatisticsEventIds.ConnectionSaved, parameters, LocaleAppComponent.CurrentCulture.TwoLetterISOLanguageName);
+				StatisticsService.RecordAsync(Cyravex.Business.GlobalConstants.StatisticsEventIds.ConnectionSaved, parameters, LocaleAppComponent.CurrentCulture.TwoLetterISOLanguageName);
 			}
 		}
 

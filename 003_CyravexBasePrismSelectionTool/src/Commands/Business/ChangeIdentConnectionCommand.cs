@@ -5,7 +5,6 @@ using System.Linq;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool.Commands.Exceptions;
 using Cyravex.Business.SelectionTool.Helper;
-using Cyravex.Business.SelectionTool.Identification;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Model.Network;

@@ -3,7 +3,6 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
   #region Using
 
   using Base.Prism.SelectionTool.Commands.Exceptions;
-  using Base.SelectionTool.Commands;
   using System.Collections.Generic;
   using System.Linq;
   using Cyravex.Business.SelectionTool.Messages;

@@ -2,9 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Cyravex.Base.Prism.SelectionTool.Commands.Exceptions;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Business.SelectionTool.Helper;
-using Cyravex.Business.SelectionTool.Identification;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Text;

@@ -5,9 +5,8 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
   using System;
   using System.Collections.Generic;
   using Base.Prism.SelectionTool.Commands.Exceptions;
-  using Base.SelectionTool.Commands;
   using Base.SelectionTool.Helper;
-  using Cyravex.Business.GlobalConstants;
+  using static Cyravex.Business.GlobalConstants;
   using Cyravex.Business.SelectionTool.Messages;
   using Cyravex.Business.SelectionTool.Model.Network;
   using Transaction;

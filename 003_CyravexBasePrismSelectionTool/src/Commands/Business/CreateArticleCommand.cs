@@ -9,9 +9,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
     using Cyravex.Business.SelectionTool.Model;
     using Cyravex.Business.SelectionTool.Services;
     using Cyravex.Messaging;
-    using Cyravex.Projections.Model.Commands;
     using Cyravex.Transaction;
-    using Cyravex.Utilities;
 
     /// <summary>
     /// Create a default article by the given mlfb for the given target.

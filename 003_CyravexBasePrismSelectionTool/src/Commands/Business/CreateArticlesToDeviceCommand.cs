@@ -7,7 +7,6 @@ using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
-using Cyravex.Products.Base.Model.MetaData;
 using Cyravex.Transaction;
 
 namespace Cyravex.Base.Prism.SelectionTool.Commands.Business

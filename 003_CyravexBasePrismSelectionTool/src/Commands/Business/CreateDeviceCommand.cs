@@ -6,7 +6,6 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 
     using Exceptions;
 
-    using Cyravex.Base.Prism.SelectionTool.Commands.Business.PrismMessages;
     using Cyravex.Base.Prism.SelectionTool.Commands.Helpers;
     using Cyravex.Base.Windows.SelectionTool;
     using Cyravex.Business.SelectionTool.Messages;
@@ -14,7 +13,6 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
     using Cyravex.Business.SelectionTool.Services;
     using Cyravex.Messaging;
     using Cyravex.Transaction;
-    using Cyravex.Utilities;
 
     /// <summary>
     /// Create a new device with <see cref="DeviceType"/> below <see cref="Target"/>.

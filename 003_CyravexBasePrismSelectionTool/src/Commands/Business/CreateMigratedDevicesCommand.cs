@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Cyravex.Base.Prism.SelectionTool.Commands.Exceptions;
-using Cyravex.Base.Prism.SelectionTool.Tools;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
-using Cyravex.DesignPatterns.Decorator;
-using Cyravex.Windows.Extensions.ComponentOne.Commanding;
 
 namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 {

@@ -12,7 +12,6 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
     using Cyravex.Business.SelectionTool.Model;
     using Cyravex.Business.SelectionTool.Services;
     using Cyravex.Messaging;
-    using Cyravex.Projections.Model.Commands;
     using Cyravex.Transaction;
 
     /// <summary>

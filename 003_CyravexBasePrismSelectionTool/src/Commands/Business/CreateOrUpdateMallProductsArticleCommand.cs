@@ -2,11 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.Commands.Exceptions;
-using Cyravex.Base.Prism.SelectionTool.ViewModels.Parameters;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
+using static Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
 using Cyravex.Collections.Generic;
 using Cyravex.Transaction;
 
@@ -60,11 +59,11 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 
                 switch (item.RowType)
                 {
-                    case RowTypes.ERow:
+                    case RowTypes.E:
                         fieldName = "ERow";
                         break;
 
-                    case RowTypes.CRow:
+                    case RowTypes.C:
                         fieldName = "CRow";
                         break;
 

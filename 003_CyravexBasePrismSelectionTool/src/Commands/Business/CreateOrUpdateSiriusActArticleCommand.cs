@@ -4,7 +4,6 @@ using System.Linq;
 
 using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
 using Cyravex.Business.SelectionTool.Helper;
-using Cyravex.Business.SelectionTool.Identification;
 using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Transaction;

@@ -10,7 +10,6 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
     using Cyravex.Collections.Generic;
     using Cyravex.Graph;
     using Cyravex.Transaction;
-    using Cyravex.Utilities;
 
     using Identifiable = Cyravex.Business.SelectionTool.Model.Identifiable;
     using Object = System.Object;

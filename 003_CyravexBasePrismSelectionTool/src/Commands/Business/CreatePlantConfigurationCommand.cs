@@ -7,7 +7,6 @@ using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Text;
 using Cyravex.Transaction;
-using Cyravex.Windows.Extensions.ComponentOne.Commanding;
 using Cyravex.State;
 
 namespace Cyravex.Base.Prism.SelectionTool.Commands.Business

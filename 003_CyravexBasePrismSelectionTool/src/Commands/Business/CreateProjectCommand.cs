@@ -1,11 +1,11 @@
 namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 {
-    using Base.SelectionTool.GlobalConstants;
+    using static Base.SelectionTool.GlobalConstants;
     using Base.SelectionTool.Helper;
     using Base.SelectionTool.Settings;
-    using Business.SelectionTool.Messages;
-    using Business.SelectionTool.Model;
-    using Business.SelectionTool.Model.Helper;
+    using Cyravex.Business.SelectionTool.Messages;
+    using Cyravex.Business.SelectionTool.Model;
+    using Cyravex.Business.SelectionTool.Model.Helper;
     using Text;
     using Transaction;
 

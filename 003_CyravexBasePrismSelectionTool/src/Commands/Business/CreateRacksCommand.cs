@@ -2,11 +2,11 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 {
     using System.Collections.Generic;
     using System.Linq;
-    using Base.SelectionTool.GlobalConstants;
+    using static Base.SelectionTool.GlobalConstants;
     using Base.SelectionTool.Helper;
-    using Business.SelectionTool.Messages;
-    using Business.SelectionTool.Model;
-    using Business.SelectionTool.Model.Helper;
+    using Cyravex.Business.SelectionTool.Messages;
+    using Cyravex.Business.SelectionTool.Model;
+    using Cyravex.Business.SelectionTool.Model.Helper;
     using Commands.Exceptions;
     using Commands.Logging;
     using Messaging;

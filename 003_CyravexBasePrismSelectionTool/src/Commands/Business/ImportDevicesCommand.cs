@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Cyravex.Business.Messages;
-using Cyravex.Business.Rules.Extensions;
-using Cyravex.Business.SelectionTool.Commands;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Transaction;
 

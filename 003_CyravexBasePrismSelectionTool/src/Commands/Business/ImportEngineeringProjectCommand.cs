@@ -11,7 +11,6 @@ using Cyravex.Collections;
 using Cyravex.Graph;
 using Cyravex.Messaging;
 using Cyravex.Transaction;
-using Cyravex.Validation;
 
 namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 {

@@ -2,12 +2,11 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 {
     using System.Collections.Generic;
     using System.Linq;
-    using Base.SelectionTool.GlobalConstants;
-    using Base.SelectionTool.GlobalConstants.Extensions;
-    using Business.SelectionTool.Messages;
-    using Business.SelectionTool.Model;
-    using Business.SelectionTool.Model.Network;
-    using Business.SelectionTool.Model.ValueObjects;
+    using static Base.SelectionTool.GlobalConstants;
+    using Cyravex.Business.SelectionTool.Messages;
+    using Cyravex.Business.SelectionTool.Model;
+    using Cyravex.Business.SelectionTool.Model.Network;
+    using Cyravex.Business.SelectionTool.Model.ValueObjects;
     using Commands.Exceptions;
     using Commands.Logging;
     using Messaging;

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Business;
 using Cyravex.Business.Messages;
-using Cyravex.Business.SelectionTool.Commands.Business;
 using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
-using Cyravex.Business.SelectionTool.Utilities;
 using Cyravex.Collections;
 using Cyravex.Graph;
 using Cyravex.Messaging;
@@ -15,7 +13,6 @@ using Cyravex.State;
 using Cyravex.Windows.Clipboard;
 using Cyravex.Transaction;
 using Cyravex.Business.SelectionTool.States;
-using Cyravex.Base.Utilities;
 
 namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 {

@@ -6,13 +6,10 @@ using Cyravex.Base.SelectionTool.States;
 using Cyravex.Business.Messages;
 using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Migration;
-using Cyravex.Business.SelectionTool.Model.ProductDefinition.RFQ;
 using Cyravex.Business.SelectionTool.States;
 using Cyravex.Graph;
 using Cyravex.Transaction;
 using Cyravex.Windows.Clipboard;
-using Cyravex.Windows.Prism.Commands;
 
 namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 {

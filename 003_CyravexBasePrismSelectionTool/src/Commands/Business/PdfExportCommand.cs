@@ -1,10 +1,9 @@
 using Cyravex.Base.SelectionTool.Message;
 using Cyravex.Base.SelectionTool.States;
-using Cyravex.Base.Utilities;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.DeviceTypes;
+using static Cyravex.Business.SelectionTool.Model.DeviceTypes;
 using Cyravex.Business.SelectionTool.States;
 using Cyravex.Graph;
 using Cyravex.Messaging;

@@ -1,10 +1,9 @@
 using Cyravex.Base.SelectionTool.Message;
 using Cyravex.Base.SelectionTool.States;
-using Cyravex.Base.Utilities;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.DeviceTypes;
+using static Cyravex.Business.SelectionTool.Model.DeviceTypes;
 using Cyravex.Business.SelectionTool.States;
 using Cyravex.Graph;
 using Cyravex.Messaging;
@@ -65,7 +64,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             //check if a orderlist is shown
             if (currentState.AppModule == "OrderList")
             {
-                mode = PrintDialogResultTechMessage.Modes.OrderListReport;
+                mode = PrintDialogResultTechMessage.Modes.PrintOrderList;
                 var orderListDialogMessage = new DialogModuleSelectedTechMessage(this, "PrintDialog", currentState.AppModule, "Project") { AdditionalInformation = mode };
                 Logger.Info("OnPrintExecute() > DialogModuleSelectedTechMessage: " + orderListDialogMessage, this);
                 StateMachineClientApplication.Process(orderListDialogMessage);
@@ -73,7 +72,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             //otherwise
             else
             {
-                mode = PrintDialogResultTechMessage.Modes.Report;
+                mode = PrintDialogResultTechMessage.Modes.Print;
                 //launch print dialog
                 var message = new DialogModuleSelectedTechMessage(this, "PrintDialog", currentState.AppModule, "Project") { AdditionalInformation = mode };
                 Logger.Info("OnPrintExecute() > DialogModuleSelectedTechMessage: " + message, this);

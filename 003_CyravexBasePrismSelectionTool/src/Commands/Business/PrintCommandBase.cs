@@ -9,7 +9,7 @@ using Cyravex.Base.SelectionTool.Printing;
 using Cyravex.Base.SelectionTool.Settings;
 using Cyravex.Base.Windows.Prism.Dialogs;
 using Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Windows.Prism.Popup;
 using Cyravex.Windows.Prism.Popup.Controls;
 
@@ -188,7 +188,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 
             switch (message.Mode)
             {
-                case PrintDialogResultTechMessage.Modes.File:
+                case PrintDialogResultTechMessage.Modes.PdfExport:
                     PrintFormats targetFormat = message.PrintOptionResult.TargetFormat;
                     string type = targetFormat.ToString();
                     // Falls back to the user's documents folder when no earlier save folder has
@@ -212,7 +212,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                     // Every mode other than File prints directly: no target path and the format
                     // forced to Print, which also makes the lock check below pass.
                     options.TargetPath = string.Empty;
-                    options.TargetFormat = PrintFormats.Print;
+                    options.TargetFormat = PrintFormats.Printer;
                     break;
             }
 

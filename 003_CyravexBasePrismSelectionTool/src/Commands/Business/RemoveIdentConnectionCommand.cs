@@ -3,7 +3,6 @@ using System.Linq;
 
 using Cyravex.Base.Prism.SelectionTool.Commands.Exceptions;
 using Cyravex.Business.SelectionTool.Helper;
-using Cyravex.Business.SelectionTool.Identification;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Transaction;
 

@@ -2,11 +2,10 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 {
     using System.Collections.Generic;
     using System.Linq;
-    using Base.SelectionTool.GlobalConstants;
-    using Base.SelectionTool.GlobalConstants.Extensions;
-    using Business.SelectionTool.Messages;
-    using Business.SelectionTool.Model;
-    using Business.SelectionTool.Model.Network;
+    using static Base.SelectionTool.GlobalConstants;
+    using Cyravex.Business.SelectionTool.Messages;
+    using Cyravex.Business.SelectionTool.Model;
+    using Cyravex.Business.SelectionTool.Model.Network;
     using Commands.Exceptions;
     using Commands.Logging;
     using Graph;
@@ -99,13 +98,13 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             {
                 switch (PlacementLocation)
                 {
-                    case PlacementLocations.LogicalNetview:
+                    case PlacementLocations.LogicalNetworks:
                         RemoveNetworkComponentsFromLogical(affectedIdentifiables);
                         break;
-                    case PlacementLocations.PhysicalNetview:
+                    case PlacementLocations.PhysicalNetworks:
                         RemoveNetworkComponentsFromPhysical(affectedIdentifiables);
                         break;
-                    case PlacementLocations.Dc24VoltNetview:
+                    case PlacementLocations.Dc24Volt:
                         RemoveNetworkComponentsFromDc24Volt(affectedIdentifiables);
                         break;
                 }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 
 using Cyravex.Base.Prism.SelectionTool.Commands.Exceptions;
-using Cyravex.Base.Prism.SelectionTool.Events;
 using Cyravex.Base.Prism.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Messages;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Cyravex.Base.Prism.SelectionTool.Commands.Helpers;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
-using Cyravex.Communicator;
 using Cyravex.Transaction;
 
 namespace Cyravex.Base.Prism.SelectionTool.Commands.Business

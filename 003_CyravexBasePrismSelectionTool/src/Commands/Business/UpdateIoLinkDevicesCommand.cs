@@ -5,7 +5,6 @@ using System.Linq;
 
 using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.Commands.Exceptions;
-using Cyravex.Business.Model.ProductDefinition;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Services;

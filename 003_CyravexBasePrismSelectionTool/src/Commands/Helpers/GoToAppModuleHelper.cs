@@ -2,7 +2,6 @@ using Cyravex.Base.Prism.SelectionTool.Commands.Business;
 using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Base.Windows.SelectionTool;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Specific;
 using Cyravex.Business.SelectionTool.Services;
 using System.Linq;
 

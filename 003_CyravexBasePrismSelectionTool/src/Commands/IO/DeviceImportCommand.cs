@@ -1,11 +1,9 @@
 #region Using Directives
 
 using Cyravex.Base.Prism.SelectionTool.Helper;
-using Cyravex.Base.Prism.SelectionTool.Messaging;
 using Cyravex.Base.Services;
 using Cyravex.Business.Services;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.ProductDefinition.Extension.ValueObjects;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Logging;

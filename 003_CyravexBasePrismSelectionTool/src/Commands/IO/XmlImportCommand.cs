@@ -1,5 +1,3 @@
-using Cyravex.Base.SelectionTool.IO.IpcPromotion;
-using Cyravex.Base.SelectionTool.IO.Xml.Sgt;
 using Cyravex.ServiceLocation;
 using Microsoft.CSharp.RuntimeBinder;
 

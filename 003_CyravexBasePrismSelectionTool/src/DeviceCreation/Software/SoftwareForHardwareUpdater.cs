@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Business.Model;
 using Cyravex.Business.SelectionTool.Helper;
-using Cyravex.Business.SelectionTool.Helper.Localisation;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Services;
@@ -60,7 +59,7 @@ namespace Cyravex.Base.Prism.SelectionTool.DeviceCreation.Software
     {
       if (null == softwareDevice) { return; }
 
-      if (softwareDeviceMetaInfo.Action == SoftwareDeviceMetaInfos.Actions.Create)
+      if (softwareDeviceMetaInfo.Action == SoftwareDeviceMetaInfos.Actions.Add)
       {
         var connection = SolutionFactory.CreateConnection();
         _changedElements.Add(connection);
@@ -97,7 +96,7 @@ namespace Cyravex.Base.Prism.SelectionTool.DeviceCreation.Software
     {
       if (null == softwareDevice) { return; }
 
-      if (softwareDeviceMetaInfo.Action == SoftwareDeviceMetaInfos.Actions.Create)
+      if (softwareDeviceMetaInfo.Action == SoftwareDeviceMetaInfos.Actions.Add)
       {
         var deviceModifier = DeviceFactoryService.GetDeviceModifier(SolutionGraph, softwareDevice);
 
@@ -308,10 +307,10 @@ namespace Cyravex.Base.Prism.SelectionTool.DeviceCreation.Software
       currentUserSelections = currentUserSelections.Where(item => item.Key != "SoftwareControllerConfigurator.MainPage.AssociateWithIpc").ToList();
       currentUserSelections = currentUserSelections.Where(item => item.Key != "SoftwareControllerConfigurator.MainPage.ExistingIpc").ToList();
 
-      var associateWithIpc = info.Action == SoftwareDeviceMetaInfos.Actions.Create ? bool.TrueString : bool.FalseString;
+      var associateWithIpc = info.Action == SoftwareDeviceMetaInfos.Actions.Add ? bool.TrueString : bool.FalseString;
       currentUserSelections.Add(new KeyValuePair<string, string>("SoftwareControllerConfigurator.MainPage.AssociateWithIpc", associateWithIpc));
 
-      if (info.Action == SoftwareDeviceMetaInfos.Actions.Create)
+      if (info.Action == SoftwareDeviceMetaInfos.Actions.Add)
       {
         currentUserSelections.Add(new KeyValuePair<string, string>("SoftwareControllerConfigurator.MainPage.ExistingIpc", info.HardwareDevice.Id));
       }

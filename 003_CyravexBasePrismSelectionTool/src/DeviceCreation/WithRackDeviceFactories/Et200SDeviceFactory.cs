@@ -27,7 +27,7 @@ namespace Cyravex.Base.Prism.SelectionTool.DeviceCreation.WithRackDeviceFactorie
         
         protected override void AddRackWithSlotsInternal(Device device)
         {
-            Helper.CreateRackAndSlots(device, SolutionGraph);
+            Cyravex.Business.SelectionTool.Specific.IoSystems.S.Helper.CreateRackAndSlots(device, SolutionGraph);
         }
         
         public override bool CanAddArticle(string articleMlfb)

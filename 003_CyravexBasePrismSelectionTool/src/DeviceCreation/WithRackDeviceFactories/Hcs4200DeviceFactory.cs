@@ -25,7 +25,7 @@ namespace Cyravex.Base.Prism.SelectionTool.DeviceCreation.WithRackDeviceFactorie
 
         protected override void AddRackWithSlotsInternal(Device device)
         {
-            Helper.CreateRackAndSlotsForHcs4200(device, SolutionGraph, ProductService);
+            Cyravex.Business.SelectionTool.Specific.IoSystems.Siplus_Hcs.Helper.CreateRackAndSlotsForHcs4200(device, SolutionGraph, ProductService);
         }
 
         /// <summary>

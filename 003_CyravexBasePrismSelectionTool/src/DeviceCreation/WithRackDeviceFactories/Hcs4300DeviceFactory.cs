@@ -26,7 +26,7 @@ namespace Cyravex.Base.Prism.SelectionTool.DeviceCreation.WithRackDeviceFactorie
         {
             // The rack is built with 26 slots' worth of layout passed to the helper as a fixed
             // count.
-            Helper.CreateRackAndSlotsForHcs4300(device, SolutionGraph, ProductService, 26);
+            Cyravex.Business.SelectionTool.Specific.IoSystems.Siplus_Hcs.Helper.CreateRackAndSlotsForHcs4300(device, SolutionGraph, ProductService, 26);
         }
 
         /// <summary>

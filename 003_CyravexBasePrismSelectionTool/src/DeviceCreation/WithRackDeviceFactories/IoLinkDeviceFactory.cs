@@ -46,7 +46,7 @@ namespace Cyravex.Base.Prism.SelectionTool.DeviceCreation.WithRackDeviceFactorie
 
             SolutionProductHelper.SetNetworkInterfacesAndPortsToArticle(article, SolutionGraph, ProductService);
 
-            var ioLinkInterface = NetworkHelper.GetNetworkInterfaces(SolutionGraph, article, NetworkHelper.ConnectionMode.LineOrDevice)
+            var ioLinkInterface = NetworkHelper.GetNetworkInterfaces(SolutionGraph, article, NetworkHelper.ConnectionMode.All)
                                                .FirstOrDefault(nInterface => nInterface.NetworkType == "IoLink");
 
             if (null != ioLinkInterface)

@@ -8,6 +8,7 @@ using Cyravex.Business.ProductDefinition.Model;
 using Cyravex.Business.ProductDefinition.Model.Structure;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Graph;
+using OptionTypes = Cyravex.Business.ProductDefinition.Model.OptionTypes;
 
 namespace Cyravex.Base.Prism.SelectionTool.Filters.ConfigurationWizardAssistant
 {
@@ -39,7 +40,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Filters.ConfigurationWizardAssistant
         /// </summary>
         private static CompareOperators GetCompareOperator(OptionNumber assistantOption)
         {
-            var compareOperator = CompareOperators.Equals;
+            var compareOperator = CompareOperators.Equal;
             var rawvalue = assistantOption.GetProperty("CompareOperator") as string;
             if (null != rawvalue)
             {
@@ -181,17 +182,17 @@ namespace Cyravex.Base.Prism.SelectionTool.Filters.ConfigurationWizardAssistant
             }
             switch (GetCompareOperator(assistantOption))
             {
-                case CompareOperators.Equals:
+                case CompareOperators.Equal:
                     return Math.Abs(filterOptionValue - groupOptionValue) < 0.001;
                 // The filter value is the left operand: with SmallerEquals, an answer of 8 keeps a
                 // group whose value is 16.
-                case CompareOperators.SmallerEquals:
+                case CompareOperators.LessThanOrEqual:
                     return filterOptionValue <= groupOptionValue;
-                case CompareOperators.Smaller:
+                case CompareOperators.LessThan:
                     return filterOptionValue < groupOptionValue;
-                case CompareOperators.Greater:
+                case CompareOperators.GreaterThan:
                     return filterOptionValue > groupOptionValue;
-                case CompareOperators.GreaterEquals:
+                case CompareOperators.GreaterThanOrEqual:
                     return filterOptionValue >= groupOptionValue;
                 default:
                     throw new ArgumentException("Invalid comparison operator for assistant option");
@@ -232,7 +233,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Filters.ConfigurationWizardAssistant
 
             // For list options, only the DropDown selection mode takes the comma separated path;
             // the others compare the name with the whole property value.
-            var isOptionList = assistantOption is OptionList && ((ListOptionBase)(assistantOption as OptionList)).SelectionMode == SelectionModes.DropDown;
+            var isOptionList = assistantOption is OptionList && ((ListOptionBase)(assistantOption as OptionList)).SelectionMode == SelectionModes.Single;
 
             switch (assistantOption.OptionType)
             {

@@ -3,15 +3,13 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Helper;
-using Cyravex.Base.Prism.SelectionTool.BaseModules.Text;
 using Cyravex.Base.Locale;
 using Cyravex.Base.SelectionTool.Globalization;
 using Cyravex.Base.SelectionTool.Printing.ValueObjects.OrderListValueObjects;
 using Cyravex.Base.Settings;
 using Cyravex.Base.Text;
-using TextResources = Cyravex.Base.SelectionTool.Globalization.TextResources;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
+using static Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
 using Cyravex.Business.SelectionTool.Services;
 

@@ -5,23 +5,18 @@ using System.Linq;
 using System.Xml;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image;
-using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.Interfaces;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.Printing.Constants;
 using Cyravex.Base.SelectionTool;
 using Cyravex.Base.SelectionTool.Printing;
 using Cyravex.Base.SelectionTool.Printing.ValueObjects;
 using Cyravex.Base.SelectionTool.Services;
-using Cyravex.Base.Prism.Services;
-using Cyravex.Base.SelectionTool.Version;
 using Cyravex.Base.Text;
 using Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Constants.ContainerType;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.States;
-using Cyravex.Common;
 using Cyravex.Logging;
 using Cyravex.ServiceLocation;
 using Cyravex.State;
@@ -200,13 +195,13 @@ namespace Cyravex.Base.Prism.SelectionTool.Printing.Utility
         /// <returns>The logo print object.</returns>
         public static LogoPrintObject CreateLogoPrintObject()
         {
-            var graphic = new GraphicMetaInfos(ServiceLocator.Current.GetInstance<IProductService>(), ServiceLocator.Current.GetInstance<ILogger>());
+            var graphic = new GraphicMetaInfos(ServiceLocator.Current.GetInstance<IProductService>(), ServiceLocator.Current.GetInstance<ILogger>(), ImageTypes.Logo);
 
             var graphicPresenter = GraphicPresenterFactory.GetGraphicPresenter("Siemens-Logo", graphic);
 
             // The logo is produced lazily by the delegate, so the image is exported only when the
             // print object asks for it.
-            Func<byte[]> createLogo = () => (byte[]) graphicPresenter.ExportImage(ImageEncoders.PNGEncoder, ImageExportFormats.Default);
+            Func<byte[]> createLogo = () => (byte[]) graphicPresenter.ExportImage(ImageEncoders.Png, ImageExportFormats.ByteArray);
 
             return new LogoPrintObject(createLogo);
         }
@@ -235,7 +230,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Printing.Utility
         {
             switch (printOptions.TargetFormat)
             {
-                case PrintFormats.XPS:
+                case PrintFormats.Pdf:
                     var settings = new StiPdfExportSettings
                                    {
                                        ImageQuality = 1f,
@@ -246,7 +241,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Printing.Utility
                     mainReport.ExportDocument(StiExportFormat.Pdf, printOptions.TargetPath, settings);
 
                     break;
-                case PrintFormats.PDF:
+                case PrintFormats.PdfStream:
                     var stiPdfExportSettings = new StiPdfExportSettings
                                                {
                                                    ImageQuality = 1f,
@@ -264,7 +259,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Printing.Utility
 
                     printOptions.TargetStream = memoryStream;
                     break;
-                case PrintFormats.Print:
+                case PrintFormats.Printer:
                     // These two flags make Print use the pages already added to RenderedPages
                     // instead of compiling and rendering the template again. Rendering again would
                     // drop the merged pages and bookmarks.
@@ -276,7 +271,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Printing.Utility
                     mainReport.Print(true);
                     StiOptions.Engine.GlobalEvents.ReportPrinting -= ReportPrinting;
                     break;
-                case PrintFormats.Xml:
+                case PrintFormats.Xps:
                     var xpsExportSettings = new StiXpsExportSettings
                                             {
                                                 ImageQuality = 1f,

@@ -42,7 +42,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Printing.Utility
 
             // The delegate defers the PNG export until the report reads the Logo property, so the
             // image is produced at render time and not here.
-            LogoPrintObject logo = new LogoPrintObject(()=> presenter.ExportImage(ImageEncoders.Png));
+            LogoPrintObject logo = new LogoPrintObject(()=> (byte[]) presenter.ExportImage(ImageEncoders.Png, ImageExportFormats.ByteArray));
             report.RegBusinessObject("LogoData", "LogoData", logo);
 
             // ContentName must match the data source name the template expects, or the content

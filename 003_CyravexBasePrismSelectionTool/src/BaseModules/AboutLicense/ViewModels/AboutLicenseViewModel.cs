@@ -6,7 +6,7 @@ using Cyravex.Base.Prism.SelectionTool.AppComponent;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.AboutLicense.Core;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.AboutLicense.ValueObjects;
 using Cyravex.Base.Settings;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Reflection;
 using Cyravex.Windows.Prism;
 using Microsoft.Practices.Prism.Commands;

@@ -5,14 +5,9 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using Cyravex.Base.Extension;
-using Cyravex.Base.Filter;
-using Cyravex.Base.Globalization.Extension;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser.ValueObjects;
-using Cyravex.Base.Prism.SelectionTool.BaseModules.Migration;
 using Cyravex.Base.Tasks;
 using Cyravex.Base.ValueObjects.ModuleAccessories;
-using Cyravex.Business.Extension;
 using Cyravex.Business.Model;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
@@ -171,7 +166,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser.ViewModels
 
 		public IEnumerable<KeyValuePair<string, IScalarTypeDictionary<string, object>>> SelectedGraphPathValues
 		{
-			get { return AccessoryTypeItem == null ? Enumerable.Empty<KeyValuePair<string, IScalarTypeDictionary<string, object>>>() : AccessoryTypeItem.AccessoryTypeReader.GetGraphPathValues(GraphPathValuesSelectMode.SelectMode); }
+			get { return AccessoryTypeItem == null ? Enumerable.Empty<KeyValuePair<string, IScalarTypeDictionary<string, object>>>() : AccessoryTypeItem.AccessoryTypeReader.GetGraphPathValues(GraphPathValuesSelectMode.UseHasUserValue); }
 		}
 
 		#endregion

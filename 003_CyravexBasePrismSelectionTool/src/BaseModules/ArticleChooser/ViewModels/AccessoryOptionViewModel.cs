@@ -48,7 +48,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser.ViewModels
         }
 
         public string AccessoryText {
-            get { return _accessoryTypeService.GetLocaleText(_accessoryOption); }
+            get { return _accessoryTypeService.GetLocaleText(_accessoryOption, TextTypes.Name); }
         }
 
         public object AccessoryValue {

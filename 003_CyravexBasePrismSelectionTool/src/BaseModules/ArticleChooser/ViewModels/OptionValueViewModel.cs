@@ -18,7 +18,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser.ViewModels
             if (optionType == "Article")
                 ArticleText = accessoryTypeItem.GetArticleText(optionValue);
             else
-                ListOptionValueText = accessoryTypeService.GetLocaleText(optionValue);
+                ListOptionValueText = accessoryTypeService.GetLocaleText(optionValue, TextTypes.Name);
         }
 
 

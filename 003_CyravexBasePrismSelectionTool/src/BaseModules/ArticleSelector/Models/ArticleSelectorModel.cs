@@ -1,5 +1,4 @@
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.ValueObjects.Pricing;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleSelector.ValueObjects;
 
 namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleSelector.Models

@@ -3,14 +3,12 @@ using System.Globalization;
 using Cyravex.Base.Locale;
 using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Base.Text;
-using Cyravex.Business.Calculation;
 using Cyravex.Business.ProductDefinition.Model.Graphics;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.ComponentModel;
 using Cyravex.Logging;
 using Cyravex.Messaging;
-using Cyravex.SearchEngine;
 
 namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleSelector.ValueObjects
 {

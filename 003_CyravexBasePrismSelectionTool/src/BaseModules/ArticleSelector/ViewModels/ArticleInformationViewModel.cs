@@ -525,7 +525,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleSelector.ViewModel
                 return;
 
             var metaInformation = new GraphicMetaInfos(_articleSelectorModel.MetaInfos.ProductService, _articleSelectorModel.MetaInfos.Logger,
-                ImageTypes.CatalogItem);
+                ImageTypes.Catalog);
             GraphicPresenter = GraphicPresenterFactory.GetGraphicPresenter(key, metaInformation, null);
         }
 

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System.Globalization;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Specific.Model;
 using Cyravex.Windows.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleSelector.Models;
-using Cyravex.Base.SelectionTool.Model;
 
 namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleSelector.ViewModels
 {

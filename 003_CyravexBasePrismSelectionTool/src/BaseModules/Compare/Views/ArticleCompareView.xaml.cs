@@ -1,8 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Controls;
-using Cyravex.Base.Prism.SelectionTool.BaseModules.UserInterface.Views;
-using Cyravex.Windows.Controls.Pdf;
 
 namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.Views
 {

@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
-using Cyravex.Windows.Controls.Pdf;
 
 namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.Views
 {

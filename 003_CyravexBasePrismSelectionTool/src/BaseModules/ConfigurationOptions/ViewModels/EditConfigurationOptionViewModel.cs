@@ -144,7 +144,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions.View
 		private void OnCreateOptionCommandExecute()
 		{
 			ConfigurationOption newOption = SolutionFactory.CreateConfigurationOption(GetValidNameForNewOption(), string.Empty);
-			_metaInfo.SolutionGraph.AddConfigurationOption(newOption);
+			ConfigurationOptionHelper.AddConfigurationOption(_metaInfo.SolutionGraph, newOption);
 			PopulateOptionItems();
 			// Relies on the graph listing the new option last after AddConfigurationOption.
 			SelectedOption = OptionItems[OptionItems.Count - 1];

@@ -296,7 +296,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.DeviceOverview.ViewModel
                 return state.Project;
             }
 
-            return _solutionGraph.GetDefaultProject();
+            return SolutionHelper.GetDefaultProject(_solutionGraph);
         }
 
         /// <summary>

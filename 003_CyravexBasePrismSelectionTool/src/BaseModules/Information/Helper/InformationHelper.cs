@@ -23,7 +23,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Information.Helper
 		{
 			var culture = ServiceLocator.Current.GetInstance<ILocaleAppComponent>().CurrentCulture;
 			var idText = ServiceLocator.Current.GetInstance<IBaseProductService>().GetIdText(mlfb, culture);
-			return new CatalogItem(mlfb, idText, "A", "Article");
+			return new CatalogItem(mlfb, idText, "A", "Article", null);
 		}
 
 		private static CatalogItem CreateDeviceTypeCatalogItem(string deviceTypeId)
@@ -32,7 +32,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Information.Helper
 			var idText = ServiceLocator.Current.GetInstance<IBaseProductService>().GetIdText(deviceTypeId, culture);
 			// Device types carry no "A" marker, so the third argument is null, unlike article
 			// items.
-			return new CatalogItem(deviceTypeId, idText, null, "DeviceType");
+			return new CatalogItem(deviceTypeId, idText, null, "DeviceType", null);
 		}
 
 		/// <summary>
@@ -91,7 +91,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Information.Helper
 
 			// Both Ok and Selected count as a selection; any other close state, such as cancel,
 			// returns false.
-			return popupResult.ResultState == PopupCloseStates.Ok || popupResult.ResultState == PopupCloseStates.Selected;
+			return popupResult.ResultState == PopupCloseStates.Ok || popupResult.ResultState == PopupCloseStates.Accept;
 		}
 
 		/// <summary>

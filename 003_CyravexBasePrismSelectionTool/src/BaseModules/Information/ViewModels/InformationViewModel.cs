@@ -6,7 +6,6 @@ using Cyravex.Base.SelectionTool.Globalization;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Logging;
-using Cyravex.Resources.Graphics;
 using Cyravex.ServiceLocation;
 using Cyravex.Windows.Prism.Popup;
 

@@ -6,7 +6,6 @@ using Cyravex.Base.Prism.SelectionTool.BaseModules.IoLinkConfigurator.ValueObjec
 using Cyravex.Base.Prism.SelectionTool.BaseModules.IoLinkConfigurator.ViewModels;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Rules;
 using Cyravex.Business.SelectionTool.Specific.IoLink;
 using Cyravex.Linq;
 

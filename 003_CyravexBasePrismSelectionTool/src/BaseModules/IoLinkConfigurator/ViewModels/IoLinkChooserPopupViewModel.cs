@@ -75,7 +75,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IoLinkConfigurator.ViewMo
         {
             // The close state is set before the close command runs so whoever waits on the popup
             // reads Aborted.
-            PopupCloseState = PopupCloseStates.Aborted;
+            PopupCloseState = PopupCloseStates.Abort;
 
             ((DelegateCommand<object>)ClosePopupCommand).Execute(null).Wait();
         }
@@ -86,7 +86,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IoLinkConfigurator.ViewMo
 
             // A result without a main article number counts as aborted even though the chooser
             // finished, yet Result is still stored.
-            PopupCloseState = string.IsNullOrEmpty(selectedMlfb) ? PopupCloseStates.Aborted : PopupCloseStates.Ok;
+            PopupCloseState = string.IsNullOrEmpty(selectedMlfb) ? PopupCloseStates.Abort : PopupCloseStates.Correct;
 
             Result = articleChooserResult;
 

@@ -9,7 +9,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ValueObje
     Debug = 99,
     Preview = 2,
     Standard = 0,
-    WithFixPriceChange = 1
+    WithFixPriceChange = 1,
+    List = 3,
+    TechnicalCheck = 4
     #endregion Public Fields
   }
 }

@@ -9,7 +9,6 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Logging;
 using Cyravex.Messaging;
-using Cyravex.Resources.SelectionTool.Text.StaticText;
 using Cyravex.Text;
 using Cyravex.Windows.Prism.Popup;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ValueObjects;
 using Cyravex.Business.ProductDefinition.Model.Structure;
+using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Windows.Prism;
 
 namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModels

@@ -12,7 +12,6 @@ using Cyravex.Business.ProductDefinition.Model.Prices;
 using Cyravex.Business.ProductDefinition.Model.Structure;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Graph;
-using Business.ProductDefinition.Extension.Model.Structure;
 using Cyravex.Business.ProductDefinition.Helper;
 using Math = System.Math;
 
@@ -758,7 +757,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
             // mode hides them.
             InvalidOptionText = InvalidOptions == null
                 ? null
-                : string.Join("\n", InvalidOptions.Select(item => IpcMetaInfos.IpcService.GetLocaleText(IpcMetaInfos.IpcTypeStructure, item)));
+                : string.Join("\n", InvalidOptions.Select(item => IpcMetaInfos.IpcService.GetLocaleText(IpcMetaInfos.IpcTypeStructure, item, TextTypes.Name)));
 
             TempModifiedMlfb = IpcMetaInfos.IpcService.GetIpcMlfbWithSelectedListOptionValue(IpcMetaInfos.IpcTypeStructure, Option);
         }

@@ -24,7 +24,6 @@ using Cyravex.Business.SelectionTool.States;
 using Cyravex.Collections;
 using Cyravex.Data;
 using Cyravex.Graph;
-using Cyravex.SearchEngine.Base.Tools;
 using Cyravex.State;
 using Cyravex.Windows.Clipboard;
 using Cyravex.Windows.Extensions.ComponentOne.Export;
@@ -599,7 +598,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
                                                                             _ipcService)).ToList();
                 RaisePropertyChanged(() => StockVariants);
 
-                IpcTypeName = _ipcService.GetLocaleText(IpcMetaInfos.IpcTypeStructure, ipcType);
+                IpcTypeName = _ipcService.GetLocaleText(IpcMetaInfos.IpcTypeStructure, ipcType, TextTypes.Name);
 
                 if (_ipcService.GetIpcGraphic(IpcMetaInfos.IpcTypeStructure) is Graphic graphic)
                 {
@@ -806,16 +805,16 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
             _searchPresenter = null;
 
             var mlfbSearchInfos = new SearchEngine.SearchMetaInfo<string>(
-                                                                          SearchEngine.SearchTypes.Normal,
+                                                                          SearchEngine.SearchTypes.Search,
                                                                           System.Windows.Controls.CharacterCasing.Upper)
                                       {
                                               LocalizedWatermarkText =
                                                   _ipcService.GetLocaleText(
                                                                             "Watermark.Search.Mlfb",
-                                                                            TextTypes.ScreenText),
+                                                                            TextTypes.Text),
                                               ToolTipText = _ipcService.GetLocaleText(
                                                                "IpcConfigurator.Search.ToolTip",
-                                                               TextTypes.ScreenText),
+                                                               TextTypes.Text),
                                               WatermarkTextId = "Watermark.Search.Mlfb"
                                       };
 
@@ -1037,11 +1036,11 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
             var canExecuteChangedText = _ipcService
                                        .GetLocaleText(
                                                       "Ipc.Export.ClipboardText",
-                                                      TextTypes.ScreenText);
+                                                      TextTypes.Text);
             var canExecuteChangedTitle = _ipcService
                                         .GetLocaleText(
                                                        "Ipc.Export.ClipboardTitle",
-                                                       TextTypes.ScreenText);
+                                                       TextTypes.Text);
 
             if (IpcMetaInfos.PopupService != null)
             {
@@ -1049,7 +1048,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
                                                       canExecuteChangedTitle,
                                                       canExecuteChangedText,
                                                       PopupButtons.Ok,
-                                                      PopupIcon.Information);
+                                                      PopupIcon.Info);
             }
             else
             {
@@ -1444,13 +1443,13 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
             var restoreMlfbErrorText = _ipcService
                                       .GetLocaleText(
                                                      "Ipc.RestoreMlfb.ErrorText",
-                                                     TextTypes.ScreenText);
+                                                     TextTypes.Text);
             restoreMlfbErrorText = string.Format(restoreMlfbErrorText, firstInvalidIndex + 1);
 
             var restoreMlfbErrorTitle = _ipcService
                                        .GetLocaleText(
                                                       "Ipc.RestoreMlfb.ErrorTitle",
-                                                      TextTypes.ScreenText);
+                                                      TextTypes.Text);
 
             if (IpcMetaInfos.PopupService != null)
             {
@@ -1458,7 +1457,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
                                                       restoreMlfbErrorTitle,
                                                       restoreMlfbErrorText,
                                                       PopupButtons.Ok,
-                                                      PopupIcon.Information);
+                                                      PopupIcon.Info);
             }
             else
             {
@@ -1542,7 +1541,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
                                                   differentIpcTypeExists
                                                       ? "IpcConfigurator.DifferentIpcType.Message"
                                                       : "IpcConfigurator.UnknownMlfb.Message",
-                                                  TextTypes.ScreenText);
+                                                  TextTypes.Text);
                     message = string.Format(
                                             message,
                                             differentIpcTypeExists
@@ -1551,7 +1550,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
                     var titleText = _ipcService
                                    .GetLocaleText(
                                                   "IpcConfigurator.UnknownMlfb.Title",
-                                                  TextTypes.ScreenText);
+                                                  TextTypes.Text);
 
                     // The switch goes ahead without asking when the matching type is the one
                     // already loaded. Otherwise the user must answer yes, and the state machine
@@ -1585,10 +1584,10 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
                             var incompleteMlfbText = _ipcService
                                                     .GetLocaleText(
                                                                    "IpcConfigurator.IncompleteMlfb.Message",
-                                                                   TextTypes.ScreenText);
+                                                                   TextTypes.Text);
                             var incompleteMlfbTitle = _ipcService.GetLocaleText(
                                                                                 "IpcConfigurator.IncompleteMlfb.Title",
-                                                                                TextTypes.ScreenText);
+                                                                                TextTypes.Text);
 
                             incompleteMlfbText = string.Format(incompleteMlfbText, mlfb);
 
@@ -1598,7 +1597,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
                                                                       incompleteMlfbTitle,
                                                                       incompleteMlfbText,
                                                                       PopupButtons.Ok,
-                                                                      PopupIcon.Information);
+                                                                      PopupIcon.Info);
                             }
                             else
                             {

@@ -66,7 +66,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
         {
             // Resolved on every read rather than cached, so the text follows the current service
             // state.
-            get { return _ipcService.GetLocaleText(_ipcStructure, _preConfiguredIpc); }
+            get { return _ipcService.GetLocaleText(_ipcStructure, _preConfiguredIpc, TextTypes.Name); }
         }
 
         #endregion

@@ -1,7 +1,6 @@
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
 using Cyravex.Units;
 using Cyravex.Windows;
-using Cyravex.Windows.Extensions;
 using System;
 using System.Data;
 using System.Globalization;

@@ -351,7 +351,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Helper
                 }
                 catch (Exception ex)
                 {
-                    Logger().Error(new Exception("Error while accessing AllArticleCount", ex));
+                    Logger().Error(new Exception("Error while accessing AllArticleCount", ex), typeof(DisplayedOrderItemHelper));
                 }
             }
 
@@ -366,20 +366,20 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Helper
         {
             if (OrderListContent == null)
             {
-                Logger().Warning("No OrderListContent delegate set");
+                Logger().Warning("No OrderListContent delegate set", typeof(DisplayedOrderItemHelper));
                 return new DataTable();
             }
 
             object orderListContent = OrderListContent();
             if (orderListContent == null)
             {
-                Logger().Warning("No orderListContent returned");
+                Logger().Warning("No orderListContent returned", typeof(DisplayedOrderItemHelper));
                 return new DataTable();
             }
 
             if (!(orderListContent is DataGrid))
             {
-                Logger().Warning("Object orderListContent is not a DataGrid");
+                Logger().Warning("Object orderListContent is not a DataGrid", typeof(DisplayedOrderItemHelper));
                 return new DataTable();
             }
 

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Windows.Forms;
 using C1.WPF.DataGrid;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ValueObjects;
-using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.View.UserControls.Tree;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.OptimizeOrderList.Models;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Helper;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Model;
@@ -20,14 +19,11 @@ using Cyravex.Base.Prism.SelectionTool.Commands.Helpers;
 using Cyravex.Base.Prism.SelectionTool.Export;
 using Cyravex.Base.Prism.SelectionTool.Printing.Utility;
 using Cyravex.Base.SelectionTool;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Business.Rules;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
-using Cyravex.Business.SelectionTool.Model.ValueObjects.Rules;
-using Cyravex.Business.SelectionTool.Rules.BusinessRuleResult;
 using Cyravex.Business.SelectionTool.Services.Editions;
-using Cyravex.Business.SelectionTool.Services.Pricing;
 using Cyravex.Collections;
 using Cyravex.DesignPatterns;
 using Cyravex.Graph;
@@ -36,13 +32,11 @@ using Cyravex.MailInfo;
 using Cyravex.Logging;
 using Cyravex.Reflection;
 using Cyravex.ServiceLocation;
-using Cyravex.Text.Constants;
 using Cyravex.Windows.ApplicationTermination;
 using Cyravex.Windows.Extensions;
 using Cyravex.Windows.Prism;
 using Cyravex.Windows.Prism.Popup;
 using Cyravex.Windows.Prism.Popup.Controls;
-using Cyravex.Windows.Settings.ICBReporting;
 using Cyravex.Base.Windows.Prism.Dialogs;
 using Microsoft.Practices.Prism.Commands;
 
@@ -493,7 +487,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.ViewModel
         {
             var message = _orderListModel.LocaleText.GetText(SpecificationTextText);
             var title = _orderListModel.LocaleText.GetText(SpecificationTextTitle);
-            _orderListModel.PopupService.ShowMessage(title, message, PopupButtons.OK, PopupIcon.NoIcon);
+            _orderListModel.PopupService.ShowMessage(title, message, PopupButtons.Ok, PopupIcon.NoIcon);
 
             // The info popup is modal and shows before the URL opens. An empty URL opens nothing
             // after the message.

@@ -4,7 +4,6 @@ using Cyravex.Base.Prism.SelectionTool.BaseModules.Image;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectDeviceProperties.Model;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectDeviceProperties.ValueObjects;
-using Cyravex.Base.Prism.SelectionTool.BaseModules.Services;
 using Cyravex.Base.SelectionTool.Globalization;
 using Cyravex.Business.Model;
 using Cyravex.Business.SelectionTool.Model;
@@ -475,7 +474,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectDeviceProperties.V
             }
 
             // _articlePrice is set directly, so the change must be raised by hand for the binding.
-            _articlePrice = CurrencyHelper.GetDisplayedPrize(commercialData.Currency, commercialData.GetPrice());
+            _articlePrice = CurrencyHelper.GetDisplayedPrize(commercialData.Currency, commercialData.GetPrice(1));
             RaisePropertyChanged(() => ArticlePrice);
         }
 

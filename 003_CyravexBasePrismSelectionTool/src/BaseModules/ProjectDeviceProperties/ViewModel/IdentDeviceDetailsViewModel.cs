@@ -5,7 +5,6 @@ using Cyravex.Base.Prism.SelectionTool.BaseModules.Image;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectDeviceProperties.Model;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectDeviceProperties.ValueObjects;
-using Cyravex.Base.Prism.SelectionTool.BaseModules.Services;
 using Cyravex.Base.SelectionTool.Globalization;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Windows.Prism;

@@ -12,7 +12,6 @@ using Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectDeviceProperties.Model
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectDeviceProperties.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.SoftwareForHardware;
 using Cyravex.Base.Prism.SelectionTool.Commands.Applications;
-using Cyravex.Base.Prism.SelectionTool.Commands.Projects;
 using Cyravex.Base.SelectionTool.Printing.ValueObjects;
 using Cyravex.Base.SelectionTool.States;
 using Cyravex.Base.Windows.Prism;
@@ -34,6 +33,7 @@ using System.Diagnostics.CodeAnalysis;
 using Cyravex.PropertyGrid;
 using Cyravex.Text;
 using Cyravex.Units;
+using JetBrains.Annotations;
 
 namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectDeviceProperties.ViewModel
 {

@@ -13,7 +13,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer.ValueObjects
 
         public RulesMetaInfos()
         {
-            IconSize = IconSizes.Small;
+            IconSize = IconSizes.Small32;
             // Default margin string in XAML thickness syntax: 8 left and right, 0 top and bottom.
             Margin = "8,0";
         }

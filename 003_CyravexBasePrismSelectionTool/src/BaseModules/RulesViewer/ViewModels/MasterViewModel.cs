@@ -1,8 +1,6 @@
 using Cyravex.Base.AppComponents.Rules;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer.Views;
-using Cyravex.Base.Prism.SelectionTool.Business.SqlAccess.Services;
-using Cyravex.Base.Prism.SelectionTool.SqlAccess.Business.Services;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Rule;
 using Cyravex.ServiceLocation;

@@ -1,15 +1,10 @@
 using Cyravex.Base.AppComponents.Rules;
-using Cyravex.Base.Prism.Selection.Interfaces.Business;
-using Cyravex.Base.SelectionTool.Business.General;
-using Cyravex.Base.SelectionTool.Business.Graph;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections;
 using Cyravex.Collections.Generic;
 using Cyravex.Graph;
-using Cyravex.Primitives;
 using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules;
-using Cyravex.SelectionTool.Business.Rules.Visibility;
 using Cyravex.ServiceLocation;
 using Cyravex.Text;
 using Cyravex.Windows.Prism;

@@ -26,6 +26,8 @@ using Cyravex.Windows.Prism;
 using Cyravex.Windows.Prism.Popup;
 using Cyravex.Windows.Prism.Popup.Controls;
 using Microsoft.Practices.Prism.Commands;
+using BasePopupViewModel = Cyravex.Windows.Prism.Popup.BasePopupViewModel;
+using PopupCloseStates = Cyravex.Windows.Prism.Popup.PopupCloseStates;
 
 namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ShareProject.ViewModels
 {
@@ -370,7 +372,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ShareProject.ViewModels
             {
                 var passwordPromptViewModel = new PasswordPromptViewModel(sharingInfo);
                 var result = PopupService.ShowModal<PasswordPromptPopup>(passwordPromptViewModel);
-                if (result.ResultState != PopupCloseStates.OkButtonClicked)
+                if (result.ResultState != PopupCloseStates.Ok)
                     return;
 
                 // An empty entry is not assigned, so the Password value already on sharingInfo is
@@ -382,7 +384,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ShareProject.ViewModels
             var resolvedServerFile = ServerFileService.SharingApplyAndReceive(sharingInfo);
 
             // For a password-protected link, NotAccessible is taken to mean a wrong password.
-            if (sharingInfo.HasPassword && resolvedServerFile?.Status == FileStatus.NotAccessible)
+            if (sharingInfo.HasPassword && resolvedServerFile?.Status == FileStatus.Unauthorized)
             {
                 PopupService.ShowMessage(_textProvider.GetText("ShareProject.Receive.InvalidPassword.Header"),
                     _textProvider.GetText("ShareProject.Receive.InvalidPassword"), PopupButtons.Ok,
@@ -402,7 +404,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ShareProject.ViewModels
             }
 
             if (resolvedServerFile == null ||
-                resolvedServerFile.Status == FileStatus.NotExisting ||
+                resolvedServerFile.Status == FileStatus.NotFound ||
                 resolvedServerFile.Content == null)
             {
                 PopupService.ShowMessage(_textProvider.GetText("ShareProject.Receive.LinkInvalid.Header"),
@@ -439,7 +441,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ShareProject.ViewModels
             StateMachineClientBusiness.Unsubscribe<BusinessWaitingForInputState>(
                 OnBusinessWaitingStateByFileOpen);
 
-            ClosePopup(PopupCloseStates.ClosedByViewModel, null);
+            ClosePopup(PopupCloseStates.Close, null);
             ShareLinkApplied?.Invoke();
         }
 
@@ -501,7 +503,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ShareProject.ViewModels
             // applied and sent to the server only when OK is clicked.
             var dataContext = new SharingRestrictionsViewModel(_currentSharingInfo);
             var result = PopupService.ShowModal<SharingRestrictionsPopup>(dataContext);
-            if (result.ResultState != PopupCloseStates.OkButtonClicked)
+            if (result.ResultState != PopupCloseStates.Ok)
                 return;
 
             _currentSharingInfo = dataContext.SharingInfo;

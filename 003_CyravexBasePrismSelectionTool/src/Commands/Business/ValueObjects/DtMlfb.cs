@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
+using static Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
 
 namespace Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects
 {
@@ -19,18 +19,18 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects
 
         /// <summary>
         /// Empty or unparsable text, including a name the enum does not define, gives
-        /// RowTypes.Invalid rather than an exception.
+        /// RowTypes.Undefine rather than an exception.
         /// </summary>
         public static RowTypes Convert(string rowType) {
             if (string.IsNullOrEmpty(rowType))
             {
-                return RowTypes.Invalid;
+                return RowTypes.Undefine;
             }
             try {
                 return (RowTypes)Enum.Parse(typeof(RowTypes), rowType);
             }
             catch (Exception) {
-                return RowTypes.Invalid;
+                return RowTypes.Undefine;
             }
         }
         #endregion

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Business.ProductDefinition.Model;
 using Cyravex.Business.ProductDefinition.Model.Structure;
-using Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
+using static Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
 using Cyravex.Business.SelectionTool.Services;
 
 namespace Cyravex.Base.Prism.SelectionTool.Filters.Accessories.Calculator

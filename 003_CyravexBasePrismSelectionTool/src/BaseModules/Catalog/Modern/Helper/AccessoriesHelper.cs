@@ -1,14 +1,10 @@
 using Cyravex.Annotations;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ValueObjects;
 using Cyravex.Base.ValueObjects.ModuleAccessories;
-using Cyravex.Base.ValueObjects.ModuleAccessories.Commands;
 using Cyravex.Base.Services;
-using Cyravex.Base.Windows.SelectionTool.ViewHelpers;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections.Generic;
-using Cyravex.Events;
-using Cyravex.EventService;
 using Cyravex.ServiceLocation;
 using System;
 using System.Collections.Generic;

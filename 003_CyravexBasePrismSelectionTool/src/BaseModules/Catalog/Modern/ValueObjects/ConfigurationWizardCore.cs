@@ -8,6 +8,7 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Graph;
 using System.Collections.Generic;
 using System.Linq;
+using OptionTypes = Cyravex.Base.Services.OptionTypes;
 
 namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ValueObjects
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Cyravex.Business.SelectionTool.Model;
+using Details = Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.Modern.ViewModels.Details;
 
 namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.Modern.ValueObjects
 {

@@ -12,7 +12,6 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.Modern.ViewModels
     using Cyravex.Collections.Generic;
     using Cyravex.ServiceLocation;
     using Cyravex.Units;
-    using Cyravex.Windows.CommandHandling;
 
     /// <inheritdoc />
     internal class ArticlesViewModel : CompareBaseViewModel

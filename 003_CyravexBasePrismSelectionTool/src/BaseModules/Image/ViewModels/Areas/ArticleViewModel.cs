@@ -212,14 +212,14 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
         //slot is set?
         if (null != this._slot)
         {
-          if (this._slot.HasModule(this.GraphicMetaInfo.SolutionGraph))
+          if (SlotHelper.HasModule(this.GraphicMetaInfo.SolutionGraph, this._slot))
           {
             // With no module the key uses the parent article. Otherwise each article in the slot
             // adds its Mlfb and its slot position in the rack, joined by "_". For example, X at
             // position 1 and Y at position 2 give "Slot_X_1_Y_2" followed by the orientation. If
             // an article has no incoming slot, its part ends in "X_" with no position.
             return null == this.SolutionGraph.GetModule(_slot) ?
-              customGraphicProfile + "Slot_Empty_" + this.SolutionGraph.GetParentArticle(this._slot).Mlfb + this.SlotOrientation :
+              customGraphicProfile + "Slot_Empty_" + SlotHelper.GetParentArticle(this.SolutionGraph, this._slot).Mlfb + this.SlotOrientation :
               customGraphicProfile + "Slot_" + this.GraphicMetaInfo.SolutionGraph.GetArticles(this._slot).Select(article => article.Mlfb + "_" + this.GraphicMetaInfo.SolutionGraph.GetIncomingEdges(article).OfType<Slot>().FirstOrDefault()?.SlotPositionInRack).Aggregate((mlfb, mlfb2) => mlfb + "_" + mlfb2) + this.SlotOrientation;
           }
 
@@ -380,7 +380,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
       // the normal image lookup below handles this article too.
       if ("OtherDeviceArticle" == article.Mlfb)
       {
-        var otherDeviceGraphic = device.GetGraphic();
+        var otherDeviceGraphic = OtherDeviceHelper.GetGraphic(device);
         if (null != otherDeviceGraphic && otherDeviceGraphic.Width > 0 && otherDeviceGraphic.Height > 0)
         {
           this.GraphicSource = otherDeviceGraphic;
@@ -428,7 +428,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
     /// </summary>
     private void DefineEmptySlotImage()
     {
-      var rack = this.SolutionGraph.GetParentArticle(this._slot);
+      var rack = SlotHelper.GetParentArticle(this.SolutionGraph, this._slot);
       if (null == rack)
       {
         this.DefineEmptyImagePresenter(FallbackImageTypes.Article);
@@ -505,7 +505,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 
       // Sub-slot graphics replace any SubImageAreas that DefineArticleImagePresenter set just
       // before.
-      var subSlots = this.SolutionGraph.GetSubSlots(slotArticle).ToList();
+      var subSlots = ArticleHelper.GetSubSlots(this.SolutionGraph, slotArticle).ToList();
       if (!subSlots.Any())
       {
         return;
@@ -551,7 +551,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
     /// <param name="outputFormat">The output format.</param>
     /// <param name="resolution">The resolution.</param>
     /// <returns>A image according to the <paramref name="imageEncoder"/> and <paramref name="outputFormat"/> arguments otherwise null.</returns>
-    public override object ExportImage(ImageEncoders imageEncoder = ImageEncoders.PngBitmapEncoder, ImageExportFormats outputFormat = ImageExportFormats.PngImage, double resolution = 96)
+    public override object ExportImage(ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.BitmapSource, double resolution = 96)
     {
       try
       {
@@ -581,7 +581,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
     /// <param name="imageEncoder">The image encoder.</param>
     /// <param name="outputFormat">The output format.</param>
     /// <param name="resolution">The resolution.</param>
-    public override void ExportImageAsync(Action<object> exportCompletedCallBack, ImageEncoders imageEncoder = ImageEncoders.PngBitmapEncoder, ImageExportFormats outputFormat = ImageExportFormats.PngImage, double resolution = 96)
+    public override void ExportImageAsync(Action<object> exportCompletedCallBack, ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.BitmapSource, double resolution = 96)
     {
       try
       {
@@ -641,7 +641,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
     /// <returns>A slot image.</returns>
     private string GetEmptySlotImage(IArticle rack)
     {
-      var rackImageProperties = this.ProductService.GetArticleImageProperties(rack.Mlfb);
+      var rackImageProperties = this.ProductService.GetArticleImageProperties(rack.Mlfb, null);
       if (rackImageProperties.GetKeyValue("BaseXaml") == null)
       {
         // The rack must declare a "BaseXaml" image property. Without it, no empty-slot image can
@@ -695,10 +695,10 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
       // interfaces themselves.
       if (imageType == ImageTypes.Ports)
       {
-        return this.Article.GetNetworkInterfaces(this.SolutionGraph, this.GetNetworkTypesForImageType(this.ImageType), false).SelectMany(ni => ni.GetPorts(this.SolutionGraph)).ToList();
+        return NetworkHelper.GetNetworkInterfaces(this.SolutionGraph, this.Article, this.GetNetworkTypesForImageType(this.ImageType), false).SelectMany(ni => NetworkHelper.GetPorts(this.SolutionGraph, ni)).ToList();
       }
 
-      return this.Article.GetNetworkInterfaces(this.SolutionGraph, this.GetNetworkTypesForImageType(this.ImageType), false).ToList();
+      return NetworkHelper.GetNetworkInterfaces(this.SolutionGraph, this.Article, this.GetNetworkTypesForImageType(this.ImageType), false).ToList();
     }
 
     /// <summary>

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.Views;
-using Cyravex.Common.Logging;
 using Cyravex.Windows;
 using Cyravex.Windows.Prism;
 
@@ -320,7 +319,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 			}
 		}
 
-		public object ExportImage(ImageEncoders imageEncoder = ImageEncoders.PNG, ImageExportFormats outputFormat = ImageExportFormats.BitmapImage,
+		public object ExportImage(ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.BitmapSource,
 			double resolution = 96)
 		{
 			try
@@ -359,8 +358,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 			}
 		}
 
-		public void ExportImageAsync(Action<object> exportCompletedCallBack, ImageEncoders imageEncoder = ImageEncoders.PNG,
-			ImageExportFormats outputFormat = ImageExportFormats.BitmapImage, double resolution = 96)
+		public void ExportImageAsync(Action<object> exportCompletedCallBack, ImageEncoders imageEncoder = ImageEncoders.Png,
+			ImageExportFormats outputFormat = ImageExportFormats.BitmapSource, double resolution = 96)
 		{
 			try
 			{

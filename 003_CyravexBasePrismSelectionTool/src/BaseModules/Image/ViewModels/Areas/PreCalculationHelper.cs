@@ -5,8 +5,8 @@ using System.Collections.Generic;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections;
 
-using PortViewModel = Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas.Network.NetworkInterfaceItems.PortViewModel;
-using NetworkInterfaceViewModel = Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas.Network.NetworkInterfaceItems.NetworkInterfaceViewModel;
+using PortViewModel = Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas.PortViewModel;
+using NetworkInterfaceViewModel = Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas.NetworkInterfaceViewModel;
 
 namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 {

@@ -86,7 +86,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 			}
 
 			//Handle main image as normal graphic
-			DefineNormalImagePresenter(identifier.Id, FallbackImageTypes.Unknown, ImageTypes.MDC, ImageTypes.Undefined);
+			DefineNormalImagePresenter(identifier.Id, FallbackImageTypes.Unknown, ImageTypes.Mdc, ImageTypes.Undefined);
 
 			//Calculate mdc sub ids -> all removable ids, sub ids are main + children (N:m relation)
 			var removableIdentifiers = CalculateRemovableSubIds(identifier);
@@ -162,7 +162,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 		/// Export errors are logged and null is returned, so callers must treat null as a failed
 		/// export.
 		/// </summary>
-		public override object ExportImage(ImageEncoders imageEncoder = ImageEncoders.PngImageEncoder, ImageExportFormats outputFormat = ImageExportFormats.Base64, double resolution = 96)
+		public override object ExportImage(ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.ByteArray, double resolution = 96)
 		{
 			try
 			{
@@ -186,7 +186,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 		/// Only errors raised while starting the export are caught here; the callback is the only
 		/// result.
 		/// </summary>
-		public override void ExportImageAsync(Action<object> exportCompletedCallBack, ImageEncoders imageEncoder = ImageEncoders.PngImageEncoder, ImageExportFormats outputFormat = ImageExportFormats.Base64,
+		public override void ExportImageAsync(Action<object> exportCompletedCallBack, ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.ByteArray,
 			double resolution = 96)
 		{
 			try
@@ -221,13 +221,13 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 			//What kind of image details should be loaded and how is the images provider
 			switch (ImageType)
 			{
-				case ImageTypes.XAML:
+				case ImageTypes.Xaml:
 					if (!string.IsNullOrEmpty(_identifier.Id))
 					{
 						DefineXamlImagePresenter(_identifier.Id);
 					}
 					break;
-				case ImageTypes.MDC:
+				case ImageTypes.Mdc:
 					DefineMdcCompositeImagePresenter(_identifier);
 					break;
 				case ImageTypes.SYSTEM_ARRANGEMENT:
@@ -247,7 +247,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 				default:
 					if (!string.IsNullOrEmpty(_identifier.Id))
 					{
-						DefineNormalImagePresenter(_identifier.Id, FallbackImageTypes.Unknown, ImageType, ImageTypes.MDC);
+						DefineNormalImagePresenter(_identifier.Id, FallbackImageTypes.Unknown, ImageType, ImageTypes.Mdc);
 					}
 					break;
 			}

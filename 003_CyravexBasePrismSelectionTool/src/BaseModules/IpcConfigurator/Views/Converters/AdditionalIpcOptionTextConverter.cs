@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Data;
 using Cyravex.Business.ProductDefinition.Model.Structure;
 using System.Collections.Generic;
-using Cyravex.Base.Prism.SelectionTool.Properties;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModels;
 
 namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.Views.Converters

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Data;
 using C1.WPF.DataGrid;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModels;
-using Cyravex.Base.SelectionTool.Calculation.Model;
 
 
 namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.Views.Converters

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using C1.WPF.DataGrid;
-using Cyravex.Base.Prism.SelectionTool.General.Constants;
 using Cyravex.Collections;
 using Cyravex.Data;
 using Cyravex.ServiceLocation;

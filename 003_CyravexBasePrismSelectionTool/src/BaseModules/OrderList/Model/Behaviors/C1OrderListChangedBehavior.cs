@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using C1.WPF.DataGrid;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Helper;
 using Cyravex.Collections;
+using DataGridRowEventArgs = C1.WPF.DataGrid.DataGridRowEventArgs;
 
 namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Model.Behaviors
 {

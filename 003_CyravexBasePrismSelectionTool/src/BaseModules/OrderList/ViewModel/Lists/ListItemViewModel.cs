@@ -4,20 +4,16 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.ViewModel.Lists
     using System.Diagnostics;
     using System.Linq;
     using System.Windows;
-    using Business.SelectionTool.Commands.Business;
     using Business.SelectionTool.Model;
-    using Business.SelectionTool.Model.ArticleProperties.Values;
+    using static Business.SelectionTool.Model.ArticleProperties.Values;
     using Commands.Business;
     using Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Helper;
     using Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Model;
     using Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer;
     using Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer.ValueObjects;
     using Cyravex.Base.SelectionTool.Globalization;
-    using Cyravex.Base.Service;
-    using Cyravex.Business.Service;
     using Cyravex.Business.SelectionTool.Model.ValueObjects;
     using Cyravex.Business.Services;
-    using Cyravex.Business.Services.Common;
     using Cyravex.Collections.Generic;
     using Cyravex.Windows.Controls.Icons;
     using Cyravex.Windows.Prism;
@@ -379,7 +375,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.ViewModel.Lists
                 {
                     Source = Device,
                     Mode = VisualizationMode.IconWithText,
-                    IconSize = IconSizes.Icon_16,
+                    IconSize = IconSizes.Mini16,
                     Margin = "0",
                     ShowDeviceName = true
                 };

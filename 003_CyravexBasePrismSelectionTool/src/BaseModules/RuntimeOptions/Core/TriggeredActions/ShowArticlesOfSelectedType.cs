@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Cyravex.Business.SelectionTool.ValueObjects;
 using Cyravex.Graph;
 using Cyravex.ServiceLocation;
 using Cyravex.Business.SelectionTool.Services;

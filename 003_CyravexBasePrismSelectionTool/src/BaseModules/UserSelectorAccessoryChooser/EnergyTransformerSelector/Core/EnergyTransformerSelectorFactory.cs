@@ -9,7 +9,6 @@ using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Graph;
 using Cyravex.ServiceLocation;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
-using Cyravex.Talnedor.Base.UserSelection.Engine.Enum;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
@@ -155,7 +154,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.UserSelectorAccessoryChoo
 		private static int GetMaxPrimaryCurrent()
 		{
 			var productService = ServiceLocator.Current.GetInstance<IProductService>();
-			var allValues = productService.GetArticleGroupMembers("ET200_SP", EditionsFilterMode.FullOnly, "EnergyTransformer")
+			var allValues = productService.GetArticleGroupMembers("ET200_SP", EditionsFilterMode.Use, "EnergyTransformer")
 				.Select(mlfb => EnergyTransformerCalculator.GetDoubleProperty(productService, mlfb, "EnergyTransformerPrimaryCurrent"))
 				.Where(value => value != null).ToList();
 

@@ -1,5 +1,4 @@
 using Cyravex.Graph;
-using Cyravex.Talnedor.Base.UserSelection.Engine.Enum;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 
@@ -13,7 +12,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.UserSelectorAccessoryChoo
 	{
 		#region Public Methods
 
-		public static UserSelectionConfiguratorOptionalInt GetIntOnPage(IGraph model, string pageName, string optionName)
+		public static UserSelectionConfiguratorOptionalInt GetIntOnPage(this IGraph model, string pageName, string optionName)
 		{
 			return (UserSelectionConfiguratorOptionalInt)GetOptionOnPage(model, pageName, optionName);
 		}
@@ -25,7 +24,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.UserSelectorAccessoryChoo
 			return (UserSelectionConfiguratorComposition)UserSelectionConfiguratorHelper.GetChild(model, compositionRoot, pageName);
 		}
 
-		public static UserSelectionConfiguratorOptionalString GetStringOnPage(IGraph model, string pageName, string optionName)
+		public static UserSelectionConfiguratorOptionalString GetStringOnPage(this IGraph model, string pageName, string optionName)
 		{
 			return (UserSelectionConfiguratorOptionalString)GetOptionOnPage(model, pageName, optionName);
 		}

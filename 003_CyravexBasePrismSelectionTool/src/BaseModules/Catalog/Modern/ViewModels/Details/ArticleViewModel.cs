@@ -6,7 +6,6 @@ using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels.Pop
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.Views.Popups;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects;
-using Cyravex.Base.ValueObjects.EventArguments.Selection;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.ServiceLocation;

@@ -1,7 +1,6 @@
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels.Popups;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.Views.Popups;
-using Cyravex.Base.Prism.SelectionTool.BaseModules.CatalogItem.Modern.ViewModels;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.ServiceLocation;
 using Cyravex.Windows.Prism;

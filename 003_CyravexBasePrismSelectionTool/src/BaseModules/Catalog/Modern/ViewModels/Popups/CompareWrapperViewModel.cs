@@ -111,7 +111,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
             {
                 throw new ArgumentNullException("catalogItem");
             }
-            ClosePopup(PopupCloseStates.CompleteSuccess, catalogItem);
+            ClosePopup(PopupCloseStates.Ok, catalogItem);
         }
         #endregion Methods
     }

@@ -129,7 +129,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
                 return;
             }
 
-            ClosePopup(PopupCloseStates.CompleteSuccess, catalogItem);
+            ClosePopup(PopupCloseStates.Ok, catalogItem);
         }
         /// <summary>
         /// Event raised, when the info command executed

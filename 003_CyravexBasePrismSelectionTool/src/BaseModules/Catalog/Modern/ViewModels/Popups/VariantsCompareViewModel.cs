@@ -6,7 +6,7 @@ using Cyravex.Windows.Prism.Popup;
 using System;
 using System.Data;
 using System.Diagnostics;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 
 namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels.Popups
 {

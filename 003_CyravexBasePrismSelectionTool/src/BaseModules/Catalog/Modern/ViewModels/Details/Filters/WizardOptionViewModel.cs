@@ -88,7 +88,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
         {
             get
             {
-                if (_core.IsOptionType(Option, OptionTypes.IconOptionValue) == false)
+                if (_core.IsOptionType(Option, OptionTypes.OptionBool) == false)
                 {
                     return DefaultIconType;
                 }
@@ -113,7 +113,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
         {
             get
             {
-                if (_core.IsOptionType(Option, OptionTypes.Interval) == false)
+                if (_core.IsOptionType(Option, OptionTypes.OptionNumber) == false)
                 {
                     return 0.0;
                 }
@@ -125,7 +125,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
         {
             get
             {
-                if (_core.IsOptionType(Option, OptionTypes.Interval) == false)
+                if (_core.IsOptionType(Option, OptionTypes.OptionNumber) == false)
                 {
                     return 0.0;
                 }
@@ -146,8 +146,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
         {
             get
             {
-                var isList = _core.IsOptionType(Option, OptionTypes.ListOptionValue);
-                var isArticle = _core.IsOptionType(Option, OptionTypes.ArticleOptionValue);
+                var isList = _core.IsOptionType(Option, OptionTypes.OptionList);
+                var isArticle = _core.IsOptionType(Option, OptionTypes.ArticleOption);
                 return isList || isArticle
                     ? ConfigurationWizardHelper.GetSelectionMode(Option)
                     : null;
@@ -192,7 +192,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
         {
             get
             {
-                if (_core.IsOptionType(Option, OptionTypes.Interval) == false)
+                if (_core.IsOptionType(Option, OptionTypes.OptionNumber) == false)
                 {
                     return 0.0;
                 }
@@ -401,8 +401,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
 
         private void ManageMultiOption()
         {
-            var isList = _core.IsOptionType(Option, OptionTypes.ListOptionValue);
-            var isArticle = _core.IsOptionType(Option, OptionTypes.ArticleOptionValue);
+            var isList = _core.IsOptionType(Option, OptionTypes.OptionList);
+            var isArticle = _core.IsOptionType(Option, OptionTypes.ArticleOption);
             var isGraphic = _core.IsOptionType(Option, OptionTypes.GraphicOptionValue);
             var defaultValue = _core.GetDefaultValue(Option);
 
@@ -476,11 +476,11 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
                 // read IsSelected.
                 optionValue.IsSelected = true;
 
-                if (_core.IsOptionType(Option, OptionTypes.ListOptionValue))
+                if (_core.IsOptionType(Option, OptionTypes.OptionList))
                 {
                     ChangeListOptions(this, optionValue);
                 }
-                else if (_core.IsOptionType(Option, OptionTypes.ArticleOptionValue))
+                else if (_core.IsOptionType(Option, OptionTypes.ArticleOption))
                 {
                     ChangeArticleOptions(this, optionValue);
                 }

@@ -1,0 +1,12 @@
+using Cyravex.Windows.Prism.Popup.Controls;
+
+namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ShareProject.Views
+{
+  public partial class ShareProjectPopup : PopupControl
+  {
+    public ShareProjectPopup()
+    {
+      InitializeComponent();
+    }
+  }
+}

@@ -263,6 +263,32 @@ namespace Cyravex.Business
             CompletedVersionUpdate = 84,
             [Description("Export - EGH")]
             ExportEgh = 85,
+            [Description("Add - Connection")]
+            AddConnection = 86,
+            [Description("Save - Connection")]
+            ConnectionSaved = 87,
+            [Description("Mall - Login")]
+            MallLogin = 88,
+            [Description("Mall - Logout")]
+            MallLogout = 89,
+            [Description("Open - TSTcloud from version compare")]
+            OpenTstCloudFromVersionCompare = 90,
+            [Description("Print")]
+            Print = 91,
+            [Description("Print - Send PDF")]
+            PrintSendPdf = 92,
+            [Description("Product search - Edit product")]
+            ProductSearchEditProduct = 93,
+            [Description("Recommendations - Action")]
+            RecommendationsAction = 94,
+            [Description("Search - Input in comparer")]
+            SearchInputInComparer = 95,
+            [Description("Share - Project module called")]
+            ShareProjectModuleCalled = 96,
+            [Description("Completed - Technical compare")]
+            TechnicalCompareCompleted = 97,
+            [Description("Connect - Modules by drag and drop")]
+            UsedDragAndDropToConnectModules = 98,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.

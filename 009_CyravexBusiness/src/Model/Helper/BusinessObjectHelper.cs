@@ -16,7 +16,7 @@ namespace Cyravex.Business.Model.Helper
         /// <returns>the property value</returns>
         /// <exception cref="System.ArgumentNullException">when
         /// the business object or property key is null or empty</exception>
-        public static T GetPropertyValue<T>(IBusinessObject businessObject, string propertyKey)
+        public static T GetPropertyValue<T>(this IBusinessObject businessObject, string propertyKey)
         {
             // Both arguments are checked before the lookup, so a bad call fails with the
             // argument's name and not inside GetProperty.

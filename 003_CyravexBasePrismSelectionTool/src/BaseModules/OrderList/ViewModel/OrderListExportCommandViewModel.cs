@@ -625,7 +625,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.ViewModel
                         {
                             if (ExportCsv())
                             {
-                                statEventId = StatisticsEventIds.ExportOrderListCSV;
+                                statEventId = StatisticsEventIds.OrderListExportCsv;
                             }
                         }
                         break;
@@ -633,7 +633,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.ViewModel
                         {
                             if (ExportExcel())
                             {
-                                statEventId = StatisticsEventIds.ExportOrderListExcel;
+                                statEventId = StatisticsEventIds.OrderListExportExcel;
                             }
                         }
                         break;

@@ -229,7 +229,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
          // ShowModal blocks until the popup closes, so the statistics event is recorded after
          // closing and the view model is then disposed.
          _popupService.ShowModal<RecommendationPopup>(popup);
-         _statisticsService.RecordAsync(Business.GlobalConstants.StatisticsEventIds.RecommendationPopupOpened);
+         _statisticsService.RecordAsync(Business.GlobalConstants.StatisticsEventIds.OpenRecommendationPopup);
          popup.Dispose();
       }
 

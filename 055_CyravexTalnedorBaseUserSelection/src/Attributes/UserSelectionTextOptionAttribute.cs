@@ -12,10 +12,13 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Attributes
     public class UserSelectionTextOptionAttribute : UserSelectionOptionAttribute
     {
         public UserSelectionTextOptionAttribute(string optionName,
-            OptionStringDisplayTypes displayType = OptionStringDisplayTypes.Default, bool isvisible = true) : base(optionName)
+            OptionStringDisplayTypes displayType = OptionStringDisplayTypes.Default, bool isvisible = true,
+            bool online = true, bool isConfiguratorOption = true) : base(optionName)
         {
             DisplayType = displayType;
             IsVisible = isvisible;
+            Online = online;
+            IsConfiguratorOption = isConfiguratorOption;
             NullableDefaultValue = string.Empty;
             MaxLength = Int32.MaxValue;
         }
@@ -23,6 +26,16 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Attributes
         public OptionStringDisplayTypes DisplayType { get; set; }
 
         public bool IsVisible { get; set; }
+
+        /// <summary>
+        /// False for an option that is only shown and never sent on.
+        /// </summary>
+        public bool Online { get; set; }
+
+        /// <summary>
+        /// False for an option of a row that belongs to its list rather than to the configurator.
+        /// </summary>
+        public bool IsConfiguratorOption { get; set; }
 
         public int MaxLength { get; set; }
 

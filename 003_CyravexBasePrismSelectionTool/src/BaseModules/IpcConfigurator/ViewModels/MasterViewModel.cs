@@ -26,7 +26,6 @@ using Cyravex.Data;
 using Cyravex.Graph;
 using Cyravex.State;
 using Cyravex.Windows.Clipboard;
-using Cyravex.Windows.Extensions.ComponentOne.Export;
 using Cyravex.Windows.Prism.Popup;
 using Cyravex.Windows.Prism.Popup.Controls;
 using Microsoft.Practices.Prism.Commands;

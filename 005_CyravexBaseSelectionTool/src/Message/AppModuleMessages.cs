@@ -81,6 +81,12 @@ namespace Cyravex.Base.SelectionTool.Message
             Identifiable = identifiable;
         }
 
+        public DialogModuleSelectedTechMessage(object sender, string appModule,
+                                               string backgroundAppModule, string view)
+            : this(sender, appModule, backgroundAppModule, view, null)
+        {
+        }
+
         public string BackgroundAppModule { get; private set; }
         public string View { get; private set; }
         public IIdentifiable<string> Identifiable { get; set; }

@@ -25,5 +25,9 @@ namespace Cyravex.Base.SelectionTool.Printing
         /// doc-format
         /// </summary>
         Docx,
+        /// <summary>
+        /// file only for printing, opened once it is written
+        /// </summary>
+        PrintOnly,
     }
 }

@@ -206,7 +206,7 @@ namespace Cyravex.Business.SelectionTool.Model
             graphPathProperties.ForEach(property => association.Properties.Remove(property.Key));
         }
 
-        public static IEnumerable<Accessory> GetAccessories(ISolutionGraph graph, Article article)
+        public static IEnumerable<Accessory> GetAccessories(this ISolutionGraph graph, Article article)
         {
             if (graph == null)
             {

@@ -296,7 +296,7 @@ namespace Cyravex.Business.SelectionTool.Model
         }
 
 
-        public static void UnplugSlot(ISolutionGraph graph, Slot slot)
+        public static void UnplugSlot(this ISolutionGraph graph, Slot slot)
         {
             // Emptying means pointing the target back at the source; a null slot is ignored.
             if (slot != null)

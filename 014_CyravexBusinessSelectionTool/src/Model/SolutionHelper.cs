@@ -91,7 +91,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <param name="project">The project to add.</param>
         /// <exception cref="ArgumentNullException"> if graph or solution or project are null.</exception>
         /// <exception cref="SolutionGraphException"> if solution does not exists, or project exists.</exception>
-        public static void AddProject(ISolutionGraph graph, Project parent, Project project)
+        public static void AddProject(this ISolutionGraph graph, Project parent, Project project)
         {
             // Any Project can act as the parent, so projects can be nested or attached directly to
             // a Solution.
@@ -223,7 +223,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// </summary>
         /// <param name="solutionGraph"></param>
         /// <returns></returns>
-        public static Project GetDefaultProject(ISolutionGraph solutionGraph)
+        public static Project GetDefaultProject(this ISolutionGraph solutionGraph)
         {
             // The graph must not be null here. There is no argument check, so a null graph throws
             // NullReferenceException.
@@ -276,7 +276,7 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <param name="graph">The solution graph in which the container is integrated.</param>
         /// <param name="project">The project to search for projects.</param>
         /// <exception cref="ArgumentNullException"> if graph or project are null.</exception>
-        public static IEnumerable<Project> GetProjects(ISolutionGraph graph, Project project)
+        public static IEnumerable<Project> GetProjects(this ISolutionGraph graph, Project project)
         {
             AssertIsGraph(graph);
             AssertIsProject(project);

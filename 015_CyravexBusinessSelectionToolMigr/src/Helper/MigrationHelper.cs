@@ -114,7 +114,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
         /// </summary>
         /// <param name="solutionGraph">Solution graph to search for devices</param>
         /// <returns>All migratable devices</returns>
-        public static IEnumerable<Device> GetMigratableDevices(ISolutionGraph solutionGraph)
+        public static IEnumerable<Device> GetMigratableDevices(this ISolutionGraph solutionGraph)
         {
             return GetMigratableDevices(solutionGraph.GetDevices());
         }
@@ -124,7 +124,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
         /// </summary>
         /// <param name="devices">Devices to check</param>
         /// <returns>All migratable devices</returns>
-        public static IEnumerable<Device> GetMigratableDevices(IEnumerable<Device> devices)
+        public static IEnumerable<Device> GetMigratableDevices(this IEnumerable<Device> devices)
         {
             // A device qualifies only when its DeviceTypeId exactly matches one of the possible
             // source device types.

@@ -36,7 +36,7 @@ namespace Cyravex.Graph
 		/// Points the edge at <paramref name="newTarget"/>; the edge is taken out of the graph and
 		/// added again so that listeners see the change.
 		/// </summary>
-		public static void ReplugWithNewTarget(IGraph graph, IEdge edge, INode newTarget)
+		public static void ReplugWithNewTarget(this IGraph graph, IEdge edge, INode newTarget)
 		{
 			if (graph == null) throw new ArgumentNullException("graph");
 			if (edge == null) throw new ArgumentNullException("edge");

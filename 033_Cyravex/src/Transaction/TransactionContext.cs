@@ -1,3 +1,4 @@
+using System.Linq;
 using Cyravex.Messaging;
 
 namespace Cyravex.Transaction
@@ -13,6 +14,14 @@ namespace Cyravex.Transaction
             Id = textId;
             Action = action;
             InverseAction = inverseAction;
+        }
+
+        /// <summary>
+        /// Takes the action and then its inverse from the given messages; one not given is null.
+        /// </summary>
+        public TransactionContext(string textId, params IMessage[] messages)
+            : this(textId, messages.ElementAtOrDefault(0), messages.ElementAtOrDefault(1))
+        {
         }
         public IMessage Action { get; private set; }
 

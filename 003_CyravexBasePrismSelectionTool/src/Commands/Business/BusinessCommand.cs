@@ -261,7 +261,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 		{
 			// Sealed so that subclasses cannot bypass the delayed or cached evaluation. They
 			// supply CanExecuteInternal instead.
-			return _delayedImplementation.CanExecute(CanExecuteInternal, parameter);
+			return _delayedImplementation.CanExecute<object>(CanExecuteInternal, parameter);
 		}
 
 		/// <summary>

@@ -75,7 +75,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 		/// Creates the property space (if necessary) and an article with the given mlfb number and given properties, adding
 		/// the a certain number of modules at the give slot position.
 		/// </summary>
-		public static IEnumerable<Article> CreateArticlesToSlot(Slot targetSlot, IProductService productService, ISolutionGraph solutionGraph, string articleMlfb,
+		public static IEnumerable<Article> CreateArticlesToSlot(this Slot targetSlot, IProductService productService, ISolutionGraph solutionGraph, string articleMlfb,
 			Dictionary<string, object> properties, IEnumerable<string> accessories, int multiplyCount)
 		{
 			// Invalid input or a multiply count below 1 returns an empty list and changes nothing.
@@ -417,7 +417,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 		/// <summary>
 		/// Returns all slots of the rack holding the given slot, the given slot included.
 		/// </summary>
-		public static IEnumerable<Slot> GetSlots(ISolutionGraph solutionGraph, Slot slot)
+		public static IEnumerable<Slot> GetSlots(this ISolutionGraph solutionGraph, Slot slot)
 		{
 			var rack = solutionGraph.GetRack(slot);
 			var slots = solutionGraph.GetSlots(rack);
@@ -520,7 +520,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 			stateMachineClientBusiness.Process(new BusinessWaitingForInputMessage(sender));
 		}
 
-		public static void UpdateLastWriteTime(ISolutionGraph graph, Identifiable identifiable)
+		public static void UpdateLastWriteTime(this ISolutionGraph graph, Identifiable identifiable)
 		{
 			// One timestamp is shared so solution, device and project show the same time.
 			var time = System.DateTime.Now;
@@ -534,7 +534,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 			// A project only updates itself and the solution.
 			if (identifiable is Project)
 			{
-				identifiable.LastWriteTime = time;
+				((Project)identifiable).LastWriteTime = time;
 				return;
 			}
 

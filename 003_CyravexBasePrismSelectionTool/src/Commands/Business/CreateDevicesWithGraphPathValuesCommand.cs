@@ -10,6 +10,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
     using Cyravex.Business.SelectionTool.Messages;
     using Cyravex.Business.SelectionTool.Model;
     using Cyravex.Business.SelectionTool.Model.Network;
+    using Cyravex.Collections;
     using Cyravex.Collections.Generic;
     using Cyravex.Graph;
     using Cyravex.Transaction;

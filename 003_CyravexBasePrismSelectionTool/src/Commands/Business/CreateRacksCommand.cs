@@ -4,6 +4,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
     using System.Linq;
     using static Base.SelectionTool.GlobalConstants;
     using Base.SelectionTool.Helper;
+    using Cyravex.Business.SelectionTool.Helper;
     using Cyravex.Business.SelectionTool.Messages;
     using Cyravex.Business.SelectionTool.Model;
     using Cyravex.Business.SelectionTool.Model.Helper;

@@ -91,7 +91,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 
             for (var i = startSlot.SlotPositionInRack; i < slotsList.Count(); i++)
             {
-                if (!slotsList[i].GetArticles(SolutionGraph).Any())
+                if (!SolutionGraph.GetArticles(slotsList[i]).Any())
                 {
                     return slotsList[i - 1];
                 }
@@ -117,7 +117,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                 {
                     continue;
                 }
-                var modSlots = module.GetSlots(SolutionGraph).ToList();
+                var modSlots = SolutionGraph.GetSlots(module).ToList();
                 // The module is unplugged first, so its old slots are free before it is plugged in
                 // again.
                 SolutionGraph.UnPlug(module);

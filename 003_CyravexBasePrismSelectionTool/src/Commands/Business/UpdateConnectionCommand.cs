@@ -27,12 +27,12 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
         {
             // Only runs when the controller would actually change; the same check is repeated
             // before execution.
-            return SolutionGraph.GetCurrentIoController(ProductService, IoDevice) != NewController;
+            return IoControllerHelper.GetCurrentIoController(SolutionGraph, ProductService, IoDevice) != NewController;
         }
 
         protected override bool CheckExecuteParameter()
         {
-            return SolutionGraph.GetCurrentIoController(ProductService, IoDevice) != NewController;
+            return IoControllerHelper.GetCurrentIoController(SolutionGraph, ProductService, IoDevice) != NewController;
         }
 
         protected override CommandResult ExecuteInternal(object parameter)

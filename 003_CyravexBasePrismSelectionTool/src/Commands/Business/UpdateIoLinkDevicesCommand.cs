@@ -52,7 +52,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                 var deviceExisted = deviceAndExisted.Item2;
                 // RFID readers get their articles and connections while being created, so only
                 // other devices take articles and a port connection here.
-                if (device.DeviceTypeId != Devices.RfidSystems)
+                if (device.DeviceTypeId != DeviceTypes.IdentificationSystems.RfidSystems)
                 {
                     AddIoLinkArticles(device, ioDevice);
                     // An existing device already has its port connection, so a second one is only
@@ -77,7 +77,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             foreach (var ioLinkArticle in ioDevice.IoLinkArticles)
             {
                 var slotPositionAsString = ioLinkArticle.SlotPositionInRack.ToString(CultureInfo.InvariantCulture);
-                var article = device.DeviceTypeId != Devices.RfidSystems 
+                var article = device.DeviceTypeId != DeviceTypes.IdentificationSystems.RfidSystems 
                     ? deviceModifier.AddArticleToSpecificSlot(ioLinkArticle.Mlfb, null, slotPositionAsString)
                     : deviceModifier.AddArticleToAnySlot(ioLinkArticle.Mlfb);
 
@@ -258,7 +258,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             if (readerIoLinkArticle != null)
                 return CreateIdentReader(ioLinkDevice, readerIoLinkArticle);
             
-            var deviceFactory = DeviceFactoryService.GetFactory(Devices.IoLink, SolutionGraph);
+            var deviceFactory = DeviceFactoryService.GetFactory(DeviceTypes.IndustrialCommunication.IoLink, SolutionGraph);
             var deviceName = CreateDeviceName(ioLinkDevice.Address);
 
             return Tuple.Create(deviceFactory.CreateDevice(_ioLinkDevicesProject, deviceName), false);
@@ -266,7 +266,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 
         private Tuple<Device, bool> CreateIdentReader(IoLinkDevice ioLinkDevice, IoLinkArticle identReader)
         {
-            var deviceFactory = DeviceFactoryService.GetFactory(Devices.RfidSystems, SolutionGraph);
+            var deviceFactory = DeviceFactoryService.GetFactory(DeviceTypes.IdentificationSystems.RfidSystems, SolutionGraph);
             var deviceName = CreateDeviceName(ioLinkDevice.Address);
             var identReaderDevice = deviceFactory.CreateDevice(_ioLinkDevicesProject, deviceName);
             deviceFactory.AddArticle(identReader.Mlfb);
@@ -306,7 +306,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             // Slots are materialised first because modules are removed from the graph while
             // iterating.
             foreach (var module in slots.Where(slot => slot.SlotPositionInRack > 0).ToList()
-                .Select(additionalSlot => additionalSlot.GetModule(SolutionGraph))
+                .Select(additionalSlot => SolutionGraph.GetModule(additionalSlot))
                 .Where(module => module != null))
                 SolutionGraph.Remove(module);
         }
@@ -320,11 +320,11 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                 if(!racks.Any())
                     continue;
                 var rack = racks.FirstOrDefault();
-                var slots = rack.GetSlots(SolutionGraph).ToList();
+                var slots = SolutionGraph.GetSlots(rack).ToList();
                 var firstSlot = slots.FirstOrDefault(slot => slot.SlotPositionInRack == 0);
                 if (firstSlot == null)
                     continue;
-                var masterArticle = firstSlot.GetModule(SolutionGraph);
+                var masterArticle = SolutionGraph.GetModule(firstSlot);
                 // A device refilled at slot 0 is kept and trimmed; one still empty there is
                 // deleted.
                 if (masterArticle != null)
@@ -357,7 +357,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                     var firstSlot = RackHelper.GetSlot(SolutionGraph, rack, slot => slot.SlotPositionInRack == 0);
                     if (firstSlot == null)
                         continue;
-                    var article = firstSlot.GetModule(SolutionGraph);
+                    var article = SolutionGraph.GetModule(firstSlot);
                     if (article != null)
                         continue;
                     possibleDevicesToRemove.Add(device);
@@ -365,7 +365,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                 }
 
                 // RFID devices are always deleted outright, independent of the slot 0 check.
-                if (device.DeviceTypeId == Devices.RfidSystems)
+                if (device.DeviceTypeId == DeviceTypes.IdentificationSystems.RfidSystems)
                     SolutionGraph.Remove(device);
             }
 

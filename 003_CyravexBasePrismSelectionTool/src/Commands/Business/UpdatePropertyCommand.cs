@@ -129,7 +129,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             else if (null != cabinet)
             {
                 rulesTargets.Add(cabinet);
-                articles.AddRange(SolutionGraph.GetArticles<Article>(cabinet));
+                articles.AddRange(ArticleContainerHelper.GetArticles<Article>(SolutionGraph, cabinet));
             }
 
             foreach (Article article in articles)

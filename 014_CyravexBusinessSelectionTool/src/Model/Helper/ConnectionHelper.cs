@@ -12,7 +12,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
         /// Source and target must already be graph nodes, and the connection must not be. The
         /// connection's endpoints are overwritten before it is added as an edge.
         /// </summary>
-        public static void Add(ISolutionGraph graph, Connection connection, Identifiable source, Identifiable target)
+        public static void Add(this ISolutionGraph graph, Connection connection, Identifiable source, Identifiable target)
         {
             if (graph == null)
                 throw new ArgumentNullException("graph");

@@ -27,13 +27,15 @@ namespace Cyravex.Business.SelectionTool.Model.Network
         #region Enums
 
         /// <summary>
-        /// Chooses whether interface lookups search the whole graph below an article (All) or only
-        /// its direct interfaces (Direct).
+        /// Chooses whether interface lookups search the whole graph below an article (All), only
+        /// its direct interfaces (Direct), or the interfaces below it not yet in a network
+        /// (Unconnected).
         /// </summary>
         public enum ConnectionMode
         {
             All = 0,
-            Direct = 1
+            Direct = 1,
+            Unconnected = 2
         }
 
         #endregion
@@ -243,7 +245,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
         /// <summary>
         /// Clears the logical data and the logical connection. Physical connections stay.
         /// </summary>
-        public static void Disconnect(ISolutionGraph graph, NetworkInterface networkInterface)
+        public static void Disconnect(this ISolutionGraph graph, NetworkInterface networkInterface)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (null == networkInterface) throw new ArgumentNullException("networkInterface");
@@ -476,7 +478,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
                 .Where(edge => edge.Source is IConnector).Select(edge => new Tuple<IConnector, PhysicalConnection>(edge.Source as IConnector, edge));
         }
 
-        public static Device GetDeviceForNetworkInterface(ISolutionGraph graph, NetworkInterface networkInterface)
+        public static Device GetDeviceForNetworkInterface(this ISolutionGraph graph, NetworkInterface networkInterface)
         {
             return graph.GetParent<Device>(networkInterface);
         }
@@ -626,7 +628,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
                 .Where(tuple => tuple.Item1 != connector).ToList();
         }
 
-        public static Network GetNetwork(ISolutionGraph graph, NetworkInterface networkInterface)
+        public static Network GetNetwork(this ISolutionGraph graph, NetworkInterface networkInterface)
         {
             if (graph == null) throw new ArgumentNullException("graph");
             if (null == networkInterface) throw new ArgumentNullException("networkInterface");
@@ -666,6 +668,8 @@ namespace Cyravex.Business.SelectionTool.Model.Network
                         .OrderBy(item => item.PositionInArticle ?? 0).ToList();
                 case ConnectionMode.Direct:
                     return ArticleHelper.GetDirectNetworkInterfaces(graph, article);
+                case ConnectionMode.Unconnected:
+                    return GetNetworkInterfaces(graph, article).Where(networkInterface => !IsConnected(graph, networkInterface)).ToList();
                 default:
                     throw new Exception(string.Format("the given connection mode '{0}' is not specified", mode));
             }

@@ -264,7 +264,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// Every value that is neither USA nor Israel counts as Row, so the Row branch takes all
         /// other countries, including Japan.
         /// </summary>
-        public static IEnumerable<string> FilterByCountry(IEnumerable<string> mlfbs, string countryOptionValue)
+        public static IEnumerable<string> FilterByCountry(this IEnumerable<string> mlfbs, string countryOptionValue)
         {
             bool isRow = IsRow(countryOptionValue);
             bool isUsa = IsUsa(countryOptionValue);

@@ -119,7 +119,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
             return count;
         }
 
-        public static IwlanConfigurators GetConfiguratorType(IGraph model)
+        public static IwlanConfigurators GetConfiguratorType(this IGraph model)
         {
             UserSelectionConfiguratorComposition systemConfiguratorPage = IwlanStructureHelper.GetSystemConfiguratorPage(model);
             UserSelectionConfiguratorComposition devicePage = IwlanStructureHelper.GetDevicePage(model);

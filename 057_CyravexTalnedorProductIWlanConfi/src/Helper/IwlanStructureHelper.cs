@@ -7,9 +7,9 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
     using Graph;
     using Model;
     using Text;
-    using Tst.Base.UserSelection.Engine.Core;
-    using Tst.Base.UserSelection.Engine.Helper;
-    using Tst.Base.UserSelection.Engine.Model;
+    using Talnedor.Base.UserSelection.Engine.Core;
+    using Talnedor.Base.UserSelection.Engine.Helper;
+    using Talnedor.Base.UserSelection.Engine.Model;
 
     /// <summary>
     ///     A helper to easy access the IwlanScheme model with pre defined methods.
@@ -115,7 +115,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="changedOptions">Changed options by update</param>
         /// <returns>True if an option belongs to the configLine of AccessPoint</returns>
-        public static bool AnyOptionIsAccessPoint(IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)
+        public static bool AnyOptionIsAccessPoint(this IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)
         {
             return changedOptions.Any(option => option.TreeId.Contains("AccessPointComposition") || option.TreeId.Contains("AccessPointSelectorComposition"));
         }
@@ -125,7 +125,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="changedOptions">Changed options by update</param>
         /// <returns>True if an option belongs to the configLine of Client</returns>
-        public static bool AnyOptionIsClient(IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)
+        public static bool AnyOptionIsClient(this IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)
         {
             return changedOptions.Any(option => option.TreeId.Contains("ClientComposition") || option.TreeId.Contains("ClientSelectorComposition"));
         }
@@ -221,7 +221,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalInt containing the count option</returns>
-        public static UserSelectionConfiguratorOptionalInt GetAccessPointCountOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalInt GetAccessPointCountOption(this IGraph model)
         {
             var compositionDevice = GetAccessPointComposition(model);
             return GetDeviceOrAntennaCountOption(model, compositionDevice);
@@ -232,7 +232,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the device option</returns>
-        public static UserSelectionConfiguratorOptionalString GetAccessPointOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetAccessPointOption(this IGraph model)
         {
             var composition = GetAccessPointComposition(model);
             if (null != composition)
@@ -248,7 +248,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the placement option</returns>
-        public static UserSelectionConfiguratorOptionalString GetAccessPointPlacementOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetAccessPointPlacementOption(this IGraph model)
         {
             var composition = GetAccessPointSelectionComposition(model);
             return UserSelectionStructureHelper.GetChildString(model, composition, "Placement");
@@ -437,7 +437,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// <param name="changedOptions">Changed options by update</param>
         /// <param name="searchForAccessPoint">True if its an access-point, false if its a client</param>
         /// <returns>Min one antenna list element of an device</returns>
-        public static IEnumerable<UserSelectionConfiguratorListElement> GetAntennaListElementByVariousOptions(IGraph model, IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions, bool searchForAccessPoint)
+        public static IEnumerable<UserSelectionConfiguratorListElement> GetAntennaListElementByVariousOptions(this IGraph model, IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions, bool searchForAccessPoint)
         {
             // Picks the first changed option that lies in an antenna list of the requested device
             // kind, as judged by its TreeId. If there is none, antennaListOption is null.
@@ -502,7 +502,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// <param name="model">Actual model which contains the options</param>
         /// <param name="antennaOption">Option from the boolOption.</param>
         /// <returns>Optional bool containing the data of the antennaNotEditable option</returns>
-        public static UserSelectionConfiguratorOptionalBool GetAntennaNotEditableOption(IGraph model, UserSelectionConfiguratorOptionalString antennaOption)
+        public static UserSelectionConfiguratorOptionalBool GetAntennaNotEditableOption(this IGraph model, UserSelectionConfiguratorOptionalString antennaOption)
         {
             var antennaComposition = (UserSelectionConfiguratorListElement)UserSelectionConfiguratorHelper.GetParent(model, antennaOption);
             return (UserSelectionConfiguratorOptionalBool)UserSelectionConfiguratorHelper.GetChild(model, antennaComposition, "AntennaNotEditable");
@@ -514,7 +514,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// <param name="model">Actual model which contains the options</param>
         /// <param name="antennaListElement">Composition where the antenna option is found</param>
         /// <returns>Optional string containing the data of the antenna option</returns>
-        public static UserSelectionConfiguratorOptionalString GetAntennaOption(IGraph model, UserSelectionConfiguratorComposition antennaListElement)
+        public static UserSelectionConfiguratorOptionalString GetAntennaOption(this IGraph model, UserSelectionConfiguratorComposition antennaListElement)
         {
             return (UserSelectionConfiguratorOptionalString)UserSelectionConfiguratorHelper.GetChild(model, antennaListElement, "Antenna");
         }
@@ -558,7 +558,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>CableType option of the AccessPointSelection</returns>
-        public static UserSelectionConfiguratorOptionalString GetCableTypeOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetCableTypeOption(this IGraph model)
         {
             var composition = GetAccessPointSelectionComposition(model);
             return UserSelectionStructureHelper.GetChildString(model, composition, "CableType");
@@ -569,7 +569,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalBool containing the redundancy for the device central management</returns>
-        public static UserSelectionConfiguratorOptionalBool GetCentralManagementShouldBeRedundantOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalBool GetCentralManagementShouldBeRedundantOption(this IGraph model)
         {
             var composition = GetAccessPointSelectionComposition(model);
             return UserSelectionStructureHelper.GetChildBool(model, composition, "CentralManagementShouldBeRedundant");
@@ -643,7 +643,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the cable type</returns>
-        public static UserSelectionConfiguratorOptionalString GetClientCableType(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetClientCableType(this IGraph model)
         {
             var composition = GetClientSelectionComposition(model);
             return (UserSelectionConfiguratorOptionalString)UserSelectionConfiguratorHelper.GetChild(model, composition, "CableType");
@@ -654,7 +654,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorComposition containing the composition structure</returns>
-        public static UserSelectionConfiguratorComposition GetClientComposition(IGraph model)
+        public static UserSelectionConfiguratorComposition GetClientComposition(this IGraph model)
         {
             var page = UserSelectionStructureHelper.GetPage(model, "DeviceConfiguratorPage");
             if (null != page)
@@ -670,7 +670,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalInt containing the count option</returns>
-        public static UserSelectionConfiguratorOptionalInt GetClientCount(IGraph model)
+        public static UserSelectionConfiguratorOptionalInt GetClientCount(this IGraph model)
         {
             var composition = GetClientSelectionComposition(model);
             return (UserSelectionConfiguratorOptionalInt)UserSelectionConfiguratorHelper.GetChild(model, composition, "Count");
@@ -681,7 +681,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the client option</returns>
-        public static UserSelectionConfiguratorOptionalString GetClientDeviceOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetClientDeviceOption(this IGraph model)
         {
             var composition = GetClientSelectionComposition(model);
             return (UserSelectionConfiguratorOptionalString)UserSelectionConfiguratorHelper.GetChild(model, composition, "Client");
@@ -731,7 +731,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the device option</returns>
-        public static UserSelectionConfiguratorOptionalString GetClientOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetClientOption(this IGraph model)
         {
             var composition = GetClientComposition(model);
             if (null != composition)
@@ -747,7 +747,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the client placement</returns>
-        public static UserSelectionConfiguratorOptionalString GetClientPlacementOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetClientPlacementOption(this IGraph model)
         {
             var composition = GetClientSelectionComposition(model);
             return (UserSelectionConfiguratorOptionalString)UserSelectionConfiguratorHelper.GetChild(model, composition, "PlacementOption");
@@ -758,7 +758,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorComposition containing the composition structure</returns>
-        public static UserSelectionConfiguratorComposition GetClientSelectionComposition(IGraph model)
+        public static UserSelectionConfiguratorComposition GetClientSelectionComposition(this IGraph model)
         {
             var page = UserSelectionStructureHelper.GetPage(model, "DeviceConfiguratorPage");
             if (null != page)
@@ -790,7 +790,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalBool containing usage of internal client antenna</returns>
-        public static UserSelectionConfiguratorOptionalBool GetClientUseInternalAntenna(IGraph model)
+        public static UserSelectionConfiguratorOptionalBool GetClientUseInternalAntenna(this IGraph model)
         {
             var composition = GetClientSelectionComposition(model);
             return (UserSelectionConfiguratorOptionalBool)UserSelectionConfiguratorHelper.GetChild(model, composition, "InternalAntenna");
@@ -825,7 +825,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the country</returns>
-        public static UserSelectionConfiguratorOptionalString GetCountryIsoOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetCountryIsoOption(this IGraph model)
         {
             if (IwlanCalculationHelper.GetConfiguratorType(model) != IwlanConfigurators.IwlanSystemConfigurator)
             {
@@ -840,7 +840,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the country</returns>
-        public static UserSelectionConfiguratorOptionalString GetCountryOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetCountryOption(this IGraph model)
         {
             if (IwlanCalculationHelper.GetConfiguratorType(model) != IwlanConfigurators.IwlanSystemConfigurator)
             {
@@ -877,7 +877,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// <param name="model">Actual model which contains the device option</param>
         /// <param name="composition">List which contains the selected devices</param>
         /// <returns>Device option</returns>
-        public static UserSelectionConfiguratorOptionalString GetDeviceOption(IGraph model, UserSelectionConfiguratorComposition composition)
+        public static UserSelectionConfiguratorOptionalString GetDeviceOption(this IGraph model, UserSelectionConfiguratorComposition composition)
         {
             return (UserSelectionConfiguratorOptionalString)UserSelectionConfiguratorHelper.GetChild(model, composition, "Device");
         }
@@ -904,7 +904,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// <param name="model">Actual model which contains the count option</param>
         /// <param name="parentComposition">Option which contains the reference to its interaction option</param>
         /// <returns>A UserSelectionConfiguratorOptionalInt containing the count</returns>
-        public static UserSelectionConfiguratorOptionalInt GetDeviceOrAntennaCountOption(IGraph model, UserSelectionConfiguratorComposition parentComposition)
+        public static UserSelectionConfiguratorOptionalInt GetDeviceOrAntennaCountOption(this IGraph model, UserSelectionConfiguratorComposition parentComposition)
         {
             return (UserSelectionConfiguratorOptionalInt)UserSelectionConfiguratorHelper.GetChild(model, parentComposition, "Count");
         }
@@ -915,7 +915,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// <param name="model">Actual model which contains the count option</param>
         /// <param name="deviceOrAntennaOption">Option which contains the reference to its interaction option</param>
         /// <returns>A UserSelectionConfiguratorOptionalInt containing the count</returns>
-        public static UserSelectionConfiguratorOptionalInt GetDeviceOrAntennaCountOption(IGraph model, UserSelectionConfiguratorOptionalString deviceOrAntennaOption)
+        public static UserSelectionConfiguratorOptionalInt GetDeviceOrAntennaCountOption(this IGraph model, UserSelectionConfiguratorOptionalString deviceOrAntennaOption)
         {
             var parentComposition = (UserSelectionConfiguratorComposition)UserSelectionConfiguratorHelper.GetParent(model, deviceOrAntennaOption);
 
@@ -938,7 +938,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// <param name="model">Actual model which contains the options</param>
         /// <param name="composition">Composition where the devicePlug option is found</param>
         /// <returns>Optional string containing the data of the devicePlug option</returns>
-        public static UserSelectionConfiguratorOptionalString GetDevicePlugOption(IGraph model, UserSelectionConfiguratorComposition composition)
+        public static UserSelectionConfiguratorOptionalString GetDevicePlugOption(this IGraph model, UserSelectionConfiguratorComposition composition)
         {
             return (UserSelectionConfiguratorOptionalString)UserSelectionConfiguratorHelper.GetChild(model, composition, "DevicePlug");
         }
@@ -1021,7 +1021,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the device option</param>
         /// <returns>First antenna from the accessPoint</returns>
-        public static UserSelectionConfiguratorOptionalString GetFirstAntennaOptionFromAccessPoint(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetFirstAntennaOptionFromAccessPoint(this IGraph model)
         {
             var antennaElement = GetFirstAntennaCompositionFromAccessPoint(model);
             if (null == antennaElement)
@@ -1091,7 +1091,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalBool containing the internalAntenna</returns>
-        public static UserSelectionConfiguratorOptionalBool GetInternalAntennaOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalBool GetInternalAntennaOption(this IGraph model)
         {
             var composition = GetAccessPointSelectionComposition(model);
             return UserSelectionStructureHelper.GetChildBool(model, composition, "InternalAntenna");
@@ -1102,7 +1102,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalInt containing the internalCountAp</returns>
-        public static UserSelectionConfiguratorOptionalInt GetInternalCountApOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalInt GetInternalCountApOption(this IGraph model)
         {
             var composition = GetAccessPointSelectionComposition(model);
             return UserSelectionStructureHelper.GetChildInt(model, composition, "InternalCountAp");
@@ -1114,7 +1114,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// <param name="model">Actual model which contains the options</param>
         /// <param name="composition">Composition where the keyPlug option is found</param>
         /// <returns>Optional string containing the data of the keyPlug option</returns>
-        public static UserSelectionConfiguratorOptionalString GetKeyPlugOption(IGraph model, UserSelectionConfiguratorComposition composition)
+        public static UserSelectionConfiguratorOptionalString GetKeyPlugOption(this IGraph model, UserSelectionConfiguratorComposition composition)
         {
             return (UserSelectionConfiguratorOptionalString)UserSelectionConfiguratorHelper.GetChild(model, composition, "KeyPlug");
         }
@@ -1145,7 +1145,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalBool containing the need for a central management of the access points</returns>
-        public static UserSelectionConfiguratorOptionalBool GetNeedCentralManagementForApOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalBool GetNeedCentralManagementForApOption(this IGraph model)
         {
             var composition = GetAccessPointSelectionComposition(model);
             return UserSelectionStructureHelper.GetChildBool(model, composition, "NeedCentralManagementForAp");
@@ -1156,7 +1156,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalBool containing the NeedConformalCoating</returns>
-        public static UserSelectionConfiguratorOptionalBool GetNeedConformalCoating(IGraph model)
+        public static UserSelectionConfiguratorOptionalBool GetNeedConformalCoating(this IGraph model)
         {
             var composition = GetAccessPointSelectionComposition(model);
             if (null == composition)
@@ -1172,7 +1172,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalBool containing the NeedEec</returns>
-        public static UserSelectionConfiguratorOptionalBool GetNeedEecOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalBool GetNeedEecOption(this IGraph model)
         {
             var composition = GetAccessPointSelectionComposition(model);
             return UserSelectionStructureHelper.GetChildBool(model, composition, "NeedEec");
@@ -1183,7 +1183,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalBool containing the SlotInSlot MC</returns>
-        public static UserSelectionConfiguratorOptionalBool GetNeedIpcfMcOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalBool GetNeedIpcfMcOption(this IGraph model)
         {
             return UserSelectionStructureHelper.GetBoolOnPage(model, "SystemConfiguratorPage", "NeedIpcfMc");
         }
@@ -1193,7 +1193,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalBool containing the needRcoax</returns>
-        public static UserSelectionConfiguratorOptionalBool GetNeedRcoaxOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalBool GetNeedRcoaxOption(this IGraph model)
         {
             var configuratorType = IwlanCalculationHelper.GetConfiguratorType(model);
 
@@ -1212,7 +1212,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalBool containing the NeedRealTime</returns>
-        public static UserSelectionConfiguratorOptionalBool GetNeedRealTimeOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalBool GetNeedRealTimeOption(this IGraph model)
         {
             var composition = GetSystemConfiguratorPage(model);
 
@@ -1225,7 +1225,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// <param name="model">Actual model which contains the option</param>
         /// <param name="composition">Original model composition to use</param>
         /// <returns>UserSelectionConfiguratorOptionalBool containing the NeedRealTime</returns>
-        public static UserSelectionConfiguratorOptionalBool GetNeedRealTimeOptionDirectSelector(IGraph model, UserSelectionConfiguratorComposition composition)
+        public static UserSelectionConfiguratorOptionalBool GetNeedRealTimeOptionDirectSelector(this IGraph model, UserSelectionConfiguratorComposition composition)
         {
             return (UserSelectionConfiguratorOptionalBool)UserSelectionConfiguratorHelper.GetChild(model, composition, "NeedRealTime");
         }
@@ -1235,7 +1235,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalInt containing the RCoax counts</returns>
-        public static UserSelectionConfiguratorOptionalInt GetNoRCoaxCountApOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalInt GetNoRCoaxCountApOption(this IGraph model)
         {
             var composition = GetAccessPointSelectionComposition(model);
             return UserSelectionStructureHelper.GetChildInt(model, composition, "NoRCoaxCountAp");
@@ -1256,7 +1256,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the option</returns>
-        public static UserSelectionConfiguratorOptionalString GetPossibleAccessPointOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetPossibleAccessPointOption(this IGraph model)
         {
             var composition = GetAccessPointSelectionComposition(model);
             return UserSelectionStructureHelper.GetChildString(model, composition, "AccessPoint");
@@ -1287,7 +1287,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the rCoaxAntennaCableLength</returns>
-        public static UserSelectionConfiguratorOptionalString GetRCoaxApAntennaCableLengthOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetRCoaxApAntennaCableLengthOption(this IGraph model)
         {
             var accessPointComposition = GetAccessPointSelectionComposition(model);
 
@@ -1299,7 +1299,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the rCoaxBushingCableLength</returns>
-        public static UserSelectionConfiguratorOptionalString GetRCoaxApBushingCableLengthOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetRCoaxApBushingCableLengthOption(this IGraph model)
         {
             var accessPointComposition = GetAccessPointSelectionComposition(model);
 
@@ -1311,7 +1311,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the rCoaxLpCableLength</returns>
-        public static UserSelectionConfiguratorOptionalString GetRCoaxApLpCableLengthOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetRCoaxApLpCableLengthOption(this IGraph model)
         {
             var accessPointComposition = GetAccessPointSelectionComposition(model);
 
@@ -1323,7 +1323,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the rCoaxBushingAntennaCableLength</returns>
-        public static UserSelectionConfiguratorOptionalString GetRCoaxBushingAntennaCableLengthOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetRCoaxBushingAntennaCableLengthOption(this IGraph model)
         {
             var accessPointComposition = GetAccessPointSelectionComposition(model);
 
@@ -1335,7 +1335,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalBool containing the RCoaxCabinetBushing</returns>
-        public static UserSelectionConfiguratorOptionalBool GetRCoaxCabinetBushingOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalBool GetRCoaxCabinetBushingOption(this IGraph model)
         {
             var accessPointComposition = GetAccessPointSelectionComposition(model);
 
@@ -1347,7 +1347,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalInt containing the rCoaxClipDistance</returns>
-        public static UserSelectionConfiguratorOptionalInt GetRCoaxClipDistanceOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalInt GetRCoaxClipDistanceOption(this IGraph model)
         {
             // Returns null explicitly when the access point selector composition is absent.
             var accessPointComposition = GetAccessPointSelectionComposition(model);
@@ -1360,7 +1360,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the rCoaxCountApText</returns>
-        public static UserSelectionConfiguratorOptionalString GetRCoaxCountApTextOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetRCoaxCountApTextOption(this IGraph model)
         {
             var accessPointComposition = GetAccessPointSelectionComposition(model);
 
@@ -1372,7 +1372,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the rCoaxFrequency</returns>
-        public static UserSelectionConfiguratorOptionalString GetRCoaxFrequencyOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetRCoaxFrequencyOption(this IGraph model)
         {
             var accessPointComposition = GetAccessPointSelectionComposition(model);
 
@@ -1384,7 +1384,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the rCoaxInjectPosition</returns>
-        public static UserSelectionConfiguratorOptionalString GetRCoaxInjectPositionOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetRCoaxInjectPositionOption(this IGraph model)
         {
             var accessPointComposition = GetAccessPointSelectionComposition(model);
 
@@ -1421,7 +1421,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalBool containing the RCoaxIsPlacedOutside</returns>
-        public static UserSelectionConfiguratorOptionalBool GetRCoaxIsPlacedOutsideOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalBool GetRCoaxIsPlacedOutsideOption(this IGraph model)
         {
             var accessPointComposition = GetAccessPointSelectionComposition(model);
 
@@ -1433,7 +1433,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalInt containing the rCoaxLength</returns>
-        public static UserSelectionConfiguratorOptionalInt GetRCoaxLengthOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalInt GetRCoaxLengthOption(this IGraph model)
         {
             // Returns null when the access point selector is absent.
             var accessPointComposition = GetAccessPointSelectionComposition(model);
@@ -1446,7 +1446,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the rCoaxLpAntennaCableLength</returns>
-        public static UserSelectionConfiguratorOptionalString GetRCoaxLpAntennaCableLengthOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetRCoaxLpAntennaCableLengthOption(this IGraph model)
         {
             var accessPointComposition = GetAccessPointSelectionComposition(model);
 
@@ -1458,7 +1458,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the rCoaxPowerSplitterInformation</returns>
-        public static UserSelectionConfiguratorOptionalString GetRCoaxPowerSplitterInformationOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetRCoaxPowerSplitterInformationOption(this IGraph model)
         {
             var accessPointComposition = GetAccessPointSelectionComposition(model);
 
@@ -1470,7 +1470,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalBool containing the rCoaxRecommendedClips</returns>
-        public static UserSelectionConfiguratorOptionalBool GetRCoaxRecommendedClipsOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalBool GetRCoaxRecommendedClipsOption(this IGraph model)
         {
             // Note that the child is named RCoaxRecommendedClipsOption, with the suffix.
             var accessPointComposition = GetAccessPointSelectionComposition(model);
@@ -1483,7 +1483,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalInt containing the RCoaxSegmentCount</returns>
-        public static UserSelectionConfiguratorOptionalInt GetRCoaxSegmentCountOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalInt GetRCoaxSegmentCountOption(this IGraph model)
         {
             var accessPointComposition = GetAccessPointSelectionComposition(model);
 
@@ -1495,7 +1495,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the rCoaxSplitterCableLength</returns>
-        public static UserSelectionConfiguratorOptionalString GetRCoaxSplitterCableLengthOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetRCoaxSplitterCableLengthOption(this IGraph model)
         {
             var accessPointComposition = GetAccessPointSelectionComposition(model);
 
@@ -1507,7 +1507,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the rCoaxSsdLpCableLength</returns>
-        public static UserSelectionConfiguratorOptionalString GetRCoaxSsdLpCableLengthOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetRCoaxSsdLpCableLengthOption(this IGraph model)
         {
             var accessPointComposition = GetAccessPointSelectionComposition(model);
 
@@ -1531,7 +1531,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalBool containing the RCoaxUseSpacer</returns>
-        public static UserSelectionConfiguratorOptionalBool GetRCoaxUseSpacerOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalBool GetRCoaxUseSpacerOption(this IGraph model)
         {
             // Returns null when the access point selector is absent.
             var accessPointComposition = GetAccessPointSelectionComposition(model);
@@ -1544,7 +1544,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalBool containing the redundancy</returns>
-        public static UserSelectionConfiguratorOptionalBool GetRedundancyOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalBool GetRedundancyOption(this IGraph model)
         {
             var composition = GetAccessPointSelectionComposition(model);
             return UserSelectionStructureHelper.GetChildBool(model, composition, "Redundancy");
@@ -1568,7 +1568,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// <param name="model">Actual model which contains the option</param>
         /// <param name="composition">Original model composition to use</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the value</returns>
-        public static UserSelectionConfiguratorOptionalString GetSfpPortFirstOption(IGraph model, UserSelectionConfiguratorComposition composition)
+        public static UserSelectionConfiguratorOptionalString GetSfpPortFirstOption(this IGraph model, UserSelectionConfiguratorComposition composition)
         {
             return (UserSelectionConfiguratorOptionalString)UserSelectionConfiguratorHelper.GetChild(model, composition, "SfpPortFirst");
         }
@@ -1579,7 +1579,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// <param name="model">Actual model which contains the option</param>
         /// <param name="composition">Original model composition to use</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the value</returns>
-        public static UserSelectionConfiguratorOptionalString GetSfpPortsCountOption(IGraph model, UserSelectionConfiguratorComposition composition)
+        public static UserSelectionConfiguratorOptionalString GetSfpPortsCountOption(this IGraph model, UserSelectionConfiguratorComposition composition)
         {
             return (UserSelectionConfiguratorOptionalString)UserSelectionConfiguratorHelper.GetChild(model, composition, "SfpPortsCount");
         }
@@ -1590,7 +1590,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// <param name="model">Actual model which contains the option</param>
         /// <param name="composition">Original model composition to use</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the value</returns>
-        public static UserSelectionConfiguratorOptionalString GetSfpPortSecondOption(IGraph model, UserSelectionConfiguratorComposition composition)
+        public static UserSelectionConfiguratorOptionalString GetSfpPortSecondOption(this IGraph model, UserSelectionConfiguratorComposition composition)
         {
             return (UserSelectionConfiguratorOptionalString)UserSelectionConfiguratorHelper.GetChild(model, composition, "SfpPortSecond");
         }
@@ -1600,7 +1600,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalBool containing the ShowRCoaxMontage</returns>
-        public static UserSelectionConfiguratorOptionalBool GetShowRCoaxMontageOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalBool GetShowRCoaxMontageOption(this IGraph model)
         {
             var composition = GetAccessPointSelectionComposition(model);
             return UserSelectionStructureHelper.GetChildBool(model, composition, "ShowRCoaxMontage");
@@ -1631,7 +1631,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// </summary>
         /// <param name="model">Actual model which contains the option</param>
         /// <returns>UserSelectionConfiguratorOptionalString containing the option</returns>
-        public static UserSelectionConfiguratorOptionalString GetWarningSegmentLengthOption(IGraph model)
+        public static UserSelectionConfiguratorOptionalString GetWarningSegmentLengthOption(this IGraph model)
         {
             var composition = GetAccessPointSelectionComposition(model);
             return UserSelectionStructureHelper.GetChildString(model, composition, "WarningSegmentLength");
@@ -1922,7 +1922,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         /// <param name="composition">Original model composition to use</param>
         /// <param name="serviceWrapper">Service wrapper to produce the dynamic texts</param>
         /// <param name="textIds">List of text ids from text lib</param>
-        public static void SetNewInfoText(IGraph model, UserSelectionConfiguratorComposition composition, ServiceWrapper serviceWrapper, IEnumerable<string> textIds)
+        public static void SetNewInfoText(this IGraph model, UserSelectionConfiguratorComposition composition, ServiceWrapper serviceWrapper, IEnumerable<string> textIds)
         {
             var option = GetInfoTextOption(model, composition);
             if (option == null)

@@ -9,7 +9,6 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
     using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern;
     using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ValueObjects;
     using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels;
-    using Cyravex.Base.Windows.Prism.Views;
     using Cyravex.Business.SelectionTool.Model;
     using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
     using Cyravex.Talnedor.Base.UserSelection.Engine.Model;

@@ -6,20 +6,16 @@ using System.Resources;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
 using Cyravex.Base.SelectionTool.Helper;
-using Cyravex.Business.SelectionTool.Helper.Text;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Collections.Generic;
-using Cyravex.Regions;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
-using Cyravex.Talnedor.Base.UserSelection.Engine.Interfaces;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Properties;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ValueObjects;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator;
-using Cyravex.Talnedor.Product.IWlanConfigurator.View;
 using Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel.Popups;
 using Cyravex.Windows.Prism;
 using Microsoft.Practices.Prism.Commands;
@@ -210,6 +206,39 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
             // OnAvailableProjectsChanged always falls back to that root.
             NewProjectName = GetDefaultProjectName(SelectedProject.Project, "IwlanSystemConfigurator.ProjectNameId");
             Core.ModelChanged += OnModelChanged;
+        }
+
+        /// <summary>
+        /// Unsubscribes before cancelling, so a late Completed event of this calculator cannot
+        /// overwrite Result.
+        /// </summary>
+        protected override void CancelCalculation()
+        {
+            if (_calculator == null)
+            {
+                return;
+            }
+
+            _calculator.Completed -= OnCalculationCompleted;
+            _calculator.Cancel();
+        }
+
+        private void OnCalculationCompleted(object sender, ResultCalculatedEventArgsBase e)
+        {
+            _calculator.Completed -= OnCalculationCompleted;
+            Result = e.Result;
+            RefreshAfterCalculation();
+        }
+
+        /// <summary>
+        /// Marks the result as stale and calculates it anew from the current model.
+        /// </summary>
+        protected override void StartCalculation()
+        {
+            CalculationFinished = false;
+            _calculator = new ResultCalculator(_serviceWrapper, Core.Model);
+            _calculator.Completed += OnCalculationCompleted;
+            _calculator.Start();
         }
 
         /// <summary>

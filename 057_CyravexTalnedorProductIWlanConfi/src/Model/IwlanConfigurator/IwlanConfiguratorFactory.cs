@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Cyravex.Graph;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
-using Cyravex.Talnedor.Base.UserSelection.Engine.Factories;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.ArticleActions;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.TriggeredActions;

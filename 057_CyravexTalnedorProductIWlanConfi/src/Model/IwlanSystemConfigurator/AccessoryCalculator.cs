@@ -7,7 +7,6 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
     using Cyravex.Talnedor.Product.IWlanConfigurator.Helper;
     using Cyravex.Business.SelectionTool.Services;
     using Cyravex.ServiceLocation;
-    using Cyravex.Talnedor.Base.UserSelection.Engine.BusinessObjectSubset;
     using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
     using Cyravex.Windows.Prism;
 

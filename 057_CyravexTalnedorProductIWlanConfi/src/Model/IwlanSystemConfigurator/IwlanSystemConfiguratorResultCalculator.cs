@@ -6,8 +6,6 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Graph;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ValueObjects;
-using Cyravex.Business.SelectionTool.Model.DataBase;
-using Cyravex.Talnedor.Base.UserSelection.Engine.Model.ProgramOptionTypes.ValueObjects;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator;
 
 namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator

@@ -1,15 +1,12 @@
 using System.Linq;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Attributes;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
-using Cyravex.Talnedor.Base.UserSelection.Engine.Diagram;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
-using Cyravex.Talnedor.Base.UserSelection.Engine.StateManagement;
-using Cyravex.Talnedor.Base.UserSelection.Engine.Strings;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Helper;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model;
+using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Properties;
-using Cyravex.UI.Prism.MVVM;
 using Cyravex.Windows.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
@@ -59,31 +56,31 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel.Popups
             }
         }
 
-        [UserSelectionTextOption(CompositionStrings.CableType, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.AccessPointSelectorComposition.CableType, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
         public TextOptionViewModel CableTypeOption
         {
             get; set;
         }
 
-        [UserSelectionBoolOption(CompositionStrings.CentralManagementShouldBeRedundant)]
+        [UserSelectionBoolOption(IwlanStructureNames.AccessPointSelectorComposition.CentralManagementShouldBeRedundant)]
         public YesNoOptionViewModel CentralManagementShouldBeRedundantOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.DevicePlug, OptionStringDisplayTypes.DetailsText, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.DeviceAccessories.DevicePlug, OptionStringDisplayTypes.DetailsText, isvisible: false)]
         public TextOptionViewModel DevicePlugOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.InfoText, OptionStringDisplayTypes.InfoAction, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.Globals.InfoText, OptionStringDisplayTypes.InfoAction, isvisible: false)]
         public TextOptionViewModel InfoTextOption
         {
             get; set;
         }
 
-        [UserSelectionBoolOption(CompositionStrings.InternalAntenna)]
+        [UserSelectionBoolOption(IwlanStructureNames.AccessPointSelectorComposition.InternalAntenna)]
         public YesNoOptionViewModel InternalAntennaOption
         {
             get; set;
@@ -93,187 +90,187 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel.Popups
         /// The third attribute argument is given by position here, unlike the named isvisible
         /// arguments elsewhere.
         /// </summary>
-        [UserSelectionTextOption(CompositionStrings.RCoaxInternalTextFromAp, OptionStringDisplayTypes.InfoAction, false)]
+        [UserSelectionTextOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxInternalTextFromAp, OptionStringDisplayTypes.InfoAction, false)]
         public TextOptionViewModel InternalRcoaxTextFromApOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.RCoaxInternalTextFromBushing, OptionStringDisplayTypes.InfoAction, false)]
+        [UserSelectionTextOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxInternalTextFromBushing, OptionStringDisplayTypes.InfoAction, false)]
         public TextOptionViewModel InternalRcoaxTextFromBushingOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.RCoaxInternalTextFromLp, OptionStringDisplayTypes.InfoAction, false)]
+        [UserSelectionTextOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxInternalTextFromLp, OptionStringDisplayTypes.InfoAction, false)]
         public TextOptionViewModel InternalRcoaxTextFromLpOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.KeyPlug, OptionStringDisplayTypes.Info, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.DeviceAccessories.KeyPlug, OptionStringDisplayTypes.Info, isvisible: false)]
         public TextOptionViewModel KeyPlugOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.MontageKit, OptionStringDisplayTypes.Info, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.DeviceAccessories.MontageKit, OptionStringDisplayTypes.Info, isvisible: false)]
         public TextOptionViewModel MontageKitOption
         {
             get; set;
         }
 
-        [UserSelectionBoolOption(CompositionStrings.NeedCentralManagementForAp)]
+        [UserSelectionBoolOption(IwlanStructureNames.AccessPointSelectorComposition.NeedCentralManagementForAp)]
         public YesNoOptionViewModel NeedCentralManagementForApOption
         {
             get; set;
         }
 
-        [UserSelectionBoolOption(CompositionStrings.ConformalCoating)]
+        [UserSelectionBoolOption(IwlanStructureNames.AccessPointSelectorComposition.ConformalCoating)]
         public YesNoOptionViewModel NeedConformalCoating
         {
             get; set;
         }
-        [UserSelectionBoolOption(CompositionStrings.NeedEec)]
+        [UserSelectionBoolOption(IwlanStructureNames.AccessPointSelectorComposition.NeedEec)]
         public YesNoOptionViewModel NeedEecOption
         {
             get; set;
         }
 
-        [UserSelectionIntegerOption(CompositionStrings.NoRCoaxCountAp, NumberOptionDisplayTypes.ComboBoxOptional)]
+        [UserSelectionIntegerOption(IwlanStructureNames.AccessPointSelectorComposition.NoRCoaxCountAp, NumberOptionDisplayTypes.ComboBoxOptional)]
         public NumberOptionViewModel NoRCoaxCountApOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.Placement, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.AccessPointSelectorComposition.Placement, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
         public TextOptionViewModel PlacementOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.AccessPoint, OptionStringDisplayTypes.Info, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.AccessPointSelectorComposition.AccessPoint, OptionStringDisplayTypes.Info, isvisible: false)]
         public TextOptionViewModel PossibleAccessPointsOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.RCoaxApAntennaCableLength, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxApAntennaCableLength, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
         public TextOptionViewModel RCoaxApAntennaCableLengthOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.RCoaxApBushingCableLength, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxApBushingCableLength, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
         public TextOptionViewModel RCoaxApBushingCableLengthOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.RCoaxApLpCableLength, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxApLpCableLength, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
         public TextOptionViewModel RCoaxApLpCableLengthOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.RCoaxBushingAntennaCableLength, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxBushingAntennaCableLength, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
         public TextOptionViewModel RCoaxBushingAntennaCableLengthOption
         {
             get; set;
         }
 
-        [UserSelectionBoolOption(CompositionStrings.RCoaxCabinetBushing)]
+        [UserSelectionBoolOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxCabinetBushing)]
         public YesNoOptionViewModel RCoaxCabinetBushingOption
         {
             get; set;
         }
 
-        [UserSelectionIntegerOption(CompositionStrings.RCoaxClipDistance, NumberOptionDisplayTypes.ComboBoxOptional)]
+        [UserSelectionIntegerOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxClipDistance, NumberOptionDisplayTypes.ComboBoxOptional)]
         public NumberOptionViewModel RCoaxClipDistanceOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.RCoaxCountApText, OptionStringDisplayTypes.InfoAction, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxCountApText, OptionStringDisplayTypes.InfoAction, isvisible: false)]
         public TextOptionViewModel RCoaxCountApTextOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.RCoaxFrequency, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxFrequency, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
         public TextOptionViewModel RCoaxFrequencyOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.RCoaxInjectPosition, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxInjectPosition, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
         public TextOptionViewModel RCoaxInjectPositionOption
         {
             get; set;
         }
 
-        [UserSelectionBoolOption(CompositionStrings.RCoaxIsPlacedOutside)]
+        [UserSelectionBoolOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxIsPlacedOutside)]
         public YesNoOptionViewModel RCoaxIsPlacedOutsideOption
         {
             get; set;
         }
 
-        [UserSelectionIntegerOption(CompositionStrings.RCoaxLength, NumberOptionDisplayTypes.ComboBoxOptional)]
+        [UserSelectionIntegerOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxLength, NumberOptionDisplayTypes.ComboBoxOptional)]
         public NumberOptionViewModel RCoaxLengthOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.RCoaxLpAntennaCableLength, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxLpAntennaCableLength, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
         public TextOptionViewModel RCoaxLpAntennaCableLengthOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.RCoaxPowerSplitterInformation, OptionStringDisplayTypes.InfoAction, false)]
+        [UserSelectionTextOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxPowerSplitterInformation, OptionStringDisplayTypes.InfoAction, false)]
         public TextOptionViewModel RCoaxPowerSplitterInformationOption
         {
             get; set;
         }
 
-        [UserSelectionBoolOption(CompositionStrings.RCoaxRecommendedClipsOption)]
+        [UserSelectionBoolOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxRecommendedClipsOption)]
         public YesNoOptionViewModel RCoaxRecommendedClipsOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.RCoaxSplitterCableLength, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxSplitterCableLength, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
         public TextOptionViewModel RCoaxSplitterCableLengthOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.RCoaxSsdLpCableLength, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxSsdLpCableLength, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
         public TextOptionViewModel RCoaxSsdLpCableLengthOption
         {
             get; set;
         }
 
-        [UserSelectionIntegerOption(CompositionStrings.RCoaxStrippingToolsCount, NumberOptionDisplayTypes.ComboBoxOptional)]
+        [UserSelectionIntegerOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxStrippingToolsCount, NumberOptionDisplayTypes.ComboBoxOptional)]
         public NumberOptionViewModel RCoaxStrippingToolsCountOption
         {
             get; set;
         }
 
-        [UserSelectionBoolOption(CompositionStrings.RCoaxUseSpacer)]
+        [UserSelectionBoolOption(IwlanStructureNames.AccessPointSelectorComposition.RCoax.RCoaxUseSpacer)]
         public YesNoOptionViewModel RCoaxUseSpacerOption
         {
             get; set;
         }
 
-        [UserSelectionBoolOption(CompositionStrings.Redundancy)]
+        [UserSelectionBoolOption(IwlanStructureNames.AccessPointSelectorComposition.Redundancy)]
         public YesNoOptionViewModel RedundancyOption
         {
             get; set;
         }
 
         /// <summary>
-        /// This option is bound by the literal name "Error", not by a CompositionStrings constant,
+        /// This option is bound by the literal name "Error", not by an IwlanStructureNames constant,
         /// so the binding breaks if the model uses a different name.
         /// </summary>
         [UserSelectionBoolOption("Error")]
@@ -283,25 +280,25 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel.Popups
         }
 
 
-        [UserSelectionTextOption(CompositionStrings.SfpPortFirst, OptionStringDisplayTypes.Info, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.DeviceAccessories.SfpPortFirst, OptionStringDisplayTypes.Info, isvisible: false)]
         public TextOptionViewModel SfpPortFirstOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.SfpPortsCount, OptionStringDisplayTypes.DetailsText, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.DeviceAccessories.SfpPortsCount, OptionStringDisplayTypes.DetailsText, isvisible: false)]
         public TextOptionViewModel SfpPortsCountOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.SfpPortSecond, OptionStringDisplayTypes.Info, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.DeviceAccessories.SfpPortSecond, OptionStringDisplayTypes.Info, isvisible: false)]
         public TextOptionViewModel SfpPortSecondOption
         {
             get; set;
         }
 
-        [UserSelectionBoolOption(CompositionStrings.ShowRCoaxMontage)]
+        [UserSelectionBoolOption(IwlanStructureNames.AccessPointSelectorComposition.Internal.ShowRCoaxMontage)]
         public YesNoOptionViewModel ShowRCoaxMontageOption
         {
             get; set;
@@ -309,7 +306,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel.Popups
 
         public DelegateCommand ShowTechnicalCompareCommand { get; }
 
-        [UserSelectionTextOption(CompositionStrings.WarningSegmentLength,OptionStringDisplayTypes.InfoAction, false)]
+        [UserSelectionTextOption(IwlanStructureNames.AccessPointSelectorComposition.WarningSegmentLength,OptionStringDisplayTypes.InfoAction, false)]
         public TextOptionViewModel WarningSegmentLengthOption
         {
             get; set;

@@ -2,15 +2,12 @@ using System;
 using System.Linq;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Attributes;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
-using Cyravex.Talnedor.Base.UserSelection.Engine.Diagram;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
-using Cyravex.Talnedor.Base.UserSelection.Engine.StateManagement;
-using Cyravex.Talnedor.Base.UserSelection.Engine.Strings;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Helper;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model;
+using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Properties;
-using Cyravex.UI.Prism.MVVM;
 using Cyravex.Windows.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
@@ -61,73 +58,73 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel.Popups
             }
         }
 
-        [UserSelectionTextOption(CompositionStrings.CableType, OptionStringDisplayTypes.TechnicalDataCollectionParentUi,isvisible:false)]
+        [UserSelectionTextOption(IwlanStructureNames.ClientSelectorComposition.CableType, OptionStringDisplayTypes.TechnicalDataCollectionParentUi,isvisible:false)]
         public TextOptionViewModel CableTypeOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.Client, OptionStringDisplayTypes.Info,isvisible:false)]
+        [UserSelectionTextOption(IwlanStructureNames.ClientSelectorComposition.Client, OptionStringDisplayTypes.Info,isvisible:false)]
         public TextOptionViewModel ClientDeviceOption
         {
             get; set;
         }
 
-        [UserSelectionIntegerOption(CompositionStrings.Count, NumberOptionDisplayTypes.ComboBoxOptional)]
+        [UserSelectionIntegerOption(IwlanStructureNames.Globals.Count, NumberOptionDisplayTypes.ComboBoxOptional)]
         public NumberOptionViewModel CountOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.DevicePlug, OptionStringDisplayTypes.DetailsText,isvisible:false)]
+        [UserSelectionTextOption(IwlanStructureNames.DeviceAccessories.DevicePlug, OptionStringDisplayTypes.DetailsText,isvisible:false)]
         public TextOptionViewModel DevicePlugOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.InfoText,OptionStringDisplayTypes.InfoAction,isvisible:false)]
+        [UserSelectionTextOption(IwlanStructureNames.Globals.InfoText,OptionStringDisplayTypes.InfoAction,isvisible:false)]
         public TextOptionViewModel InfoTextOption
         {
             get; set;
         }
 
-        [UserSelectionBoolOption(CompositionStrings.InternalAntenna)]
+        [UserSelectionBoolOption(IwlanStructureNames.ClientSelectorComposition.InternalAntenna)]
         public YesNoOptionViewModel InternalAntennaOption
         {
             get; set;
         }
         
-        [UserSelectionTextOption(CompositionStrings.KeyPlug, OptionStringDisplayTypes.Info, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.DeviceAccessories.KeyPlug, OptionStringDisplayTypes.Info, isvisible: false)]
         public TextOptionViewModel KeyPlugOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.MontageKit, OptionStringDisplayTypes.Info, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.DeviceAccessories.MontageKit, OptionStringDisplayTypes.Info, isvisible: false)]
         public TextOptionViewModel MontageKitOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.PlacementOption, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.ClientSelectorComposition.Placement, OptionStringDisplayTypes.TechnicalDataCollectionParentUi, isvisible: false)]
         public TextOptionViewModel PlacementOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.SfpPortFirst, OptionStringDisplayTypes.Info, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.DeviceAccessories.SfpPortFirst, OptionStringDisplayTypes.Info, isvisible: false)]
         public TextOptionViewModel SfpPortFirstOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.SfpPortsCount, OptionStringDisplayTypes.TechnicalDataCollectionParentUi,isvisible:false)]
+        [UserSelectionTextOption(IwlanStructureNames.DeviceAccessories.SfpPortsCount, OptionStringDisplayTypes.TechnicalDataCollectionParentUi,isvisible:false)]
         public TextOptionViewModel SfpPortsCountOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.SfpPortSecond, OptionStringDisplayTypes.Info, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.DeviceAccessories.SfpPortSecond, OptionStringDisplayTypes.Info, isvisible: false)]
         public TextOptionViewModel SfpPortSecondOption
         {
             get; set;
@@ -153,7 +150,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel.Popups
             TextOptionViewModel model = sender as TextOptionViewModel;
             // The null-conditional guard covers senders that are not text options; for them the
             // name check fails and only the refresh below runs.
-            if (CompositionStrings.Client == model?.Option.Name)
+            if (IwlanStructureNames.ClientSelectorComposition.Client == model?.Option.Name)
             {
                 // Clearing the client leaves the device value in the client composition unchanged;
                 // only a chosen value is copied.

@@ -1,13 +1,10 @@
 using Cyravex.Talnedor.Base.UserSelection.Engine.Attributes;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
-using Cyravex.Talnedor.Base.UserSelection.Engine.Diagram;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
-using Cyravex.Talnedor.Base.UserSelection.Engine.StateManagement;
-using Cyravex.Talnedor.Base.UserSelection.Engine.Strings;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model;
+using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Properties;
-using Cyravex.UI.Prism.MVVM;
 using Cyravex.Windows.Prism;
 using Microsoft.Practices.Prism.Mvvm;
 
@@ -38,43 +35,43 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel.Popups
             }
         }
 
-        [UserSelectionBoolOption(CompositionStrings.ControllerRedundant)]
+        [UserSelectionBoolOption(IwlanStructureNames.DeviceAccessories.ControllerRedundant)]
         public YesNoOptionViewModel ControllerRedundantOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.DevicePlug, OptionStringDisplayTypes.DetailsText, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.DeviceAccessories.DevicePlug, OptionStringDisplayTypes.DetailsText, isvisible: false)]
         public TextOptionViewModel DevicePlugOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.KeyPlug, OptionStringDisplayTypes.Info, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.DeviceAccessories.KeyPlug, OptionStringDisplayTypes.Info, isvisible: false)]
         public TextOptionViewModel KeyPlugOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.MontageKit, OptionStringDisplayTypes.Info, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.DeviceAccessories.MontageKit, OptionStringDisplayTypes.Info, isvisible: false)]
         public TextOptionViewModel MontageKitOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.SfpPortFirst, OptionStringDisplayTypes.Info, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.DeviceAccessories.SfpPortFirst, OptionStringDisplayTypes.Info, isvisible: false)]
         public TextOptionViewModel SfpPortFirstOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.SfpPortsCount, OptionStringDisplayTypes.DetailsText,isvisible:false)]
+        [UserSelectionTextOption(IwlanStructureNames.DeviceAccessories.SfpPortsCount, OptionStringDisplayTypes.DetailsText,isvisible:false)]
         public TextOptionViewModel SfpPortsCountOption
         {
             get; set;
         }
 
-        [UserSelectionTextOption(CompositionStrings.SfpPortSecond, OptionStringDisplayTypes.Info, isvisible: false)]
+        [UserSelectionTextOption(IwlanStructureNames.DeviceAccessories.SfpPortSecond, OptionStringDisplayTypes.Info, isvisible: false)]
         public TextOptionViewModel SfpPortSecondOption
         {
             get; set;

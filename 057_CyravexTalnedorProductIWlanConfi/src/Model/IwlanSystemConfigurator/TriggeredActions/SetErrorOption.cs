@@ -3,7 +3,6 @@ using System.Linq;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Helper;
-using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.Configurator;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.TriggeredActions;
 
 namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator.TriggeredActions

@@ -6,7 +6,8 @@ using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Graph;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Helper;
-using Cyravex.UI.Windows;
+using Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel;
+using System.ComponentModel.Composition;
 
 namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.TriggeredActions.AntennaSelector
 {
@@ -14,7 +15,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.Tri
     /// When an antenna changes, copies the cabinet bushing accessories of the first antenna that
     /// has a bushing to the other antennas of every device.
     /// </summary>
-    [Export(typeof(ITriggeredAction<IwlanConfiguratorTreeViewModel, UserSelectionConfiguratorBusinessObject>))]
+    [Export(typeof(ITriggeredAction<IwlanConfiguratorMainViewModel, UserSelectionConfiguratorBusinessObject>))]
     internal class CabinetBushingChanged : IwlanTriggeredActionBase
     {
 

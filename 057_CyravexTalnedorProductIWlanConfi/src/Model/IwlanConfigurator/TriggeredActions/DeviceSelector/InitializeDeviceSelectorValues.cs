@@ -3,7 +3,8 @@ using Cyravex.Graph;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Helper;
-using Cyravex.UI.Windows;
+using Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel;
+using System.ComponentModel.Composition;
 
 namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.TriggeredActions.DeviceSelector
 {
@@ -11,7 +12,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.Tri
     /// Fills the accessory option lists when the "IwlanConfigurator" trigger fires. It does not
     /// react to device changes; other actions handle visibility.
     /// </summary>
-    [Export(typeof(ITriggeredAction<IwlanConfiguratorTreeViewModel, UserSelectionConfiguratorBusinessObject>))]
+    [Export(typeof(ITriggeredAction<IwlanConfiguratorMainViewModel, UserSelectionConfiguratorBusinessObject>))]
     internal class InitializeDeviceSelectorValues : IwlanTriggeredActionBase
     {
         public InitializeDeviceSelectorValues(ServiceWrapper serviceWrapper, IModelInitializer modelInitializer)

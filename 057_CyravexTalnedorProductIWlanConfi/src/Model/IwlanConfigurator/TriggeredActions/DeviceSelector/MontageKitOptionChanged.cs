@@ -4,7 +4,8 @@ using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Graph;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
-using Cyravex.UI.Windows;
+using Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel;
+using System.ComponentModel.Composition;
 
 namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.TriggeredActions.DeviceSelector
 {
@@ -12,7 +13,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.Tri
     /// Recomputes the montage kit's visibility and article list whenever the device or montage kit
     /// option changes.
     /// </summary>
-    [Export(typeof(ITriggeredAction<IwlanConfiguratorTreeViewModel, UserSelectionConfiguratorBusinessObject>))]
+    [Export(typeof(ITriggeredAction<IwlanConfiguratorMainViewModel, UserSelectionConfiguratorBusinessObject>))]
     class MontageKitOptionChanged : IwlanTriggeredActionBase
     {
         public MontageKitOptionChanged(ServiceWrapper serviceWrapper, IModelInitializer modelInitializer)

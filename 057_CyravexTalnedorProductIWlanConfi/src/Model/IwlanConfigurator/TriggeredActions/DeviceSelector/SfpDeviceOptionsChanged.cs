@@ -3,7 +3,8 @@ using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Graph;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Helper;
-using Cyravex.UI.Windows;
+using Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel;
+using System.ComponentModel.Composition;
 using Cyravex.Units;
 
 namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.TriggeredActions.DeviceSelector
@@ -12,7 +13,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.Tri
     /// Shows the SFP port count and port options according to the selected device and the chosen
     /// port count.
     /// </summary>
-    [Export(typeof(ITriggeredAction<IwlanConfiguratorTreeViewModel, UserSelectionConfiguratorBusinessObject>))]
+    [Export(typeof(ITriggeredAction<IwlanConfiguratorMainViewModel, UserSelectionConfiguratorBusinessObject>))]
     internal class SfpDeviceOptionsChanged : IwlanTriggeredActionBase
     {
         public SfpDeviceOptionsChanged(ServiceWrapper serviceWrapper, IModelInitializer modelInitializer)

@@ -3,7 +3,7 @@ using Cyravex.Graph;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Helper;
-using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.IwlanConstantLists;
+using static Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.IwlanConstantLists;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.TriggeredActions;
 
 namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator.TriggeredActions.ClientSelector

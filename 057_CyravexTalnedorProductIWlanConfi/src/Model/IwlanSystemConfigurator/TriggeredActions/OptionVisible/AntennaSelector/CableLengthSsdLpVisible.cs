@@ -42,7 +42,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
             if (IwlanStructureHelper.AnyOptionIsAccessPoint(changedList))
             {
                 var antennas = IwlanStructureHelper.GetAntennaListElementByVariousOptions(
-                        model, changedList, isAccessPoint: true);
+                        model, changedList, searchForAccessPoint: true);
 
                 foreach (var antenna in antennas)
                 {
@@ -56,7 +56,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
             if (IwlanStructureHelper.AnyOptionIsClient(changedList))
             {
                 var antennas = IwlanStructureHelper.GetAntennaListElementByVariousOptions(
-                        model, changedList, isAccessPoint: false);
+                        model, changedList, searchForAccessPoint: false);
 
                 foreach (var antenna in antennas)
                 {

@@ -42,7 +42,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
             if (IwlanStructureHelper.AnyOptionIsAccessPoint(changedList))
             {
                 var antennas = IwlanStructureHelper.GetAntennaListElementByVariousOptions(
-                        model, changedList, isAccessPoint: true);
+                        model, changedList, searchForAccessPoint: true);
 
                 var accessPointPlacement = IwlanStructureHelper.GetAccessPointPlacementOption(model);
 
@@ -58,7 +58,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
             if (IwlanStructureHelper.AnyOptionIsClient(changedList))
             {
                 var antennas = IwlanStructureHelper.GetAntennaListElementByVariousOptions(
-                        model, changedList, isAccessPoint: false);
+                        model, changedList, searchForAccessPoint: false);
 
                 var clientPlacement = IwlanStructureHelper.GetClientPlacementOption(model);
 

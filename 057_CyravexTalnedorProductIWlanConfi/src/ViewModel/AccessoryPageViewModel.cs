@@ -9,6 +9,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
     using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern;
     using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ValueObjects;
     using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels;
+    using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.Views.Popups;
     using Cyravex.Business.SelectionTool.Model;
     using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
     using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
@@ -200,7 +201,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
             }
 
             var popupServiceViewModel = new PopupServiceWrapperViewModel("IwlanConfigurator.AntennaChooser", catalogPresenter);
-            var result = this._serviceWrapper.PopupService.ShowModal<PopupServiceWrapperView>(popupServiceViewModel);
+            var result = this._serviceWrapper.PopupService.ShowModal<CatalogPopup>(popupServiceViewModel);
 
             // Cancel or a null result leaves all counts unchanged; the presenter is disposed on
             // every exit after it was created.

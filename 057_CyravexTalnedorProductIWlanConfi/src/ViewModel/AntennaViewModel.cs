@@ -5,6 +5,7 @@ using System.Linq;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.Views.Popups;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
@@ -17,6 +18,7 @@ using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Helper;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model;
 using Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel.Popups;
+using Cyravex.Talnedor.Product.IWlanConfigurator.View.Popups;
 using Cyravex.Units;
 using Cyravex.Windows.Prism;
 using Cyravex.Windows.Prism.Popup;
@@ -255,7 +257,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
 			}
 
 			// is this item an cable
-			if (IwlanConfigurator.IwlanConstantLists.Antenna.AntennaCables.Contains(item.Mlfb))
+			if (Model.IwlanConfigurator.IwlanConstantLists.Antenna.AntennaCables.Contains(item.Mlfb))
 			{
 				int antennaCount;
 				// A count above 1 is used as the length in meters. A null, 0 or 1 count falls back
@@ -310,7 +312,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
 		private void OpenAntennaChooserPopup()
 		{
 			// ReSharper disable once LocalizableElement
-			var iwlanCatalog = new CatalogItem("IWLAN", null, null, "Folder") {Position = "0"};
+			var iwlanCatalog = new CatalogItem("IWLAN", null, null, "Folder", null) {Position = "0"};
 
 			CatalogItem iwlanAntenna = _productService
 				  .GetCatalog("IWLAN", iwlanCatalog)
@@ -352,7 +354,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
 
 			// ReSharper disable once LocalizableElement
 			var popupData = new PopupServiceWrapperViewModel("IwlanConfigurator.AntennaChooser", iwlanCatalogPresenter);
-			PopupResult result = _popupService.ShowModal<PopupServiceWrapperView>(popupData);
+			PopupResult result = _popupService.ShowModal<CatalogPopup>(popupData);
 			// The selection and accessories are applied only when the popup closes with Ok. Cancel
 			// or a null result leaves the choice untouched.
 			if (result != null && result.ResultState == PopupCloseStates.Ok)
@@ -378,7 +380,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
 				// The accessory calculation and writing them to the model happen in one
 				// transaction. Each calculator entry becomes an (identifier, quantity) pair.
 				Core.OpenTransaction();
-				var calculator = new IwlanSystemConfigurator.AccessoryCalculator(Core.Model, device, antenna);
+				var calculator = new Model.IwlanSystemConfigurator.AccessoryCalculator(Core.Model, device, antenna);
 				calculator.StartCalculation();
 				var accessories =
 					calculator.AccessoryList.Select(dicElement => new Tuple<string, int>(dicElement.Key, dicElement.Value)).ToList();

@@ -2,6 +2,7 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.ServiceLocation;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Helper;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model;
+using Cyravex.Talnedor.Product.IWlanConfigurator.View.Popups;
 using Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel.Popups;
 using Cyravex.Windows.Prism.Popup;
 

@@ -4,6 +4,8 @@ using System.ComponentModel;
 using System.Linq;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ValueObjects;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.Views.Popups;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
@@ -16,6 +18,7 @@ using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Helper;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator;
+using Cyravex.Talnedor.Product.IWlanConfigurator.View.Popups;
 using Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel.Popups;
 using Cyravex.Units;
 using Cyravex.Windows.Prism;
@@ -390,8 +393,8 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
             }
             
             var popupViewModel = new PopupServiceWrapperViewModel("IwlanConfigurator.DeviceChooser", catalogPresenter);
-            var result = _popupService.ShowModal<PopupServiceWrapperView>(popupViewModel, null);
-            if (result != null && result.ResultState == PopupCloseStates.OK)
+            var result = _popupService.ShowModal<CatalogPopup>(popupViewModel, null);
+            if (result != null && result.ResultState == PopupCloseStates.Ok)
             {
                 // With no final item, null is written, which clears the device choice.
                 string mlfb = popupViewModel.CatalogResult.FinalCatalogItem?.Mlfb;

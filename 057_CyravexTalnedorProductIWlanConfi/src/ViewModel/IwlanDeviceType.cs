@@ -6,7 +6,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
     public enum IwlanDeviceType
     {
         /// <summary>
-        /// No explicit values are set, so the members take 0, 1 and 2 in declaration order.
+        /// No explicit values are set, so the members take 0, 1, 2 and 3 in declaration order.
         /// </summary>
         AccessPoint,
         /// <summary>
@@ -14,8 +14,12 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
         /// </summary>
         Client,
         /// <summary>
-        /// Has the value 2, the last in declaration order.
+        /// Has the value 2.
         /// </summary>
-        DirectSelection
+        DirectSelection,
+        /// <summary>
+        /// A controller: its device cannot be edited and it shows no top interface.
+        /// </summary>
+        Controller
     }
 }

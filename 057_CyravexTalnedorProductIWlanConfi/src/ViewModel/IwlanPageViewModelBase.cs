@@ -11,7 +11,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
     public abstract class IwlanPageViewModelBase : PageViewModel
     {
         protected IwlanPageViewModelBase(IUserSelectionConfiguratorCore core,
-            UserSelectionConfiguratorComposition compositionModel, string textIdPrefix, string configuratorIconPath)
+            UserSelectionConfiguratorComposition compositionModel, string textIdPrefix, string configuratorIconPath = null)
             : base(core, compositionModel, textIdPrefix, configuratorIconPath)
         {
         }

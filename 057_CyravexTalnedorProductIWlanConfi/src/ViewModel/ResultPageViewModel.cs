@@ -16,6 +16,7 @@ using Cyravex.Talnedor.Base.UserSelection.Engine.ValueObjects;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator;
+using Cyravex.Talnedor.Product.IWlanConfigurator.View;
 using Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel.Popups;
 using Cyravex.Windows.Prism;
 using Microsoft.Practices.Prism.Commands;

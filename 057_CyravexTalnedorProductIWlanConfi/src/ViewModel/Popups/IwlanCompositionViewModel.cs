@@ -14,6 +14,7 @@ using Cyravex.Talnedor.Base.UserSelection.Engine.ValueObjects;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator;
+using Cyravex.Talnedor.Product.IWlanConfigurator.View.Popups;
 using Cyravex.Windows.Prism.Popup;
 using Microsoft.Practices.Prism.Commands;
 

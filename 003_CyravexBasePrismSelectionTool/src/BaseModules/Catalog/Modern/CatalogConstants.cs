@@ -131,7 +131,11 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern
       #region Public Fields
       None,
       CatalogItem,
-      Accessories
+      Accessories,
+      NewArticle,
+      EditArticle,
+      DragDrop,
+      ShowCountInputField
       #endregion Public Fields
     }
 
@@ -140,7 +144,10 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern
     {
       #region Public Fields
       Tabs,
-      BreadCrumb
+      BreadCrumb,
+      Standard,
+      HomeButton,
+      ExtendedGraphic
       #endregion Public Fields
     }
     #endregion Nested Types

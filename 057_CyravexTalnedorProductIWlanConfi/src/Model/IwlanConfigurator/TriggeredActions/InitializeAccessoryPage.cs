@@ -5,6 +5,7 @@ using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Helper;
+using Cyravex.Business.SelectionTool.Services;
 
 namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.TriggeredActions
 {

@@ -1,7 +1,5 @@
-using Cyravex.Base.SelectionTool.Commands;
 using Cyravex.Base.Windows.Prism;
-using Cyravex.Business.GlobalConstants;
-using Cyravex.Business.SelectionTool.Commands;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Specific.IPC;
 using Cyravex.Business.SelectionTool.States;
@@ -10,7 +8,6 @@ using Cyravex.Collections.Generic;
 using Cyravex.ComponentModel;
 using Cyravex.DesignPatterns;
 using Cyravex.Logging;
-using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Commands;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Catalog;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Configurator;

@@ -1,15 +1,10 @@
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Prism.Commands;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core;
-using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Services;
-using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Services.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Cyravex.Base.Prism.SelectionTool.Commands.Applications;
-using Cyravex.Base.Prism.SelectionTool.Commands.Catalogs;
-using Cyravex.Base.Utils;
 using Cyravex.Business.SelectionTool.Model.Network;
 
 namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Catalog

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects;
-using Cyravex.Base.Prism.SelectionTool.Navigation;
 using Cyravex.Base.SelectionTool.Globalization;
 using Cyravex.Base.Tasks;
 using Cyravex.Base.ValueObjects.ModuleAccessories;

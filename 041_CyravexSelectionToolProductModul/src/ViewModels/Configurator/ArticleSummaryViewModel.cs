@@ -8,11 +8,8 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
 	using System.Threading.Tasks;
 	using System.Windows;
 	using C1.WPF.DataGrid;
-	using Commands;
 	using Core;
 	using Base.Prism.SelectionTool.Commands.Business;
-	using Base.Prism.SelectionTool.Commands.Resources;
-	using Base.Prism.SelectionTool.Core;
 	using Base.Tasks;
 	using Base.Windows.Prism.Dialogs;
 	using Business.SelectionTool.Messages;

@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Cyravex.Business;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core;
-using Cyravex.Business.SelectionTool.Filters;
 using Cyravex.Business.SelectionTool.Model;
 using Microsoft.Practices.Prism.Commands;
 

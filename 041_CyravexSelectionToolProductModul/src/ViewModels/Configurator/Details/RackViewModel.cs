@@ -8,7 +8,6 @@ using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections;
 using Cyravex.Collections.Generic;
-using Cyravex.CompositeApplication;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core;
 using Cyravex.Windows;
 using Microsoft.Practices.Prism.Commands;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using Cyravex.Business.Model;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.AddType;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Collections;
@@ -20,7 +19,6 @@ using Cyravex.Windows;
 using Cyravex.Windows.DragAndDrop;
 using Cyravex.Windows.Prism.Popup;
 using Microsoft.Practices.Prism.Commands;
-using modularDeviceConfigurator;
 
 namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Configurator.Details
 {
@@ -749,7 +747,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
             }
         }
 
-        private void IdentEditorClosed(BasePopupViewModel sender, PopupCloseStates state, object args)
+        private void IdentEditorClosed(Cyravex.Windows.Prism.Popup.BasePopupViewModel sender, PopupCloseStates state, object args)
         {
             DefineIdentEditorStatus();
             _identEditorVm.Closed -= IdentEditorClosed;

@@ -1,9 +1,6 @@
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections;
 using Cyravex.Collections.Generic;
-using Cyravex.Formatting;
-using Cyravex.SelectionTool.Base.AccessoryType.ServiceInterface;
-using Cyravex.SelectionTool.Base.Article.ServiceInterface;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core;
 using Microsoft.Practices.Prism.Commands;
 using System;

@@ -1,0 +1,6 @@
+namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core
+{
+    public class Table
+    {
+    }
+}

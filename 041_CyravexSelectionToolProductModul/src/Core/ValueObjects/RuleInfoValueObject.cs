@@ -1,0 +1,6 @@
+namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core.ValueObjects
+{
+    public class RuleInfoValueObject
+    {
+    }
+}

@@ -289,6 +289,10 @@ namespace Cyravex.Business
             TechnicalCompareCompleted = 97,
             [Description("Connect - Modules by drag and drop")]
             UsedDragAndDropToConnectModules = 98,
+            [Description("Use - Selection tool")]
+            SelectionToolUsed = 99,
+            [Description("Modify - Modular device configurator")]
+            MdcModified = 100,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.

@@ -55,6 +55,14 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands
 		}
 
 		/// <summary>
+		/// Runs the command without a parameter; the command takes its data from its properties.
+		/// </summary>
+		public void Execute()
+		{
+			Execute(null);
+		}
+
+		/// <summary>
 		/// Exposes the protected CompositeCommand notification so callers outside the class can ask
 		/// bound controls to query CanExecute again.
 		/// </summary>

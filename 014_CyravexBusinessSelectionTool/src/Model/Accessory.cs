@@ -13,6 +13,11 @@ namespace Cyravex.Business.SelectionTool.Model
 	[DebuggerDisplay("Id={Id}, Name={Name}, Mlfb={Mlfb}, Type={Type}")]
 	public class Accessory : Article
 	{
+		/// <summary>
+		/// The article type of an accessory, as its <see cref="Article.Type"/> holds it.
+		/// </summary>
+		public const string WellKnownArticleType = IdentifiableTypes.Accessory;
+
 		public Accessory(string mlfb) : base(mlfb)
 		{
 			Type = "Accessory";

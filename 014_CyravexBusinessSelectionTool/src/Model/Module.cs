@@ -12,6 +12,11 @@ namespace Cyravex.Business.SelectionTool.Model
     public class Module : Article
     {
         /// <summary>
+        /// The article type of a module, as its <see cref="Article.Type"/> holds it.
+        /// </summary>
+        public const string WellKnownArticleType = IdentifiableTypes.Module;
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="Module"/> class.
         /// </summary>
         /// <param name="mlfb">The mlfb.</param>

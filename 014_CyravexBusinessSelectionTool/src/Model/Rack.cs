@@ -16,6 +16,11 @@ namespace Cyravex.Business.SelectionTool.Model
     [DebuggerDisplay("Id={Id}, Name={Name}, Mlfb={Mlfb}, Type={Type}")]
     public class Rack : Article
     {
+        /// <summary>
+        /// The article type of a rack, as its <see cref="Article.Type"/> holds it.
+        /// </summary>
+        public const string WellKnownArticleType = IdentifiableTypes.Rack;
+
         private string _rackType;
 
         /// <summary>

@@ -13,6 +13,11 @@ namespace Cyravex.Business.SelectionTool.Services
             return productService.GetArticlesForDeviceType(deviceTypeId, false, EditionsFilterMode.None);
         }
 
+        public static IEnumerable<string> GetArticlesForDeviceType(this IProductService productService, string deviceTypeId, bool onlyArticlesForDeviceCreation)
+        {
+            return productService.GetArticlesForDeviceType(deviceTypeId, onlyArticlesForDeviceCreation, EditionsFilterMode.None);
+        }
+
         public static IEnumerable<DeviceType> GetDeviceTypesForArticle(this IProductService productService, string mlfb)
         {
             return productService.GetDeviceTypesForArticle(mlfb, EditionsFilterMode.None);

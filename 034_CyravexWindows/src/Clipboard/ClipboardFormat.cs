@@ -6,6 +6,12 @@ namespace Cyravex.Windows.Clipboard
     public enum ClipboardFormat
     {
         Csv,
-        Text
+        Text,
+
+        /// <summary>
+        /// The object itself (e.g. a DataTable), kept inside the application instead of being
+        /// turned into text.
+        /// </summary>
+        Local
     }
 }

@@ -348,7 +348,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core
         }
 
         public void RaisePlaceCatalogItems(Dictionary<CatalogItem, int> catalogItemsAreToBePlaced,
-            IIdentifiable<string> placementTarget)
+            IIdentifiable<string> placementTarget = null)
         {
             //nothing to do - exit command
             if (catalogItemsAreToBePlaced == null || !catalogItemsAreToBePlaced.Any())

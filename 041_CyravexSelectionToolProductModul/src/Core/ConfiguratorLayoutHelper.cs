@@ -163,7 +163,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core
         /// Ruft vom Ereignis OpenInfoPopup auf
         /// </summary>
         [PublicAPI]
-        public static void RaiseOpenInfoPopup(PopupTypes popupType, PopupAreas area, object additionalInfos)
+        public static void RaiseOpenInfoPopup(PopupTypes popupType, PopupAreas area, object additionalInfos = null)
         {
             OpenInfoPopup?.Invoke(popupType, area, additionalInfos);
         }

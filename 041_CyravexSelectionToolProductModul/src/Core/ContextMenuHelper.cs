@@ -26,7 +26,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core
             CanExecuteContextAction = null;
         }
 
-        public static void RaiseExecuteContextAction(ContextMenuAction menuAction, ActionSource source, object additionalInfos)
+        public static void RaiseExecuteContextAction(ContextMenuAction menuAction, ActionSource source, object additionalInfos = null)
         {
             if (ExecuteContextAction != null)
             {
@@ -38,7 +38,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core
         /// Returns the first non-null answer among the subscribers, in subscription order. With no
         /// subscriber, or when all return null, the result is false.
         /// </summary>
-        public static bool RaiseCanExecuteContextAction(ContextMenuAction menuAction, ActionSource source, object additionalInfos)
+        public static bool RaiseCanExecuteContextAction(ContextMenuAction menuAction, ActionSource source, object additionalInfos = null)
         {
             // Für den Fall dass kein Eventhandler für das Ereignis vorhanden ist wird kurz eine Exception vermieden.
             if(CanExecuteContextAction == null)

@@ -23,7 +23,11 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions
                     return new ModuleConfigurationOptionViewModel(metaInfo);
 
                 case ValueObjects.ConfigurationOptionType.ConfigurationSelection:
+                case ValueObjects.ConfigurationOptionType.Simple:
                     return new ConfigurationOptionSelectionViewModel(metaInfo);
+
+                case ValueObjects.ConfigurationOptionType.Cascading:
+                    return new ModuleConfigurationOptionViewModel(metaInfo);
 
                 case ValueObjects.ConfigurationOptionType.ConfigurationOptionEditorPopup:
                     return new EditConfigurationOptionViewModel(metaInfo);

@@ -8,7 +8,15 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image
     #region Public Fields
 
     Undefined,
-    BackplaneBusPort
+    BackplaneBusPort,
+    /// <summary>
+    /// The action fields of a slot that actions (e.g. connections) are bound to.
+    /// </summary>
+    BindingActionsFields,
+    /// <summary>
+    /// The connections drawn between the action fields of a device.
+    /// </summary>
+    Connections
 
     #endregion Public Fields
   }

@@ -131,7 +131,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
 			// device but are not racks, not OrderDelta and have no "CreatedBySizer" property are
 			// appended after all racks, in graph order. Every root is created at level 0.
 			List<SummaryItemViewModel> items = articlesInDevice.Where(article => article is Rack)
-				.OrderBy(rack => ServiceHelper.SolutionGraph.GetRackPosition(rack as Rack))
+				.OrderBy(rack => RackHelper.GetRackPosition(ServiceHelper.SolutionGraph, rack as Rack))
 				.Select(rack => new SummaryItemViewModel(_core, rack, 0))
 				.ToList();
 

@@ -6,6 +6,7 @@ using Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
+using static Cyravex.Base.Prism.SelectionTool.Messages.ShowMdcRuleViolationTechMessage;
 using Cyravex.Base.Settings;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
@@ -195,7 +196,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
 
             if (_core == null) return null;
 
-            var identifiablesOfCurrentDevice = ServiceHelper.SolutionGraph.GetComponents(_core.CurrentDevice).ToList();
+            var identifiablesOfCurrentDevice = DeviceHelper.GetComponents(ServiceHelper.SolutionGraph, _core.CurrentDevice).ToList();
             var filteredEntities = new List<IEnumerable<object>>();
 
             foreach (var changedEntries in changeTrackingEntities)

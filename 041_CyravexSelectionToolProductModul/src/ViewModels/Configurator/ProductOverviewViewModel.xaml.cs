@@ -96,7 +96,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
       get
       {
         var rackAreaviewModels = Racks;
-        return rackAreaviewModels?.Any(r => r.RackType == RackTypes.Swicht) == true;
+        return rackAreaviewModels?.Any(r => r.RackType == RackTypes.Switch) == true;
       }
     }
     #endregion
@@ -326,7 +326,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
       // get no view model.
       var pcRacks = GetPanelControlRacks().ToList();
       var rackViewModels = ServiceHelper.SolutionGraph.GetRacks(_core.CurrentDevice, false)
-                                        .OrderBy(rack => ServiceHelper.SolutionGraph.GetRackPosition(rack))
+                                        .OrderBy(rack => RackHelper.GetRackPosition(ServiceHelper.SolutionGraph, rack))
                                         .Select(rack => new { rack, groupNames = ServiceHelper.GroupService.GetGroupNames(rack.Mlfb).ToList() })
                                         .Where(a => a.groupNames.Contains("ExtenderModule") || a.groupNames.Contains("Switch") || a.groupNames.Contains("Rack"))
                                         .Select(a => new RackViewModel(_core, a.rack))
@@ -585,7 +585,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
     {
       // Only the first switch rack decides the orientation. Without a switch rack the layout is
       // vertical.
-      var installRack = rackViewModels.FirstOrDefault(rack => rack.RackType == RackTypes.Swicht);
+      var installRack = rackViewModels.FirstOrDefault(rack => rack.RackType == RackTypes.Switch);
       if (installRack == null)
       {
         return true;
@@ -625,7 +625,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
             return false;
           }
           // Close gap is possible if at least one selected slot has no module or accessory.
-          return selectedSlotAreas.Any(slotArea => !ServiceHelper.SolutionGraph.HasModuleOrAccessory(slotArea.Slot));
+          return selectedSlotAreas.Any(slotArea => !SlotHelper.HasModuleOrAccessory(ServiceHelper.SolutionGraph, slotArea.Slot));
 
         case ContextMenuAction.ExportGraphic:
           return true;
@@ -1000,7 +1000,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
       rackArea
         .Slots
         .Where(slotArea => null != slotArea.Slot)
-        .Where(slotArea => !ServiceHelper.SolutionGraph.Exist(slotArea.Slot))
+        .Where(slotArea => !SlotHelper.Exist(ServiceHelper.SolutionGraph, slotArea.Slot))
         .ToList()
         .ForEach(rackArea.TryRemoveSlotArea);
     }
@@ -1008,7 +1008,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
     private void ResortRacks()
     {
       var rackAreaList = new ObservableCollection<RackViewModel>();
-      rackAreaList.AddRange(Racks.OrderBy(rackArea => ServiceHelper.SolutionGraph.GetRackPosition(rackArea.Rack)).ToList());
+      rackAreaList.AddRange(Racks.OrderBy(rackArea => RackHelper.GetRackPosition(ServiceHelper.SolutionGraph, rackArea.Rack)).ToList());
 
       var notifyChanged = false;
       for (int i = 0; i < rackAreaList.Count; i++)
@@ -1664,7 +1664,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
         RemoveNonExistenceSlotAreas(viewModelBase);
         SortSlotViewModels(viewModelBase);
 
-        if (viewModelBase.RackType == RackTypes.Swicht)
+        if (viewModelBase.RackType == RackTypes.Switch)
         {
           viewModelBase.RefreshAfterGraphicExport();
         }
@@ -1697,7 +1697,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
 
       foreach (var slot in slots.Where(item => null != item))
       {
-        var parentArticle = ServiceHelper.SolutionGraph.GetParentArticle(slot);
+        var parentArticle = SlotHelper.GetParentArticle(ServiceHelper.SolutionGraph, slot);
         var slotArea      = GetAllSlotViewModel().ToList().FirstOrDefault(item => item.Slot == slot);
 
         // A slot with no parent article is treated as removed, so its view model is disposed and
@@ -1774,7 +1774,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
               }
 
               // Refresh parent slot if slot has no icon.
-              var parentSlot = ServiceHelper.SolutionGraph.GetParentSlot(slotArea.Slot);
+              var parentSlot = SlotHelper.GetParentSlot(ServiceHelper.SolutionGraph, slotArea.Slot);
               if (!needsSlotRefresh && null != parentSlot)
               {
                 var parentSlotVm = GetAllSlotViewModel().ToList().FirstOrDefault(item => item.Slot == parentSlot);

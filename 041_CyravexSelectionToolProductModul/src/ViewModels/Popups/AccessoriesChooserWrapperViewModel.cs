@@ -14,11 +14,14 @@ using Cyravex.Business.Model;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core;
+using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core.UI;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Microsoft.Practices.Prism.Commands;
 
 namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Popups
 {
+    using MasterViewModel = Cyravex.Base.Prism.SelectionTool.BaseModules.UserSelectorAccessoryChooser.ViewModels.MasterViewModel;
+
     public class AccessoriesChooserWrapperViewModel : BasePopupViewModel
     {
         #region Fields

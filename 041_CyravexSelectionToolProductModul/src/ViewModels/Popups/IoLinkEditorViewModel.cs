@@ -45,7 +45,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
             }
         }
 
-        public BasePopupViewModel PopupArea {
+        public Cyravex.Base.Windows.Prism.BasePopupViewModel PopupArea {
             get { return _popupArea; }
             set {
                 if (Equals(value, _popupArea)) {
@@ -271,11 +271,11 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
         }
 
         /// <summary>
-        /// Only a Saved close with a main article updates the item; any other outcome leaves the
+        /// Only a Correct close (the chooser saved a choice) with a main article updates the item; any other outcome leaves the
         /// selection unchanged, though the address space is still recalculated.
         /// </summary>
         private void OnPopupClosed(PopupCloseStates popupCloseState, object arg2) {
-            if (popupCloseState == PopupCloseStates.Saved) {
+            if (popupCloseState == PopupCloseStates.Correct) {
                 var ioLinkPopup = PopupArea as IoLinkChooserPopupViewModel;
                 var chosenMlfb = ioLinkPopup?.Result.MainArticleMlfb;
                 if (chosenMlfb != null) {
@@ -405,7 +405,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
         private Network _ioLinkNetwork;
         private int _mainPort;
         private Article _masterArticle;
-        private BasePopupViewModel _popupArea;
+        private Cyravex.Base.Windows.Prism.BasePopupViewModel _popupArea;
         /// <summary>
         /// Starts out empty so that the change calculation still works when Refresh found no
         /// connected devices.

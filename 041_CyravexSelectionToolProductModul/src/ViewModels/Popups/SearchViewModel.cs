@@ -6,6 +6,7 @@ using Cyravex.Business;
 using static Cyravex.Business.GlobalConstants;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Services;
 using Microsoft.Practices.Prism.Commands;
 
 namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Popups

@@ -171,7 +171,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
 
         private IEnumerable<Article> GetRedundantArticles(IEnumerable<SlaveViewModel> redundantDeltas)
         {
-            IEnumerable<Article> connectedArticles = ServiceHelper.SolutionGraph.GetConnectedArticles(_asiNetwork);
+            IEnumerable<Article> connectedArticles = NetworkHelper.GetConnectedArticles(ServiceHelper.SolutionGraph, _asiNetwork);
             var redundantArticles = new List<Article>();
 
             foreach (SlaveViewModel redundantDelta in redundantDeltas)

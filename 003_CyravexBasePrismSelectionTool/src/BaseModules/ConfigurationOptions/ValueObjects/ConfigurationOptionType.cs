@@ -9,7 +9,15 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions.Valu
     ModuleConfigurationOption,
     ConfigurationSelection,
     ConfigurationOptionEditorPopup,
-    Hidden
+    Hidden,
+    /// <summary>
+    /// The options of a device under configuration control, switched on or off for the device.
+    /// </summary>
+    Simple,
+    /// <summary>
+    /// The options of a device without configuration control, assigned to its articles.
+    /// </summary>
+    Cascading
     #endregion Public Fields
   }
 }

@@ -171,7 +171,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
 
             // Switch racks get their slots from graphic areas in GetSwitchRackSlots, so single
             // slots are not added here.
-            if (RackType == RackTypes.Swicht) // rack type is not supported for slot creation
+            if (RackType == RackTypes.Switch) // rack type is not supported for slot creation
             {
                 return;
             }
@@ -215,7 +215,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
 
             if (groupNames.Contains("ExtenderModule") || groupNames.Contains("Switch"))
             {
-                RackType = RackTypes.Swicht;
+                RackType = RackTypes.Switch;
             }
             else
             {
@@ -251,7 +251,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
             {
                 slots.AddRange(GetSimpleRackSlots(Rack));
             }
-            else if (RackType == RackTypes.Swicht)
+            else if (RackType == RackTypes.Switch)
             {
                 slots.AddRange(GetSwitchRackSlots(Rack));
             }

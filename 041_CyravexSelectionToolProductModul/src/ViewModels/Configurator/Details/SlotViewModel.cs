@@ -487,7 +487,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
             {
                 return new List<SlotViewModel>();
             }
-            return modules.SelectMany(module => module.GetSubSlots(ServiceHelper.SolutionGraph))
+            return modules.SelectMany(module => ArticleHelper.GetSubSlots(ServiceHelper.SolutionGraph, module))
                 .Select(slot => new { slot, foundGraphicArea = GraphicPresenterFactory.GetSuitableGraphicArea(slot, ArticleImage.SubImageAreas) })
                 .Where(a => a.foundGraphicArea != null).Select(a => new SlotViewModel(Core, a.slot, a.foundGraphicArea)).ToList();
         }
@@ -569,7 +569,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
             {
                 return null;
             }
-            return Slot.GetModule(ServiceHelper.SolutionGraph);
+            return SlotHelper.GetModule(ServiceHelper.SolutionGraph, Slot);
         }
 
         private IEnumerable<Article> GetSlotArticles()
@@ -578,7 +578,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
             {
                 return new List<Article>();
             }
-            return Slot.GetArticles(ServiceHelper.SolutionGraph, false);
+            return ServiceHelper.SolutionGraph.GetArticles(Slot, false);
         }
 
         /// <summary>
@@ -619,7 +619,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
                         return;
                     }
                     // Dropping an article back onto its own slot is refused.
-                    if (firstArticle.GetSlot(ServiceHelper.SolutionGraph).Id == Slot.Id)
+                    if (ArticleHelper.GetSlot(ServiceHelper.SolutionGraph, firstArticle).Id == Slot.Id)
                     {
                         IsActive = false; return;
                     }
@@ -675,7 +675,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
 
         private bool OnExportGraphicCommandCanExecute()
         {
-            return Slot.GetParentArticle(ServiceHelper.SolutionGraph) is Rack;
+            return SlotHelper.GetParentArticle(ServiceHelper.SolutionGraph, Slot) is Rack;
         }
 
         private void OnExportGraphicCommandExecute()
@@ -854,7 +854,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
                     var possibleModule = existingArticles.FirstOrDefault(item => item is Module);
                     if (possibleModule != null)
                     {
-                        var fromSlot = possibleModule.GetSlot(ServiceHelper.SolutionGraph);
+                        var fromSlot = ArticleHelper.GetSlot(ServiceHelper.SolutionGraph, possibleModule);
                         if (fromSlot != null && fromSlot.Id == Slot.Id)
                         {
                             return;

@@ -135,7 +135,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
         {
             if (null == Article) return;
 
-            if (Article.Type != ElementType.Rack)
+            if (Article.Type != IdentifiableTypes.Rack)
             {
                 // Only racks start expanded; every other article starts collapsed.
                 IsExpanded = false;
@@ -153,7 +153,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
             // Duplicate articles with the same Id are dropped. Rack children keep the graph's
             // order; all other children are sorted by Mlfb.
             var subArticles = ServiceHelper.SolutionGraph.GetDirectArticles(Article).DistinctBy(article => article.Id);
-            if (Article.Type != ElementType.Rack) subArticles = subArticles.OrderBy(article => article.Mlfb);
+            if (Article.Type != IdentifiableTypes.Rack) subArticles = subArticles.OrderBy(article => article.Mlfb);
 
             // Each child sits one level deeper, so a rack at level 0 gives its modules level 1.
             SummaryItems.AddRange(subArticles.Select(item => new SummaryItemViewModel(Core, item, NestingLevel + 1)));
@@ -182,7 +182,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
             {
                 // Only a module that sits in a slot can offer an accessory change, and only when
                 // the accessory service reports a type for it.
-                case ElementType.Module:
+                case IdentifiableTypes.Module:
                     var slot = ServiceHelper.SolutionGraph.GetSlot(Article);
                     if (null == slot) return false;
                     var support = ServiceHelper.AccessoryTypeService.HasAccessoriesType(ServiceHelper.SolutionGraph, Mlfb, slot);

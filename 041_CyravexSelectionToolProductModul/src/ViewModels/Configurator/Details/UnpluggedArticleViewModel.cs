@@ -149,7 +149,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
             // entries and empty numbers. Example: one related article with an empty number and one
             // valid one give a list of 2.
             var articles = new List<string> { Article.Mlfb};
-            var sourceArticles = ArticleHelper.GetArticles(ServiceHelper.SolutionGraph, Article).ToList();
+            var sourceArticles = ArticleHelper.GetArticles<Article>(ServiceHelper.SolutionGraph, Article).ToList();
             articles.AddRange(sourceArticles.Where(item => null != item && !string.IsNullOrEmpty(item.Mlfb)).Select(item => item.Mlfb).ToList());
             Articles = articles;
 

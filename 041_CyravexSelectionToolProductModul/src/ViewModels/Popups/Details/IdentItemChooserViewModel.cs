@@ -111,8 +111,8 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
             IEnumerable<Module> modules = ServiceHelper.SolutionGraph
                                                        .GetConnections(_communicationModule, false, connection => connection.ConnectionType == "IoLinkDevice")
                                                        .Select(conn => conn.Target).OfType<Device>()
-                                                       .SelectMany(ioLinkDevice => ioLinkDevice
-                                                                       .GetModulesInSlots(ServiceHelper.SolutionGraph));
+                                                       .SelectMany(ioLinkDevice => IoLinkBusinessHelper
+                                                                       .GetModulesInSlots(ioLinkDevice, ServiceHelper.SolutionGraph));
 
             ValueWithUnit available = IoLinkBusinessHelper.GetAvailableAddressSpace(ServiceHelper.ProductService, _communicationModule, modules.Select(article => article.Mlfb));
 

@@ -55,7 +55,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
                 // module is shown instead of the reader's own.
                 return IsNotConnected
                            ? ReaderDevice.Name
-                           : (_connections.FirstOrDefault()?.Target as Module).GetDevice(ServiceHelper.SolutionGraph).Name;
+                           : ArticleHelper.GetDevice(ServiceHelper.SolutionGraph, _connections.FirstOrDefault()?.Target as Module).Name;
             }
         }
 

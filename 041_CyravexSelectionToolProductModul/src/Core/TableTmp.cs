@@ -1,6 +1,0 @@
-namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core
-{
-    public class Table
-    {
-    }
-}

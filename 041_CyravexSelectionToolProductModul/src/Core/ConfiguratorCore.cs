@@ -4,10 +4,8 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
-using Cyravex.Base.Interfaces.Business;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business;
 using Cyravex.Base.ValueObjects.ModuleAccessories;
-using Cyravex.Base.ValueObjects.RuleEngine;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections;
 using Cyravex.Collections.Generic;
@@ -350,7 +348,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core
         }
 
         public void RaisePlaceCatalogItems(Dictionary<CatalogItem, int> catalogItemsAreToBePlaced,
-            IIdentifiable<string> placementTarget)
+            IIdentifiable<string> placementTarget = null)
         {
             //nothing to do - exit command
             if (catalogItemsAreToBePlaced == null || !catalogItemsAreToBePlaced.Any())

@@ -1,7 +1,5 @@
-using Cyravex.Base.SelectionTool.Commands;
 using Cyravex.Base.Windows.Prism;
-using Cyravex.Business.GlobalConstants;
-using Cyravex.Business.SelectionTool.Commands;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Specific.IPC;
 using Cyravex.Business.SelectionTool.States;
@@ -10,7 +8,6 @@ using Cyravex.Collections.Generic;
 using Cyravex.ComponentModel;
 using Cyravex.DesignPatterns;
 using Cyravex.Logging;
-using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Commands;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Catalog;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Configurator;
@@ -348,7 +345,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels
 
             // True when any article of the device maps, across all editions, to a device type with
             // the product type ComfortPanelPro.
-            return ServiceHelper.SolutionGraph.GetArticles(CurrentDevice).Any(a => ServiceHelper.ProductService.GetDeviceTypesForArticle(a.Mlfb, EditionsFilterMode.All).Select(d => d.ProductType).Contains("ComfortPanelPro"));
+            return ServiceHelper.SolutionGraph.GetArticles(CurrentDevice).Any(a => ServiceHelper.ProductService.GetDeviceTypesForArticle(a.Mlfb, EditionsFilterMode.None).Select(d => d.ProductType).Contains("ComfortPanelPro"));
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects;
-using Cyravex.Base.Prism.SelectionTool.Navigation;
 using Cyravex.Base.SelectionTool.Globalization;
 using Cyravex.Base.Tasks;
 using Cyravex.Base.ValueObjects.ModuleAccessories;
@@ -416,7 +415,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Ca
         private static bool NeedArticleCertificate(InformationValueObject informationObject)
         {
             return
-                NlogHelper.ProductService.GetDeviceTypesForArticle(informationObject.ArticleMlfb, EditionsFilterMode.Normal)
+                NlogHelper.ProductService.GetDeviceTypesForArticle(informationObject.ArticleMlfb, EditionsFilterMode.Use)
                     .Select(deviceType => deviceType.Name).Intersect(DeviceTypesWithCertificate).Any();
         }
 

@@ -4,12 +4,10 @@ using System.Linq;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
-using Cyravex.Base.Prism.SelectionTool.Commands.UserGuide;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser.ViewModels;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.UserSelectorAccessoryChooser;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.UserSelectorAccessoryChooser.ViewModels;
-using Cyravex.Base.UserSelection;
 using Cyravex.Base.ValueObjects.ModuleAccessories;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.Model;
@@ -22,6 +20,8 @@ using Microsoft.Practices.Prism.Commands;
 
 namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Popups
 {
+    using MasterViewModel = Cyravex.Base.Prism.SelectionTool.BaseModules.UserSelectorAccessoryChooser.ViewModels.MasterViewModel;
+
     public class AccessoriesChooserWrapperViewModel : BasePopupViewModel
     {
         #region Fields

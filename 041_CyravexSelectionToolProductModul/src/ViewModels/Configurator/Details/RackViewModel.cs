@@ -8,7 +8,6 @@ using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections;
 using Cyravex.Collections.Generic;
-using Cyravex.CompositeApplication;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core;
 using Cyravex.Windows;
 using Microsoft.Practices.Prism.Commands;
@@ -172,7 +171,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
 
             // Switch racks get their slots from graphic areas in GetSwitchRackSlots, so single
             // slots are not added here.
-            if (RackType == RackTypes.Swicht) // rack type is not supported for slot creation
+            if (RackType == RackTypes.Switch) // rack type is not supported for slot creation
             {
                 return;
             }
@@ -216,7 +215,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
 
             if (groupNames.Contains("ExtenderModule") || groupNames.Contains("Switch"))
             {
-                RackType = RackTypes.Swicht;
+                RackType = RackTypes.Switch;
             }
             else
             {
@@ -252,7 +251,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
             {
                 slots.AddRange(GetSimpleRackSlots(Rack));
             }
-            else if (RackType == RackTypes.Swicht)
+            else if (RackType == RackTypes.Switch)
             {
                 slots.AddRange(GetSwitchRackSlots(Rack));
             }

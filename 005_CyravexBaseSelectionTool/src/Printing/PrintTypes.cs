@@ -75,6 +75,14 @@ namespace Cyravex.Base.SelectionTool.Printing
         /// Comparison of devices. The member order sets each underlying integer value, so new
         /// members belong at the end.
         /// </summary>
-        DeviceComparer
+        DeviceComparer,
+        /// <summary>
+        /// Comparison table exported as CSV.
+        /// </summary>
+        CompareCsv,
+        /// <summary>
+        /// Comparison table exported as PDF.
+        /// </summary>
+        ComparePdf
     }
 }

@@ -151,7 +151,11 @@ namespace Cyravex.Business.ValueObjects
             Text,
             Remark,
             Block,
-            HeadingFree
+            HeadingFree,
+            /// <summary>
+            /// Entry of the technical structure itself; the compare row header shows it as a header.
+            /// </summary>
+            TechnicalStructure
         }
     }
 }

@@ -119,6 +119,14 @@ namespace Cyravex.Business.ProductDefinition.Helper
         }
 
         /// <summary>
+        /// Selects the list value in its option list, or deselects it; as <see cref="SetOptionValue"/>.
+        /// </summary>
+        public static void SetSelectedByListValue(IProductDefinitionGraph graph, OptionListValue listValue, bool selected, bool isUserValue = false)
+        {
+            SetOptionValue(graph, graph.GetOption(listValue), selected, listValue, 0, isUserValue);
+        }
+
+        /// <summary>
         /// Puts every element whose mapping mode lies within the given one (all elements without a
         /// mode) to its user or default state: values, visibility, activity and counts.
         /// </summary>

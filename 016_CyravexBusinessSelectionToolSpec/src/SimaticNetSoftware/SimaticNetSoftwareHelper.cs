@@ -25,6 +25,22 @@ namespace Cyravex.Business.SelectionTool.Specific.SimaticNetSoftware
         }
 
         /// <summary>
+        /// The software articles in the "Software" folder of the accessory catalog of each given communication
+        /// processor (ids of its articles in the solution graph), each once.
+        /// </summary>
+        public static IEnumerable<string> GetAvailableSoftwareForCp(ISolutionGraph solutionGraph, IProductService productService,
+            IEnumerable<string> communicationProcessorIds)
+        {
+            return communicationProcessorIds
+                .Select(id => solutionGraph.GetIdentifiable<Article>(id))
+                .Where(cp => cp != null)
+                .SelectMany(cp => productService.GetCatalog(cp.Mlfb, CreateParentCatalogItem(cp)))
+                .Where(catalogItem => catalogItem.IsArticle)
+                .Select(catalogItem => catalogItem.Mlfb)
+                .Distinct();
+        }
+
+        /// <summary>
         /// Returns at most one id: that of the first child article in the CommunicationProcessor
         /// group of a PC communication processor device.
         /// </summary>

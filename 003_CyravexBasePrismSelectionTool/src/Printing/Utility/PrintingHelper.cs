@@ -84,6 +84,15 @@ namespace Cyravex.Base.Prism.SelectionTool.Printing.Utility
         }
 
         /// <summary>
+        ///     Numbers the headers of the report outline by chapter: 1, 1.1, 1.2, 2, ...
+        /// </summary>
+        /// <param name="report">The report.</param>
+        public static void AddHeaderNumbers(StiReport report)
+        {
+            AddHeaderNumbers(report.Bookmark, string.Empty);
+        }
+
+        /// <summary>
         ///     Adds the page bookmarks.
         /// </summary>
         /// <param name="pagesAndBookmarks">The pages and bookmarks.</param>
@@ -95,6 +104,20 @@ namespace Cyravex.Base.Prism.SelectionTool.Printing.Utility
                 // Pages are appended in list order, so the report's page order follows the order
                 // of Item1.
                 mainReport.RenderedPages.AddRange(reportPage);
+            }
+        }
+
+        /// <summary>
+        ///     Adds the page number and the page count to each rendered page.
+        /// </summary>
+        /// <param name="report">The report.</param>
+        /// <param name="textAppComponent">The text application component.</param>
+        public static void AddPageNumbers(StiReport report, ITextAppComponent textAppComponent)
+        {
+            var pageNumberFormat = textAppComponent.GetText("Seite {0} von {1}");
+            for (var index = 0; index < report.RenderedPages.Count; index++)
+            {
+                report.RenderedPages[index].Lines.Add(string.Format(pageNumberFormat, index + 1, report.RenderedPages.Count));
             }
         }
 
@@ -600,6 +623,22 @@ namespace Cyravex.Base.Prism.SelectionTool.Printing.Utility
         #endregion public methods
 
         #region private methods
+
+        /// <summary>
+        ///     Puts the chapter number before the text of each child bookmark, below the number of its parent.
+        /// </summary>
+        /// <param name="bookmark">The parent bookmark.</param>
+        /// <param name="parentNumber">The chapter number of the parent, empty for the report.</param>
+        private static void AddHeaderNumbers(StiBookmark bookmark, string parentNumber)
+        {
+            for (var index = 0; index < bookmark.Bookmarks.Count; index++)
+            {
+                var child = bookmark.Bookmarks[index];
+                var number = parentNumber + (index + 1);
+                child.Text = number + " " + child.Text;
+                AddHeaderNumbers(child, number + ".");
+            }
+        }
 
         /// <summary>
         ///     Creates the printing objects.

@@ -15,6 +15,9 @@ namespace Cyravex.Windows.Prism.Popup.Controls
         Error,
 
         /// <summary> The popup is a question. </summary>
-        Question
+        Question,
+
+        /// <summary> The popup shows no icon. </summary>
+        NoIcon
     }
 }

@@ -963,7 +963,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.ViewModels
         private void OnCreatePdfCommandExecute()
         {
             // Get filename
-            var fileNameDialog = DialogService.CreateSaveFileDialog("pdf");
+            var fileNameDialog = DialogService.CreateSaveFileDialog("pdf", string.Empty);
             fileNameDialog.ShowDialog();
 
             // A cancelled dialog yields an empty file name and ends the export without showing the
@@ -1030,7 +1030,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.ViewModels
         {
             // CSV export follows the same differences-only switch as the screen; both getters
             // apply the search filter.
-            Clipboard?.SetData(ClipboardFormat.CommaSeparatedValues, !ShowDifferentItems
+            Clipboard?.SetData(ClipboardFormat.Csv, !ShowDifferentItems
                 ? CompareItems.ToCsv(true)
                 : CompareItemsDifferenceValues.ToCsv(true));
         }

@@ -602,7 +602,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.ViewModels
 
         private void OnCreatePdfCommandExecute()
         {
-            var fileDialog = DialogService.CreateSaveFileDialog("pdf");
+            var fileDialog = DialogService.CreateSaveFileDialog("pdf", string.Empty);
             fileDialog.ShowDialog();
             // An empty file name means the dialog was cancelled, and no popup is started.
             if (string.IsNullOrEmpty(fileDialog.FileName))

@@ -9,7 +9,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions.Valu
     ModuleConfigurationOption,
     ConfigurationSelection,
     ConfigurationOptionEditorPopup,
-    Hidden
+    Hidden,
+    Product,
+    Classification
     #endregion Public Fields
   }
 }

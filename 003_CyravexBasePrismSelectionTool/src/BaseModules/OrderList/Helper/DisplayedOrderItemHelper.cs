@@ -180,7 +180,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Helper
                         DataRow newRow = newDataTable.NewRow();
                         newRow.ItemArray = new object[]
                         {
-                            group.Name.ToString().ConvertSeparatorCharacter() + " (" + GetAllItemCount(group.Items) + ")"
+                            ArticleHelper.ConvertSeparatorCharacter(group.Name.ToString()) + " (" + GetAllItemCount(group.Items) + ")"
                         };
                         newDataTable.Rows.Add(newRow);
                         foreach (object item in group.Items)
@@ -247,7 +247,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Helper
                 // Only visible columns become table columns, matching the cells the copy produces.
                 if (dataGridColumn.Visibility == Visibility.Visible)
                 {
-                    DataColumn column = new DataColumn(text.ConvertSeparatorCharacter());
+                    DataColumn column = new DataColumn(ArticleHelper.ConvertSeparatorCharacter(text));
                     newDataTable.Columns.Add(column);
                 }
             }
@@ -440,7 +440,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Helper
                     case '\t':
                         // Each cell is trimmed. Quote characters are neither removed nor treated
                         // specially, so a tab inside quotes still splits the cell.
-                        yield return value.Substring(start, i - start).Trim().ConvertSeparatorCharacter();
+                        yield return ArticleHelper.ConvertSeparatorCharacter(value.Substring(start, i - start).Trim());
                         start = i + 1;
                         break;
                     case '"':
@@ -448,7 +448,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Helper
                 }
             }
 
-            yield return value.Substring(start, value.Length - start).Trim().ConvertSeparatorCharacter();
+            yield return ArticleHelper.ConvertSeparatorCharacter(value.Substring(start, value.Length - start).Trim());
         }
 
         /// <summary>

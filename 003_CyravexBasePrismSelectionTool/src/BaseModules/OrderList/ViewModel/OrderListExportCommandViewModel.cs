@@ -23,6 +23,7 @@ using static Cyravex.Business.GlobalConstants;
 using Cyravex.Business.Rules;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
+using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.Services.Editions;
 using Cyravex.Collections;
 using Cyravex.DesignPatterns;
@@ -440,11 +441,11 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.ViewModel
         {
             // The popup lets the user close the application after handing the configuration back
             // to the caller. A Yes result terminates the program.
-            var msg = _orderListModel.PopupService.ShowMessage(_orderListModel.LocaleText.GetText(IndustryConfigurationText), ExportIndustryConfigurationText);
+            var msg = _orderListModel.PopupService.ShowMessage(_orderListModel.LocaleText.GetText(IndustryConfigurationText), ExportIndustryConfigurationText, PopupButtons.YesNo, PopupIcon.Question);
 
             if (msg.ResultState == PopupCloseStates.Yes)
             {
-                _terminationService.Close();
+                _terminationService.Close(null);
             }
         }
 
@@ -475,11 +476,11 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.ViewModel
 
             var message = $@"{_orderListModel.LocaleText.GetText(Ca01OrderListSuccess)}{"\n\n\n"}{_orderListModel.LocaleText.GetText(Ca01OrderListSuccessClose)}";
 
-            var msg = _orderListModel.PopupService.ShowMessage(_orderListModel.LocaleText.GetText(AppName), message);
+            var msg = _orderListModel.PopupService.ShowMessage(_orderListModel.LocaleText.GetText(AppName), message, PopupButtons.YesNo, PopupIcon.Question);
 
             if (msg.ResultState == PopupCloseStates.Yes)
             {
-                _terminationService.Close();
+                _terminationService.Close(null);
             }
         }
 
@@ -685,7 +686,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.ViewModel
             // popup create articles or devices through OnSelectCatalogItemsMessage.
             _orderListModel.Messenger.Subscribe<SelectCatalogItemsMessage>(OnSelectCatalogItemsMessage);
 
-            var recommendationViewModel = new RecommendationViewModel(_orderListModel.LocaleAppComponent, _orderListModel.RecommendationService, _orderListModel.Messenger);
+            var recommendationViewModel = new RecommendationViewModel(_orderListModel.LocaleAppComponent, _orderListModel.RecommendationService, _orderListModel.Messenger, null);
             _orderListModel.PopupService.ShowModal<RecommendationPopup>(recommendationViewModel);
 
 

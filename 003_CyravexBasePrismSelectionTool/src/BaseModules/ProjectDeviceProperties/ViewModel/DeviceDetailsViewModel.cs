@@ -268,7 +268,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectDeviceProperties.V
             }
             else
             {
-                var graphicMetaInfo = new GraphicMetaInfos(_projectDevicePropertiesModel.ProductService, _projectDevicePropertiesModel.Logger)
+                var graphicMetaInfo = new GraphicMetaInfos(_projectDevicePropertiesModel.ProductService, _projectDevicePropertiesModel.Logger, ImageTypes.Normal)
                 {
                     FallbackIdentifier = _device.DeviceTypeId
                 };

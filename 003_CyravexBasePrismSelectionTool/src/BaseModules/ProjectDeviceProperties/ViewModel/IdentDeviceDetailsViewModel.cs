@@ -142,13 +142,13 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectDeviceProperties.V
             {
                 // Each presenter gets its own meta info object. Reset disposes both presenters
                 // separately.
-                var graphicMetaInfo = new GraphicMetaInfos(_model.ProductService, _model.Logger);
+                var graphicMetaInfo = new GraphicMetaInfos(_model.ProductService, _model.Logger, ImageTypes.Normal);
                 ReaderGraphicPresenter = GraphicPresenterFactory.GetGraphicPresenter(ReaderMlfb, graphicMetaInfo);
             }
 
             if (HasTransponder)
             {
-                var graphicMetaInfo = new GraphicMetaInfos(_model.ProductService, _model.Logger);
+                var graphicMetaInfo = new GraphicMetaInfos(_model.ProductService, _model.Logger, ImageTypes.Normal);
                 TransponderGraphicPresenter = GraphicPresenterFactory.GetGraphicPresenter(TransponderMlfb, graphicMetaInfo);
             }
         }

@@ -496,7 +496,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.ViewModel.Lists
                 return articleText;
             }
 
-            var articleRows = ArticleHelper.GetEcRowsAsRawText(article, Environment.NewLine, false, RowTypes.NotSet);
+            var articleRows = ArticleHelper.GetEcRowsAsRawText(article, Environment.NewLine, false, RowTypes.Undefine);
             if (!string.IsNullOrEmpty(articleRows))
             {
                 articleText = string.Format("{0}{1}{2}", articleText, Environment.NewLine, articleRows);
@@ -541,7 +541,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.ViewModel.Lists
             // With no explicit flag, the row counts as ordered only when the requested total is
             // positive.
             newCommand.IsOrder = isorder ?? _allArticleCount > 0;
-            newCommand.Execute();
+            newCommand.Execute(null);
         }
 
         public override void Dispose()
@@ -589,7 +589,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.ViewModel.Lists
                 //Remove if (0 given and Yes in MessageBox
                 var command = new RemoveArticlesCommand();
                 command.Articles.AddRange(_orderItem.Articles);
-                command.Execute();
+                command.Execute(null);
             }
             else
             {
@@ -646,7 +646,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.ViewModel.Lists
                 command.Parent = OrderItem.ArticleContainer;
             }
 
-            command.Execute();
+            command.Execute(null);
 
             // Reports the count before and after the change. For example, going from 3 to 2 raises
             // (3, 2).
@@ -686,7 +686,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.ViewModel.Lists
                 command.Parent = OrderItem.ArticleContainer;
             }
 
-            command.Execute();
+            command.Execute(null);
 
             // Reports the change from the previous count to the new one. For example, going from 3
             // to 4 raises (3, 4).

@@ -22,7 +22,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.ViewModel.Selec
         public OrderListSelectorArticleContainerViewModel(ArticleContainer articleContainer, OrderListModel orderListModel) : base(articleContainer, orderListModel)
         {
             // Passes false to GetArticles, while the device view model passes true for its count.
-            _articleCount = OrderListModel.SolutionGraph.GetArticles<Article>(ArticleContainer, false).Count();
+            _articleCount = ArticleContainerHelper.GetArticles<Article>(OrderListModel.SolutionGraph, ArticleContainer, false).Count();
         }
         #endregion Constructors & Destructors
         public ArticleContainer ArticleContainer => (ArticleContainer)Item;

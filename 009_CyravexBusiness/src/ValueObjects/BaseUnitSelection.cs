@@ -9,6 +9,10 @@ namespace Cyravex.Business.ValueObjects
         OneConductor = 1,
         TwoConductors = 2,
         ThreeConductors = 3,
+        /// <summary>
+        /// Pluggable connection (a base unit with AUX terminals); its value is no conductor count.
+        /// </summary>
+        Plugable = 4,
     }
 
     /// <summary>

@@ -74,6 +74,31 @@ namespace Cyravex.Base.Prism.SelectionTool.Filters.Accessories.AccessoryType
 			ProcessorValueHelper.SetOptionValue(graph, list, true, listValue, articleCount, true);
 		}
 
+		/// <summary>
+		/// In each article option of the groups, hides the values whose article is in
+		/// <paramref name="hiddenArticleGroup"/> (none when null) and selects the first value whose
+		/// article is in <paramref name="articleGroup"/>; an option without such a value is left as it is.
+		/// </summary>
+		public static void SelectArticleOfArticleGroup(IProductDefinitionGraph graph, IEnumerable<Group> accessoryGroups, IProductService productService, string articleGroup, string hiddenArticleGroup)
+		{
+			foreach (var option in accessoryGroups.SelectMany(graph.GetOptionsFromGroup).OfType<ArticleOption>().ToList())
+			{
+				var optionValues = graph.GetOptionValues(option).OfType<ArticleOptionValue>().Where(value => graph.GetArticle(value) != null).ToList();
+				var selectedValue = optionValues.FirstOrDefault(value => productService.IsMemberOfArticleGroup(graph.GetArticle(value).Mlfb, articleGroup));
+				if (selectedValue == null)
+				{
+					continue;
+				}
+
+				if (hiddenArticleGroup != null)
+				{
+					optionValues.Where(value => productService.IsMemberOfArticleGroup(graph.GetArticle(value).Mlfb, hiddenArticleGroup)).ToList().ForEach(value => value.DefaultVisible = false);
+				}
+
+				SelectArticleOptionValue(graph, option, selectedValue, 1);
+			}
+		}
+
 		public static void SelectListValue(IProductDefinitionGraph graph, OptionList list, OptionListValue listValue)
 		{
 			// A plain list value carries no article, so the count is zero.

@@ -23,6 +23,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions
                     return new ModuleConfigurationOptionViewModel(metaInfo);
 
                 case ValueObjects.ConfigurationOptionType.ConfigurationSelection:
+                case ValueObjects.ConfigurationOptionType.Product:
+                case ValueObjects.ConfigurationOptionType.Classification:
                     return new ConfigurationOptionSelectionViewModel(metaInfo);
 
                 case ValueObjects.ConfigurationOptionType.ConfigurationOptionEditorPopup:

@@ -24,6 +24,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions
 
                 case ValueObjects.ConfigurationOptionType.ConfigurationSelection:
                 case ValueObjects.ConfigurationOptionType.Simple:
+                case ValueObjects.ConfigurationOptionType.Product:
+                case ValueObjects.ConfigurationOptionType.Classification:
                     return new ConfigurationOptionSelectionViewModel(metaInfo);
 
                 case ValueObjects.ConfigurationOptionType.Cascading:

@@ -17,7 +17,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions.Valu
     /// <summary>
     /// The options of a device without configuration control, assigned to its articles.
     /// </summary>
-    Cascading
+    Cascading,
+    Product,
+    Classification
     #endregion Public Fields
   }
 }

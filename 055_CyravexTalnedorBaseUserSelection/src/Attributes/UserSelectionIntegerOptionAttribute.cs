@@ -10,7 +10,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Attributes
     /// </summary>
     public class UserSelectionIntegerOptionAttribute : UserSelectionOptionAttribute
     {
-        public UserSelectionIntegerOptionAttribute(string optionName, NumberOptionDisplayTypes displayType) : base(optionName)
+        public UserSelectionIntegerOptionAttribute(string optionName, NumberOptionDisplayTypes displayType = NumberOptionDisplayTypes.None) : base(optionName)
         {
             DisplayType = displayType;
         }

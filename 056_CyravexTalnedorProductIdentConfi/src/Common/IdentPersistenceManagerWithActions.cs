@@ -10,10 +10,10 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Common
     using Graph;
     using Helper;
     using Logging;
-    using Tst.Base.UserSelection.Engine.Core;
-    using Tst.Base.UserSelection.Engine.Helper;
+    using Talnedor.Base.UserSelection.Engine.Core;
+    using Talnedor.Base.UserSelection.Engine.Helper;
     using Model = Business.SelectionTool.Model;
-    using UserSelection = Tst.Base.UserSelection.Engine.Model;
+    using UserSelection = Talnedor.Base.UserSelection.Engine.Model;
 
     internal class IdentPersistenceManagerWithActions : UserSelectionPersistenceManager
     {

@@ -8,7 +8,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Core
     using Business.SelectionTool.Model;
     using Business.SelectionTool.Services;
     using Business.SelectionTool.Specific.Ident;
-    using Tst.Base.UserSelection.Engine.Core;
+    using Talnedor.Base.UserSelection.Engine.Core;
     using ValueObjects;
 
     /// <summary>

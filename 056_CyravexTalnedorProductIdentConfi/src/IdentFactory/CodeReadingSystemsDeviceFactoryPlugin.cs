@@ -6,7 +6,6 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.IdentFactory
 
   using Business.SelectionTool.Model;
   using Business.SelectionTool.Services;
-  using Business.SelectionTool.Services.ReadOnly;
 
   using Cyravex.Base.Locale;
   using Cyravex.Base.Services;
@@ -18,8 +17,6 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.IdentFactory
   using Cyravex.Logging;
   using Cyravex.Windows.Prism.Popup;
 
-  using Tst.Product.IdentConfigurator.Core.IdentFactory;
-  using Tst.Product.IdentConfigurator.Interfaces;
 
   /// <summary>
   /// Creates factories for the "CodeReadingSystems" device type, passing on the services it

@@ -8,9 +8,9 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.IdentPlantConfigurator
   using Graph;
 
   using Cyravex.Logging;
-  using Tst.Base.UserSelection.Engine.Core;
-  using Tst.Base.UserSelection.Engine.Helper;
-  using Tst.Base.UserSelection.Engine.Model;
+  using Talnedor.Base.UserSelection.Engine.Core;
+  using Talnedor.Base.UserSelection.Engine.Helper;
+  using Talnedor.Base.UserSelection.Engine.Model;
 
   /// <summary>
   /// Persists only the user selections under the current model's root node and leaves entries of

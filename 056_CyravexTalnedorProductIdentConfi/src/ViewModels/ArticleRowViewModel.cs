@@ -23,7 +23,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.ViewModels
         /// <summary>
         /// Integer quantity edited in a textbox.
         /// </summary>
-        [UserSelectionIntegerOption("ArticleCount", defaultDisplayType: NumberOptionDisplayTypes.Textbox)]
+        [UserSelectionIntegerOption("ArticleCount", displayType: NumberOptionDisplayTypes.Textbox)]
         public NumberOptionViewModel ArticleCountOption { get; set; }
 
         [UserSelectionTextOption("ArticleMlfb", displayType: OptionStringDisplayTypes.Mlfb | OptionStringDisplayTypes.ImageUrl)]

@@ -17,7 +17,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.ViewModels
         /// Binds to the page named "CameraAndLensPage" in the core's configuration; the icon folder
         /// path is a pack-relative component path.
         /// </summary>
-        public CameraAndLensPageViewModel(Tst.Base.UserSelection.Engine.Core.IUserSelectionConfiguratorCore core, IProductService productService) : base(core, core.GetPage("CameraAndLensPage"), "CodeReaderConfigurator", "/Tst.Product.IdentConfigurator;component/Views/Icons/")
+        public CameraAndLensPageViewModel(Talnedor.Base.UserSelection.Engine.Core.IUserSelectionConfiguratorCore core, IProductService productService) : base(core, core.GetPage("CameraAndLensPage"), "CodeReaderConfigurator", "/Tst.Product.IdentConfigurator;component/Views/Icons/")
         {
             _productService = productService;
         }

@@ -4,7 +4,6 @@ using System.Linq;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Services;
 using Cyravex.Base.Text;
-using Cyravex.Base.UserSelection;
 using Cyravex.Base.Windows.Prism.Dialogs;
 using Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting;
 using Cyravex.Business.SelectionTool.Model;

@@ -171,6 +171,56 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.ViewModels
 
         public ObservableCollection<IGraphicPresenterArea> SubImageAreas { get; } = new ObservableCollection<IGraphicPresenterArea>();
 
+        /// <summary>
+        /// The chart is exported as drawn by <see cref="IdentChart"/>; a failed export gives null.
+        /// </summary>
+        public object ExportImage(ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.ByteArray, double resolution = 96.0)
+        {
+            return GraphicExportHelper.GetExportImage<IdentChart>(this, CreateExportOptions(imageEncoder, outputFormat, resolution));
+        }
+
+        public void ExportImageAsync(Action<object> exportCompletedCallBack, ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.ByteArray, double resolution = 96.0)
+        {
+            GraphicExportHelper.GetExportImageAsync<IdentChart>(this, exportCompletedCallBack, CreateExportOptions(imageEncoder, outputFormat, resolution));
+        }
+
+        private static GraphicExportOptions CreateExportOptions(ImageEncoders imageEncoder, ImageExportFormats outputFormat, double resolution)
+        {
+            return new GraphicExportOptions
+            {
+                Encoder = imageEncoder,
+                Format = outputFormat,
+                Resolution = resolution,
+                RenderMode = RenderModes.Lazy
+            };
+        }
+
+        /// <summary>
+        /// The chart belongs to the device being configured.
+        /// </summary>
+        public IIdentifiable<string> GetIdentifiable()
+        {
+            return Core.GetCurrentDevice();
+        }
+
+        /// <summary>
+        /// A lens chart has no ports or network interfaces.
+        /// </summary>
+        public IEnumerable<IGraphicPresenterArea> GetNetworkComponents()
+        {
+            return Enumerable.Empty<IGraphicPresenterArea>();
+        }
+
+        /// <summary>
+        /// Announces the chart data again, so a bound chart is drawn anew.
+        /// </summary>
+        public void RefreshPresenter()
+        {
+            RaisePropertyChanged(() => Reader);
+            RaisePropertyChanged(() => Objectives);
+            RaisePropertyChanged(() => SelectedDataPoint);
+        }
+
         #endregion
     }
 }

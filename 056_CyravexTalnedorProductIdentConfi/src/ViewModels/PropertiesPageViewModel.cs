@@ -3,7 +3,6 @@ using System.Linq.Expressions;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Attributes;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
-using Cyravex.Talnedor.Product.IdentConfigurator.Common.ViewModels;
 using Cyravex.Talnedor.Product.IdentConfigurator.Core;
 
 namespace Cyravex.Talnedor.Product.IdentConfigurator.ViewModels

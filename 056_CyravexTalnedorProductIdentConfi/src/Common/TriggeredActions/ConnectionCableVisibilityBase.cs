@@ -8,7 +8,6 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Common.TriggeredActions
     using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
     using Cyravex.Talnedor.Product.IdentConfigurator.Core;
     using Cyravex.Talnedor.Product.IdentConfigurator.Helper;
-    using Cyravex.Talnedor.Product.IdentConfigurator.Interfaces;
 
     /// <summary>
     /// Shows the connection-cable group when a foreign IO-Link master is selected, or when cables

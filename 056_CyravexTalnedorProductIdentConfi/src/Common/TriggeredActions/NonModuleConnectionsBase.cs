@@ -10,7 +10,6 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Common.TriggeredActions
     using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
     using Cyravex.Talnedor.Product.IdentConfigurator.Core;
     using Cyravex.Talnedor.Product.IdentConfigurator.Helper;
-    using Cyravex.Talnedor.Product.IdentConfigurator.Interfaces;
 
     /// <summary>
     /// Offers the non-module connection choices only when the connection type is "Other".

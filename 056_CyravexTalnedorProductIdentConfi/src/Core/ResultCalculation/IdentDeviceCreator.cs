@@ -1,14 +1,9 @@
-using Cyravex.Business.Extensions;
 using Cyravex.Business.Model;
-using Cyravex.Business.NewStructure;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
-using Cyravex.Business.SelectionTool.Model.Specific;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.Specific.IoLink;
-using Cyravex.General;
 using Cyravex.Graph;
-using Cyravex.Reporting.TableFormat;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;

@@ -6,10 +6,10 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.IdentPlantConfigurator.Trig
 
   using Graph;
 
-  using Tst.Base.UserSelection.Engine.Core;
-  using Tst.Base.UserSelection.Engine.Model;
-  using Tst.Product.IdentConfigurator.Core;
-  using Tst.Product.IdentConfigurator.Helper;
+  using Talnedor.Base.UserSelection.Engine.Core;
+  using Talnedor.Base.UserSelection.Engine.Model;
+  using Talnedor.Product.IdentConfigurator.Core;
+  using Talnedor.Product.IdentConfigurator.Helper;
 
   /// <summary>
   /// Fills the identification type option when the "IdentPlant" trigger fires.

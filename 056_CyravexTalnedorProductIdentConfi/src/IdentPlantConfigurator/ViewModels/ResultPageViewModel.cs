@@ -10,12 +10,12 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.IdentPlantConfigurator.View
 
   using Cyravex.Collections.Generic;
 
-  using Tst.Base.UserSelection.Engine.Core;
-  using Tst.Base.UserSelection.Engine.Helper;
-  using Tst.Base.UserSelection.Engine.ValueObjects;
-  using Tst.Base.UserSelection.Engine.ViewModels;
-  using Tst.Product.IdentConfigurator.Core;
-  using Tst.Product.IdentConfigurator.Core.ResultCalculation;
+  using Talnedor.Base.UserSelection.Engine.Core;
+  using Talnedor.Base.UserSelection.Engine.Helper;
+  using Talnedor.Base.UserSelection.Engine.ValueObjects;
+  using Talnedor.Base.UserSelection.Engine.ViewModels;
+  using Talnedor.Product.IdentConfigurator.Core;
+  using Talnedor.Product.IdentConfigurator.Core.ResultCalculation;
 
   using Cyravex.Base.Prism.SelectionTool.Commands.Business;
   using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;

@@ -2,10 +2,10 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.IdentPlantConfigurator.View
 {
   using System.ComponentModel.DataAnnotations;
 
-  using Tst.Base.UserSelection.Engine.Attributes;
-  using Tst.Base.UserSelection.Engine.Core;
-  using Tst.Base.UserSelection.Engine.ViewModels;
-  using Tst.Product.IdentConfigurator.Core;
+  using Talnedor.Base.UserSelection.Engine.Attributes;
+  using Talnedor.Base.UserSelection.Engine.Core;
+  using Talnedor.Base.UserSelection.Engine.ViewModels;
+  using Talnedor.Product.IdentConfigurator.Core;
 
   /// <summary>
   /// Start page where the user picks the identification type.

@@ -6,7 +6,6 @@ using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Product.IdentConfigurator.Core;
 using Cyravex.Talnedor.Product.IdentConfigurator.Helper;
-using Cyravex.Talnedor.Product.IdentConfigurator.Resources;
 
 namespace Cyravex.Talnedor.Product.IdentConfigurator.RfidConfigurator.TriggeredActions
 {

@@ -20,6 +20,16 @@ namespace Cyravex
         /// <summary>
         /// Filters by edition, listing the devices of the edition.
         /// </summary>
-        DeviceByEdition
+        DeviceByEdition,
+
+        /// <summary>
+        /// Lists the articles inside and outside the editions alike.
+        /// </summary>
+        Both,
+
+        /// <summary>
+        /// Filters by the editions searched in.
+        /// </summary>
+        SearchEditions
     }
 }

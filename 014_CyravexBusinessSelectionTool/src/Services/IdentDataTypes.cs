@@ -14,6 +14,14 @@ namespace Cyravex.Business.SelectionTool.Services {
 
 		MappingForTwoKeys,
 
-		HandheldSuitability
+		HandheldSuitability,
+
+		Reader,
+
+		Stationary,
+
+		HandheldTransponder,
+
+		Texts
 	}
 }

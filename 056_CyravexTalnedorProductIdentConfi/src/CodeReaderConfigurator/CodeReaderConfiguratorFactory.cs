@@ -10,6 +10,7 @@ using Cyravex.Talnedor.Product.IdentConfigurator.Common;
 using Cyravex.Talnedor.Product.IdentConfigurator.Common.ArticleActions;
 using Cyravex.Talnedor.Product.IdentConfigurator.Common.TriggeredActions;
 using Cyravex.Talnedor.Product.IdentConfigurator.Core;
+using ConnectionTypes = Cyravex.Talnedor.Product.IdentConfigurator.CodeReaderConfigurator.TriggeredActions.ConnectionTypes;
 
 namespace Cyravex.Talnedor.Product.IdentConfigurator.CodeReaderConfigurator
 {

@@ -114,7 +114,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Common
             var localeApp = ServiceLocator.Current.GetInstance<ILocaleAppComponent>();
             // The localized IoLink text is the base name, combined through "{0}_{1}" so it stays
             // unique among the existing IoLink network names.
-            return NameHelper.CreateUniqueName(productService.GetText("IoLink", localeApp.CurrentCulture), "{0}_{1}", existingNames);
+            return NameHelper.CreateUniqueName(productService.GetText("IoLink", localeApp.CurrentCulture), "{0}_{1}", existingNames, true);
         }
         public static void DisconnectNetworkInterface(ISolutionGraph solutionGraph, Device device, string mlfb)
         {

@@ -23,6 +23,20 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Common
         /// or case labels.
         /// </summary>
         public static readonly string IoLinkPortOptionFullName = "RfidConfigurator.CommunicationPage.IoLinkPort";
+        /// <summary>
+        /// Catalogue article groups the cable and accessory actions test articles against.
+        /// </summary>
+        public struct ArticleGroup
+        {
+            public const string AdaptingCable = "AdaptingCable";
+            public const string ExtensionCable = "ExtensionCable";
+            public const string FrontConnector = "FrontConnector";
+            public const string IoLinkMaster = "IoLinkMaster";
+            public const string MobileCodeReader = "MobileCodeReader";
+            public const string Plug9PinSubminDm = "Plug9PinSubminDm";
+            public const string ReaderMv420 = "ReaderMv420";
+            public const string ReaderRf210M = "ReaderRf210M";
+        }
         public struct CableGroup
         {
             public const string Rf310MCableIncludedTextId = "RfidConfigurator.CableGroup.Rf310MCableIncluded";
@@ -74,6 +88,35 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Common
                 /// Differs from ConnectionType.Other as a key despite the shared member name.
                 /// </summary>
                 public const string Other = ReaderCommunicationTypePrefix + "Other";
+            }
+        }
+        /// <summary>
+        /// Catalogue properties of articles.
+        /// </summary>
+        public struct Properties
+        {
+            public const string SafetyClass = "SafetyClass";
+        }
+        /// <summary>
+        /// Names of the options the actions are triggered by.
+        /// </summary>
+        public struct PropertyName
+        {
+            public const string CommunicationModuleMlfb = "CommunicationModuleMlfb";
+            public const string ConnectionBlockMlfb = "ConnectionBlockMlfb";
+            public const string ConnectionCableGroup = "ConnectionCableGroup";
+            public const string ConnectionType = "ConnectionType";
+            public const string IdentCommunicationDevice = "IdentCommunicationDevice";
+            public const string UsePreassembledCable = "UsePreassembledCable";
+        }
+        /// <summary>
+        /// Text ids of the RFID configurator that the code reader configurator shares.
+        /// </summary>
+        public struct RfidConfigurator
+        {
+            public struct CableGroup
+            {
+                public const string UseAssembledCables = "RfidConfigurator.CableGroup.UseAssembledCables";
             }
         }
         public struct ForeignArticleDatas

@@ -12,6 +12,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Common
     using Logging;
     using Talnedor.Base.UserSelection.Engine.Core;
     using Talnedor.Base.UserSelection.Engine.Helper;
+    using Talnedor.Base.UserSelection.Engine.Model;
     using Model = Business.SelectionTool.Model;
     using UserSelection = Talnedor.Base.UserSelection.Engine.Model;
 

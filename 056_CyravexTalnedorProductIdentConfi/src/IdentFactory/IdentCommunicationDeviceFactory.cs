@@ -122,14 +122,14 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.IdentFactory
 		/// </summary>
 		private static void SetCommunicationModuleAsm456(IGraph model, string mlfb)
 		{
-			var connectionTypeOption = model.GetConnectionTypeOption();
+			var connectionTypeOption = CommonStructureHelper.GetConnectionTypeOption(model);
 			if (null == connectionTypeOption)
 				return;
 
 			connectionTypeOption.Value =
 				"RfidConfigurator.CommunicationPage.ConnectionType.NonIoLinkModule";
 
-			var communicationMlfbOption = model.GetCommunicationModuleMlfbOption();
+			var communicationMlfbOption = CommonStructureHelper.GetCommunicationModuleMlfbOption(model);
 			if (null == communicationMlfbOption)
 				return;
 

@@ -10,6 +10,7 @@ using Cyravex.Talnedor.Product.IdentConfigurator.RfidConfigurator.ArticleActions
 using Cyravex.Talnedor.Product.IdentConfigurator.RfidConfigurator.TriggeredActions;
 using AntennaArticles = Cyravex.Talnedor.Product.IdentConfigurator.RfidConfigurator.ArticleActions.AntennaArticles;
 using TransponderArticles = Cyravex.Talnedor.Product.IdentConfigurator.RfidConfigurator.ArticleActions.TransponderArticles;
+using ConnectionTypes = Cyravex.Talnedor.Product.IdentConfigurator.RfidConfigurator.TriggeredActions.ConnectionTypes;
 
 namespace Cyravex.Talnedor.Product.IdentConfigurator.RfidConfigurator
 {

@@ -103,7 +103,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.CodeReaderConfigurator.Trig
       var device = SolutionGraph.GetParent<Device>(article);
 
       if (device != null && device.DeviceTypeId == "IdentCommunication")
-        return GetCommunicationOptionFromUserSelections(device.GetUserSelections(d => Enumerable.Empty<KeyValuePair<string, string>>(), "UserSelections").ToList());
+        return GetCommunicationOptionFromUserSelections(UserSelectionPersistenceHelper.GetUserSelections(device, d => Enumerable.Empty<KeyValuePair<string, string>>(), "UserSelections").ToList());
 
       var connection = TryGetConnection("IdentCommunication");
       if (connection == null)

@@ -36,7 +36,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.CodeReaderConfigurator.Trig
 
     public override void Execute(IGraph model, IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)
     {
-      var accessoryPage = model.GetPage("AccessoryPage");
+      var accessoryPage = UserSelectionStructureHelper.GetPage(model, "AccessoryPage");
 
       // The page stays hidden until a mobile or stationary reader is chosen, even if some
       // accessory list is visible.

@@ -36,7 +36,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.CodeReaderConfigurator.Trig
       // hidden, the result is 0.3.
       var minPixelPerDot =
         (from trigger in Triggers
-         let option = model.GetOptionOnPage("SystemPage", trigger)
+         let option = UserSelectionStructureHelper.GetOptionOnPage(model, "SystemPage", trigger)
          select GetPixelPerDot(option)
         ).Min();
 

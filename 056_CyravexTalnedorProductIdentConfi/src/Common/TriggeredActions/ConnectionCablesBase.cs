@@ -228,7 +228,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Common.TriggeredActions
                 CommonStructureHelper.GetConnectionTypeOption(model);
 
             // The connection type must be visible, so a hidden stale selection does not count.
-            return connectionType.Visible && connectionType.ValueIsEqualTo(CommonConstants.RfidConfigurator.CommunicationPage.ConnectionType.SiemensIoLinkMaster);
+            return connectionType.Visible && connectionType.ValueIsEqualTo(CommonConstants.CommunicationPage.ConnectionType.SiemensIoLinkMaster);
         }
 
         private void ShowPreassembledCables(IGraph model, UserSelectionConfiguratorComposition cableGroup,

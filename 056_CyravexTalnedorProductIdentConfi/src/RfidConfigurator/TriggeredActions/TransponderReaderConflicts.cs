@@ -151,7 +151,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.RfidConfigurator.TriggeredA
             {
                 return String.Empty;
             }
-            return transponderDevice.GetUserSelections((Device d) => Enumerable.Empty<KeyValuePair<string, string>>(), "UserSelections")
+            return UserSelectionPersistenceHelper.GetUserSelections(transponderDevice, (Device d) => Enumerable.Empty<KeyValuePair<string, string>>(), "UserSelections")
                 .ToList().FirstOrDefault(item => item.Key.EndsWith("TransponderMlfb")).Value ?? string.Empty;
         }
 

@@ -60,7 +60,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.RfidConfigurator.TriggeredA
             var readerMlfbs = filteredTuples.Select(t => t.ReaderMlfb).Distinct().OrderBy(mlfb => mlfb);
             var transponderMlfbs = filteredTuples.Select(t => t.TransponderMlfb).Distinct().OrderBy(mlfb => mlfb);
 
-            var transponderAndReaderPage = model.GetPage("TransponderAndReaderPage");
+            var transponderAndReaderPage = UserSelectionStructureHelper.GetPage(model, "TransponderAndReaderPage");
             // The page is hidden when no pair is left after filtering, rather than showing empty
             // selections.
             var isPageVisible = readerMlfbs.Any() && transponderMlfbs.Any();

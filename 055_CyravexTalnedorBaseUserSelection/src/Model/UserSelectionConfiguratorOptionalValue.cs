@@ -59,6 +59,15 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Model
         }
 
         /// <summary>
+        /// Gets the value of this instance or the default of <typeparamref name="T"/> if
+        /// <see cref="HasValue"/> is false, e.g. null for a string and 0 for an int.
+        /// </summary>
+        public T GetValueOrDefault()
+        {
+            return GetValueOrDefault(default(T));
+        }
+
+        /// <summary>
         /// Gets the value of this instance or a default value if <see cref="HasValue"/> is false.
         /// </summary>
         /// <returns></returns>

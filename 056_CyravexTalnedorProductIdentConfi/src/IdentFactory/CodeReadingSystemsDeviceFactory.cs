@@ -96,7 +96,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.IdentFactory
 		{
 			Device device = SolutionFactory.CreateDevice(name, DeviceType);
 
-			SolutionGraph.AddDevice(project, device);
+			ProjectHelper.AddDevice(SolutionGraph, project, device);
 
 			return device;
 		}

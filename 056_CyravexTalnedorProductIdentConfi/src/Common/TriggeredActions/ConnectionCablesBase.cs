@@ -310,11 +310,11 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Common.TriggeredActions
                 // A cable in both the extension and adapting groups appears in both sub-lists.
                 UpdateArticleList(preassembledCablesOption, otherCables);
 
-                UserSelectionConfiguratorComposition extensionCableComposition =
+                UserSelectionConfiguratorOptionalString extensionCableComposition =
                     CommonStructureHelper.GetExtensionCablesOption(model, cableGroup);
                 UpdateArticleList(extensionCableComposition, extensionCables);
 
-                UserSelectionConfiguratorComposition adaptingCablesComposition =
+                UserSelectionConfiguratorOptionalString adaptingCablesComposition =
                     CommonStructureHelper.GetAdaptingCablesOption(model, cableGroup);
                 UpdateArticleList(adaptingCablesComposition, adaptingCables);
             }
@@ -322,11 +322,11 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Common.TriggeredActions
             {
                 UpdateArticleList(preassembledCablesOption, mlfbs);
 
-                UserSelectionConfiguratorComposition extensionCableComposition =
+                UserSelectionConfiguratorOptionalString extensionCableComposition =
                     CommonStructureHelper.GetExtensionCablesOption(model, cableGroup);
                 extensionCableComposition.Visible = false;
 
-                UserSelectionConfiguratorComposition adaptingCablesComposition =
+                UserSelectionConfiguratorOptionalString adaptingCablesComposition =
                     CommonStructureHelper.GetAdaptingCablesOption(model, cableGroup);
                 adaptingCablesComposition.Visible = false;
             }

@@ -33,7 +33,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.RfidConfigurator.TriggeredA
 
       public override void Execute(IGraph model, IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)
       {
-         UserSelectionConfiguratorOptionalString countOption = RfidStructureHelper.GetHandheldReaderCountOption(model);
+         UserSelectionConfiguratorOptionalInt countOption = RfidStructureHelper.GetHandheldReaderCountOption(model);
          // Shown only when planning a whole plant, and hidden for every other system type. Only
          // Visible is touched, so a hidden count keeps whatever value it had.
          countOption.Visible = IdentSystemType == IdentSystemType.IdentPlantConfiguration;

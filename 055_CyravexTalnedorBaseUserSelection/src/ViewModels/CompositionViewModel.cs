@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
@@ -94,6 +95,38 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels
             base.Reset();
         }
 
+        /// <summary>
+        /// Moves the handler from the previous list to the child list of that name and builds the
+        /// row view models of its elements.
+        /// </summary>
+        protected UserSelectionConfiguratorList RefreshList(UserSelectionConfiguratorList list, ObservableCollection<ListElementViewModel> rows, string name, ObjectChangedEventHandler onListChanged)
+        {
+            var newList = RefreshOption(list, name, onListChanged);
+            RefreshRowViewModels(newList, rows);
+            return newList;
+        }
+
+        /// <summary>
+        /// Resets the previous row view models and creates and refreshes one for each element of
+        /// the list, in list order.
+        /// </summary>
+        protected void RefreshRowViewModels(UserSelectionConfiguratorList list, ObservableCollection<ListElementViewModel> rows)
+        {
+            ClearRows(rows);
+            foreach (var element in Core.GetChildren(list))
+            {
+                var row = Core.CreateNewListElementViewModel(element);
+                rows.Add(row);
+                row.Refresh();
+            }
+        }
+
+        protected UserSelectionConfiguratorList ResetList(UserSelectionConfiguratorList list, ObservableCollection<ListElementViewModel> rows, ObjectChangedEventHandler onListChanged)
+        {
+            ClearRows(rows);
+            return ResetOption(list, onListChanged);
+        }
+
         protected UserSelectionConfiguratorOptionalBool RefreshOptionBool(UserSelectionConfiguratorOptionalBool option, string name, ObjectChangedEventHandler onOptionChanged)
         {
             return RefreshOption(option, name, onOptionChanged);
@@ -132,6 +165,16 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels
         protected UserSelectionConfiguratorOptionalString ResetOptionString(UserSelectionConfiguratorOptionalString option, ObjectChangedEventHandler onOptionChanged)
         {
             return ResetOption(option, onOptionChanged);
+        }
+
+        private static void ClearRows(ObservableCollection<ListElementViewModel> rows)
+        {
+            foreach (var row in rows)
+            {
+                row.Reset();
+            }
+
+            rows.Clear();
         }
 
         private void CreateChildren()

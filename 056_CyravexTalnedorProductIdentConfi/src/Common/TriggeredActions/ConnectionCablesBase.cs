@@ -228,7 +228,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Common.TriggeredActions
                 CommonStructureHelper.GetConnectionTypeOption(model);
 
             // The connection type must be visible, so a hidden stale selection does not count.
-            return connectionType.Visible && connectionType.ValueIsEqualTo(CommonConstants.RfidConfigurator.CommunicationPage.ConnectionType.SiemensIoLinkMaster);
+            return connectionType.Visible && connectionType.ValueIsEqualTo(CommonConstants.CommunicationPage.ConnectionType.SiemensIoLinkMaster);
         }
 
         private void ShowPreassembledCables(IGraph model, UserSelectionConfiguratorComposition cableGroup,
@@ -310,11 +310,11 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Common.TriggeredActions
                 // A cable in both the extension and adapting groups appears in both sub-lists.
                 UpdateArticleList(preassembledCablesOption, otherCables);
 
-                UserSelectionConfiguratorComposition extensionCableComposition =
+                UserSelectionConfiguratorOptionalString extensionCableComposition =
                     CommonStructureHelper.GetExtensionCablesOption(model, cableGroup);
                 UpdateArticleList(extensionCableComposition, extensionCables);
 
-                UserSelectionConfiguratorComposition adaptingCablesComposition =
+                UserSelectionConfiguratorOptionalString adaptingCablesComposition =
                     CommonStructureHelper.GetAdaptingCablesOption(model, cableGroup);
                 UpdateArticleList(adaptingCablesComposition, adaptingCables);
             }
@@ -322,11 +322,11 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Common.TriggeredActions
             {
                 UpdateArticleList(preassembledCablesOption, mlfbs);
 
-                UserSelectionConfiguratorComposition extensionCableComposition =
+                UserSelectionConfiguratorOptionalString extensionCableComposition =
                     CommonStructureHelper.GetExtensionCablesOption(model, cableGroup);
                 extensionCableComposition.Visible = false;
 
-                UserSelectionConfiguratorComposition adaptingCablesComposition =
+                UserSelectionConfiguratorOptionalString adaptingCablesComposition =
                     CommonStructureHelper.GetAdaptingCablesOption(model, cableGroup);
                 adaptingCablesComposition.Visible = false;
             }

@@ -5,7 +5,6 @@ using Cyravex.Graph;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
-using Cyravex.Talnedor.Common.Engine.Common.TriggeredActions;
 using Cyravex.Talnedor.Product.IdentConfigurator.Common;
 using Cyravex.Talnedor.Product.IdentConfigurator.Core;
 using Cyravex.Talnedor.Product.IdentConfigurator.Helper;
@@ -61,7 +60,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.RfidConfigurator.TriggeredA
             var readerMlfbs = filteredTuples.Select(t => t.ReaderMlfb).Distinct().OrderBy(mlfb => mlfb);
             var transponderMlfbs = filteredTuples.Select(t => t.TransponderMlfb).Distinct().OrderBy(mlfb => mlfb);
 
-            var transponderAndReaderPage = model.GetPage("TransponderAndReaderPage");
+            var transponderAndReaderPage = UserSelectionStructureHelper.GetPage(model, "TransponderAndReaderPage");
             // The page is hidden when no pair is left after filtering, rather than showing empty
             // selections.
             var isPageVisible = readerMlfbs.Any() && transponderMlfbs.Any();

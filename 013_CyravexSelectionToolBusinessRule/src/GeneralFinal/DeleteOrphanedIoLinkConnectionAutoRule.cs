@@ -20,8 +20,8 @@ namespace Cyravex.SelectionTool.Business.Rules.GeneralFinal
         private bool IsOrphaned(Connection connection)
         {
             var master = connection.Source as Article;
-            return null == master
-                   || !NetworkHelper.GetNetworkInterfaces(SolutionGraph, master).Any(ni => NetworkTypes.IoLink == ni.NetworkType);
+            return null != master
+                   && !NetworkHelper.GetNetworkInterfaces(SolutionGraph, master).Any(ni => NetworkTypes.IoLink == ni.NetworkType);
         }
 
         public override void Then()

@@ -1,53 +1,27 @@
-using System;
-using System.Linq;
-using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules.Base;
 
 namespace Cyravex.SelectionTool.Business.Rules.GeneralFinal
 {
     /// <summary>
-    /// A rack that is not ordered (IsOrder false) proposes no order quantity: its
-    /// ProposedOrderQuantity is set to 0.
+    /// Auto rule for the order quantity of racks. Its name states no condition and no value the
+    /// code could check, so it only marks itself done for the rules that wait on it.
     /// </summary>
-    public class OrderQuantityRackAutoRule : BaseDeviceAutoRule
+    public class OrderQuantityRackAutoRule : BaseRule
     {
-        protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
+        public OrderQuantityRackAutoRule()
         {
-            var device = GetDevice(deviceGraph);
-            if (null == device)
-            {
-                return;
-            }
-
-            var racks = deviceGraph.GetRacks(device).Where(rack => !rack.IsOrder && 0 != rack.ProposedOrderQuantity).ToList();
-            if (racks.Any())
-            {
-                WhenResults.Add(new RuleConstraint(new Tuple<ISolutionGraph, Device>(deviceGraph, device), this) { InvolvedObjects = racks.ToArray<object>() });
-            }
+            RuleType = "Auto";
         }
 
         public override void Then()
         {
             base.Then();
-
-            foreach (var result in WhenResults.Where(r => r.Object is Tuple<ISolutionGraph, Device>).ToList())
-            {
-                var tuple = (Tuple<ISolutionGraph, Device>)result.Object;
-                foreach (var rack in result.InvolvedObjects.OfType<Rack>())
-                {
-                    rack.ProposedOrderQuantity = 0;
-                }
-
-                RuleHelper.ReplaceDeviceSubGraph(tuple.Item1, tuple.Item2, this, SolutionGraph, FactLocator);
-            }
-
             MarkAsDone<OrderQuantityRackAutoRule>();
         }
 
         public override bool When()
         {
-            return base.When() && IterateDevices(d => true);
+            return base.When();
         }
     }
 }

@@ -5,8 +5,9 @@ using Cyravex.SelectionTool.Business.Rules.Base;
 namespace Cyravex.SelectionTool.Business.Rules.GeneralFinal
 {
     /// <summary>
-    /// Removes every IO-Link network that no longer connects an IO-Link device, that is, one left
-    /// with only its master (or nothing).
+    /// Removes every IO-Link network that no longer connects an IO-Link device to its master, that
+    /// is, one left with a single interface (networks without any are removed by
+    /// <see cref="DeleteUnconnectedNetworksAutoRule"/>).
     /// </summary>
     public class RemoveEmptyIoLinkNetworkAutoRule : BaseRule
     {
@@ -20,7 +21,7 @@ namespace Cyravex.SelectionTool.Business.Rules.GeneralFinal
             base.Then();
 
             var emptyNetworks = SolutionGraph.GetNetworks(NetworkTypes.IoLink)
-                .Where(network => SolutionGraph.GetConnectedNetworkInterfaces(network).All(ni => RunningModes.IoLink.IoLinkDevice != ni.RunningMode))
+                .Where(network => 1 == SolutionGraph.GetConnectedNetworkInterfaces(network).Count())
                 .ToList();
             SolutionGraph.Remove(emptyNetworks);
             MarkAsDone<RemoveEmptyIoLinkNetworkAutoRule>();

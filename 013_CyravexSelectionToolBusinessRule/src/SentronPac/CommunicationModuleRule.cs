@@ -8,7 +8,8 @@ namespace Cyravex.SelectionTool.Business.Rules.SentronPac
 {
     /// <summary>
     /// Reports an error for a module plugged into a SENTRON PAC that does not belong to the
-    /// article group of the meter's own model, the only modules the catalog offers for it.
+    /// article group of the meter's own model, the only modules the catalog offers for it (compact
+    /// holders aside).
     /// </summary>
     public class CommunicationModuleRule : BaseDeviceRule
     {
@@ -35,7 +36,7 @@ namespace Cyravex.SelectionTool.Business.Rules.SentronPac
                     continue;
                 }
 
-                var module = RackHelper.GetPluggedModules(deviceGraph, rack).FirstOrDefault(m => !ProductService.IsMemberOfArticleGroup(m.Mlfb, modelGroup));
+                var module = RackHelper.GetPluggedModules(deviceGraph, rack).FirstOrDefault(m => !ProductService.IsMemberOfArticleGroup(m.Mlfb, modelGroup) && !ProductService.IsMemberOfArticleGroup(m.Mlfb, "SentronPacKompakthalter"));
                 if (null != module)
                 {
                     ConstraintViolations.Add(new RuleConstraintViolation { Object = device, Rule = this, InvolvedObjects = new object[] { module, rack } });

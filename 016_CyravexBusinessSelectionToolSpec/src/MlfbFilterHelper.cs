@@ -52,7 +52,7 @@ namespace Cyravex.Business.SelectionTool.Specific
             return
                 mlfbs.Where(
                     mlfb =>
-                        productService.GetDeviceTypesForArticle(mlfb,EditionsFilterMode.Use)
+                        productService.GetDeviceTypesForArticle(mlfb,EditionsFilterMode.ProductionAndLifeCycleAndRepairAndOnlyForSales)
                             .All(deviceType => deviceType.Name != deviceTypeSiplusRic));
         }
 

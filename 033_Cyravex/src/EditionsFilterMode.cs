@@ -20,6 +20,146 @@ namespace Cyravex
         /// <summary>
         /// Filters by edition, listing the devices of the edition.
         /// </summary>
-        DeviceByEdition
+        DeviceByEdition,
+
+        /// <summary>
+        /// Takes every edition, the current one and all others.
+        /// </summary>
+        All,
+
+        /// <summary>
+        /// Takes the entries of all editions.
+        /// </summary>
+        AllEditions,
+
+        /// <summary>
+        /// Takes the entries of all public editions.
+        /// </summary>
+        AllPublicEditions,
+
+        /// <summary>
+        /// Takes the entries of the current edition.
+        /// </summary>
+        ActualEdition,
+
+        /// <summary>
+        /// Takes the entries of the editions of the current project.
+        /// </summary>
+        ForCurrentProject,
+
+        /// <summary>
+        /// Applies the default filtering.
+        /// </summary>
+        Default,
+
+        /// <summary>
+        /// Applies the standard filtering.
+        /// </summary>
+        Standard,
+
+        /// <summary>
+        /// Applies no editions filter.
+        /// </summary>
+        NoFilter,
+
+        /// <summary>
+        /// Applies no editions filter.
+        /// </summary>
+        NoEditionsFilter,
+
+        /// <summary>
+        /// Shows every entry, hidden or not.
+        /// </summary>
+        ShowAll,
+
+        /// <summary>
+        /// Takes the entries visible in either of both views.
+        /// </summary>
+        BothVisible,
+
+        /// <summary>
+        /// Filters by the global and the device editions.
+        /// </summary>
+        GlobalAndDevice,
+
+        /// <summary>
+        /// Takes only the entries of exactly the editions given.
+        /// </summary>
+        ExactEditions,
+
+        /// <summary>
+        /// Takes the entries of exactly the editions given, with no limit on their number.
+        /// </summary>
+        ExactUnlimited,
+
+        /// <summary>
+        /// Takes only active entries.
+        /// </summary>
+        Active,
+
+        /// <summary>
+        /// Takes active entries and those phasing out.
+        /// </summary>
+        IncludeActiveAndPhasingOut,
+
+        /// <summary>
+        /// Takes only the latest entries.
+        /// </summary>
+        LatestOnly,
+
+        /// <summary>
+        /// Takes only released entries.
+        /// </summary>
+        Released,
+
+        /// <summary>
+        /// Takes only recommended entries.
+        /// </summary>
+        Recommended,
+
+        /// <summary>
+        /// Filters out every entry that is checked out.
+        /// </summary>
+        FilterAllCheckedOut,
+
+        /// <summary>
+        /// Leaves out the SIPLUS entries.
+        /// </summary>
+        WithoutSiplus,
+
+        /// <summary>
+        /// Filters by material texts.
+        /// </summary>
+        Material,
+
+        /// <summary>
+        /// Leaves out referred articles.
+        /// </summary>
+        NoRefferedArticle,
+
+        /// <summary>
+        /// Takes the members of descendant article groups too.
+        /// </summary>
+        IncludeMembersOfDescendantAG,
+
+        /// <summary>
+        /// Takes only the device types that are available.
+        /// </summary>
+        AllowOnlyAvailableDeviceTypes,
+
+        /// <summary>
+        /// Takes only entries produced for stock.
+        /// </summary>
+        ProductionOnlyForStock,
+
+        /// <summary>
+        /// Takes entries in production, in their life cycle, for repair, and for sales only.
+        /// </summary>
+        ProductionAndLifeCycleAndRepairAndOnlyForSales,
+
+        /// <summary>
+        /// Takes only the MLFBs that differ between editions.
+        /// </summary>
+        OnlyMlfbsWithDifferences
     }
 }

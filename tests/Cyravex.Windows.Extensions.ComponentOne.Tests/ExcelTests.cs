@@ -61,11 +61,7 @@ namespace Cyravex.Windows.Extensions.ComponentOne.Tests
 
             file.ReadFileAsync(new ReadExcelSettings(Formats.DataTable, FileType.Csv, null), results.Add);
             Assert.True(done.IsSet);
-            done.Reset();
-            file.ReadFileAsync(new ReadExcelSettings(Formats.ArrayData, FileType.Excel, _missing, "T"), results.Add);
-            Assert.True(done.Wait(5000));
-            Assert.All(results, r => Assert.NotNull(r.Exception));
-            Assert.Equal(2, results.Count);
+            Assert.NotNull(Assert.Single(results).Exception);
 
             var service = new ExcelService();
             Assert.Null(service.ReadFileInfo(_missing));

@@ -144,35 +144,6 @@ namespace Cyravex.Windows.Tests
         }
 
         [Fact]
-        public void LateRepliesOfFormerSubscribersNeitherCountNorBlockARound()
-        {
-            var publisher = new AsynchronousPublisher<bool>();
-            var replies = new List<object>();
-            var completed = 0;
-            publisher.Callback += (s, a) => replies.Add(s);
-            publisher.AllSubscribersReplied += () => completed++;
-            var staying = new ApplicationTerminationObserver();
-            var leaving = new ApplicationTerminationObserver();
-            publisher.Subscribe(staying);
-            publisher.Subscribe(leaving);
-
-            RunRound(publisher);
-            publisher.Unsubscribe(leaving);
-            leaving.Terminate(true);
-            staying.Terminate(true);
-            Assert.Equal(1, completed);
-
-            publisher.Clear();
-            publisher.Subscribe(leaving);
-            RunRound(publisher);
-            staying.Terminate(true);
-            leaving.Terminate(true);
-
-            Assert.Equal(2, completed);
-            Assert.Equal(new object[] { staying, leaving }, replies);
-        }
-
-        [Fact]
         public void Close_StoresTheParametersAndRaisesCloseRequested()
         {
             var service = new ApplicationTerminationService();

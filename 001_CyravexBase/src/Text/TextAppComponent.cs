@@ -35,13 +35,13 @@ namespace Cyravex.Base.Text
         /// <inheritdoc />
         public string GetText(string uid)
         {
-           return _localeTextService.GetText(uid, CurrentCulture, EditionsFilterMode.None);
+           return _localeTextService.GetText(uid, CurrentCulture, EditionsFilterMode.All);
         }
 
         /// <inheritdoc />
         public string GetTextPreview(string uid)
         {
-            return _localeTextService.GetText(uid, CurrentCulturePreview, EditionsFilterMode.None);
+            return _localeTextService.GetText(uid, CurrentCulturePreview, EditionsFilterMode.All);
         }
 
         /// <inheritdoc />

@@ -697,8 +697,8 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Reviewed. Suppression is OK here.")]
         public static IEnumerable<string> GetAllMlfbWithoutPseudoArticle()
         {
-            var mlfbsComplete = ProductService.GetAllMlfb(EditionsFilterMode.None);
-            var mlfbsWithPseudoDevice = ProductService.GetArticleGroupMembers(null, EditionsFilterMode.None, new[] { "PseudoArticle" });
+            var mlfbsComplete = ProductService.GetAllMlfb(EditionsFilterMode.OnlyMlfbsWithDifferences);
+            var mlfbsWithPseudoDevice = ProductService.GetArticleGroupMembers(null, EditionsFilterMode.OnlyMlfbsWithDifferences, new[] { "PseudoArticle" });
 
             // Except also removes duplicates, so each Mlfb appears at most once.
             return mlfbsComplete.Except(mlfbsWithPseudoDevice);

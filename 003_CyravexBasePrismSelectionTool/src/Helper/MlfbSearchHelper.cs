@@ -115,7 +115,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
             var graph = new DeliveryXmlSerializer().Deserialize(xmlPath, typeId, productLevel);
             // Default values must be set before the conditioned actions run, because those actions
             // read them.
-            ProcessorValueHelper.SetDefaultValues(graph); // For IPC all values has been necessary!
+            ProcessorValueHelper.SetDefaultValues(graph, MappingMode.GeneratorGraph | MappingMode.MlfbConfig); // For IPC all values has been necessary!
             ILogger logger = ServiceLocator.Current.GetInstance<ILogger>();
             new ConditionedActionProcessor(graph, logger, productService).Process(null);
 
@@ -185,7 +185,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
         {
             // ignoresEdition widens the search to articles of every edition instead of only the
             // actual one.
-            EditionsFilterMode editionFilter = ignoresEdition ? EditionsFilterMode.None : EditionsFilterMode.Use;
+            EditionsFilterMode editionFilter = ignoresEdition ? EditionsFilterMode.None : EditionsFilterMode.ActualEdition;
 
             Boolean deviceFamilyFilterIsSet = !String.IsNullOrEmpty(familyFilter);
             Boolean deviceTypeFilterIsSet = !String.IsNullOrEmpty(deviceTypeFilter);

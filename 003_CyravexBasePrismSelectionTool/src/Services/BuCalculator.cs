@@ -227,7 +227,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
         public IEnumerable<string> GetPossibleBaseUnitsByProperties(Dictionary<string, string> buProperties)
         {
             return _productService.GetArticlesByProperties("ET200_SP", "BaseUnit",
-                EditionsFilterMode.None, buProperties);
+                EditionsFilterMode.AllEditions, buProperties);
         }
 
         private string TryGetSpecialModuleBaseUnit(ISolutionGraph solutionGraph, IList<string> articleGroups,

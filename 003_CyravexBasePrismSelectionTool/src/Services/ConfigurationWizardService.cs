@@ -929,7 +929,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
 
             // The level is switched to ModuleType before the IPC init mapping, so the mapping run
             // sees the graph at module level.
-            productTypeDefinitionGraph.ProductLevel = ProductLevels.ProductType;
+            productTypeDefinitionGraph.ProductLevel = ProductLevels.ModuleType;
             deviceTypeProcessor.Process(null, out _, MappingMode.InitMapping | MappingMode.Ipc, index);
 
             return GetGraphPathValues(productTypeDefinitionGraph, deviceTypeProcessor);

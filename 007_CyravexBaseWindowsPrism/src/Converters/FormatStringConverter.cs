@@ -52,7 +52,7 @@ namespace Cyravex.Base.Windows.Prism.Converters
                 case "Technical":
                     return productService.GetTechnicalText(id, culture);
                 case "ProgramText":
-                    return localeTextService.GetText(id, culture, EditionsFilterMode.Use);
+                    return localeTextService.GetText(id, culture, EditionsFilterMode.Material);
                 default:
                     return id;
             }

@@ -34,7 +34,7 @@ namespace Cyravex.Base.Windows.Prism.Converters
 			CultureInfo culture = ServiceLocator.Current.GetInstance<ILocaleAppComponent>().CurrentCulture;
 			ILocaleTextService localeTextService = ServiceLocator.Current.GetInstance<ILocaleTextService>();
 			return type == "ProgramText"
-				? localeTextService.GetText(id, culture, EditionsFilterMode.Use)
+				? localeTextService.GetText(id, culture, EditionsFilterMode.Material)
 				: id;
 		}
 

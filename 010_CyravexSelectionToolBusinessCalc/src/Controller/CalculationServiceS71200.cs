@@ -333,7 +333,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
             // Same family-wide CPU slot lookup as GetAllFilteredArticlesInRack. The detail rows
             // then blank consumption for modules at or left of that position.
-            var cpu = ProductService.GetArticleGroupMembers("S7_1200", EditionsFilterMode.None, new[] { "Cpu" }).FirstOrDefault();
+            var cpu = ProductService.GetArticleGroupMembers("S7_1200", EditionsFilterMode.IncludeMembersOfDescendantAG, new[] { "Cpu" }).FirstOrDefault();
             var cpuSlotPosition = ProductService.GetSlotAssignment(cpu).First().SlotPositionInRack;
             foreach (var rack in racks)
             {
@@ -699,7 +699,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             // from the CPU actually plugged. Every CPU is assumed to share one slot assignment.
             // First() throws if that CPU has no slot assignment.
             var cpu =
-                ProductService.GetArticleGroupMembers("S7_1200", EditionsFilterMode.None, new[] { "Cpu" }).FirstOrDefault();
+                ProductService.GetArticleGroupMembers("S7_1200", EditionsFilterMode.IncludeMembersOfDescendantAG, new[] { "Cpu" }).FirstOrDefault();
             var cpuSlotPosition = ProductService.GetSlotAssignment(cpu).First().SlotPositionInRack;
 
             // Only slots strictly to the right of the CPU position contribute, so the CPU's own

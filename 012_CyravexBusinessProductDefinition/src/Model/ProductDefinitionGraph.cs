@@ -752,7 +752,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         public void ClearExpression(Expression expression)
         {
             var edgesToRemove = this
-                .GetOutgoingEdges(expression, AggregationType.Composite)
+                .GetOutgoingEdges(expression, AggregationType.Association)
                 .OfType<Operand>();
 
             // Only the operand edges are removed. The nodes they point to stay in the graph.
@@ -1883,7 +1883,7 @@ namespace Cyravex.Business.ProductDefinition.Model
 
         public IEnumerable<Operand> GetOperands(Expression expression)
         {
-            return this.GetOutgoingEdges(expression, AggregationType.Composite).OfType<Operand>();
+            return this.GetOutgoingEdges(expression, AggregationType.Association).OfType<Operand>();
         }
 
         /// <summary>
@@ -1905,7 +1905,7 @@ namespace Cyravex.Business.ProductDefinition.Model
             // Operands are sorted by Sorting and copied into a list, so later graph changes do not
             // alter the result.
             return
-                this.GetOutgoingEdges(expression, AggregationType.Composite)
+                this.GetOutgoingEdges(expression, AggregationType.Association)
                 .OfType<Operand>()
                 .Where(edge => edge.Position == position)
                 .OrderBy(edge => edge.Sorting)

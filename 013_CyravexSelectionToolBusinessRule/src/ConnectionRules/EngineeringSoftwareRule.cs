@@ -30,7 +30,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ConnectionRules
                 IEnumerable<Article> articles = SolutionGraph.GetArticles(device);
                 // The group lookup does not depend on the device, yet it is repeated for every
                 // S7_1500 device in the loop.
-                var energySuiteArticles = ProductService.GetArticleGroupMembers(string.Empty, EditionsFilterMode.Use, new[] { "EnergySuiteArticles" }).ToList();
+                var energySuiteArticles = ProductService.GetArticleGroupMembers(string.Empty, EditionsFilterMode.IncludeActiveAndPhasingOut, new[] { "EnergySuiteArticles" }).ToList();
 
                 // Lazy filter, evaluated by Any below; matches articles whose Mlfb is in the
                 // energy suite group.

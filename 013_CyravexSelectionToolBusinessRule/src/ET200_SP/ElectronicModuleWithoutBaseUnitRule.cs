@@ -51,7 +51,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
                     if (ProductService.IsMemberOfArticleGroup(module.Mlfb, "Interfacemodule") || ProductService.IsMemberOfArticleGroup(module.Mlfb, "DpMasterInterface")) continue;
 
                     // if module is an active module we need to search a baseUnit for it
-                    var isActiveModule = ProductService.GetDeviceTypesForArticle(module.Mlfb, EditionsFilterMode.Use).FirstOrDefault(item => item.Name == "ET200_AL") == null;
+                    var isActiveModule = ProductService.GetDeviceTypesForArticle(module.Mlfb, EditionsFilterMode.GlobalAndDevice).FirstOrDefault(item => item.Name == "ET200_AL") == null;
 
                     // A module whose device types include ET200_AL counts as not active, so it
                     // needs no base unit.

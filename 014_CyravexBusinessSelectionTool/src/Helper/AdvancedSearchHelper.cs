@@ -60,17 +60,17 @@ namespace Cyravex.Business.SelectionTool.Helper
             {
                 case "Article":
                     // Set is rebuilt on every call; the whole mlfb list is loaded each time.
-                    return productService.GetAllMlfb(EditionsFilterMode.Use).ToHashSet().Contains(id);
+                    return productService.GetAllMlfb(EditionsFilterMode.ForCurrentProject).ToHashSet().Contains(id);
 
                 case "DeviceType":
                     // Matches by device type name, not by display text.
-                    return productService.GetAllDeviceTypes(EditionsFilterMode.Use).Select(x => x.Name).ToHashSet().Contains(id);
+                    return productService.GetAllDeviceTypes(EditionsFilterMode.ForCurrentProject).Select(x => x.Name).ToHashSet().Contains(id);
 
                 case "DeviceFamily":
                     var deviceFamily = new DeviceFamily(id);
                     // A family is creatable when at least one of its device types is available in
                     // the current project edition.
-                    return productService.GetDeviceTypes(deviceFamily, EditionsFilterMode.Use).Any();
+                    return productService.GetDeviceTypes(deviceFamily, EditionsFilterMode.ForCurrentProject).Any();
 
                 default:
                     return false;
@@ -105,7 +105,7 @@ namespace Cyravex.Business.SelectionTool.Helper
             // Device types flagged HideInProductSearch are left out; values are culture specific
             // display texts.
             var dictionary = isArticle
-                ? productService.GetDeviceTypesForArticle(id, EditionsFilterMode.Use)
+                ? productService.GetDeviceTypesForArticle(id, EditionsFilterMode.ForCurrentProject)
                                             .Where(
                                                 dt =>
                                                 !productService.GetArticlePropertyValue(dt.Name, "HideInProductSearch")

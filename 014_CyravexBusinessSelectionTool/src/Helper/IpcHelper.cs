@@ -10,7 +10,7 @@ namespace Cyravex.Business.SelectionTool.Helper
         {
             // Checks all public editions, not only the current project's, so the result is
             // independent of the project edition.
-            return productService.GetDeviceTypes(new DeviceFamily("Ipc"), EditionsFilterMode.None).Any(ipc => ipc.Name == deviceTypeId);
+            return productService.GetDeviceTypes(new DeviceFamily("Ipc"), EditionsFilterMode.AllPublicEditions).Any(ipc => ipc.Name == deviceTypeId);
         }
     }
 }

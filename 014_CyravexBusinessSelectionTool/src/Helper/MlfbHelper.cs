@@ -24,7 +24,7 @@ namespace Cyravex.Business.SelectionTool.Helper
         {
             if (null == allMlfbs) { return new List<string>(); }
 
-            var allAvailableMlfbs = productService.GetAllMlfb(EditionsFilterMode.None);
+            var allAvailableMlfbs = productService.GetAllMlfb(EditionsFilterMode.NoRefferedArticle);
             // Except also removes duplicates, so each invalid MLFB is reported only once.
             var invalidMlfbs = allMlfbs.Except(allAvailableMlfbs);
 

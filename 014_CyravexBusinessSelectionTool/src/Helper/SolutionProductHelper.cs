@@ -158,7 +158,7 @@ namespace Cyravex.Business.SelectionTool.Helper
       // An empty article number yields null rather than an exception, unlike the other two
       // arguments.
       if (string.IsNullOrEmpty(articleMlfb)) { return null; }
-      var articleTypes = productService.GetDeviceTypesForArticle(articleMlfb, EditionsFilterMode.None).ToList();
+      var articleTypes = productService.GetDeviceTypesForArticle(articleMlfb, EditionsFilterMode.All).ToList();
       if (articleTypes.Any(deviceType => deviceType.Name == originalDeviceType)) { return originalDeviceType; }
       // When the original type is not offered for the article, the first type the product service
       // lists is used. If it lists none, the result is null.

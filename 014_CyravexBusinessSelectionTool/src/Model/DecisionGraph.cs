@@ -166,7 +166,7 @@ namespace Cyravex.Business.SelectionTool.Model
             if (null == group) throw new ArgumentNullException(nameof(@group));
             // Targets that are not categories become null entries instead of being dropped, unlike
             // the OfType used for groups.
-            return GetNodesFromOutgoingEdges(group, AggregationType.None).Select(n => n as SelectionCategory);
+            return GetNodesFromOutgoingEdges(group, AggregationType.Association).Select(n => n as SelectionCategory);
         }
 
         /// <summary>
@@ -180,13 +180,13 @@ namespace Cyravex.Business.SelectionTool.Model
         public IEnumerable<SelectionGroup> GetSelectionGroups(DeviceFamily deviceFamily)
         {
             if (null == deviceFamily) throw new ArgumentNullException(nameof(deviceFamily));
-            return GetNodesFromOutgoingEdges(deviceFamily, AggregationType.None).OfType<SelectionGroup>();
+            return GetNodesFromOutgoingEdges(deviceFamily, AggregationType.Association).OfType<SelectionGroup>();
         }
 
         public IEnumerable<SelectionGroup> GetSelectionGroups(CatalogItem deviceFamilyLayer)
         {
             if (null == deviceFamilyLayer) throw new ArgumentNullException(nameof(deviceFamilyLayer));
-            return GetNodesFromOutgoingEdges(deviceFamilyLayer, AggregationType.None).OfType<SelectionGroup>();
+            return GetNodesFromOutgoingEdges(deviceFamilyLayer, AggregationType.Association).OfType<SelectionGroup>();
             }
 
         public IEnumerable<SelectionGroup> GetSelectionGroups(Func<SelectionGroup, bool> predicate)
@@ -202,7 +202,7 @@ namespace Cyravex.Business.SelectionTool.Model
             if (null == category) throw new ArgumentNullException(nameof(category));
             // Targets that are not options come back as null entries, so callers filtering on
             // members must allow for them.
-            return GetNodesFromOutgoingEdges(category, AggregationType.None).Select(n => n as SelectionOption);
+            return GetNodesFromOutgoingEdges(category, AggregationType.Association).Select(n => n as SelectionOption);
         }
 
         public IEnumerable<SelectionOption> GetSelectionOptions() => Nodes.OfType<SelectionOption>();

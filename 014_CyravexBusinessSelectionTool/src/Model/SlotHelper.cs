@@ -162,8 +162,8 @@ namespace Cyravex.Business.SelectionTool.Model
             INode parent = childSlot.Source;
             // The parent slot is an association that enters the parent node and does not also
             // appear among its outgoing associations; the first such Slot is taken.
-            var existingOutEdges = graph.GetOutgoingEdges(parent, AggregationType.None);
-            return graph.GetIncomingEdges(parent, AggregationType.None).Except(existingOutEdges).OfType<Slot>().FirstOrDefault();
+            var existingOutEdges = graph.GetOutgoingEdges(parent, AggregationType.Association);
+            return graph.GetIncomingEdges(parent, AggregationType.Association).Except(existingOutEdges).OfType<Slot>().FirstOrDefault();
         }
 
         public static Slot GetPredecessorSlot(this ISolutionGraph graph, Slot slot, bool throwException = true)

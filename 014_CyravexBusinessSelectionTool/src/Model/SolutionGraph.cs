@@ -895,8 +895,8 @@ namespace Cyravex.Business.SelectionTool.Model
                 }
                 // Association edges in both directions are removed too, so no edge is left
                 // pointing at a node that is gone.
-                var other = this.GetIncomingEdges(current, AggregationType.None);
-                other = other.Union(this.GetOutgoingEdges(current, AggregationType.None));
+                var other = this.GetIncomingEdges(current, AggregationType.Association);
+                other = other.Union(this.GetOutgoingEdges(current, AggregationType.Association));
                 edgeStack.Push(other);
                 while (0 < edgeStack.Count)
                 {

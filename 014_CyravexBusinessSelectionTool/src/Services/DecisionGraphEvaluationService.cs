@@ -742,7 +742,7 @@ namespace Cyravex.Business.SelectionTool.Services
 
             singleDeviceType = false;
 
-            List<string> identifiables = ProductService.GetDeviceTypes(rootDeviceFamily, EditionsFilterMode.Use).Select(n => n.Name).ToList();
+            List<string> identifiables = ProductService.GetDeviceTypes(rootDeviceFamily, EditionsFilterMode.BothVisible).Select(n => n.Name).ToList();
 
             // When the family has no device types, or is "IndustrialControls", the family name
             // itself is used as identifier; for "IndustrialControls" two fixed device types are
@@ -775,7 +775,7 @@ namespace Cyravex.Business.SelectionTool.Services
                 if (hideInAssistent == null || !hideInAssistent.AsBool())
                 {
                     // One article id is added per visible device type.
-                    filteredIdentifiablesWithArticles.Add(ProductService.GetArticlesForDeviceType(identifiable, true, EditionsFilterMode.Use, true));
+                    filteredIdentifiablesWithArticles.Add(ProductService.GetArticlesForDeviceType(identifiable, true, EditionsFilterMode.BothVisible, true));
                 }
             }
 

@@ -141,7 +141,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
             }
 
             logger.Info($"Front connector technology for {targetArticle.Mlfb} is '{frontConnectorTechnology}'", new object());
-            List<string> availableArticlesInExFrontConnectorGroup = productService.GetArticleGroupMembers(device.DeviceTypeId, EditionsFilterMode.Use, frontConnectorTechnology).ToList();
+            List<string> availableArticlesInExFrontConnectorGroup = productService.GetArticleGroupMembers(device.DeviceTypeId, EditionsFilterMode.Standard, frontConnectorTechnology).ToList();
             if (availableArticlesInExFrontConnectorGroup.Any())
             {
                 // Only the first member of the technology's article group is used.

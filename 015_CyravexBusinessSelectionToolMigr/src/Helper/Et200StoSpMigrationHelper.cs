@@ -264,7 +264,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
                     }
 
                     //calculate slot baseunit
-                    IEnumerable<string> foundSlotBaseUnitSet = metaData.ProductService.GetArticlesByProperties("ET200_SP", "BaseUnit", EditionsFilterMode.Use, baseUnitProperties);
+                    IEnumerable<string> foundSlotBaseUnitSet = metaData.ProductService.GetArticlesByProperties("ET200_SP", "BaseUnit", EditionsFilterMode.WithoutSiplus, baseUnitProperties);
 
                     // Only the first non-Siplus match is used. If nothing matches, no base unit is
                     // added for this module.
@@ -318,7 +318,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
                 baseUnitProperties.SetKeyValue("Einspeisung", "Mit");
 
                 //calculate slot baseunit
-                IEnumerable<string> foundSlotBaseUnitSet = metaData.ProductService.GetArticlesByProperties("ET200_SP", "BaseUnit", EditionsFilterMode.Use, baseUnitProperties);
+                IEnumerable<string> foundSlotBaseUnitSet = metaData.ProductService.GetArticlesByProperties("ET200_SP", "BaseUnit", EditionsFilterMode.WithoutSiplus, baseUnitProperties);
 
                 string foundSlotBaseUnitMlfb = MlfbFilterHelper.ExceptSiplus(metaData.ProductService, foundSlotBaseUnitSet).FirstOrDefault();
 

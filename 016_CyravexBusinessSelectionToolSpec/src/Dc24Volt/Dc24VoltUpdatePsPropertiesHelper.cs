@@ -361,7 +361,7 @@ namespace Cyravex.Business.SelectionTool.Specific.Dc24Volt
 
             // Only recommended editions that belong to the "PowerSupply" article group are kept.
             return productService
-                .GetArticlesForDeviceType(deviceTypeId, false, EditionsFilterMode.Use, true)
+                .GetArticlesForDeviceType(deviceTypeId, false, EditionsFilterMode.Recommended, true)
                 .Where(mlfb => productService.IsMemberOfArticleGroup(mlfb, "PowerSupply"))
                 .Select(mlfb => new PowerSupplyData { DeviceType = deviceTypeId, Mlfb = mlfb });
         }

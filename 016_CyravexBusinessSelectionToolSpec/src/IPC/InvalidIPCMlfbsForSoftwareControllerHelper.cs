@@ -65,7 +65,7 @@ namespace Cyravex.Business.SelectionTool.Specific.IPC
 		/// </summary>
 		public static IEnumerable<string>  GetCompatibleIpcs(IProductService productService, bool failsafe)
         {
-			var ipcs = productService.GetDeviceTypes(new DeviceFamily("Ipc"), EditionsFilterMode.Use);
+			var ipcs = productService.GetDeviceTypes(new DeviceFamily("Ipc"), EditionsFilterMode.AllowOnlyAvailableDeviceTypes);
 			if (failsafe)
 			{
                 return ipcs.Select(ipc => new { ipc, property = productService.GetArticlePropertyValue(ipc.Name, "CompatibleWithFailsafeSoftwareController") })

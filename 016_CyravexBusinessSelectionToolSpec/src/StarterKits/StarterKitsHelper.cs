@@ -57,7 +57,7 @@ namespace Cyravex.Business.SelectionTool.Specific.StarterKits
 
         public static IEnumerable<string> GetStarterKitDeviceTypeArticles(IProductService productService, string starterKitDeviceType)
         {
-            return productService.GetArticlesForDeviceType(starterKitDeviceType, false, EditionsFilterMode.Use, false);
+            return productService.GetArticlesForDeviceType(starterKitDeviceType, false, EditionsFilterMode.ProductionOnlyForStock, false);
         }
 
         public static IEnumerable<CatalogItem> GetStarterKits(string deviceFamily, CatalogItem catalogItem, IProductService productService)
@@ -67,7 +67,7 @@ namespace Cyravex.Business.SelectionTool.Specific.StarterKits
 
         public static string GetStarterKitsArticleDeviceType(IProductService productService, Article article)
         {
-            var deviceType = productService.GetDeviceTypesForArticle(article.Mlfb, EditionsFilterMode.Use).FirstOrDefault();
+            var deviceType = productService.GetDeviceTypesForArticle(article.Mlfb, EditionsFilterMode.ProductionOnlyForStock).FirstOrDefault();
             return deviceType?.Name;
         }
 
@@ -83,14 +83,14 @@ namespace Cyravex.Business.SelectionTool.Specific.StarterKits
             if (starterKits.Any())
             {
                 var firstArticleOrDeviceType = starterKits.First();
-                if (productService.GetAllDeviceTypes(EditionsFilterMode.Use).Any(d => d.Name == firstArticleOrDeviceType.Id))
+                if (productService.GetAllDeviceTypes(EditionsFilterMode.ProductionOnlyForStock).Any(d => d.Name == firstArticleOrDeviceType.Id))
                 {
                     deviceType = new DeviceType(firstArticleOrDeviceType.Id, deviceFamily);
                 }
                 else
                 {
                     // First() throws if the article has no device type under this edition filter.
-                    deviceType = productService.GetDeviceTypesForArticle(firstArticleOrDeviceType.Mlfb, EditionsFilterMode.Use).First();
+                    deviceType = productService.GetDeviceTypesForArticle(firstArticleOrDeviceType.Mlfb, EditionsFilterMode.ProductionAndLifeCycleAndRepairAndOnlyForSales).First();
                 }
             }
             return deviceType;

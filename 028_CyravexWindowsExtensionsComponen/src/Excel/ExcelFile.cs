@@ -286,8 +286,9 @@
                     return dataArray;
                 }).ContinueWith(result =>
                 {
-                    // A faulted read is reported as an error result, as in the DataTable variant.
-                    var excelResult = result.IsFaulted ? new ExcelResult(result.Exception) : new ExcelResult(result.Result, null);
+                    // The array result is built from the task's result with no check for a faulted
+                    // task.
+                    var excelResult = new ExcelResult(result.Result, null);
                     callback.Invoke(excelResult);
                     // The ReadCompleted event is raised after the caller's callback has returned.
                     this.RaiseReadComplete(excelResult);

@@ -98,7 +98,7 @@ namespace Cyravex.TstCloud.Business.Web.Models.Search
         /// Queries the product service each time it is read, not once at construction.
         /// </summary>
         [DataMember(Name = "goToConfiguratorAfterCreation")]
-        public bool GoToConfiguratorAfterCreation => IsSingleIpc || _directToConfiguratorList.Intersect(_productService.GetDeviceTypesIdForArticle(Id, EditionsFilterMode.None)).Any() ||
+        public bool GoToConfiguratorAfterCreation => IsSingleIpc || _directToConfiguratorList.Intersect(_productService.GetDeviceTypesIdForArticle(Id, EditionsFilterMode.Default)).Any() ||
                                                      _directToConfiguratorList.Contains(Id);
 
         [DataMember(Name = "createArticleInSelectedDeviceName")]

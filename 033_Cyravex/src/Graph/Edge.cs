@@ -221,7 +221,8 @@ namespace Cyravex.Graph
 		public bool IsOfAggregation(AggregationType aggregation)
 		{
 			// All matches any edge. None matches only an unaggregated edge, and Shared matches
-			// only Shared, Container only Container, Association only Association; Composite, the default kind, matches Composite and unaggregated edges.
+			// only Shared, Container only Container; Composite, the default kind, matches Composite and unaggregated edges;
+			// Association matches every edge, each kind of aggregation being an association.
 			if (AggregationType.All == aggregation)
 				return true;
 			if ((aggregation == AggregationType.None) && (Aggregation == AggregationType.None))
@@ -230,7 +231,7 @@ namespace Cyravex.Graph
 				return true;
 			if ((AggregationType.Container == aggregation) && (AggregationType.Container == Aggregation))
 				return true;
-			if ((AggregationType.Association == aggregation) && (AggregationType.Association == Aggregation))
+			if (AggregationType.Association == aggregation)
 				return true;
 			if ((AggregationType.Composite == aggregation) && (AggregationType.Composite == Aggregation || AggregationType.None == Aggregation))
 				return true;

@@ -67,7 +67,7 @@ namespace Cyravex.Graph
 		/// <summary>
 		///  Defines a generic value to resemble all possible aggregation.
 		/// </summary>
-		All = 3,
+		All = ~0,
 		/// <summary>
 		///  Defines a container aggregation, whose parts are shared by reference and are not walked as part of their container.
 		/// </summary>

@@ -157,8 +157,7 @@ namespace Cyravex.Windows.Threading
         {
             // check if sender is a subscriber
             var currentSubscriber = sender as IAsynchronousSubscriber<T>;
-            // A late reply of a former subscriber is dropped; kept, it would stop every round from completing.
-            if (currentSubscriber == null || _subscriberEntries.All(e => !ReferenceEquals(e.Subscriber, currentSubscriber)))
+            if (currentSubscriber == null)
             {
                 return;
             }

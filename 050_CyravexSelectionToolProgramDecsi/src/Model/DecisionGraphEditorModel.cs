@@ -131,7 +131,7 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.Model
             bool.TryParse(currentDeviceFamily.Properties.GetKeyValue("ShowArticles") as string, out bool showArticles);
 
             var deviceTypeNames = ProductService
-                .GetDeviceTypes(currentDeviceFamily, EditionsFilterMode.Use)
+                .GetDeviceTypes(currentDeviceFamily, EditionsFilterMode.Released)
                 .Select(n => n.Name)
                 .ToList();
 
@@ -171,7 +171,7 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.Model
                     if (hideInAssistent.IsNull ||
                         hideInAssistent.Unit != Units.Unit.Bool)
                     {
-                        entries = ProductService.GetArticlesForDeviceType(dtName, true, EditionsFilterMode.Use, true);
+                        entries = ProductService.GetArticlesForDeviceType(dtName, true, EditionsFilterMode.Released, true);
                     }
                     _getIdentifiableCache.SetKeyValue(dtName, entries);
                 }

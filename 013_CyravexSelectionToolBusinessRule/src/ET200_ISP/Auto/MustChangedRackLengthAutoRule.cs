@@ -149,7 +149,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_ISP.Auto
                             rack.Properties.GetKeyValue("RackLength") as string,
                             Unit.MilliMeter);
                         var rackMlfb =
-                            ProductService.GetArticlesByProperties(deviceType.Name, "Rack", EditionsFilterMode.Use,
+                            ProductService.GetArticlesByProperties(deviceType.Name, "Rack", EditionsFilterMode.ExactUnlimited,
                                 new Dictionary<string, ValueWithUnit>() {{"Width", rackLength}}).FirstOrDefault();
 
                         // With no matching article the current rack stays unchanged.

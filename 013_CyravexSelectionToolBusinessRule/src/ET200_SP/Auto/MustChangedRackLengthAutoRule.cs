@@ -88,7 +88,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP.Auto
                             // An explicit length is read as millimetres and mapped back to a rack
                             // article of that Width; if none matches, the article is kept.
                             ValueWithUnit rackLength = ValueWithUnit.Create(extension.Properties.GetKeyValue("RackLength") as string, Unit.MilliMeter);
-                            string mlfb = ProductService.GetArticlesByProperties(deviceType.Name, "Rack", EditionsFilterMode.None, new System.Collections.Generic.Dictionary<string, ValueWithUnit> {{"Width", rackLength}}).FirstOrDefault();
+                            string mlfb = ProductService.GetArticlesByProperties(deviceType.Name, "Rack", EditionsFilterMode.NoFilter, new System.Collections.Generic.Dictionary<string, ValueWithUnit> {{"Width", rackLength}}).FirstOrDefault();
 
                             if (!string.IsNullOrEmpty(mlfb) && mlfb != extension.Mlfb)
                             {

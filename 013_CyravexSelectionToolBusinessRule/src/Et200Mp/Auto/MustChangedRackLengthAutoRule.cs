@@ -89,7 +89,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Mp.Auto
                         // catalogue rack of that width; with no match the rack article is left
                         // unchanged.
                         var existingRackLength = ValueWithUnit.Create(rackLength, Unit.MilliMeter, null);
-                        var rackMlfb = ProductService.GetArticlesByProperties(relativeDeviceType.Name, "Rack", EditionsFilterMode.Use,
+                        var rackMlfb = ProductService.GetArticlesByProperties(relativeDeviceType.Name, "Rack", EditionsFilterMode.LatestOnly,
                                                                               new Dictionary<string, ValueWithUnit>
                                                                               {
                                                                                   { "Width", existingRackLength },

@@ -94,7 +94,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S.Auto
                         // that exact width is used, and if none matches the article stays
                         // unchanged.
                         ValueWithUnit rackLengthValue = ValueWithUnit.Create(rackLength, Unit.MilliMeter);
-                        string newMlfb = ProductService.GetArticlesByProperties(deviceType.Name, "Rack", EditionsFilterMode.Use, new System.Collections.Generic.Dictionary<string, ValueWithUnit>() { { "Width", rackLengthValue } }).FirstOrDefault();
+                        string newMlfb = ProductService.GetArticlesByProperties(deviceType.Name, "Rack", EditionsFilterMode.FilterAllCheckedOut, new System.Collections.Generic.Dictionary<string, ValueWithUnit>() { { "Width", rackLengthValue } }).FirstOrDefault();
                         if (!String.IsNullOrEmpty(newMlfb) && newMlfb != rack.Mlfb)
                         {
                             rack.Mlfb = newMlfb;

@@ -98,7 +98,7 @@ namespace Cyravex.SelectionTool.Business.Rules.PowerSupplies.Auto
         {
             // A power supply is any accessory whose article maps to at least one device type in
             // the power supply group, matched only on exact editions.
-            return ProductService.GetDeviceTypesForArticle(accessory.Mlfb, EditionsFilterMode.Use)
+            return ProductService.GetDeviceTypesForArticle(accessory.Mlfb, EditionsFilterMode.ExactEditions)
                 .Select(dt => dt.Name)
                 .Intersect(DeviceTypes.PowerSupplies.GetAll())
                 .Any();

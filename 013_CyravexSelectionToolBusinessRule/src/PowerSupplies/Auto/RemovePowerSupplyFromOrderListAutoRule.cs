@@ -15,7 +15,7 @@ namespace Cyravex.SelectionTool.Business.Rules.PowerSupplies.Auto
         {
             // Matches only the single unspecified PowerSupply device type, not the wider power
             // supply group.
-            return ProductService.GetDeviceTypesForArticle(accessory.Mlfb, EditionsFilterMode.Use)
+            return ProductService.GetDeviceTypesForArticle(accessory.Mlfb, EditionsFilterMode.ExactEditions)
                 .Select(dt => dt.Name)
                 .Contains(DeviceTypes.PowerSupplies.UnspecifiedPowerSupply);
         }

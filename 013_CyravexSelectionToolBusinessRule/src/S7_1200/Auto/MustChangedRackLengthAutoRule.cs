@@ -91,7 +91,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200.Auto
                     {
                         ValueWithUnit rackWidth = ValueWithUnit.Create(rackLength, Unit.MilliMeter);
 
-                        var mlfb = ProductService.GetArticlesByProperties(deviceType.Name, "Rack", EditionsFilterMode.None,
+                        var mlfb = ProductService.GetArticlesByProperties(deviceType.Name, "Rack", EditionsFilterMode.NoEditionsFilter,
                             new Dictionary<string, ValueWithUnit> { { "Width", rackWidth } })
                             .FirstOrDefault();
 

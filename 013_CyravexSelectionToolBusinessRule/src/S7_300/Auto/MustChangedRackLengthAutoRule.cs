@@ -76,7 +76,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300.Auto
                         var rackLength = ValueWithUnit.Create((rack.Properties.GetKeyValue("RackLength") as string),
                             Unit.MilliMeter);
                         var newMlfb = ProductService.GetArticlesByProperties(deviceType.Name, "Rack",
-                                    EditionsFilterMode.Use,
+                                    EditionsFilterMode.Active,
                                     new Dictionary<string, ValueWithUnit> { { "Width", rackLength } })
                                 .FirstOrDefault();
                         

@@ -114,7 +114,7 @@ namespace Cyravex.SelectionTool.Business.Rules.SitopPsu8600.Auto
                             // article property Width; for example "480" selects a rack that is 480
                             // mm wide.
                             var filterCriteria = new Dictionary<string, ValueWithUnit>() { { "Width", rackLength } };
-                            var racksWithCorrectLength = ProductService.GetArticlesByProperties(psu8600.Name, "Rack", EditionsFilterMode.None, filterCriteria);
+                            var racksWithCorrectLength = ProductService.GetArticlesByProperties(psu8600.Name, "Rack", EditionsFilterMode.All, filterCriteria);
                             var rackMlfb = racksWithCorrectLength.FirstOrDefault();
                             // When no article has that width the rack keeps its article, and an
                             // unchanged article is not written again.

@@ -25,7 +25,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Postprocessing
         {
             // Only Controller-1500 articles are searched, so a CM is only ever picked from that
             // family, whatever device type the graph holds.
-            var articles = ProductService.GetArticlesForDeviceType(DeviceTypeIds.S7_1500, false, EditionsFilterMode.None, false);
+            var articles = ProductService.GetArticlesForDeviceType(DeviceTypeIds.S7_1500, false, EditionsFilterMode.ShowAll, false);
             // Deferred query: it is re-run by Any() and again by each First() below; the same
             // first match is used for every device.
             var communicationProcessors = articles.Where(mlfb => ProductService.IsMemberOfArticleGroup(mlfb, ArticleGroupIds.CommunicationModule)

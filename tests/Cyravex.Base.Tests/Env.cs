@@ -2,13 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Xml;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Services;
-using Cyravex.Base.Services.Resources;
 using Cyravex.Base.Text;
+using Cyravex.Base.Windows.Prism.Services;
 using Cyravex.Reflection;
+using Cyravex.SelectionTool.ProductSystem.XML;
 using Cyravex.ServiceLocation;
+using Microsoft.Practices.Unity;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -16,12 +17,13 @@ using Xunit;
 namespace Cyravex.Base.Tests
 {
     /// <summary>
-    /// Stand-ins for the services whose implementations live in higher parts: the locale component,
-    /// the text database, the xml resources and the container behind the service locator.
+    /// The container behind the service locator and the xml resources as the program sets them up,
+    /// with stand-ins for the locale component and the text database, which no part implements yet.
     /// </summary>
     internal static class Env
     {
-        public static readonly Locale Locale = new Locale();
+        public static readonly UnityContainer Container = new UnityContainer();
+        public static readonly ServiceLocatorService Locator = new ServiceLocatorService(Container);
         public static readonly Texts Texts = new Texts();
 
         static Env()
@@ -30,13 +32,31 @@ namespace Cyravex.Base.Tests
             {
                 AssemblyHelper.MainAssembly = typeof(Env).Assembly;
             }
-            var locator = new Locator();
-            ServiceLocator.SetAction(() => locator);
+            Container.RegisterType<ILocaleAppComponent, Locale>(new ContainerControlledLifetimeManager());
+            ServiceLocator.SetAction(() => Locator);
         }
+
+        public static Locale Locale => (Locale)Locator.GetInstance<ILocaleAppComponent>();
 
         /// <summary>Runs the static set-up before a test needs it.</summary>
         public static void Init()
         {
+        }
+
+        /// <summary>
+        /// The xml resources of the data folder (DataFolderPath in App.config), holding the given
+        /// file under the given folder; a null content leaves the file out.
+        /// </summary>
+        public static XmlResourceService XmlResources(string folder, string file, string content)
+        {
+            var path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData", folder, file);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.Delete(path);
+            if (content != null)
+            {
+                File.WriteAllText(path, content);
+            }
+            return new XmlResourceService();
         }
 
         public static TextAppComponent TextComponent()
@@ -68,31 +88,5 @@ namespace Cyravex.Base.Tests
         public void SetCurrentCulturePreviewFromSystem() { throw new NotSupportedException(); }
         public event Action<CultureInfo> CultureChanged;
         public event Action<CultureInfo> CultureChanging;
-    }
-
-    internal sealed class XmlResources : IXmlResourceService
-    {
-        private readonly string _xml;
-        public XmlResources(string xml) { _xml = xml; }
-        public XmlReader GetXmlReader(string xmlFile, string baseFolder)
-        {
-            return _xml == null ? null : XmlReader.Create(new StringReader(_xml));
-        }
-        public XmlReader GetApplicationDataXml(string xmlFile) { throw new NotSupportedException(); }
-        public string GetDataLocation() { throw new NotSupportedException(); }
-        public string GetPathOfProductDefinitionGraph(string deviceFamilyName) { throw new NotSupportedException(); }
-    }
-
-    internal sealed class Locator : IServiceLocator
-    {
-        public TService GetInstance<TService>() { return (TService)GetInstance(typeof(TService)); }
-        public object GetInstance(Type serviceType) { return serviceType == typeof(ILocaleAppComponent) ? Env.Locale : null; }
-        public object GetService(Type serviceType) { return GetInstance(serviceType); }
-        public object GetInstance(Type serviceType, string key) { throw new NotSupportedException(); }
-        public TService GetInstance<TService>(string key) { throw new NotSupportedException(); }
-        public TService TryGetInstance<TService>() { throw new NotSupportedException(); }
-        public TService TryGetInstance<TService>(string key) { throw new NotSupportedException(); }
-        public IEnumerable<object> GetAllInstances(Type serviceType) { throw new NotSupportedException(); }
-        public IEnumerable<TService> GetAllInstances<TService>() { throw new NotSupportedException(); }
     }
 }

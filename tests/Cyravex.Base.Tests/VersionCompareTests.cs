@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using Cyravex.Base.VersionCompare;
 using Cyravex.Logging;
+using Cyravex.SelectionTool.ProductSystem.XML;
 using Xunit;
 
 namespace Cyravex.Base.Tests
@@ -40,7 +41,7 @@ namespace Cyravex.Base.Tests
         {
             Env.Init();
             _logger = new Logger(null, _logFolder, "1");
-            var service = new AppVersionCompareService(Env.TextComponent(), new XmlResources(xml), _logger);
+            var service = new AppVersionCompareService(Env.TextComponent(), Env.XmlResources("Other", "TstVersionCompare.xml", xml), _logger);
             // The xml is read on a worker task.
             for (var i = 0; i < 200 && !service.GetCompare().Any() && !_logger.Logs.Any(log => log.LogType == "Error"); i++)
             {
@@ -84,7 +85,7 @@ namespace Cyravex.Base.Tests
             Assert.Contains(_logger.Logs, log => log.LogType == "Error");
             Assert.Equal(0, service.GetCompareAsDataTable().Columns.Count);
 
-            Assert.Throws<Exception>(() => new AppVersionCompareService(Env.TextComponent(), new XmlResources(null), _logger));
+            Assert.Throws<XmlResourceServiceException>(() => new AppVersionCompareService(Env.TextComponent(), Env.XmlResources("Other", "TstVersionCompare.xml", null), _logger));
         }
     }
 }

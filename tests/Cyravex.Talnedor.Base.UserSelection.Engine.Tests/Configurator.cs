@@ -13,7 +13,7 @@ using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
 namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
 {
     /// <summary>
-    /// Stand-in for the outside services (product data, shop, log): events are accepted, sequences
+    /// Stand-in for the product service, which no part implements yet: events are accepted, sequences
     /// are empty, strings come from the given table, everything else is its default.
     /// </summary>
     internal class ServiceStandIn<T> : RealProxy

@@ -1,17 +1,22 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Graph;
 using Cyravex.Logging;
+using Cyravex.Reflection;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Xunit;
 
 namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
 {
-    public class EngineTests
+    public class EngineTests : IDisposable
     {
+        private readonly string _logFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()) + "/";
+        private readonly Logger _logger;
         private readonly Configurator _configurator = new Configurator();
         private readonly ISolutionGraph _graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "Project");
         private readonly Device _device;
@@ -22,11 +27,21 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
             _device = _graph.CreateDevice(_graph.GetProjects(_graph.GetSolution()).Single(), "D1", "OtherDevice");
             var products = ServiceStandIn<IProductService>.Create(new Dictionary<string, object> { { "GetArticleType", "A" } });
             _service = new LocalGraphUserSelectionService(_graph, products, _device);
+            Directory.CreateDirectory(_logFolder);
+            if (AssemblyHelper.MainAssembly == null)
+                AssemblyHelper.MainAssembly = typeof(EngineTests).Assembly;
+            _logger = new Logger(null, _logFolder, "1");
+        }
+
+        public void Dispose()
+        {
+            _logger.Dispose();
+            Directory.Delete(_logFolder, true);
         }
 
         private IUserSelectionPersistenceManager NewManager()
         {
-            return UserSelectionPersistenceManager.CreateManagerWithPersistence(ServiceStandIn<ILogger>.Create(), _device, _service);
+            return UserSelectionPersistenceManager.CreateManagerWithPersistence(_logger, _device, _service);
         }
 
         [Fact]
@@ -120,7 +135,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
             Assert.True(manager.Update(model, _configurator));
             Assert.False(Configurator.Extra(model).Value);
 
-            var none = UserSelectionPersistenceManager.CreateManagerWithoutPersistence(ServiceStandIn<ILogger>.Create(), _service);
+            var none = UserSelectionPersistenceManager.CreateManagerWithoutPersistence(_logger, _service);
             Assert.False(none.HasSavedSelections());
             Assert.True(none.Load(model, _configurator) && none.Update(model, _configurator));
         }

@@ -1,24 +1,50 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using Cyravex.Base.Locale;
+using Cyravex.Base.Services;
+using Cyravex.Base.Text;
+using Cyravex.Base.Windows.Prism.Services;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
 using Cyravex.Talnedor.Product.SitopConfigurator.ViewModels;
-using Cyravex.Text;
+using Cyravex.ServiceLocation;
+using Microsoft.Practices.Unity;
 using Xunit;
 
 namespace Cyravex.Talnedor.Product.SitopConfigurator.Tests
 {
     public class SitopArticleViewModelTests
     {
-        // The texts the view model looks up; like the program's provider, an id without text comes back as is.
-        class Texts : Dictionary<string, string>, ITextProvider<string>
+        // The texts the view model looks up; like the program's text database, an id without text comes back as is.
+        // The locale component and the text database have no implementation in the parts yet.
+        class Texts : Dictionary<string, string>, ILocaleTextService
         {
-            public CultureInfo CurrentCulture => CultureInfo.InvariantCulture;
-            public event Action<CultureInfo> TextChanged;
-            public string GetText(string id) => TryGetValue(id, out var text) ? text : id;
-            public string GetTextPreview(string id) => GetText(id);
-            public void Dispose() { }
+            public string GetText(string textId, CultureInfo cultureInfo, EditionsFilterMode editionsFilterMode) => TryGetValue(textId, out var text) ? text : textId;
+        }
+
+        class Locale : ILocaleAppComponent
+        {
+            public CultureInfo CurrentCulture { get; set; } = CultureInfo.InvariantCulture;
+            public CultureInfo CurrentCulturePreview { get; set; }
+            public CultureInfo FallbackCulture { get; }
+            public IEnumerable<CultureInfo> InstalledCultures { get; }
+            public IEnumerable<CultureInfo> SupportedCultures { get; }
+            public IEnumerable<CultureInfo> SupportedCulturesPreview { get; }
+            public void SetCurrentCultureFromSystem() { throw new NotSupportedException(); }
+            public void SetCurrentCulturePreviewFromSystem() { throw new NotSupportedException(); }
+            public event Action<CultureInfo> CultureChanged;
+            public event Action<CultureInfo> CultureChanging;
+        }
+
+        // The program's text component, which finds the locale through the service locator.
+        static TextAppComponent Provider(Texts texts)
+        {
+            var container = new UnityContainer();
+            container.RegisterType<ILocaleAppComponent, Locale>(new ContainerControlledLifetimeManager());
+            var locator = new ServiceLocatorService(container);
+            ServiceLocator.SetAction(() => locator);
+            return new TextAppComponent(locator.GetInstance<ILocaleAppComponent>(), texts);
         }
 
         [Fact]
@@ -27,7 +53,7 @@ namespace Cyravex.Talnedor.Product.SitopConfigurator.Tests
             var article = new Article("6EP3436");
             article.SetProperty("ERow", new ScalarTypeDictionary<string, object> { { "E1", "24V" }, { "E2", "5A" } });
             article.SetProperty("CRow", new ScalarTypeDictionary<string, object> { { "C1", "DIN" } });
-            var model = new SitopArticleViewModel(article, new Texts { { "6EP3436", "SITOP PSU" } });
+            var model = new SitopArticleViewModel(article, Provider(new Texts { { "6EP3436", "SITOP PSU" } }));
 
             Assert.Equal("SITOP PSU", model.Description);
             Assert.Equal("E1=24V" + Environment.NewLine + "E2=5A", model.ERows);
@@ -45,11 +71,11 @@ namespace Cyravex.Talnedor.Product.SitopConfigurator.Tests
         [Fact]
         public void WithoutArticleText_TheDefaultText_OfDeviceOrAccessory_IsShown()
         {
-            var texts = new Texts
+            var texts = Provider(new Texts
             {
                 { SitopArticleViewModel.SitopDefaultText, "Power supply" },
                 { SitopArticleViewModel.SitopDefaultText + SitopArticleViewModel.DefaultTextExtension, "Accessory" }
-            };
+            });
 
             Assert.Equal("Power supply", new SitopArticleViewModel(new Article("6EP1"), texts).Description);
             Assert.Equal("Accessory", new SitopArticleViewModel(new Accessory("6EP2"), texts).Description);

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
 using Cyravex.ComponentModel;
 using Cyravex.DesignPatterns;
+using Cyravex.Graph;
 using Cyravex.Transaction;
 using Xunit;
 
@@ -11,15 +11,6 @@ namespace Cyravex.Tests
 {
     public class TransactionTests
     {
-        /// <summary>Records each change as [object, args], as the graph strategies do.</summary>
-        private class ListRecordingStrategy : IRecordingStrategy<IEnumerable<object>>
-        {
-            private readonly List<IEnumerable<object>> _recorded = new List<IEnumerable<object>>();
-            public IEnumerable<IEnumerable<object>> RecordedObjects => _recorded;
-            public void AddObject(object obj, object args) => _recorded.Add(new List<object> { obj, args });
-            public void Clear() => _recorded.Clear();
-        }
-
         private class Observer : IObserver
         {
             public readonly List<Tuple<object, object>> Calls = new List<Tuple<object, object>>();
@@ -33,7 +24,7 @@ namespace Cyravex.Tests
 
         private static ITransaction<string, IEnumerable<object>> CreateTransaction(TransactionManager<string, IEnumerable<object>> manager)
         {
-            return manager.CreateTransaction(new TransactionFactory(), new ListRecordingStrategy());
+            return manager.CreateTransaction(new TransactionFactory(), new GraphRecordingStrategy());
         }
 
         [Fact]
@@ -43,7 +34,8 @@ namespace Cyravex.Tests
             var completed = 0;
             transaction.TransactionCompleted += () => completed++;
             transaction.Begin("edit");
-            transaction.RecordingStrategy.AddObject("a", null);
+            transaction.RecordingStrategy.AddObject("a", new ObjectChangedEventArgs("a", new System.ComponentModel.PropertyChangedEventArgs("Name")));
+            Assert.Single(transaction.RecordingStrategy.RecordedObjects);
 
             transaction.Commit("done");
 
@@ -75,15 +67,15 @@ namespace Cyravex.Tests
         {
             var tracking = new ChangeTrackingManager<string, IEnumerable<object>>();
             tracking.Transaction = CreateTransaction(new TransactionManager<string, IEnumerable<object>>());
-            var subject = new ObservableCollection<string>();
-            tracking.RegisterSubject((System.Collections.Specialized.INotifyCollectionChanged)subject);
+            var subject = new Graph.Graph();
+            tracking.RegisterSubject((INotifyObjectChanged)subject);
             // The priority observer gets the single change and wraps it in a transaction itself.
             var direct = new Observer();
             direct.OnUpdate = (sender, args) =>
             {
                 tracking.Transaction.Begin("direct");
                 tracking.Transaction.RecordingStrategy.AddObject(sender, args);
-                subject.Add("inside");
+                subject.AddNode(new Node());
                 tracking.Transaction.Commit("ctx");
             };
             tracking.Attach(direct, 1);
@@ -92,7 +84,7 @@ namespace Cyravex.Tests
             var filtered = new Observer();
             tracking.Attach(filtered, (s, a) => null);
 
-            subject.Add("outside");
+            subject.AddNode(new Node());
 
             // The change made inside the open transaction was recorded, not sent to the observer.
             Assert.Single(direct.Calls);
@@ -103,7 +95,7 @@ namespace Cyravex.Tests
             Assert.Empty(filtered.Calls);
 
             tracking.StopNotify = true;
-            subject.Add("silent");
+            subject.AddNode(new Node());
             Assert.Single(direct.Calls);
             Assert.True(tracking.Detach(all));
             Assert.False(tracking.Detach(all));

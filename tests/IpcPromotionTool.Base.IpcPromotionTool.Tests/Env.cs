@@ -13,15 +13,17 @@ using Cyravex.Base.Locale;
 using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Base.Services;
 using Cyravex.Base.Text;
-using Cyravex.Cache;
+using Cyravex.Base.Windows.Prism.Services;
 using Cyravex.ComponentModel;
 using Cyravex.FrameworkExtension.Graph;
 using Cyravex.Globalization;
 using Cyravex.IO;
 using Cyravex.ServiceLocation;
+using Cyravex.SelectionTool.Program.Cache;
 using Cyravex.Transaction;
 using IpcPromotionTool.Base.IpcPromotionTool.Services;
 using IpcPromotionTool.Base.IpcPromotionTool.Settings;
+using Microsoft.Practices.Unity;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -29,29 +31,44 @@ using Xunit;
 namespace IpcPromotionTool.Base.IpcPromotionTool.Tests
 {
     /// <summary>
-    /// Stand-ins for what the application provides: the container behind the service locator, the
-    /// change tracking service, the text cache, the locale, the text database and the settings.
+    /// The container behind the service locator, as the program sets it up, with the text cache, the
+    /// text component and the csv service; stand-ins for what no part implements yet: the change
+    /// tracking service, the locale, the text database and the settings.
     /// </summary>
-    internal sealed class Env : IServiceLocator, IChangeSetChangeTrackingService, ICacheAppComponent, ILocaleAppComponent, ILocaleTextService
+    internal sealed class Env
     {
-        public readonly IChangeSetGraph Graph = BusinessFactory.CreateGraph();
-        public readonly Settings Settings = new Settings();
-        private TextService _textService;
+        private readonly UnityContainer _container = new UnityContainer();
 
         public Env()
         {
+            _container.RegisterType<IChangeSetGraph, ChangeSetGraph>(new ContainerControlledLifetimeManager(), new InjectionConstructor());
+            _container.RegisterType<IAppSettings, Settings>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<IChangeSetChangeTrackingService, Tracking>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<ILocaleAppComponent, Locale>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<ILocaleTextService, LocaleTexts>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<ICacheAppComponent, CacheAppComponent>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<ITextAppComponent, TextAppComponent>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<ICsvService, CsvService>(new ContainerControlledLifetimeManager());
             ChangeSetHelper.SetChangeSet(Graph, BusinessFactory.CreateChangeSet("cs"));
             Manager.Transaction = new TransactionManager<TransactionContext, IEnumerable<object>>()
                 .CreateTransaction(new TransactionFactory(), new XGraphRecordingStrategy());
-            ServiceLocator.SetAction(() => this);
+            var locator = new ServiceLocatorService(_container);
+            ServiceLocator.SetAction(() => locator);
         }
 
-        /// <summary>Writes the two text files and builds the service, which loads them.</summary>
+        public IChangeSetGraph Graph => _container.Resolve<IChangeSetGraph>();
+
+        public Settings Settings => (Settings)_container.Resolve<IAppSettings>();
+
+        public ChangeTrackingManager<TransactionContext, IEnumerable<object>> Manager => _container.Resolve<IChangeSetChangeTrackingService>().Manager;
+
+        /// <summary>Writes the two text files and builds the service, which loads them; the locator hands out the newest.</summary>
         public TextService Texts(string productXml, string programXml)
         {
             Settings.ProductTextTranslationPath = Write(productXml);
             Settings.ProgramTextTranslationPath = Write(programXml);
-            return _textService = new TextService(Settings, this, Graph, this, new CsvService(), new TextAppComponent(this, this));
+            _container.RegisterType<ITextService, TextService>(new ContainerControlledLifetimeManager());
+            return (TextService)_container.Resolve<ITextService>();
         }
 
         public static string Write(string content)
@@ -60,10 +77,15 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Tests
             File.WriteAllText(path, content);
             return path;
         }
+    }
 
+    internal sealed class Tracking : IChangeSetChangeTrackingService
+    {
         public ChangeTrackingManager<TransactionContext, IEnumerable<object>> Manager { get; } = new ChangeTrackingManager<TransactionContext, IEnumerable<object>>();
-        public ICache<string, object> CommercialDataCache => null;
-        public ICache<TextKey, string> IpcTextCache { get; } = new Cache<TextKey, string>();
+    }
+
+    internal sealed class Locale : ILocaleAppComponent
+    {
         public CultureInfo CurrentCulture { get; set; } = new CultureInfo("en");
         public CultureInfo CurrentCulturePreview { get; set; }
         public CultureInfo FallbackCulture => null;
@@ -74,26 +96,12 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Tests
         public void SetCurrentCulturePreviewFromSystem() { throw new NotSupportedException(); }
         public event Action<CultureInfo> CultureChanged;
         public event Action<CultureInfo> CultureChanging;
+    }
 
-        /// <summary>Every text id stands for itself.</summary>
+    /// <summary>Every text id stands for itself.</summary>
+    internal sealed class LocaleTexts : ILocaleTextService
+    {
         public string GetText(string textId, CultureInfo cultureInfo, EditionsFilterMode editionsFilterMode = EditionsFilterMode.Use) { return textId; }
-
-        public object GetInstance(Type serviceType)
-        {
-            if (serviceType == typeof(IChangeSetGraph)) return Graph;
-            if (serviceType == typeof(ITextService)) return _textService;
-            if (serviceType == typeof(IAppSettings)) return Settings;
-            return serviceType.IsInstanceOfType(this) ? this : null;
-        }
-
-        public TService GetInstance<TService>() { return (TService)GetInstance(typeof(TService)); }
-        public object GetService(Type serviceType) { return GetInstance(serviceType); }
-        public object GetInstance(Type serviceType, string key) { throw new NotSupportedException(); }
-        public TService GetInstance<TService>(string key) { throw new NotSupportedException(); }
-        public TService TryGetInstance<TService>() { throw new NotSupportedException(); }
-        public TService TryGetInstance<TService>(string key) { throw new NotSupportedException(); }
-        public IEnumerable<object> GetAllInstances(Type serviceType) { throw new NotSupportedException(); }
-        public IEnumerable<TService> GetAllInstances<TService>() { throw new NotSupportedException(); }
     }
 
     internal sealed class Settings : IAppSettings

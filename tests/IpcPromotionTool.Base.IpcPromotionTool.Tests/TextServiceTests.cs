@@ -37,7 +37,8 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Tests
             Assert.Equal("C-de", service.GetText("C", French));
             Assert.Null(service.GetText("D", French));
             Assert.Throws<ArgumentNullException>(() => service.GetText(" ", French));
-            Assert.Throws<TextServiceException>(() => _env.Texts(Product, "<Texts><Text TextId='X'><Translation/></Text></Texts>"));
+            // The container wraps what the constructor throws.
+            Assert.IsType<TextServiceException>(Assert.ThrowsAny<Exception>(() => _env.Texts(Product, "<Texts><Text TextId='X'><Translation/></Text></Texts>")).GetBaseException());
         }
 
         [Fact]

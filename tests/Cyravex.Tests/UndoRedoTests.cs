@@ -38,9 +38,8 @@ namespace Cyravex.Tests
         public void AddingAfterUndo_DropsRedo_AndTheMaximumTrimsTheOldest()
         {
             var manager = new UndoRedoManager<PatchGroup<string>>(2);
-            Patch<string, int, string> first, second, third, fourth;
+            Patch<string, int, string> first, third, fourth;
             manager.AddPatchGroup(AppliedInsert("a", "1", out first));
-            var secondGroup = AppliedInsert("b", "2", out second);
             manager.AddPatchGroup(AppliedInsert("d", "4", out fourth));
             manager.Undo();
             manager.AddPatchGroup(AppliedInsert("c", "3", out third));

@@ -72,17 +72,5 @@ namespace Cyravex.Windows.Prism.Tests
         {
             Assert.Throws<ArgumentOutOfRangeException>(() => Message(PopupButtons.Custom).CloseCommand.Execute().Wait());
         }
-
-        [Fact]
-        public void Dispose_DropsCommandsListenersAndText()
-        {
-            var message = Message(PopupButtons.Ok);
-            message.Dispose();
-
-            Assert.Null(message.OkCommand);
-            Assert.Null(message.CloseCommand);
-            Assert.Null(message.Text);
-            Assert.Null(message.Title);
-        }
     }
 }

@@ -1,7 +1,6 @@
 namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.ViewModel.Lists
 {
     using System.Collections.Generic;
-    using System.Linq;
     using Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Model;
     using OrderItem = Cyravex.Business.SelectionTool.Model.ValueObjects.OrderItem;
 
@@ -11,24 +10,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.ViewModel.Lists
     /// </summary>
     internal class SummarizedListItemViewModel : ListItemViewModel
     {
-        private readonly IList<OrderItem> _orderItems;
-        private readonly string _article;
-
         public SummarizedListItemViewModel(OrderListModel orderListModel, IEnumerable<OrderItem> orderItems, OrderItem orderItem, string article)
             : base(orderListModel, orderItem)
         {
-            _orderItems = orderItems.ToList();
-            _article = article;
         }
-
-        /// <summary>
-        /// The article text of the representing row; null when it had none.
-        /// </summary>
-        public string SummarizedArticleText => _article;
-
-        /// <summary>
-        /// The article count summed over all order items of the group.
-        /// </summary>
-        public int SummarizedArticleCount => _orderItems.Sum(item => item.AllArticleCount);
     }
 }

@@ -41,10 +41,17 @@ namespace Cyravex.Windows.Prism
         }
 
         /// <summary>
-        /// The base holds no resources; overrides detach their handlers and drop their content.
+        /// True once the base Dispose has run, so late events can be ignored.
+        /// </summary>
+        protected bool IsDisposed { get; private set; }
+
+        /// <summary>
+        /// The base holds no resources and only records that it is disposed; overrides detach
+        /// their handlers and drop their content.
         /// </summary>
         public virtual void Dispose()
         {
+            IsDisposed = true;
         }
     }
 }

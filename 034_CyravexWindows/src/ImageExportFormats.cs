@@ -11,6 +11,7 @@ namespace Cyravex.Windows
         ByteArray,
         BitmapSource,
         ContentControl,
-        ImagePath
+        ImagePath,
+        WpfObject
     }
 }

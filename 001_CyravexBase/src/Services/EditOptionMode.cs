@@ -6,6 +6,9 @@ namespace Cyravex.Base.Services
     public enum EditOptionMode
     {
         DefaultValue,
-        UserValue
+        UserValue,
+        SelectValue,
+        DirectStrings,
+        DirectOptionsWithoutHardware
     }
 }

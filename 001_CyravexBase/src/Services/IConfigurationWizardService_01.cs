@@ -68,5 +68,8 @@ namespace Cyravex.Base.Services
         ListValue,
         IpcProperties,
         General,
+        ToolTip,
+        Hint,
+        OptionValue,
     }
 }

@@ -1,12 +1,13 @@
 namespace Cyravex.Business.ProductDefinition.Model
 {
     /// <summary>
-    /// Levels a definition can sit at: product family, product type, or mapping.
+    /// Levels a definition can sit at: product family, product type, mapping, or the product definition itself.
     /// </summary>
     public enum ProductLevels
     {
         ProductFamily,
         ProductType,
-        Mapping
+        Mapping,
+        Definition
     }
 }

@@ -9,6 +9,24 @@ namespace Cyravex.Collections
     public static class EnumerableFlattenExtensions
     {
         /// <summary>
+        /// The items, then their children, then the children's children, level by level.
+        /// </summary>
+        public static IEnumerable<T> BreadthFlatten<T>(this IEnumerable<T> items, Func<T, IEnumerable<T>> getChildren)
+        {
+            var pending = new Queue<T>(items);
+            while (pending.Count > 0)
+            {
+                var item = pending.Dequeue();
+                yield return item;
+
+                foreach (var child in getChildren(item))
+                {
+                    pending.Enqueue(child);
+                }
+            }
+        }
+
+        /// <summary>
         /// Each item followed by all its descendants, depth first.
         /// </summary>
         public static IEnumerable<T> DepthFlatten<T>(this IEnumerable<T> items, Func<T, IEnumerable<T>> getChildren)

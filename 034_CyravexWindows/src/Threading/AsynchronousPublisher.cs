@@ -26,7 +26,13 @@ namespace Cyravex.Windows.Threading
             /// Single subscribers are removed once a round has been completed by every subscriber;
             /// Multiple subscribers stay registered.
             /// </summary>
-            Single = 1
+            Single = 1,
+            /// <summary>
+            /// The subscriber asks to be called synchronously or asynchronously; like Multiple, it
+            /// stays registered.
+            /// </summary>
+            Synchronous = 2,
+            Asynchronous = 3
         }
     }
 

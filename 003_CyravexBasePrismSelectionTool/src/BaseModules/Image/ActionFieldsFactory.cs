@@ -3,6 +3,7 @@ using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.ActionFields
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.ActionFields.Fields;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
+using Cyravex.Business.SelectionTool.Services;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

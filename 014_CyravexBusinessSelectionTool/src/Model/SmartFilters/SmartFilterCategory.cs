@@ -51,7 +51,8 @@ namespace Cyravex.Business.SelectionTool.Model.SmartFilters
         public enum SmartFilterCategoryVisibility
         {
             Direct = 0,
-            Optional = 1
+            Optional = 1,
+            OnlyUserVisible = 2
         }
     }
 }

@@ -131,7 +131,15 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern
       #region Public Fields
       None,
       CatalogItem,
-      Accessories
+      Accessories,
+      Add,
+      ChangeMLFB,
+      Default,
+      CatalogItemPreSelected,
+      DragDrop,
+      ShowCountInputField,
+      NewArticle,
+      EditArticle
       #endregion Public Fields
     }
 

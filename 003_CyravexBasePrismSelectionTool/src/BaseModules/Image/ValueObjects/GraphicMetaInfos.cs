@@ -60,6 +60,14 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects
 			WithEmptySlot = true;
 		}
 
+		/// <summary>
+		/// Settings for the normal image.
+		/// </summary>
+		public GraphicMetaInfos([NotNull] IProductService productService, [NotNull] ILogger logger)
+			: this(productService, logger, ImageTypes.Normal)
+		{
+		}
+
 		#endregion constructors
 
 		#region public accessors

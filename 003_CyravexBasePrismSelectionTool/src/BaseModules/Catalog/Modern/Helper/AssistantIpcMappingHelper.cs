@@ -93,7 +93,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.Helper
         private static void PerformMapping(IProductDefinitionGraph productDefinitionGraph, ILogger logger, IBaseProductService productService)
         {
             var cap = new ConditionedActionProcessor(productDefinitionGraph, logger, productService);
-            cap.Process();
+            cap.Process(null);
         }
 
         private static void SetFilterSelectionToListOption(IProductDefinitionGraph productDefinitionGraph, OptionList optionList, string nameOfFilterSetting)
@@ -125,7 +125,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.Helper
             // association, defined at Definition level, that targets itself. Only its DefaultValue
             // is changed. If it is missing, this throws.
             var optionToEnableMapping = productDefinitionGraph.GetInputElements<OptionBool>()
-                .FirstOrDefault(ol => ol.Name == "MapAssistantToType" && ol.Edges.OfType<IdentifiableAssociation>().Any(ed => ed.Aggregation == AggregationType.none && ed.DefinedIn == ProductLevels.Definition && (OptionBool)ed.Target == ol));
+                .FirstOrDefault(ol => ol.Name == "MapAssistantToType" && ol.Edges.OfType<IdentifiableAssociation>().Any(ed => ed.Aggregation == AggregationType.None && ed.DefinedIn == ProductLevels.Definition && (OptionBool)ed.Target == ol));
             if (optionToEnableMapping == null)
             {
                 throw new CatalogPresenterException("Internal Option to enable assistant value mapping not found!");

@@ -122,7 +122,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.Helper
             
             /* Only select the unique option value with the lowest scale rating each and 
              * exclude all entries without a Marketing Group Name. */
-            var filteredOptionListValues = cpuOption.GetOptionListValuesFromOption(productDefinitionGraph)
+            var filteredOptionListValues = productDefinitionGraph.GetOptionListValuesFromOption(cpuOption)
                 .Where(IpcAssistentPerformanceCalculationHelper.HasPassMarkRating)
                 .Where(opt => !string.IsNullOrEmpty(ExtractCpuGroupName(opt.Value))).DistinctBy(opt => ExtractCpuGroupName(opt.Value))
                 .ToDictionary(opt => ExtractCpuGroupName(opt.Value), opt => opt);

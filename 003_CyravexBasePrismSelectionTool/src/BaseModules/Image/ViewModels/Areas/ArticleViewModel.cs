@@ -191,6 +191,28 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
       this._customizeProperties ?? (this._customizeProperties = new ObservableCollection<XamlRendererCustomizeProperty>());
 
     /// <summary>
+    /// Gets the orientation that the template of the parent area gives the area of this article's slot, or null when
+    /// it gives none.
+    /// </summary>
+    public AreaOrientations? GraphicOrientation
+    {
+      get
+      {
+        if (this._slot == null || this._parentArea == null || string.IsNullOrEmpty(this._parentArea.GraphicTemplateId))
+        {
+          return null;
+        }
+
+        // The slot's area is found by its SlotId, as when the parent places its sub areas.
+        var areaProperties = this.GraphicService.GetGraphicAreaProperties(this._parentArea.GraphicTemplateId).ToList();
+        var slotArea = areaProperties.FirstOrDefault(item => item.PropertyEnum == AreaPropertyKeys.SlotId && Convert.ToInt32(item.Value) == this._slot.SlotTypeId);
+        var orientation = slotArea == null ? null : areaProperties.FirstOrDefault(item => item.AreaName == slotArea.AreaName && item.PropertyEnum == AreaPropertyKeys.Orientation);
+
+        return orientation == null ? (AreaOrientations?)null : (AreaOrientations)Enum.Parse(typeof(AreaOrientations), orientation.Value);
+      }
+    }
+
+    /// <summary>
     /// Gets the image identifier.
     /// </summary>
     //---------------------------------------------------

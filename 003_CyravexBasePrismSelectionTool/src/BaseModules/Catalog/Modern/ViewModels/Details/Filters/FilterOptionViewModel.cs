@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 
 using Cyravex.Collections;
+using Cyravex.Collections.Generic;
 using Cyravex.ServiceLocation;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;

@@ -403,7 +403,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
         {
             var isList = _core.IsOptionType(Option, OptionTypes.OptionList);
             var isArticle = _core.IsOptionType(Option, OptionTypes.ArticleOption);
-            var isGraphic = _core.IsOptionType(Option, OptionTypes.GraphicOptionValue);
+            var isGraphic = _core.IsOptionType(Option, OptionTypes.OptionGraphic);
             var defaultValue = _core.GetDefaultValue(Option);
 
             // Interval and other free-value options get no value list; their Value remains the raw
@@ -484,7 +484,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
                 {
                     ChangeArticleOptions(this, optionValue);
                 }
-                else if (_core.IsOptionType(Option, OptionTypes.GraphicOptionValue))
+                else if (_core.IsOptionType(Option, OptionTypes.OptionGraphic))
                 {
                     ChangeGraphicOptions(this, optionValue);
                 }

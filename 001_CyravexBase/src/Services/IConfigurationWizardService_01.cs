@@ -71,5 +71,8 @@ namespace Cyravex.Base.Services
         NamePlural,
         NameSingular,
         None,
+        ToolTip,
+        Hint,
+        OptionValue,
     }
 }

@@ -132,10 +132,14 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern
       None,
       CatalogItem,
       Accessories,
-      NewArticle,
-      EditArticle,
+      Add,
+      ChangeMLFB,
+      Default,
+      CatalogItemPreSelected,
       DragDrop,
-      ShowCountInputField
+      ShowCountInputField,
+      NewArticle,
+      EditArticle
       #endregion Public Fields
     }
 

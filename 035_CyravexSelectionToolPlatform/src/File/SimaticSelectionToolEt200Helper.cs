@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Specific = Cyravex.Business.SelectionTool.Specific;
-using Cyravex.SelectionTool.Platform.File.SimaticSelectionToolProtocol;
+using static Cyravex.SelectionTool.Platform.File.SimaticSelectionToolProtocol;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
 using Cyravex.Graph;

@@ -76,7 +76,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig
         /// Decides whether a device can be exported to a hardware configuration. Throws
         /// ArgumentNullException when any argument is null.
         /// </summary>
-        public static bool IsSupportedDeviceType(Business.SelectionTool.Model.Device device, IProductService productService, ISolutionGraph graph)
+        public static bool IsSupportedDeviceType(Cyravex.Business.SelectionTool.Model.Device device, IProductService productService, ISolutionGraph graph)
         {
             if (device == null)
                 throw new System.ArgumentNullException("device");

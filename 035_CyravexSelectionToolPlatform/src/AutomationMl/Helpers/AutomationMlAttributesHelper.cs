@@ -8,6 +8,7 @@ using Cyravex.Business.SelectionTool.Services;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.Abstract;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.AutomationMl;
+using Device = Cyravex.Business.SelectionTool.Model.Device;
 
 namespace Cyravex.SelectionTool.Platform.AutomationMl.Helpers
 {

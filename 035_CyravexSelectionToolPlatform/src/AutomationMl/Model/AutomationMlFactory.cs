@@ -97,7 +97,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Model
         /// </summary>
         /// <param name="device">Device.</param>
         /// <returns>Device.</returns>
-        public static Model.AutomationMl.Device CreateDevice(Business.SelectionTool.Model.Device device)
+        public static Model.AutomationMl.Device CreateDevice(Cyravex.Business.SelectionTool.Model.Device device)
         {
             // The device keeps its stored AutomationML ID when present, so a device exported twice
             // gets the same ID both times.
@@ -129,7 +129,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Model
         /// </summary>
         /// <param name="project">The project.</param>
         /// <returns>DeviceUserFolder.</returns>
-        public static DeviceUserFolder CreateDeviceUserFolder(Business.SelectionTool.Model.Project project)
+        public static DeviceUserFolder CreateDeviceUserFolder(Cyravex.Business.SelectionTool.Model.Project project)
         {
             // The folder takes its ID from the project element, while the automation project built
             // from the same project always gets a new one.
@@ -310,7 +310,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Model
         /// </summary>
         /// <param name="project">Project.</param>
         /// <returns>AutomationProject.</returns>
-        public static AutomationProject CreateProject(Business.SelectionTool.Model.Project project)
+        public static AutomationProject CreateProject(Cyravex.Business.SelectionTool.Model.Project project)
         {
             // Always a new GUID, even if the project element stores an AutomationML ID.
             return new AutomationProject
@@ -325,7 +325,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Model
         /// </summary>
         /// <param name="networks">Srb networks.</param>
         /// <returns>ControlRoleClasses Subnets.</returns>
-        public static IEnumerable<Subnet> CreateSubnets(IEnumerable<Business.SelectionTool.Model.Network.Network> networks)
+        public static IEnumerable<Subnet> CreateSubnets(IEnumerable<Cyravex.Business.SelectionTool.Model.Network.Network> networks)
         {
             // Lazy iterator: nothing runs until enumerated, and each enumeration creates new
             // endpoint GUIDs, so enumerate once and keep the result.

@@ -4,7 +4,7 @@ using System.Globalization;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
-using Cyravex.Business.SelectionTool.Model.ValueObjects.BusinessMetaData;
+using static Cyravex.Business.SelectionTool.Model.ValueObjects.BusinessMetaData;
 using Cyravex.Units;
 
 namespace Cyravex.SelectionTool.Platform.Data.DatabaseService

@@ -1,7 +1,7 @@
 using System.Diagnostics;
 using System.Xml;
 using System.Xml.Linq;
-using Cyravex.Base.SelectionTool.Services.IndustryConfigurationValues;
+using static Cyravex.Base.SelectionTool.Services.IndustryConfigurationValues;
 
 namespace Cyravex.SelectionTool.Platform.Siemens.IndustryConfiguration
 {

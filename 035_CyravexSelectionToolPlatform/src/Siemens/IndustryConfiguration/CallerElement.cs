@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Xml.Linq;
-using Cyravex.Base.SelectionTool.Services.IndustryConfigurationValues;
+using static Cyravex.Base.SelectionTool.Services.IndustryConfigurationValues;
 using Cyravex.Xml;
 
 namespace Cyravex.SelectionTool.Platform.Siemens.IndustryConfiguration

@@ -1,4 +1,4 @@
-using Cyravex.Base.SelectionTool.Services.IndustryConfigurationValues;
+using static Cyravex.Base.SelectionTool.Services.IndustryConfigurationValues;
 
 namespace Cyravex.SelectionTool.Platform.Siemens.IndustryConfiguration
 {

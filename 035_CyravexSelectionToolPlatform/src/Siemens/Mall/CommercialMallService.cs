@@ -17,7 +17,7 @@ using Cyravex.Base.Services;
 using Cyravex.Base.Settings;
 using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Base.SelectionTool.Settings;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Business.Model;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;

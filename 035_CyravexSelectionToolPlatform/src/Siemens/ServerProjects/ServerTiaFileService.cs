@@ -14,7 +14,7 @@ using Cyravex.Base.Prism.SelectionTool.Commands.Applications;
 using Cyravex.Base.Services;
 using Cyravex.Base.Settings;
 using Cyravex.Base.ValueObjects;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections;
 using Cyravex.Logging;
@@ -24,7 +24,7 @@ using Cyravex.SelectionTool.Platform.CloudNotification.Models;
 using Cyravex.SelectionTool.Platform.CloudNotification.ViewModels;
 using Cyravex.SelectionTool.Platform.CloudNotification.Views;
 using Cyravex.ServiceLocation;
-using Cyravex.TstCloud.Business.Web.Models.Enums;
+using static Cyravex.TstCloud.Business.Web.Models.Enums;
 using Cyravex.Windows.Prism.Popup;
 
 namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects

@@ -13,7 +13,7 @@ using Cyravex.Base.Services;
 using Cyravex.Base.SelectionTool.Settings;
 using Cyravex.Base.Web;
 using Cyravex.Business;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Business.SelectionTool.Events;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Requirements;
@@ -26,7 +26,7 @@ using Cyravex.ServiceLocation;
 using Cyravex.TstCloud.Business.Web.Models;
 using Cyravex.TstCloud.Business.Web.Models.Statistics;
 using Cyravex.Windows.ApplicationTermination;
-using Cyravex.Windows.Threading.AsynchronousPublisher;
+using static Cyravex.Windows.Threading.AsynchronousPublisher;
 using TstCloud.Business.Web;
 
 namespace Cyravex.SelectionTool.Platform.Siemens.Statistics

@@ -7,6 +7,7 @@ using Cyravex.Business.SelectionTool.Specific.IoSystems.Isp;
 using Cyravex.SelectionTool.Platform.AutomationMl.Helpers;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.AutomationMl;
+using Device = Cyravex.Business.SelectionTool.Model.Device;
 
 namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices
 {

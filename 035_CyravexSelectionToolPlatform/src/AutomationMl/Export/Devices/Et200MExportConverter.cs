@@ -8,6 +8,7 @@ using Cyravex.SelectionTool.Platform.AutomationMl.Helpers;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.AutomationMl;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.Common;
+using Device = Cyravex.Business.SelectionTool.Model.Device;
 
 namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices
 {

@@ -5,6 +5,7 @@ using Cyravex.Business.SelectionTool.Services;
 using Cyravex.SelectionTool.Platform.AutomationMl.Helpers;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.AutomationMl;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.Schema.AutomationMl;
+using Device = Cyravex.Business.SelectionTool.Model.Device;
 
 namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices
 {

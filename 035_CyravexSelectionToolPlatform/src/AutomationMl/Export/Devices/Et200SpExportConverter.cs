@@ -47,7 +47,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices
         }
 
         /// <inheritdoc/>
-        public override Device CreateDevice(Business.SelectionTool.Model.Device device)
+        public override Device CreateDevice(Cyravex.Business.SelectionTool.Model.Device device)
         {
             // A null device is rejected before any AutomationML element is created.
             if (null == device)
@@ -67,7 +67,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices
             return automationDevice;
         }
 
-        private void ChangeDeviceTypeIdentifierForOpenController(Device automationDevice, Business.SelectionTool.Model.Device tstDevice)
+        private void ChangeDeviceTypeIdentifierForOpenController(Device automationDevice, Cyravex.Business.SelectionTool.Model.Device tstDevice)
         {
             // LastOrDefault means that if several mappings share the key, the last one wins. No
             // mapping leaves the identifier unchanged.
@@ -141,7 +141,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices
         /// <param name="rack">The rack.</param>
         /// <param name="exportAccessories">flag whether is should export AccessoryArticles</param>
         /// <returns>The generated TST modules and submodules as IDeviceItems.</returns>
-        protected override IEnumerable<DeviceItem> CreateRackModuleItems(Business.SelectionTool.Model.Device device, Rack rack, bool exportAccessories)
+        protected override IEnumerable<DeviceItem> CreateRackModuleItems(Cyravex.Business.SelectionTool.Model.Device device, Rack rack, bool exportAccessories)
         {
             // Hidden slots and slots without a module produce no items.
             var visibleSlots = _solutionGraph.GetSlots(rack).Where(s => s.Visible);
@@ -213,7 +213,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices
             return result;
         }
 
-        private bool HasOpenController(Business.SelectionTool.Model.Device device)
+        private bool HasOpenController(Cyravex.Business.SelectionTool.Model.Device device)
         {
             var hasOc = SolutionGraph.GetModules(device, false).Any(IsOpenController);
 
@@ -250,7 +250,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices
         /// <param name="rackNumber">the racknumber</param>
         /// <param name="exportAccessories">flag whether is should export AccessoryArticles</param>
         /// <returns>The IDeviceItem containing the TST rack.</returns>
-        protected override DeviceItem GetRackWithModules(Business.SelectionTool.Model.Device device, Rack rack, int rackNumber, bool exportAccessories)
+        protected override DeviceItem GetRackWithModules(Cyravex.Business.SelectionTool.Model.Device device, Rack rack, int rackNumber, bool exportAccessories)
         {
             var rackItem = AutomationMlFactory.CreateDeviceItem(rack.Name);
             AutomationMlAttributesHelper.AddRackPropertyValues(ProductService, rack, rackNumber, rackItem);
@@ -313,7 +313,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices
             return article.Mlfb == "6ES7155-6BA00-0CN0";
         }
 
-        private void SetRackTypeIdentifier(Business.SelectionTool.Model.Device device, Rack rack, DeviceItem rackItem)
+        private void SetRackTypeIdentifier(Cyravex.Business.SelectionTool.Model.Device device, Rack rack, DeviceItem rackItem)
         {
             // The general rack identifier is set first so the extension override below takes
             // precedence.

@@ -15,6 +15,8 @@ using Cyravex.SelectionTool.Platform.AutomationMl.Helpers;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.Abstract;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.AutomationMl;
 using Newtonsoft.Json;
+using Device = Cyravex.Business.SelectionTool.Model.Device;
+using INode = Cyravex.SelectionTool.Platform.AutomationMl.Model.Abstract.INode;
 
 namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
 {

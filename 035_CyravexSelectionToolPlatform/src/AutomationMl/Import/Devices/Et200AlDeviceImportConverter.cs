@@ -6,8 +6,8 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
 
     using Base.Services;
 
-    using Business.SelectionTool.Model;
-    using Business.SelectionTool.Services;
+    using Cyravex.Business.SelectionTool.Model;
+    using Cyravex.Business.SelectionTool.Services;
 
     using Cyravex.Collections;
 

@@ -6,8 +6,8 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
 
     using Base.Services;
 
-    using Business.SelectionTool.Model.Base;
-    using Business.SelectionTool.Specific.IoSystems.S;
+    using Cyravex.Business.SelectionTool.Model.Base;
+    using Cyravex.Business.SelectionTool.Specific.IoSystems.S;
 
     using Cyravex.Business.SelectionTool.Model;
     using Cyravex.Business.SelectionTool.Services;
@@ -18,6 +18,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
 
     using Model.Abstract;
     using Model.AutomationMl;
+    using Device = Cyravex.Business.SelectionTool.Model.Device;
 
     internal class Et200SDeviceImportConverter : DeviceImportConverterBase
     {
@@ -54,7 +55,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
 
         private bool CheckArticlesForCpu(IEnumerable<Article> articles)
         {
-            return articles.Any(art => Business.SelectionTool.Specific.IoSystems.S.Helper.IsCpuModule(ProductService, art.Mlfb));
+            return articles.Any(art => Cyravex.Business.SelectionTool.Specific.IoSystems.S.Helper.IsCpuModule(ProductService, art.Mlfb));
         }
 
         protected override void CreateAndPlugDeviceItems(IEnumerable<IDeviceItem> deviceItems, Device device, Rack rack)

@@ -6,9 +6,9 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
 
     using Base.Services;
 
-    using Business.SelectionTool.Model;
-    using Business.SelectionTool.Services;
-    using Business.SelectionTool.Specific.IoSystems.Sp;
+    using Cyravex.Business.SelectionTool.Model;
+    using Cyravex.Business.SelectionTool.Services;
+    using Cyravex.Business.SelectionTool.Specific.IoSystems.Sp;
 
     using Cyravex.Collections;
 

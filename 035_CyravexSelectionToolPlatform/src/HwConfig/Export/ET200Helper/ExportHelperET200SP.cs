@@ -6,10 +6,10 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper
     using System.Linq;
     using System.Net;
     using System.Text;
-    using Business.SelectionTool.Helper;
-    using Business.SelectionTool.Model;
-    using Business.SelectionTool.Model.Network;
-    using Business.SelectionTool.Services;
+    using Cyravex.Business.SelectionTool.Helper;
+    using Cyravex.Business.SelectionTool.Model;
+    using Cyravex.Business.SelectionTool.Model.Network;
+    using Cyravex.Business.SelectionTool.Services;
     using Cyravex.Collections.Generic;
     using Cyravex.Net;
 

@@ -7,7 +7,6 @@ namespace Cyravex.SelectionTool.Platform.File
 
 	using Cyravex.Business.SelectionTool.Helper;
 	using Cyravex.Business.SelectionTool.Model;
-	using Cyravex.Business.SelectionTool.Model.ProceedImportConfig;
 	using Cyravex.Business.SelectionTool.Services;
 	using Cyravex.Graph;
 	using Cyravex.Xml;

@@ -5,7 +5,6 @@ using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Graph;
-using Cyravex.Utility;
 
 namespace Cyravex.SelectionTool.Platform.File
 {

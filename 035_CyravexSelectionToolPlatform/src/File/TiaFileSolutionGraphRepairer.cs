@@ -9,7 +9,6 @@ using Cyravex.Base.Locale;
 using Cyravex.Base.Services;
 using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Base.Text;
-using Cyravex.Business.Filter;
 using Cyravex.Business.Model;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
@@ -23,13 +22,10 @@ using Cyravex.Collections;
 using Cyravex.Collections.Generic;
 using Cyravex.Graph;
 using Cyravex.Logging;
-using Cyravex.Measures;
 using Cyravex.Reflection;
-using Cyravex.Serialization;
 using Cyravex.ServiceLocation;
 using Cyravex.Text;
 using Cyravex.Units;
-using Cyravex.Windows.Controls.DataVisualization;
 
 namespace Cyravex.SelectionTool.Platform.File
 {

@@ -34,6 +34,8 @@ namespace Cyravex.SelectionTool.Platform.HwConfig
         public const string DpAddress = "DPADDRESS";
         public const string Rack = "RACK";
         public const string Leistungsstatus = "Leistungsstatus";
+        public const string NetworkTypeProfinet = "Profinet";
+        public const string NetworkTypeProfibus = "Profibus";
         /// <summary>
         /// Pattern with "?" placeholders, unlike the literal article numbers in S7300Racks; the two
         /// forms are not interchangeable.

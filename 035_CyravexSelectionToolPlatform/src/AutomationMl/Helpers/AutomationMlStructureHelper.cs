@@ -10,7 +10,6 @@ using Cyravex.Collections.Generic;
 using Cyravex.Graph;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.AutomationMl;
-using Cyravex.SelectionTool.Platform.AutomationMl.Model.Internal;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.Schema.AutomationMl;
 using AutomationMlDevice = Cyravex.SelectionTool.Platform.AutomationMl.Model.AutomationMl.Device;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.Abstract;

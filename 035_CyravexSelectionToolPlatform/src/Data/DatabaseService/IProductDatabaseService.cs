@@ -6,6 +6,7 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
 using static Cyravex.Business.SelectionTool.Model.ValueObjects.BusinessMetaData;
 using Cyravex.Units;
+using NetworkInterface = Cyravex.Business.SelectionTool.Model.ValueObjects.BusinessMetaData.NetworkInterface;
 
 namespace Cyravex.SelectionTool.Platform.Data.DatabaseService
 {

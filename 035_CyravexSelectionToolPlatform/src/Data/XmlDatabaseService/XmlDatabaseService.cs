@@ -17,6 +17,8 @@ using Cyravex.SelectionTool.Platform.Data.XmlDatabaseService.CacheGroups;
 using Cyravex.SelectionTool.Platform.Data.XmlDatabaseService.Caches;
 using Cyravex.SelectionTool.Platform.Data.XmlDatabaseService.ValueObjects;
 using Cyravex.Units;
+using NetworkInterface = Cyravex.Business.SelectionTool.Model.ValueObjects.BusinessMetaData.NetworkInterface;
+using Port = Cyravex.Business.SelectionTool.Model.ValueObjects.BusinessMetaData.Port;
 
 namespace Cyravex.SelectionTool.Platform.Data.XmlDatabaseService
 {

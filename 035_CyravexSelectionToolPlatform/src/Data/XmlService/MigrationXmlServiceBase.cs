@@ -9,7 +9,6 @@ using Cyravex.Business.SelectionTool.Model.ValueObjects;
 using Cyravex.Collections.ObjectModel;
 using Cyravex.ServiceLocation;
 using Cyravex.Structures;
-using Cyravex.Tasks;
 using Cyravex.Xml;
 
 namespace Cyravex.SelectionTool.Platform.Data.XmlService

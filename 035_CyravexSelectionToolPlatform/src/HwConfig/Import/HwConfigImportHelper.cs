@@ -1,12 +1,10 @@
 using Cyravex.Base.Services;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
-using Cyravex.Business.SelectionTool.Model.PropertyContainer;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections.Generic;
 using Cyravex.Graph;
 using Cyravex.Net;
-using Cyravex.SelectionTool.Platform.SelectionTool.DataProvider.Client;
 using Cyravex.ServiceLocation;
 using System;
 using System.Collections.Generic;

@@ -5,8 +5,6 @@ using System.Linq;
 using Cyravex.Base.Locale;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
-using Cyravex.Business.SelectionTool.SpecificProperties;
-using Cyravex.Business.SelectionTool.SpecificProperties.Keys;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections.Generic;
 using Cyravex.SelectionTool.Platform.HwConfig.Import.ET200ImportHelper;

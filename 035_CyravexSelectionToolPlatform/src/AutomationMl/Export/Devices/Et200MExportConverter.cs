@@ -7,7 +7,6 @@ using Cyravex.Business.SelectionTool.Specific.IoSystems.M;
 using Cyravex.SelectionTool.Platform.AutomationMl.Helpers;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.AutomationMl;
-using Cyravex.SelectionTool.Platform.AutomationMl.Model.Common;
 using Device = Cyravex.Business.SelectionTool.Model.Device;
 
 namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices

@@ -8,7 +8,6 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices
    using Cyravex.Business.SelectionTool.Services;
    using Cyravex.Business.SelectionTool.Specific.IoSystems.Pro;
    using Cyravex.SelectionTool.Platform.AutomationMl.Model.AutomationMl;
-   using Cyravex.SelectionTool.Platform.AutomationMl.Model.Common;
    using Device = Cyravex.Business.SelectionTool.Model.Device;
 
    #endregion

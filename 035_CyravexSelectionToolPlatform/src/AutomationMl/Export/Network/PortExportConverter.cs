@@ -5,7 +5,6 @@ using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.SelectionTool.Platform.AutomationMl.Helpers;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.Schema.AutomationMl;
-using Cyravex.Utilities;
 
 namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Network
 {

@@ -16,6 +16,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
 
     using Model.Abstract;
     using Model.AutomationMl;
+    using Device = Cyravex.Business.SelectionTool.Model.Device;
 
     internal class Et200SpDeviceImportConverter : DeviceImportConverterBase
     {

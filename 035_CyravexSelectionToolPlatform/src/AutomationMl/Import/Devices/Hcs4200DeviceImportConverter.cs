@@ -4,7 +4,6 @@ using Cyravex.Base.Services;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.Specific.IoSystems.Siplus_Hcs;
-using Cyravex.SelectionTool.Platform.AutomationMl.Extensions;
 using Cyravex.SelectionTool.Platform.AutomationMl.Helpers;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.Abstract;
 

@@ -4,7 +4,6 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlDatabaseService.Caches
   using System.Globalization;
   using Base.Services.Resources;
   using Collections;
-  using ExtensionMethods;
   using Schemas;
 
   using ArticleImagesCacheType = System.Collections.Generic.Dictionary<string, System.Collections.Generic.IList<Cyravex.SelectionTool.Platform.Data.XmlDatabaseService.Schemas.ArticleImagesArticleImage>>;

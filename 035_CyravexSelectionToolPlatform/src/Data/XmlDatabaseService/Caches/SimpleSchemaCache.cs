@@ -4,7 +4,6 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlDatabaseService.Caches
 
   using Base.Services.Resources;
 
-  using ExtensionMethods;
 
   /// <summary>
   /// A simple cache holding the contents of one XML schema.

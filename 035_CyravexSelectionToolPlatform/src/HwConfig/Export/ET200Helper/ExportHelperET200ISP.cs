@@ -1,16 +1,11 @@
 using System.Collections.Generic;
 using System.Text;
-using Cyravex.Business.SelectionTool.Helper.Network;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
-using Cyravex.Business.SelectionTool.Model.ProductDefinition;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections.Generic;
-using Cyravex.SelectionTool.Platform.Easystart.Export;
-using Cyravex.SelectionTool.Platform.HwConfig.Export.HspHelper;
-using Cyravex.SelectionTool.Platform.SelectionConfig.ProductDefinition.Helper;
 using Cyravex.Units;
-using HwConfigConstantsType = Cyravex.SelectionTool.Platform.HwConfig.Export.HwConfigConstants;
+using HwConfigConstantsType = Cyravex.SelectionTool.Platform.HwConfig.HwConfigConstants;
 
 
 namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper

@@ -5,13 +5,11 @@ using System.Net;
 using System.Text;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
-using Cyravex.Business.SelectionTool.Model.ProductDefinition;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections.Generic;
 using Cyravex.Net;
-using Cyravex.SelectionTool.Platform.HwConfig.Export.HspHelper;
 using Cyravex.Units;
-using HwConfigConstantsType = Cyravex.SelectionTool.Platform.HwConfig.Export.HwConfigConstants;
+using HwConfigConstantsType = Cyravex.SelectionTool.Platform.HwConfig.HwConfigConstants;
 using Cyravex.Business.SelectionTool.Helper;
 
 namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper

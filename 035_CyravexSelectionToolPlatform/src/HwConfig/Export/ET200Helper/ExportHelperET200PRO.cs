@@ -3,15 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Text;
-using Cyravex.Business.SelectionTool.Helper.Network;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
-using Cyravex.Business.SelectionTool.Model.ProductDefinition;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections.Generic;
 using Cyravex.Net;
-using Cyravex.SelectionTool.Platform.HwConfig.Export.HspHelper;
-using Cyravex.SelectionTool.Platform.SelectionConfig.ProductDefinition.Helper;
 using Cyravex.Units;
 
 namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper

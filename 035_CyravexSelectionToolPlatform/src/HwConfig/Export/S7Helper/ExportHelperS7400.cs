@@ -4,7 +4,6 @@ using System.Text;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Business.SelectionTool.Model.Devices;
 
 namespace Cyravex.SelectionTool.Platform.HwConfig.Export.S7Helper
 {

@@ -6,7 +6,6 @@ using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using static Cyravex.Business.SelectionTool.Model.ArticleProperties.Values;
 using static Cyravex.Business.SelectionTool.Model.Mlfbs;
-using Cyravex.Business.SelectionTool.Model.ProjectProperties;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections.Generic;
 using Cyravex.Logging;

@@ -1,0 +1,24 @@
+namespace Cyravex.SelectionTool.Platform.AutomationMl.Model.Schema.AutomationMl {
+    using System.Xml.Serialization;
+    
+    
+    /// <remarks/>
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.6.1055.0")]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public class SystemUnitFamilyType : SystemUnitClassType {
+        private SystemUnitFamilyType[] systemUnitClassField;
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute("SystemUnitClass")]
+        public SystemUnitFamilyType[] SystemUnitClass {
+            get {
+                return this.systemUnitClassField;
+            }
+            set {
+                this.systemUnitClassField = value;
+            }
+        }
+    }
+}

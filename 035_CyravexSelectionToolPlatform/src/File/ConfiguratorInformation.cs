@@ -1,7 +1,7 @@
 namespace Cyravex.SelectionTool.Platform.File
 {
     using System.Collections.Generic;
-    using Business.SelectionTool;
+    using Cyravex.Business.SelectionTool;
 
     /// <summary>
     /// DE

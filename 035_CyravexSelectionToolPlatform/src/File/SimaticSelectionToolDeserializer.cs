@@ -11,7 +11,7 @@ using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections.Generic;
 using Cyravex.Xml;
-using SimaticSelectionToolProtocol;
+using static Cyravex.SelectionTool.Platform.File.SimaticSelectionToolProtocol;
 
 #endregion
 

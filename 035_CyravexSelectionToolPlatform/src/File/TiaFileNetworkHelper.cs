@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using SimaticSelectionToolProtocol;
+using static Cyravex.SelectionTool.Platform.File.SimaticSelectionToolProtocol;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Services;

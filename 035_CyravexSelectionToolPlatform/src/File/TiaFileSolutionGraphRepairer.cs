@@ -369,7 +369,7 @@ namespace Cyravex.SelectionTool.Platform.File
 		/// </summary>
 		private void CheckNetworkAndNetworkInterfaces()
 		{
-			var networks = _solutionGraph.GetIdentifiables<Network.Network>();
+			var networks = _solutionGraph.GetIdentifiables<Network>();
 
 			if (null == networks) return;
 
@@ -528,7 +528,7 @@ namespace Cyravex.SelectionTool.Platform.File
 		/// </summary>
 		private void CheckProfinetNetwork()
 		{
-			var networks = _solutionGraph.GetIdentifiables<Network.Network>();
+			var networks = _solutionGraph.GetIdentifiables<Network>();
 
 			if (null == networks) return;
 
@@ -823,7 +823,7 @@ namespace Cyravex.SelectionTool.Platform.File
 			return networkInterface.GetBooleanPropery("CreatedByAutoRule");
 		}
 
-		private void Disconnect(NetworkInterface networkInterface, Network.Network network)
+		private void Disconnect(NetworkInterface networkInterface, Network network)
 		{
 			//Networktyp unterstützt nicht alle NetworkInterfaceTypen mehr
 			if (!_solutionGraph.ExistsIdentifiable(networkInterface) || !_solutionGraph.ExistsIdentifiable(network))

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Globalization;
-using Cyravex.Base.Prism.SelectionTool.BaseModules.ApplicationPropertyStore;
 
 namespace Cyravex.SelectionTool.Platform.Data.DatabaseService
 {

@@ -14,7 +14,6 @@ using Cyravex.Business.ValueObjects;
 using Cyravex.Collections.Generic;
 using Cyravex.Graph;
 using Cyravex.PropertyGrid;
-using Cyravex.SelectionTool.Platform.Data.XmlService.Mds;
 using Cyravex.ServiceLocation;
 using Cyravex.Units;
 using Cyravex.Windows;

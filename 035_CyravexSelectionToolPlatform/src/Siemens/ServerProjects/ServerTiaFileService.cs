@@ -159,10 +159,10 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
             // GetLockingUser, is ignored.
             switch (push.ActionType)
             {
-                case CloudProjectActionType.RequestToRelease:
+                case CloudProjectActionType.RequestProjectToRelease:
                     ShowRequestToReleasePopup(push);
                     break;
-                case CloudProjectActionType.ReleasingWasSuccessful:
+                case CloudProjectActionType.ReleaseProject:
                     ShowProjectHasBeenReleasedPopup(push);
                     break;
             }
@@ -204,7 +204,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
                 // opens or they cancel. Each round is a new nested call.
                 if (file.Status == FileStatus.InUse)
                 {
-                    push.ActionType = CloudProjectActionType.RequestToRelease;
+                    push.ActionType = CloudProjectActionType.RequestProjectToRelease;
                     var temp = push.SenderId;
                     push.SenderId = push.ReceiverId;
                     push.ReceiverId = temp;
@@ -248,7 +248,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
 
             var releasePush = new CloudProjectPush
             {
-                ActionType = CloudProjectActionType.ReleasingWasSuccessful,
+                ActionType = CloudProjectActionType.ReleaseProject,
                 SenderId = _cloudNotificationService.GetConnectionId(),
                 ReceiverId = push.SenderId,
                 BusinessObject = push.BusinessObject
@@ -771,7 +771,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
             CloudProjectPush data = new CloudProjectPush
             {
                 BusinessObject = new TstCloud.Business.Web.Models.WebBusinessObject {Id = projectId},
-                ActionType = CloudProjectActionType.GetLockingUser
+                ActionType = CloudProjectActionType.FindUser
             };
 
             // Here request setup and body sending happen outside the try, so network errors while

@@ -25,7 +25,6 @@ using Cyravex.TstCloud.Business.Web.Models;
 using Cyravex.TstCloud.Business.Web.Models.Statistics;
 using Cyravex.Windows.ApplicationTermination;
 using static Cyravex.Windows.Threading.AsynchronousPublisher;
-using TstCloud.Business.Web;
 
 namespace Cyravex.SelectionTool.Platform.Siemens.Statistics
 {

@@ -6,7 +6,6 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
 
     using Base.Services;
 
-    using Cyravex.Business.SelectionTool.Model.Base;
     using Cyravex.Business.SelectionTool.Specific.IoSystems.S;
 
     using Cyravex.Business.SelectionTool.Model;

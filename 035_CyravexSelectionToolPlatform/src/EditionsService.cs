@@ -388,7 +388,7 @@ namespace Cyravex.SelectionTool.Platform
                         _hiddenMlfbs.Add(mlfb.Object);
                         continue;
                     }
-                    bool anyCatalog = productService.GetDeviceTypesIdForArticle(mlfb.Object, EditionsFilterMode.ProductsAndCatalogProducts).Any();
+                    bool anyCatalog = productService.GetDeviceTypesIdForArticle(mlfb.Object, EditionsFilterMode.None).Any();
                     if (!anyCatalog) _hiddenMlfbs.Add(mlfb.Object);
                 }
 
@@ -431,7 +431,7 @@ namespace Cyravex.SelectionTool.Platform
                 {
                     string changedRelativePath = EditionHelper.GetChangedGraphicRelativePath(ActualEdition.Name, replaceGraphic.ChangedGraphicFileName);
                     string changedGraph = Path.Combine(AssemblyHelper.GetEntryAssemblyFolder(), changedRelativePath);
-                    if (File.Exists(changedGraph))
+                    if (System.IO.File.Exists(changedGraph))
                     {
                         return changedRelativePath;
                     }
@@ -444,7 +444,7 @@ namespace Cyravex.SelectionTool.Platform
             {
                 string changedRelativePath = EditionHelper.GetChangedGraphicRelativePath(ActualEdition.Name, startAnimationTuple.GraphicPath);
                 string changedGraph = Path.Combine(AssemblyHelper.GetEntryAssemblyFolder(), changedRelativePath);
-                if (File.Exists(changedGraph))
+                if (System.IO.File.Exists(changedGraph))
                 {
                     return changedRelativePath;
                 }
@@ -511,7 +511,7 @@ namespace Cyravex.SelectionTool.Platform
                     {
                         var fiSource = new FileInfo(file);
                         string destFile = Path.Combine(newDictionary, fiSource.Name);
-                        if (file != destFile) File.Copy(file, destFile, true);
+                        if (file != destFile) System.IO.File.Copy(file, destFile, true);
                     }
                 }
             }

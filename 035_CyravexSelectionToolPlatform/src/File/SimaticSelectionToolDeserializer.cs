@@ -146,7 +146,7 @@ namespace Cyravex.SelectionTool.Platform.File
                                 // network, passes nothing on but is still removed below.
                                 if ( moduleNI != null && "Dummy" != moduleNI.Name )
                                 {
-                                    Network.Network network = NetworkHelper.GetNetwork( _graph, moduleNI );
+                                    Network network = NetworkHelper.GetNetwork( _graph, moduleNI );
                                     if ( null != network )
                                     {
                                         // Address and running mode are copied only when the module
@@ -240,7 +240,7 @@ namespace Cyravex.SelectionTool.Platform.File
                     // The bus is found by name among networks that have already been created, so a
                     // network station must appear before the interface that refers to it, or the
                     // connection is skipped.
-                    Network.Network network = ( from n in _graph.GetIdentifiables<Network.Network>() select n ).FirstOrDefault( n => n.Name == busName );
+                    Network network = ( from n in _graph.GetIdentifiables<Network>() select n ).FirstOrDefault( n => n.Name == busName );
                     if ( null != network && hasAddressAttribute )
                     {
                         NetworkHelper.Connect( _graph, networkInterface, network );
@@ -408,7 +408,7 @@ namespace Cyravex.SelectionTool.Platform.File
             if ( SimaticSelectionToolXmlVisitor.Xml.ElementValues.Property.StationType.Network.All.Any( n => n == stationType.Value ) )
             {
                 Solution solution = _graph.GetSolution();
-                Network.Network network = SolutionFactory.CreateNetwork( SimaticSelectionToolMapper.MapStationType( stationType.Value ) );
+                Network network = SolutionFactory.CreateNetwork( SimaticSelectionToolMapper.MapStationType( stationType.Value ) );
                 SolutionHelper.AddNetwork( _graph, solution, network );
                 _identifiables.Push( network );
                 isVisited = true;

@@ -342,7 +342,7 @@ namespace Cyravex.SelectionTool.Platform.File
 					return;
 
 				if(_solutionGraph.GetSlots(rack).OrderBy(s => s.SlotPositionInRack).ToList().Any(s => s.Name == "3"))
-					_repairActions.Add(() => Business.SelectionTool.Specific.IoSystems.M.Helper.RenameSlots("Profibus", rack, _solutionGraph));
+					_repairActions.Add(() => Cyravex.Business.SelectionTool.Specific.IoSystems.M.Helper.RenameSlots("Profibus", rack, _solutionGraph));
 			}
 		}
 

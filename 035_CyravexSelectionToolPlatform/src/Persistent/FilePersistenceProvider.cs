@@ -13,7 +13,7 @@ namespace Cyravex.SelectionTool.Platform.Persistent
         /// </summary>
         public void Save(Stream stream)
         {
-            using (var fileStream = File.Create(_filePath))
+            using (var fileStream = System.IO.File.Create(_filePath))
             {
                 stream.CopyTo(fileStream);
             }

@@ -23,11 +23,11 @@ namespace Cyravex.SelectionTool.Platform.Product
         {
             switch (editionsFilterMode)
             {
-                    case EditionsFilterMode.IgnoreEditionsFilter:
+                    case EditionsFilterMode.None:
                     
                         return businessObjects;
 
-                    case EditionsFilterMode.ApplyEditionsFilter:
+                    case EditionsFilterMode.Use:
 
                         // The hidden list is read once per call, but the returned sequence is lazy
                         // and tests membership only when it is enumerated.
@@ -54,11 +54,11 @@ namespace Cyravex.SelectionTool.Platform.Product
         {
             switch (editionsFilterMode)
             {
-                case EditionsFilterMode.IgnoreEditionsFilter:
+                case EditionsFilterMode.None:
 
                     return catalogItems;
 
-                case EditionsFilterMode.ApplyEditionsFilter:
+                case EditionsFilterMode.Use:
 
                     var hiddenMlfbs = editionsService.GetHiddenMlfbs();
                     var hiddenDeviceTypes = editionsService.GetHiddenDeviceTypes();
@@ -76,11 +76,11 @@ namespace Cyravex.SelectionTool.Platform.Product
         {
             switch (editionsFilterMode)
             {
-                case EditionsFilterMode.IgnoreEditionsFilter:
+                case EditionsFilterMode.None:
 
                     return deviceFamilys;
 
-                case EditionsFilterMode.ApplyEditionsFilter:
+                case EditionsFilterMode.Use:
 
                     // Families are matched by Name, the same key the group filter uses.
                     var hiddenDeviceTypes = editionsService.GetHiddenDeviceTypes();
@@ -98,11 +98,11 @@ namespace Cyravex.SelectionTool.Platform.Product
         {
             switch (editionsFilterMode)
             {
-                case EditionsFilterMode.IgnoreEditionsFilter:
+                case EditionsFilterMode.None:
 
                     return deviceTypes;
 
-                case EditionsFilterMode.ApplyEditionsFilter:
+                case EditionsFilterMode.Use:
 
                     // Device types are matched by ProductType, not by Name as groups and families
                     // are.
@@ -121,11 +121,11 @@ namespace Cyravex.SelectionTool.Platform.Product
         {
             switch (editionsFilterMode)
             {
-                case EditionsFilterMode.IgnoreEditionsFilter:
+                case EditionsFilterMode.None:
 
                     return mlfbs;
 
-                case EditionsFilterMode.ApplyEditionsFilter:
+                case EditionsFilterMode.Use:
 
                     // Plain MLFB strings are checked only against the hidden MLFB list; hidden
                     // device types play no part here.

@@ -201,7 +201,7 @@ namespace Cyravex.SelectionTool.Platform.Services
             lock (FilteredGraphicLock)
             {
                 // Datei in diesem Pfad existiert und kann direkt verwendet werden
-                if (File.Exists(fileName))
+                if (System.IO.File.Exists(fileName))
                 {
                     return fileName;
                 }

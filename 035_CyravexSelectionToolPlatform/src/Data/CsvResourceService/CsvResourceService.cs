@@ -68,7 +68,7 @@ namespace Cyravex.SelectionTool.Platform.Data.CsvResourceService
             var dataLocation = GetDataLocation();
             // Example: family "S7" and definition "Modules" give <data>\S7\Modules.csv.
             var filePath = dataLocation + deviceFamilyName + @"\" + fileDefinition + CsvFileExtension;
-            if (!File.Exists(filePath))
+            if (!System.IO.File.Exists(filePath))
             {
                 // A missing file is reported as null, not as an exception, so callers must check
                 // the result.

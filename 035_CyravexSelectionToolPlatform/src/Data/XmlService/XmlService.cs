@@ -1065,7 +1065,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
             string path = GetXmlFilePathByDeviceType(deviceFamily.Name, deviceType.Name);
             // A missing device-type file gives null here. GetLimits and GetArticleProperties
             // instead fail with FileNotFoundException.
-            if (File.Exists(path))
+            if (System.IO.File.Exists(path))
                 return DeserializeModulePropertiesData(path, deviceType, DeviceProperties.Elements.DeviceType.Context.Attributes.DeviceProperties);
             return null;
         }
@@ -1094,7 +1094,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
             // if one is needed.
             var xmlPath = Path.Combine(GetLocation(), IwlanRadioLicenceXml);
             // The exception message names only the relative file, not the full path.
-            if (!File.Exists(xmlPath))
+            if (!System.IO.File.Exists(xmlPath))
                 throw new Exception(string.Format("The file '{0}' could not be found.", IwlanRadioLicenceXml));
 
             return XElement.Load(xmlPath);
@@ -1139,7 +1139,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
             // The path is plain string concatenation. The data folder path and the relative file
             // name are joined exactly as written.
             string consoleTreeXmlPath = GetLocation() + TechnicalStructurXml;
-            if (!File.Exists(consoleTreeXmlPath))
+            if (!System.IO.File.Exists(consoleTreeXmlPath))
             {
                 throw new Exception(string.Format("The file '{0}' could not be found.", TechnicalStructurXml));
             }
@@ -1162,7 +1162,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
         public string GetCountryIsoCode(string countryName)
         {
             string consoleTreeXmlPath = GetLocation() + CountryIsoCodeXml;
-            if (!File.Exists(consoleTreeXmlPath))
+            if (!System.IO.File.Exists(consoleTreeXmlPath))
             {
                 throw new Exception(string.Format("The file '{0}' could not be found.", CountryIsoCodeXml));
             }
@@ -1284,7 +1284,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
         public static XmlTextReader GetXmlReader(string url)
         {
             // A missing file fails here with FileNotFoundException before any parsing starts.
-            if (!File.Exists(url))
+            if (!System.IO.File.Exists(url))
                 throw new FileNotFoundException(url);
 
             var xmlTextReader = new XmlTextReader(url);

@@ -54,7 +54,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export
       // A standalone device has no network context, so it is written with null network data and
       // I/O address 1.
       ExportDeviceByDeviceType(stringBuilder, device, null, null, 1, hwConfigIntegrationEngineeringSystemResult);
-      File.WriteAllText(_filename, stringBuilder.ToString());
+      System.IO.File.WriteAllText(_filename, stringBuilder.ToString());
     }
 
     private void ExportIdentifiableWithNetwork(IEnumerable<HwConfigNetwork> networks, StringBuilder stringBuilder, string hwConfigIntegrationEngineeringSystemResult)
@@ -91,7 +91,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export
             // already appended above, so it goes into the file being closed.
             if (previousMaster != null && previousMaster != device)
             {
-              File.WriteAllText(_filename, stringBuilder.ToString());
+              System.IO.File.WriteAllText(_filename, stringBuilder.ToString());
               // The name is built from the current _filename, so suffixes pile up: out.txt, then
               // out_slave1.txt, then out_slave1_slave2.txt.
               _filename = CreateNewFileName(_filename, "slave" + counter);
@@ -110,7 +110,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export
         {
           // Each CPU slave first flushes whatever is buffered, then starts a fresh file of its own
           // under the next counter suffix.
-          File.WriteAllText(_filename, stringBuilder.ToString());
+          System.IO.File.WriteAllText(_filename, stringBuilder.ToString());
           _filename = CreateNewFileName(_filename, "slave" + counter);
           stringBuilder.Clear();
           ExportDeviceByDeviceType(stringBuilder, device, hwConfigNetwork, networks, ioAdress, hwConfigIntegrationEngineeringSystemResult);
@@ -121,7 +121,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export
         }
       }
       // This is the final flush. With no networks, the file holds only the header.
-      File.WriteAllText(_filename, stringBuilder.ToString());
+      System.IO.File.WriteAllText(_filename, stringBuilder.ToString());
     }
 
     private void ExportDeviceByDeviceType(StringBuilder stringBuilder, Device device, HwConfigNetwork hwConfigNetwork, IEnumerable<HwConfigNetwork> networks, int ioAdress, string hwConfigIntegrationEngineeringSystemResult)

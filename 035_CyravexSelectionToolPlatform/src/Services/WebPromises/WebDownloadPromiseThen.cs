@@ -36,7 +36,7 @@ namespace Cyravex.SelectionTool.Platform.Services.WebPromises
                 }
 
                 // File.Create overwrites any existing file at the path.
-                using (var targetStream = File.Create(_targetPath))
+                using (var targetStream = System.IO.File.Create(_targetPath))
                 {
                     contentStream.CopyTo(targetStream);
                 }

@@ -140,7 +140,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices
             // which tells GetTypeName to leave the type name unchanged.
             var orderStructure = _ipcService.GetIpcTypeStructure(deviceTypeId, null, true);
             var processorListType =
-                orderStructure?.Nodes?.OfType<Business.ProductDefinition.Model.Structure.OptionList>()
+                orderStructure?.Nodes?.OfType<Cyravex.Business.ProductDefinition.Model.Structure.OptionList>()
                     .SingleOrDefault(p => p.Name == "Prozessor");
             if (null == orderStructure || null == processorListType)
             {

@@ -56,7 +56,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
             // The condition tests the IM article number, not the adapter: a known IM gets the
             // adapter through the device factory, and otherwise a plain accessory is attached
             // directly.
-            if (ProductService.CheckMlfbExists(mlfb, EditionsFilterMode.NewIfExists))
+            if (ProductService.CheckMlfbExists(mlfb, EditionsFilterMode.None))
             {
                 DeviceFactory.AddAccessories(imModule, busAdapterArticle.Yield().Select(buArticle => buArticle.Mlfb));
             }

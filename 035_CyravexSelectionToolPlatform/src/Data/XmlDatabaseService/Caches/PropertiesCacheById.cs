@@ -51,7 +51,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlDatabaseService.Caches
 
         protected override Dictionary<string, IList<PropertyValueObject>> GetContent()
         {
-            var properties = LoadXmlSchemaFile<Properties>("Properties");
+            var properties = LoadXmlSchemaFile<Schemas.Properties>("Properties");
             // GroupBy collects every row of one ID first, so ToDictionary never sees a duplicate
             // key.
             Dictionary<string, IList<PropertyValueObject>> dictionary = properties.Property.GroupBy(p => p.ID)

@@ -16,7 +16,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlDatabaseService.Caches
 
         protected override Dictionary<string, IList<PropertiesProperty>> GetContent()
         {
-            var properties = LoadXmlSchemaFile<Properties>("Properties");
+            var properties = LoadXmlSchemaFile<Schemas.Properties>("Properties");
             Dictionary<string, IList<PropertiesProperty>> dictionary = new Dictionary<string, IList<PropertiesProperty>>();
 
             // All four strings are interned in place, so the rows returned here share instances

@@ -197,7 +197,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Update.Providers
             var queries = new Dictionary<string, string> { { "token", packageToken } };
 
             _connectionService.MakeGet(downloadUrl, queries, null).DownloadFile(targetPath, response => { }).RunAsync().Wait();
-            if (!File.Exists(targetPath))
+            if (!System.IO.File.Exists(targetPath))
             {
                 throw new Exception($"Downloading and local storage of the package failed.(Path:{targetPath})");
             }

@@ -95,7 +95,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Update.Providers
         protected internal virtual bool Execute(UpdateProgressEventHandler updateProgress, params string[] startupEventArgs)
         {
             var localInfosFileName = Path.Combine(TargetUpdateFolder, "TstUpdaterInfos");
-            if (!File.Exists(localInfosFileName))
+            if (!System.IO.File.Exists(localInfosFileName))
             {
                 return false;
             }
@@ -156,7 +156,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Update.Providers
                 {
                     throw new Exception("Path of updater is not set.");
                 }
-                if (!File.Exists(updaterExePath))
+                if (!System.IO.File.Exists(updaterExePath))
                 {
                     throw new FileNotFoundException($"Updater with name '{updaterExePath}' exe not found", updaterExePath);
                 }
@@ -215,7 +215,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Update.Providers
                 }
             };
             _zipService.UnpackArchive(properties);
-            File.Delete(source);
+            System.IO.File.Delete(source);
         }
 
         #endregion

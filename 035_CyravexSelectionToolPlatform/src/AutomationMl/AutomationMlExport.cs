@@ -192,7 +192,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl
 
             private static ISolutionGraph CloneSolutionGraph(ISolutionGraph solutionGraph)
             {
-                return solutionGraph.CloneGraph();
+                return SolutionGraphHelper.CloneGraph(solutionGraph);
             }
 
             /// <summary>

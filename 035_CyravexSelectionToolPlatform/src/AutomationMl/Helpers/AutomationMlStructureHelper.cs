@@ -209,7 +209,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Helpers
 					string;
 		}
 
-		public static string GetAutomationMlIdProperty(IGraphElement element)
+		public static string GetAutomationMlIdProperty(this IGraphElement element)
 		{
 			if (null == element)
 			{
@@ -229,7 +229,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Helpers
 			return element.GetProperty("AutomationMlIoSystemId") as string;
 		}
 
-		public static IEnumerable<AutomationMlDevice> GetDevices(CAEXFile caexFile)
+		public static IEnumerable<AutomationMlDevice> GetDevices(this CAEXFile caexFile)
 		{
 			var list = new List<AutomationMlDevice>();
 
@@ -362,7 +362,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Helpers
 		/// <summary>
 		/// Pre-order flattening: each item comes right before all of its descendants.
 		/// </summary>
-		public static IEnumerable<IDeviceItem> GetDeviceItems(IDevice automationDevice)
+		public static IEnumerable<IDeviceItem> GetDeviceItems(this IDevice automationDevice)
 		{
 			var deviceItems = new List<IDeviceItem>();
 
@@ -613,22 +613,22 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Helpers
 			return isIm;
 		}
 
-		public static void SetAutomationMlCommunicationInterfaceIdProperty(NetworkInterface networkInterface, string guid)
+		public static void SetAutomationMlCommunicationInterfaceIdProperty(this NetworkInterface networkInterface, string guid)
 		{
 			networkInterface.SetProperty("AutomationMlCommunicationInterfaceId", guid, true);
 		}
 
-		public static void SetAutomationMlGsdDeviceTypeIdentifierProperty(Cyravex.Business.SelectionTool.Model.Device device, string guid)
+		public static void SetAutomationMlGsdDeviceTypeIdentifierProperty(this Cyravex.Business.SelectionTool.Model.Device device, string guid)
 		{
 			device.SetProperty("AutomationMlGsdDeviceTypeIdentifier", guid, true);
 		}
 
-		public static void SetAutomationMlGsdHeadModuleIdentifierProperty(Identifiable identifiable, string guid)
+		public static void SetAutomationMlGsdHeadModuleIdentifierProperty(this Identifiable identifiable, string guid)
 		{
 			identifiable.SetProperty("AutomationMlGsdHeadModuleIdentifier", guid, true);
 		}
 
-		public static void SetAutomationMlGsdRackTypeIdentifierProperty(Identifiable identifiable, string guid)
+		public static void SetAutomationMlGsdRackTypeIdentifierProperty(this Identifiable identifiable, string guid)
 		{
 			identifiable.SetProperty("AutomationMlGsdRackTypeIdentifier", guid, true);
 		}
@@ -637,7 +637,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Helpers
 		/// Both the node and a non-empty id are required. This is the only setter that validates
 		/// its input.
 		/// </summary>
-		public static void SetAutomationMlIdProperty(Cyravex.Graph.INode node, string guid)
+		public static void SetAutomationMlIdProperty(this Cyravex.Graph.INode node, string guid)
 		{
 			if (null == node)
 			{
@@ -649,7 +649,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Helpers
 				throw new ArgumentNullException("guid");
 			}
 
-			node.Properties.SetKeyValue(new KeyValuePair<string, object>("AutomationMlId", guid));
+			node.Properties.SetKeyValue("AutomationMlId", guid);
 		}
 
 		public static void SetAutomationMlPortIdProperty(Port port, string guid)

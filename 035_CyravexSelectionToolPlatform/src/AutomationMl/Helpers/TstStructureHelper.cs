@@ -100,7 +100,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Helpers
             return solutionGraph.GetIdentifiableAssociations<Connection>();
         }
 
-        public static Article GetDeviceItemArticle(IDeviceItem deviceItem)
+        public static Article GetDeviceItemArticle(this IDeviceItem deviceItem)
         {
             if (deviceItem == null)
             {
@@ -118,7 +118,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Helpers
             return article;
         }
 
-        public static IEnumerable<ICommunicationInterface> GetDeviceItemInterfaces(IDeviceItem deviceItem)
+        public static IEnumerable<ICommunicationInterface> GetDeviceItemInterfaces(this IDeviceItem deviceItem)
         {
             return deviceItem.Elements.OfType<ICommunicationInterface>();
         }

@@ -56,11 +56,11 @@ namespace Cyravex.SelectionTool.Platform.Siemens.IndustryConfiguration
             string quantityString = element.GetAttributeValue(ComponentElement.Xml.Attributes.Quantity);
             string description = element.GetAttributeValue(ComponentElement.Xml.Attributes.Description);
             var newArticle = Graph.CreateAccessory(_device, orderNo);
-            newArticle.SetProperty(ArticleProperties.ArticleText.ToString(), description, true);
+            newArticle.SetProperty(ArticleProperties.Keys.ArticleText.ToString(), description, true);
             // The quantity attribute must be an integer. Convert.ToInt32 gives 0 when it is absent
             // and throws when it is not numeric.
             newArticle.ProposedOrderQuantity = Convert.ToInt32(quantityString);
-            newArticle.SetProperty(GraphElementProperties.CreatedBySizer.ToString(), true);
+            newArticle.SetProperty(GraphProperties.Article.CreatedBySizer.ToString(), true);
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.IndustryConfiguration
                                                                           "Profibus",
                                                                           0,
                                                                           false);
-            networkInterface.SetProperty(NetworkInterfaceProperties.CreatedByAutoRule.ToString(), true.ToString(), true);
+            networkInterface.SetProperty(GraphProperties.NetworkInterface.CreatedByAutoRule.ToString(), true.ToString(), true);
             networkInterface.Name = "2";
             ArticleHelper.AddNetworkInterfaceAndPorts(Graph, module, networkInterface);
         }
@@ -97,7 +97,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.IndustryConfiguration
                                                                           "Profinet",
                                                                           0,
                                                                           false);
-            networkInterface.SetProperty(NetworkInterfaceProperties.CreatedByAutoRule.ToString(), true.ToString(), true);
+            networkInterface.SetProperty(GraphProperties.NetworkInterface.CreatedByAutoRule.ToString(), true.ToString(), true);
             networkInterface.Name = "1";
             ArticleHelper.AddNetworkInterfaceAndPorts(Graph, module, networkInterface);
         }
@@ -123,11 +123,11 @@ namespace Cyravex.SelectionTool.Platform.Siemens.IndustryConfiguration
                 if (!orderNo.Contains("."))
                 {
                     Article deviceCpu = factory.AddArticle(orderNo);
-                    deviceCpu.SetProperty(GraphElementProperties.CreatedBySizer.ToString(), true);
+                    deviceCpu.SetProperty(GraphProperties.Article.CreatedBySizer.ToString(), true);
                 }
                 else
                 {
-                    device.SetProperty(Cyravex.Business.SelectionTool.Model.DeviceProperties.SizerBasisCpuMlfb.ToString(), orderNo);
+                    device.SetProperty(Cyravex.Business.SelectionTool.Model.DeviceProperties.Keys.SizerBasisCpuMlfb.ToString(), orderNo);
                 }
             }
             SetDeviceProperties(childElement, deviceName, device);
@@ -312,18 +312,18 @@ namespace Cyravex.SelectionTool.Platform.Siemens.IndustryConfiguration
 
         private void SetDeviceProperties(XElement childElement, string deviceName, Device device)
         {
-            device.SetProperty(DeviceProperties.SizerDeviceName.ToString(), deviceName);
+            device.SetProperty(DeviceProperties.Keys.SizerDeviceName.ToString(), deviceName);
             // Devices that come from the sizer are marked locked and created by the sizer.
-            device.SetProperty(GraphElementProperties.Locked.ToString(), true.ToString());
-            device.SetProperty(DeviceProperties.SizerDeviceName.ToString(), deviceName);
-            device.SetProperty(GraphElementProperties.CreatedBySizer.ToString(), true);
+            device.SetProperty(GraphProperties.Device.Locked.ToString(), true.ToString());
+            device.SetProperty(DeviceProperties.Keys.SizerDeviceName.ToString(), deviceName);
+            device.SetProperty(GraphProperties.Device.CreatedBySizer.ToString(), true);
             string referenceId = childElement.GetAttributeValue(ComponentElement.Xml.Attributes.ReferenceId);
             if (string.IsNullOrEmpty(referenceId))
             {
                 return;
             }
 
-            device.SetProperty(DeviceProperties.ReferenceId.ToString(), referenceId);
+            device.SetProperty(GraphProperties.Device.ReferenceId.ToString(), referenceId);
         }
 
         private void SetStatusProperty(XElement element)
@@ -334,11 +334,11 @@ namespace Cyravex.SelectionTool.Platform.Siemens.IndustryConfiguration
             // only if it equals "complete", ignoring case.
             if (value == null)
             {
-                solution.SetProperty(SolutionProperties.SizerStatus.ToString(), true);
+                solution.SetProperty(GraphProperties.Project.SizerStatus.ToString(), true);
                 return;
             }
             bool status = value.Equals("complete", StringComparison.InvariantCultureIgnoreCase);
-            solution.SetProperty(SolutionProperties.SizerStatus.ToString(), status);
+            solution.SetProperty(GraphProperties.Project.SizerStatus.ToString(), status);
         }
 
         /// <summary>

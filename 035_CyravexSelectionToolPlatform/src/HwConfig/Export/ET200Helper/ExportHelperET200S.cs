@@ -2,6 +2,7 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Net;

@@ -33,7 +33,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.S7ImportHelper
             // automatic. If HwConfigConstants.S7300Racks is empty, a null MLFB is passed.
             var rack = solutionGraph.CreateRack(device, HwConfigConstants.S7300Racks.FirstOrDefault());
             rack.Properties.Add("RackLength", "Auto");
-            rack.RackType = isCentralRack ? RackProperties.Values.RackType.Central : RackProperties.Values.RackType.Extension;
+            rack.RackType = isCentralRack ? GraphProperties.Rack.RackType.Central : GraphProperties.Rack.RackType.Extension;
 
             // The slots come from the product catalog for the rack article, device type and rack
             // type. RackType must be assigned before this lookup.
@@ -84,7 +84,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.S7ImportHelper
             Project project, IKeyValueContainer<string, object> importPropertyDataList, CultureInfo currentCulture,
             out List<string> unknownGsdFiles)
         {
-            var newDevice = new Device("", DeviceProperties.Values.DeviceType.S7_300);
+            var newDevice = new Device("", DeviceTypes.Controller.S300);
             unknownGsdFiles = new List<string>();
             newDevice.Name = device.DeviceName.Trim();
             var networkSlots = HwConfigImportHelper.GetNetworkSlots(device);
@@ -150,7 +150,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.S7ImportHelper
                 }
                 // Every CPU gets the fixed accessory article. A compact CPU also gets a front
                 // connector, and the device's Failsafe property follows the last CPU processed.
-                if (articleGroups.Contains(ArticleGroup.Cpu))
+                if (articleGroups.Contains(ArticleGroup.CPU))
                 {
                     solutionGraph.CreateAccessory(currentModule, "6ES7953-8LF31-0AA0");
                     if (articleGroups.Contains(ArticleGroup.CpuCompact))
@@ -160,11 +160,11 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.S7ImportHelper
 
                     if (articleGroups.Contains(ArticleGroup.Failsafe))
                     {
-                        newDevice.SetProperty("Failsafe", DeviceProperties.Values.FailSafeCpu.StandardAndFailsafe, true);
+                        newDevice.SetProperty("Failsafe", DeviceProperties.Values.Failsafe.StandardAndFailsafe, true);
                     }
                     else
                     {
-                        newDevice.SetProperty("Failsafe", DeviceProperties.Values.FailSafeCpu.Standard, true);
+                        newDevice.SetProperty("Failsafe", DeviceProperties.Values.Failsafe.Standard, true);
                     }
                 }
                 else if (Mlfbs.S7300.Bit64Modules.Contains(mlfb))

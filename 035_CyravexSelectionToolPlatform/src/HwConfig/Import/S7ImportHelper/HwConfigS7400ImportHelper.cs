@@ -37,7 +37,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.S7ImportHelper
                 mlfb = "6ES7400-1TA01-0AA0";
             }
             var rack = solutionGraph.CreateRack(device, mlfb);
-            rack.RackType = isCentralRack ? RackProperties.Values.RackType.Central : RackProperties.Values.RackType.Extension;
+            rack.RackType = isCentralRack ? GraphProperties.Rack.RackType.Central : GraphProperties.Rack.RackType.Extension;
 
             // The slots come from the product catalog for this rack article, device type and rack
             // type. Because of this, RackType must be set before this lookup.
@@ -66,7 +66,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.S7ImportHelper
         {
             // The device is created with an empty first argument, and the imported name is set
             // right after.
-            var newDevice = new Device("", DeviceProperties.Values.DeviceType.S7_400);
+            var newDevice = new Device("", DeviceTypes.Controller.S400);
             unknownGsdFiles = new List<string>();
             newDevice.Name = device.DeviceName.Trim();
             var networkSlots = HwConfigImportHelper.GetNetworkSlots(device);
@@ -129,7 +129,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.S7ImportHelper
                 }
                 // A highly available CPU gets a sync module, then a sync cable. If the sync module
                 // is not found, the cable is not added either.
-                if (articleGroups.Contains(ArticleGroup.Cpu) && articleGroups.Contains(ArticleGroup.HighlyAvailableCpu))
+                if (articleGroups.Contains(ArticleGroup.CPU) && articleGroups.Contains(ArticleGroup.HighlyAvailable))
                 {
                     string synchModuleMlfb = HwConfigImportHelper.GetMlfbByCatalogItem(productService, currentModule, solutionGraph, "SynchModule", newDevice, currentSlot, currentCulture);
                     if (synchModuleMlfb == null)
@@ -169,7 +169,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.S7ImportHelper
 
             // The high-availability flag is set once, after the loop, if any plugged module is a
             // highly available CPU.
-            if (newDevice.GetPluggedModulesInRacksByArticleGroup(ArticleGroup.HighlyAvailableCpu, solutionGraph, productService).Any())
+            if (newDevice.GetPluggedModulesInRacksByArticleGroup(ArticleGroup.HighlyAvailable, solutionGraph, productService).Any())
             {
                 newDevice.Properties.SetKeyValue("HighlyAvailable.Cpu.S7_400H", bool.TrueString);
             }

@@ -263,7 +263,7 @@ namespace Cyravex.SelectionTool.Platform.File
 							continue;
 						// Accessories are skipped. An article is queued for an order-number update
 						// only when its current number cannot be preselected.
-						if(!_ipcService.PreSelectIpcOptions(ipcTypeStructure, article.Mlfb))
+						if(!_ipcService.PreSelectIpcOptions(ipcTypeStructure, article.Mlfb, false))
 							_repairActions.Add(() => SetIpcMlfbToCurrentVersion(ipcTypeStructure, article));
 					}
 				}
@@ -293,7 +293,7 @@ namespace Cyravex.SelectionTool.Platform.File
 		/// </summary>
 		private void CheckForEmptyPlugs()
 		{
-			var networkArticleContainer = _solutionGraph.GetArticleContainer("NetworkArticle");
+			var networkArticleContainer = SolutionHelper.GetArticleContainer(_solutionGraph, "NetworkArticle");
 
 			if (null == networkArticleContainer) return;
 
@@ -302,7 +302,7 @@ namespace Cyravex.SelectionTool.Platform.File
 
 			foreach (var plug in plugsClone)
 			{
-				if (!_solutionGraph.GetTransmissionMediums(plug).ToList().Any())
+				if (!_solutionGraph.GetTransmissionMediums((IConnector)plug).ToList().Any())
 					_repairActions.Add(() => _solutionGraph.Remove(plug));
 			}
 		}
@@ -498,7 +498,7 @@ namespace Cyravex.SelectionTool.Platform.File
 			foreach (var currentPort in from port in _solutionGraph.GetIdentifiableAssociations<Port>() where !port.Sort.HasValue select port)
 			{
 				var port = currentPort;
-				_repairActions.Add(() => port.Sort = _solutionGraph.GetFirstMissingPortSort(port.NetworkInterface));
+				_repairActions.Add(() => port.Sort = NetworkHelper.GetFirstMissingPortSort(_solutionGraph, port.NetworkInterface));
 			}
 		}
 
@@ -829,7 +829,7 @@ namespace Cyravex.SelectionTool.Platform.File
 			if (!_solutionGraph.ExistsIdentifiable(networkInterface) || !_solutionGraph.ExistsIdentifiable(network))
 				return;
 
-			_solutionGraph.Disconnect(networkInterface, network);
+			NetworkHelper.Disconnect(_solutionGraph, networkInterface, network);
 		}
 
 		/// <summary>
@@ -921,7 +921,7 @@ namespace Cyravex.SelectionTool.Platform.File
 			var graphParent = _solutionGraph.GetParent<Project>(project);
 
 			var deviceName = _productService.GetText("SizerDriveSystemProject", _localeAppComponent.CurrentCulture);
-			var sizerDrive = _solutionGraph.CreateDevice(graphParent, NameHelper.CreateUniqueName(deviceName, "{0}_{1}", identifiers), "SizerDriveSystemProject");
+			var sizerDrive = _solutionGraph.CreateDevice(graphParent, NameHelper.CreateUniqueName(deviceName, "{0}_{1}", identifiers, false), "SizerDriveSystemProject");
 			sizerDrive.SetProperty("SizerConfiguration", dbConfigName);
 			sizerDrive.SetProperty("SizerDevicesCount", sizerDeviceCount);
 
@@ -972,7 +972,7 @@ namespace Cyravex.SelectionTool.Platform.File
 			foreach (var mis in _solutionGraph.GetNetworkInterfaces(module).Where(n => n.NetworkType == "Profibus")
 			                                  .Where(n => n.RunningMode == RunningModes.GetSlave(n.NetworkType)))
 			{
-				_solutionGraph.Disconnect(mis);
+				NetworkHelper.Disconnect(_solutionGraph, mis);
 			}
 		}
 
@@ -1204,12 +1204,12 @@ namespace Cyravex.SelectionTool.Platform.File
 			{
 				var articleGroups = _groupService.GetGroupNames(cable.Mlfb).ToList();
 				var groupName = cableGroupMlfbs.Intersect(articleGroups).FirstOrDefault();
-				var ports = _solutionGraph.GetPorts(cable).ToList();
+				var ports = _solutionGraph.GetPorts((ITransmissionMedium)cable).ToList();
 				var connectors = _solutionGraph.GetConnectors(cable).ToList();
 
 				foreach (var port in ports)
 				{
-					var allPlugs = port.GetPossiblePlugs(groupName, _groupService, _solutionGraph, _productService);
+					var allPlugs = PlugHelper.GetPossiblePlugs(port, groupName, _groupService, _solutionGraph, _productService);
 					if (connectors.All(connector => connector.Item1 is Connector))
 					{
 						var possiblePlug = allPlugs.FirstOrDefault();
@@ -1227,7 +1227,7 @@ namespace Cyravex.SelectionTool.Platform.File
 			var physicalConnection = SolutionFactory.CreatePhysicalConnection(plug, cable);
 			var solutionGraph = _solutionGraph;
 
-			solutionGraph.ReplaceConnector(port, plug, new List<PhysicalConnection> {physicalConnection});
+			NetworkHelper.ReplaceConnector(solutionGraph, port, plug, new List<PhysicalConnection> {physicalConnection});
 		}
 
 		/// <summary>
@@ -1264,7 +1264,7 @@ namespace Cyravex.SelectionTool.Platform.File
 		{
 			foreach (var networkInterface in networkInterfaces)
 			{
-				_solutionGraph.RemoveNetworkInterface(networkInterface);
+				NetworkHelper.RemoveNetworkInterface(_solutionGraph, networkInterface);
 			}
 		}
 

@@ -42,7 +42,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export
             {
                 subslot =
                     productService.GetNetworkInterfaceProperties(
-                            solutionGraph.GetArticle(profinet).Mlfb, profinet, device.DeviceTypeId)
+                            ArticleHelper.GetArticle(solutionGraph, profinet).Mlfb, profinet, device.DeviceTypeId)
                         .HwConfigSubSlot.ToString();
             }
 
@@ -53,7 +53,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export
             {
                 subslot2 =
                  productService.GetNetworkInterfaceProperties(
-                        solutionGraph.GetArticle(profibus).Mlfb, profibus, device.DeviceTypeId)
+                        ArticleHelper.GetArticle(solutionGraph, profibus).Mlfb, profibus, device.DeviceTypeId)
                     .HwConfigSubSlot.ToString();
                 // A Profibus interface replaces the passed I/O address as slave address, so
                 // Profibus stations are written with their bus address; a non-numeric address
@@ -118,11 +118,11 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export
             // otherwise profinet is null when passed on.
             if (hasProfinet)
                 subslot = productService.GetNetworkInterfaceProperties(
-                            solutionGraph.GetArticle(profinet).Mlfb, profinet, device.DeviceTypeId)
+                            ArticleHelper.GetArticle(solutionGraph, profinet).Mlfb, profinet, device.DeviceTypeId)
                         .HwConfigSubSlot.ToString();
             if (hasProfibus)
                 subslot2 = productService.GetNetworkInterfaceProperties(
-                            solutionGraph.GetArticle(profibus).Mlfb, profibus, device.DeviceTypeId)
+                            ArticleHelper.GetArticle(solutionGraph, profibus).Mlfb, profibus, device.DeviceTypeId)
                         .HwConfigSubSlot.ToString();
 
             // The slot name must be numeric, because it is converted to an integer for the master
@@ -190,18 +190,18 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export
                 if (null != interfaceProfinet)
                 {
                     subslot =
-                        productService.GetNetworkInterfaceProperties(graph.GetArticle(interfaceProfinet).Mlfb, interfaceProfinet,
+                        productService.GetNetworkInterfaceProperties(ArticleHelper.GetArticle(graph, interfaceProfinet).Mlfb, interfaceProfinet,
                             device.DeviceTypeId).HwConfigSubSlot.ToString();
                 }
                 if (null != interfaceProfibus)
                 {
                     subslot2 =
-                        productService.GetNetworkInterfaceProperties(graph.GetArticle(interfaceProfibus).Mlfb, interfaceProfibus,
+                        productService.GetNetworkInterfaceProperties(ArticleHelper.GetArticle(graph, interfaceProfibus).Mlfb, interfaceProfibus,
                             device.DeviceTypeId).HwConfigSubSlot.ToString();
                 }
 
 
-                var module = graph.GetArticle(networkInterface) as Module;
+                var module = ArticleHelper.GetArticle(graph, networkInterface) as Module;
                 var slot = graph.GetSlot(module);
                 // A module without a slot is written as slot 2.
                 var name = slot == null ? 2 : Convert.ToInt32(slot.Name);

@@ -239,7 +239,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices
         private Accessory GetBusAdapterAccessory(Article article)
         {
             // The first accessory in the bus adapter group is used; others are ignored.
-            return _solutionGraph.GetAccessories(article).FirstOrDefault(acc => ProductService.IsMemberOfArticleGroup(acc.Mlfb, "BusAdapter"));
+            return ModuleHelper.GetAccessories(_solutionGraph, article).FirstOrDefault(acc => ProductService.IsMemberOfArticleGroup(acc.Mlfb, "BusAdapter"));
         }
 
         /// <summary>

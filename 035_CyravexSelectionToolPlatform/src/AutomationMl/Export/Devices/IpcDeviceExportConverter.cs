@@ -173,8 +173,8 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices
             // SingleOrDefault throws if more than one controller references the same PC and gives
             // null when none does.
             return SolutionGraph.GetDevices().Where(p => p.DeviceTypeId == "S7_1500_Software_Controller")
-                .Where(controller => controller
-                    .GetUserSelections(d => Enumerable.Empty<KeyValuePair<string, string>>(), "UserSelections")
+                .Where(controller => UserSelectionPersistenceHelper
+                    .GetUserSelections(controller, d => Enumerable.Empty<KeyValuePair<string, string>>(), "UserSelections")
                     .Any(
                         p =>
                             p.Key == "SoftwareControllerConfigurator.MainPage.ExistingIpc" &&

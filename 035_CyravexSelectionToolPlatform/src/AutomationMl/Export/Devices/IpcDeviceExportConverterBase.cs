@@ -104,7 +104,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices
         /// </summary>
         protected IEnumerable<AutomationMlModelBase> CreateIpcPorts(NetworkInterface networkInterface)
         {
-            var children = SolutionGraph.GetChildren(networkInterface).OfType<IConnector>();
+            var children = SolutionGraph.GetChildren<Identifiable>(networkInterface).OfType<IConnector>();
             foreach (var connector in children.OrderBy(p => p.Id))
             {
                 var port = GetPort(connector);

@@ -2,6 +2,7 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Graph;
 using Cyravex.SelectionTool.Platform.AutomationMl.Helpers;
+using Cyravex.SelectionTool.Platform.AutomationMl.Model;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.Abstract;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.AutomationMl;
 using Device = Cyravex.Business.SelectionTool.Model.Device;

@@ -14,6 +14,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
 
     using Helpers;
 
+    using Model;
     using Model.Abstract;
     using Model.AutomationMl;
     using Device = Cyravex.Business.SelectionTool.Model.Device;

@@ -109,7 +109,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
 
         private string GetCorrectSlotPosition(IDeviceItem deviceItem, Rack rack)
         {
-            var slots = LocalSolutionGraph.GetAllSlots(rack);
+            var slots = RackHelper.GetAllSlots(LocalSolutionGraph, rack);
             // The head module is looked up one slot position higher than its PositionNumber;
             // SingleOrDefault throws on duplicate slot positions.
             var slot = TstStructureHelper.IsHeadModule(deviceItem)

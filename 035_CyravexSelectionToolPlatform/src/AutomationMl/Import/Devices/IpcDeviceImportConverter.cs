@@ -14,6 +14,7 @@ using Cyravex.SelectionTool.Platform.AutomationMl.Helpers;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.Abstract;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.AutomationMl;
 using Device = Cyravex.Business.SelectionTool.Model.Device;
+using IpcHelper = Cyravex.SelectionTool.Platform.AutomationMl.Helpers.IpcHelper;
 
 namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections.Generic;
@@ -48,7 +49,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper
 			if (profinetNetworkInterface != null)
 			{
 				hexIp = profinetNetworkInterface.Address;
-				subSlot = productService.GetNetworkInterfaceProperties(solutionGraph.GetArticle(profinetNetworkInterface).Mlfb,
+				subSlot = productService.GetNetworkInterfaceProperties(ArticleHelper.GetArticle(solutionGraph, profinetNetworkInterface).Mlfb,
 					profinetNetworkInterface, device.DeviceTypeId).HwConfigSubSlot.ToString();
 			}
 
@@ -57,7 +58,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper
 			if (profinetNetworkInterface != null)
 			{
 				subSlot =
-					productService.GetNetworkInterfaceProperties(solutionGraph.GetArticle(profinetNetworkInterface).Mlfb,
+					productService.GetNetworkInterfaceProperties(ArticleHelper.GetArticle(solutionGraph, profinetNetworkInterface).Mlfb,
 						profinetNetworkInterface,
 						device.DeviceTypeId).HwConfigSubSlot.ToString();
 			}
@@ -67,7 +68,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper
 			if (profibusNetworkInterface != null)
 			{
 				subSlot =
-					productService.GetNetworkInterfaceProperties(solutionGraph.GetArticle(profibusNetworkInterface).Mlfb,
+					productService.GetNetworkInterfaceProperties(ArticleHelper.GetArticle(solutionGraph, profibusNetworkInterface).Mlfb,
 						profibusNetworkInterface,
 						device.DeviceTypeId).HwConfigSubSlot.ToString();
 			}

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections.Generic;
@@ -56,7 +57,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper
 			if (profinetNetworkInterface != null)
 			{
 				subSlot =
-					productService.GetNetworkInterfaceProperties(solutionGraph.GetArticle(profinetNetworkInterface).Mlfb,
+					productService.GetNetworkInterfaceProperties(ArticleHelper.GetArticle(solutionGraph, profinetNetworkInterface).Mlfb,
 						profinetNetworkInterface,
 						device.DeviceTypeId).HwConfigSubSlot.ToString();
 			}
@@ -65,7 +66,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper
 			if (profibusNetworkInterface != null)
 			{
 				subSlot =
-					productService.GetNetworkInterfaceProperties(solutionGraph.GetArticle(profibusNetworkInterface).Mlfb,
+					productService.GetNetworkInterfaceProperties(ArticleHelper.GetArticle(solutionGraph, profibusNetworkInterface).Mlfb,
 						profibusNetworkInterface,
 						device.DeviceTypeId).HwConfigSubSlot.ToString();
 			}
@@ -186,7 +187,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper
 			stringBuilder.Append("DPADDRESS " + dpAdress + ", ");
 			stringBuilder.Append("SLOT " + slot + ", ");
 			
-			var gsd = productService.GetArticlePropertyValue(module.Mlfb, ProductDefinitionKeys.ArticlePropertyGsdIdProfibus);
+			var gsd = productService.GetArticlePropertyValue(module.Mlfb, ArticleProperties.Keys.GsdIdProfibus);
 			if (gsd.IsNull)
 			{
 				gsd = ValueWithUnit.Create(HwConfigWriter.GetMlfbToWrite(module.Mlfb, device.DeviceTypeId, true, isHsp), Unit.String);

@@ -47,7 +47,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.ET200ImportHelper
             List<string> networkslots = HwConfigImportHelper.GetNetworkSlots(device);
 
             ProjectHelper.AddDevice(solutionGraph, project, newDevice);
-            Rack newRack = newDevice.CreateRackEt200Mp(solutionGraph);
+            Rack newRack = Cyravex.Business.SelectionTool.Specific.IoSystems.Mp.Helper.CreateRackEt200Mp(newDevice, solutionGraph);
 
             string lastSlotWithModule = "-1";
             int accessoryOffset = 0;

@@ -40,7 +40,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.S7ImportHelper
             foreach (var slotType in productService.GetSlotTypes(rack.Mlfb, device.DeviceTypeId, rack.RackType).ToList())
             {
                 var slot = SolutionFactory.CreateSlot(slotType);
-                rack.AddSlot(solutionGraph, slot);
+                solutionGraph.AddSlot(rack, slot);
             }
             return rack;
         }
@@ -89,7 +89,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.S7ImportHelper
             newDevice.Name = device.DeviceName.Trim();
             var networkSlots = HwConfigImportHelper.GetNetworkSlots(device);
 
-            project.AddDevice(solutionGraph, newDevice);
+            ProjectHelper.AddDevice(solutionGraph, project, newDevice);
 
             // The central rack is created up front, so modules listed before any rack entry land
             // in it.

@@ -44,7 +44,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.S7ImportHelper
             foreach (var slotType in productService.GetSlotTypes(rack.Mlfb, device.DeviceTypeId, rack.RackType).ToList())
             {
                 var slot = SolutionFactory.CreateSlot(slotType);
-                rack.AddSlot(solutionGraph, slot);
+                solutionGraph.AddSlot(rack, slot);
             }
             return rack;
         }
@@ -71,7 +71,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.S7ImportHelper
             newDevice.Name = device.DeviceName.Trim();
             var networkSlots = HwConfigImportHelper.GetNetworkSlots(device);
 
-            project.AddDevice(solutionGraph, newDevice);
+            ProjectHelper.AddDevice(solutionGraph, project, newDevice);
 
             // This is only a placeholder rack that is never added to the graph. Modules listed
             // before the first rack module find no slot in it and are skipped.

@@ -323,6 +323,32 @@ namespace Cyravex.Business
             [Obsolete("SelectDeviceTypeFilter")]
             [Description("Select - Deivce-Typpe Filter")]
             SelectDeviceTyppeFilter = 1004,
+            [Description("Mall - Timeout")]
+            MallTimeOut = 2001,
+            [Description("Open - Additional info url")]
+            OpenAddtionalUrl = 2002,
+            [Description("Export - Orderlist to Mall")]
+            OrderList = 2003,
+            [Description("Mall - Articles not supported")]
+            NotSupportedByMall = 2004,
+            [Description("Export - CAx")]
+            CaxExport = 2005,
+            [Description("Update - New version found")]
+            NewUpdateFound = 2006,
+            [Description("Update - Failed")]
+            UpdateFailed = 2007,
+            [Description("Update - Updater called")]
+            UpdateCalled = 2008,
+            [Description("Export - Logical MLFB without price")]
+            LogicalMLFBExportNoPrice = 2009,
+            [Description("Export - Physical MLFB without price")]
+            PhysicalMLFBExportNoPrice = 2010,
+            [Description("Export - Logical MLFB with price")]
+            LogicalMLFBExportWithPrice = 2011,
+            [Description("Export - Physical MLFB with hardware and firmware")]
+            PhysicalMLFBExportHardwareFirmware = 2012,
+            [Description("Export - Devices")]
+            DeviceExport = 2013,
         }
     }
 }

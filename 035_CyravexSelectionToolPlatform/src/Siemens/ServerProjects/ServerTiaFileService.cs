@@ -190,7 +190,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
             #region Open project
             var openCommand = new FileOpenCommand();
             // Open returns null when there are no cookies or on an unexpected failure. It returns
-            // the same instance with a NotFound or InUse status when the server refuses, and
+            // the same instance with a NotFound or Locked status when the server refuses, and
             // Content is then never set.
             using (var file = Open(new ServerFile(push.BusinessObject.Id)))
             {
@@ -202,7 +202,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
                 // When the project is still locked by someone, the sender and receiver are swapped
                 // and the same popup is shown again, so the user can keep asking until the project
                 // opens or they cancel. Each round is a new nested call.
-                if (file.Status == FileStatus.InUse)
+                if (file.Status == FileStatus.Locked)
                 {
                     push.ActionType = CloudProjectActionType.RequestProjectToRelease;
                     var temp = push.SenderId;
@@ -382,7 +382,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
 
         /// <summary>
         /// Deletes the given projects in one request. The statuses are set the same way for all of
-        /// them: Active on success, NotFound on 404, and InUse on 416. The server uses 416 to mean
+        /// them: Standard on success, NotFound on 404, and Locked on 416. The server uses 416 to mean
         /// the project is locked.
         /// </summary>
         public IEnumerable<ServerFile> Delete(params ServerFile[] files)
@@ -408,9 +408,9 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
                         throw new Exception(string.Format("server send status code '{0}'", response.StatusCode));
                     }
 
-                    // The files are returned with status Active even though they were removed, so
+                    // The files are returned with status Standard even though they were removed, so
                     // callers cannot tell success from these statuses alone.
-                    files.ForEach(file => file.Status = FileStatus.Active);
+                    files.ForEach(file => file.Status = FileStatus.Standard);
                     return files.ToList();
                 }
             }
@@ -430,7 +430,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
                         files.ForEach(file => file.Status = FileStatus.NotFound);
                         return files.ToList();
                     case HttpStatusCode.RequestedRangeNotSatisfiable:
-                        files.ForEach(file => file.Status = FileStatus.InUse);
+                        files.ForEach(file => file.Status = FileStatus.Locked);
                         return files.ToList();
                     default:
                         _logger.Error(new ServerFileException("Could not remove server projects. Look at inner exception",
@@ -728,7 +728,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
             catch (WebException exception)
             {
                 // Status codes are mapped as for Delete: a missing response gives null, 404 gives
-                // NotFound, and 416 gives InUse (locked). All other codes are logged and give
+                // NotFound, and 416 gives Locked (locked). All other codes are logged and give
                 // null.
                 var httpWebResponse = exception.Response as HttpWebResponse;
                 if (httpWebResponse == null)
@@ -742,7 +742,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
                         file.Status = FileStatus.NotFound;
                         return file;
                     case HttpStatusCode.RequestedRangeNotSatisfiable:
-                        file.Status = FileStatus.InUse;
+                        file.Status = FileStatus.Locked;
                         return file;
                     default:
                         _logger.Error(new ServerFileException("Could not open server projects. Look at inner exception",
@@ -882,10 +882,10 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
                 }
 
                 //update status of saved projects
-                files.ForEach(file => file.Status = FileStatus.Active);
+                files.ForEach(file => file.Status = FileStatus.Standard);
                 // The statistics event is recorded once per Save call, not once per file, and is
                 // not awaited.
-                _statisticsService.RecordAsync(StatisticsEventIds.CloudSave);
+                _statisticsService.RecordAsync(StatisticsEventIds.SaveProjectInCloud);
                 return files.ToList();
             }
             catch (WebException exception)
@@ -898,11 +898,11 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
                 }
 
                 var statusCode = ((HttpWebResponse) exception.Response).StatusCode;
-                // 416 means a project is locked by someone else. All files are then marked InUse,
+                // 416 means a project is locked by someone else. All files are then marked Locked,
                 // even ones that were already uploaded earlier in this call.
                 if (statusCode == HttpStatusCode.RequestedRangeNotSatisfiable)
                 {
-                    files.ForEach(file => file.Status = FileStatus.InUse);
+                    files.ForEach(file => file.Status = FileStatus.Locked);
                     return files;
                 }
 
@@ -1018,7 +1018,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
                             new Exception(exception.GetResponseMessage(), exception)), this);
                         // Refusals come back as ServerFile objects with no id and only a status,
                         // so callers must check Status before using Id or Content.
-                        return new ServerFile{ Status = FileStatus.NotAuthorized};
+                        return new ServerFile{ Status = FileStatus.Unauthorized};
                     case HttpStatusCode.NotFound:
                         _logger.Error(
                             new ServerFileException("Project not found with SharingInformation",
@@ -1028,7 +1028,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
                 // 416 means the shared project is locked by another user.
                 if (serverStatus == HttpStatusCode.RequestedRangeNotSatisfiable)
                 {
-                    return new ServerFile{ Status = FileStatus.InUse};
+                    return new ServerFile{ Status = FileStatus.Locked};
                 }
 
                 _logger.Error(new ServerFileException("Could not apply sharing of project. Look at inner exception",

@@ -23,6 +23,14 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Update
             handler(e);
         }
 
+        /// <summary>
+        /// Reports a step and its percent without detail progress.
+        /// </summary>
+        public static void Invoke(this UpdateProgressEventHandler handler, UpdateSteps step, double? percent)
+        {
+            Invoke(handler, step, percent, null);
+        }
+
         public static void Invoke(this UpdateProgressEventHandler handler, Exception exception)
         {
             if (handler == null)

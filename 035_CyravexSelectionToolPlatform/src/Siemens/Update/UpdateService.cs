@@ -55,8 +55,8 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Update
 
                     // System.Version throws on malformed strings; the catch turns that into a
                     // Failed report followed by Completed.
-                    var newVersion = new Version(result.NewVersion);
-                    var oldVersion = new Version(result.Version);
+                    var newVersion = new System.Version(result.NewVersion);
+                    var oldVersion = new System.Version(result.Version);
 
                     var data = new Dictionary<string, string>
                     {

@@ -15,6 +15,16 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Update
 
         NeedRestart,
 
-        Failed
+        Failed,
+
+        /// <summary>
+        /// The step ran to its end; after a check it means no newer version was found.
+        /// </summary>
+        Completed,
+
+        /// <summary>
+        /// A check found a newer version that can be downloaded.
+        /// </summary>
+        Available
     }
 }

@@ -62,7 +62,7 @@ namespace Cyravex.SelectionTool.Platform
                 _actualEdition = GetEdition(_appSettings.ActualEdition);
                 if (_actualEdition.IsLoadError)
                 {
-                    SetActualEdition("", ChangeEditionReason.LoadError);
+                    SetActualEdition("", ChangeEditionReason.ActualEditionLoadError);
                     _actualEdition = new Edition { Name = "" };
                 }
                 Logger.Info("EDITION LOADED:\t\t\t" + _actualEdition.Name, this);
@@ -170,16 +170,16 @@ namespace Cyravex.SelectionTool.Platform
         protected static Edition AddMissingDeviceTypes(Edition edition)
         {
             IProductService productService = ServiceLocator.Current.GetInstance<IProductService>();
-            foreach (DeviceFamily family in productService.GetDeviceFamilies())
+            foreach (DeviceFamily family in productService.GetDeviceFamilies(EditionsFilterMode.None))
             {
                 // Families and device types share one list and are matched by name only. Existing
                 // entries keep their hidden state, and only unknown names are appended.
                 var familyEd = edition.DeviceTypes.FirstOrDefault(editionDeviceType => editionDeviceType.Object == family.Name);
-                if (familyEd == null) edition.DeviceTypes.Add(new HideableBusinessObject(family.Name));
-                foreach (DeviceType type in productService.GetDeviceTypes(family))
+                if (familyEd == null) edition.DeviceTypes.Add(new HideableBusinessObject(family.Name, null));
+                foreach (DeviceType type in productService.GetDeviceTypes(family, EditionsFilterMode.None))
                 {
                     var typeEd = edition.DeviceTypes.FirstOrDefault(editionDeviceType => editionDeviceType.Object == type.Name);
-                    if (typeEd == null) edition.DeviceTypes.Add(new HideableBusinessObject(type.Name));
+                    if (typeEd == null) edition.DeviceTypes.Add(new HideableBusinessObject(type.Name, null));
                 }
             }
 
@@ -193,7 +193,7 @@ namespace Cyravex.SelectionTool.Platform
                 // Contains is tried with both hidden states so that an entry already stored as
                 // hidden or as shown is not added a second time.
                 if (!edition.Mlfbs.Contains(new HideableBusinessObject(mlfbWithoutPseudoArticle, true)) &&
-                    !edition.Mlfbs.Contains(new HideableBusinessObject(mlfbWithoutPseudoArticle, false))) edition.Mlfbs.Add(new HideableBusinessObject(mlfbWithoutPseudoArticle));
+                    !edition.Mlfbs.Contains(new HideableBusinessObject(mlfbWithoutPseudoArticle, false))) edition.Mlfbs.Add(new HideableBusinessObject(mlfbWithoutPseudoArticle, null));
             }
             return edition;
         }
@@ -206,7 +206,7 @@ namespace Cyravex.SelectionTool.Platform
             if (copy.IsLoadError) return;
             string copyName = GetCopyEditionName(editionName);
             copy.Name = copyName;
-            if (!EditionHelper.CreateMainEditionDirectoryAndEditionDirectory(copyName)) return;
+            if (!EditionHelper.CreateMainEditionDirectoryAndEditionDirectory(copyName, null)) return;
             // Passing the source name makes SaveEdition copy the source edition's other files into
             // the new directory.
             SaveEdition(copy, editionName);
@@ -238,7 +238,7 @@ namespace Cyravex.SelectionTool.Platform
             }
             // The active edition is reset only for confirmed deletions, and even when the
             // directory could not be removed. A silent delete never changes the stored setting.
-            if (ask && !string.IsNullOrEmpty(editionName) && _appSettings.ActualEdition == editionName) SetActualEdition("", ChangeEditionReason.Deleted);
+            if (ask && !string.IsNullOrEmpty(editionName) && _appSettings.ActualEdition == editionName) SetActualEdition("", ChangeEditionReason.ActualEditionDeleted);
         }
 
         public IEnumerable<SendMailInfo> EditSendMailInfos(IEnumerable<SendMailInfo> infos)
@@ -534,21 +534,21 @@ namespace Cyravex.SelectionTool.Platform
             // Only LoadError clears the setting, and it does not restart.
             switch (changeEditionReason)
             {
-                case ChangeEditionReason.Changed:
+                case ChangeEditionReason.ActualEditionChanged:
                     message = _textProvider.GetText("Editions.NewStart.Message.Info.Changed");
                     _dialogService.ShowMessageBox(message, caption, MessageBoxButton.OK, MessageBoxImage.Information);
                     break;
-                case ChangeEditionReason.Deleted:
+                case ChangeEditionReason.ActualEditionDeleted:
                     message = _textProvider.GetText("Editions.NewStart.Message.Info.Deleted");
                     _dialogService.ShowMessageBox(message, caption, MessageBoxButton.OK, MessageBoxImage.Information);
                     break;
-                case ChangeEditionReason.LoadError:
+                case ChangeEditionReason.ActualEditionLoadError:
                     message = _textProvider.GetText("Editions.NewStart.Message.Info.LoadError");
                     _dialogService.ShowMessageBox(message, caption, MessageBoxButton.OK, MessageBoxImage.Information);
                     _appSettings.ActualEdition = "";
                     start = false;
                     break;
-                case ChangeEditionReason.Start:
+                case ChangeEditionReason.EditionSwitched:
                     message = editionName == "" ? _textProvider.GetText("Editions.NewStart.Message.Question.WithoutEdition") : string.Format(_textProvider.GetText("Editions.NewStart.Message.Question"), editionName);
                     // Start is the only case the user can decline. Answering No leaves the current
                     // edition running.
@@ -570,7 +570,7 @@ namespace Cyravex.SelectionTool.Platform
 
         private void Shutdown()
         {
-            TerminationService.Close();
+            TerminationService.Close(new CloseParameters(false, null));
         }
 
         public void StartUp()
@@ -587,7 +587,7 @@ namespace Cyravex.SelectionTool.Platform
                     Shutdown();
                     return;
                 }
-                if (authenticator.StartAuthentication(new EditionSettingsProvider(), Logger) != AuthenticationResult.OK)
+                if (authenticator.StartAuthentication(new EditionSettingsProvider(), Logger) != AuthenticationResult.Continue)
                 {
                     Shutdown();
                     return;

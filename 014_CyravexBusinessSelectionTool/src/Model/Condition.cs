@@ -8,16 +8,16 @@ namespace Cyravex.Business.SelectionTool.Model
     {
         public Condition(string groupId, string categoryId, string key, string value, string type)
         {
-            GroupId = groupId;
-            CategoryId = categoryId;
+            SelectionGroup = groupId;
+            SelectionCategory = categoryId;
             Key = key;
             Value = value;
             Type = type;
         }
 
-        public string GroupId { get; private set; }
+        public string SelectionGroup { get; private set; }
 
-        public string CategoryId { get; private set; }
+        public string SelectionCategory { get; private set; }
 
         public string Key { get; private set; }
 

@@ -19,6 +19,15 @@ namespace Cyravex.Business.SelectionTool.Model
         {
         }
 
+        /// <summary>
+        /// Reads or writes a property by name, as GetProperty and SetProperty do.
+        /// </summary>
+        public object this[string propertyName]
+        {
+            get { return GetProperty(propertyName); }
+            set { SetProperty(propertyName, value); }
+        }
+
         public override object Clone()
         {
             // The clone has exactly this base type, so a derived class that does not override

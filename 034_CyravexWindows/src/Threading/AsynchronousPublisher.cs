@@ -26,7 +26,17 @@ namespace Cyravex.Windows.Threading
             /// Single subscribers are removed once a round has been completed by every subscriber;
             /// Multiple subscribers stay registered.
             /// </summary>
-            Single = 1
+            Single = 1,
+            /// <summary>
+            /// Asked for by subscribers that must have run before the publisher's caller goes on
+            /// (e.g. before the application terminates); they stay registered like Multiple ones.
+            /// </summary>
+            Synchronous = 2,
+            /// <summary>
+            /// Asked for by subscribers that are to be called in the order of their priority; they
+            /// stay registered like Multiple ones.
+            /// </summary>
+            RunOrdered = 3
         }
     }
 

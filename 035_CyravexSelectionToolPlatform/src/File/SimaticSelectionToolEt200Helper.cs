@@ -199,7 +199,7 @@ namespace Cyravex.SelectionTool.Platform.File
             Cyravex.Business.SelectionTool.Services.IProductService productService)
         {
             var articlesForDevice = graph.GetArticles<Article>(device).ToList();
-            var articleMlfbs = productService.GetArticlesForDeviceType(device.DeviceTypeId).ToList();
+            var articleMlfbs = productService.GetArticlesForDeviceType(device.DeviceTypeId, false, EditionsFilterMode.None).ToList();
             foreach (var article in articlesForDevice)
             {
                 if (!articleMlfbs.Contains(article.Mlfb))

@@ -297,7 +297,7 @@ namespace Cyravex.SelectionTool.Platform.File
 
 			if (null == networkArticleContainer) return;
 
-			var plugs = _solutionGraph.GetArticles<Plug>(networkArticleContainer);
+			var plugs = ArticleContainerHelper.GetArticles<Plug>(_solutionGraph, networkArticleContainer);
 			var plugsClone = plugs.ToList();
 
 			foreach (var plug in plugsClone)

@@ -18,6 +18,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
         public const string InputOutputHcs = ArticleProperties.Values.ArticleGroup.InputOutputHcs;
         public const string Interfacemodule = ArticleProperties.Values.ArticleGroup.Interfacemodule;
         public const string PoePortExtender = ArticleProperties.Values.ArticleGroup.PoePortExtender;
+        public const string Powermodule = ArticleProperties.Values.ArticleGroup.Powermodule;
         public const string PowerOutputModule = ArticleProperties.Values.ArticleGroup.PowerOutputModule;
         public const string PowerOutputModuleLowend = ArticleProperties.Values.ArticleGroup.PowerOutputModuleLowend;
         public const string PowerSupply = ArticleProperties.Values.ArticleGroup.PowerSupply;

@@ -71,6 +71,10 @@ namespace Cyravex.SelectionTool.Platform.Data.DatabaseService
 
         GraphicProperties GetGraphicProperties(string sourceId, ImageTypes imageType);
 
+        IEnumerable<string> GetGroupMembers(string groupName);
+
+        IEnumerable<string> GetGroupNames(string groupMember);
+
         string GetGroupTextId(string id);
 
         IEnumerable<string> GetIdByPropertyKeyPropertyValue(string propertyKey, string propertyValue);
@@ -144,6 +148,8 @@ namespace Cyravex.SelectionTool.Platform.Data.DatabaseService
         bool IsIdArticle(string id);
 
         bool IsMemberOfDeviceType(string mlfb, string deviceTypeId);
+
+        bool IsMemberOfGroup(string groupMember, string groupName);
 
         /// <summary>
         /// resultWithDeviceTypeId controls whether hits carry their device type id.

@@ -1441,6 +1441,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
                                     public const string SelectionTypeId = "SelectionTypeId";
                                     public const string TempText = "TempText";
                                     public const string SelectionGroupType = "SelectionGroupType";
+                                    public const string Type = "Type";
                                 }
 
                                 public struct SelectionCategory
@@ -1454,6 +1455,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
                                         public const string TempText = "TempText";
                                         public const string OptionType = "OptionType";
                                         public const string Cloneable = "Cloneable";
+                                        public const string Type = "Type";
                                     }
 
                                     public struct SelectionOption
@@ -1474,6 +1476,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
                                             public const string ValueList = "ValueList";
                                             public const string Value = "Value";
                                             public const string TargetUnit = "TargetUnit";
+                                            public const string Type = "Type";
                                         }
 
                                         public struct CopySelectionOptionPath

@@ -35,7 +35,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
 {
 	public class CommercialMallService : ICommercialService
 	{
-		public static readonly string MallApiUrl = Cyravex.Base.Settings.WebConnectionConstants.GetRootUrlPath(isHttps: true) + "/mall/webapi/TiaSelectionToolApi/Product?";
+		public static readonly string MallApiUrl = Cyravex.Base.Settings.WebConnectionConstants.GetRootUrlPath(preferSiemensEnvironment: true) + "/mall/webapi/TiaSelectionToolApi/Product?";
 
 		private const string MallCartFile = "MallExport.html";
 
@@ -611,7 +611,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
 			{
 				// Every article adds its own indexed parameter, and the index restarts at 0 in
 				// each new URL, so each request carries articleNumbers[0..n-1].
-				string text3 = $"&articleNumbers[{num}]={WebUtility.UrlEncode(item)}";
+				string text3 = $"&articleNumbers[{num}]={System.Net.WebUtility.UrlEncode(item)}";
 				num++;
 				// Batches are cut so each URL stays under 1100 characters. The article that does
 				// not fit opens the next batch, and the finished URL is stored with num - 1, the
@@ -630,7 +630,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
 					}
 					num = 0;
 					text2 = text;
-					text2 += $"&articleNumbers[{num}]={WebUtility.UrlEncode(item)}";
+					text2 += $"&articleNumbers[{num}]={System.Net.WebUtility.UrlEncode(item)}";
 					num++;
 				}
 			}

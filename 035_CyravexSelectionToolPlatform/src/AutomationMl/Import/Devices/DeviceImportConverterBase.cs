@@ -134,7 +134,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
 
             // The label is preferred over the name for both the interface and its ports, since
             // imported items may leave either one empty.
-            var networkInterface = SolutionFactory.CreateNetworkInterface(!string.IsNullOrEmpty(communicationInterface.Label) ? communicationInterface.Label : communicationInterface.Name, networkType, communicationInterface.PositionNumber);
+            var networkInterface = SolutionFactory.CreateNetworkInterface(!string.IsNullOrEmpty(communicationInterface.Label) ? communicationInterface.Label : communicationInterface.Name, networkType, communicationInterface.PositionNumber, false);
 
             var tstPorts = new List<Port>();
             foreach (var port in communicationInterface.Elements.OfType<ICommunicationPort>().ToList())

@@ -63,16 +63,22 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl
                 new XAttribute(XNamespace.Xmlns + Document.Xsi, Xsi),
                 new XAttribute(Xsi + Values.NnSchemaLocation, Values.Contract));
 
-            root.Add(new XElement(Elements.AdditionalInformation, new XAttribute(Document.AutomationMlVersion, Values.V20)));
+            // The writer header comes first, because readers take it from the first additional
+            // information. The written entries are also kept on the file object, so the header can
+            // be read back from it after the export.
+            var additionalInformation = new List<XElement>();
             if (writerHeader != null)
             {
-                root.Add(new XElement(Elements.AdditionalInformation, CreateWriterHeader(writerHeader)));
+                additionalInformation.Add(new XElement(Elements.AdditionalInformation, CreateWriterHeader(writerHeader)));
             }
-            root.Add(new XElement(Elements.AdditionalInformation,
+            additionalInformation.Add(new XElement(Elements.AdditionalInformation, new XAttribute(Document.AutomationMlVersion, Values.V20)));
+            additionalInformation.Add(new XElement(Elements.AdditionalInformation,
                 new XAttribute(Document.DocumentVersions, Values.Recommendations),
                 new XElement(Elements.Document,
                     new XAttribute(Document.DocumentIdentifier, Values.Arapc),
                     new XAttribute(Document.Version, Values.V100))));
+            caexFile.AdditionalInformation = additionalInformation.Cast<object>().ToArray();
+            root.Add(additionalInformation);
 
             foreach (var instanceHierarchy in caexFile.InstanceHierarchy ?? Enumerable.Empty<CAEXFileInstanceHierarchy>())
             {

@@ -4,8 +4,6 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Model.Schema.AutomationMl 
     
     /// <remarks/>
     [System.Xml.Serialization.XmlIncludeAttribute(typeof(CAEXObject))]
-    [System.Xml.Serialization.XmlIncludeAttribute(typeof(CAEXFile))]
-    [System.Xml.Serialization.XmlIncludeAttribute(typeof(SystemUnitClassTypeSupportedRoleClass))]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.6.1055.0")]

@@ -7,7 +7,6 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Model.Schema.AutomationMl 
     [System.Xml.Serialization.XmlIncludeAttribute(typeof(InterfaceClassType))]
     [System.Xml.Serialization.XmlIncludeAttribute(typeof(RoleFamilyType))]
     [System.Xml.Serialization.XmlIncludeAttribute(typeof(SystemUnitClassType))]
-    [System.Xml.Serialization.XmlIncludeAttribute(typeof(SystemUnitClassTypeInternalLink))]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.6.1055.0")]

@@ -28,11 +28,20 @@ namespace Cyravex.Windows.Threading
             /// </summary>
             Single = 1,
             /// <summary>
-            /// The subscriber asks to be called synchronously or asynchronously; like Multiple, it
-            /// stays registered.
+            /// Asked for by subscribers that must have run before the publisher's caller goes on
+            /// (e.g. before the application terminates); they stay registered like Multiple ones.
             /// </summary>
             Synchronous = 2,
-            Asynchronous = 3
+            /// <summary>
+            /// Asked for by subscribers that may be called asynchronously; they stay registered like
+            /// Multiple ones.
+            /// </summary>
+            Asynchronous = 3,
+            /// <summary>
+            /// Asked for by subscribers that are to be called in the order of their priority; they
+            /// stay registered like Multiple ones.
+            /// </summary>
+            RunOrdered = 4
         }
     }
 

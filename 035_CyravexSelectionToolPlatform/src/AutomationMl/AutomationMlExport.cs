@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Base.Services;
-using Cyravex.Business.SelectionTool.Logging;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections;
@@ -14,7 +13,6 @@ using Cyravex.SelectionTool.Platform.AutomationMl.Model;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.AutomationMl;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.Schema.AutomationMl;
 using Cyravex.SelectionTool.Platform.AutomationMl.ValueObjects;
-using Cyravex.Strings;
 using System.IO;
 using Device = Cyravex.Business.SelectionTool.Model.Device;
 using AutomationMlDevice = Cyravex.SelectionTool.Platform.AutomationMl.Model.AutomationMl.Device;
@@ -194,7 +192,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl
 
             private static ISolutionGraph CloneSolutionGraph(ISolutionGraph solutionGraph)
             {
-                return solutionGraph.CloneGraph();
+                return SolutionGraphHelper.CloneGraph(solutionGraph);
             }
 
             /// <summary>

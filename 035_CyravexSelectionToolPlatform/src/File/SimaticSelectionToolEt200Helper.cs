@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Specific = Cyravex.Business.SelectionTool.Specific;
-using Cyravex.SelectionTool.Platform.File.SimaticSelectionToolProtocol;
+using static Cyravex.SelectionTool.Platform.File.SimaticSelectionToolProtocol;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
 using Cyravex.Graph;
@@ -199,7 +199,7 @@ namespace Cyravex.SelectionTool.Platform.File
             Cyravex.Business.SelectionTool.Services.IProductService productService)
         {
             var articlesForDevice = graph.GetArticles<Article>(device).ToList();
-            var articleMlfbs = productService.GetArticlesForDeviceType(device.DeviceTypeId).ToList();
+            var articleMlfbs = productService.GetArticlesForDeviceType(device.DeviceTypeId, false, EditionsFilterMode.None).ToList();
             foreach (var article in articlesForDevice)
             {
                 if (!articleMlfbs.Contains(article.Mlfb))

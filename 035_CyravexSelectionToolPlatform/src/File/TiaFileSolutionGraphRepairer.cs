@@ -9,7 +9,6 @@ using Cyravex.Base.Locale;
 using Cyravex.Base.Services;
 using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Base.Text;
-using Cyravex.Business.Filter;
 using Cyravex.Business.Model;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
@@ -23,13 +22,10 @@ using Cyravex.Collections;
 using Cyravex.Collections.Generic;
 using Cyravex.Graph;
 using Cyravex.Logging;
-using Cyravex.Measures;
 using Cyravex.Reflection;
-using Cyravex.Serialization;
 using Cyravex.ServiceLocation;
 using Cyravex.Text;
 using Cyravex.Units;
-using Cyravex.Windows.Controls.DataVisualization;
 
 namespace Cyravex.SelectionTool.Platform.File
 {
@@ -267,7 +263,7 @@ namespace Cyravex.SelectionTool.Platform.File
 							continue;
 						// Accessories are skipped. An article is queued for an order-number update
 						// only when its current number cannot be preselected.
-						if(!_ipcService.PreSelectIpcOptions(ipcTypeStructure, article.Mlfb))
+						if(!_ipcService.PreSelectIpcOptions(ipcTypeStructure, article.Mlfb, false))
 							_repairActions.Add(() => SetIpcMlfbToCurrentVersion(ipcTypeStructure, article));
 					}
 				}
@@ -297,16 +293,16 @@ namespace Cyravex.SelectionTool.Platform.File
 		/// </summary>
 		private void CheckForEmptyPlugs()
 		{
-			var networkArticleContainer = _solutionGraph.GetArticleContainer("NetworkArticle");
+			var networkArticleContainer = SolutionHelper.GetArticleContainer(_solutionGraph, "NetworkArticle");
 
 			if (null == networkArticleContainer) return;
 
-			var plugs = _solutionGraph.GetArticles<Plug>(networkArticleContainer);
+			var plugs = ArticleContainerHelper.GetArticles<Plug>(_solutionGraph, networkArticleContainer);
 			var plugsClone = plugs.ToList();
 
 			foreach (var plug in plugsClone)
 			{
-				if (!_solutionGraph.GetTransmissionMediums(plug).ToList().Any())
+				if (!_solutionGraph.GetTransmissionMediums((IConnector)plug).ToList().Any())
 					_repairActions.Add(() => _solutionGraph.Remove(plug));
 			}
 		}
@@ -346,7 +342,7 @@ namespace Cyravex.SelectionTool.Platform.File
 					return;
 
 				if(_solutionGraph.GetSlots(rack).OrderBy(s => s.SlotPositionInRack).ToList().Any(s => s.Name == "3"))
-					_repairActions.Add(() => Business.SelectionTool.Specific.IoSystems.M.Helper.RenameSlots("Profibus", rack, _solutionGraph));
+					_repairActions.Add(() => Cyravex.Business.SelectionTool.Specific.IoSystems.M.Helper.RenameSlots("Profibus", rack, _solutionGraph));
 			}
 		}
 
@@ -373,7 +369,7 @@ namespace Cyravex.SelectionTool.Platform.File
 		/// </summary>
 		private void CheckNetworkAndNetworkInterfaces()
 		{
-			var networks = _solutionGraph.GetIdentifiables<Network.Network>();
+			var networks = _solutionGraph.GetIdentifiables<Network>();
 
 			if (null == networks) return;
 
@@ -502,7 +498,7 @@ namespace Cyravex.SelectionTool.Platform.File
 			foreach (var currentPort in from port in _solutionGraph.GetIdentifiableAssociations<Port>() where !port.Sort.HasValue select port)
 			{
 				var port = currentPort;
-				_repairActions.Add(() => port.Sort = _solutionGraph.GetFirstMissingPortSort(port.NetworkInterface));
+				_repairActions.Add(() => port.Sort = NetworkHelper.GetFirstMissingPortSort(_solutionGraph, port.NetworkInterface));
 			}
 		}
 
@@ -532,7 +528,7 @@ namespace Cyravex.SelectionTool.Platform.File
 		/// </summary>
 		private void CheckProfinetNetwork()
 		{
-			var networks = _solutionGraph.GetIdentifiables<Network.Network>();
+			var networks = _solutionGraph.GetIdentifiables<Network>();
 
 			if (null == networks) return;
 
@@ -827,13 +823,13 @@ namespace Cyravex.SelectionTool.Platform.File
 			return networkInterface.GetBooleanPropery("CreatedByAutoRule");
 		}
 
-		private void Disconnect(NetworkInterface networkInterface, Network.Network network)
+		private void Disconnect(NetworkInterface networkInterface, Network network)
 		{
 			//Networktyp unterstützt nicht alle NetworkInterfaceTypen mehr
 			if (!_solutionGraph.ExistsIdentifiable(networkInterface) || !_solutionGraph.ExistsIdentifiable(network))
 				return;
 
-			_solutionGraph.Disconnect(networkInterface, network);
+			NetworkHelper.Disconnect(_solutionGraph, networkInterface, network);
 		}
 
 		/// <summary>
@@ -925,7 +921,7 @@ namespace Cyravex.SelectionTool.Platform.File
 			var graphParent = _solutionGraph.GetParent<Project>(project);
 
 			var deviceName = _productService.GetText("SizerDriveSystemProject", _localeAppComponent.CurrentCulture);
-			var sizerDrive = _solutionGraph.CreateDevice(graphParent, NameHelper.CreateUniqueName(deviceName, "{0}_{1}", identifiers), "SizerDriveSystemProject");
+			var sizerDrive = _solutionGraph.CreateDevice(graphParent, NameHelper.CreateUniqueName(deviceName, "{0}_{1}", identifiers, false), "SizerDriveSystemProject");
 			sizerDrive.SetProperty("SizerConfiguration", dbConfigName);
 			sizerDrive.SetProperty("SizerDevicesCount", sizerDeviceCount);
 
@@ -976,7 +972,7 @@ namespace Cyravex.SelectionTool.Platform.File
 			foreach (var mis in _solutionGraph.GetNetworkInterfaces(module).Where(n => n.NetworkType == "Profibus")
 			                                  .Where(n => n.RunningMode == RunningModes.GetSlave(n.NetworkType)))
 			{
-				_solutionGraph.Disconnect(mis);
+				NetworkHelper.Disconnect(_solutionGraph, mis);
 			}
 		}
 
@@ -1208,12 +1204,12 @@ namespace Cyravex.SelectionTool.Platform.File
 			{
 				var articleGroups = _groupService.GetGroupNames(cable.Mlfb).ToList();
 				var groupName = cableGroupMlfbs.Intersect(articleGroups).FirstOrDefault();
-				var ports = _solutionGraph.GetPorts(cable).ToList();
+				var ports = _solutionGraph.GetPorts((ITransmissionMedium)cable).ToList();
 				var connectors = _solutionGraph.GetConnectors(cable).ToList();
 
 				foreach (var port in ports)
 				{
-					var allPlugs = port.GetPossiblePlugs(groupName, _groupService, _solutionGraph, _productService);
+					var allPlugs = PlugHelper.GetPossiblePlugs(port, groupName, _groupService, _solutionGraph, _productService);
 					if (connectors.All(connector => connector.Item1 is Connector))
 					{
 						var possiblePlug = allPlugs.FirstOrDefault();
@@ -1231,7 +1227,7 @@ namespace Cyravex.SelectionTool.Platform.File
 			var physicalConnection = SolutionFactory.CreatePhysicalConnection(plug, cable);
 			var solutionGraph = _solutionGraph;
 
-			solutionGraph.ReplaceConnector(port, plug, new List<PhysicalConnection> {physicalConnection});
+			NetworkHelper.ReplaceConnector(solutionGraph, port, plug, new List<PhysicalConnection> {physicalConnection});
 		}
 
 		/// <summary>
@@ -1268,7 +1264,7 @@ namespace Cyravex.SelectionTool.Platform.File
 		{
 			foreach (var networkInterface in networkInterfaces)
 			{
-				_solutionGraph.RemoveNetworkInterface(networkInterface);
+				NetworkHelper.RemoveNetworkInterface(_solutionGraph, networkInterface);
 			}
 		}
 

@@ -34,6 +34,8 @@ namespace Cyravex.SelectionTool.Platform.HwConfig
         public const string DpAddress = "DPADDRESS";
         public const string Rack = "RACK";
         public const string Leistungsstatus = "Leistungsstatus";
+        public const string NetworkTypeProfinet = "Profinet";
+        public const string NetworkTypeProfibus = "Profibus";
         /// <summary>
         /// Pattern with "?" placeholders, unlike the literal article numbers in S7300Racks; the two
         /// forms are not interchangeable.
@@ -76,7 +78,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig
         /// Decides whether a device can be exported to a hardware configuration. Throws
         /// ArgumentNullException when any argument is null.
         /// </summary>
-        public static bool IsSupportedDeviceType(Business.SelectionTool.Model.Device device, IProductService productService, ISolutionGraph graph)
+        public static bool IsSupportedDeviceType(Cyravex.Business.SelectionTool.Model.Device device, IProductService productService, ISolutionGraph graph)
         {
             if (device == null)
                 throw new System.ArgumentNullException("device");

@@ -4,8 +4,9 @@ using System.Globalization;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
-using Cyravex.Business.SelectionTool.Model.ValueObjects.BusinessMetaData;
+using static Cyravex.Business.SelectionTool.Model.ValueObjects.BusinessMetaData;
 using Cyravex.Units;
+using NetworkInterface = Cyravex.Business.SelectionTool.Model.ValueObjects.BusinessMetaData.NetworkInterface;
 
 namespace Cyravex.SelectionTool.Platform.Data.DatabaseService
 {
@@ -69,6 +70,10 @@ namespace Cyravex.SelectionTool.Platform.Data.DatabaseService
         string GetGraphicAreaType(string areaName);
 
         GraphicProperties GetGraphicProperties(string sourceId, ImageTypes imageType);
+
+        IEnumerable<string> GetGroupMembers(string groupName);
+
+        IEnumerable<string> GetGroupNames(string groupMember);
 
         string GetGroupTextId(string id);
 
@@ -143,6 +148,8 @@ namespace Cyravex.SelectionTool.Platform.Data.DatabaseService
         bool IsIdArticle(string id);
 
         bool IsMemberOfDeviceType(string mlfb, string deviceTypeId);
+
+        bool IsMemberOfGroup(string groupMember, string groupName);
 
         /// <summary>
         /// resultWithDeviceTypeId controls whether hits carry their device type id.

@@ -7,7 +7,7 @@ using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects;
 using Cyravex.Base.Services.Resources;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
-using Cyravex.Business.SelectionTool.Model.ValueObjects.BusinessMetaData;
+using static Cyravex.Business.SelectionTool.Model.ValueObjects.BusinessMetaData;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.Services.Editions;
 using Cyravex.Collections.Generic;
@@ -17,6 +17,8 @@ using Cyravex.SelectionTool.Platform.Data.XmlDatabaseService.CacheGroups;
 using Cyravex.SelectionTool.Platform.Data.XmlDatabaseService.Caches;
 using Cyravex.SelectionTool.Platform.Data.XmlDatabaseService.ValueObjects;
 using Cyravex.Units;
+using NetworkInterface = Cyravex.Business.SelectionTool.Model.ValueObjects.BusinessMetaData.NetworkInterface;
+using Port = Cyravex.Business.SelectionTool.Model.ValueObjects.BusinessMetaData.Port;
 
 namespace Cyravex.SelectionTool.Platform.Data.XmlDatabaseService
 {

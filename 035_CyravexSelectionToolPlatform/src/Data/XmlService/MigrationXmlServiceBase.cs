@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 
+using Cyravex.Business.SelectionTool.Migration;
 using Cyravex.Business.SelectionTool.Migration.Model;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
 using Cyravex.Collections.ObjectModel;
 using Cyravex.ServiceLocation;
 using Cyravex.Structures;
-using Cyravex.Tasks;
 using Cyravex.Xml;
 
 namespace Cyravex.SelectionTool.Platform.Data.XmlService

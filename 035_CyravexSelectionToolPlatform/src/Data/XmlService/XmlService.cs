@@ -14,7 +14,6 @@ using Cyravex.Business.ValueObjects;
 using Cyravex.Collections.Generic;
 using Cyravex.Graph;
 using Cyravex.PropertyGrid;
-using Cyravex.SelectionTool.Platform.Data.XmlService.Mds;
 using Cyravex.ServiceLocation;
 using Cyravex.Units;
 using Cyravex.Windows;
@@ -1066,7 +1065,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
             string path = GetXmlFilePathByDeviceType(deviceFamily.Name, deviceType.Name);
             // A missing device-type file gives null here. GetLimits and GetArticleProperties
             // instead fail with FileNotFoundException.
-            if (File.Exists(path))
+            if (System.IO.File.Exists(path))
                 return DeserializeModulePropertiesData(path, deviceType, DeviceProperties.Elements.DeviceType.Context.Attributes.DeviceProperties);
             return null;
         }
@@ -1095,7 +1094,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
             // if one is needed.
             var xmlPath = Path.Combine(GetLocation(), IwlanRadioLicenceXml);
             // The exception message names only the relative file, not the full path.
-            if (!File.Exists(xmlPath))
+            if (!System.IO.File.Exists(xmlPath))
                 throw new Exception(string.Format("The file '{0}' could not be found.", IwlanRadioLicenceXml));
 
             return XElement.Load(xmlPath);
@@ -1140,7 +1139,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
             // The path is plain string concatenation. The data folder path and the relative file
             // name are joined exactly as written.
             string consoleTreeXmlPath = GetLocation() + TechnicalStructurXml;
-            if (!File.Exists(consoleTreeXmlPath))
+            if (!System.IO.File.Exists(consoleTreeXmlPath))
             {
                 throw new Exception(string.Format("The file '{0}' could not be found.", TechnicalStructurXml));
             }
@@ -1163,7 +1162,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
         public string GetCountryIsoCode(string countryName)
         {
             string consoleTreeXmlPath = GetLocation() + CountryIsoCodeXml;
-            if (!File.Exists(consoleTreeXmlPath))
+            if (!System.IO.File.Exists(consoleTreeXmlPath))
             {
                 throw new Exception(string.Format("The file '{0}' could not be found.", CountryIsoCodeXml));
             }
@@ -1285,7 +1284,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
         public static XmlTextReader GetXmlReader(string url)
         {
             // A missing file fails here with FileNotFoundException before any parsing starts.
-            if (!File.Exists(url))
+            if (!System.IO.File.Exists(url))
                 throw new FileNotFoundException(url);
 
             var xmlTextReader = new XmlTextReader(url);
@@ -1442,6 +1441,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
                                     public const string SelectionTypeId = "SelectionTypeId";
                                     public const string TempText = "TempText";
                                     public const string SelectionGroupType = "SelectionGroupType";
+                                    public const string Type = "Type";
                                 }
 
                                 public struct SelectionCategory
@@ -1455,6 +1455,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
                                         public const string TempText = "TempText";
                                         public const string OptionType = "OptionType";
                                         public const string Cloneable = "Cloneable";
+                                        public const string Type = "Type";
                                     }
 
                                     public struct SelectionOption
@@ -1475,6 +1476,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
                                             public const string ValueList = "ValueList";
                                             public const string Value = "Value";
                                             public const string TargetUnit = "TargetUnit";
+                                            public const string Type = "Type";
                                         }
 
                                         public struct CopySelectionOptionPath

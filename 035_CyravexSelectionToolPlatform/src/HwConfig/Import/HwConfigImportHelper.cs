@@ -1,12 +1,10 @@
 using Cyravex.Base.Services;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
-using Cyravex.Business.SelectionTool.Model.PropertyContainer;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections.Generic;
 using Cyravex.Graph;
 using Cyravex.Net;
-using Cyravex.SelectionTool.Platform.SelectionTool.DataProvider.Client;
 using Cyravex.ServiceLocation;
 using System;
 using System.Collections.Generic;
@@ -234,7 +232,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import
       // Only the first device type for the article within the current project's editions is
       // returned; null when there is none.
       return
-      productService.GetDeviceTypesForArticle(mlfb, EditionsFilterMode.EditionsOfCurrentProject).Select(dt => dt.Name).
+      productService.GetDeviceTypesForArticle(mlfb, EditionsFilterMode.Use).Select(dt => dt.Name).
         FirstOrDefault();
     }
 

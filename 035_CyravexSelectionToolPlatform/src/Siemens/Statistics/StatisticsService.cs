@@ -13,10 +13,8 @@ using Cyravex.Base.Services;
 using Cyravex.Base.SelectionTool.Settings;
 using Cyravex.Base.Web;
 using Cyravex.Business;
-using Cyravex.Business.GlobalConstants;
-using Cyravex.Business.SelectionTool.Events;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Requirements;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections;
@@ -26,8 +24,7 @@ using Cyravex.ServiceLocation;
 using Cyravex.TstCloud.Business.Web.Models;
 using Cyravex.TstCloud.Business.Web.Models.Statistics;
 using Cyravex.Windows.ApplicationTermination;
-using Cyravex.Windows.Threading.AsynchronousPublisher;
-using TstCloud.Business.Web;
+using static Cyravex.Windows.Threading.AsynchronousPublisher;
 
 namespace Cyravex.SelectionTool.Platform.Siemens.Statistics
 {
@@ -189,7 +186,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Statistics
         {
             WebTrackingObject sessionEnd = new WebTrackingObject
             {
-                EventId = StatisticsEventIds.SessionFinish,
+                EventId = StatisticsEventIds.SessionEnd,
                 Language = _localeAppComponent.CurrentCulture.Name,
                 LoggedIn = _commercialService.IsConnected(),
                 Parameters = null,

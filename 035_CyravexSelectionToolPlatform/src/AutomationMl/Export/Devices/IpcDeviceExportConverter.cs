@@ -140,7 +140,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices
             // which tells GetTypeName to leave the type name unchanged.
             var orderStructure = _ipcService.GetIpcTypeStructure(deviceTypeId, null, true);
             var processorListType =
-                orderStructure?.Nodes?.OfType<Business.ProductDefinition.Model.Structure.OptionList>()
+                orderStructure?.Nodes?.OfType<Cyravex.Business.ProductDefinition.Model.Structure.OptionList>()
                     .SingleOrDefault(p => p.Name == "Prozessor");
             if (null == orderStructure || null == processorListType)
             {
@@ -173,8 +173,8 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices
             // SingleOrDefault throws if more than one controller references the same PC and gives
             // null when none does.
             return SolutionGraph.GetDevices().Where(p => p.DeviceTypeId == "S7_1500_Software_Controller")
-                .Where(controller => controller
-                    .GetUserSelections(d => Enumerable.Empty<KeyValuePair<string, string>>(), "UserSelections")
+                .Where(controller => UserSelectionPersistenceHelper
+                    .GetUserSelections(controller, d => Enumerable.Empty<KeyValuePair<string, string>>(), "UserSelections")
                     .Any(
                         p =>
                             p.Key == "SoftwareControllerConfigurator.MainPage.ExistingIpc" &&

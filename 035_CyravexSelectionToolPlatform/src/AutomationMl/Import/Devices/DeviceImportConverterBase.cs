@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Base.Services;
-using Cyravex.Base.Services.IoSystems;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
@@ -15,6 +14,8 @@ using Cyravex.SelectionTool.Platform.AutomationMl.Helpers;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.Abstract;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.AutomationMl;
 using Newtonsoft.Json;
+using Device = Cyravex.Business.SelectionTool.Model.Device;
+using INode = Cyravex.SelectionTool.Platform.AutomationMl.Model.Abstract.INode;
 
 namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
 {
@@ -133,7 +134,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
 
             // The label is preferred over the name for both the interface and its ports, since
             // imported items may leave either one empty.
-            var networkInterface = SolutionFactory.CreateNetworkInterface(!string.IsNullOrEmpty(communicationInterface.Label) ? communicationInterface.Label : communicationInterface.Name, networkType, communicationInterface.PositionNumber);
+            var networkInterface = SolutionFactory.CreateNetworkInterface(!string.IsNullOrEmpty(communicationInterface.Label) ? communicationInterface.Label : communicationInterface.Name, networkType, communicationInterface.PositionNumber, false);
 
             var tstPorts = new List<Port>();
             foreach (var port in communicationInterface.Elements.OfType<ICommunicationPort>().ToList())

@@ -6,8 +6,8 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
 
     using Base.Services;
 
-    using Business.SelectionTool.Model;
-    using Business.SelectionTool.Services;
+    using Cyravex.Business.SelectionTool.Model;
+    using Cyravex.Business.SelectionTool.Services;
 
     using Cyravex.Collections;
 
@@ -15,6 +15,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
 
     using Model.Abstract;
     using Model.AutomationMl;
+    using Device = Cyravex.Business.SelectionTool.Model.Device;
 
     internal class Et200AlDeviceImportConverter : DeviceImportConverterBase
     {

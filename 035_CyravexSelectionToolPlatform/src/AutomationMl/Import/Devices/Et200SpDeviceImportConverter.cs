@@ -6,16 +6,18 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
 
     using Base.Services;
 
-    using Business.SelectionTool.Model;
-    using Business.SelectionTool.Services;
-    using Business.SelectionTool.Specific.IoSystems.Sp;
+    using Cyravex.Business.SelectionTool.Model;
+    using Cyravex.Business.SelectionTool.Services;
+    using Cyravex.Business.SelectionTool.Specific.IoSystems.Sp;
 
     using Cyravex.Collections;
 
     using Helpers;
 
+    using Model;
     using Model.Abstract;
     using Model.AutomationMl;
+    using Device = Cyravex.Business.SelectionTool.Model.Device;
 
     internal class Et200SpDeviceImportConverter : DeviceImportConverterBase
     {
@@ -55,7 +57,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
             // The condition tests the IM article number, not the adapter: a known IM gets the
             // adapter through the device factory, and otherwise a plain accessory is attached
             // directly.
-            if (ProductService.CheckMlfbExists(mlfb, EditionsFilterMode.NewIfExists))
+            if (ProductService.CheckMlfbExists(mlfb, EditionsFilterMode.None))
             {
                 DeviceFactory.AddAccessories(imModule, busAdapterArticle.Yield().Select(buArticle => buArticle.Mlfb));
             }

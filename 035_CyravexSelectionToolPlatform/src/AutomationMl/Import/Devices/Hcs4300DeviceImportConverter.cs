@@ -4,7 +4,6 @@ using System.Linq;
 using Cyravex.Base.Services;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.SelectionTool.Platform.AutomationMl.Extensions;
 using Cyravex.SelectionTool.Platform.AutomationMl.Helpers;
 using Cyravex.SelectionTool.Platform.AutomationMl.Model.Abstract;
 
@@ -110,7 +109,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
 
         private string GetCorrectSlotPosition(IDeviceItem deviceItem, Rack rack)
         {
-            var slots = LocalSolutionGraph.GetAllSlots(rack);
+            var slots = RackHelper.GetAllSlots(LocalSolutionGraph, rack);
             // The head module is looked up one slot position higher than its PositionNumber;
             // SingleOrDefault throws on duplicate slot positions.
             var slot = TstStructureHelper.IsHeadModule(deviceItem)

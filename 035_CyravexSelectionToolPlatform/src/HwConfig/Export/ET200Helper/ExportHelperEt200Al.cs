@@ -4,14 +4,13 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Model.Network;
-using Cyravex.Business.SelectionTool.Model.ProductDefinition;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections.Generic;
 using Cyravex.Net;
-using Cyravex.SelectionTool.Platform.HwConfig.Export.HspHelper;
 using Cyravex.Units;
-using HwConfigConstantsType = Cyravex.SelectionTool.Platform.HwConfig.Export.HwConfigConstants;
+using HwConfigConstantsType = Cyravex.SelectionTool.Platform.HwConfig.HwConfigConstants;
 using Cyravex.Business.SelectionTool.Helper;
 
 namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper
@@ -58,7 +57,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper
 			if (profinetNetworkInterface != null)
 			{
 				subSlot =
-					productService.GetNetworkInterfaceProperties(solutionGraph.GetArticle(profinetNetworkInterface).Mlfb,
+					productService.GetNetworkInterfaceProperties(ArticleHelper.GetArticle(solutionGraph, profinetNetworkInterface).Mlfb,
 						profinetNetworkInterface,
 						device.DeviceTypeId).HwConfigSubSlot.ToString();
 			}
@@ -67,7 +66,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper
 			if (profibusNetworkInterface != null)
 			{
 				subSlot =
-					productService.GetNetworkInterfaceProperties(solutionGraph.GetArticle(profibusNetworkInterface).Mlfb,
+					productService.GetNetworkInterfaceProperties(ArticleHelper.GetArticle(solutionGraph, profibusNetworkInterface).Mlfb,
 						profibusNetworkInterface,
 						device.DeviceTypeId).HwConfigSubSlot.ToString();
 			}
@@ -188,7 +187,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper
 			stringBuilder.Append("DPADDRESS " + dpAdress + ", ");
 			stringBuilder.Append("SLOT " + slot + ", ");
 			
-			var gsd = productService.GetArticlePropertyValue(module.Mlfb, ProductDefinitionKeys.ArticlePropertyGsdIdProfibus);
+			var gsd = productService.GetArticlePropertyValue(module.Mlfb, ArticleProperties.Keys.GsdIdProfibus);
 			if (gsd.IsNull)
 			{
 				gsd = ValueWithUnit.Create(HwConfigWriter.GetMlfbToWrite(module.Mlfb, device.DeviceTypeId, true, isHsp), Unit.String);

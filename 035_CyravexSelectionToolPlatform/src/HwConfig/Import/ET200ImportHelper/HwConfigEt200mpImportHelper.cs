@@ -47,7 +47,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.ET200ImportHelper
             List<string> networkslots = HwConfigImportHelper.GetNetworkSlots(device);
 
             ProjectHelper.AddDevice(solutionGraph, project, newDevice);
-            Rack newRack = newDevice.CreateRackEt200Mp(solutionGraph);
+            Rack newRack = Cyravex.Business.SelectionTool.Specific.IoSystems.Mp.Helper.CreateRackEt200Mp(newDevice, solutionGraph);
 
             string lastSlotWithModule = "-1";
             int accessoryOffset = 0;
@@ -201,7 +201,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.ET200ImportHelper
                         !articleGroupNames.Contains("CommunicationModule") &&
                         !articleGroupNames.Contains("CommunicationProcessor"))
                     {
-                        var terminalModuleMlfb = productService.GetArticleGroupMembers("ET200_MP", EditionsFilterMode.AllEditions,
+                        var terminalModuleMlfb = productService.GetArticleGroupMembers("ET200_MP", EditionsFilterMode.None,
                                                   new[] { GetConnectionTechnolgyTerminalModuleGroup
                                                   (connectionTechnology) }).FirstOrDefault();
                         if (terminalModuleMlfb != null)

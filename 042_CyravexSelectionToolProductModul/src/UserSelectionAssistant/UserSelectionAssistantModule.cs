@@ -8,14 +8,14 @@ namespace Cyravex.SelectionTool.Product.Modules.UserSelectionAssistant
   using Base.Text;
   using Base.Windows.Prism.Dialogs;
   using Base.Windows.Prism.Dialogs.InfoWaiting;
-  using Business.SelectionTool.Model;
-  using Business.SelectionTool.Services;
+  using Cyravex.Business.SelectionTool.Model;
+  using Cyravex.Business.SelectionTool.Services;
   using ComponentModel;
   using DesignPatterns;
   using Logging;
   using Messaging;
   using Microsoft.Practices.Prism.Modularity;
-  using Tst.Base.UserSelection.Engine.Core;
+  using Talnedor.Base.UserSelection.Engine.Core;
   using ViewModels;
   using Windows.Prism;
 

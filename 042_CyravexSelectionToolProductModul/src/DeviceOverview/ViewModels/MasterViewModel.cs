@@ -10,8 +10,8 @@ namespace Cyravex.SelectionTool.Product.Modules.DeviceOverview.ViewModels
   using Base.SelectionTool.Services;
   using Base.Text;
   using Base.Windows.Prism;
-  using Business.SelectionTool.Model;
-  using Business.SelectionTool.Services;
+  using Cyravex.Business.SelectionTool.Model;
+  using Cyravex.Business.SelectionTool.Services;
   using Logging;
   using Messaging;
   using ServiceLocation;

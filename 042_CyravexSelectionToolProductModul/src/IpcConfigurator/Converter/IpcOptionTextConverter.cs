@@ -8,9 +8,9 @@ namespace Cyravex.SelectionTool.Product.Modules.IpcConfigurator.Converter
   using Base.Prism.SelectionTool.BaseModules.IpcConfigurator.Core;
   using Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModels;
   using Base.Text;
-  using Business.ProductDefinition.Model;
-  using Business.ProductDefinition.Model.Structure;
-  using Business.SelectionTool.Model;
+  using Cyravex.Business.ProductDefinition.Model;
+  using Cyravex.Business.ProductDefinition.Model.Structure;
+  using Cyravex.Business.SelectionTool.Model;
   using ServiceLocation;
   using Text;
 

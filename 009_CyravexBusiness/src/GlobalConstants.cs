@@ -293,6 +293,8 @@ namespace Cyravex.Business
             SelectionToolUsed = 99,
             [Description("Modify - Modular device configurator")]
             MdcModified = 100,
+            [Description("Select - Article selector")]
+            ArticleSelectorApp = 101,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.

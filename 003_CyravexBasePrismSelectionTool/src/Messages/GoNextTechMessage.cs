@@ -1,5 +1,6 @@
 using Cyravex.Base.Windows.Prism;
 using Cyravex.Messaging;
+using Cyravex.Windows.Prism;
 
 namespace Cyravex.Base.Prism.SelectionTool.Messages
 {
@@ -22,6 +23,14 @@ namespace Cyravex.Base.Prism.SelectionTool.Messages
         {
             TargetModule = targetModule;
             AdditionalInformation = additionalInformation;
+        }
+
+        /// <summary>
+        /// Goes on to a view model found through the navigation manager, without additional
+        /// information; a view model that is no module gives a null target.
+        /// </summary>
+        public GoNextTechMessage(object sender, ViewModelBase targetModule) : this(sender, targetModule as ModuleViewModelBase, null)
+        {
         }
     }
 }

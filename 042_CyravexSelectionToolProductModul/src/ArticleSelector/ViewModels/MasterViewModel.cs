@@ -207,7 +207,7 @@ namespace Cyravex.SelectionTool.Product.Modules.ArticleSelector.ViewModels
 
             // Each completed Refresh records one module-opened event. The returned task is not
             // awaited, so a failure there does not stop the refresh.
-            _statisticsService.RecordAsync(Business.GlobalConstants.StatisticsEventIds.ArticleSelectorApp);
+            _statisticsService.RecordAsync(Cyravex.Business.GlobalConstants.StatisticsEventIds.ArticleSelectorApp);
         }
 
 

@@ -175,7 +175,7 @@ namespace Cyravex.SelectionTool.Product.Modules.ProjectDeviceProperies.ViewModel
             DeviceFamily deviceFamily = _productService.GetDeviceFamily(device.DeviceTypeId);
             // The filter is chosen by the device type name, so devices of different types can show
             // different property subsets.
-            IDevicePropertiesFilter devicePropertiesFilter =
+            IDevicePropertyFilter devicePropertiesFilter =
                 DevicePropertyFilterFactory.GetDevicePropertyFilter(new DeviceType(device.DeviceTypeId, deviceFamily).Name);
 
             return devicePropertiesFilter.GetFilteredPropertyItems(deviceFamily, device, _productService);
@@ -193,7 +193,7 @@ namespace Cyravex.SelectionTool.Product.Modules.ProjectDeviceProperies.ViewModel
             }
 
             DeviceFamily deviceFamily = _productService.GetDeviceFamily(currentDevice.DeviceTypeId);
-            IDevicePropertiesFilter devicePropertiesFilter =
+            IDevicePropertyFilter devicePropertiesFilter =
                 DevicePropertyFilterFactory.GetDevicePropertyFilter(new DeviceType(currentDevice.DeviceTypeId, deviceFamily).Name);
 
             return devicePropertiesFilter.GetFilteredPropertyItems(deviceFamily, currentDevice, _productService);

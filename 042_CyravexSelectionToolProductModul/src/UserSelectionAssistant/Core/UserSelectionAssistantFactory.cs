@@ -110,7 +110,7 @@ namespace Cyravex.SelectionTool.Product.Modules.UserSelectionAssistant.Core
             var localProject = localGraph.GetProjects(localSolution).First();
             CreateDevices(core, localGraph, deviceTypeId);
 
-            var localDevices = localGraph.GetDevices(localProject, false);
+            var localDevices = ProjectHelper.GetDevices(localGraph, localProject, false);
             var networks = localGraph.GetNetworks(localSolution);
             var connections = localGraph.GetIdentifiableAssociations<LogicalConnection>();
 

@@ -15,7 +15,16 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.Core
     IpcParentOptionHeader,
     IpcSelectedOptionHeader,
     IpcOptionText,
-    IpcInvalidOption
+    IpcInvalidOption,
+
+    /// <summary>
+    /// Kinds of bound value whose text the option text converter builds.
+    /// </summary>
+    ProductTypeNameItem,
+    TOtherFeatures,
+    TOptionByOptionItem,
+    TCardItem,
+    OptionsValues
 
     #endregion Public Fields
   }

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Windows;
-using Cyravex.Base.Business.Commands;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business;
-using Cyravex.Base.Properties;
 using Cyravex.Base.Printing;
 using Cyravex.Base.SelectionTool.Printing;
 using Cyravex.Base.Services;
@@ -25,7 +23,6 @@ using Cyravex.Business.SelectionTool.States;
 using Cyravex.ComponentModel;
 using Cyravex.DesignPatterns;
 using Cyravex.Logging;
-using Cyravex.Properties;
 using Cyravex.ServiceLocation;
 using Cyravex.Transaction;
 using Cyravex.Windows.Prism;
@@ -147,7 +144,7 @@ namespace Cyravex.SelectionTool.Product.Modules.IpcConfigurator.ViewModels
 			return IpcConfiguratorPresenterFactory.GetIpcConfiguratorPresenter(
 				new IpcConfiguratorMetaInfos(configuratorMode, device.DeviceTypeId, _logger, _productService, _localAppComponent
 					, _ipcService, _dialogService, _businessStateMachineClient, _textAppComponent
-					, walkthroughModeEnable: false, technicalCheckEnable: false, printEnable: false, showPriceAndSales: false)
+					, showCustomerPriceEdit: false, showAndCheckPriceGroups: false, showReductedPrice: false, showAbsoluteOptionPrice: false)
 					{
 						Currency = "Euro",
 						CapdFilePath = _appSettings.IpcCapdFilePath,

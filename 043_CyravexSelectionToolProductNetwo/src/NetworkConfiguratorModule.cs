@@ -8,7 +8,7 @@ using Cyravex.Base.SelectionTool.States;
 using Cyravex.DesignPatterns;
 using Cyravex.Messaging;
 using Cyravex.ServiceLocation;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Windows;
 using Cyravex.Windows.Prism;
 using Cyravex.Business.SelectionTool.Services;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Cyravex.Base.Prism.SelectionTool.Helper;
-using Cyravex.Base.SelectionTool.GlobalConstants;
+using static Cyravex.Base.SelectionTool.GlobalConstants;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
@@ -130,7 +130,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Core
       return new NetworkInterfacePropertiesViewModel(configuratorCore, networkInterface);
     }
 
-    public virtual InformationBaseViewModel CreateNetworkPropertiesViewModel(ConfiguratorCore configuratorCore, Network.Network network)
+    public virtual InformationBaseViewModel CreateNetworkPropertiesViewModel(ConfiguratorCore configuratorCore, Network network)
     {
       return new NetworkPropertiesViewModel(configuratorCore, network);
     }
@@ -155,7 +155,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Core
       return networkInterfaces.Where(n => SupportedNetworkTypes.Contains(n.NetworkType));
     }
 
-    private IEnumerable<Network.Network> FilterSupportedNetworks(IEnumerable<Network.Network> networks)
+    private IEnumerable<Network> FilterSupportedNetworks(IEnumerable<Network> networks)
     {
       return networks.Where(n => SupportedNetworkTypes.Contains(n.NetworkType));
     }
@@ -212,13 +212,13 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Core
       return FilterSupportedNetworkInterfaces(networkInterfaces);
     }
     
-    public IEnumerable<Network.Network> GetNetworks()
+    public IEnumerable<Network> GetNetworks()
     {
-      var networks = SolutionGraph.GetIdentifiables<Network.Network>();
+      var networks = SolutionGraph.GetIdentifiables<Network>();
       return FilterSupportedNetworks(networks);
     }
     
-    public IEnumerable<Network.Network> GetNetworks(Device device)
+    public IEnumerable<Network> GetNetworks(Device device)
     {
       var networks = NetworkHelper.GetNetworks(SolutionGraph, device);
       return FilterSupportedNetworks(networks);
@@ -257,7 +257,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Core
       configuratorViewModel.UpdateRegionBy(logicalConnections);
     }
 
-    private void UpdateByNetworks(ConfiguratorViewModel configuratorViewModel, IEnumerable<Network.Network> allNetworks)
+    private void UpdateByNetworks(ConfiguratorViewModel configuratorViewModel, IEnumerable<Network> allNetworks)
     {
       var networks = FilterSupportedNetworks(allNetworks).ToList();
       // With no supported network left there are no connections to refresh either, so both updates
@@ -282,7 +282,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Core
       // source three times.
       var objects = firstObjects.ToList();
 
-      var networks = objects.OfType<Network.Network>().Distinct();
+      var networks = objects.OfType<Network>().Distinct();
       var networkInterfaces = objects.OfType<NetworkInterface>().Distinct();
       var logicalConnections = objects.OfType<LogicalConnection>().Distinct();
 

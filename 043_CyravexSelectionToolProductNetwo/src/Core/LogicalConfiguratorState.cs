@@ -1,5 +1,5 @@
 using Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configurator;
-using Cyravex.Base.SelectionTool.GlobalConstants;
+using static Cyravex.Base.SelectionTool.GlobalConstants;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
 

@@ -11,7 +11,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails
     internal class DetailsNetwork : IDetailsNetwork
     {
         public DetailsNetwork
-            (IEnumerable<IModuleColumn> modules, string powerSupplyMlfb, bool usesInternalPowerSupply, string status, string statusTextId)
+            (IEnumerable<IModuleColumn> modules, string powerSupplyMlfb, bool usesInternalPowerSupply, string status = null, string statusTextId = null)
         {
             // Copied into a list so the modules are enumerated only once and later changes to the
             // source sequence do not show up here.

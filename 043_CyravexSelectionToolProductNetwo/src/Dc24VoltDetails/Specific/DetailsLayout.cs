@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Graph;
-using Cyravex.Windows.Html.Helper;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails.Controls;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails.ViewModels;
 using Cyravex.Base.Locale;
@@ -30,7 +29,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails.Spec
         /// Chooses the layout from the device type id; any id not listed falls back to
         /// DefaultLayout.
         /// </summary>
-        public static DetailsLayout For(Business.SelectionTool.Model.ISolutionGraph graph, Device device, IEnumerable<ModuleColumn> moduleColumns)
+        public static DetailsLayout For(Cyravex.Business.SelectionTool.Model.ISolutionGraph graph, Device device, IEnumerable<ModuleColumn> moduleColumns)
         {
             switch (device.DeviceTypeId)
             {
@@ -77,7 +76,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails.Spec
             return new ErrorStateViewModel("Error", TextIdPowerSupplyInsufficient);
         }
 
-        protected DetailsLayout(Business.SelectionTool.Model.ISolutionGraph graph, Device device, IEnumerable<ModuleColumn> modules)
+        protected DetailsLayout(Cyravex.Business.SelectionTool.Model.ISolutionGraph graph, Device device, IEnumerable<ModuleColumn> modules)
         {
             // Copied to a list so that the enumeration is not repeated on each use of Modules.
             this.Modules = modules.ToList();

@@ -1,6 +1,5 @@
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Graph;
-using Cyravex.Windows.Html.Helper;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails.Controls;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails.ViewModels;
 using Cyravex.Base.Locale;
@@ -15,7 +14,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails.Spec
     /// </summary>
     internal class LayoutEt200S : DetailsLayout
     {
-        public LayoutEt200S(Business.SelectionTool.Model.ISolutionGraph graph, Business.SelectionTool.Model.Device device, IEnumerable<ModuleColumn> modules) : base(graph, device, modules) {}
+        public LayoutEt200S(Cyravex.Business.SelectionTool.Model.ISolutionGraph graph, Cyravex.Business.SelectionTool.Model.Device device, IEnumerable<ModuleColumn> modules) : base(graph, device, modules) {}
 
         /// <summary>
         /// Maps a row's header text id to the value shown for one module; null leaves the cell

@@ -6,7 +6,6 @@ using Cyravex.Base.Prism.SelectionTool.BaseModules.Image;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.Commands.Applications;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business;
-using Cyravex.Base.Prism.SelectionTool.Constants;
 using Cyravex.Base.Prism.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
@@ -144,7 +143,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
 
         public string ErrorStatus
         {
-            get { return Device.GetProperty(PropertyFieldNames.Dc24VoltNetworkErrorStatus) as string; }
+            get { return Device.GetProperty(GraphProperties.Device.Dc24VoltNetworkErrorStatus) as string; }
         }
 
         public string ErrorText
@@ -190,7 +189,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
         public bool IsFailSafe
         {
             // FailSafe holds only when the property text is exactly "StandardAndFailsafe".
-            get { return ("StandardAndFailsafe" == Device.Properties.GetKeyValue(TiaPropertyFieldNames.Failsafe) as string); }
+            get { return ("StandardAndFailsafe" == Device.Properties.GetKeyValue(DeviceProperties.Keys.Failsafe) as string); }
         }
 
         private bool IsIoControllerEnabled
@@ -269,9 +268,9 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
 
             // A missing property gives a null type, which matches neither constant, so the method
             // returns false.
-            var interfaceType = networkInterface.GetProperty(PropertyFieldNames.Dc24VoltInterfaceType)?.ToString();
+            var interfaceType = networkInterface.GetProperty(GraphProperties.NetworkInterface.Dc24VoltInterfaceType)?.ToString();
 
-            if (interfaceType == NetworkInterfaceTypes.Dc24Volt1L)
+            if (interfaceType == GraphProperties.NetworkInterface.Values.Dc24Volt1L)
             {
                 if (ConnectModes.AlwaysConnect == mode || ConnectModes.Dc24Volt1L == mode)
                 {
@@ -280,7 +279,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
 
                 return false;
             }
-            if (interfaceType == NetworkInterfaceTypes.Dc24Volt2L)
+            if (interfaceType == GraphProperties.NetworkInterface.Values.Dc24Volt2L)
             {
                 if (ConnectModes.AlwaysConnect == mode || ConnectModes.Dc24Volt2L == mode)
                 {
@@ -517,7 +516,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
                 {
                     // An interface counts as blocked only when the property text equals
                     // bool.TrueString. A missing property counts as not blocked.
-                    var isBlockedByRedundancy = (graphicNetworkInterface.GetProperty(PropertyFieldNames.IsBlockedByRedundancy))?.ToString() == bool.TrueString;
+                    var isBlockedByRedundancy = (graphicNetworkInterface.GetProperty(DeviceProperties.Keys.IsBlockedByRedundancy))?.ToString() == bool.TrueString;
                     var viewModel = new NetworkInterfaceViewModel(graphicNetworkInterface, networkComponent)
                     {
                         X = networkComponent.AreaPosition.Item1 + NetworkComponentMargin,

@@ -409,14 +409,14 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
             // Ethernet and Profinet ports may mix only while the Profinet port has no network or
             // sits on an Ethernet network. This check is repeated in both directions.
             if(NetworkType == "Ethernet" && networkVm.NetworkType == "Profinet") {
-                Business.SelectionTool.Model.Network.Network network = ConfiguratorCore.SolutionGraph.GetNetwork(networkVm.NetworkInterface);
+                Cyravex.Business.SelectionTool.Model.Network.Network network = ConfiguratorCore.SolutionGraph.GetNetwork(networkVm.NetworkInterface);
                 if(null == network || network.NetworkType == "Ethernet") {
                     return true;
                 }
             }
 
             if(NetworkType == "Profinet" && networkVm.NetworkType == "Ethernet") {
-                Business.SelectionTool.Model.Network.Network network = ConfiguratorCore.SolutionGraph.GetNetwork(NetworkInterface);
+                Cyravex.Business.SelectionTool.Model.Network.Network network = ConfiguratorCore.SolutionGraph.GetNetwork(NetworkInterface);
                 if(null == network || network.NetworkType == "Ethernet") {
                     return true;
                 }

@@ -6,7 +6,7 @@ using Cyravex.Business.SelectionTool.Model.Network;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cyravex.Base.SelectionTool.GlobalConstants;
+using static Cyravex.Base.SelectionTool.GlobalConstants;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.Views.Configurator;
 using Microsoft.Practices.Prism.Commands;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Cyravex.Configuration;
-using Cyravex.Windows.Dialogs;
 using Cyravex.Windows.Prism;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.Core;
 using Microsoft.Practices.Prism.Commands;

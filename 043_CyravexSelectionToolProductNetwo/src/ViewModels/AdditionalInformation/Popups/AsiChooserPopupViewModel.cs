@@ -5,7 +5,6 @@ using Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
-using Cyravex.Base.Prism.SelectionTool.GlobalConstants;
 using Cyravex.Base.Prism.SelectionTool.Helper;
 using Cyravex.Base.Windows.Prism;
 using Cyravex.Business.SelectionTool.Helper;

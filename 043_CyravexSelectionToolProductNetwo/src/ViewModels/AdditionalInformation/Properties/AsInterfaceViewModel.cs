@@ -3,13 +3,11 @@ using System.Linq;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Business.Services;
-using Cyravex.SelectionTool.Assets;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.Core;
 using System.Globalization;
 
 namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.AdditionalInformation.Properties
 {
-	using Graph.Model.Identifiable;
 
 	/// <summary>
 	/// View model for the <see cref="NetworkInterface"/> with the type 'As-Interface'

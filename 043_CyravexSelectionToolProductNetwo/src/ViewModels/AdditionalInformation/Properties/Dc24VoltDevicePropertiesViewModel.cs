@@ -1,9 +1,9 @@
 namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.AdditionalInformation.Properties
 {
     using DesignPatterns;
-    using Business.SelectionTool.Model;
-    using Business.SelectionTool.Model.Helper;
-    using Business.SelectionTool.Model.Network;
+    using Cyravex.Business.SelectionTool.Model;
+    using Cyravex.Business.SelectionTool.Model.Helper;
+    using Cyravex.Business.SelectionTool.Model.Network;
     using Core;
     using Dc24VoltDetails.ViewModels;
     using ComponentModel;

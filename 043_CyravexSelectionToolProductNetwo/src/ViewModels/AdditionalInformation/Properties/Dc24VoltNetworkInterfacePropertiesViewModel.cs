@@ -2,8 +2,8 @@ using System.Linq.Expressions;
 
 namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.AdditionalInformation.Properties
 {
-    using Business.SelectionTool.Model.Helper;
-    using Business.SelectionTool.Model.Network;
+    using Cyravex.Business.SelectionTool.Model.Helper;
+    using Cyravex.Business.SelectionTool.Model.Network;
     using Core;
 
     /// <summary>

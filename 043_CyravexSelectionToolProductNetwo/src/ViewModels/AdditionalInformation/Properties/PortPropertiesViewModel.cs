@@ -1,7 +1,7 @@
 namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.AdditionalInformation.Properties
 {    
-    using Business.SelectionTool.Model;
-    using Business.SelectionTool.Model.Network;
+    using Cyravex.Business.SelectionTool.Model;
+    using Cyravex.Business.SelectionTool.Model.Network;
     using Core;
     using System.Linq.Expressions;
 

@@ -1,0 +1,8 @@
+namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Core
+{
+    public enum TransmissionMediumTypes
+    {
+        Cable,
+        Wireless
+    }
+}

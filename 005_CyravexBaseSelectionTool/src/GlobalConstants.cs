@@ -71,6 +71,8 @@ namespace Cyravex.Base.SelectionTool
             LogicalNetworks,
             PhysicalNetworks,
             Dc24Volt,
+            Logical,
+            International,
         }
 
         public struct SimaticSelectionTool

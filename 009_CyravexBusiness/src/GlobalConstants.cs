@@ -293,6 +293,12 @@ namespace Cyravex.Business
             SelectionToolUsed = 99,
             [Description("Modify - Modular device configurator")]
             MdcModified = 100,
+            [Description("Select - Logical network configurator")]
+            ProjectModuleSelectionLogicalNetworkConfigurator = 101,
+            [Description("Select - Physical network configurator")]
+            ProjectModuleSelectionPhysicalNetworkConfigurator = 102,
+            [Description("Select - 24 V DC configurator")]
+            ProjectModuleSelectionDc24VoltConfigurator = 103,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.

@@ -20,6 +20,11 @@ namespace Cyravex
         /// <summary>
         /// Filters by edition, listing the devices of the edition.
         /// </summary>
-        DeviceByEdition
+        DeviceByEdition,
+
+        /// <summary>
+        /// Only the articles of the current edition.
+        /// </summary>
+        OnlyActual
     }
 }

@@ -13,6 +13,7 @@ namespace Cyravex.Windows
         Bmp = 3,
         Gif = 4,
         Tiff = 5,
-        Wmp = 6
+        Wmp = 6,
+        BitmapEncoder = 7
     }
 }

@@ -11,6 +11,8 @@ namespace Cyravex.Windows
         ByteArray,
         BitmapSource,
         ContentControl,
-        ImagePath
+        ImagePath,
+        Bitmap,
+        Png
     }
 }

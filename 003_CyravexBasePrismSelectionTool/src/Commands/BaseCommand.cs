@@ -63,6 +63,14 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands
 		}
 
 		/// <summary>
+		/// Asks the command without a parameter; the command takes its data from its properties.
+		/// </summary>
+		public bool CanExecute()
+		{
+			return CanExecute(null);
+		}
+
+		/// <summary>
 		/// Exposes the protected CompositeCommand notification so callers outside the class can ask
 		/// bound controls to query CanExecute again.
 		/// </summary>

@@ -75,6 +75,9 @@ namespace Cyravex.Base.SelectionTool.Printing
         /// Comparison of devices. The member order sets each underlying integer value, so new
         /// members belong at the end.
         /// </summary>
-        DeviceComparer
+        DeviceComparer,
+        LogicalNetworkConfigurator,
+        PhysicalNetworkConfigurator,
+        Dc24VoltConfigurator
     }
 }

@@ -21,7 +21,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Core
         return false;
       }
 
-      Device powerSupply = network.GetPowerSupply();
+      Device powerSupply = Dc24VoltNetworkHelper.GetPowerSupply(network);
 
       return null == powerSupply;
     }
@@ -94,7 +94,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Core
 
       // True if the interface's own device is a power supply, or the network it joins already has
       // one.
-      return configuratorCore.SolutionGraph.GetDevice(article).IsPowerSupply() || HasPowerSupply(configuratorCore, network);
+      return Dc24VoltNetworkHelper.IsPowerSupply(configuratorCore.SolutionGraph.GetDevice(article)) || HasPowerSupply(configuratorCore, network);
     }
 
     public static bool HasPowerSupply(ConfiguratorCore configuratorCore, Network network)
@@ -104,7 +104,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Core
         return false;
       }
 
-      return null != network.GetPowerSupply();
+      return null != Dc24VoltNetworkHelper.GetPowerSupply(network);
     }
   }
 }

@@ -44,7 +44,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails
             Module = module;
             // Recursion through plugged modules builds the whole column tree up front, once, in
             // the constructor.
-            SubModules = _graph.GetPluggedModulesRecursively(module).Select(m => new ModuleColumn
+            SubModules = DeviceHelper.GetPluggedModulesRecursively(_graph, module).Select(m => new ModuleColumn
                                   (logger, productService, calculationService, localeAppComponent, solutionGraph, device, m)).ToList();
 
             var slot = _graph.GetSlot(module);

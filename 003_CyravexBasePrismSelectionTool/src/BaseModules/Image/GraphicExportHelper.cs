@@ -98,7 +98,12 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image
 				case ImageExportFormats.ByteArray:
 					return ExportAsByteArray(encoder);
 				case ImageExportFormats.BitmapSource:
+				case ImageExportFormats.Bitmap:
 					return ExportAsBitmapSource(encoder);
+				case ImageExportFormats.Png:
+					var pngEncoder = new PngBitmapEncoder();
+					pngEncoder.Frames.Add(BitmapFrame.Create(renderTargetBitmap));
+					return ExportAsBitmapSource(pngEncoder);
 				case ImageExportFormats.ImagePath:
 					// Only PNG may be written to the file cache, because cache paths always end in
 					// ".png".
@@ -210,6 +215,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image
 				case ImageEncoders.Gif:
 					return new GifBitmapEncoder();
 				case ImageEncoders.Bmp:
+				case ImageEncoders.BitmapEncoder:
 					return new BmpBitmapEncoder();
 				case ImageEncoders.Tiff:
 					return new TiffBitmapEncoder();

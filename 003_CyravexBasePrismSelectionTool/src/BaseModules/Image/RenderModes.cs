@@ -8,7 +8,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image
     #region Public Fields
 
     Lazy,
-    Complete
+    Complete,
+    XamlTree
 
     #endregion Public Fields
   }

@@ -99,6 +99,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                 switch (PlacementLocation)
                 {
                     case PlacementLocations.LogicalNetworks:
+                    case PlacementLocations.Logical:
                         RemoveNetworkComponentsFromLogical(affectedIdentifiables);
                         break;
                     case PlacementLocations.PhysicalNetworks:

@@ -28,14 +28,15 @@ namespace Cyravex.Business.SelectionTool.Model.Network
 
         /// <summary>
         /// Chooses whether interface lookups search the whole graph below an article (All), only
-        /// its direct interfaces (Direct), or the interfaces below it not yet in a network
-        /// (Unconnected).
+        /// its direct interfaces (Direct), the interfaces below it not yet in a network
+        /// (Unconnected), or those already in one (OnlyConnected).
         /// </summary>
         public enum ConnectionMode
         {
             All = 0,
             Direct = 1,
-            Unconnected = 2
+            Unconnected = 2,
+            OnlyConnected = 3
         }
 
         #endregion
@@ -670,6 +671,8 @@ namespace Cyravex.Business.SelectionTool.Model.Network
                     return ArticleHelper.GetDirectNetworkInterfaces(graph, article);
                 case ConnectionMode.Unconnected:
                     return GetNetworkInterfaces(graph, article).Where(networkInterface => !IsConnected(graph, networkInterface)).ToList();
+                case ConnectionMode.OnlyConnected:
+                    return GetNetworkInterfaces(graph, article).Where(networkInterface => IsConnected(graph, networkInterface)).ToList();
                 default:
                     throw new Exception(string.Format("the given connection mode '{0}' is not specified", mode));
             }

@@ -58,7 +58,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails.View
 
         private ConfiguratorCore ConfiguratorCore { get; }
 
-        public IDetailsProvider DetailsProvider { get; }
+        public DetailsProvider DetailsProvider { get; }
 
         public Device Device { get; }
 

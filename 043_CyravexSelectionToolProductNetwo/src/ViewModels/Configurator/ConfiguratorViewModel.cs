@@ -23,7 +23,6 @@ using Cyravex.DesignPatterns;
 using Cyravex.Graph;
 using Cyravex.Reflection;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.Core;
-using Cyravex.SelectionTool.Product.NetworkConfigurator.ValueObjects;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Dialogs;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Infrastructure;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.Views;
@@ -347,7 +346,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
             if (obj is IConnector)
             {
                 var connector = obj as IConnector;
-                var port = connector.GetFirstLevelPort(_configuratorCore.SolutionGraph);
+                var port = NetworkHelper.GetFirstLevelPort(_configuratorCore.SolutionGraph, connector);
                 if (null == port)
                 {
                     throw new NetworkConfiguratorException("no first level port found.");
@@ -389,7 +388,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
             if (obj is IConnector)
             {
                 var connector = obj as IConnector;
-                var port = connector.GetFirstLevelPort(_configuratorCore.SolutionGraph);
+                var port = NetworkHelper.GetFirstLevelPort(_configuratorCore.SolutionGraph, connector);
                 if (null == port)
                 {
                     throw new NetworkConfiguratorException("no first level port found.");
@@ -679,7 +678,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
         /// </summary>
         private void OnGraficExportCommandExecute()
         {
-            var dialog = _configuratorCore.DialogService.CreateSaveFileDialog("png");
+            var dialog = _configuratorCore.DialogService.CreateSaveFileDialog("png", string.Empty);
             if (dialog.ShowDialog() != DialogResult.OK)
             {
                 return;
@@ -842,7 +841,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
             else if (obj is Network)
             {
                 var network = obj as Network;
-                var logicalConnections = _configuratorCore.SolutionGraph.GetLogicalConnections(network);
+                var logicalConnections = NetworkHelper.GetLogicalConnections(_configuratorCore.SolutionGraph, network);
                 UpdateRegionBy(logicalConnections);
             }
             else if (obj is ITransmissionMedium)
@@ -896,7 +895,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
             if (obj is Network)
             {
                 var logicalConnections =
-                    _configuratorCore.SolutionGraph.GetLogicalConnections(obj as Network).ToList();
+                    NetworkHelper.GetLogicalConnections(_configuratorCore.SolutionGraph, obj as Network).ToList();
                 if (logicalConnections.Any())
                 {
                     UpdateRegionBy(logicalConnections);
@@ -1369,7 +1368,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
                     else
                     {
                         viewModel.Refresh();
-                        var logicalConnections = _configuratorCore.SolutionGraph.GetLogicalConnections(network);
+                        var logicalConnections = NetworkHelper.GetLogicalConnections(_configuratorCore.SolutionGraph, network);
                         UpdateRegionBy(logicalConnections);
                     }
                 }
@@ -1435,7 +1434,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
                     {
                         viewModel.Refresh();
 
-                        var port = _configuratorCore.SolutionGraph.GetPort(physicalConnection);
+                        var port = NetworkHelper.GetPort(_configuratorCore.SolutionGraph, physicalConnection);
                         UpdateRegionBy(new GraphElement[] { port });
                     }
                 }

@@ -183,7 +183,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
 
         public bool IsDeviceLocked
         {
-            get { return IdentifiableHelper.IsCurrentItemLocked(Device); }
+            get { return Cyravex.Business.SelectionTool.Helper.IdentifiableHelper.IsCurrentItemLocked(Device); }
         }
 
         public bool IsFailSafe

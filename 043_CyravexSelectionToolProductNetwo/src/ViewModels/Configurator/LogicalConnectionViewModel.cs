@@ -136,7 +136,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
         }
 
         private void RefreshIsProfinetIoSystem() {
-            IsProfinetIoSystem = ConfiguratorCore.SolutionGraph.IsProfinetIoSystem(_logicalConnection);
+            IsProfinetIoSystem = IoControllerHelper.IsProfinetIoSystem(ConfiguratorCore.SolutionGraph, _logicalConnection);
         }
 
         public sealed override void RefreshNetworkingProperties() {

@@ -169,11 +169,11 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
                 return;
             }
 
-            _logicalConnection = ConfiguratorCore.SolutionGraph.GetLogicalConnection(_networkInterface);
-            _physicalConnection = ConfiguratorCore.SolutionGraph.GetPhysicalConnection(_networkInterface);
+            _logicalConnection = NetworkHelper.GetLogicalConnection(ConfiguratorCore.SolutionGraph, _networkInterface);
+            _physicalConnection = NetworkHelper.GetPhysicalConnection(ConfiguratorCore.SolutionGraph, _networkInterface);
             // The same lookup as _logicalConnection, so both fields always hold the same
             // connection after a refresh.
-            _dc24VoltConnection = ConfiguratorCore.SolutionGraph.GetLogicalConnection(_networkInterface);
+            _dc24VoltConnection = NetworkHelper.GetLogicalConnection(ConfiguratorCore.SolutionGraph, _networkInterface);
             RaisePropertyChanged(() => IsConnected);
         }
 

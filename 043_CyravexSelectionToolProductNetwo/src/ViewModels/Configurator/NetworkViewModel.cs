@@ -14,7 +14,6 @@ using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Collections;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.Core;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.AdditionalInformation.Popups;
-using Cyravex.SelectionTool.Product.NetworkConfigurator.Views.Configurator;
 using Cyravex.Windows.DragAndDrop;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
@@ -148,7 +147,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
     /// </summary>
     private void CalculateNetworkXDimension()
     {
-      var logicalConnections = ConfiguratorCore.SolutionGraph.GetLogicalConnections(_network).ToList();
+      var logicalConnections = NetworkHelper.GetLogicalConnections(ConfiguratorCore.SolutionGraph, _network).ToList();
 
       if (!logicalConnections.Any())
       {
@@ -170,7 +169,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
         }
 
         var width = 6 * NetworkNameLength + 40;
-        var absoluteXPosition = lConnection.NetworkInterface.GetAbsoluteXPosition();
+        var absoluteXPosition = ConfiguratorLayoutHelper.GetAbsoluteXPosition(lConnection.NetworkInterface);
         var positionX = absoluteXPosition - width / 2d;
 
         if (positionX < 0) positionX = absoluteXPosition;
@@ -183,7 +182,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
       var minWidth = 6 * NetworkNameLength + 40;
       // With two or more connections, every connection must have a NetworkInterface, or this line
       // throws.
-      var positionXList = logicalConnections.Select(lConnection => lConnection.NetworkInterface.GetAbsoluteXPosition()).ToList();
+      var positionXList = logicalConnections.Select(lConnection => ConfiguratorLayoutHelper.GetAbsoluteXPosition(lConnection.NetworkInterface)).ToList();
 
       // Redundancy networks span exactly from the leftmost to the rightmost interface, offset by
       // 3, with no minimum width.
@@ -287,7 +286,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
     private bool OnRemoveNetworkCommandCanExecute()
     {
       // Hidden networks and redundancy networks cannot be removed from here.
-      return Visibility && !ConfiguratorCore.SolutionGraph.IsRedundancyNetwork(ConfiguratorCore.ProductService, Network);
+      return Visibility && !Dc24VoltNetworkHelper.IsRedundancyNetwork(ConfiguratorCore.SolutionGraph, ConfiguratorCore.ProductService, Network);
     }
 
     private void OnRemoveNetworkCommandExecute()
@@ -444,7 +443,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
         if (NetworkType != networkInterface.NetworkType)
           return false;
 
-        if (ConfiguratorCore.SolutionGraph.IsRedundancyNetwork(ConfiguratorCore.ProductService, Network))
+        if (Dc24VoltNetworkHelper.IsRedundancyNetwork(ConfiguratorCore.SolutionGraph, ConfiguratorCore.ProductService, Network))
           return false;
 
         var networkHasPowerSupply = Dc24VoltConfiguratorHelper.HasPowerSupply(ConfiguratorCore, Network);

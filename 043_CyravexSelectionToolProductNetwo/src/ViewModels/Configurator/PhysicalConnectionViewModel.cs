@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using static Cyravex.Base.SelectionTool.GlobalConstants;
 using Cyravex.Business.SelectionTool.Model.Helper;
-using Cyravex.SelectionTool.Product.NetworkConfigurator.Views.Configurator;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Regions;
 
@@ -29,7 +28,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
       // The first-level port is resolved only for IConnector sources; otherwise it stays null and
       // is skipped in the selection checks.
       if (physicalConnection.Source is IConnector)
-        _firstLevelPort = ConfiguratorCore.SolutionGraph.GetFirstLevelPort((IConnector)physicalConnection.Source);
+        _firstLevelPort = NetworkHelper.GetFirstLevelPort(ConfiguratorCore.SolutionGraph, (IConnector)physicalConnection.Source);
 
       // NetworkType stays null if no network interface is found for the connection.
       GetNetworkType();
@@ -86,7 +85,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
 
     private void GetNetworkType()
     {
-      var tmp = ConfiguratorCore.SolutionGraph.GetNetworkInterface(_physicalConnection);
+      var tmp = NetworkHelper.GetNetworkInterface(ConfiguratorCore.SolutionGraph, _physicalConnection);
       if (tmp != null)
       {
         NetworkType = tmp.NetworkType;
@@ -167,7 +166,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
         return;
       }
 
-      var firstLevelPort = ConfiguratorCore.SolutionGraph.GetPort(_physicalConnection);
+      var firstLevelPort = NetworkHelper.GetPort(ConfiguratorCore.SolutionGraph, _physicalConnection);
       if (firstLevelPort == null)
       {
         Visibility = false;
@@ -179,11 +178,11 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
       if (RemoveConnectionCommand != null)
         RemoveConnectionCommand.RaiseCanExecuteChanged();
 
-      var portPositionY = firstLevelPort.GetAbsoluteYPosition();
+      var portPositionY = ConfiguratorLayoutHelper.GetAbsoluteYPosition(firstLevelPort);
       var portHeight = ConfiguratorLayoutHelper.GetHeight(firstLevelPort);
 
       var medium = _physicalConnection.TransmissionMedium;
-      var wanAbsoluteYPosition = medium.GetAbsoluteYPosition();
+      var wanAbsoluteYPosition = ConfiguratorLayoutHelper.GetAbsoluteYPosition(medium);
       var portBottomYPositon = portPositionY + portHeight;
 
       // If the medium lies within the port's height, the line has zero length at the medium's Y.
@@ -205,7 +204,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
         Y = portPositionY + 2;
         Height = wanAbsoluteYPosition - Y + 6;
       }
-      X = ConfiguratorCore.SolutionGraph.GetXPositionForConnectionSource(_physicalConnection);
+      X = ConfiguratorLayoutHelper.GetXPositionForConnectionSource(ConfiguratorCore.SolutionGraph, _physicalConnection);
     }
 
     public sealed override void RegistCommands()

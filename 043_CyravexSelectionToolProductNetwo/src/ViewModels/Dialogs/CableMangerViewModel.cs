@@ -102,8 +102,8 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Dialogs
 
             // The ports are resolved from the existing connectors, so the cable-based constructor
             // also fills _leftPort and _rightPort.
-            _leftPort = _configuratorCore.SolutionGraph.GetPort(leftConnector);
-            _rightPort = _configuratorCore.SolutionGraph.GetPort(rightConnector);
+            _leftPort = NetworkHelper.GetPort(_configuratorCore.SolutionGraph, leftConnector);
+            _rightPort = NetworkHelper.GetPort(_configuratorCore.SolutionGraph, rightConnector);
         }
 
         #endregion
@@ -196,7 +196,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Dialogs
             {
                 throw new ArgumentNullException("cableGroups");
             }
-            var resultingCables = _configuratorCore.ProductService.GetArticleGroupMembers(editionsFilterMode:EditionsFilterMode.OnlyActual, articleGroupIds: cableGroups);
+            var resultingCables = _configuratorCore.ProductService.GetArticleGroupMembers(deviceType: null, editionsFilterMode:EditionsFilterMode.OnlyActual, groupNames: cableGroups);
             // Cables from the group query get a default length of 20, the same value as the
             // initial _cableLength. Only articles that are also in the "Cable" group are kept.
             _allUsableCables = resultingCables.Where(mlfb => _configuratorCore.GroupService.GetGroupNames(mlfb).Contains("Cable")).Select(mlfb => new Cable(mlfb, 20));
@@ -431,7 +431,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Dialogs
             }
             if (_leftPort.Connector != null)
             {
-                var neighbors = _configuratorCore.SolutionGraph.GetNeighborConnectors(_leftPort.Connector).ToList();
+                var neighbors = NetworkHelper.GetNeighborConnectors(_configuratorCore.SolutionGraph, _leftPort.Connector).ToList();
                 if (neighbors.Any())
                 {
                     // The existing connector may have at most one neighbour, and it must be the
@@ -446,7 +446,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Dialogs
             }
             if (_rightPort.Connector != null)
             {
-                var neighbors = _configuratorCore.SolutionGraph.GetNeighborConnectors(_rightPort.Connector).ToList();
+                var neighbors = NetworkHelper.GetNeighborConnectors(_configuratorCore.SolutionGraph, _rightPort.Connector).ToList();
                 if (neighbors.Any())
                 {
                     if (1 != neighbors.Count || !neighbors.Select(connector => connector.Item1).Contains(_leftPort.Connector))

@@ -520,7 +520,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
             CultureInfo locale = _configuratorCore.LocaleAppComponent.CurrentCulture;
             string text = _configuratorCore.ProductService.GetText(deviceType, locale);
 
-            return new CatalogItem(deviceType, text, null, "Grouping")
+            return new CatalogItem(deviceType, text, null, "Grouping", null)
             { Position = "0", IsEnabled = true };
         }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Business.Services;

@@ -459,7 +459,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
         private void UpdateErrorStatus()
         {
             ErrorStatus = _device.GetProperty("Dc24VoltNetworkErrorStatus") as string;
-            ErrorText = _device.GetDc24VoltNetworkErrorText();
+            ErrorText = Dc24VoltNetworkHelper.GetDc24VoltNetworkErrorText(_device);
         }
 
         private void UpdateInfoText()

@@ -295,6 +295,12 @@ namespace Cyravex.Business
             MdcModified = 100,
             [Description("Select - Article selector")]
             ArticleSelectorApp = 101,
+            [Description("Select - Logical network configurator")]
+            ProjectModuleSelectionLogicalNetworkConfigurator = 102,
+            [Description("Select - Physical network configurator")]
+            ProjectModuleSelectionPhysicalNetworkConfigurator = 103,
+            [Description("Select - 24 V DC configurator")]
+            ProjectModuleSelectionDc24VoltConfigurator = 104,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.

@@ -170,6 +170,9 @@ namespace Cyravex
         /// <summary>
         /// Filters by the editions searched in.
         /// </summary>
-        SearchEditions
+        SearchEditions,
+        /// Only the articles of the current edition.
+        /// </summary>
+        OnlyActual
     }
 }

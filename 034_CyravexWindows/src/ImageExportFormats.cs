@@ -12,6 +12,8 @@ namespace Cyravex.Windows
         BitmapSource,
         ContentControl,
         ImagePath,
-        WpfObject
+        WpfObject,
+        Bitmap,
+        Png
     }
 }

@@ -83,6 +83,9 @@ namespace Cyravex.Base.SelectionTool.Printing
         /// <summary>
         /// Comparison table exported as PDF.
         /// </summary>
-        ComparePdf
+        ComparePdf,
+        LogicalNetworkConfigurator,
+        PhysicalNetworkConfigurator,
+        Dc24VoltConfigurator
     }
 }

@@ -12,24 +12,17 @@ using Cyravex.Base.Prism.SelectionTool.Commands;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image;
 using Cyravex.Base.Prism.SelectionTool.Helper;
-using Cyravex.Base.Prism.SelectionTool.Helper.ListFilter;
-using Cyravex.Base.SelectionTool.GlobalConstants;
+using static Cyravex.Base.SelectionTool.GlobalConstants;
 using Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting;
-using Cyravex.Base.Windows.Prism.SelectionTool.BaseModules.Filtering.ValueObjects;
-using Cyravex.Base.Windows.SelectionTool.Filtering;
-using Cyravex.Base.Windows.SelectionTool.Helper;
-using Cyravex.Base.Rules;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
-using Cyravex.Business.Filters.Criterias;
 using Cyravex.ComponentModel;
 using Cyravex.DesignPatterns;
 using Cyravex.Graph;
 using Cyravex.Reflection;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.Core;
-using Cyravex.SelectionTool.Product.NetworkConfigurator.ValueObjects;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Dialogs;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Infrastructure;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.Views;
@@ -353,7 +346,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
             if (obj is IConnector)
             {
                 var connector = obj as IConnector;
-                var port = connector.GetFirstLevelPort(_configuratorCore.SolutionGraph);
+                var port = NetworkHelper.GetFirstLevelPort(_configuratorCore.SolutionGraph, connector);
                 if (null == port)
                 {
                     throw new NetworkConfiguratorException("no first level port found.");
@@ -395,7 +388,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
             if (obj is IConnector)
             {
                 var connector = obj as IConnector;
-                var port = connector.GetFirstLevelPort(_configuratorCore.SolutionGraph);
+                var port = NetworkHelper.GetFirstLevelPort(_configuratorCore.SolutionGraph, connector);
                 if (null == port)
                 {
                     throw new NetworkConfiguratorException("no first level port found.");
@@ -685,7 +678,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
         /// </summary>
         private void OnGraficExportCommandExecute()
         {
-            var dialog = _configuratorCore.DialogService.CreateSaveFileDialog("png");
+            var dialog = _configuratorCore.DialogService.CreateSaveFileDialog("png", string.Empty);
             if (dialog.ShowDialog() != DialogResult.OK)
             {
                 return;
@@ -848,7 +841,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
             else if (obj is Network)
             {
                 var network = obj as Network;
-                var logicalConnections = _configuratorCore.SolutionGraph.GetLogicalConnections(network);
+                var logicalConnections = NetworkHelper.GetLogicalConnections(_configuratorCore.SolutionGraph, network);
                 UpdateRegionBy(logicalConnections);
             }
             else if (obj is ITransmissionMedium)
@@ -902,7 +895,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
             if (obj is Network)
             {
                 var logicalConnections =
-                    _configuratorCore.SolutionGraph.GetLogicalConnections(obj as Network).ToList();
+                    NetworkHelper.GetLogicalConnections(_configuratorCore.SolutionGraph, obj as Network).ToList();
                 if (logicalConnections.Any())
                 {
                     UpdateRegionBy(logicalConnections);
@@ -1375,7 +1368,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
                     else
                     {
                         viewModel.Refresh();
-                        var logicalConnections = _configuratorCore.SolutionGraph.GetLogicalConnections(network);
+                        var logicalConnections = NetworkHelper.GetLogicalConnections(_configuratorCore.SolutionGraph, network);
                         UpdateRegionBy(logicalConnections);
                     }
                 }
@@ -1441,7 +1434,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
                     {
                         viewModel.Refresh();
 
-                        var port = _configuratorCore.SolutionGraph.GetPort(physicalConnection);
+                        var port = NetworkHelper.GetPort(_configuratorCore.SolutionGraph, physicalConnection);
                         UpdateRegionBy(new GraphElement[] { port });
                     }
                 }

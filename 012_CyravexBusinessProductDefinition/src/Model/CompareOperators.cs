@@ -13,6 +13,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         LessThanOrEqual,
         IsNull,
         IsNotNull,
-        PropertyValue
+        PropertyValue,
+        NotEqualUndefined
     }
 }

@@ -10,6 +10,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         Family = 1,
         MappingSource = 2,
         MappingTarget = 4,
-        MappintItSelf = 8
+        MappintItSelf = 8,
+        Optional = 16
     }
 }

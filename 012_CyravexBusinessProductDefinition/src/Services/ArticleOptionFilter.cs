@@ -55,6 +55,37 @@ namespace Cyravex.Business.ProductDefinition.Services
       }
     }
 
+    /// <summary>
+    /// Hides each article whose product property named by the expression's PropertyKey fails the
+    /// comparison with the value (Equal when no Comparator is set). Articles that pass keep their
+    /// visibility, so several of these actions narrow the list together.
+    /// </summary>
+    public void HideByProperty(ActionExpressionChangeTracker changeTracker, Expression expression, ArticleOption option, object value)
+    {
+      var comparator = expression.Comparator ?? CompareOperators.Equal;
+      foreach (var tuple in _graph.GetOrderedArticles(option))
+      {
+        var propertyValue = _baseProductService.GetPropertyValueById(tuple.Item1.Mlfb, expression.PropertyKey);
+        if (!new ProductDefinitionValueComparer(propertyValue, comparator, value).Result)
+        {
+          SetVisible(changeTracker, tuple.Item2, false);
+        }
+      }
+    }
+
+    /// <summary>
+    /// Shows only the articles whose order number matches the value as a regular expression; the
+    /// others are hidden.
+    /// </summary>
+    public void ShowByMlfb(ActionExpressionChangeTracker changeTracker, ArticleOption option, object value)
+    {
+      var regex = new Regex(value.ToString());
+      foreach (var tuple in _graph.GetOrderedArticles(option).Where(tuple => !regex.IsMatch(tuple.Item1.Mlfb)))
+      {
+        SetVisible(changeTracker, tuple.Item2, false);
+      }
+    }
+
     private static void SetVisible(ActionExpressionChangeTracker changeTracker, ArticleOptionValue optionValue, bool visible)
     {
       var oldValue = optionValue.Visible.ToString();

@@ -264,6 +264,7 @@ namespace Cyravex.Business.ProductDefinition.Services
 					return Expression.GreaterThan(left, right);
 				case CompareOperators.GreaterThanOrEqual:
 					return Expression.GreaterThanOrEqual(left, right);
+				case CompareOperators.NotEqualUndefined:
 				case CompareOperators.IsNotNull:
 					// IsNull and IsNotNull are decided here from the constant value and folded
 					// into a boolean constant, so the right operand is ignored.
@@ -901,6 +902,18 @@ namespace Cyravex.Business.ProductDefinition.Services
 			{
 				_articleOptionFilter.FilterByRegex(changeTracker, expression.Expression, (ArticleOption)leftOperandObject,
 													  leftOperand.Operand.Key, rightValue);
+				return;
+			}
+
+			if (currentOperator == ActionOperators.ArticleHide)
+			{
+				_articleOptionFilter.HideByProperty(changeTracker, expression.Expression, (ArticleOption)leftOperandObject, rightValue);
+				return;
+			}
+
+			if (currentOperator == ActionOperators.ArticleShow)
+			{
+				_articleOptionFilter.ShowByMlfb(changeTracker, (ArticleOption)leftOperandObject, rightValue);
 				return;
 			}
 			

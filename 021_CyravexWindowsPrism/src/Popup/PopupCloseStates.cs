@@ -15,6 +15,10 @@ namespace Cyravex.Windows.Prism.Popup
         Yes = 1,
         Create = 7,
         Action = 8,
+        Back = 9,
+        Skip = 10,
+        Cancelled = 11,
+        Closed = 12,
         Exception = 99
     }
 }

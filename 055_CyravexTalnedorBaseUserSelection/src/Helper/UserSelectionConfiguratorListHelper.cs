@@ -70,7 +70,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Helper
             }
         }
 
-        public static System.Collections.Generic.IEnumerable<UserSelectionConfiguratorListElement> GetOrderedChildren(IGraph graph, UserSelectionConfiguratorList list)
+        public static System.Collections.Generic.IEnumerable<UserSelectionConfiguratorListElement> GetOrderedChildren(this IGraph graph, UserSelectionConfiguratorList list)
         {
             return UserSelectionConfiguratorHelper.GetChildren(graph,list).OfType<UserSelectionConfiguratorListElement>().OrderBy(child => child.Sorting);
         }
@@ -89,7 +89,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Helper
             list.Count = count;
         }
 
-        public static void RemoveListElement(IGraph graph, UserSelectionConfiguratorList list, UserSelectionConfiguratorListElement element)
+        public static void RemoveListElement(this IGraph graph, UserSelectionConfiguratorList list, UserSelectionConfiguratorListElement element)
         {
             // An element that is not a child of this list throws, so Count is never lowered for
             // it.

@@ -22,7 +22,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Helper
             return (UserSelectionConfiguratorOptionalBool)UserSelectionConfiguratorHelper.GetChild(model, parent, name);
         }
 
-        public static UserSelectionConfiguratorOptionalDouble GetChildDouble(IGraph model, UserSelectionConfiguratorComposition parent,
+        public static UserSelectionConfiguratorOptionalDouble GetChildDouble(this IGraph model, UserSelectionConfiguratorComposition parent,
                                                                              string name)
         {
             return (UserSelectionConfiguratorOptionalDouble)UserSelectionConfiguratorHelper.GetChild(model, parent, name);
@@ -39,7 +39,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Helper
             return (UserSelectionConfiguratorList)UserSelectionConfiguratorHelper.GetChild(model, parent, name);
         }
 
-        public static UserSelectionConfiguratorOptionalString GetChildString(IGraph model, UserSelectionConfiguratorComposition parent,
+        public static UserSelectionConfiguratorOptionalString GetChildString(this IGraph model, UserSelectionConfiguratorComposition parent,
                                                                              string name)
         {
             return (UserSelectionConfiguratorOptionalString)UserSelectionConfiguratorHelper.GetChild(model, parent, name);
@@ -61,7 +61,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Helper
             return (UserSelectionConfiguratorOptionalInt)GetOptionOnPage(model, pageName, optionName);
         }
 
-        public static UserSelectionConfiguratorList GetListOnPage(IGraph model, string pageName, string optionName)
+        public static UserSelectionConfiguratorList GetListOnPage(this IGraph model, string pageName, string optionName)
         {
             return (UserSelectionConfiguratorList)GetOptionOnPage(model, pageName, optionName);
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Base.Locale;
@@ -16,6 +17,7 @@ using Cyravex.Collections.Generic;
 using Cyravex.ComponentModel;
 using Cyravex.Logging;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
+using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Product.SiriusConfigurator.ConfigurationWizard.ViewModels;
 using Cyravex.Talnedor.Product.SiriusConfigurator.Core;
 using Cyravex.Windows.Prism.Popup;
@@ -124,6 +126,15 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Factory
 			var articleSelectionData = new ArticleSelectionData(mlfb, inputVariablesSerialized, slotIds);
 			siriusModel.Plug(core, slot, articleSelectionData);
 			return new Article(articleSelectionData.Mlfb);
+		}
+
+		/// <summary>
+		/// SIRIUS devices hold their slots in the user selection, not in a rack, so an article cannot
+		/// be placed into a rack slot.
+		/// </summary>
+		public override Article AddArticle(Rack rack, string slotName, string mlfb)
+		{
+			throw new NotSupportedException();
 		}
 
 		/// <summary>

@@ -487,11 +487,11 @@ namespace Cyravex.Business.ProductDefinition.Helper.ConditionedActionSortingHelp
 
         /// <summary>
         /// A rule takes part only when it is executable and its mapping mode is included in the
-        /// order's mapping mode flags.
+        /// order's mapping mode flags; an optional rule takes part in every order.
         /// </summary>
         private bool IsRelevant(ConditionedAction conditionedAction)
         {
-            return !conditionedAction.DontExecute && _mappingMode.HasFlag(conditionedAction.MappingMode);
+            return !conditionedAction.DontExecute && (conditionedAction.MappingMode == MappingMode.Optional || _mappingMode.HasFlag(conditionedAction.MappingMode));
         }
 
         private static bool IsRoundOperator(ActionOperators actionOperator)

@@ -18,6 +18,8 @@ namespace Cyravex.Business.ProductDefinition.Model.ConditionedActions
         MlfbModifier,
         FilterByProperty,
         FilterByRegex,
-        Setting
+        Setting,
+        ArticleHide,
+        ArticleShow
     }
 }

@@ -48,7 +48,6 @@ namespace Cyravex.Business.ProductDefinition.Helper
                     // Only the left side is tested; a null ValueWithUnit becomes an empty string,
                     // which counts as null here.
                     return this._lhs == null || ((this._lhs is string) && string.IsNullOrEmpty((string)this._lhs));
-                case CompareOperators.NotEqualUndefined:
                 case CompareOperators.IsNotNull:
                     return this._lhs != null && !((this._lhs is string) && string.IsNullOrEmpty((string)this._lhs));
                 case CompareOperators.Equal:

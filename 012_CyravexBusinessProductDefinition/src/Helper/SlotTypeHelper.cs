@@ -94,7 +94,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
             return allSlots.Except(slotsOfModule);
         }
 
-        public static IOrderedEnumerable<SlotType> GetSortedSlots(IProductDefinitionGraph graph)
+        public static IOrderedEnumerable<SlotType> GetSortedSlots(this IProductDefinitionGraph graph)
         {
             // Parent sorting only breaks ties between slots with equal Sorting.
             return graph

@@ -13,7 +13,6 @@ namespace Cyravex.Business.ProductDefinition.Model
         LessThanOrEqual,
         IsNull,
         IsNotNull,
-        PropertyValue,
-        NotEqualUndefined
+        PropertyValue
     }
 }

@@ -57,6 +57,8 @@ namespace Cyravex.Business.ProductDefinition.Model
 
         void AddTemplateSubGroups(ProductDefinition productDefinition, params Group[] subGroups);
 
+        ArticleMappingContainer CreateOrGetContainer(ArticleMappingContainerType type);
+
         void DeleteSelectedProductType();
 
         IEnumerable<ActionExpression> GetActionExpressions(ConditionedAction conditionedAction);
@@ -178,6 +180,8 @@ namespace Cyravex.Business.ProductDefinition.Model
         ProductDefinition GetProductDefinition();
 
         Group GetSelectedProductType();
+
+        SlotTypesAssociation GetSlotTypesAssociation(SlotType slot, ArticleMapping mapping);
 
         IEnumerable<SlotType> GetSlotTypesForArticleMapping(ArticleMapping mapping);
 

@@ -118,7 +118,7 @@ namespace Cyravex.Business.ProductDefinition.Model
             return new LogicalOperator(@operator);
         }
 
-        public static Operand CreateOperand(OperandPositions position, InputElement inputElement, string propertyName, Expression expression, int sorting)
+        public static Operand CreateOperand(OperandPositions position, InputElement inputElement, string propertyName, Expression expression, int sorting = 0)
         {
             return new Operand(position) { Source = expression, Target = inputElement, Key = propertyName, Sorting = sorting };
         }

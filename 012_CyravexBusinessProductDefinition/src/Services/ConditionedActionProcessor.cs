@@ -264,7 +264,6 @@ namespace Cyravex.Business.ProductDefinition.Services
 					return Expression.GreaterThan(left, right);
 				case CompareOperators.GreaterThanOrEqual:
 					return Expression.GreaterThanOrEqual(left, right);
-				case CompareOperators.NotEqualUndefined:
 				case CompareOperators.IsNotNull:
 					// IsNull and IsNotNull are decided here from the constant value and folded
 					// into a boolean constant, so the right operand is ignored.

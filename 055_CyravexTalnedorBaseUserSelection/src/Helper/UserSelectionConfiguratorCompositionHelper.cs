@@ -41,7 +41,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Helper
             return boolean;
         }
 
-        public static UserSelectionConfiguratorOptionalDouble AddOptionDouble(IGraph model, string name, UserSelectionConfiguratorComposition parent, IModelInitializer modelInitializer, double min, double max, int decimalPlaces, bool isRequired = false)
+        public static UserSelectionConfiguratorOptionalDouble AddOptionDouble(IGraph model, string name, UserSelectionConfiguratorComposition parent, IModelInitializer modelInitializer, double min, double max, int decimalPlaces = 0, bool isRequired = false)
         {
             // The limits and decimal places are given at construction; the bool, int and string
             // options take none of these.

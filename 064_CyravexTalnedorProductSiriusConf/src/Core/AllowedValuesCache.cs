@@ -74,8 +74,8 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Core
 		/// </summary>
 		private static Tuple<string, string> GetRangeKey(FilterInfo filterInfo)
 		{
-			var minCompInfo = filterInfo.CompareInfos.First(ci => ci.CompareOperator == CompareOperators.GE);
-			var maxCompInfo = filterInfo.CompareInfos.First(ci => ci.CompareOperator == CompareOperators.LE);
+			var minCompInfo = filterInfo.CompareInfos.First(ci => ci.CompareOperator == CompareOperators.GreaterThanOrEqual);
+			var maxCompInfo = filterInfo.CompareInfos.First(ci => ci.CompareOperator == CompareOperators.LessThanOrEqual);
 			return Tuple.Create(minCompInfo.PropertyKey, maxCompInfo.PropertyKey);
 		}
 

@@ -117,9 +117,9 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Core
 			comparatorActionExpression.PropertyKey = propertyKey;
 			comparatorActionExpression.Comparator = compareOperator;
 
-			var lhsOpearnd = ProductDefinitionFactory.CreateOperand(OperandPositions.LeftSide, Articles, "Visible",
+			var lhsOpearnd = ProductDefinitionFactory.CreateOperand(OperandPositions.Left, Articles, "Visible",
 							comparatorActionExpression);
-			var rhsOpearnd = ProductDefinitionFactory.CreateOperand(OperandPositions.RightSide, option, rhsPropertyName,
+			var rhsOpearnd = ProductDefinitionFactory.CreateOperand(OperandPositions.Right, option, rhsPropertyName,
 							comparatorActionExpression);
 			Core.Graph.AddActionExpressions(conditionedAction, comparatorActionExpression);
 			Core.Graph.AddOperandsToExpression(lhsOpearnd, rhsOpearnd.Yield());
@@ -213,13 +213,13 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Core
 			ca.MappingMode = MappingMode.Optional;
 			ca.Sorting = _nextConditionedActionSorting;
 			_nextConditionedActionSorting++;
-			ca.ConditionedActionType = ConditionedActionType.ConditionedAction;
+			ca.ConditionedActionType = ConditionedActionType.Default;
 			ca.DontExecute = false;
-			var logicalOperator = ProductDefinitionFactory.CreateLogicalOperator(LogicalOperators.AND);
+			var logicalOperator = ProductDefinitionFactory.CreateLogicalOperator(LogicalOperators.And);
 			var comparatorConditionExpression =
-				ProductDefinitionFactory.CreateConditionExpression(CompareOperators.NotEqualUndefined);
+				ProductDefinitionFactory.CreateConditionExpression(CompareOperators.IsNotNull);
 
-			var lhsOperand = ProductDefinitionFactory.CreateOperand(OperandPositions.LeftSide,
+			var lhsOperand = ProductDefinitionFactory.CreateOperand(OperandPositions.Left,
 							option, "Value", comparatorConditionExpression);
 			Core.Graph.AddConditionedAction(ca);
 			Core.Graph.AddLogicalOperator(ca, logicalOperator);
@@ -267,10 +267,10 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Core
 
 			// A range value keeps an article only when its min property is at most the value's
 			// OptionValueMin and its max property at least the value's OptionValueMax.
-			AddFilterAction(conditionedAction, option, keyMin, CompareOperators.LessThanOrEquals,
+			AddFilterAction(conditionedAction, option, keyMin, CompareOperators.LessThanOrEqual,
 							GetRangeFilterPropertyKey("OptionValueMin"));
 
-			AddFilterAction(conditionedAction, option, keyMax, CompareOperators.GreaterThanOrEquals,
+			AddFilterAction(conditionedAction, option, keyMax, CompareOperators.GreaterThanOrEqual,
 							GetRangeFilterPropertyKey("OptionValueMax"));
 		}
 
@@ -486,7 +486,7 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Core
 
 		private Regex GetFilterRegex(IEnumerable<ActionExpression> filterActions)
 		{
-			return new Regex(filterActions.Select(fa => Core.Graph.GetOperands(fa, OperandPositions.RightSide).First())
+			return new Regex(filterActions.Select(fa => Core.Graph.GetOperands(fa, OperandPositions.Right).First())
 								.Select(GetOperandValue).First());
 		}
 
@@ -633,8 +633,17 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Core
 
 		private bool HasAsLeftOperand(ConditionExpression conditionExpression, ProductDefinitionElement target)
 		{
-			return Core.Graph.GetOperands(conditionExpression, OperandPositions.LeftSide)
+			return Core.Graph.GetOperands(conditionExpression, OperandPositions.Left)
 						.Any(op => op.Target as ProductDefinitionElement == target);
+		}
+
+		/// <summary>
+		/// True when the expression has an operand on that side pointing at the element's property
+		/// of that name.
+		/// </summary>
+		private bool HasOperandWithProperties<T>(ActionExpression actionExpression, OperandPositions position, T target, string key) where T : ProductDefinitionElement
+		{
+			return Core.Graph.GetOperands(actionExpression, position).Any(op => op.Target as T == target && op.Key == key);
 		}
 
 		private void HideArticlesAndFilters(Func<IProductDefinitionGraph, ArticleOptionValue, bool> isHidden)
@@ -710,12 +719,12 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Core
 				return false;
 			}
 
-			if (!HasOperandWithProperties<ArticleOption>(actionExpression, OperandPositions.LeftSide, Articles, "Visible"))
+			if (!HasOperandWithProperties<ArticleOption>(actionExpression, OperandPositions.Left, Articles, "Visible"))
 			{
 				return false;
 			}
 
-			if (actionExpression.Comparator != CompareOperators.NotEqualUndefined)
+			if (actionExpression.Comparator != CompareOperators.IsNotNull)
 			{
 				return false;
 			}
@@ -742,21 +751,21 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Core
 			switch (actionExpression.Comparator)
 			{
 				case CompareOperators.Equal:
-					if (!HasOperandWithProperties<OptionList>(actionExpression, OperandPositions.RightSide, rightOperandTarget, "Value"))
+					if (!HasOperandWithProperties<OptionList>(actionExpression, OperandPositions.Right, rightOperandTarget, "Value"))
 					{
 						return false;
 					}
 					break;
 				case CompareOperators.LessThan:
-				case CompareOperators.LessThanOrEquals:
-					if (!HasOperandWithProperties<OptionList>(actionExpression, OperandPositions.RightSide, rightOperandTarget, GetRangeFilterPropertyKey("OptionValueMin")))
+				case CompareOperators.LessThanOrEqual:
+					if (!HasOperandWithProperties<OptionList>(actionExpression, OperandPositions.Right, rightOperandTarget, GetRangeFilterPropertyKey("OptionValueMin")))
 					{
 						return false;
 					}
 					break;
 				case CompareOperators.GreaterThan:
-				case CompareOperators.GreaterThanOrEquals:
-					if (!HasOperandWithProperties<OptionList>(actionExpression, OperandPositions.RightSide, rightOperandTarget, GetRangeFilterPropertyKey("OptionValueMax")))
+				case CompareOperators.GreaterThanOrEqual:
+					if (!HasOperandWithProperties<OptionList>(actionExpression, OperandPositions.Right, rightOperandTarget, GetRangeFilterPropertyKey("OptionValueMax")))
 					{
 						return false;
 					}
@@ -765,7 +774,7 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Core
 					return false;
 			}
 
-			if (!HasOperandWithProperties<ArticleOption>(actionExpression, OperandPositions.LeftSide, Articles, "Visible"))
+			if (!HasOperandWithProperties<ArticleOption>(actionExpression, OperandPositions.Left, Articles, "Visible"))
 			{
 				return false;
 			}
@@ -779,7 +788,7 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Core
 				return false;
 			}
 
-			if (!HasOperandWithProperties<ArticleOption>(actionExpression, OperandPositions.LeftSide, Articles, "Visible"))
+			if (!HasOperandWithProperties<ArticleOption>(actionExpression, OperandPositions.Left, Articles, "Visible"))
 			{
 				return false;
 			}
@@ -986,7 +995,7 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Core
 						return true;
 					}
 				}
-				if (compareOperator == CompareOperators.NotEqualUndefined)
+				if (compareOperator == CompareOperators.IsNotNull)
 				{
 					// A not-undefined filter hides its value when no visible article has the
 					// property at all.

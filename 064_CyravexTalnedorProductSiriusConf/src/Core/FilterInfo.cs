@@ -25,8 +25,8 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Core
             // smaller-or-equal; a third comparison or two of the same operator leaves IsRange
             // false.
             IsRange = infos.Count == 2
-                      && infos.Any(ci => ci.CompareOperator == CompareOperators.LargerThanOrEqual)
-                      && infos.Any(ci => ci.CompareOperator == CompareOperators.SmallerThanOrEqual);
+                      && infos.Any(ci => ci.CompareOperator == CompareOperators.GreaterThanOrEqual)
+                      && infos.Any(ci => ci.CompareOperator == CompareOperators.LessThanOrEqual);
             CompareInfos = infos;
         }
 

@@ -13,6 +13,7 @@ using Cyravex.Talnedor.Product.SiriusConfigurator.Configurator.ViewModels;
 using Cyravex.Talnedor.Product.SiriusConfigurator.Configurator.Views;
 using Cyravex.Windows.Prism.Popup;
 using Cyravex.ServiceLocation;
+using Helper = Cyravex.Talnedor.Product.SiriusConfigurator.Core;
 
 #endregion
 

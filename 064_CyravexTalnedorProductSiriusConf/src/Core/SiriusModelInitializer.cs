@@ -7,6 +7,8 @@ using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
 using Cyravex.Talnedor.Product.SiriusConfigurator.Configurator.ViewModels;
+using Cyravex.Talnedor.Product.SiriusConfigurator.ConfigurationWizard.ViewModels;
+using Helper = Cyravex.Talnedor.Product.SiriusConfigurator.Core;
 
 namespace Cyravex.Talnedor.Product.SiriusConfigurator.Core
 {

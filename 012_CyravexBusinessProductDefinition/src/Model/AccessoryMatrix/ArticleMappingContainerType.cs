@@ -6,6 +6,7 @@ namespace Cyravex.Business.ProductDefinition.Model.AccessoryMatrix
     public enum ArticleMappingContainerType
     {
         AccessoryMatrix,
-        Slots
+        Slots,
+        MainModuleSlot
     }
 }

@@ -53,7 +53,7 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Configurator.ViewModels
 
     private readonly string _accessoryGroupId;
 
-    public ChooseAccessoryViewModel(IUserSelectionConfiguratorCore core, IConfigurationWizardService configurationWizardService, IBaseProductService productService, UserSelectionConfiguratorComposition targetSlot, IPopupService popupService, string accessoryGroupId)
+    public ChooseAccessoryViewModel(IUserSelectionConfiguratorCore core, IConfigurationWizardService configurationWizardService, IBaseProductService productService, UserSelectionConfiguratorComposition targetSlot, IPopupService popupService, string accessoryGroupId = null)
       : base(core, configurationWizardService, productService, targetSlot, popupService)
     {
       _accessoryGroupId = accessoryGroupId;

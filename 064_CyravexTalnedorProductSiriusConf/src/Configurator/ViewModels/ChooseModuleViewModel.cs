@@ -53,6 +53,11 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Configurator.ViewModels
         /// </summary>
         public bool AllowAllSlots { get; set; }
 
+        /// <summary>
+        /// Keeps the accessory pattern of the main module for the article checks of this step.
+        /// </summary>
+        protected ArticleFilterData ArticleFilterData { get; } = new ArticleFilterData();
+
         public ListOptionBaseViewModel ArticleOption { get; private set; }
 
         public DelegateCommand BackCommand { get; }

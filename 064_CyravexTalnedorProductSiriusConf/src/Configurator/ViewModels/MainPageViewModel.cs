@@ -30,6 +30,7 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using SlotType = Cyravex.Business.ProductDefinition.Model.AccessoryMatrix.SlotType;
 
 namespace Cyravex.Talnedor.Product.SiriusConfigurator.Configurator.ViewModels
 {

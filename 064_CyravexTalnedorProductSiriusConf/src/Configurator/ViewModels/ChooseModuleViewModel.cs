@@ -75,6 +75,7 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Configurator.ViewModels
                     return;
                 _isLoading = value;
                 RaisePropertyChanged(() => IsLoading);
+                RefreshCommands();
             }
         }
 
@@ -189,6 +190,15 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Configurator.ViewModels
             return graphPathValuesOption.HasValue
                 ? new GraphPathSerializer().Deserialize(graphPathValuesOption.Value).ToList()
                 : Enumerable.Empty<KeyValuePair<string, IScalarTypeDictionary<string, object>>>();
+        }
+
+        /// <summary>
+        /// Finishing waits for a refresh still running, so the choice is never taken from a model
+        /// that is not built yet.
+        /// </summary>
+        protected override bool OnAcceptCommandCanExecute()
+        {
+            return !IsLoading;
         }
 
         protected override void OnAcceptCommandExecute()

@@ -1,6 +1,5 @@
-// Stand-in for Prism 5's CollectionExtensions (namespace Microsoft.Practices.Prism, not served by any registry):
-// adds a sequence of items to a collection, in order.
-using System;
+// Stand-in for Prism 5's Microsoft.Practices.Prism.CollectionExtensions (not served by any registry): adds a
+// sequence of items to a collection, one by one, so an observable collection reports each of them.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
@@ -10,9 +9,6 @@ namespace Microsoft.Practices.Prism
     {
         public static Collection<T> AddRange<T>(this Collection<T> collection, IEnumerable<T> items)
         {
-            if (collection == null) throw new ArgumentNullException(nameof(collection));
-            if (items == null) throw new ArgumentNullException(nameof(items));
-
             foreach (var item in items)
             {
                 collection.Add(item);

@@ -903,6 +903,18 @@ namespace Cyravex.Business.ProductDefinition.Services
 													  leftOperand.Operand.Key, rightValue);
 				return;
 			}
+
+			if (currentOperator == ActionOperators.ArticleHide)
+			{
+				_articleOptionFilter.HideByProperty(changeTracker, expression.Expression, (ArticleOption)leftOperandObject, rightValue);
+				return;
+			}
+
+			if (currentOperator == ActionOperators.ArticleShow)
+			{
+				_articleOptionFilter.ShowByMlfb(changeTracker, (ArticleOption)leftOperandObject, rightValue);
+				return;
+			}
 			
 			// Handle Count for Articles by property "TemplateCount"
 			if (leftOperandObject is ArticleOptionValue && leftOperand.Operand.Key == "Count")

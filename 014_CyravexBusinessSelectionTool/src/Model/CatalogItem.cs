@@ -39,6 +39,22 @@ namespace Cyravex.Business.SelectionTool.Model
             ParentCatalogItem = parentCatalogItem;
         }
 
+        /// <summary>
+        /// An item without a parent.
+        /// </summary>
+        public CatalogItem(string catalogId, string text, string articleType, string catalogItemType)
+            : this(catalogId, text, articleType, catalogItemType, null)
+        {
+        }
+
+        /// <summary>
+        /// An item without article type, catalog item type and parent.
+        /// </summary>
+        public CatalogItem(string catalogId, string text)
+            : this(catalogId, text, null, null, null)
+        {
+        }
+
         #region Serialization
 
         protected CatalogItem(SerializationInfo info, StreamingContext context) : base(info, context)

@@ -10,10 +10,8 @@ using Cyravex.Graph;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ValueObjects;
-using Cyravex.Talnedor.Base.UserSelection.Engine.ValueObjects.DeviceAccessories;
 using Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Core.DeviceCreators;
 using Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Helpers;
-using Cyravex.Talnedor.Product.RemoteNetworksConfigurator.ValueObjects;
 
 namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Core
 {

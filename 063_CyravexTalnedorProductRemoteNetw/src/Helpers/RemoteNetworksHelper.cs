@@ -5,8 +5,7 @@ using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels;
-using Cyravex.Base.Windows.Prism.Views;
-using Cyravex.Business.Extensions;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.Views.Popups;
 using Cyravex.Business.Model;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Graph;
@@ -14,7 +13,6 @@ using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
-using Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Customization;
 using Cyravex.Windows.Prism.Popup;
 
 namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Helpers
@@ -51,7 +49,7 @@ namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Helpers
 
             var presenter = CatalogPresenterFactory.GetCatalogPresenter(metaInfos);
             var popupViewModel = new PopupServiceWrapperViewModel("RemoteNetworksConfigurator.AntennaAccessoriesPopupName", presenter);
-            var result = serviceWrapper.PopupService.ShowModal<PopupServiceWrapperView>(popupViewModel);
+            var result = serviceWrapper.PopupService.ShowModal<CatalogPopup>(popupViewModel);
 
             if (result.ResultState != PopupCloseStates.Ok)
             {
@@ -85,7 +83,7 @@ namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Helpers
 
             var presenter = CatalogPresenterFactory.GetCatalogPresenter(metaInfos);
             var popupViewModel = new PopupServiceWrapperViewModel("RemoteNetworksConfigurator.SinemaRemotePopupName", presenter);
-            var result = serviceWrapper.PopupService.ShowModal<PopupServiceWrapperView>(popupViewModel);
+            var result = serviceWrapper.PopupService.ShowModal<CatalogPopup>(popupViewModel);
 
             if (result.ResultState != PopupCloseStates.Ok)
             {

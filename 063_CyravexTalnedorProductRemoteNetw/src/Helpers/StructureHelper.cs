@@ -1,11 +1,11 @@
 namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Helpers
 {
     using Graph;
-    using Tst.Base.UserSelection.Engine.Attributes;
-    using Tst.Base.UserSelection.Engine.Helper;
-    using Tst.Base.UserSelection.Engine.Model;
+    using Talnedor.Base.UserSelection.Engine.Attributes;
+    using Talnedor.Base.UserSelection.Engine.Helper;
+    using Talnedor.Base.UserSelection.Engine.Model;
     using Business.SelectionTool;
-    using Tst.Base.UserSelection.Engine;
+    using Talnedor.Base.UserSelection.Engine;
 
     public static class StructureHelper
     {

@@ -9,10 +9,10 @@ namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.ViewModels
     using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
     using Microsoft.Practices.Prism.Commands;
     using Business.SelectionTool.Model;
-    using Tst.Base.UserSelection.Engine.Attributes;
-    using Tst.Base.UserSelection.Engine.Core;
+    using Talnedor.Base.UserSelection.Engine.Attributes;
+    using Talnedor.Base.UserSelection.Engine.Core;
     using Helpers;
-    using Tst.Base.UserSelection.Engine.Model;
+    using Talnedor.Base.UserSelection.Engine.Model;
 
     /// <summary>
     /// Tile for one antenna accessory row. The binding attributes tie its properties to "UnitMlfb",

@@ -6,10 +6,10 @@ namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.ViewModels
     using Microsoft.Practices.Prism.Commands;
     using Business.SelectionTool.Model;
     using Core;
-    using Tst.Base.UserSelection.Engine.Attributes;
-    using Tst.Base.UserSelection.Engine.Core;
+    using Talnedor.Base.UserSelection.Engine.Attributes;
+    using Talnedor.Base.UserSelection.Engine.Core;
     using Helpers;
-    using Tst.Base.UserSelection.Engine.Model;
+    using Talnedor.Base.UserSelection.Engine.Model;
 
     /// <summary>
     /// One network unit row. Its options bind to the child nodes of the row, the same nodes

@@ -1,9 +1,9 @@
 namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.ViewModels
 {
-    using Tst.Base.UserSelection.Engine.ViewModels;
+    using Talnedor.Base.UserSelection.Engine.ViewModels;
     using Microsoft.Practices.Prism.Commands;
-    using Tst.Base.UserSelection.Engine.Attributes;
-    using Tst.Base.UserSelection.Engine.Core;
+    using Talnedor.Base.UserSelection.Engine.Attributes;
+    using Talnedor.Base.UserSelection.Engine.Core;
 
     /// <summary>
     /// Networks wizard page. It binds the list of network units and the VPN exceeded flag.

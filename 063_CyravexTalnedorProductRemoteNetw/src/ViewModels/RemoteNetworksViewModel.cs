@@ -4,8 +4,8 @@ namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.ViewModels
     using System.Collections.Generic;
     using Business.SelectionTool.Model;
     using Core;
-    using Tst.Base.UserSelection.Engine.Core;
-    using Tst.Base.UserSelection.Engine.ViewModels;
+    using Talnedor.Base.UserSelection.Engine.Core;
+    using Talnedor.Base.UserSelection.Engine.ViewModels;
 
     public class RemoteNetworksViewModel : UserSelectionConfiguratorMainViewModel
     {

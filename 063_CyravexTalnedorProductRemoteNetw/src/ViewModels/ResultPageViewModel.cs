@@ -148,6 +148,36 @@ namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.ViewModels
 
         #region Methoden
 
+        /// <summary>
+        /// Unsubscribes before cancelling, so a cancelled run never replaces the shown result.
+        /// </summary>
+        protected override void CancelCalculation()
+        {
+            if (_calculator == null)
+                return;
+
+            _calculator.Completed -= OnCalculationCompleted;
+            _calculator.Cancel();
+        }
+
+        private void OnCalculationCompleted(object sender, ResultCalculatedEventArgsBase e)
+        {
+            ((ResultCalculator)sender).Completed -= OnCalculationCompleted;
+            Result = e.Result;
+            RefreshAfterCalculation();
+        }
+
+        /// <summary>
+        /// Calculates the result of the current model in the background with a new calculator.
+        /// </summary>
+        protected override void StartCalculation()
+        {
+            CalculationFinished = false;
+            _calculator = new ResultCalculator(ServiceWrapper, Core.Model);
+            _calculator.Completed += OnCalculationCompleted;
+            _calculator.Start();
+        }
+
         public override void Refresh()
         {
             base.Refresh();

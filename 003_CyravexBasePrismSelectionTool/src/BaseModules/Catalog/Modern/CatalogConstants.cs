@@ -147,7 +147,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern
       BreadCrumb,
       Standard,
       HomeButton,
-      ExtendedGraphic
+      ExtendedGraphic,
+      WithoutSearchBar
       #endregion Public Fields
     }
     #endregion Nested Types

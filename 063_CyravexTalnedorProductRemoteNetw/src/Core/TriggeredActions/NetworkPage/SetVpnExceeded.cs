@@ -1,4 +1,3 @@
-using Cyravex.Talnedor.Base.UserSelection.Engine.ConfiguratorElement;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Core.TriggeredActions;
 using Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Helpers;

@@ -1,4 +1,3 @@
-using Cyravex.Talnedor.Base.UserSelection.Engine.ConfiguratorElement;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Helpers;

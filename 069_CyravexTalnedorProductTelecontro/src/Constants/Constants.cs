@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Cyravex.Business.SelectionTool.Model.Mlfbs.Telecontrol;
+using static Cyravex.Business.SelectionTool.Model.Mlfbs.Telecontrol;
 
 namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.Constants
 {

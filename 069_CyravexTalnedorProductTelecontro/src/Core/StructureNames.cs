@@ -1,5 +1,3 @@
-using Base.SelectionTool;
-
 namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.Core
 {
    /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.CatalogConstants;
+using static Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.CatalogConstants;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ValueObjects;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Graph;

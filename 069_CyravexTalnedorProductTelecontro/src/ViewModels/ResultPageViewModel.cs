@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
-using Cyravex.Base.Prism.SelectionTool.ModularitySystem;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Collections.Generic;
@@ -11,7 +10,6 @@ using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ValueObjects;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
-using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels.BaseViewModels;
 using Cyravex.Talnedor.Product.TelecontrolConfigurator.Core;
 using Microsoft.Practices.Prism.Commands;
 
@@ -42,6 +40,36 @@ namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.ViewModels
         #endregion
 
         #region Protected methods
+
+        /// <summary>
+        /// Unsubscribes before cancelling, so a cancelled run never replaces the shown result.
+        /// </summary>
+        protected override void CancelCalculation()
+        {
+            if (_calculator == null)
+                {return;}
+
+            _calculator.Completed -= OnCalculationCompleted;
+            _calculator.Cancel();
+        }
+
+        private void OnCalculationCompleted(object sender, ResultCalculatedEventArgsBase e)
+        {
+            ((ResultCalculator)sender).Completed -= OnCalculationCompleted;
+            Result = e.Result;
+            RefreshAfterCalculation();
+        }
+
+        /// <summary>
+        /// Calculates the result of the current model in the background with a new calculator.
+        /// </summary>
+        protected override void StartCalculation()
+        {
+            CalculationFinished = false;
+            _calculator = new ResultCalculator(_serviceWrapper, Core.Model);
+            _calculator.Completed += OnCalculationCompleted;
+            _calculator.Start();
+        }
 
         /// <summary>
         /// Does nothing for an unsuccessful result; the waiting popup is stopped in the finally

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Attributes;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
-using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels.BaseViewModels;
 using Cyravex.Talnedor.Product.TelecontrolConfigurator.Constants;
 using Cyravex.Talnedor.Product.TelecontrolConfigurator.Core;
 

@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 
 namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.Core.DeviceCreators

@@ -3,15 +3,14 @@ using System.Linq;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.Views.Popups;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects;
-using Cyravex.Base.Windows.Prism.Views;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Attributes;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
-using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels.BaseViewModels;
 using Cyravex.Talnedor.Product.TelecontrolConfigurator.Constants;
 using Cyravex.Talnedor.Product.TelecontrolConfigurator.Helpers;
 using Microsoft.Practices.Prism.Commands;
@@ -101,8 +100,8 @@ namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.ViewModels.BaseViewMo
             _catalogPresenter = CatalogPresenterFactory.GetCatalogPresenter(catalogMetaInfos);
             _popupWrapper = new PopupServiceWrapperViewModel("TelecontrolConfigurator.AntennaChooserPopup.Name", _catalogPresenter);
 
-            var result = ServiceWrapper.PopupService.ShowModal<PopupServiceWrapperView>(_popupWrapper).ResultState;
-            if (result != Cyravex.Windows.Prism.Popup.PopupCloseStates.OK)
+            var result = ServiceWrapper.PopupService.ShowModal<CatalogPopup>(_popupWrapper).ResultState;
+            if (result != Cyravex.Windows.Prism.Popup.PopupCloseStates.Ok)
             {return;}
 
             // The order number and the accessories are set inside one transaction; the transaction

@@ -5,17 +5,12 @@ using System.Linq;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels;
-using Cyravex.Base.Prism.SelectionTool.ViewModels.Chooser;
-using Cyravex.Base.Prism.SelectionTool.ViewModels.PopupViewModels;
-using Cyravex.Base.Windows.Prism.Views;
-using Cyravex.Business.SelectionTool.BaseBusiness.LogicData.Structures.Card;
-using Cyravex.Business.SelectionTool.BaseBusiness.LogicData.Structures.Logic;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.Views.Popups;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Graph;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Attributes;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
-using Cyravex.Talnedor.Base.UserSelection.Engine.LogicData;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
 using Cyravex.Talnedor.Product.TelecontrolConfigurator.Constants;
@@ -118,7 +113,7 @@ namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.ViewModels.BaseViewMo
 
             var popupServiceWrapperViewModel = new PopupServiceWrapperViewModel("TelecontrolConfigurator.AntennaChooserPopup.Name", catalogPresenter);
 
-            var popupResult = _serviceWrapper.PopupService.ShowModal<PopupServiceWrapperView>(popupServiceWrapperViewModel);
+            var popupResult = _serviceWrapper.PopupService.ShowModal<CatalogPopup>(popupServiceWrapperViewModel);
             // Any close other than Ok leaves the model untouched; the transaction is opened only
             // after this check.
             if (popupResult.ResultState != PopupCloseStates.Ok)

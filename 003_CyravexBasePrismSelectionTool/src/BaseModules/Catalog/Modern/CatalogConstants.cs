@@ -132,10 +132,14 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern
       None,
       CatalogItem,
       Accessories,
-      NewArticle,
-      EditArticle,
+      Add,
+      ChangeMLFB,
+      Default,
+      CatalogItemPreSelected,
       DragDrop,
-      ShowCountInputField
+      ShowCountInputField,
+      NewArticle,
+      EditArticle
       #endregion Public Fields
     }
 
@@ -148,7 +152,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern
       Standard,
       HomeButton,
       ExtendedGraphic,
-      WithoutSearchBar
+      WithoutSearchBar,
+      OnlySubFolders
       #endregion Public Fields
     }
     #endregion Nested Types

@@ -61,13 +61,13 @@ namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.Core.TriggeredActions
             // never more than one cable row.
             if (!communicationProcessors.Any())
             {
-                UserSelectionConfiguratorListHelper.UpdateCount(model, antennaCableList, newCount: 0, modelInitializer: _telecontrolConfiguratorFactory);
+                UserSelectionConfiguratorListHelper.UpdateCount(model, antennaCableList, count: 0, listElementInitializer: _telecontrolConfiguratorFactory);
                 // After the count is set to zero there are no rows, so this call changes nothing.
                 UpdateArticleRows(model, antennaCableList, communicationProcessors);
             }
             else
             {
-                UserSelectionConfiguratorListHelper.UpdateCount(model, antennaCableList, newCount: 1, modelInitializer: _telecontrolConfiguratorFactory);
+                UserSelectionConfiguratorListHelper.UpdateCount(model, antennaCableList, count: 1, listElementInitializer: _telecontrolConfiguratorFactory);
                 UpdateArticleRows(model, antennaCableList, communicationProcessors);
             }
         }

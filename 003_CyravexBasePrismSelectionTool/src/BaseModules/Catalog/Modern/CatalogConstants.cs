@@ -151,7 +151,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern
       BreadCrumb,
       Standard,
       HomeButton,
-      ExtendedGraphic
+      ExtendedGraphic,
+      WithoutSearchBar,
+      OnlySubFolders
       #endregion Public Fields
     }
     #endregion Nested Types

@@ -210,7 +210,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
         /// <summary>
         /// Not needed for the PlantConfigurator.
         /// </summary>
-        public IEnumerable<KeyValuePair<string, string>> ConvertOldProjectDevice(Business.Model.IBusinessObject identifiable)
+        public IEnumerable<KeyValuePair<string, string>> ConvertOldProjectDevice(Cyravex.Business.Model.IBusinessObject identifiable)
         {
             // Returns an empty sequence, so nothing is converted for this configurator.
             return Enumerable.Empty<KeyValuePair<string, string>>();

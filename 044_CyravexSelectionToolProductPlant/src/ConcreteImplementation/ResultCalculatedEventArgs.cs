@@ -1,4 +1,5 @@
 using System;
+using Cyravex.SelectionTool.Product.PlantConfigurator.ValueObjects;
 
 namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 {

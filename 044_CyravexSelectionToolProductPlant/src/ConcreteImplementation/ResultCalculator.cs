@@ -11,7 +11,6 @@ using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Model.Network;
-using Cyravex.Business.SelectionTool.Model.Network.Predefined;
 using Cyravex.Graph;
 using Cyravex.Logging;
 using Cyravex.Net;
@@ -20,7 +19,6 @@ using Cyravex.SelectionTool.Product.PlantConfigurator.Helper;
 using Cyravex.SelectionTool.Product.PlantConfigurator.ValueObjects;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ValueObjects;
-using Cyravex.Windows.Prism.ValueObjects;
 using static Cyravex.Base.Prism.SelectionTool.Helper.NetworkingGroupHelper;
 using IResultWorker = Cyravex.Talnedor.Base.UserSelection.Engine.ValueObjects.IResultWorker;
 

@@ -148,7 +148,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
         /// GetModuleRowData can drop it.
         /// </summary>
         private static ModuleRowData CreateModuleRowData(ServiceWrapper service,
-            Graph.IGraph model, Tst.Base.UserSelection.Engine.Model.UserSelectionConfiguratorListElement moduleRow,
+            Graph.IGraph model, Talnedor.Base.UserSelection.Engine.Model.UserSelectionConfiguratorListElement moduleRow,
             int reserve)
         {
             var mlfb = model.GetMlfbOption(moduleRow);
@@ -237,7 +237,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
         /// </summary>
         public static ValueWithUnit GetAdressSpaceInputByte(ServiceWrapper service, ModuleRowData row, string deviceType)
         {
-            var module = new Business.SelectionTool.Model.Module(row.Mlfb);
+            var module = new Cyravex.Business.SelectionTool.Model.Module(row.Mlfb);
             var result = ValueWithUnit.CreateNull(Unit.Bit);
             if (row.IsTechnology)
             {
@@ -256,7 +256,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
 
         public static ValueWithUnit GetAdressSpaceOutputByte(ServiceWrapper service, ModuleRowData row, string deviceType)
         {
-            var module = new Business.SelectionTool.Model.Module(row.Mlfb);
+            var module = new Cyravex.Business.SelectionTool.Model.Module(row.Mlfb);
             var result = ValueWithUnit.CreateNull(Unit.Bit);
             if (row.IsTechnology)
             {
@@ -312,7 +312,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
             var reserve = model.GetSystemReserve();
 
             var centralModulesModuleList = model.GetCentralModulesList();
-            var modules = model.GetOrderedChildren(centralModulesModuleList);
+            var modules = UserSelectionConfiguratorListHelper.GetOrderedChildren(model, centralModulesModuleList);
             var result =
                 GetModuleRowData(service, model, modules.Where(row => model.IsScopeTypeModule(row, "PlantConfigurator.TableNames.FailsafeModules")), reserve).ToList();
             // The list must be materialised before this loop, otherwise the renamed types would be
@@ -331,7 +331,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
             var reserve = model.GetSystemReserve();
 
             var centralModulesModuleList = model.GetCentralModulesList();
-            var modules = model.GetOrderedChildren(centralModulesModuleList);
+            var modules = UserSelectionConfiguratorListHelper.GetOrderedChildren(model, centralModulesModuleList);
             return GetModuleRowData(service, model,
                 modules.Where(row => model.IsScopeTypeModule(row, "PlantConfigurator.TableNames.IoModules")), reserve);
         }
@@ -343,7 +343,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
             Graph.IGraph model)
         {
             var centralModulesModuleList = model.GetCentralModulesList();
-            var modules = model.GetOrderedChildren(centralModulesModuleList);
+            var modules = UserSelectionConfiguratorListHelper.GetOrderedChildren(model, centralModulesModuleList);
             return GetModuleRowData(service, model,
                 modules.Where(row => model.IsScopeTypeModule(row, "PlantConfigurator.TableNames.OtherModules")), 0);
         }
@@ -353,7 +353,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
         /// throws for an unknown module type.
         /// </summary>
         private static IEnumerable<ModuleRowData> GetModuleRowData(ServiceWrapper service, Graph.IGraph model,
-            IEnumerable<Tst.Base.UserSelection.Engine.Model.UserSelectionConfiguratorListElement> moduleRows, int reserve)
+            IEnumerable<Talnedor.Base.UserSelection.Engine.Model.UserSelectionConfiguratorListElement> moduleRows, int reserve)
         {
             return moduleRows
                 .Select(row => CreateModuleRowData(service, model, row, reserve))
@@ -367,7 +367,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
         /// </summary>
         public static IEnumerable<ModuleRowData> GetModuleRowDataForAllUnits(ServiceWrapper service, Graph.IGraph model)
         {
-            var units = new List<Tst.Base.UserSelection.Engine.Model.UserSelectionConfiguratorListElement>();
+            var units = new List<Talnedor.Base.UserSelection.Engine.Model.UserSelectionConfiguratorListElement>();
             if (model.HasPeripheryInsideDeviceType())
             {
                 units.AddRange(model.GetAllUnits("DecentralModules"));
@@ -381,7 +381,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
         }
 
         public static IEnumerable<ModuleRowData> GetModuleRowDataForUnit(ServiceWrapper service, Graph.IGraph model,
-            Tst.Base.UserSelection.Engine.Model.UserSelectionConfiguratorListElement unit)
+            Talnedor.Base.UserSelection.Engine.Model.UserSelectionConfiguratorListElement unit)
         {
             var result = new List<ModuleRowData>();
             result.AddRange(GetUnitIoModuleRowData(service, model, unit));
@@ -406,7 +406,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
         /// Same as the central failsafe case but with the reserve of the given unit.
         /// </summary>
         public static IEnumerable<ModuleRowData> GetUnitFailsafeModuleRowData(ServiceWrapper service,
-            Graph.IGraph model, Tst.Base.UserSelection.Engine.Model.UserSelectionConfiguratorListElement unit)
+            Graph.IGraph model, Talnedor.Base.UserSelection.Engine.Model.UserSelectionConfiguratorListElement unit)
         {
             if (!(bool) model.GetFailsafeOption().Value)
             {
@@ -416,7 +416,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
             var reserve = GetUnitReserve(model, unit);
 
             var centralModulesModuleList = model.GetUnitModulesList(unit);
-            var modules = model.GetOrderedChildren(centralModulesModuleList);
+            var modules = UserSelectionConfiguratorListHelper.GetOrderedChildren(model, centralModulesModuleList);
             var result =
                 GetModuleRowData(service, model, modules.Where(row => model.IsScopeTypeModule(row, "PlantConfigurator.TableNames.FailsafeModules")), reserve).ToList();
             foreach (var module in result)
@@ -428,29 +428,29 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
         }
 
         public static IEnumerable<ModuleRowData> GetUnitIoModuleRowData(ServiceWrapper service,
-            Graph.IGraph model, Tst.Base.UserSelection.Engine.Model.UserSelectionConfiguratorListElement unit)
+            Graph.IGraph model, Talnedor.Base.UserSelection.Engine.Model.UserSelectionConfiguratorListElement unit)
         {
             var reserve = GetUnitReserve(model, unit);
 
             var centralModulesModuleList = model.GetUnitModulesList(unit);
-            var modules = model.GetOrderedChildren(centralModulesModuleList);
+            var modules = UserSelectionConfiguratorListHelper.GetOrderedChildren(model, centralModulesModuleList);
             return GetModuleRowData(service, model, modules.Where(row => model.IsScopeTypeModule(row, "PlantConfigurator.TableNames.IoModules")), reserve);
         }
 
         public static IEnumerable<ModuleRowData> GetUnitOtherModuleRowData(ServiceWrapper service,
-            Graph.IGraph model, Tst.Base.UserSelection.Engine.Model.UserSelectionConfiguratorListElement unit)
+            Graph.IGraph model, Talnedor.Base.UserSelection.Engine.Model.UserSelectionConfiguratorListElement unit)
         {
             var centralModulesModuleList = model.GetUnitModulesList(unit);
-            var modules = model.GetOrderedChildren(centralModulesModuleList);
+            var modules = UserSelectionConfiguratorListHelper.GetOrderedChildren(model, centralModulesModuleList);
             return GetModuleRowData(service, model, modules.Where(row => model.IsScopeTypeModule(row, "PlantConfigurator.TableNames.OtherModules")), 0);
         }
 
         /// <summary>
         /// A unit without a reserve value uses 0 percent.
         /// </summary>
-        private static int GetUnitReserve(Graph.IGraph model, Tst.Base.UserSelection.Engine.Model.UserSelectionConfiguratorBusinessObject unit)
+        private static int GetUnitReserve(Graph.IGraph model, Talnedor.Base.UserSelection.Engine.Model.UserSelectionConfiguratorBusinessObject unit)
         {
-            return ((Tst.Base.UserSelection.Engine.Model.UserSelectionConfiguratorOptionalValue<int>) UserSelectionConfiguratorHelper.GetChild(model, unit, "UnitReserve")).GetValueOrDefault(0);
+            return ((Talnedor.Base.UserSelection.Engine.Model.UserSelectionConfiguratorOptionalValue<int>) UserSelectionConfiguratorHelper.GetChild(model, unit, "UnitReserve")).GetValueOrDefault(0);
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Base.Rules;
 using Cyravex.Graph;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
-using Cyravex.SelectionTool.Product.PlantConfigurator.ViewModels.Columns;
 using System.ComponentModel;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Business.SelectionTool.Services;
@@ -120,7 +119,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ViewModels
         /// but only if its device still exists in the global solution graph; null means there is no
         /// device to edit.
         /// </summary>
-        private Business.SelectionTool.Model.Device GetSelectedPlantConfiguration()
+        private Cyravex.Business.SelectionTool.Model.Device GetSelectedPlantConfiguration()
         {
             // Bearbeitung aus Solution oder Arbeitsmappendaten?
             var selectDevicesState = _businessStateMachineClient.GetCurrentState()

@@ -2,10 +2,11 @@ using Cyravex.Base.Prism.SelectionTool.Commands.Business;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
 using Cyravex.Collections.Generic;
 using Cyravex.ComponentModel;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation;
+using Cyravex.SelectionTool.Product.PlantConfigurator.ValueObjects;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
@@ -132,7 +133,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ViewModels
     /// <param name="project">The parent project.</param>
     /// <param name="newProjectNameId">The project name to be applied when the user-selection created a new project.</param>
     /// <param name="result">The result.</param>
-    protected override void CreateDevices(Business.SelectionTool.Model.Project project, string newProjectNameId, ConfiguratorResultBase result)
+    protected override void CreateDevices(Cyravex.Business.SelectionTool.Model.Project project, string newProjectNameId, ConfiguratorResultBase result)
     {
       // Failed results import nothing and record no statistics.
       if (!result.Successful)
@@ -149,7 +150,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ViewModels
 
         var global = _wrapper.GlobalSolutionGraph.GetSolution();
         var networks = result.ResultGraph.GetIdentifiableAssociations<LogicalConnection>();
-        var connections = result.ResultGraph.GetIdentifiableAssociations<Business.SelectionTool.Model.Connection>();
+        var connections = result.ResultGraph.GetIdentifiableAssociations<Cyravex.Business.SelectionTool.Model.Connection>();
 
         // commands for import of graph
         var command = new AddConnectedSubGraphsCommand();
@@ -158,14 +159,14 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ViewModels
         {
           // Network roots go into the solution-wide graph, every other root into the chosen
           // project.
-          var target = subGraphRoot is Business.SelectionTool.Model.Network.Network ? global : project;
+          var target = subGraphRoot is Cyravex.Business.SelectionTool.Model.Network.Network ? global : project;
           var subGraph = ResultCalculationHelper.GetSubGraphMetaInfo(subGraphRoot, result.ResultGraph, target);
           command.SubGraphMetaInfos.Add(new SubGraphMetaInfo { SubGraph = subGraph, Target = target });
         }
 
         // Networks and connections already carried by one of the subgraphs are skipped, so each
         // association is added only once.
-        var remaining = networks.OfType<Business.SelectionTool.Model.IdentifiableAssociation>().Concat(connections).Where(a => !Exists(command.SubGraphMetaInfos, a));
+        var remaining = networks.OfType<Cyravex.Business.SelectionTool.Model.IdentifiableAssociation>().Concat(connections).Where(a => !Exists(command.SubGraphMetaInfos, a));
         command.Connections.AddRange(remaining);
         command.DoNotAdjustProjectName = true;
         command.NewProjectNameId = newProjectNameId;
@@ -196,12 +197,12 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ViewModels
     /// <summary>
     /// True when any collected subgraph already contains the given identifiable.
     /// </summary>
-    private static bool Exists(IList<SubGraphMetaInfo> subGraphMetaInfos, Business.SelectionTool.Model.IIdentifiable<string> identifiable)
+    private static bool Exists(IList<SubGraphMetaInfo> subGraphMetaInfos, Cyravex.IIdentifiable<string> identifiable)
     {
       return subGraphMetaInfos.Select(s => s.SubGraph).Any(g => g.ExistsIdentifiable(identifiable));
     }
     
-    protected override string GetDefaultProjectName(Business.SelectionTool.Model.Project parent, string defaultProjectNameId)
+    protected override string GetDefaultProjectName(Cyravex.Business.SelectionTool.Model.Project parent, string defaultProjectNameId)
     {
       return BusinessCommandHelper.CreateProjectName(Core.TextAppComponent, _wrapper.GlobalSolutionGraph, parent, defaultProjectNameId);
     }
@@ -304,11 +305,11 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ViewModels
 
       // Counts devices per device type as strings, e.g. three devices of one type give {type:
       // "3"}.
-      var devices = result.ResultGraph.GetIdentifiables<Business.SelectionTool.Model.Device>().GroupBy(device => device.DeviceTypeId).ToDictionary(grouping => grouping.Key, grouping => grouping.Count().ToString());
+      var devices = result.ResultGraph.GetIdentifiables<Cyravex.Business.SelectionTool.Model.Device>().GroupBy(device => device.DeviceTypeId).ToDictionary(grouping => grouping.Key, grouping => grouping.Count().ToString());
       _wrapper.StatisticsService.RecordAsync(StatisticsEventIds.ConfiguratorPlantConfiguratorProductsCreated, devices, _wrapper.LocaleAppComponent.CurrentCulture.TwoLetterISOLanguageName);
 
       // Same counting per order number (Mlfb) for articles.
-      var articles = result.ResultGraph.GetIdentifiables<Business.SelectionTool.Model.Article>().GroupBy(article => article.Mlfb).ToDictionary(grouping => grouping.Key, grouping => grouping.Count().ToString());
+      var articles = result.ResultGraph.GetIdentifiables<Cyravex.Business.SelectionTool.Model.Article>().GroupBy(article => article.Mlfb).ToDictionary(grouping => grouping.Key, grouping => grouping.Count().ToString());
       _wrapper.StatisticsService.RecordAsync(StatisticsEventIds.ConfiguratorPlantConfiguratorArticlesCreated, articles, _wrapper.LocaleAppComponent.CurrentCulture.TwoLetterISOLanguageName);
     }
 

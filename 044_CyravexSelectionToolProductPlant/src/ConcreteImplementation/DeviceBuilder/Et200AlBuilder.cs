@@ -138,7 +138,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
             // Remembers the interface module. A module plugged before it is found gets a
             // connection whose source is still null.
-            if (ServiceWrapper.IsMemberOfArticleGroup(module.Mlfb, Constants.ProductCategoryInstances.Interfacemodule))
+            if (ServiceWrapper.IsMemberOfArticleGroup(module.Mlfb, ArticleProperties.Values.ArticleGroup.Interfacemodule))
             {
                 _interfaceModule = module;
             }
@@ -159,8 +159,8 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
         private readonly string[] _accessoryArticleGroups =
         {
-            Constants.ProductCategoryInstances.PowerCableM8,
-            Constants.ProductCategoryInstances.EtConnectionM8
+            ArticleProperties.Values.ArticleGroup.PowerCableM8,
+            ArticleProperties.Values.ArticleGroup.EtConnectionM8
         };
 
         private readonly string _cableLength;

@@ -55,7 +55,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             }
         }
 
-        private void CreateDevicesForUnit(UserSelectionConfiguratorListElement unit, Business.SelectionTool.Model.Project parent)
+        private void CreateDevicesForUnit(UserSelectionConfiguratorListElement unit, Cyravex.Business.SelectionTool.Model.Project parent)
         {
             var moduleRowData = ModuleRowDataHelper.GetModuleRowDataForUnit(ServiceWrapper, Model, unit).ToList();
             var builder = CreateEt200AlBuilderWithIm(unit, parent);

@@ -100,29 +100,29 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
         private bool IsFailSave(string mlfb)
         {
-            return ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, Constants.ProductCategoryInstances.Failsafe);
+            return ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.Failsafe);
         }
 
         private bool IsFrequencyConverter(string mlfb)
         {
-            return ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, Constants.ProductCategoryInstances.FrequencyConverter);
+            return ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.FrequencyConverter);
         }
 
         private bool IsImOrCpu(string mlfb)
         {
-            return ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, Constants.ProductCategoryInstances.Interfacemodule) ||
-                ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, Constants.ProductCategoryInstances.Cpu);
+            return ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.Interfacemodule) ||
+                ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.CPU);
         }
 
         private bool IsMotorstarterAndNeedBackplanebus(string mlfb)
         {
             // && binds tighter than ||. The exclusion of the safety-local group therefore applies
             // only to the repair-switch test; the other groups qualify without it.
-            return ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, Constants.ProductCategoryInstances.DirectStarter) ||
-                ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, Constants.ProductCategoryInstances.ReverseStarter) ||
-                ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, Constants.ProductCategoryInstances.DisconnectionModule) ||
-                ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, Constants.ProductCategoryInstances.RepairSwitch) &&
-                   !ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, Constants.ProductCategoryInstances.RepairSwitchSaftyLocal);
+            return ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.DirectStarter) ||
+                ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.ReverseStarter) ||
+                ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.DisconnectionModule) ||
+                ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.RepairSwitch) &&
+                   !ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.RepairSwitchSaftyLocal);
         }
 
         /// <summary>
@@ -131,15 +131,15 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
         /// </summary>
         private bool IsMotorstarter(string mlfb)
         {
-            return ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, Constants.ProductCategoryInstances.MotorStarter) ||
-                   ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, Constants.ProductCategoryInstances.RepairSwitch) ||
-                   ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, Constants.ProductCategoryInstances.RepairSwitchSaftyLocal) ||
-                    ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, Constants.ProductCategoryInstances.DisconnectionModule);
+            return ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.MotorStarter) ||
+                   ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.RepairSwitch) ||
+                   ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.RepairSwitchSaftyLocal) ||
+                    ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.DisconnectionModule);
         }
 
         private bool IsRepairSwitchSaftyLocal(string mlfb)
         {
-            return ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, Constants.ProductCategoryInstances.RepairSwitchSaftyLocal);
+            return ServiceWrapper.ProductService.IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.RepairSwitchSaftyLocal);
         }
 
         protected override bool LoadPowerExceeded()
@@ -172,7 +172,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
                 // This accessory is attached to the module itself with no duplicate check, unlike
                 // the two accessories below.
                 var accessory = SolutionFactory.CreateAccessory("3RK1922-2BA00");
-                accessory.Properties.Add(Constants.PropertyConstructors.CreatedByAutoRule, bool.TrueString);
+                accessory.Properties.Add(ArticleProperties.Keys.CreatedByAutoRule, bool.TrueString);
                 SolutionGraph.AddAccessory(module, accessory);
             }
             if (IsFrequencyConverter(module.Mlfb))
@@ -188,7 +188,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
                 if (SolutionGraph.GetAccessories(module).All(a => a.Mlfb != "6SL3260-2TA00-0AA0"))
                 {
                     var accessory = SolutionFactory.CreateAccessory("6SL3260-2TA00-0AA0");
-                    accessory.Properties.Add(Constants.PropertyConstructors.CreatedByAutoRule, bool.TrueString);
+                    accessory.Properties.Add(ArticleProperties.Keys.CreatedByAutoRule, bool.TrueString);
                     SolutionGraph.AddAccessory(module, accessory);
                 }
             }
@@ -197,7 +197,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
                 if (SolutionGraph.GetAccessories(module).All(a => a.Mlfb != "3RK1922-2BA01"))
                 {
                     var accessory = SolutionFactory.CreateAccessory("3RK1922-2BA01");
-                    accessory.Properties.Add(Constants.PropertyConstructors.CreatedByAutoRule, bool.TrueString);
+                    accessory.Properties.Add(ArticleProperties.Keys.CreatedByAutoRule, bool.TrueString);
                     SolutionGraph.AddAccessory(module, accessory);
 
                 }

@@ -21,7 +21,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
         public override void CreateDevices(IResultWorker worker)
         {
-            var units = StructureHelper.GetAllUnits(Model, Constants.UnitTypeInstances.DecentralModulesOutside);
+            var units = StructureHelper.GetAllUnits(Model, StructureNames.DecentralModules.NameOutside);
             foreach (var unit in units)
             {
                 if (worker != null && worker.CancellationPending)
@@ -37,7 +37,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             }
         }
 
-        private void CreateDevicesForUnit(Tst.Base.UserSelection.Engine.Model.UserSelectionConfiguratorListElement unit, IResultWorker worker)
+        private void CreateDevicesForUnit(Talnedor.Base.UserSelection.Engine.Model.UserSelectionConfiguratorListElement unit, IResultWorker worker)
         {
             var unitFactor = StructureHelper.GetSelectedUnitFactor(Model, unit);
             // Each unit is built unitFactor times, each copy under its own project. A factor of 0
@@ -56,7 +56,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             }
         }
 
-        void CreateDevicesForUnit(Tst.Base.UserSelection.Engine.Model.UserSelectionConfiguratorListElement unit, Project parent)
+        void CreateDevicesForUnit(Talnedor.Base.UserSelection.Engine.Model.UserSelectionConfiguratorListElement unit, Project parent)
         {
             var rowDatas = Helper.ModuleRowDataHelper
                 .GetModuleRowDataForUnit(ServiceWrapper, Model, unit).ToList();

@@ -85,7 +85,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
         /// is used only once; after that, standalone ET 200AL stations with their own IM are
         /// created.
         /// </summary>
-        private Et200AlBuilder CreateEt200AlBuilderInEt200SpIfPossible(UserSelectionConfiguratorListElement unit, ICollection<Business.SelectionTool.Model.Device> et200SpDevices, Business.SelectionTool.Model.Project parent)
+        private Et200AlBuilder CreateEt200AlBuilderInEt200SpIfPossible(UserSelectionConfiguratorListElement unit, ICollection<Cyravex.Business.SelectionTool.Model.Device> et200SpDevices, Cyravex.Business.SelectionTool.Model.Project parent)
         {
             if (!et200SpDevices.Any())
             {
@@ -99,7 +99,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             return CreateEt200AlInEt200SpBuilder(moduleDistanceOption.Value, device);                
         }
 
-        private void CreateEt200AlDevicesConnectedToEt200Sp(UserSelectionConfiguratorListElement et200SpUnit, IResultWorker worker, int copyNumberEt200Sp, ICollection<Business.SelectionTool.Model.Device> et200SpDevices, Business.SelectionTool.Model.Project parent)
+        private void CreateEt200AlDevicesConnectedToEt200Sp(UserSelectionConfiguratorListElement et200SpUnit, IResultWorker worker, int copyNumberEt200Sp, ICollection<Cyravex.Business.SelectionTool.Model.Device> et200SpDevices, Cyravex.Business.SelectionTool.Model.Project parent)
         {
             var connectedUnits = UnitConnectionHelper.GetConnectedUnits(Model, et200SpUnit);
             foreach (var unit in connectedUnits)
@@ -115,7 +115,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             }
         }
 
-        private void CreateEt200AlDevicesInEt200SpIfPossible(UserSelectionConfiguratorListElement unit, ICollection<Business.SelectionTool.Model.Device> et200SpDevices, Business.SelectionTool.Model.Project parent)
+        private void CreateEt200AlDevicesInEt200SpIfPossible(UserSelectionConfiguratorListElement unit, ICollection<Cyravex.Business.SelectionTool.Model.Device> et200SpDevices, Cyravex.Business.SelectionTool.Model.Project parent)
         {
             var moduleRowData = GetModuleRowData(unit);
             var builder = CreateEt200AlBuilderInEt200SpIfPossible(unit, et200SpDevices, parent);
@@ -156,11 +156,11 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
         /// Order matters: the BA-Send module and AS-i masters go in before the regular modules so
         /// they take the first slots of each station.
         /// </summary>
-        private void CreateEt200SpAndEt200Al(UnitImPair unitImPair, IResultWorker worker, int copyNumberEt200Sp, Business.SelectionTool.Model.Project parent)
+        private void CreateEt200SpAndEt200Al(UnitImPair unitImPair, IResultWorker worker, int copyNumberEt200Sp, Cyravex.Business.SelectionTool.Model.Project parent)
         {
             var moduleRowData = GetModuleRowData(unitImPair.Unit);
             var builder = CreateEt200SpBuilderFromUnitImPair(unitImPair, parent);
-            var et200SpDevices = new List<Business.SelectionTool.Model.Device>{ builder.Device };
+            var et200SpDevices = new List<Cyravex.Business.SelectionTool.Model.Device>{ builder.Device };
 
             // With no minimum load group setting, one load group is assumed.
             var minLoadGroups = StructureHelper.GetMinLoadGroupsOption(Model, "DecentralModules").GetValueOrDefault(1);
@@ -235,7 +235,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             CreatePanel(unitImPair.Unit, parent, unitImPair.Im);
         }
 
-        private Et200SpBuilder CreateEt200SpBuilderFromUnitImPair(UnitImPair unitImPair, Business.SelectionTool.Model.Project parent)
+        private Et200SpBuilder CreateEt200SpBuilderFromUnitImPair(UnitImPair unitImPair, Cyravex.Business.SelectionTool.Model.Project parent)
         {
             // With no maximum width setting, 200 is used as the station width limit.
             var maxDeviceWidth = StructureHelper.GetUnitMaxWidthOption(Model, unitImPair.Unit).GetValueOrDefault(200);

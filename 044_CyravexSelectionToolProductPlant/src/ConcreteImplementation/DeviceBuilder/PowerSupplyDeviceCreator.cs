@@ -8,15 +8,12 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
     using Cyravex.Business.SelectionTool.Model.Network;
     using Cyravex.Business.SelectionTool.Specific.Dc24Volt;
     using Cyravex.Business.SelectionTool.Helper;
-    using Cyravex.Business.SelectionTool.Model.Filters;
     using Cyravex.Business.SelectionTool.Model.Helper;
-    using Cyravex.Business.SelectionTool.Products;
     using Cyravex.Business.SelectionTool.Services;
     using Cyravex.Collections;
     using Cyravex.Graph;
     using Cyravex.Net;
     using Cyravex.Rule;
-    using Cyravex.SelectionTool.Base.Model.ChangeTracking;
     using Cyravex.SelectionTool.Base.Rules;
     using Cyravex.SelectionTool.Business.Calculation;
     using Cyravex.SelectionTool.Product.PlantConfigurator.Helper;
@@ -26,7 +23,6 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
     using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
     using Cyravex.Talnedor.Base.UserSelection.Engine.ValueObjects;
     using Cyravex.Units;
-    using Cyravex.Units.Helper;
 
     internal class PowerSupplyDeviceCreator : DeviceCreator
     {

@@ -1,5 +1,4 @@
 using System.Linq;
-using Cyravex.Business.SelectionTool.Calculation;
 using Cyravex.SelectionTool.Product.PlantConfigurator.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ValueObjects;
 

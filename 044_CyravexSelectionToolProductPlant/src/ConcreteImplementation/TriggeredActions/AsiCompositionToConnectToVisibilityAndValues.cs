@@ -3,7 +3,6 @@ using System.Linq;
 using Cyravex.Collections.Generic;
 using Cyravex.SelectionTool.Product.PlantConfigurator.Helper;
 using Cyravex.Graph;
-using Cyravex.Talnedor.Base.UserSelection.Base;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 
 namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation.TriggeredActions

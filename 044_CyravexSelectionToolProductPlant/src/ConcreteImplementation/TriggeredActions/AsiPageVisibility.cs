@@ -19,13 +19,13 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
     {
       get
       {
-        yield return UserSelectionOptions.AsInterface;
+        yield return StructureNames.System.AsInterface;
       }
     }
 
     public override void Execute(IGraph model, IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)
     {
-      var pageComposition = UserSelectionStructureHelper.GetPage(model, UserSelectionPages.AsInterface);
+      var pageComposition = UserSelectionStructureHelper.GetPage(model, StructureNames.AsInterface.Name);
       var asiOption = StructureHelper.GetAsInterfaceOption(model);
 
       // A hidden option also hides the page, even when its value is still true.

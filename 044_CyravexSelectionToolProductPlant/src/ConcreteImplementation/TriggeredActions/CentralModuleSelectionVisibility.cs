@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Cyravex.SelectionTool.Product.PlantConfigurator.Helper;
 using Cyravex.Graph;
-using Cyravex.Talnedor.Base.UserSelection.Base;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 

@@ -11,7 +11,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
         public override IEnumerable<string> Triggers
         {
-            get { yield return PlantConfiguratorIds.System.Control; }
+            get { yield return StructureNames.System.Control; }
         }
 
         public override void Execute(IGraph model, IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)

@@ -27,7 +27,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
         {
             get
             {
-                return PlantConfiguratorIds.System.Control;
+                return StructureNames.System.Control;
             }
         }
 
@@ -38,7 +38,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
         protected override IEnumerable<UserSelectionConfiguratorListElement> GetAllModuleRows(IGraph model)
         {
-            return ModuleListNames.Select(name => UserSelectionStructureHelper.GetListOnPage(model, PlantConfiguratorIds.SystemPages.CentralModules, name))
+            return ModuleListNames.Select(name => UserSelectionStructureHelper.GetListOnPage(model, StructureNames.CentralModules.Name, name))
                                   .SelectMany(list => UserSelectionConfiguratorListHelper.GetOrderedChildren(model, list))
                                   .ToList();
         }
@@ -89,7 +89,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             var scopeOption = model.GetModuleScopeOption(moduleRow);
             // The other-modules scope skips the communication-group and signal-count checks that
             // apply to every other scope.
-            var otherModulesScope = scopeOption.Value == PlantConfiguratorIds.TableNames.OtherModules;
+            var otherModulesScope = scopeOption.Value == Constants.TableNames.OtherModulesTable;
             if (!otherModulesScope && DatabaseMappings.CommunicationArticleGroups.Any(articleGroup => ServiceWrapper.IsMemberOfArticleGroup(mlfb, articleGroup)))
             {
                 return false;
@@ -109,7 +109,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             }
             // In the other scopes, failsafe rows accept only failsafe order numbers, and all
             // remaining rows accept only non-failsafe ones.
-            return (scopeOption.Value == PlantConfiguratorIds.TableNames.FailsafeModules) == mlfbIsFailsafe;
+            return (scopeOption.Value == Constants.TableNames.FailsafeModulesTable) == mlfbIsFailsafe;
         }
     }
 }

@@ -21,7 +21,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
         protected override IEnumerable<UserSelectionConfiguratorListElement> GetAllModuleRows(IGraph model)
         {
-            var list = UserSelectionStructureHelper.GetListOnPage(model, PlantConfiguratorIds.SystemPages.CentralModules, "Modules");
+            var list = UserSelectionStructureHelper.GetListOnPage(model, StructureNames.CentralModules.Name, "Modules");
             return UserSelectionConfiguratorListHelper.GetOrderedChildren(model, list);
         }
 
@@ -30,11 +30,11 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             var scopeOption = model.GetModuleScopeOption(moduleRow);
             switch (scopeOption.Value)
             {
-                case PlantConfiguratorIds.TableNames.FailsafeModules:
+                case Constants.TableNames.FailsafeModulesTable:
                     return ConstantLists.Modules.DigitalInputOutput;
                 case "PlantConfigurator.TableNames.IoModules":
                     return ConstantLists.Modules.InputOutput;
-                case PlantConfiguratorIds.TableNames.OtherModules:
+                case Constants.TableNames.OtherModulesTable:
                     return ConstantLists.Modules.ComTech;
                 default:
                     // Any scope value outside the three known tables is treated as an error

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Graph;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.SelectionTool.Product.PlantConfigurator.Helper;
@@ -71,7 +72,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             // Only rows with a module count above zero count as interface modules, so a row listed
             // with count zero leaves the list unfiltered.
             return otherModules.Any(IsAsInterface)
-                ? mlfbs.Where(mlfb => !ServiceWrapper.IsMemberOfArticleGroup(mlfb, Constants.ArticleGroup.Cpu))
+                ? mlfbs.Where(mlfb => !ServiceWrapper.IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.CPU))
                 : mlfbs;
         }
 
@@ -90,7 +91,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             // With failsafe selected an entry must carry the Profisafe property, which defaults to
             // false when absent; without failsafe, failsafe entries are dropped.
             return StructureHelper.IsFailsafeSelected(model)
-                ? ServiceWrapper.ProductService.GetPropertyValueById(mlfb, Constants.Properties.Profisafe, false)
+                ? ServiceWrapper.ProductService.GetPropertyValueById(mlfb, ArticleProperties.Keys.Profisafe, false)
                     .AsBool()
                 : !ServiceWrapper.IsFailsafe(mlfb);
         }
@@ -101,8 +102,8 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             // failsafe ones; every other article passes unchanged.
             return StructureHelper.IsFailsafeSelected(model)
                 ? mlfbs.Where(mlfb =>
-                    (!ServiceWrapper.IsMemberOfArticleGroup(mlfb, Constants.ArticleGroup.Cpu) &&
-                     !ServiceWrapper.IsMemberOfArticleGroup(mlfb, Constants.ArticleGroup.ImBasic)) ||
+                    (!ServiceWrapper.IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.CPU) &&
+                     !ServiceWrapper.IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.ImBasic)) ||
                     ServiceWrapper.IsFailsafe(mlfb))
                 : mlfbs;
         }
@@ -124,7 +125,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
         private bool IsAsInterface(ModuleRowData moduleRowData)
         {
             return moduleRowData.ModuleCount > 0 && ServiceWrapper.IsMemberOfArticleGroup(moduleRowData.Mlfb,
-                       Constants.ArticleGroup.AsInterface);
+                       ArticleProperties.Values.ArticleGroup.AsInterface);
         }
 
         private void SetAvailableValues(IGraph model, IEnumerable<UnitImPair> unitImPairs)
@@ -166,8 +167,8 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
         private bool SupportsBaSend(string mlfb)
         {
-            return !ServiceWrapper.IsMemberOfArticleGroup(mlfb, Constants.ArticleGroup.ImBasic) &&
-                   !ServiceWrapper.IsMemberOfArticleGroup(mlfb, Constants.ArticleGroup.Cpu);
+            return !ServiceWrapper.IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.ImBasic) &&
+                   !ServiceWrapper.IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.CPU);
         }
     }
 }

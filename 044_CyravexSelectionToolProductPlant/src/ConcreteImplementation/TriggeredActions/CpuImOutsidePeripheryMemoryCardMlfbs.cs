@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Graph;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
@@ -52,7 +53,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
         private bool IsMemoryCard(string mlfb)
         {
-            return ServiceWrapper.IsMemberOfArticleGroup(mlfb, Constants.ArticleGroup.MemoryCard);
+            return ServiceWrapper.IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.MemoryCard);
         }
     }
 }

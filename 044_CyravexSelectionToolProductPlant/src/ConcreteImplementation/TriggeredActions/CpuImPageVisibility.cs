@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Graph;
 using Cyravex.SelectionTool.Product.PlantConfigurator.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
@@ -38,13 +39,13 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
         public override void Execute(IGraph model, IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)
         {
-            UserSelectionConfiguratorPage page = (UserSelectionConfiguratorPage)UserSelectionStructureHelper.GetPage(model, Pages.CpuImPageId);
+            UserSelectionConfiguratorComposition page = (UserSelectionConfiguratorComposition)UserSelectionStructureHelper.GetPage(model, StructureNames.CpuIm.Name);
             bool controlSelected = StructureHelper.HasControlDeviceType(model);
             bool peripheryInsideSelected = StructureHelper.HasPeripheryInsideDeviceType(model);
             string peripheryOutsideSelected = StructureHelper.GetSelectedPeripheryOutsideDeviceType(model);
             // Only this one outside periphery type needs the page; other outside types leave it
             // hidden. The variable name does not match the constant it compares with.
-            bool et200SpSelected = StructureConstants.PeripheryOutsideDeviceTypes.ET200_PRO == peripheryOutsideSelected;
+            bool et200SpSelected = DeviceTypes.IoSystems.Pro == peripheryOutsideSelected;
             page.Visible = controlSelected || peripheryInsideSelected || et200SpSelected;
         }
 

@@ -18,7 +18,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
         public override IEnumerable<string> Triggers
         {
-            get { yield return ConstantRtOptions.Pages.CpuIm.Nodes.NumberTags; }
+            get { yield return StructureNames.RuntimeOption.NumberTags; }
         }
 
         public override void Execute(IGraph model, IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)

@@ -33,7 +33,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             bool peripheryInsideSelected = StructureHelper.HasPeripheryInsideDeviceType(model);
             // Both are driven by the same flag, so the list and its page never disagree.
             StructureHelper.GetImsList(model).Visible = peripheryInsideSelected;
-            UserSelectionConfiguratorPage decentralModulePage = (UserSelectionConfiguratorPage)UserSelectionStructureHelper.GetPage(model, Pages.DecentralModulesPageId);
+            UserSelectionConfiguratorComposition decentralModulePage = (UserSelectionConfiguratorComposition)UserSelectionStructureHelper.GetPage(model, StructureNames.DecentralModules.NameInside);
             decentralModulePage.Visible = peripheryInsideSelected;
         }
 

@@ -3,7 +3,6 @@ using System.Linq;
 using Cyravex.Business.SelectionTool.Specific.Dc24Volt;
 using Cyravex.Graph;
 using Cyravex.SelectionTool.Product.PlantConfigurator.Helper;
-using Cyravex.SelectionTool.Product.PlantConfigurator.Helper.TriggeredActions;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 
@@ -41,7 +40,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
         public override IEnumerable<string> Triggers
         {
-            get { yield return IPlantConfigurationValues.PlantConfigurationGroupId; }
+            get { yield return StructureNames.PlantConfiguration; }
         }
 
         #endregion

@@ -37,7 +37,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
         public override void Execute(IGraph model, IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)
         {
-            UserSelectionConfiguratorPage page = (UserSelectionConfiguratorPage) UserSelectionStructureHelper.GetPage(model, Pages.ResultPageId);
+            UserSelectionConfiguratorComposition page = (UserSelectionConfiguratorComposition) UserSelectionStructureHelper.GetPage(model, StructureNames.Result.Name);
             page.Visible = IsVisible(model);
         }
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Cyravex.Graph;
-using Cyravex.Helper;
 using Cyravex.SelectionTool.Product.PlantConfigurator.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 
@@ -36,7 +35,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             {
                 return;
             }
-            foreach (UserSelectionConfiguratorListElement decentralModuleOutside in StructureHelper.GetAllUnits(model, Groups.DecentralModulesOutsidePageId))
+            foreach (UserSelectionConfiguratorListElement decentralModuleOutside in StructureHelper.GetAllUnits(model, StructureNames.DecentralModules.NameOutside))
             {
                 UserSelectionConfiguratorOptionalBool connectToUnitOption = StructureHelper.GetConnectToUnitOption(model, decentralModuleOutside);
                 UserSelectionConfiguratorOptionalString unitToConnectToOption = StructureHelper.GetUnitToConnectToOption(model, decentralModuleOutside);

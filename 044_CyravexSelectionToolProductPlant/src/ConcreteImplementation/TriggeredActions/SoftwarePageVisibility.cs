@@ -40,7 +40,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
         {
             UserSelectionConfiguratorComposition step7Software = SoftwareStructureHelper.GetSoftwareOptionGroup(model, StructureHelper.Step7GroupId);
             UserSelectionConfiguratorComposition winCcSoftware = SoftwareStructureHelper.GetSoftwareOptionGroup(model, StructureHelper.WinCcGroupId);
-            UserSelectionConfiguratorPage softwarePage = (UserSelectionConfiguratorPage)UserSelectionStructureHelper.GetPage(model, Pages.SoftwarePageId);
+            UserSelectionConfiguratorComposition softwarePage = (UserSelectionConfiguratorComposition)UserSelectionStructureHelper.GetPage(model, StructureNames.Software.Name);
             softwarePage.Visible = step7Software.Visible || winCcSoftware.Visible;
         }
 

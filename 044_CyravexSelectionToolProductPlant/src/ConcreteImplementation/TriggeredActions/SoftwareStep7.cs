@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Cyravex.Base.Prism.SelectionTool.DeviceCreation.Software;
+using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Graph;
 using Cyravex.SelectionTool.Product.PlantConfigurator.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
@@ -52,17 +54,17 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             UserSelectionConfiguratorOptionalString editionOption = SoftwareStructureHelper.GetEditionOptionStep7(model);
             // The combined TIA package has no edition, so the edition option is hidden for it even
             // on an upgrade.
-            editionOption.Visible = isUpgrade && !softwareOption.ValueIsEqualTo(ProcessingIds.Software.SoftwareTypValuesUpgradeStep7.StepTiaCombinedId);
+            editionOption.Visible = isUpgrade && !softwareOption.ValueIsEqualTo(SoftwareConstants.Step7.Combo);
             if (!editionOption.Visible)
             {
                 return;
             }
             // Any other software value leaves the edition list as it was.
-            if (softwareOption.ValueIsEqualTo(ProcessingIds.Software.SoftwareTypValuesUpgradeStep7.StepTiaPortalId))
+            if (softwareOption.ValueIsEqualTo(SoftwareConstants.Step7.TiaPortal))
             {
                 SetAvailableValuesAndSelectValue(editionOption, ConstantLists.Software.Step7TiaPortalEditions);
             }
-            else if (softwareOption.ValueIsEqualTo(ProcessingIds.Software.SoftwareTypValuesUpgradeStep7.StepV5Id))
+            else if (softwareOption.ValueIsEqualTo(SoftwareConstants.Step7.V5))
             {
                 SetAvailableValuesAndSelectValue(editionOption, ConstantLists.Software.Step7V5Editions);
             }
@@ -89,23 +91,23 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             }
             // The combined package picks its versions from the software value, because it has no
             // edition.
-            if (softwareOption.ValueIsEqualTo(ProcessingIds.Software.SoftwareTypValuesUpgradeStep7.StepTiaCombinedId))
+            if (softwareOption.ValueIsEqualTo(SoftwareConstants.Step7.Combo))
             {
                 SetAvailableValuesAndSelectValue(versionOption, ConstantLists.Software.Step7ComboVersions);
             }
-            else if (editionOption.ValueIsEqualTo(ProcessingIds.Software.EditionTiaValuesUpgradeStep7.StepTiaProfessionalId))
+            else if (editionOption.ValueIsEqualTo(SoftwareConstants.Step7.TiaPortalProfessional))
             {
                 SetAvailableValuesAndSelectValue(versionOption, ConstantLists.Software.Step7TiaPortalProfessionalVersions);
             }
-            else if (editionOption.ValueIsEqualTo(ProcessingIds.Software.EditionTiaValuesUpgradeStep7.StepTiaBasicId))
+            else if (editionOption.ValueIsEqualTo(SoftwareConstants.Step7.TiaPortalBasic))
             {
                 SetAvailableValuesAndSelectValue(versionOption, ConstantLists.Software.Step7TiaPortalBasicVersions);
             }
-            else if (editionOption.ValueIsEqualTo(ProcessingIds.Software.EditionV5ValuesUpgradeStep7.StepV5ProfessionalId))
+            else if (editionOption.ValueIsEqualTo(SoftwareConstants.Step7.V5Professional))
             {
                 SetAvailableValuesAndSelectValue(versionOption, ConstantLists.Software.Step7V5ProfessionalVersions);
             }
-            else if (editionOption.ValueIsEqualTo(ProcessingIds.Software.EditionV5ValuesUpgradeStep7.StepV5StandardId))
+            else if (editionOption.ValueIsEqualTo(SoftwareConstants.Step7.V5Standard))
             {
                 SetAvailableValuesAndSelectValue(versionOption, ConstantLists.Software.Step7V5StandardVersions);
             }
@@ -131,7 +133,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             AdjustVersionOption(model);
             AdjustDeliveryTypeAndLicenseCountOption(model);
             // Publishes the up-to-date flag on the group so other rules can read it.
-            step7SoftwareGroup.SetProperty(ProcessingIds.Software.UpToDate, IsUpToDate(model).ToString(), true);
+            step7SoftwareGroup.SetProperty(Constants.Properties.UpToDate, IsUpToDate(model).ToString(), true);
         }
 
         /// <summary>
@@ -145,15 +147,15 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             {
                 return ConstantLists.Software.DeliveryTypesNew;
             }
-            if (versionOption.ValueIsEqualTo(ProcessingIds.Software.VersionTiaUpgradeStep7.StepTiaV105Id))
+            if (versionOption.ValueIsEqualTo(SoftwareConstants.Step7.TiaPortalV105))
             {
                 return ConstantLists.Software.DeliveryTypesOnlyDvd;
             }
-            if (versionOption.ValueIsEqualTo(ProcessingIds.Software.VersionStep7V5UpgradeStep7.StepV5OlderId))
+            if (versionOption.ValueIsEqualTo(SoftwareConstants.Step7.V52006))
             {
                 return ConstantLists.Software.DeliveryTypesOnlyDvd;
             }
-            if (versionOption.ValueIsEqualTo(ProcessingIds.Software.VersionStep7V5UpgradeStep7.StepV5_54Id))
+            if (versionOption.ValueIsEqualTo(SoftwareConstants.Step7.V54))
             {
                 return ConstantLists.Software.DeliveryTypesOnlyDvd;
             }
@@ -172,17 +174,17 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             }
             UserSelectionConfiguratorOptionalString editionOption = SoftwareStructureHelper.GetEditionOptionStep7(model);
             UserSelectionConfiguratorOptionalString versionOption = SoftwareStructureHelper.GetVersionOptionStep7(model);
-            if (versionOption.ValueIsEqualTo(ProcessingIds.Software.VersionStep7ComboUpgradeStep7.StepTiaCombinedV2010Id))
+            if (versionOption.ValueIsEqualTo(SoftwareConstants.Step7.Combo2010V13))
             {
                 return true;
             }
-            if (editionOption.ValueIsEqualTo(ProcessingIds.Software.EditionTiaValuesUpgradeStep7.StepTiaProfessionalId) && versionOption.ValueIsEqualTo(ProcessingIds.Software.VersionTiaUpgradeStep7.StepTiaV14Id))
+            if (editionOption.ValueIsEqualTo(SoftwareConstants.Step7.TiaPortalProfessional) && versionOption.ValueIsEqualTo(SoftwareConstants.Step7.TiaPortalV14))
             {
                 return true;
             }
-            if (StructureHelper.GetSelectedControlDeviceType(model) == StructureConstants.ControlDeviceTypes.S71200 &&
-                editionOption.ValueIsEqualTo(ProcessingIds.Software.EditionTiaValuesUpgradeStep7.StepTiaBasicId) &&
-                versionOption.ValueIsEqualTo(ProcessingIds.Software.VersionTiaUpgradeStep7.StepTiaV14Id))
+            if (StructureHelper.GetSelectedControlDeviceType(model) == DeviceTypes.Controller.S1200 &&
+                editionOption.ValueIsEqualTo(SoftwareConstants.Step7.TiaPortalBasic) &&
+                versionOption.ValueIsEqualTo(SoftwareConstants.Step7.TiaPortalV14))
             {
                 return true;
             }

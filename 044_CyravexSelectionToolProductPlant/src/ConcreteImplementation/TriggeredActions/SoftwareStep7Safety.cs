@@ -19,7 +19,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
         {
             get
             {
-                yield return PlantConfiguratorIds.System.Control;
+                yield return StructureNames.System.Control;
                 yield return "Failsafe";
                 yield return "Step7AlreadyInUse";
                 yield return "Step7CurrentSoftware";
@@ -30,7 +30,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
         public override void Execute(IGraph model, IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)
         {
-            var group = model.GetSoftwareOptionGroup("Step7Safety");
+            var group = SoftwareStructureHelper.GetSoftwareOptionGroup(model, "Step7Safety");
             group.Visible = model.IsFailsafeSelected();
             // When the group is hidden the options inside it keep their previous visibility and
             // values.

@@ -18,11 +18,11 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
         {
             get
             {
-                yield return PlantConfiguratorIds.System.Control;
+                yield return StructureNames.System.Control;
                 yield return "Periphery";
                 yield return "PeripheryOutside";
                 // Repeats the control trigger given above, so the list yields it twice.
-                yield return PlantConfiguratorIds.System.Control;
+                yield return StructureNames.System.Control;
                 yield return "ChooseSoftware";
                 yield return "PanelType";
                 yield return "PanelMlfb";
@@ -36,7 +36,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
         public override void Execute(IGraph model, IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)
         {
-            var group = model.GetSoftwareOptionGroup("WinCc");
+            var group = SoftwareStructureHelper.GetSoftwareOptionGroup(model, "WinCc");
             // Both sides are always evaluated because the non-short-circuit & is used. The result
             // is the same as with &&.
             group.Visible = HasSelectedNonBasicPanel(model) & model.IsChooseSoftwareSelected();
@@ -138,7 +138,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             if (!upgrade) return false;
             var versionOption = SoftwareStructureHelper.GetVersionOptionWinCc(model);
             var editionOption = SoftwareStructureHelper.GetEditionOptionWinCc(model);
-            var hasComfortPanels = model.HasComfortPanels();
+            var hasComfortPanels = PanelStructureHelper.HasComfortPanels(model);
             var isVersionUpToDate = versionOption.ValueIsEqualTo("ConfigurationWizard.Software.WinCCV14.ESUpgrade.UrsprungsSWWinCCTIAVersion.V14");
             var basic = editionOption.ValueIsEqualTo("ConfigurationWizard.Software.WinCCV14.ESUpgrade.UrsprungsSWWinCCTIAEdition.Basic");
             // A Basic edition at the current version is still not up to date when comfort panels

@@ -259,6 +259,8 @@ namespace Cyravex.Business
             SelectSiriusPlantConfig = 82,
             [Description("Select - IndustrialWlan System Configuration")]
             SelectIWlanPlantConfig = 83,
+            [Description("Open - Plant configurator")]
+            PlantConfiguratorOpenPlantConfigurator = 105,
             [Description("Completed - Version-Update")]
             CompletedVersionUpdate = 84,
             [Description("Export - EGH")]

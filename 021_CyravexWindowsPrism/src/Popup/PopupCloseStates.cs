@@ -15,6 +15,7 @@ namespace Cyravex.Windows.Prism.Popup
         Yes = 1,
         Create = 7,
         Action = 8,
+        Back = 9,
         Exception = 99
     }
 }

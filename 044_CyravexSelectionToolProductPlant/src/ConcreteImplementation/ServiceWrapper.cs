@@ -89,7 +89,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
       {
         if (_s71200SlotPositionOfCpuSlot == -1)
         {
-          var cpuArticle = GetArticleGroupMembers("S7_1200", ArticleGroupNames.Cpu).First();
+          var cpuArticle = GetArticleGroupMembers("S7_1200", ArticleProperties.Values.ArticleGroup.CPU).First();
           _s71200SlotPositionOfCpuSlot = ProductService.GetSlotAssignment(cpuArticle).First().SlotPositionInRack;
         }
 
@@ -273,7 +273,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
     /// </summary>
     public IEnumerable<string> FilterByInfeedMotorstarter(IEnumerable<string> mlfbs, bool needsInfeed24V, bool needsInfeed500V)
     {
-      var baseUnits = (mlfbs as IList<string> ?? mlfbs.ToList()).Where(mlfb => IsMemberOfArticleGroup(mlfb, ArticleGroupNames.MotorStarterBaseUnit));
+      var baseUnits = (mlfbs as IList<string> ?? mlfbs.ToList()).Where(mlfb => IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.MotorStarterBaseUnit));
 
       if (needsInfeed24V && needsInfeed500V)
       {
@@ -441,7 +441,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
     /// </summary>
     public string GetMobilePanel2NdConnectionBoxArticle()
     {
-      return ProductService.GetArticlesForDeviceType(DeviceTypes.ConnectionBox).FirstOrDefault();
+      return ProductService.GetArticlesForDeviceType(DeviceTypes.Panel.ConnectionBox).FirstOrDefault();
     }
 
     public string GetProgramText(string textId)
@@ -468,12 +468,12 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
     public bool IsCommunicationProcessor(string mlfb)
     {
-      return IsMemberOfArticleGroup(mlfb, ArticleGroupNames.CommunicationProcessor) || IsMemberOfArticleGroup(mlfb, "CMforMaxCount");
+      return IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.CommunicationProcessor) || IsMemberOfArticleGroup(mlfb, "CMforMaxCount");
     }
 
     public bool IsFailsafe(string mlfb)
     {
-      return IsMemberOfArticleGroup(mlfb, ArticleGroupNames.Failsafe);
+      return IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.Failsafe);
     }
 
     public bool IsMemberOfAnyArticleGroup(string mlfb, IEnumerable<string> allowedArticleGroups)
@@ -488,7 +488,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
     public bool IsMotorStarter(string mlfb)
     {
-      return IsMemberOfArticleGroup(mlfb, ArticleGroupNames.MotorStarter);
+      return IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.MotorStarter);
     }
 
     /// <summary>
@@ -508,29 +508,29 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
       }
 
       // Without the conductor property, aux is never needed.
-      if (!HasProperty(moduleMlfb, PropertyNames.ConductorConnectionsMax))
+      if (!HasProperty(moduleMlfb, ArticleProperties.Keys.ConductorConnectionsMax))
       {
         return false;
       }
 
-      return GetIntPropertyValue(moduleMlfb, PropertyNames.ConductorConnectionsMax) != 4 ?
+      return GetIntPropertyValue(moduleMlfb, ArticleProperties.Keys.ConductorConnectionsMax) != 4 ?
                  connectionType == "PlantConfigurator.ConnectionTypes.ConnectionType3Wire" :
                  connectionType == "PlantConfigurator.ConnectionTypes.ConnectionType4Wire";
     }
 
     public bool SupportsAuxTerminal(string mlfb)
     {
-      return GetBoolPropertyValue(mlfb, PropertyNames.AuxTerminal);
+      return GetBoolPropertyValue(mlfb, ArticleProperties.Keys.AuxTerminal);
     }
 
     public bool SupportsInfeed(string mlfb)
     {
-      return GetStringPropertyValue(mlfb, PropertyNames.Einspeisung) == "Mit";
+      return GetStringPropertyValue(mlfb, ArticleProperties.Keys.Einspeisung) == "Mit";
     }
 
     public bool SupportsInfeed500V(string mlfb)
     {
-      return IsMemberOfArticleGroup(mlfb, ArticleGroupNames.WithInfeed500V);
+      return IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.WithInfeed500V);
     }
 
     public bool SupportsNetworkType(string mlfb, string networkType)
@@ -546,14 +546,14 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
     {
       return ProductService.GetNetworkInterfacesWithNetworkPorts(mlfb)
         .Select(pair => pair.Key)
-        .Where(ni => ni.NetworkType == NetworkTypeStrings.Profibus)
+        .Where(ni => ni.NetworkType == NetworkTypes.Profibus)
         .Select(ni => ProductService.GetNetworkInterfaceProperties(mlfb, ni, deviceType))
         .Any(np => np.RunningModeMaster != null && np.RunningModeMaster.Value);
     }
 
     private bool SupportsTemperatureCapture(string mlfb)
     {
-      return GetBoolPropertyValue(mlfb, PropertyNames.TemperatureCapture);
+      return GetBoolPropertyValue(mlfb, ArticleProperties.Keys.TemperatureCapture);
     }
 
     #endregion
@@ -565,9 +565,9 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
     /// </summary>
     public bool IsFailsafe1200Cpu(string mlfb)
     {
-      return IsMemberOfArticleGroup(mlfb, ArticleGroupNames.Cpu) &&
+      return IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.CPU) &&
                    ProductService.IsMemberOfDeviceType(mlfb, "S7_1200") &&
-                   IsMemberOfArticleGroup(mlfb, ArticleGroupNames.Failsafe);
+                   IsMemberOfArticleGroup(mlfb, ArticleProperties.Values.ArticleGroup.Failsafe);
     }
 
     #endregion

@@ -182,7 +182,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ViewModels
 
         command.Execute(null);
 
-        SetStatistics(result, _wrapper.StatisticsService, StatisticsEventIds.ConfiguratorPlantConfiguratorProductsCreated, StatisticsEventIds.ConfiguratorPlantConfiguratorArticlesCreated);
+        SetStatistics(result, _wrapper.StatisticsService, StatisticsEventIds.PlantconfigurationCreateDevices, StatisticsEventIds.PlantconfigurationCreateArticles);
       }
       finally
       {
@@ -306,11 +306,11 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ViewModels
       // Counts devices per device type as strings, e.g. three devices of one type give {type:
       // "3"}.
       var devices = result.ResultGraph.GetIdentifiables<Cyravex.Business.SelectionTool.Model.Device>().GroupBy(device => device.DeviceTypeId).ToDictionary(grouping => grouping.Key, grouping => grouping.Count().ToString());
-      _wrapper.StatisticsService.RecordAsync(StatisticsEventIds.ConfiguratorPlantConfiguratorProductsCreated, devices, _wrapper.LocaleAppComponent.CurrentCulture.TwoLetterISOLanguageName);
+      _wrapper.StatisticsService.RecordAsync(StatisticsEventIds.PlantconfigurationCreateDevices, devices, _wrapper.LocaleAppComponent.CurrentCulture.TwoLetterISOLanguageName);
 
       // Same counting per order number (Mlfb) for articles.
       var articles = result.ResultGraph.GetIdentifiables<Cyravex.Business.SelectionTool.Model.Article>().GroupBy(article => article.Mlfb).ToDictionary(grouping => grouping.Key, grouping => grouping.Count().ToString());
-      _wrapper.StatisticsService.RecordAsync(StatisticsEventIds.ConfiguratorPlantConfiguratorArticlesCreated, articles, _wrapper.LocaleAppComponent.CurrentCulture.TwoLetterISOLanguageName);
+      _wrapper.StatisticsService.RecordAsync(StatisticsEventIds.PlantconfigurationCreateArticles, articles, _wrapper.LocaleAppComponent.CurrentCulture.TwoLetterISOLanguageName);
     }
 
     protected override void StartCalculation()

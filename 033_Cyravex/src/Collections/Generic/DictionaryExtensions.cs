@@ -59,6 +59,14 @@ namespace Cyravex.Collections.Generic
         }
 
         /// <summary>
+        /// Adds a key and its value given as one pair.
+        /// </summary>
+        public static void Add<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, KeyValuePair<TKey, TValue> pair)
+        {
+            dictionary.Add(pair.Key, pair.Value);
+        }
+
+        /// <summary>
         /// Adds the key or replaces its value.
         /// </summary>
         public static void SetKeyValue<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue value)

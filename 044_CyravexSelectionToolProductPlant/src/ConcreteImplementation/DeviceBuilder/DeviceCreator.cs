@@ -17,6 +17,7 @@ using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ValueObjects;
+using MlfbHelper = Cyravex.SelectionTool.Product.PlantConfigurator.Helper.MlfbHelper;
 using StructureHelper = Cyravex.SelectionTool.Product.PlantConfigurator.Helper.StructureHelper;
 using RuntimeOptionStructureHelper = Cyravex.Base.Prism.SelectionTool.BaseModules.RuntimeOptions.Core.StructureHelper;
 

@@ -6,6 +6,7 @@ using Cyravex.SelectionTool.Product.PlantConfigurator.Helper;
 using Cyravex.SelectionTool.Product.PlantConfigurator.ValueObjects;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ValueObjects;
+using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using UserSelectionModel = Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Graph;

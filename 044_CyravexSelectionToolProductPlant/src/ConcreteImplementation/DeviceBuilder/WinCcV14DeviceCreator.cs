@@ -1,5 +1,6 @@
 using System.Linq;
 using Cyravex.SelectionTool.Product.PlantConfigurator.Helper;
+using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ValueObjects;
 using Cyravex.Collections.Generic;
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Collections.Generic;
 using Cyravex.Graph;
 using Cyravex.SelectionTool.Product.PlantConfigurator.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;

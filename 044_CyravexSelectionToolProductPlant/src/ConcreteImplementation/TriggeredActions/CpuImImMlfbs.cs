@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Collections.Generic;
 using Cyravex.Graph;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.SelectionTool.Product.PlantConfigurator.Helper;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Cyravex.SelectionTool.Product.PlantConfigurator.Helper;
+using Cyravex.Collections.Generic;
 using Cyravex.Graph;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;

@@ -15,7 +15,6 @@ namespace Cyravex.Windows.Prism.Popup
         Yes = 1,
         Create = 7,
         Action = 8,
-        Back = 9,
         Exception = 99
     }
 }

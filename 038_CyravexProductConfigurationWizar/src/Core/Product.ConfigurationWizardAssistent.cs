@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.Helper;
 using Cyravex.Base.Services;
 using Cyravex.Business.ProductDefinition.Helper.Ipc;
 using Cyravex.Business.ProductDefinition.Model;
-using Cyravex.Business.ProductDefinition.Model.Events;
 using Cyravex.Business.ProductDefinition.Model.Structure;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
@@ -161,7 +161,7 @@ namespace Cyravex.Product.ConfigurationWizardAssistent.Core
             }
             // Select a Basemlfb (stepplate) for the configuration
             Business.ProductDefinition.Helper.Ipc.IpcQueries.SelectListValuesForMlfbConfiguration(productDefinitionGraph, selectedDeviceType, baseMlfb);
-            return AssistantIpcMappingHelper.PerformAssistantMapping(selectedFilterItems, logger, productService, deviceTypeId);
+            return AssistantIpcMappingHelper.PerformAssistantMapping(ServiceHelper.IpcService, selectedFilterItems, logger, productService, deviceTypeId);
         }
 
         public static Option GetOptionFromFilterSetting(SelectionOption selectionOption, IProductDefinitionGraph productDefinitionGraph)

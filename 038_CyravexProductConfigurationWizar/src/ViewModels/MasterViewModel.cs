@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.Helper;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business;
 using Cyravex.Base.Prism.SelectionTool.Messages;
 using Cyravex.Base.Services;
@@ -26,6 +27,7 @@ using Cyravex.ServiceLocation;
 using Cyravex.Windows.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
+using IpcHelper = Cyravex.Business.SelectionTool.Helper.IpcHelper;
 
 namespace Cyravex.Product.ConfigurationWizardAssistent.ViewModels
 {
@@ -581,7 +583,7 @@ namespace Cyravex.Product.ConfigurationWizardAssistent.ViewModels
 
             // Matches the localized device type name against the search text. The match is case
             // sensitive, and String.Contains throws when the search text is null.
-            var selectFilter = filteredArticleTypes.Where(deviceType => _configurationWizardService.GetLocaleText(deviceType.Name).Contains(SearchTextboxText));
+            var selectFilter = filteredArticleTypes.Where(deviceType => _configurationWizardService.GetLocaleText(deviceType.Name, TextTypes.Text).Contains(SearchTextboxText));
             AssistentResultViewModel.DeviceTypeList.Clear();
             // Every result item gets the same performance requirement, computed once from the
             // active filter options.
@@ -741,7 +743,7 @@ namespace Cyravex.Product.ConfigurationWizardAssistent.ViewModels
 
             // The fallback after ?? only runs when the list is null, and then calling ToList on it
             // throws. In practice the list itself is used.
-            var currentValueConfigurations = SelectedSubGroup.SelectionOptionList ?? SelectedSubGroup.SelectionOptionList.ToList();
+            var currentValueConfigurations = (IList<SelectionOptionViewModel>)SelectedSubGroup.SelectionOptionList ?? SelectedSubGroup.SelectionOptionList.ToList();
             var currentValueConfigurationsWithOptionCounts = new ObservableCollection<SelectionOptionViewModel>();
             for (var i = 0; i < currentValueConfigurations.Count(); ++i)
             {

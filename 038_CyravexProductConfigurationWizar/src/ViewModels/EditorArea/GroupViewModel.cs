@@ -1,14 +1,9 @@
-using Cyravex.Business.Checker.Services;
-using Cyravex.Business.Checker.ValueObjects;
 using Cyravex.Business.Model;
-using Cyravex.Business.Model.Internal;
 using Cyravex.Business.ProductDefinition.Helper;
 using Cyravex.Business.ProductDefinition.Model.Structure;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
-using Cyravex.HelpFactory.Base.Model;
-using Cyravex.HelpFactory.Base.Services;
 using Cyravex.Product.ConfigurationWizardAssistent.Core;
 using Cyravex.Text;
 using Cyravex.Windows.Prism;
@@ -66,7 +61,7 @@ namespace Cyravex.Product.ConfigurationWizardAssistent.ViewModels.EditorArea
         {
             // Resolved on every read, so the displayed name follows the service's current locale
             // text rather than a cached value.
-            get { return ConfigurationWizardAssistentModel.ConfigurationWizardService.GetLocaleText(_group); }
+            get { return ConfigurationWizardAssistentModel.ConfigurationWizardService.GetLocaleText(_group, Cyravex.Base.Services.TextTypes.Text); }
         }
 
         /// <summary>

@@ -1,12 +1,8 @@
 using System;
 using System.Windows.Input;
-using Cyravex.Business.Checker.Services;
-using Cyravex.Business.Checker.ValueObjects;
-using Cyravex.Business.Model.Internal;
 using Cyravex.Business.ProductDefinition.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
-using Cyravex.Collections.ReadOnly;
 using Cyravex.Product.ConfigurationWizardAssistent.Core;
 using Cyravex.Windows.Prism;
 

@@ -1,17 +1,11 @@
 using Cyravex.Base.Services;
-using Cyravex.Business.Checker.Services;
-using Cyravex.Business.Checker.ValueObjects;
 using Cyravex.Business.Model;
-using Cyravex.Business.Model.Internal;
 using Cyravex.Business.ProductDefinition.Model;
 using Cyravex.Business.ProductDefinition.Model.Structure;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SerializationService;
 using Cyravex.Collections;
 using Cyravex.Collections.Generic;
 using Cyravex.Graph;
-using Cyravex.HelpFactory.Base.Model;
-using Cyravex.HelpFactory.Base.Services;
 using Cyravex.Product.ConfigurationWizardAssistent.Core;
 using Cyravex.Windows.Prism;
 using System;

@@ -1,5 +1,3 @@
-using Cyravex.Business.Checker.Services;
-using Cyravex.Business.Checker.ValueObjects;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
@@ -13,7 +11,6 @@ using System.Linq;
 using Microsoft.Practices.Prism.Events;
 using Cyravex.Text;
 using System.Windows;
-using Cyravex.Base.Checker.Constants;
 
 namespace Cyravex.Product.ConfigurationWizardAssistent.ViewModels.EditorArea
 {

@@ -9,5 +9,7 @@ namespace Cyravex.Business.SelectionTool.Migration
         OptionsOnly,
         MigrationAlternatives,
         MigrateDevices,
+        AllRules,
+        AllRulesWithoutResult,
     }
 }

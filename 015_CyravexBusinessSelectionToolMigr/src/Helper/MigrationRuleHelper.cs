@@ -42,6 +42,18 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
             }
         }
 
+        /// <summary>
+        /// Adds the rules of each distinct device type of the devices, then the global rules and the
+        /// rules that turn migration messages into constraint violations.
+        /// </summary>
+        public static void AddRulesForDevices(IEnumerable<Device> devices, RulesEngine rulesEngine)
+        {
+            devices.Select(device => device.DeviceTypeId).Distinct().SelectMany(GetRulesForDeviceType)
+                .Concat(GlobalRules())
+                .Concat(AddConstraintViolationRules())
+                .ForEach(rulesEngine.AddRule);
+        }
+
         public static IEnumerable<IRule> AddConstraintViolationRules()
         {
             yield return new MigrationInfoToConstraintViolationsRule();
@@ -158,6 +170,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
                 // All asserts both the options and the migrate phase facts before a single fire,
                 // so both phases run in one call.
                 case FireRulesTypes.All:
+                case FireRulesTypes.AllRules:
                     migrationEngine.Assert(new MigrationPhaseOptionsOnlyFact());
                     migrationEngine.Assert(new MigrationPhaseMigrateDevicesFact());
                     break;
@@ -169,6 +182,11 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
                     break;
                 case FireRulesTypes.MigrateDevices:
                     migrationEngine.Assert(new MigrationPhaseMigrateDevicesFact());
+                    break;
+                // Every phase but the migration of the devices, which gives the result.
+                case FireRulesTypes.AllRulesWithoutResult:
+                    migrationEngine.Assert(new MigrationPhaseOptionsOnlyFact());
+                    migrationEngine.Assert(new MigrationPhaseSelectAlternativesFact());
                     break;
             }
 

@@ -2,11 +2,11 @@ namespace Cyravex.SelectionTool.Product.MigrationWizard.ViewModels
 {
     public class DeviceAreaViewModel : MigrationAreaViewModelBase
     {
-        private Business.SelectionTool.Model.Device _device;
+        private Cyravex.Business.SelectionTool.Model.Device _device;
         /// <summary>
         /// Enabled from the start, so a device area can be selected as soon as it is created.
         /// </summary>
-        public DeviceAreaViewModel(Business.SelectionTool.Model.Device device)
+        public DeviceAreaViewModel(Cyravex.Business.SelectionTool.Model.Device device)
         {
             _device = device;
             IsEnabled = true;

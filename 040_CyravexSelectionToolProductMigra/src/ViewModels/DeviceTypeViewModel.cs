@@ -11,6 +11,7 @@ using Cyravex.Business.SelectionTool.Migration.Facts;
 using Cyravex.Business.SelectionTool.Migration.Helper;
 using Cyravex.Business.SelectionTool.Migration.Model;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections;
 using Cyravex.ComponentModel;
 using Cyravex.Graph;
@@ -21,7 +22,6 @@ using Cyravex.SelectionTool.Product.MigrationWizard.Core;
 using Cyravex.SelectionTool.Product.MigrationWizard.Helper;
 using Cyravex.ServiceLocation;
 using Cyravex.Text;
-using Cyravex.Windows.Interactivity;
 using Cyravex.Windows.Prism;
 using Microsoft.Practices.Prism.Commands;
 

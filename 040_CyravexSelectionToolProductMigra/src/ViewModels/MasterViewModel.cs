@@ -5,9 +5,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business;
-using Cyravex.Base.Prism.SelectionTool.Commands.Business.Helper;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
-using Cyravex.Base.SelectionTool.Interface.Model;
 using Cyravex.Business.SelectionTool.Migration.Helper;
 using Cyravex.Business.SelectionTool.Migration.Model;
 using Cyravex.Business.SelectionTool.Migration.ValueObjects;
@@ -340,7 +338,7 @@ namespace Cyravex.SelectionTool.Product.MigrationWizard.ViewModels
             technicalCompare.Refresh(mlfbsToCompare, true);
             TargetCpuUpdatedFromTechCompare = false;
             ShowTechnicalCompare = true;
-            PopupClosedEventArgs args = _model.PopupService.ShowModal<TechnicalComparePopup>(technicalCompare);
+            PopupResult args = _model.PopupService.ShowModal<TechnicalComparePopup>(technicalCompare);
             string itemMlfb = args.ResultInfos as string;
             technicalCompare.Reset();
             // Stored only after the popup closes, so the pre-selection applies to the list that

@@ -198,7 +198,7 @@ namespace Cyravex.SelectionTool.Product.MigrationWizard.ViewModels
 					return string.Empty;
 				}
 
-				var width = standDevice.CalculateDimensionModulesWidth(SelectedMigrationResult.SolutionGraph, _migrationWizardModel.ProductService).ValueWithUnit;
+				var width = CalculationHelper.CalculateDimensionModulesWidth(standDevice, SelectedMigrationResult.SolutionGraph, _migrationWizardModel.ProductService).ValueWithUnit;
 				// Width is converted to millimetres before display, so the text always ends in "
 				// mm" whatever unit the calculation returns.
 				return string.Format("{0} mm", width.AsUnit(Units.Unit.MilliMeter).AsDisplayValue(null, false));

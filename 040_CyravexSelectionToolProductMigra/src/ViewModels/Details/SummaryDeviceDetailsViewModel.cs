@@ -88,7 +88,7 @@ namespace Cyravex.SelectionTool.Product.MigrationWizard.ViewModels.Details
                 var children = _migratedDeviceSolutionGraph.GetArticlesDirectlyInDevice<Article>(device, true).ToList();
                 // racks needs to be the first items of the device
                 summaryItems.AddRange(children.Where(article => article is Rack)
-                    .OrderBy(rack => _migratedDeviceSolutionGraph.GetRackPosition(rack as Rack))
+                    .OrderBy(rack => RackHelper.GetRackPosition(_migratedDeviceSolutionGraph, rack as Rack))
                     .Select(rack => new SummaryDeviceDetailsItemViewModel(rack, _migratedDeviceSolutionGraph, MigrationWizardModel)).ToList());
                 // Order deltas are left out of the tree. Items with no rack are appended after the
                 // racks in the order given by the graph.

@@ -13,6 +13,8 @@ namespace Cyravex.Windows.Prism.Popup
         Next = 4,
         Ok = 0,
         Yes = 1,
+        ByUser = 13,
+        ByProgram = 14,
         Create = 7,
         Action = 8,
         Exception = 99

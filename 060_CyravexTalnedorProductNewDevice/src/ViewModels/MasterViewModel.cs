@@ -14,7 +14,6 @@ using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections;
 using Cyravex.Logging;
 using Cyravex.Messaging;
-using Cyravex.Ranges;
 using Cyravex.ServiceLocation;
 using System;
 using System.Linq;
@@ -146,7 +145,7 @@ namespace Cyravex.Talnedor.Product.NewDevice.ViewModels
                     throw new NewDeviceException(string.Format("No deviceType for article {0} is not available.", catalogItem.Id));
 
                 deviceTypes =
-                    parentItem.Yield().Select(s => new DeviceType(s.Id)).ToList();
+                    parentItem.Yield().Select(s => new DeviceType(s.Id, _productService.GetDeviceFamily(s.Id))).ToList();
             }
 
             var deviceType = deviceTypes.First().Name;
@@ -176,7 +175,7 @@ namespace Cyravex.Talnedor.Product.NewDevice.ViewModels
         {
             _messenger.Subscribe<IdentifiableMessage>(OnDeviceCreatedMessage, message => message is DevicesCreatedMessage);
 
-            CreateDeviceCommandHelper.ExecuteCreateDeviceCommand(_productService, _targetProject, catalogItem.Id);
+            CreateDeviceCommandHelper.ExecuteCreateDeviceCommand(_productService, _targetProject, catalogItem.Id, null);
         }
 
         /// <summary>

@@ -148,6 +148,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern
     {
       #region Public Fields
       Tabs,
+      Full,
       BreadCrumb,
       Standard,
       HomeButton,

@@ -295,6 +295,8 @@ namespace Cyravex.Business
             MdcModified = 100,
             [Description("Select - Article selector")]
             ArticleSelectorApp = 101,
+            [Description("Select - Limits app")]
+            LimitsApp = 102,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.

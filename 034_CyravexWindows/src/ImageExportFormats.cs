@@ -12,6 +12,10 @@ namespace Cyravex.Windows
         BitmapSource,
         ContentControl,
         ImagePath,
-        WpfObject
+        WpfObject,
+        /// <summary>
+        /// The width in pixels of the rendered image.
+        /// </summary>
+        Width
     }
 }

@@ -109,6 +109,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image
 							options.Encoder));
 					}
 					return GetImageFile(encoder, graphicId).FullName;
+				case ImageExportFormats.Width:
+					return actualWidth;
 				default:
 					throw new GraphicPresenterException(string.Format("Unknown output format '{0}'", options.Format));
 			}

@@ -297,6 +297,8 @@ namespace Cyravex.Business
             ArticleSelectorApp = 101,
             [Description("Select - Limits app")]
             LimitsApp = 102,
+            [Description("Create - Software connection")]
+            ImpactIsCreatingConnection = 103,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.

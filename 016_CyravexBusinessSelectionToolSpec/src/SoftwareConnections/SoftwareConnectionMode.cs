@@ -7,6 +7,12 @@ namespace Cyravex.Business.SelectionTool.Specific.SoftwareConnections
     {
         Single,
         OneForType,
-        Multiple
+        Multiple,
+        /// <summary>
+        /// Other names of Single and OneForType: only one connected device, or only one connected
+        /// device of each type.
+        /// </summary>
+        OnlySingle = Single,
+        OnlySameType = OneForType
     }
 }

@@ -13,6 +13,10 @@ namespace Cyravex.Windows.Prism.Popup
         Next = 4,
         Ok = 0,
         Yes = 1,
+        /// <summary>
+        /// Closed by the Yes button; another name of Yes.
+        /// </summary>
+        ButtonYes = Yes,
         Create = 7,
         Action = 8,
         Exception = 99

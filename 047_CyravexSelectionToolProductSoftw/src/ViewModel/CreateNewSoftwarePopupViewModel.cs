@@ -3,7 +3,7 @@ using System.Linq;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.SoftwareForHardware.Core;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business;
 using Cyravex.Base.Services;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Specific.DeviceCreation;
 using Cyravex.SelectionTool.Product.SoftwareConnections.Model;
@@ -123,7 +123,7 @@ namespace Cyravex.SelectionTool.Product.SoftwareConnections.ViewModel
                     {
                         var fieldPgMetaInfos = new SoftwareAndHardwareDevicesMetaInfos(project, _device,
                             "FieldPgM5", "STEP7V14", "AutomationSoftware",
-                            "EngineeringSoftware");
+                            "EngineeringSoftware", 0);
 
                         createNewConnectionCommand.SoftwareDeviceMetaInfos.Add(fieldPgMetaInfos);
                     }

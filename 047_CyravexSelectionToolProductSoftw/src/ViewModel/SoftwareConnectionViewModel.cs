@@ -11,7 +11,7 @@ using Cyravex.Base.Text;
 using Cyravex.Business.Services;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Mlfbs;
+using static Cyravex.Business.SelectionTool.Model.Mlfbs;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Logging;
 using Cyravex.SelectionTool.Product.SoftwareConnections.Model;

@@ -10,6 +10,14 @@ namespace Cyravex.Base.Windows.SelectionTool.Controls.ContentControl
        Single,
        SingleExtended,
        Multiple,
-       None
+       None,
+       /// <summary>
+       /// Software to hardware connection: each selected entry carries a quantity.
+       /// </summary>
+       SHC_WithQuantity,
+       /// <summary>
+       /// Software to hardware connection: the quantity is optional and the base article is kept.
+       /// </summary>
+       SHC_QuantityOptionalWithBaseArticle
     }
 }

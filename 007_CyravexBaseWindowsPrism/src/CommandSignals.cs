@@ -6,6 +6,14 @@ namespace Cyravex.Base.Windows.Prism
     public enum CommandSignals
     {
         Close,
-        Cancel
+        Cancel,
+        /// <summary>
+        /// Confirms and closes; raised like Close.
+        /// </summary>
+        OkSignal,
+        /// <summary>
+        /// Another name of Cancel.
+        /// </summary>
+        CancelSignal = Cancel
     }
 }

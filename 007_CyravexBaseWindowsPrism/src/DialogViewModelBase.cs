@@ -63,7 +63,7 @@ namespace Cyravex.Base.Windows.Prism
 
         /// <summary>
         /// Records the signal in ExitSignal before raising the matching event, so handlers can read
-        /// it; any value other than Close or Cancel throws after ExitSignal is already set.
+        /// it; any value other than Close, OkSignal or Cancel throws after ExitSignal is already set.
         /// </summary>
         protected void RaiseCommandSignal(CommandSignals signal, bool autoCloseDialog = false)
         {
@@ -71,6 +71,7 @@ namespace Cyravex.Base.Windows.Prism
             switch (signal)
             {
                 case CommandSignals.Close:
+                case CommandSignals.OkSignal:
                     if (CloseSignal != null)
                         CloseSignal();
                     break;

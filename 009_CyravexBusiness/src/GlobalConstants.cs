@@ -299,6 +299,8 @@ namespace Cyravex.Business
             LimitsApp = 102,
             [Description("Create - Software connection")]
             ImpactIsCreatingConnection = 103,
+            [Description("Select - Direct device creator")]
+            DeviceCreatorOpened = 104,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.

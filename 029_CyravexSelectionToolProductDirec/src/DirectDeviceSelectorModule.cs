@@ -13,9 +13,7 @@ using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Base.SelectionTool.States;
 using System.ComponentModel;
 using Cyravex.Base.Windows.Prism;
-using Cyravex.Base.SelectionTool.Extensions;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.SelectionTool.Product.DirectDeviceSelector.Messages;
 
 namespace Cyravex.SelectionTool.Product.DirectDeviceSelector
 {

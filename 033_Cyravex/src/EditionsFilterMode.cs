@@ -170,6 +170,11 @@ namespace Cyravex
         /// <summary>
         /// Filters by the editions searched in.
         /// </summary>
-        SearchEditions
+        SearchEditions,
+
+        /// <summary>
+        /// Filters by edition, listing the device types of the edition.
+        /// </summary>
+        DeviceType
     }
 }

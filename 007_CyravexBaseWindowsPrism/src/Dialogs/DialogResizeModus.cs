@@ -6,6 +6,10 @@ namespace Cyravex.Base.Windows.Prism.Dialogs
     public enum DialogResizeModus
     {
         No,
-        Resize = 2
+        Resize = 2,
+        /// <summary>
+        /// The dialog can be resized.
+        /// </summary>
+        CanResize
     }
 }

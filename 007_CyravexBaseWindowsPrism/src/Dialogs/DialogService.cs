@@ -323,6 +323,7 @@ namespace Cyravex.Base.Windows.Prism.Dialogs
 						break;
 
 					case DialogResizeModus.Resize:
+					case DialogResizeModus.CanResize:
 						dialog.ResizeMode = ResizeMode.CanResize;
 						break;
 				}

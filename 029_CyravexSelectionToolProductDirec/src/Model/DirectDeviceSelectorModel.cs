@@ -6,7 +6,7 @@ using System.Linq.Expressions;
 using System.Windows;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool.Commands.Helpers;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Logging;
 using Cyravex.Messaging;
@@ -201,7 +201,7 @@ namespace Cyravex.SelectionTool.Product.DirectDeviceSelector.Model
         /// </summary>
         private void GetDeviceFamilies()
         {
-            DeviceFamilies = ProductService.GetDeviceFamilies();
+            DeviceFamilies = ProductService.GetDeviceFamilies(EditionsFilterMode.Use);
         }
 
         /// <summary>

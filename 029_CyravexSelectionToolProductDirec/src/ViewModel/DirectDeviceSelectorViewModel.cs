@@ -2,7 +2,7 @@ using Microsoft.Practices.Prism.Commands;
 using System.ComponentModel;
 using System.Windows.Input;
 using Cyravex.SelectionTool.Product.DirectDeviceSelector.Model;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Base.Windows.Prism;
 using System;

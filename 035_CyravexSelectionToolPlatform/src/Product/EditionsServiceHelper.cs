@@ -103,6 +103,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                     return deviceTypes;
 
                 case EditionsFilterMode.Use:
+                case EditionsFilterMode.DeviceType:
 
                     // Device types are matched by ProductType, not by Name as groups and families
                     // are.

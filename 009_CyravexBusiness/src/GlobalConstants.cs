@@ -303,6 +303,12 @@ namespace Cyravex.Business
             ProjectModuleSelectionPhysicalNetworkConfigurator = 103,
             [Description("Select - 24 V DC configurator")]
             ProjectModuleSelectionDc24VoltConfigurator = 104,
+            [Description("Select - Limits app")]
+            LimitsApp = 106,
+            [Description("Create - Software connection")]
+            ImpactIsCreatingConnection = 107,
+            [Description("Select - Direct device creator")]
+            DeviceCreatorOpened = 108,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.

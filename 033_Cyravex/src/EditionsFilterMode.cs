@@ -173,6 +173,11 @@ namespace Cyravex
         SearchEditions,
         /// Only the articles of the current edition.
         /// </summary>
-        OnlyActual
+        OnlyActual,
+
+        /// <summary>
+        /// Filters by edition, listing the device types of the edition.
+        /// </summary>
+        DeviceType
     }
 }

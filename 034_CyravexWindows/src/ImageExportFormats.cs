@@ -14,6 +14,10 @@ namespace Cyravex.Windows
         ImagePath,
         WpfObject,
         Bitmap,
-        Png
+        Png,
+        /// <summary>
+        /// The width in pixels of the rendered image.
+        /// </summary>
+        Width
     }
 }

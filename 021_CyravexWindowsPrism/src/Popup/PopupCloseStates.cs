@@ -15,6 +15,10 @@ namespace Cyravex.Windows.Prism.Popup
         Yes = 1,
         ByUser = 13,
         ByProgram = 14,
+        /// <summary>
+        /// Closed by the Yes button; another name of Yes.
+        /// </summary>
+        ButtonYes = Yes,
         Create = 7,
         Action = 8,
         Back = 9,

@@ -14,7 +14,7 @@ namespace Cyravex.Graph
 		/// The nearest node of type <typeparamref name="T"/> above <paramref name="node"/>, searched
 		/// breadth first over incoming composite edges; null if there is none.
 		/// </summary>
-		public static T GetParent<T>(this IGraph graph, INode node) where T : class, INode
+		public static T GetParent<T>(IGraph graph, INode node) where T : class, INode
 		{
 			if (graph == null) throw new ArgumentNullException("graph");
 			if (node == null) throw new ArgumentNullException("node");

@@ -23,13 +23,13 @@ namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.Helpers
         /// </summary>
         public static UserSelectionConfiguratorListElement GetAntennasParent(IGraph model, UserSelectionConfiguratorComposition compositionModel)
         {
-            var parent = model.GetParent<Node>(compositionModel);
+            var parent = GraphExtensions.GetParent<Node>(model, compositionModel);
             if (parent == null)
             {
                 return null;
             }
 
-            return model.GetParent<Node>(parent) as UserSelectionConfiguratorListElement;
+            return GraphExtensions.GetParent<Node>(model, parent) as UserSelectionConfiguratorListElement;
         }
 
         /// <summary>

@@ -63,6 +63,27 @@ namespace Cyravex.Base.Settings
         }
 
         /// <summary>
+        ///     Gets the environment the configured connection code selects; unknown codes select
+        ///     the live environment, as in <see cref="GetRootUrlPath"/>.
+        /// </summary>
+        public static Web.WebConstants.Environments GetEnvironment()
+        {
+            switch (ConfigurationHelper.ConnectionCode)
+            {
+                case "45456723":
+                    return Web.WebConstants.Environments.Stage;
+                case "45564323":
+                    return Web.WebConstants.Environments.Freeze;
+                case "19823697":
+                    return Web.WebConstants.Environments.Cyravex;
+                case "19773659":
+                    return Web.WebConstants.Environments.CyravexLocalhost;
+                default:
+                    return Web.WebConstants.Environments.Live;
+            }
+        }
+
+        /// <summary>
         ///     Gets the server test URL.
         /// </summary>
         /// <returns>The server test url.</returns>

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Services;
+using Cyravex.Base.Services.Resources;
 using Cyravex.Base.Text;
 using Cyravex.Base.Windows.Prism.Services;
 using Cyravex.Reflection;
@@ -17,8 +18,8 @@ using Xunit;
 namespace Cyravex.Base.Tests
 {
     /// <summary>
-    /// The container behind the service locator and the xml resources as the program sets them up,
-    /// with stand-ins for the locale component and the text database, which no part implements yet.
+    /// The container behind the service locator, the xml resources and the locale component as the
+    /// program sets them up, with a stand-in for the text database, which no part implements yet.
     /// </summary>
     internal static class Env
     {
@@ -32,11 +33,12 @@ namespace Cyravex.Base.Tests
             {
                 AssemblyHelper.MainAssembly = typeof(Env).Assembly;
             }
-            Container.RegisterType<ILocaleAppComponent, Locale>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IXmlResourceService, XmlResourceService>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<ILocaleAppComponent, LocaleAppComponent>(new ContainerControlledLifetimeManager());
             ServiceLocator.SetAction(() => Locator);
         }
 
-        public static Locale Locale => (Locale)Locator.GetInstance<ILocaleAppComponent>();
+        public static ILocaleAppComponent Locale => Locator.GetInstance<ILocaleAppComponent>();
 
         /// <summary>Runs the static set-up before a test needs it.</summary>
         public static void Init()
@@ -73,20 +75,5 @@ namespace Cyravex.Base.Tests
             string text;
             return TryGetValue(cultureInfo.Name + "|" + textId, out text) ? text : textId;
         }
-    }
-
-    internal sealed class Locale : ILocaleAppComponent
-    {
-        private CultureInfo _culture;
-        public CultureInfo CurrentCulture { get { return _culture; } set { _culture = value; CultureChanged?.Invoke(value); } }
-        public CultureInfo CurrentCulturePreview { get; set; }
-        public CultureInfo FallbackCulture { get; }
-        public IEnumerable<CultureInfo> InstalledCultures { get; }
-        public IEnumerable<CultureInfo> SupportedCultures { get; }
-        public IEnumerable<CultureInfo> SupportedCulturesPreview { get; }
-        public void SetCurrentCultureFromSystem() { throw new NotSupportedException(); }
-        public void SetCurrentCulturePreviewFromSystem() { throw new NotSupportedException(); }
-        public event Action<CultureInfo> CultureChanged;
-        public event Action<CultureInfo> CultureChanging;
     }
 }

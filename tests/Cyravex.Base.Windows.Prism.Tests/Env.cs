@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Services;
+using Cyravex.Base.Services.Resources;
 using Cyravex.Base.Text;
 using Cyravex.Base.Windows.Prism.Services;
+using Cyravex.SelectionTool.ProductSystem.XML;
 using Cyravex.ServiceLocation;
 using Cyravex.Text;
 using Microsoft.Practices.Prism.PubSubEvents;
@@ -16,8 +18,8 @@ using Xunit;
 namespace Cyravex.Base.Windows.Prism.Tests
 {
     /// <summary>
-    /// The container behind the service locator, as the program sets it up, with stand-ins for the
-    /// locale component and the text database whose implementations live in higher parts.
+    /// The container behind the service locator, as the program sets it up, with the locale component
+    /// and a stand-in for the text database whose implementation lives in a higher part.
     /// </summary>
     internal static class Env
     {
@@ -27,7 +29,8 @@ namespace Cyravex.Base.Windows.Prism.Tests
         static Env()
         {
             Container.RegisterType<IEventAggregator, EventAggregator>(new ContainerControlledLifetimeManager());
-            Container.RegisterType<ILocaleAppComponent, Locale>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IXmlResourceService, XmlResourceService>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<ILocaleAppComponent, LocaleAppComponent>(new ContainerControlledLifetimeManager());
             Container.RegisterType<ILocaleTextService, Texts>(new ContainerControlledLifetimeManager());
             Container.RegisterType<ITextProvider<string>, TextAppComponent>(new ContainerControlledLifetimeManager());
             ServiceLocator.SetAction(() => Locator);
@@ -40,7 +43,7 @@ namespace Cyravex.Base.Windows.Prism.Tests
 
         public static Texts Texts => (Texts)Locator.GetInstance<ILocaleTextService>();
 
-        public static Locale Locale => (Locale)Locator.GetInstance<ILocaleAppComponent>();
+        public static ILocaleAppComponent Locale => Locator.GetInstance<ILocaleAppComponent>();
     }
 
     internal sealed class Texts : Dictionary<string, string>, ILocaleTextService
@@ -50,20 +53,5 @@ namespace Cyravex.Base.Windows.Prism.Tests
             string text;
             return TryGetValue(cultureInfo.Name + "|" + textId, out text) ? text : textId;
         }
-    }
-
-    internal sealed class Locale : ILocaleAppComponent
-    {
-        private CultureInfo _culture = new CultureInfo("en");
-        public CultureInfo CurrentCulture { get { return _culture; } set { _culture = value; CultureChanged?.Invoke(value); } }
-        public CultureInfo CurrentCulturePreview { get; set; }
-        public CultureInfo FallbackCulture { get; }
-        public IEnumerable<CultureInfo> InstalledCultures { get; }
-        public IEnumerable<CultureInfo> SupportedCultures { get; }
-        public IEnumerable<CultureInfo> SupportedCulturesPreview { get; }
-        public void SetCurrentCultureFromSystem() { throw new NotSupportedException(); }
-        public void SetCurrentCulturePreviewFromSystem() { throw new NotSupportedException(); }
-        public event Action<CultureInfo> CultureChanged;
-        public event Action<CultureInfo> CultureChanging;
     }
 }

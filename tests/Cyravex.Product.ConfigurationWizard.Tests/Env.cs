@@ -6,6 +6,7 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Services;
+using Cyravex.Base.Services.Resources;
 using Cyravex.Base.Text;
 using Cyravex.Base.Windows.Prism.Services;
 using Cyravex.Business.Model;
@@ -13,6 +14,7 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.FrameworkExtension.Graph;
 using Cyravex.Graph;
 using Cyravex.Product.ConfigurationWizard.Core;
+using Cyravex.SelectionTool.ProductSystem.XML;
 using Cyravex.ServiceLocation;
 using Cyravex.Text;
 using Microsoft.Practices.Unity;
@@ -23,15 +25,16 @@ using Xunit;
 namespace Cyravex.Product.ConfigurationWizard.Tests
 {
     /// <summary>
-    /// The container behind the service locator with the text provider, over stand-ins for the
-    /// locale component and the text database whose implementations live in higher parts.
+    /// The container behind the service locator with the locale component and the text provider,
+    /// over a stand-in for the text database whose implementation lives in a higher part.
     /// </summary>
     internal static class Env
     {
         static Env()
         {
             var container = new UnityContainer();
-            container.RegisterType<ILocaleAppComponent, Locale>(new ContainerControlledLifetimeManager());
+            container.RegisterType<IXmlResourceService, XmlResourceService>(new ContainerControlledLifetimeManager());
+            container.RegisterType<ILocaleAppComponent, LocaleAppComponent>(new ContainerControlledLifetimeManager());
             container.RegisterType<ILocaleTextService, Texts>(new ContainerControlledLifetimeManager());
             container.RegisterType<ITextProvider<string>, TextAppComponent>(new ContainerControlledLifetimeManager());
             var locator = new ServiceLocatorService(container);
@@ -47,21 +50,6 @@ namespace Cyravex.Product.ConfigurationWizard.Tests
     {
         public string GetText(string textId, CultureInfo cultureInfo, EditionsFilterMode editionsFilterMode = EditionsFilterMode.Use) => textId;
     }
-
-    internal sealed class Locale : ILocaleAppComponent
-    {
-        public CultureInfo CurrentCulture { get; set; } = new CultureInfo("en");
-        public CultureInfo CurrentCulturePreview { get; set; } = new CultureInfo("en");
-        public CultureInfo FallbackCulture { get; }
-        public IEnumerable<CultureInfo> InstalledCultures { get; }
-        public IEnumerable<CultureInfo> SupportedCultures { get; }
-        public IEnumerable<CultureInfo> SupportedCulturesPreview { get; }
-        public void SetCurrentCultureFromSystem() { throw new NotSupportedException(); }
-        public void SetCurrentCulturePreviewFromSystem() { throw new NotSupportedException(); }
-        public event Action<CultureInfo> CultureChanged;
-        public event Action<CultureInfo> CultureChanging;
-    }
-
     /// <summary>
     /// Stand-in for the wizard service (implemented in a higher part) over a small product
     /// definition: group "Root" with "Colour" (list option "Colour": red, blue; single) and "Extras"

@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.Globalization;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Services;
+using Cyravex.Base.Services.Resources;
 using Cyravex.Base.Text;
 using Cyravex.Base.Windows.Prism.Services;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections.Generic;
 using Cyravex.Talnedor.Product.SitopConfigurator.ViewModels;
 using Cyravex.ServiceLocation;
+using Cyravex.SelectionTool.ProductSystem.XML;
 using Microsoft.Practices.Unity;
 using Xunit;
 
@@ -17,31 +19,18 @@ namespace Cyravex.Talnedor.Product.SitopConfigurator.Tests
     public class SitopArticleViewModelTests
     {
         // The texts the view model looks up; like the program's text database, an id without text comes back as is.
-        // The locale component and the text database have no implementation in the parts yet.
+        // The text database has no implementation in the parts yet.
         class Texts : Dictionary<string, string>, ILocaleTextService
         {
             public string GetText(string textId, CultureInfo cultureInfo, EditionsFilterMode editionsFilterMode) => TryGetValue(textId, out var text) ? text : textId;
         }
 
-        class Locale : ILocaleAppComponent
-        {
-            public CultureInfo CurrentCulture { get; set; } = CultureInfo.InvariantCulture;
-            public CultureInfo CurrentCulturePreview { get; set; }
-            public CultureInfo FallbackCulture { get; }
-            public IEnumerable<CultureInfo> InstalledCultures { get; }
-            public IEnumerable<CultureInfo> SupportedCultures { get; }
-            public IEnumerable<CultureInfo> SupportedCulturesPreview { get; }
-            public void SetCurrentCultureFromSystem() { throw new NotSupportedException(); }
-            public void SetCurrentCulturePreviewFromSystem() { throw new NotSupportedException(); }
-            public event Action<CultureInfo> CultureChanged;
-            public event Action<CultureInfo> CultureChanging;
-        }
-
-        // The program's text component, which finds the locale through the service locator.
+        // The program's text component, which finds the program's locale component through the service locator.
         static TextAppComponent Provider(Texts texts)
         {
             var container = new UnityContainer();
-            container.RegisterType<ILocaleAppComponent, Locale>(new ContainerControlledLifetimeManager());
+            container.RegisterType<IXmlResourceService, XmlResourceService>(new ContainerControlledLifetimeManager());
+            container.RegisterType<ILocaleAppComponent, LocaleAppComponent>(new ContainerControlledLifetimeManager());
             var locator = new ServiceLocatorService(container);
             ServiceLocator.SetAction(() => locator);
             return new TextAppComponent(locator.GetInstance<ILocaleAppComponent>(), texts);

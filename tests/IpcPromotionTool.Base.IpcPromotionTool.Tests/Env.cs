@@ -12,6 +12,7 @@ using Cyravex;
 using Cyravex.Base.Locale;
 using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Base.Services;
+using Cyravex.Base.Services.Resources;
 using Cyravex.Base.Text;
 using Cyravex.Base.Windows.Prism.Services;
 using Cyravex.ComponentModel;
@@ -19,6 +20,7 @@ using Cyravex.FrameworkExtension.Graph;
 using Cyravex.Globalization;
 using Cyravex.IO;
 using Cyravex.ServiceLocation;
+using Cyravex.SelectionTool.ProductSystem.XML;
 using Cyravex.SelectionTool.Program.Cache;
 using Cyravex.Transaction;
 using IpcPromotionTool.Base.IpcPromotionTool.Services;
@@ -32,8 +34,8 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Tests
 {
     /// <summary>
     /// The container behind the service locator, as the program sets it up, with the text cache, the
-    /// text component and the csv service; stand-ins for what no part implements yet: the change
-    /// tracking service, the locale, the text database and the settings.
+    /// text component, the csv service, the change tracking service and the locale; stand-ins for
+    /// what no part implements yet: the text database and the settings.
     /// </summary>
     internal sealed class Env
     {
@@ -43,15 +45,14 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Tests
         {
             _container.RegisterType<IChangeSetGraph, ChangeSetGraph>(new ContainerControlledLifetimeManager(), new InjectionConstructor());
             _container.RegisterType<IAppSettings, Settings>(new ContainerControlledLifetimeManager());
-            _container.RegisterType<IChangeSetChangeTrackingService, Tracking>(new ContainerControlledLifetimeManager());
-            _container.RegisterType<ILocaleAppComponent, Locale>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<IChangeSetChangeTrackingService, ChangeSetChangeTrackingService>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<IXmlResourceService, XmlResourceService>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<ILocaleAppComponent, LocaleAppComponent>(new ContainerControlledLifetimeManager());
             _container.RegisterType<ILocaleTextService, LocaleTexts>(new ContainerControlledLifetimeManager());
             _container.RegisterType<ICacheAppComponent, CacheAppComponent>(new ContainerControlledLifetimeManager());
             _container.RegisterType<ITextAppComponent, TextAppComponent>(new ContainerControlledLifetimeManager());
             _container.RegisterType<ICsvService, CsvService>(new ContainerControlledLifetimeManager());
             ChangeSetHelper.SetChangeSet(Graph, BusinessFactory.CreateChangeSet("cs"));
-            Manager.Transaction = new TransactionManager<TransactionContext, IEnumerable<object>>()
-                .CreateTransaction(new TransactionFactory(), new XGraphRecordingStrategy());
             var locator = new ServiceLocatorService(_container);
             ServiceLocator.SetAction(() => locator);
         }
@@ -77,25 +78,6 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Tests
             File.WriteAllText(path, content);
             return path;
         }
-    }
-
-    internal sealed class Tracking : IChangeSetChangeTrackingService
-    {
-        public ChangeTrackingManager<TransactionContext, IEnumerable<object>> Manager { get; } = new ChangeTrackingManager<TransactionContext, IEnumerable<object>>();
-    }
-
-    internal sealed class Locale : ILocaleAppComponent
-    {
-        public CultureInfo CurrentCulture { get; set; } = new CultureInfo("en");
-        public CultureInfo CurrentCulturePreview { get; set; }
-        public CultureInfo FallbackCulture => null;
-        public IEnumerable<CultureInfo> InstalledCultures => null;
-        public IEnumerable<CultureInfo> SupportedCultures => null;
-        public IEnumerable<CultureInfo> SupportedCulturesPreview { get; } = new[] { new CultureInfo("de"), new CultureInfo("en") };
-        public void SetCurrentCultureFromSystem() { throw new NotSupportedException(); }
-        public void SetCurrentCulturePreviewFromSystem() { throw new NotSupportedException(); }
-        public event Action<CultureInfo> CultureChanged;
-        public event Action<CultureInfo> CultureChanging;
     }
 
     /// <summary>Every text id stands for itself.</summary>

@@ -10,28 +10,30 @@ using Cyravex.ServiceLocation;
 namespace Cyravex.Base.Locale
 {
     /// <summary>
-    /// Holds the culture of the application and the culture of the preview. A culture is supported
-    /// when the data folder holds its program texts; the application culture is kept in the
-    /// settings' Language and switches the culture of the calling thread.
+    /// Holds the culture of the application and the culture of the preview. Of the supported
+    /// cultures, those whose program texts the data folder holds are installed; the application
+    /// starts in the installed culture of the settings' Language or of the system, else in the
+    /// fallback culture. The application culture is kept in the settings and switches the culture
+    /// of the calling thread.
     /// </summary>
     public class LocaleAppComponent : ILocaleAppComponent
     {
         private const string ProgramTextsFile = "TextsProgram_{0}.xml";
 
-        private readonly List<CultureInfo> _supportedCultures;
-        private readonly List<CultureInfo> _supportedCulturesPreview;
+        private readonly List<CultureInfo> _installedCultures;
+        private readonly List<CultureInfo> _supportedCultures = Globalization.SupportedCultures.GetAll().ToList();
+        private readonly List<CultureInfo> _supportedCulturesPreview = Globalization.SupportedCultures.GetAllIpcCultures().ToList();
         private CultureInfo _currentCulture;
 
         public LocaleAppComponent(IXmlResourceService xmlResourceService)
         {
-            _supportedCultures = Globalization.SupportedCultures.GetAll().Where(culture => HasProgramTexts(xmlResourceService, culture)).ToList();
-            _supportedCulturesPreview = Globalization.SupportedCultures.GetAllIpcCultures().Where(culture => HasProgramTexts(xmlResourceService, culture)).ToList();
+            _installedCultures = _supportedCultures.Where(culture => HasProgramTexts(xmlResourceService, culture)).ToList();
 
             SetCurrentCulturePreviewFromSystem();
 
             // The language stored in the settings (also set by the start arguments) wins over the
             // language of the system.
-            var storedCulture = GetSupportedCulture(_supportedCultures, AppSettings?.Language);
+            var storedCulture = GetCulture(_installedCultures, AppSettings?.Language);
             if (storedCulture != null)
             {
                 CurrentCulture = storedCulture;
@@ -85,7 +87,7 @@ namespace Cyravex.Base.Locale
 
         public CultureInfo FallbackCulture => Globalization.SupportedCultures.FallbackCulture;
 
-        public IEnumerable<CultureInfo> InstalledCultures => CultureInfo.GetCultures(CultureTypes.InstalledWin32Cultures);
+        public IEnumerable<CultureInfo> InstalledCultures => _installedCultures;
 
         public IEnumerable<CultureInfo> SupportedCultures => _supportedCultures;
 
@@ -101,19 +103,22 @@ namespace Cyravex.Base.Locale
         public event Action<CultureInfo> CultureChanging;
 
         /// <summary>
-        /// Takes the supported culture of the system's language, or the fallback culture.
+        /// Takes the installed culture of the system's language, or the fallback culture.
         /// </summary>
         public void SetCurrentCultureFromSystem()
         {
-            CurrentCulture = GetSupportedCulture(_supportedCultures, CultureInfo.InstalledUICulture.TwoLetterISOLanguageName) ?? FallbackCulture;
+            CurrentCulture = GetCulture(_installedCultures, CultureInfo.InstalledUICulture.TwoLetterISOLanguageName) ?? FallbackCulture;
         }
 
+        /// <summary>
+        /// Takes the preview culture of the system's language, or the fallback culture.
+        /// </summary>
         public void SetCurrentCulturePreviewFromSystem()
         {
-            CurrentCulturePreview = GetSupportedCulture(_supportedCulturesPreview, CultureInfo.InstalledUICulture.TwoLetterISOLanguageName) ?? FallbackCulture;
+            CurrentCulturePreview = GetCulture(_supportedCulturesPreview, CultureInfo.InstalledUICulture.TwoLetterISOLanguageName) ?? FallbackCulture;
         }
 
-        private static CultureInfo GetSupportedCulture(IEnumerable<CultureInfo> cultures, string language)
+        private static CultureInfo GetCulture(IEnumerable<CultureInfo> cultures, string language)
         {
             return cultures.FirstOrDefault(culture => culture.TwoLetterISOLanguageName == language);
         }

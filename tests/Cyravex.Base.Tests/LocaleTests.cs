@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using Cyravex.Base.Locale;
+using Xunit;
+
+namespace Cyravex.Base.Tests
+{
+    public class LocaleTests
+    {
+        [Fact]
+        public void SwitchingTheCulture_RaisesChangingBeforeChanged_AndSwitchesTheThread()
+        {
+            var locale = new LocaleAppComponent(Env.XmlResources("ApplicationData/Other", "TextsProgram_de.xml", "<Texts/>"));
+            locale.CurrentCulture = new CultureInfo("en");
+            var events = new List<string>();
+            locale.CultureChanging += culture => events.Add($"changing {culture} from {locale.CurrentCulture}");
+            locale.CultureChanged += culture => events.Add($"changed {culture}, thread {Thread.CurrentThread.CurrentCulture} {Thread.CurrentThread.CurrentUICulture}");
+            try
+            {
+                locale.CurrentCulture = new CultureInfo("de");
+                locale.CurrentCulture = new CultureInfo("de");
+                locale.CurrentCulturePreview = new CultureInfo("en");
+
+                Assert.Equal(new[] { "changing de from en", "changed de, thread de-DE de" }, events);
+                Assert.Equal("en", locale.CurrentCulturePreview.Name);
+            }
+            finally
+            {
+                locale.CurrentCulture = new CultureInfo("en");
+            }
+        }
+
+        [Fact]
+        public void OnlyCulturesWithProgramTextsAreInstalled_AndTheSystemLanguageFallsBackToEnglish()
+        {
+            Env.XmlResources("ApplicationData/Other", "TextsProgram_fr.xml", null);
+            var locale = new LocaleAppComponent(Env.XmlResources("ApplicationData/Other", "TextsProgram_it.xml", "<Texts/>"));
+            try
+            {
+                Assert.Equal(new[] { "de", "en", "es", "fr", "it", "ru", "zh" }, locale.SupportedCultures.Select(culture => culture.Name));
+                Assert.Equal(new[] { "de", "en" }, locale.SupportedCulturesPreview.Select(culture => culture.Name));
+                Assert.Contains("it", locale.InstalledCultures.Select(culture => culture.Name));
+                Assert.DoesNotContain("fr", locale.InstalledCultures.Select(culture => culture.Name));
+
+                var system = CultureInfo.InstalledUICulture.TwoLetterISOLanguageName;
+                var installed = locale.InstalledCultures.Any(culture => culture.Name == system);
+                Assert.Equal(installed ? system : "en", locale.CurrentCulture.Name);
+                Assert.Equal(system == "de" ? "de" : "en", locale.CurrentCulturePreview.Name);
+            }
+            finally
+            {
+                Env.XmlResources("ApplicationData/Other", "TextsProgram_it.xml", null);
+                locale.CurrentCulture = new CultureInfo("en");
+            }
+        }
+    }
+}

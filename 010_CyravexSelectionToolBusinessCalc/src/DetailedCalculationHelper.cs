@@ -275,7 +275,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
 
             // Only input modules get a warning when data is missing. Any other module keeps Valid,
             // so it never warns here.
-            return new CalculationResult(returnVal, isInput ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+            return new CalculationResult(returnVal, isInput ? CalculationStatus.Warning : CalculationStatus.Valid);
         }
 
         public static CalculationResult CalculateDetailedAdressSpaceOutputForEt200(
@@ -342,7 +342,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
 
             // Only output modules get a warning when data is missing. Any other module keeps
             // Valid, so it never warns here.
-            return new CalculationResult(returnVal, isOutput ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+            return new CalculationResult(returnVal, isOutput ? CalculationStatus.Warning : CalculationStatus.Valid);
         }
 
         public static DataTable CalculateDetailedAdressSpaceWithStandartResolution(
@@ -443,7 +443,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
                             var backplaneBusCurrent = productService.GetArticlePropertyValue(pluggedModule.Mlfb, "CurrentConsumptionBackplaneBus");
                             calculationResult2 = new CalculationResult(
                                 backplaneBusCurrent,
-                                backplaneBusCurrent.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                                backplaneBusCurrent.IsNull ? CalculationStatus.Warning : CalculationStatus.Valid);
                         }
 
                         dataTable.Rows.Add(calculationResult0, calculationResult1, calculationResult2);
@@ -497,7 +497,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
                         var backplaneBusCurrent = productService.GetArticlePropertyValue(pluggedModule.Mlfb, "CurrentConsumptionBackplaneBus");
                         calculationResult3 = new CalculationResult(
                             backplaneBusCurrent,
-                            backplaneBusCurrent.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                            backplaneBusCurrent.IsNull ? CalculationStatus.Warning : CalculationStatus.Valid);
                     }
 
                     dataTable.Rows.Add(
@@ -548,7 +548,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
                         var calculationResult1 = new CalculationResult(ValueWithUnit.Create(slotName, Unit.String));
                         var calculationResult2 = new CalculationResult(
                             backplaneBusWidthInInch,
-                            backplaneBusWidthInCm.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                            backplaneBusWidthInCm.IsNull ? CalculationStatus.Warning : CalculationStatus.Valid);
 
                         dataTable.Rows.Add(calculationResult0, calculationResult1, calculationResult2);
                     }
@@ -702,10 +702,10 @@ namespace Cyravex.SelectionTool.Business.Calculation
                         // Each cell shows the raw catalog count, but its status comes from the
                         // value chosen above. A count for a group the module is not in stays at 0,
                         // so it reports Valid even when the catalog value is null.
-                        var calculationResult2 = new CalculationResult(digitalInputCount, digitalInput.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
-                        var calculationResult3 = new CalculationResult(digitalOutputCount, digitalOutput.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
-                        var calculationResult4 = new CalculationResult(analogInputCount, analogInput.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
-                        var calculationResult5 = new CalculationResult(analogOutputCount, analogOutput.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                        var calculationResult2 = new CalculationResult(digitalInputCount, digitalInput.IsNull ? CalculationStatus.Warning : CalculationStatus.Valid);
+                        var calculationResult3 = new CalculationResult(digitalOutputCount, digitalOutput.IsNull ? CalculationStatus.Warning : CalculationStatus.Valid);
+                        var calculationResult4 = new CalculationResult(analogInputCount, analogInput.IsNull ? CalculationStatus.Warning : CalculationStatus.Valid);
+                        var calculationResult5 = new CalculationResult(analogOutputCount, analogOutput.IsNull ? CalculationStatus.Warning : CalculationStatus.Valid);
                         dataTable.Rows.Add(
                             calculationResult0,
                             calculationResult1,
@@ -823,13 +823,13 @@ namespace Cyravex.SelectionTool.Business.Calculation
                     var calculationResult1 = new CalculationResult(ValueWithUnit.Create(slotName, Unit.String));
                     var calculationResult2 = new CalculationResult(
                         moduleDimensionHeightInUnit,
-                        moduleDimensionHeightInUnit.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                        moduleDimensionHeightInUnit.IsNull ? CalculationStatus.Warning : CalculationStatus.Valid);
                     var calculationResult3 = new CalculationResult(
                         moduleDimensionWidthInUnit,
-                        moduleDimensionWidthInUnit.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                        moduleDimensionWidthInUnit.IsNull ? CalculationStatus.Warning : CalculationStatus.Valid);
                     var calculationResult4 = new CalculationResult(
                         moduleDimensionDepthInUnit,
-                        moduleDimensionDepthInUnit.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                        moduleDimensionDepthInUnit.IsNull ? CalculationStatus.Warning : CalculationStatus.Valid);
                     var calculationResult5 = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
 
                     dataTable.Rows.Add(
@@ -867,9 +867,9 @@ namespace Cyravex.SelectionTool.Business.Calculation
             var calculationResult0 = new ExtendedCalculationResult(
                 ValueWithUnit.Create(ServiceLocator.Current.GetInstance<ITextAppComponent>().GetText("Limits.Dimensions.TerminatingModule"), Unit.String), null);
             var calculationResult1 = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
-            var calculationResult2 = new CalculationResult(ValueWithUnit.CreateNull(Unit.Meter), CalculationStatus.Complete);
-            var calculationResult3 = new CalculationResult(ValueWithUnit.Create(19.0, Unit.MilliMeter), CalculationStatus.Complete);
-            var calculationResult4 = new CalculationResult(ValueWithUnit.CreateNull(Unit.Meter), CalculationStatus.Complete);
+            var calculationResult2 = new CalculationResult(ValueWithUnit.CreateNull(Unit.Meter), CalculationStatus.Valid);
+            var calculationResult3 = new CalculationResult(ValueWithUnit.Create(19.0, Unit.MilliMeter), CalculationStatus.Valid);
+            var calculationResult4 = new CalculationResult(ValueWithUnit.CreateNull(Unit.Meter), CalculationStatus.Valid);
             var calculationResult5 = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
 
             dataTable.Rows.Add(
@@ -916,7 +916,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
                     var powerLossValue = powerLossWatt;
                     var calculationResult0 = new CalculationResult(ValueWithUnit.Create(pluggedModule.Mlfb, Unit.String));
                     var calculationResult1 = new CalculationResult(ValueWithUnit.Create(slotName, Unit.String));
-                    var calculationResult2 = new CalculationResult(powerLossValue, powerLossWatt == null ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                    var calculationResult2 = new CalculationResult(powerLossValue, powerLossWatt == null ? CalculationStatus.Warning : CalculationStatus.Valid);
 
                     dataTable.Rows.Add(calculationResult0, calculationResult1, calculationResult2);
                 }
@@ -953,7 +953,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
                     var powerLossValue = powerLossWatt;
                     var calculationResult0 = new CalculationResult(ValueWithUnit.Create(pluggedModule.Mlfb, Unit.String));
                     var calculationResult1 = new CalculationResult(ValueWithUnit.Create(slotName, Unit.String));
-                    var calculationResult2 = new CalculationResult(powerLossValue, powerLossWatt == null ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                    var calculationResult2 = new CalculationResult(powerLossValue, powerLossWatt == null ? CalculationStatus.Warning : CalculationStatus.Valid);
 
                     dataTable.Rows.Add(calculationResult0, calculationResult1, calculationResult2);
                 }
@@ -995,7 +995,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
                         var weightInUnit = productService.GetArticlePropertyValue(article.Mlfb, "Weight");
                         var calculationResult0 = new CalculationResult(ValueWithUnit.Create(article.Mlfb, Unit.String));
                         var calculationResult1 = new CalculationResult(ValueWithUnit.Create(slotName, Unit.String));
-                        var calculationResult2 = new CalculationResult(weightInUnit, weightInUnit == null ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                        var calculationResult2 = new CalculationResult(weightInUnit, weightInUnit == null ? CalculationStatus.Warning : CalculationStatus.Valid);
                         dataTable.Rows.Add(calculationResult0, calculationResult1, calculationResult2);
                     }
                 }
@@ -1046,7 +1046,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
                     if (isCpu || isPsm)
                     {
                         var currentPsmLoad = productService.GetArticlePropertyValue(module.Mlfb, "PowerSupplyBackplaneBus");
-                        calculationResult4 = new CalculationResult(currentPsmLoad, currentPsmLoad.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                        calculationResult4 = new CalculationResult(currentPsmLoad, currentPsmLoad.IsNull ? CalculationStatus.Warning : CalculationStatus.Valid);
                     }
                     else if (isPeripheryModule || (module.Properties.GetKeyValue("SupplyVoltageConnected") as string) == false.ToString())
                     {
@@ -1054,7 +1054,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
                         var currentModuleLoad = productService.GetArticlePropertyValue(module.Mlfb, "PowerConsumptionBackplaneBus");
                         calculationResult3 = new CalculationResult(
                             currentModuleLoad,
-                            currentModuleLoad.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                            currentModuleLoad.IsNull ? CalculationStatus.Warning : CalculationStatus.Valid);
                     }
 
                     dataTable.Rows.Add(

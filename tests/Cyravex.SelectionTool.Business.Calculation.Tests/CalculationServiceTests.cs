@@ -63,7 +63,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Tests
 
             var withoutDistance = Calculate(catalogue, "S7_300", "Limits.DeviceDimension.Height", graph, device);
             Assert.Equal(0.4, withoutDistance.ValueWithUnit.AsUnit(Unit.Meter).AsDouble(), 6);
-            Assert.Equal(CalculationStatus.Incomplete, withoutDistance.Status);
+            Assert.Equal(CalculationStatus.Warning, withoutDistance.Status);
 
             device.Properties.Add("DistanceBetweenRacks.Value", "100");
             Assert.Equal(0.5, Calculate(catalogue, "S7_300", "Limits.DeviceDimension.Height", graph, device).ValueWithUnit.AsUnit(Unit.Meter).AsDouble(), 6);
@@ -95,9 +95,9 @@ namespace Cyravex.SelectionTool.Business.Calculation.Tests
             var graph = NewGraph();
             var device = NewDevice(graph, "S7_1500", "CPU");
 
-            Assert.Equal(MotionPerformance.Null, MotionCalculationHelper.CalculateMotionStatus(catalogue.Service, device, "CPU"));
+            Assert.Equal(MotionPerformance.Deactivated, MotionCalculationHelper.CalculateMotionStatus(catalogue.Service, device, "CPU"));
             device.Properties.Add("MotionEnabled", true);
-            Assert.Equal(MotionPerformance.NoMotionSupport, MotionCalculationHelper.CalculateMotionStatus(catalogue.Service, device, "CPU"));
+            Assert.Equal(MotionPerformance.NotSuitabled, MotionCalculationHelper.CalculateMotionStatus(catalogue.Service, device, "CPU"));
         }
     }
 }

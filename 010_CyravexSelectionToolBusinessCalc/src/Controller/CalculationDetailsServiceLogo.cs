@@ -108,11 +108,11 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
                         var slot = new CalculationResult(slotValue);
                         // A null count, either missing from the article or not read because of the
                         // group order, makes this cell Error. A found count makes it Finished.
-                        var analogInput = new CalculationResult(resultAnalogInput, resultAnalogInput.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                        var analogInput = new CalculationResult(resultAnalogInput, resultAnalogInput.IsNull ? CalculationStatus.Error : CalculationStatus.Finished);
                         // The maximum columns are always left null per module. The CPU-wide
                         // maximums come from CalculateAsResult instead.
                         var maxAnalogInput = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
-                        var analogOutput = new CalculationResult(resultAnalogOutput, resultAnalogOutput.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                        var analogOutput = new CalculationResult(resultAnalogOutput, resultAnalogOutput.IsNull ? CalculationStatus.Error : CalculationStatus.Finished);
                         var maxAnalogOutput = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
                         dataTable.Rows.Add(orderNumber, slot, analogInput, maxAnalogInput, analogOutput, maxAnalogOutput);
                     }
@@ -213,12 +213,12 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
                         // get a null string. The status still follows whether a digital input
                         // count was found, so a non-input module without an input count is marked
                         // Error even though its value is hidden.
-                        var digitalInput = new CalculationResult(isModuleInput || isModuleCpu ? resultDigitalInput : ValueWithUnit.CreateNull(Unit.String), resultDigitalInput.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                        var digitalInput = new CalculationResult(isModuleInput || isModuleCpu ? resultDigitalInput : ValueWithUnit.CreateNull(Unit.String), resultDigitalInput.IsNull ? CalculationStatus.Error : CalculationStatus.Finished);
                         var maxDigitalInput = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
                         // This follows the same rule as the input column: the value appears only
                         // for output modules or the CPU, and the status comes from whether a
                         // digital output count was found.
-                        var digitalOutput = new CalculationResult(isModuleOutput || isModuleCpu ? resultDigitalOutput : ValueWithUnit.CreateNull(Unit.String), resultDigitalOutput.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                        var digitalOutput = new CalculationResult(isModuleOutput || isModuleCpu ? resultDigitalOutput : ValueWithUnit.CreateNull(Unit.String), resultDigitalOutput.IsNull ? CalculationStatus.Error : CalculationStatus.Finished);
                         var maxDigitalOutput = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
                         dataTable.Rows.Add(orderNumber, slot, digitalInput, maxDigitalInput, digitalOutput, maxDigitalOutput);
                     }
@@ -326,7 +326,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             // integers, in the unit of the first entry.
             return results.Any()
                 ? CalculationHelper.CalculateTotalSumFromPropertiesInInt(results, results.First().Unit)
-                : new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere), CalculationStatus.Incomplete);
+                : new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere), CalculationStatus.Error);
         }
 
         /// <summary>
@@ -358,7 +358,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
             if (currentCpu == null)
             {
-                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Incomplete);
+                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Error);
             }
 
             ValueWithUnit currentAmountOfAi = ProductService.GetArticlePropertyValue(currentCpu.Mlfb, "MaxAnalogInputCount");
@@ -367,7 +367,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             // of a number.
             if (currentAmountOfAi.IsNull)
             {
-                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Incomplete);
+                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Error);
             }
 
             return new CalculationResult(currentAmountOfAi);
@@ -384,7 +384,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
             if (currentCpu == null)
             {
-                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Incomplete);
+                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Error);
             }
 
             // The limit is read from the CPU article alone. Plugged modules do not change it.
@@ -392,7 +392,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
             if (currentAmountOfAo.IsNull)
             {
-                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Incomplete);
+                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Error);
             }
 
             return new CalculationResult(currentAmountOfAo);
@@ -409,7 +409,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
             if (currentCpu == null)
             {
-                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Incomplete);
+                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Error);
             }
 
             // The limit is read from the CPU article alone. A missing property yields a null value
@@ -418,7 +418,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
             if (currentAmountOfDi.IsNull)
             {
-                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Incomplete);
+                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Error);
             }
 
             return new CalculationResult(currentAmountOfDi);
@@ -435,7 +435,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
             if (currentCpu == null)
             {
-                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Incomplete);
+                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Error);
             }
 
             // The limit is read from the CPU article alone. A missing property yields a null value
@@ -444,7 +444,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
             if (currentAmountOfDo.IsNull)
             {
-                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Incomplete);
+                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Error);
             }
 
             return new CalculationResult(currentAmountOfDo);
@@ -465,7 +465,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
             if (maxAmountOfModules.IsNull)
             {
-                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Incomplete);
+                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Error);
             }
 
             return new CalculationResult(maxAmountOfModules);

@@ -304,11 +304,11 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
                     var derlotResult = new CalculationResult(name);
                     // A module in an input group with no input data gets a Warning status on its
                     // value. A module in no input group gets an empty cell instead.
-                    var calculatedInputResult = hasAi ? new CalculationResult(inputSum.AsUnit(Unit.Byte),hasInput ? CalculationStatus.Complete : CalculationStatus.Incomplete) : new CalculationResult(ValueWithUnit.CreateNull(inputSum.Unit));
+                    var calculatedInputResult = hasAi ? new CalculationResult(inputSum.AsUnit(Unit.Byte),hasInput ? CalculationStatus.Complete : CalculationStatus.Warning) : new CalculationResult(ValueWithUnit.CreateNull(inputSum.Unit));
                     // Max columns stay empty per row; the limit is shown only by the total, not
                     // per slot.
                     var calculatedInputMaxResult = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
-                    var calculatedOutputResult = hasAo ? new CalculationResult(outputSum.AsUnit(Unit.Byte), hasOutput ? CalculationStatus.Complete : CalculationStatus.Incomplete) : new CalculationResult(ValueWithUnit.CreateNull(outputSum.Unit));
+                    var calculatedOutputResult = hasAo ? new CalculationResult(outputSum.AsUnit(Unit.Byte), hasOutput ? CalculationStatus.Complete : CalculationStatus.Warning) : new CalculationResult(ValueWithUnit.CreateNull(outputSum.Unit));
                     var calculatedOutputMaxResult = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
 
 
@@ -356,7 +356,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
                     var derlotResult = new CalculationResult(name);
                     // Missing catalogue data shows as a warning. A present value, including 0, is
                     // marked Only0.
-                    var calculatedCurrentConsumption = new CalculationResult(currentConsumption, currentConsumption.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                    var calculatedCurrentConsumption = new CalculationResult(currentConsumption, currentConsumption.IsNull ? CalculationStatus.Warning : CalculationStatus.Complete);
 
                     var isSignalModule = ProductService.IsMemberOfArticleGroup(article.Mlfb, "Signalboard");
 
@@ -481,7 +481,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
                     var derlotResult = new CalculationResult(slotValue);
                     // A missing PowerLoss still produces a row, with a null value and a Warning
                     // status, so the gap is visible to the user.
-                    var calcResult = new CalculationResult(powerLossValue.IsNull ? ValueWithUnit.CreateNull(powerLossValue.Unit) : powerLossValue, powerLoss.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                    var calcResult = new CalculationResult(powerLossValue.IsNull ? ValueWithUnit.CreateNull(powerLossValue.Unit) : powerLossValue, powerLoss.IsNull ? CalculationStatus.Warning : CalculationStatus.Complete);
 
                     result.Rows.Add(sumResult, derlotResult, calcResult);
 
@@ -587,7 +587,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             // The maximum is converted from bits to bytes and rounded up. Example: 1028 bits gives
             // 128.5 bytes, which becomes 129 bytes. A catalogue value of 0 is flagged as a
             // warning.
-            return new CalculationResult(result.AsUnit(Unit.Byte).Ceiling(), result.NumberValueIsEqual(0) ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+            return new CalculationResult(result.AsUnit(Unit.Byte).Ceiling(), result.NumberValueIsEqual(0) ? CalculationStatus.Warning : CalculationStatus.Complete);
         }
 
         private CalculationResult CalculateMaxAdressSpaceOutput(Device currentDevice, ISolutionGraph solutionGraph)
@@ -600,7 +600,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             }
 
             var result = AddressSpaceHelperS71200.MaxOutput(ProductService, cpu.Mlfb);
-            return new CalculationResult(result.AsUnit(Unit.Byte).Ceiling(), result.NumberValueIsEqual(0) ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+            return new CalculationResult(result.AsUnit(Unit.Byte).Ceiling(), result.NumberValueIsEqual(0) ? CalculationStatus.Warning : CalculationStatus.Complete);
         }
 
         private CalculationResult CalculateMaxBackplaneBusCurrent(Device device, ISolutionGraph solutionGraph)
@@ -610,11 +610,11 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             {
                 // The maximum bus current comes from the CPU's supply property. Without a CPU, or
                 // without that property, the result is a null with a warning.
-                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere), CalculationStatus.Incomplete);
+                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere), CalculationStatus.Warning);
             }
 
             var result = ProductService.GetArticlePropertyValue(cpu.Mlfb, "CurrentSupplyBackplaneBus");
-            return result.IsNull ? new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere), CalculationStatus.Incomplete) : new CalculationResult(result);
+            return result.IsNull ? new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere), CalculationStatus.Warning) : new CalculationResult(result);
         }
 
         private CalculationResult CalculateMaxBackplaneBusWidth(Device currentDevice, ISolutionGraph solutionGraph)
@@ -636,11 +636,11 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             var cpu = GetCpuModule(currentDevice, solutionGraph);
             if (null == cpu)
             {
-                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Incomplete);
+                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Warning);
             }
 
             var result = ProductService.GetArticlePropertyValue(cpu.Mlfb, "MaxModuleCount");
-            return result.IsNull ? new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Incomplete) : new CalculationResult(result);
+            return result.IsNull ? new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Warning) : new CalculationResult(result);
         }
 
         private CalculationResult CalculatePowerLoss(Device device, ISolutionGraph solutionGraph)
@@ -664,7 +664,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             // An empty station gives a null with a warning rather than a 0 W total.
             if (!allArticles.Any())
             {
-                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Watt), CalculationStatus.Incomplete);
+                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Watt), CalculationStatus.Warning);
             }
 
             return CalculationHelper.CalculateTotalSumFromPropertiesInDouble(allArticles.Select(

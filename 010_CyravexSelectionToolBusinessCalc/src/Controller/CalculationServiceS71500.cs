@@ -251,14 +251,14 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 						// A module flagged as input but with both input parts still null is shown
 						// with a Warning status instead of Ok; a module with no input role gets a
 						// null cell with no status set.
-						CalculationResult inputCountResult = hasInput ? new CalculationResult(inputCount, hasInputModules ? CalculationStatus.Complete : CalculationStatus.Incomplete) : new CalculationResult(ValueWithUnit.CreateNull(inputCount.Unit));
+						CalculationResult inputCountResult = hasInput ? new CalculationResult(inputCount, hasInputModules ? CalculationStatus.Ok : CalculationStatus.Warning) : new CalculationResult(ValueWithUnit.CreateNull(inputCount.Unit));
 						// The per-module table has no maximum, so the Max columns hold null string
 						// values to keep the row the same width as the column list.
 						CalculationResult inputMaxResult = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
 						// The null cell for a module without outputs takes its unit from
 						// inputCount, which is created as Bit above, so both null cells carry the
 						// same unit.
-						CalculationResult outputCountResult = hasOutput ? new CalculationResult(outputCount, hasOutputModules ? CalculationStatus.Complete : CalculationStatus.Incomplete) : new CalculationResult(ValueWithUnit.CreateNull(inputCount.Unit));
+						CalculationResult outputCountResult = hasOutput ? new CalculationResult(outputCount, hasOutputModules ? CalculationStatus.Ok : CalculationStatus.Warning) : new CalculationResult(ValueWithUnit.CreateNull(inputCount.Unit));
 						CalculationResult outputMaxResult = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
 
 						// The order of the objects must match the columns array above, since rows
@@ -432,7 +432,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             {
 				return new CalculationResult(loadPowerCurrent);
 			}
-			return new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere), CalculationStatus.Incomplete);
+			return new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere), CalculationStatus.Warning);
 		}
 
 		/// <summary>
@@ -451,7 +451,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 			ValueWithUnit maxValue = AddressSpaceHelperS71500.MaxInput(ProductService, cpuModule.Mlfb);
 			// A maximum of zero is treated as missing data and marked as a Warning, not as a real
 			// limit of zero.
-			return new CalculationResult(maxValue, (!maxValue.NumberValueIsEqual(0.0)) ? CalculationStatus.Complete : CalculationStatus.Incomplete);
+			return new CalculationResult(maxValue, (!maxValue.NumberValueIsEqual(0.0)) ? CalculationStatus.Ok : CalculationStatus.Warning);
 		}
 
 		/// <summary>
@@ -469,7 +469,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             }
 			ValueWithUnit maxValue = AddressSpaceHelperS71500.MaxOutput(ProductService, cpuModule.Mlfb);
 			// As for inputs, a maximum of zero gives a Warning status.
-			return new CalculationResult(maxValue, (!maxValue.NumberValueIsEqual(0.0)) ? CalculationStatus.Complete : CalculationStatus.Incomplete);
+			return new CalculationResult(maxValue, (!maxValue.NumberValueIsEqual(0.0)) ? CalculationStatus.Ok : CalculationStatus.Warning);
 		}
 
 		/// <summary>
@@ -486,10 +486,10 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 				// Without a CPU no maximum can be known, so a null number with a Warning is
 				// returned; the address space maximums above return a null value without a warning
 				// instead.
-				return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Incomplete);
+				return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Warning);
 			}
 			ValueWithUnit maxValue = ProductService.GetArticlePropertyValue(cpuModule.Mlfb, "MaxModuleCount");	
-			return !maxValue.IsNull ? new CalculationResult(maxValue) : new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Incomplete);
+			return !maxValue.IsNull ? new CalculationResult(maxValue) : new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Warning);
 		}
 
 		/// <summary>

@@ -104,7 +104,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
          // a warning, and module heights are not compared.
          if (distance.IsStringAndNullOrEmpty())
          {
-            return new CalculationResult(heightSum, CalculationStatus.Incomplete);
+            return new CalculationResult(heightSum, CalculationStatus.Warning);
          }
 
          ValueWithUnit widthBetweenRacks = ValueWithUnit.Create(distance as String, Unit.MilliMeter);
@@ -158,7 +158,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
          if (null == maxRackCount)
          {
-            return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Incomplete);
+            return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Warning);
          }
 
          // A CPU that reports zero racks gives a null maximum instead of -1 extension racks.
@@ -183,7 +183,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
          ValueWithUnit maxValue = ProductService.GetArticlePropertyValue(cpuModule.Mlfb, "AdressSpaceInput");
          // A CPU without this property still yields its null value, flagged as a warning so the
          // missing data is visible.
-         return maxValue.IsNull ? new CalculationResult(maxValue, CalculationStatus.Incomplete) : new CalculationResult(maxValue);
+         return maxValue.IsNull ? new CalculationResult(maxValue, CalculationStatus.Warning) : new CalculationResult(maxValue);
       }
 
       private CalculationResult CalculateMaxAdressSpaceOutput(Device currentDevice, ISolutionGraph solutionGraph)
@@ -195,7 +195,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
          }
 
          ValueWithUnit maxValue = ProductService.GetArticlePropertyValue(cpuModule.Mlfb, "AdressSpaceOutput");
-         return maxValue.IsNull ? new CalculationResult(maxValue, CalculationStatus.Incomplete) : new CalculationResult(maxValue);
+         return maxValue.IsNull ? new CalculationResult(maxValue, CalculationStatus.Warning) : new CalculationResult(maxValue);
       }
       private CalculationResult CalculateMaxModuleCount(Device currentDevice, ISolutionGraph solutionGraph)
       {
@@ -213,12 +213,12 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
          // returned with a warning, and the module count is checked first.
          if (maxModuleCount.IsNull)
          {
-            return new CalculationResult(maxModuleCount, CalculationStatus.Incomplete);
+            return new CalculationResult(maxModuleCount, CalculationStatus.Warning);
          }
 
          if (maxRackCount.IsNull)
          {
-            return new CalculationResult(maxRackCount, CalculationStatus.Incomplete);
+            return new CalculationResult(maxRackCount, CalculationStatus.Warning);
          }
 
          // The per-rack limit times the rack count gives the device limit, for example 8 modules

@@ -99,13 +99,13 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
       if (cpuRackBackplaneBusCurrent.Rows.Count > 0)
       {
-        return new CalculationResult(cpuRackBackplaneBusCurrent, CalculationStatus.Complete);
+        return new CalculationResult(cpuRackBackplaneBusCurrent, CalculationStatus.FinishedSuccessfully);
       }
 
       // With no racks the result still has one row of null currents, so consumers always get at
       // least one row, marked Undefined.
       cpuRackBackplaneBusCurrent.Rows.Add(new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere)), new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere)), new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere)));
-      return new CalculationResult(cpuRackBackplaneBusCurrent, CalculationStatus.Incomplete);
+      return new CalculationResult(cpuRackBackplaneBusCurrent, CalculationStatus.Undefined);
     }
 
     private ValueWithUnit CalculateCentralRackBackplaneBusCurrentModule(Module module)
@@ -177,7 +177,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
           var backplaneCurrentSource = new CalculationResult(ValueWithUnit.Create(nameForPowerSupply, Unit.String));
           // The flag is true when the value is complete: true gives FinishedSuccessfully and false
           // marks the row Undefined.
-          var currentConsumption = new CalculationResult(backplaneBusCurrent, currentConsumptionIsNull ? CalculationStatus.Complete : CalculationStatus.Incomplete);
+          var currentConsumption = new CalculationResult(backplaneBusCurrent, currentConsumptionIsNull ? CalculationStatus.FinishedSuccessfully : CalculationStatus.Undefined);
           var maxCurrentInfo = new CalculationResult(maxBackplaneBusCurrent);
 
           dataTable.Rows.Add(orderNumber, mdcSlot, backplaneCurrentSource, currentConsumption, maxCurrentInfo);
@@ -247,8 +247,8 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
           ValueWithUnit depthValue = _productService.GetArticlePropertyValue(module.Mlfb, "Depth");
           ValueWithUnit widthValue = heightValue;
           ValueWithUnit depthOfDedicatedModule = depthValue;
-          var height = new CalculationResult(widthValue, heightValue.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
-          var depth = new CalculationResult(depthOfDedicatedModule, depthValue.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+          var height = new CalculationResult(widthValue, heightValue.IsNull ? CalculationStatus.Undefined : CalculationStatus.FinishedSuccessfully);
+          var depth = new CalculationResult(depthOfDedicatedModule, depthValue.IsNull ? CalculationStatus.Undefined : CalculationStatus.FinishedSuccessfully);
           var width = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
 
           dataTable.Rows.Add(orderNumber, mdcSlot, height, depth, width);
@@ -284,7 +284,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
       // Undefined.
       if (marginBetweenRacks.IsStringAndNullOrEmpty() || racks.Count <= 0)
       {
-        return new CalculationResult(heightInDeviceProperties, CalculationStatus.Incomplete);
+        return new CalculationResult(heightInDeviceProperties, CalculationStatus.Undefined);
       }
 
       // The device property holds the spacing as a string in millimetres.
@@ -399,7 +399,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
       ValueWithUnit propertyValue = _productService.GetArticlePropertyValue(cpuModule.Mlfb, "AdressSpaceOutput");
 
       // A missing CPU property is passed on with status Undefined instead of as a successful null.
-      return !propertyValue.IsNull ? new CalculationResult(propertyValue) : new CalculationResult(propertyValue, CalculationStatus.Incomplete);
+      return !propertyValue.IsNull ? new CalculationResult(propertyValue) : new CalculationResult(propertyValue, CalculationStatus.Undefined);
     }
 
     public ValueWithUnit CalculateMaxAdressSpaceOutputAllCpu(Device currentDevice, ISolutionGraph solutionGraph)
@@ -459,7 +459,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
       ValueWithUnit maxModuleCountProperty = _productService.GetArticlePropertyValue(cpuModule.Mlfb, "MaxModuleCount");
 
       // A missing MaxModuleCount gives status Undefined.
-      return !maxModuleCountProperty.IsNull ? new CalculationResult(maxModuleCountProperty) : new CalculationResult(maxModuleCountProperty, CalculationStatus.Incomplete);
+      return !maxModuleCountProperty.IsNull ? new CalculationResult(maxModuleCountProperty) : new CalculationResult(maxModuleCountProperty, CalculationStatus.Undefined);
     }
 
     /// <summary>
@@ -580,8 +580,8 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
           // are Undefined.
           if (null == powerSupplyPerRack)
           {
-            result.Rows.Add(new CalculationResult(nameForPowerSupply), new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Incomplete),
-                            new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Incomplete));
+            result.Rows.Add(new CalculationResult(nameForPowerSupply), new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Undefined),
+                            new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Undefined));
           }
           else
           {
@@ -593,7 +593,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             CalculationResult backplaneBusCurrent = CalculationHelper.CalculateTotalSumFromPropertiesInDouble(modules.Select(module => _productService.GetArticlePropertyValue(module.Mlfb, "CurrentConsumptionBackplaneBus")), Unit.Watt);
             ValueWithUnit backplaneBusCurrentValue = backplaneBusCurrent.ValueWithUnit;
 
-            result.Rows.Add(new CalculationResult(nameForPowerSupply), new CalculationResult(backplaneBusCurrentValue, backplaneBusCurrent.Status), new CalculationResult(currentFormBackPlaneBus, maxBackplaneBusCurrent.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete));
+            result.Rows.Add(new CalculationResult(nameForPowerSupply), new CalculationResult(backplaneBusCurrentValue, backplaneBusCurrent.Status), new CalculationResult(currentFormBackPlaneBus, maxBackplaneBusCurrent.IsNull ? CalculationStatus.Undefined : CalculationStatus.FinishedSuccessfully));
           }
         }
       }

@@ -56,7 +56,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
       // The result is Completed only when the base address space and every IO-Link master are
       // complete. A single master without the property turns the whole value into Error, even
       // though the other masters are still summed.
-      var isCalculated = adressSpaceByte.IsCompleted && isCompleted ? CalculationStatus.Complete : CalculationStatus.Incomplete;
+      var isCalculated = adressSpaceByte.IsCompleted && isCompleted ? CalculationStatus.Complete : CalculationStatus.Error;
       return new CalculationResult(adressSpaceByte.ValueWithUnit + dataToAdd, isCalculated);
     }
 
@@ -79,7 +79,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
       var adressSpaceByte = CalculationHelper.CalculateAdressSpaceOutput(device, solutionGraph, ProductService);
 
-      var isCalculated = adressSpaceByte.IsCompleted && isCompleted ? CalculationStatus.Complete : CalculationStatus.Incomplete;
+      var isCalculated = adressSpaceByte.IsCompleted && isCompleted ? CalculationStatus.Complete : CalculationStatus.Error;
       return new CalculationResult(adressSpaceByte.ValueWithUnit + dataToAdd, isCalculated);
     }
 
@@ -143,7 +143,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
       var maxSumCurrent = ProductService.GetArticlePropertyValue(powerSupplyArticle.Mlfb, "MaxSumCurrent");
 
       if (maxSumCurrent.IsNull)
-        return new CalculationResult(ValueWithUnit.CreateNull(Unit.Watt), CalculationStatus.Incomplete);
+        return new CalculationResult(ValueWithUnit.CreateNull(Unit.Watt), CalculationStatus.Error);
 
       return new CalculationResult(maxSumCurrent);     
     }
@@ -162,7 +162,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
       var maxInput = ProductService.GetArticlePropertyValue(article.Mlfb, "MaxAdressSpace");
 
       if (maxInput.IsNull)
-        return new CalculationResult(maxInput, CalculationStatus.Incomplete);
+        return new CalculationResult(maxInput, CalculationStatus.Error);
 
       return new CalculationResult(maxInput);
     }
@@ -177,7 +177,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
       var maxOutput = ProductService.GetArticlePropertyValue(article.Mlfb, "MaxAdressSpace");
 
       if (maxOutput.IsNull)
-        return new CalculationResult(maxOutput, CalculationStatus.Incomplete);
+        return new CalculationResult(maxOutput, CalculationStatus.Error);
 
       return new CalculationResult(maxOutput);
     }
@@ -197,7 +197,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
       var maxModules = ProductService.GetArticlePropertyValue(article.Mlfb, "MaxModuleCount");
 
       if (maxModules.IsNull)
-        return new CalculationResult(maxModules, CalculationStatus.Incomplete);
+        return new CalculationResult(maxModules, CalculationStatus.Error);
 
       return new CalculationResult(maxModules);
     }

@@ -55,9 +55,9 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                     var slotResult = new Model.ValueObjects.CalculationResult(Units.ValueWithUnit.Create(slotName, Units.Unit.String, null));
                     // A missing property marks only that cell as partly failed; the row is still
                     // added, so one absent value never drops a module from the table.
-                    var propHeightResult = new Model.ValueObjects.CalculationResult(propHeight, propHeight.IsNull ? Model.ValueObjects.CalculationStatus.Incomplete : Model.ValueObjects.CalculationStatus.Complete);
-                    var propWidthResult = new Model.ValueObjects.CalculationResult(propWidth, propWidth.IsNull ? Model.ValueObjects.CalculationStatus.Incomplete : Model.ValueObjects.CalculationStatus.Complete);
-                    var propDepthResult = new Model.ValueObjects.CalculationResult(propDepth, propDepth.IsNull ? Model.ValueObjects.CalculationStatus.Incomplete : Model.ValueObjects.CalculationStatus.Complete);
+                    var propHeightResult = new Model.ValueObjects.CalculationResult(propHeight, propHeight.IsNull ? Model.ValueObjects.CalculationStatus.CalculationPartlyFailed : Model.ValueObjects.CalculationStatus.CalculationSuccess);
+                    var propWidthResult = new Model.ValueObjects.CalculationResult(propWidth, propWidth.IsNull ? Model.ValueObjects.CalculationStatus.CalculationPartlyFailed : Model.ValueObjects.CalculationStatus.CalculationSuccess);
+                    var propDepthResult = new Model.ValueObjects.CalculationResult(propDepth, propDepth.IsNull ? Model.ValueObjects.CalculationStatus.CalculationPartlyFailed : Model.ValueObjects.CalculationStatus.CalculationSuccess);
                     table.Rows.Add(mlfbResult, slotResult, propHeightResult, propWidthResult, propDepthResult);
                 }
             }

@@ -88,8 +88,8 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             // The value stays a Limit only if the base calculation completed and every usage read
             // as a string. Otherwise it becomes a Warning.
             var resultStatus = resultFlawless && calculationResult.IsCompleted
-                ? CalculationStatus.Complete
-                : CalculationStatus.Incomplete;
+                ? CalculationStatus.Limit
+                : CalculationStatus.Warning;
 
             return new CalculationResult(resultValue, resultStatus);
         }
@@ -172,7 +172,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
                         var limitInput = modulesGroups.Intersect(ArticleGroup.SignalInputModules).Any();
                         var limitOutput = modulesGroups.Intersect(ArticleGroup.SignalOutputModules).Any();
-                        CalculationStatus adressStatus = isFlawless ? CalculationStatus.Complete : CalculationStatus.Incomplete;
+                        CalculationStatus adressStatus = isFlawless ? CalculationStatus.Limit : CalculationStatus.Warning;
 
                         string slotName = ArticleHelper.GetSlot(solutionGraph, plugedModule).Name;
 
@@ -251,9 +251,9 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
                     var calcModuleMlfb = new CalculationResult(ValueWithUnit.Create(plugedModule.Mlfb, Unit.String));
                     var calcSlotName = new CalculationResult(ValueWithUnit.Create(slotName, Unit.String));
-                    var calcHeight = new CalculationResult(valueHeight, valueHeight.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
-                    var calcWidth = new CalculationResult(valueWidth, valueWidth.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
-                    var calcDepth = new CalculationResult(valueDepth, valueDepth.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                    var calcHeight = new CalculationResult(valueHeight, valueHeight.IsNull ? CalculationStatus.Warning : CalculationStatus.Limit);
+                    var calcWidth = new CalculationResult(valueWidth, valueWidth.IsNull ? CalculationStatus.Warning : CalculationStatus.Limit);
+                    var calcDepth = new CalculationResult(valueDepth, valueDepth.IsNull ? CalculationStatus.Warning : CalculationStatus.Limit);
                     var calcWidthMax = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
 
                     dataResult.Rows.Add(
@@ -327,7 +327,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
                     var calcModuleMlfb = new CalculationResult(ValueWithUnit.Create(plugedModule.Mlfb, Unit.String));
                     var calcSlotName = new CalculationResult(ValueWithUnit.Create(slotName, Unit.String));
-                    var calcCurrentConsumtionCurrent = new CalculationResult(valueCurrentConsumtion, valueCurrentConsumtion.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                    var calcCurrentConsumtionCurrent = new CalculationResult(valueCurrentConsumtion, valueCurrentConsumtion.IsNull ? CalculationStatus.Warning : CalculationStatus.Limit);
                     var calcCurrentConsumtionMax = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
 
                     if (this.ProductService.IsMemberOfArticleGroup(plugedModule.Mlfb, "Reservemodule"))
@@ -483,7 +483,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var valueMaxAdress = this.ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxAdressSpaceInput");
             if (valueMaxAdress.IsNull)
             {
-                return new CalculationResult(valueMaxAdress, CalculationStatus.Incomplete);
+                return new CalculationResult(valueMaxAdress, CalculationStatus.Warning);
             }
 
             return new CalculationResult(valueMaxAdress);
@@ -508,7 +508,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var valueMaxAdress = this.ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxAdressSpaceOutput");
             if (valueMaxAdress.IsNull)
             {
-                return new CalculationResult(valueMaxAdress, CalculationStatus.Incomplete);
+                return new CalculationResult(valueMaxAdress, CalculationStatus.Warning);
             }
 
             return new CalculationResult(valueMaxAdress);
@@ -533,7 +533,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var valueMaxWidth = this.ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxBackplaneBusWidth");
             if (valueMaxWidth.IsNull)
             {
-                return new CalculationResult(valueMaxWidth, CalculationStatus.Incomplete);
+                return new CalculationResult(valueMaxWidth, CalculationStatus.Warning);
             }
 
             return new CalculationResult(valueMaxWidth);
@@ -558,7 +558,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var valueMaxModuleCount = this.ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxModuleCount");
             if (valueMaxModuleCount.IsNull)
             {
-                return new CalculationResult(valueMaxModuleCount, CalculationStatus.Incomplete);
+                return new CalculationResult(valueMaxModuleCount, CalculationStatus.Warning);
             }
 
             return new CalculationResult(valueMaxModuleCount);
@@ -613,7 +613,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var valueMaxAdress = this.ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxReferenceDataAdressSpace");
             if (valueMaxAdress.IsNull)
             {
-                return new CalculationResult(valueMaxAdress, CalculationStatus.Incomplete);
+                return new CalculationResult(valueMaxAdress, CalculationStatus.Warning);
             }
 
             return new CalculationResult(valueMaxAdress);
@@ -673,7 +673,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
                         var calculatedModName = new CalculationResult(ValueWithUnit.Create(plugedModule.Mlfb, Unit.String));
                         var slotName = new CalculationResult(ValueWithUnit.Create(slot, Unit.String));
-                        var powerLoss = new CalculationResult(powerLossForModule, powerLossForModule.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                        var powerLoss = new CalculationResult(powerLossForModule, powerLossForModule.IsNull ? CalculationStatus.Warning : CalculationStatus.Limit);
 
                         dataResult.Rows.Add(calculatedModName, slotName, powerLoss);
                     }
@@ -695,7 +695,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
                         var calculatedModName = new CalculationResult(ValueWithUnit.Create(plugedModule.Mlfb, Unit.String));
                         var slotName = new CalculationResult(ValueWithUnit.Create(slot, Unit.String));
-                        var powerLoss = new CalculationResult(powerLossForModule, powerLossForModule.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                        var powerLoss = new CalculationResult(powerLossForModule, powerLossForModule.IsNull ? CalculationStatus.Warning : CalculationStatus.Limit);
 
                         dataResult.Rows.Add(calculatedModName, slotName, powerLoss);
                     }
@@ -749,7 +749,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             // The result is a Limit only when both partial sums completed. If either had a missing
             // property, the whole value becomes a Warning.
             var calculationFlawless = powerSupplyResult.IsCompleted && modulesResult.IsCompleted;
-            return new CalculationResult(calculatedValue, calculationFlawless ? CalculationStatus.Complete : CalculationStatus.Incomplete);
+            return new CalculationResult(calculatedValue, calculationFlawless ? CalculationStatus.Limit : CalculationStatus.Warning);
         }
 
         /// <summary>

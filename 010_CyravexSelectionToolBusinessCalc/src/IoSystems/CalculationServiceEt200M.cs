@@ -111,7 +111,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                                      && !ProductService.IsMemberOfArticleGroup(module.Mlfb, "Interfacemodule"))
                     .Select(rackModule => ProductService.GetArticlePropertyValue(rackModule.Mlfb, "CurrentConsumptionBackplaneBus"));
 
-            var calculationStatus = CalculationStatus.Complete;
+            var calculationStatus = CalculationStatus.Ok;
             // The sum starts as a null ampere value, so a rack whose modules are all excluded
             // returns null, not 0 A.
             var sum = ValueWithUnit.CreateNull(Unit.Ampere);
@@ -122,7 +122,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                 // InvalidData, so the partial sum is still returned for display.
                 if (null == value)
                 {
-                    calculationStatus = CalculationStatus.Incomplete;
+                    calculationStatus = CalculationStatus.InvalidData;
                     continue;
                 }
 
@@ -145,7 +145,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             ValueWithUnit supplyBackplaneBus = ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "CurrentSupplyBackplaneBus");
 
             if (supplyBackplaneBus.IsNull)
-                return new CalculationResult(supplyBackplaneBus, CalculationStatus.Incomplete);
+                return new CalculationResult(supplyBackplaneBus, CalculationStatus.InvalidData);
 
             return new CalculationResult(supplyBackplaneBus);
         }
@@ -240,7 +240,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             // taken in full; the factor is read as a percentage.
             var concurrencyFactor = powerModule.Properties.GetKeyValue("ConcurrencyFactor") as string ?? "100";
 
-            var calculationStatus = CalculationStatus.Complete;
+            var calculationStatus = CalculationStatus.Ok;
             var sumValue = ValueWithUnit.CreateNull(Unit.Ampere);
             foreach (Module module in modulesPluggedInRacks)
             {
@@ -250,7 +250,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                 var currentLoadSum = module.Properties.GetKeyValue("SumCurrent") as string;
                 if (currentLoadSum == null)
                 {
-                    calculationStatus = CalculationStatus.Incomplete;
+                    calculationStatus = CalculationStatus.InvalidData;
                     continue;
                 }
 
@@ -280,7 +280,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var numberOfBytes = ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxAdressSpaceInput");
 
             if (numberOfBytes.IsNull)
-                return new CalculationResult(numberOfBytes, CalculationStatus.Incomplete);
+                return new CalculationResult(numberOfBytes, CalculationStatus.InvalidData);
 
             return new CalculationResult(numberOfBytes);
         }
@@ -297,7 +297,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var numberOfBytes = ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxAdressSpaceOutput");
 
             if(numberOfBytes.IsNull)
-                return new CalculationResult(numberOfBytes, CalculationStatus.Incomplete);
+                return new CalculationResult(numberOfBytes, CalculationStatus.InvalidData);
 
             return new CalculationResult(numberOfBytes);
         }
@@ -316,7 +316,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var numberOfModules = ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxModuleCount");
 
             if(numberOfModules.IsNull)
-                return new CalculationResult(numberOfModules, CalculationStatus.Incomplete);
+                return new CalculationResult(numberOfModules, CalculationStatus.InvalidData);
 
             return new CalculationResult(numberOfModules);
         }

@@ -136,7 +136,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var maxCurrent = ProductService.GetArticlePropertyValue(powerModule.Mlfb, "MaxSumCurrent");
             if (maxCurrent.IsNull)
             {
-                return new CalculationResult(maxCurrent, CalculationStatus.Incomplete);
+                return new CalculationResult(maxCurrent, CalculationStatus.Warning);
             }
             return new CalculationResult(maxCurrent);
         }
@@ -155,7 +155,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var maxAdressSpace = ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxAdressSpace");
             if (maxAdressSpace.IsNull)
             {
-                return new CalculationResult(maxAdressSpace, CalculationStatus.Incomplete);
+                return new CalculationResult(maxAdressSpace, CalculationStatus.Warning);
             }
             return new CalculationResult(maxAdressSpace);
         }
@@ -170,7 +170,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var maxAdressSpace = ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxAdressSpace");
             if (maxAdressSpace.IsNull)
             {
-                return new CalculationResult(maxAdressSpace, CalculationStatus.Incomplete);
+                return new CalculationResult(maxAdressSpace, CalculationStatus.Warning);
             }
             return new CalculationResult(maxAdressSpace);
         }
@@ -189,7 +189,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var maxModuleCount = ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxModuleCountPerRack");
             if (maxModuleCount.IsNull)
             {
-                return new CalculationResult(maxModuleCount, CalculationStatus.Incomplete);
+                return new CalculationResult(maxModuleCount, CalculationStatus.Warning);
             }
             return new CalculationResult(maxModuleCount);
         }

@@ -261,11 +261,11 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
                         if (currentConsumption.IsNull == false)
                         {
-                            current = new CalculationResult(currentConsumption, CalculationStatus.Complete);
+                            current = new CalculationResult(currentConsumption, CalculationStatus.Result);
                         }
                         else
                         {
-                            current = new CalculationResult(currentConsumption, CalculationStatus.Incomplete);
+                            current = new CalculationResult(currentConsumption, CalculationStatus.MissingRule);
                         }
                     }
 
@@ -325,11 +325,11 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                         var currentConsumption = CalculateCurrent2LForModule(nextModule).AsUnit(Unit.MilliAmpere);
                         if (currentConsumption.IsNull == false)
                         {
-                            current = new CalculationResult(currentConsumption, CalculationStatus.Complete);
+                            current = new CalculationResult(currentConsumption, CalculationStatus.Result);
                         }
                         else
                         {
-                            current = new CalculationResult(currentConsumption, CalculationStatus.Incomplete);
+                            current = new CalculationResult(currentConsumption, CalculationStatus.MissingRule);
                         }
                     }
 
@@ -401,7 +401,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                     var loadgroupQuantity = new CalculationResult(ValueWithUnit.Create(nextLoadGroup.Count, Unit.Number));
                     // A module without "SumCurrent400V" is marked missing rule. In the non-400V
                     // table the current stays unmarked.
-                    var current = new CalculationResult(sumOfLoadGroupCurrentWithUnit.AsUnit(Unit.Ampere), sumOfLoadGroupCurrentWithUnit.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+                    var current = new CalculationResult(sumOfLoadGroupCurrentWithUnit.AsUnit(Unit.Ampere), sumOfLoadGroupCurrentWithUnit.IsNull ? CalculationStatus.MissingRule : CalculationStatus.Result);
                     var currentMax = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
 
                     dataTable.Rows.Add(mlfb, slotResult, loadgroupQuantity, current, currentMax);
@@ -594,7 +594,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
             if (currentInModules.NumberValueIsEqual(0))
             {
-                return new CalculationResult(ValueWithUnit.CreateNull(Unit.MilliAmpere), CalculationStatus.Incomplete);
+                return new CalculationResult(ValueWithUnit.CreateNull(Unit.MilliAmpere), CalculationStatus.MissingRule);
             }
 
             // Rounded up to whole milliamperes, so a partial milliampere never understates the
@@ -618,7 +618,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             // A zero L2 sum is treated as missing data rather than as a real 0 A.
             if (currentInModules.NumberValueIsEqual(0))
             {
-                return new CalculationResult(currentInModules, CalculationStatus.Incomplete);
+                return new CalculationResult(currentInModules, CalculationStatus.MissingRule);
             }
 
             return new CalculationResult(currentInModules.AsUnit(Unit.MilliAmpere).Ceiling());
@@ -660,7 +660,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                         new CalculationResult(ValueWithUnit.Create(nextLoadGroup.Count, Unit.Number)),
                         new CalculationResult(ValueWithUnit.Create(slot.Name, Unit.String)),
                         loadGroupCurrent,
-                        new CalculationResult(maxSumCurrent, maxSumCurrentFromPowerModule.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete));
+                        new CalculationResult(maxSumCurrent, maxSumCurrentFromPowerModule.IsNull ? CalculationStatus.MissingRule : CalculationStatus.Result));
                 }
             }
             else
@@ -796,7 +796,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                         new CalculationResult(ValueWithUnit.Create(nextLoadGroup.Count, Unit.Number)),
                         new CalculationResult(ValueWithUnit.Create(moduleWithSupplyslot.Name, Unit.String)),
                         new CalculationResult(sumOfLoadGroupCurrent.ValueWithUnit.AsUnit(Unit.Ampere)),
-                        new CalculationResult(maxLoadGroupCurrent.AsUnit(Unit.Ampere), maxLoadGroupCurrentFromPowerModule.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete));
+                        new CalculationResult(maxLoadGroupCurrent.AsUnit(Unit.Ampere), maxLoadGroupCurrentFromPowerModule.IsNull ? CalculationStatus.MissingRule : CalculationStatus.Result));
                 }
             }
             else
@@ -906,7 +906,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var maxAdressSpaceInput = ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxAdressSpaceInput");
             if (maxAdressSpaceInput.IsNull)
             {
-                return new CalculationResult(maxAdressSpaceInput, CalculationStatus.Incomplete);
+                return new CalculationResult(maxAdressSpaceInput, CalculationStatus.MissingRule);
             }
 
             return new CalculationResult(maxAdressSpaceInput);
@@ -927,7 +927,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var maxAdressSpaceOutput = ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxAdressSpaceOutput");
             if (maxAdressSpaceOutput.IsNull)
             {
-                return new CalculationResult(maxAdressSpaceOutput, CalculationStatus.Incomplete);
+                return new CalculationResult(maxAdressSpaceOutput, CalculationStatus.MissingRule);
             }
 
             return new CalculationResult(maxAdressSpaceOutput);
@@ -954,7 +954,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var currentSupplyL1 = ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "CurrentSupplyL1");
             if (currentSupplyL1.IsNull)
             {
-                return new CalculationResult(currentSupplyL1, CalculationStatus.Incomplete);
+                return new CalculationResult(currentSupplyL1, CalculationStatus.MissingRule);
             }
 
             return new CalculationResult(currentSupplyL1.AsUnit(Unit.MilliAmpere));
@@ -1009,7 +1009,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var maxModuleCount = ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxModuleCount");
             if (maxModuleCount.IsNull)
             {
-                return new CalculationResult(maxModuleCount, CalculationStatus.Incomplete);
+                return new CalculationResult(maxModuleCount, CalculationStatus.MissingRule);
             }
 
             return new CalculationResult(maxModuleCount);

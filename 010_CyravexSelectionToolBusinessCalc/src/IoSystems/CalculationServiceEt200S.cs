@@ -240,7 +240,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
          var resultValue = adressSpaceSum.Ceiling();
          // Accepted marks a complete value and Success an incomplete one; the same mapping is used
          // by every result in this class.
-         var resultStatus = isComplete ? CalculationStatus.Complete : CalculationStatus.Incomplete;
+         var resultStatus = isComplete ? CalculationStatus.Accepted : CalculationStatus.Success;
 
          return new CalculationResult(resultValue, resultStatus);
       }
@@ -344,7 +344,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
          }
          // Unlike the packed variant, the unpacked sum is not rounded, because the helper already
          // gives whole per-module sizes.
-         var resultStatus = isComplete ? CalculationStatus.Complete : CalculationStatus.Incomplete;
+         var resultStatus = isComplete ? CalculationStatus.Accepted : CalculationStatus.Success;
 
          return new CalculationResult(adressSpaceSum, resultStatus);
       }
@@ -457,7 +457,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             }
          }
          var resultValue = adressSpaceSum.Ceiling();
-         var resultStatus = isComplete ? CalculationStatus.Complete : CalculationStatus.Incomplete;
+         var resultStatus = isComplete ? CalculationStatus.Accepted : CalculationStatus.Success;
 
          return new CalculationResult(resultValue, resultStatus);
       }
@@ -553,7 +553,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                adressSpaceSum += GetAdressSpaceByteForPowerModule(adressSpaceByteString, Output);
             }
          }
-         var resultStatus = isComplete ? CalculationStatus.Complete : CalculationStatus.Incomplete;
+         var resultStatus = isComplete ? CalculationStatus.Accepted : CalculationStatus.Success;
 
          return new CalculationResult(adressSpaceSum, resultStatus);
       }
@@ -647,7 +647,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                {
                   valueName += null != rack.Name ? "(" + rack.Name + ")" : string.Empty;
                }
-               var valueStatus = valueIsComplete ? CalculationStatus.Complete : CalculationStatus.Incomplete;
+               var valueStatus = valueIsComplete ? CalculationStatus.Accepted : CalculationStatus.Success;
 
                var mlfbResult = new CalculationResult(ValueWithUnit.Create(module.Mlfb, Unit.String));
                var valueNameResult = new CalculationResult(ValueWithUnit.Create(valueName, Unit.String));
@@ -824,7 +824,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                var valueResult = new CalculationResult(ValueWithUnit.Create(loadGroup.Count, Unit.Number));
                var supplyCurrentResult = new CalculationResult(
                   current.AsUnit(Unit.Ampere),
-                  supplyCurrentIsComplete ? CalculationStatus.Complete : CalculationStatus.Incomplete);
+                  supplyCurrentIsComplete ? CalculationStatus.Accepted : CalculationStatus.Success);
                var valueMaxResult = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
 
                dataTable.Rows.Add(new object[] { mlfbResult, valueNameResult, valueResult, supplyCurrentResult, valueMaxResult });
@@ -869,7 +869,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                var valueResult = new CalculationResult(ValueWithUnit.Create(loadGroup.Count, Unit.Number));
                var supplyCurrentResult = new CalculationResult(
                   current.AsUnit(Unit.Ampere),
-                  sumCurrent400V != null ? CalculationStatus.Complete : CalculationStatus.Incomplete);
+                  sumCurrent400V != null ? CalculationStatus.Accepted : CalculationStatus.Success);
                var valueMaxResult = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
 
                dataTable.Rows.Add(new object[] { mlfbResult, valueNameResult, valueResult, supplyCurrentResult, valueMaxResult });
@@ -913,9 +913,9 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                var mlfbResult = new CalculationResult(ValueWithUnit.Create(module.Mlfb, Unit.String));
                var valueNameResult = new CalculationResult(ValueWithUnit.Create(valueName, Unit.String));
                // Each dimension is marked incomplete independently when its value is missing.
-               var heightResult = new CalculationResult(height, height.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
-               var widthResult = new CalculationResult(widthValue, widthValue.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
-               var depthResult = new CalculationResult(depthValue, depthValue.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+               var heightResult = new CalculationResult(height, height.IsNull ? CalculationStatus.Success : CalculationStatus.Accepted);
+               var widthResult = new CalculationResult(widthValue, widthValue.IsNull ? CalculationStatus.Success : CalculationStatus.Accepted);
+               var depthResult = new CalculationResult(depthValue, depthValue.IsNull ? CalculationStatus.Success : CalculationStatus.Accepted);
                var widthMaxResult = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
 
                dataTable.Rows.Add(new object[] { mlfbResult, valueNameResult, heightResult, widthResult, depthResult, widthMaxResult });
@@ -1008,7 +1008,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
          // interface module's consumption.
          if (sumOfEncoderCurrents.NumberValueIsEqual(0.0))
          {
-            return new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere), CalculationStatus.Incomplete);
+            return new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere), CalculationStatus.Success);
          }
 
          return new CalculationResult(sumOfEncoderCurrents + interfaceModuleCurrentConsumtion);
@@ -1030,7 +1030,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                var modules = loadGroup.Modules.ToList();
                // The 400 V limit comes from the module that opened the group.
                var maxSumCurrent = ProductService.GetArticlePropertyValue(loadGroup.ModuleWithSupply.Mlfb, "MaxSumCurrent400V");
-               var loadGroupMax = new CalculationResult(maxSumCurrent.AsUnit(Unit.Ampere), maxSumCurrent.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+               var loadGroupMax = new CalculationResult(maxSumCurrent.AsUnit(Unit.Ampere), maxSumCurrent.IsNull ? CalculationStatus.Success : CalculationStatus.Accepted);
                var slot = solutionGraph.GetSlot(loadGroup.ModuleWithSupply);
                // Despite the names, these are the per-module SumCurrent400V settings in amperes.
                var encoderCurrents = modules.Select(module => module.Properties.GetKeyValue("SumCurrent400V") as string).ToValueWithUnits(Unit.Ampere);
@@ -1044,7 +1044,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                {
                   new CalculationResult(ValueWithUnit.Create(loadGroup.Count, Unit.Number)),
                   new CalculationResult(ValueWithUnit.Create(slot.Name, Unit.String)),
-                  new CalculationResult(sumOfSumCurrents, supplyCurrentIsComplete ? CalculationStatus.Complete : CalculationStatus.Incomplete),
+                  new CalculationResult(sumOfSumCurrents, supplyCurrentIsComplete ? CalculationStatus.Accepted : CalculationStatus.Success),
                   loadGroupMax
                });
             }
@@ -1160,7 +1160,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                }
 
                var slot = solutionGraph.GetSlot(loadGroup.ModuleWithSupply);
-               dataTable.Rows.Add(new object[] { new CalculationResult(ValueWithUnit.Create(loadGroup.Count, Unit.Number)), new CalculationResult(ValueWithUnit.Create(slot.Name, Unit.String)), new CalculationResult(current.AsUnit(Unit.Ampere), supplyCurrentIsComplete ? CalculationStatus.Complete : CalculationStatus.Incomplete), new CalculationResult(maxSumCurrent.AsUnit(Unit.Ampere), maxSumCurrent.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete) });
+               dataTable.Rows.Add(new object[] { new CalculationResult(ValueWithUnit.Create(loadGroup.Count, Unit.Number)), new CalculationResult(ValueWithUnit.Create(slot.Name, Unit.String)), new CalculationResult(current.AsUnit(Unit.Ampere), supplyCurrentIsComplete ? CalculationStatus.Accepted : CalculationStatus.Success), new CalculationResult(maxSumCurrent.AsUnit(Unit.Ampere), maxSumCurrent.IsNull ? CalculationStatus.Success : CalculationStatus.Accepted) });
             }
          }
          else
@@ -1184,7 +1184,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
          if (inputMax.IsNull)
          {
-            return new CalculationResult(inputMax, CalculationStatus.Incomplete);
+            return new CalculationResult(inputMax, CalculationStatus.Success);
          }
 
          return new CalculationResult(inputMax);
@@ -1202,7 +1202,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
          if (outputMax.IsNull)
          {
-            return new CalculationResult(outputMax, CalculationStatus.Incomplete);
+            return new CalculationResult(outputMax, CalculationStatus.Success);
          }
 
          return new CalculationResult(outputMax);
@@ -1217,7 +1217,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
          }
 
          ValueWithUnit maxSupplyCurrent = ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "CurrentSupplyL1");
-         var status = maxSupplyCurrent.IsNull ? CalculationStatus.Incomplete : CalculationStatus.Complete;
+         var status = maxSupplyCurrent.IsNull ? CalculationStatus.Success : CalculationStatus.Accepted;
 
          return new CalculationResult(maxSupplyCurrent, status);
       }
@@ -1234,7 +1234,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
          var maxModules = ProductService.GetArticlePropertyValue(interfaceModule.Mlfb, "MaxModuleCount");
          if (maxModules.IsNull)
          {
-            return new CalculationResult(maxModules, CalculationStatus.Incomplete);
+            return new CalculationResult(maxModules, CalculationStatus.Success);
          }
 
          return new CalculationResult(maxModules);

@@ -366,11 +366,11 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
                         var orderNumber = new CalculationResult(ValueWithUnit.Create(module.Mlfb, Unit.String));
                         var slot = new CalculationResult(ValueWithUnit.Create(moduleSlot, Unit.String));
-                        var currentAddressSpaceInput = isInputRelevant ? new CalculationResult(inputValue, isInputComplete ? CalculationStatus.Complete : CalculationStatus.Incomplete)
+                        var currentAddressSpaceInput = isInputRelevant ? new CalculationResult(inputValue, isInputComplete ? CalculationStatus.Ok : CalculationStatus.Warning)
                                                                     : new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
                         var maxAddressSpaceInput = new CalculationResult(maxAdressSpaceValues.Item1 + extensionValue);
 
-                        var currentAddressSpaceOutput = isOutputRelevant ? new CalculationResult(outputValue, isOutputComplete ? CalculationStatus.Complete : CalculationStatus.Incomplete)
+                        var currentAddressSpaceOutput = isOutputRelevant ? new CalculationResult(outputValue, isOutputComplete ? CalculationStatus.Ok : CalculationStatus.Warning)
                                                                     : new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
                         var maxAddressSpaceOutput = new CalculationResult(maxAdressSpaceValues.Item2 + extensionValue);
 
@@ -482,7 +482,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                     var orderNumber = new CalculationResult(ValueWithUnit.Create(module.Mlfb, Unit.String));
                     var slot = new CalculationResult(ValueWithUnit.Create(moduleSlot, Unit.String));
                     var count = new CalculationResult(ValueWithUnit.Create(loadGroup.Count, Unit.Number));
-                    var sumCurrent = new CalculationResult(current.AsUnit(Unit.Ampere), CalculationStatus.Complete);
+                    var sumCurrent = new CalculationResult(current.AsUnit(Unit.Ampere), CalculationStatus.Ok);
                     var max = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
                     dataTable.Rows.Add(orderNumber, slot, count, sumCurrent, max);
                 }
@@ -521,8 +521,8 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var extension = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
             // A missing height or width becomes a warning, while a missing depth keeps the default
             // status.
-            var heightColumn = new CalculationResult(height, height == null ? CalculationStatus.Incomplete : CalculationStatus.Complete);
-            var widthColumn = new CalculationResult(width, width == null ? CalculationStatus.Incomplete : CalculationStatus.Complete);
+            var heightColumn = new CalculationResult(height, height == null ? CalculationStatus.Warning : CalculationStatus.Ok);
+            var widthColumn = new CalculationResult(width, width == null ? CalculationStatus.Warning : CalculationStatus.Ok);
             var depthColumn = new CalculationResult(depth);
             var maxValue = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
 
@@ -641,7 +641,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             // The running maximum starts at 0 m, so a station without modules reports 0 m rather
             // than null.
             var maxHeight = ValueWithUnit.Create("0", Unit.Meter);
-            var calculationStatus = CalculationStatus.Complete;
+            var calculationStatus = CalculationStatus.Ok;
             foreach (var module in modules)
             {
                 var moduleHeight = CalculateModuleHeight(solutionGraph, module);
@@ -650,9 +650,9 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                     maxHeight = moduleHeight.Item1;
                 }
 
-                if (moduleHeight.Item2 == CalculationStatus.Incomplete)
+                if (moduleHeight.Item2 == CalculationStatus.Warning)
                 {
-                    calculationStatus = CalculationStatus.Incomplete;
+                    calculationStatus = CalculationStatus.Warning;
                 }
             }
             return new CalculationResult(maxHeight, calculationStatus);
@@ -668,7 +668,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var height = ProductService.GetArticlePropertyValue(currentArticle.Mlfb, "HeighWithReferenceLabel");
             if (height.IsNull)
             {
-                return new CalculationResult(height, CalculationStatus.Incomplete);
+                return new CalculationResult(height, CalculationStatus.Warning);
             }
 
             return new CalculationResult(height);
@@ -762,7 +762,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                     entries.Rows.Add(new CalculationResult(ValueWithUnit.Create(loadGroup.Count, Unit.Number)),
                                      new CalculationResult(ValueWithUnit.Create(slot, Unit.String)),
                                      currentCalculationResult,
-                                     new CalculationResult(maxCurrent.AsUnit(Unit.Ampere), CalculationStatus.Complete));
+                                     new CalculationResult(maxCurrent.AsUnit(Unit.Ampere), CalculationStatus.Ok));
                 }
             }
             else
@@ -853,7 +853,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                                new CalculationResult(maxCurrent));
             }
 
-            var calculationStatus = isAllDataComplete ? CalculationStatus.Complete : CalculationStatus.Incomplete;
+            var calculationStatus = isAllDataComplete ? CalculationStatus.Ok : CalculationStatus.Warning;
             return new CalculationResult(table, calculationStatus);
         }
 
@@ -1068,7 +1068,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             if (articleGroups.Contains("SupportsVoltageUpTo230V") && !articleGroups.Contains("DigitalOutputRelay"))
             {
                 moduleCurrent = ValueWithUnit.CreateNull(Unit.Ampere);
-                return new CalculationResult(moduleCurrent, CalculationStatus.Complete);
+                return new CalculationResult(moduleCurrent, CalculationStatus.Ok);
             }
 
             // Incomplete data gives a null current with the constructor's default status rather
@@ -1077,7 +1077,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             {
                 return new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere));
             }
-            return new CalculationResult(moduleCurrent, CalculationStatus.Complete);
+            return new CalculationResult(moduleCurrent, CalculationStatus.Ok);
         }
 
         /// <summary>
@@ -1109,7 +1109,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var height = ValueWithUnit.Create("0", Unit.Meter);
             var accessories = solutionGraph.GetAccessories(module).ToList();
             var hasReferenceLable = accessories.Any(accessory => "6ES7193-6LF30-0AW0" == accessory.Mlfb);
-            var calculationStatus = CalculationStatus.Complete;
+            var calculationStatus = CalculationStatus.Ok;
 
             // When several base units are attached, the last one wins.
             foreach (var accessory in accessories.Where(accessory => ProductService.IsMemberOfArticleGroup(accessory.Mlfb, "BaseUnit")))
@@ -1118,9 +1118,9 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                 {
                     var result = CalculateDeviceDimensionHeightWithReferenceLabel(accessory);
                     height = result.ValueWithUnit;
-                    if (result.Status == CalculationStatus.Incomplete)
+                    if (result.Status == CalculationStatus.Warning)
                     {
-                        calculationStatus = CalculationStatus.Incomplete;
+                        calculationStatus = CalculationStatus.Warning;
                     }
                 }
                 else
@@ -1137,9 +1137,9 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                 {
                     var result = CalculateDeviceDimensionHeightWithReferenceLabel(module);
                     height = result.ValueWithUnit;
-                    if (result.Status == CalculationStatus.Incomplete)
+                    if (result.Status == CalculationStatus.Warning)
                     {
-                        calculationStatus = CalculationStatus.Incomplete;
+                        calculationStatus = CalculationStatus.Warning;
                     }
                 }
                 else
@@ -1402,7 +1402,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
         /// </summary>
         private static CalculationResult GetIntPropertyValueOrDefault(IProductService productService, Article article, string propertyKey, ValueWithUnit defaultValue)
         {
-            var errorResult = new CalculationResult(defaultValue, CalculationStatus.Incomplete);
+            var errorResult = new CalculationResult(defaultValue, CalculationStatus.Warning);
             if (null == article)
             {
                 return errorResult;

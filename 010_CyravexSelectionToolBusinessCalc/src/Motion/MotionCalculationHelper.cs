@@ -548,32 +548,32 @@ namespace Cyravex.SelectionTool.Business.Calculation.Motion
             // motion, unsuitable CPUs and limit violations win over any load rating.
             if (!IsMotionEnabled(device))
             {
-                return MotionPerformance.Null;
+                return MotionPerformance.Deactivated;
             }
 
             // Articles in this group cannot run motion at all, whatever the load.
             if (productService.IsMemberOfArticleGroup(cpuMlfb, "NoMotion"))
             {
-                return MotionPerformance.NoMotionSupport;
+                return MotionPerformance.NotSuitabled;
             }
 
             // This call and the cam-disc check below can throw when the CPU article lacks its
             // credit values.
             if (IsCpuMotionCreditSystemExceeded(productService,device, cpuMlfb))
             {
-                return MotionPerformance.CreditSystemNotFulfilledDisabled;
+                return MotionPerformance.CreditSystemLimitExceeded;
             }
 
             if (IsCamDiscUsageNotFulfilled(productService, device,cpuMlfb))
             {
-                return MotionPerformance.CamDiscUsageNotFulfilledDisabled;
+                return MotionPerformance.CamDiscUsageNotFulFilled;
             }
 
             // A missing technology CPU yields Undefined, the same status as an overload on a CPU
             // without the overload flag.
             if (IsTechnologyCpuRequirementNotFulFilled(productService, device, cpuMlfb))
             {
-                return MotionPerformance.NotFulfilledDisabled;
+                return MotionPerformance.Undefined;
             }
 
             var motionCpuLoad = CalculateMotionCpuLoad(productService,device, cpuMlfb);
@@ -582,25 +582,25 @@ namespace Cyravex.SelectionTool.Business.Calculation.Motion
             // reported as Deactivated.
             if (motionCpuLoad.IsNull)
             {
-                return MotionPerformance.Null;
+                return MotionPerformance.Deactivated;
             }
 
             // A load up to and including 50 % is rated Optimal, and a load up to and including 75
             // % is rated CpuLoad.
             if (motionCpuLoad <= ValueWithUnit.Create(50, Unit.Percent))
             {
-                return MotionPerformance.Fulfilled;
+                return MotionPerformance.Optimal;
             }
 
             if (motionCpuLoad <= ValueWithUnit.Create(75, Unit.Percent))
             {
-                return MotionPerformance.Critical;
+                return MotionPerformance.CpuLoad;
             }
 
             // Above 75 %, the article flag decides between CpuLoadNotFulFilled and Undefined.
             return IsCpuNoDisableByOverloadForMotion(productService, cpuMlfb)
-                ? MotionPerformance.NotFulfilledEnabled
-                : MotionPerformance.NotFulfilledDisabled;
+                ? MotionPerformance.CpuLoadNotFulFilled
+                : MotionPerformance.Undefined;
         }
 
         /// <summary>

@@ -93,7 +93,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Panel {
         private CalculationResult CalculateDeviceDimensionWidth(Device currentDevice, ISolutionGraph solutionGraph) {
             var mlfbs = DeviceHelper.GetArticles<Article>(solutionGraph, currentDevice, false).ToList();
             if (!mlfbs.Any()) {
-                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Meter), CalculationStatus.Incomplete);
+                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Meter), CalculationStatus.NoValueButRequested);
             }
 
             return CalculationHelper.CalculateTotalSumFromPropertiesInDouble(mlfbs.Select(module => ProductService.GetArticlePropertyValue(module.Mlfb, "Width")), Unit.Meter);

@@ -97,7 +97,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.PowerSupplies {
             // Unlike height, depth and weight, an empty width result carries NoValueButRequested,
             // so callers can tell a requested but missing value.
             if (!mlfbs.Any()) {
-                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Meter), CalculationStatus.Incomplete);
+                return new CalculationResult(ValueWithUnit.CreateNull(Unit.Meter), CalculationStatus.NoValueButRequested);
             }
 
             return CalculationHelper.CalculateTotalSumFromPropertiesInDouble(mlfbs.Select(module => ProductService.GetArticlePropertyValue(module.Mlfb, "Width")), Unit.Meter);

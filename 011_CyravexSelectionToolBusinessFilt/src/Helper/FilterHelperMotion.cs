@@ -38,23 +38,27 @@ namespace Cyravex.SelectionTool.Business.Filters.Helper
 
                 switch (performance)
                 {
-                    case MotionPerformance.Fulfilled:
+                    case MotionPerformance.BetterThanExpected:
+                    case MotionPerformance.Optimal:
                         c.ColorStatus = "Green";
                         c.ColorStatusToolTip = ToolTipGreen;
                         break;
-                    case MotionPerformance.Critical:
+                    case MotionPerformance.EqualToSpec:
+                    case MotionPerformance.CpuLoad:
                         c.ColorStatus = "Yellow";
                         c.ColorStatusToolTip = ToolTipYellow;
                         break;
                     // Blocking results turn the item red and disable it. The text id is the reason
                     // shown to the user.
-                    case MotionPerformance.NotFulfilledDisabled:
+                    case MotionPerformance.WorstThanSpecBlockingIntegrated:
+                    case MotionPerformance.Undefined:
                         c.ColorStatus = "Red";
                         c.ColorStatusToolTip = ToolTipRed;
                         c.IsEnabled = false;
                         c.IsEnabledTextId = CatalogDisabledTextIdMotionIntegrated;
                         break;
-                    case MotionPerformance.CamDiscUsageNotFulfilledDisabled:
+                    case MotionPerformance.WorstThanSpecCamDiscUsageNotFulfilled:
+                    case MotionPerformance.CamDiscUsageNotFulFilled:
                         c.ColorStatus = "Red";
                         c.ColorStatusToolTip = ToolTipRed;
                         c.IsEnabled = false;
@@ -62,11 +66,13 @@ namespace Cyravex.SelectionTool.Business.Filters.Helper
                         break;
                     // A plain worse-than-spec result only colours the item red. IsEnabled is left
                     // as it was, so the item stays selectable.
-                    case MotionPerformance.NotFulfilledEnabled:
+                    case MotionPerformance.WorstThanSpec:
+                    case MotionPerformance.CpuLoadNotFulFilled:
                         c.ColorStatus = "Red";
                         c.ColorStatusToolTip = ToolTipRed;
                         break;
-                    case MotionPerformance.CreditSystemNotFulfilledDisabled:
+                    case MotionPerformance.WorstThanSpecBlockingIntegratedWithError:
+                    case MotionPerformance.CreditSystemLimitExceeded:
                         c.ColorStatus = "Red";
                         c.ColorStatusToolTip = ToolTipRed;
                         c.IsEnabled = false;
@@ -75,7 +81,8 @@ namespace Cyravex.SelectionTool.Business.Filters.Helper
 
                     // The colour is cleared but the tooltip is left untouched. The item is
                     // disabled with the integrated-motion text.
-                    case MotionPerformance.NoMotionSupport:
+                    case MotionPerformance.NotIntegrated:
+                    case MotionPerformance.NotSuitabled:
                         c.ColorStatus = null;
                         c.IsEnabled = false;
                         c.IsEnabledTextId = CatalogDisabledTextIdMotionIntegrated;

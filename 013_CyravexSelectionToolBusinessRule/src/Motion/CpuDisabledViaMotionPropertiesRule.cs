@@ -38,7 +38,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Motion
 			var cpu = CalculationHelper.GetCpuMlfb(deviceE, deviceGraph, productService);
 			var motionStatus = MotionCalculationHelper.CalculateMotionStatus(productService, deviceE, cpu);
 
-			if (motionStatus != MotionPerformance.NotFulfilledDisabled)
+			if (motionStatus != MotionPerformance.Disabled && motionStatus != MotionPerformance.Undefined)
 			{
 				return;
 			}

@@ -1423,6 +1423,24 @@ namespace Cyravex.Business.SelectionTool.Model {
                 NoMotionSupport = 5,
                 CreditSystemNotFulfilledDisabled = 6,
                 CamDiscUsageNotFulfilledDisabled = 7,
+                // The motion status calculation returns the names from Deactivated to CpuLoadNotFulFilled; the catalogue
+                // filter and the motion rule read the names from BetterThanExpected to Disabled.
+                Deactivated = 8,
+                NotSuitabled = 9,
+                CreditSystemLimitExceeded = 10,
+                CamDiscUsageNotFulFilled = 11,
+                Undefined = 12,
+                Optimal = 13,
+                CpuLoad = 14,
+                CpuLoadNotFulFilled = 15,
+                BetterThanExpected = 16,
+                EqualToSpec = 17,
+                WorstThanSpec = 18,
+                WorstThanSpecBlockingIntegrated = 19,
+                WorstThanSpecBlockingIntegratedWithError = 20,
+                WorstThanSpecCamDiscUsageNotFulfilled = 21,
+                NotIntegrated = 22,
+                Disabled = 23,
             }
 
             public struct NetworkInterfaceType {

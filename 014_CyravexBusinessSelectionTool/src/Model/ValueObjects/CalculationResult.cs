@@ -52,7 +52,13 @@ namespace Cyravex.Business.SelectionTool.Model.ValueObjects
 
 		public bool IsCompleted
 		{
-			get { return Status == CalculationStatus.Complete; }
+			get
+			{
+				return Status == CalculationStatus.Complete || Status == CalculationStatus.Ok || Status == CalculationStatus.Valid
+					|| Status == CalculationStatus.Accepted || Status == CalculationStatus.Success || Status == CalculationStatus.Finished
+					|| Status == CalculationStatus.FinishedSuccessfully || Status == CalculationStatus.CalculationSuccess
+					|| Status == CalculationStatus.Result || Status == CalculationStatus.Limit;
+			}
 		}
 
 		public ValueWithUnit ValueWithUnit

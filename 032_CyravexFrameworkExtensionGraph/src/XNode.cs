@@ -212,7 +212,7 @@ namespace Cyravex.FrameworkExtension.Graph
       bool success = true;
       foreach (var edge in edges.ToList())
       {
-        if (aggregation == AggregationType.All || aggregation == edge.Aggregation)
+        if (aggregation == AggregationType.All || aggregation == AggregationType.NotSet || aggregation == edge.Aggregation)
         {
           success = InternalEdges.Remove(edge);
           if (success)

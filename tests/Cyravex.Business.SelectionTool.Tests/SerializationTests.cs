@@ -42,7 +42,7 @@ namespace Cyravex.Business.SelectionTool.Tests
             Assert.True(reloadedNetwork.NetworkingVisibility);
             var reloadedInterface = reloaded.GetIdentifiable<NetworkInterface>(ni.Id);
             Assert.Equal("192.168.0.1", reloadedInterface.Address);
-            Assert.Equal(AggregationType.Shared, reloaded.GetDirectOutgoingConnections(reloadedInterface).Single().Aggregation);
+            Assert.Equal(AggregationType.Hard, reloaded.GetDirectOutgoingConnections(reloadedInterface).Single().Aggregation);
         }
     }
 }

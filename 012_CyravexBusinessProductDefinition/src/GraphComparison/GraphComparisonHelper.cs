@@ -185,7 +185,7 @@ namespace Cyravex.Business.ProductDefinition.GraphComparison
       {
         // When there is no direct parent, the first delivery element that aggregates this element
         // serves as the start of the chain.
-        current = graph.GetNodesFromIncomingEdges(element, AggregationType.All)
+        current = graph.GetNodesFromIncomingEdges(element, AggregationType.Aggregates)
           .OfType<DeliveryElement>().FirstOrDefault();
       }
       var parents = new List<InputElement>();

@@ -64,7 +64,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
 
             // Edges are read in both directions and the first match wins; with no price group the
             // result is null, and any further groups are ignored.
-            return graph.GetNodesFromOutgoingEdges<PriceGroup>(deliveryElement, AggregationType.All).FirstOrDefault();
+            return graph.GetNodesFromOutgoingEdges<PriceGroup>(deliveryElement, AggregationType.UnDirected).FirstOrDefault();
         }
 
         /// <summary>

@@ -122,8 +122,8 @@ namespace Cyravex.Business.ProductDefinition.Helper
 
             // Only L and LN are recalculated here; any other stored price types are left out of
             // the result.
-            Price calculatedLPrice = CalculatePriceUsingBasePrice(graph, prices, graph.GetOutgoingEdges(targetElement, AggregationType.All).OfType<PriceOperationAssociation>(), PriceType.L);
-            Price calculatedLNPrice = CalculatePriceUsingBasePrice(graph, prices, graph.GetOutgoingEdges(targetElement, AggregationType.All).OfType<PriceOperationAssociation>(), PriceType.LN);
+            Price calculatedLPrice = CalculatePriceUsingBasePrice(graph, prices, graph.GetOutgoingEdges(targetElement, AggregationType.UnDirected).OfType<PriceOperationAssociation>(), PriceType.L);
+            Price calculatedLNPrice = CalculatePriceUsingBasePrice(graph, prices, graph.GetOutgoingEdges(targetElement, AggregationType.UnDirected).OfType<PriceOperationAssociation>(), PriceType.LN);
 
             // A type with neither a stored price nor an operation gives null and is filtered out.
             return new List<Price> { calculatedLPrice, calculatedLNPrice }.Where(element => element != null);
@@ -139,7 +139,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
         {
             // The target is cast with "as", so an edge whose target is not a DeliveryElement
             // yields a tuple with a null element.
-            return graph.GetOutgoingEdges(sourceElement, AggregationType.All)
+            return graph.GetOutgoingEdges(sourceElement, AggregationType.UnDirected)
                     .OfType<PriceOperationAssociation>()
                     .Select(priceOpEdge => new Tuple<DeliveryElement, PriceOperation>((priceOpEdge.Target as DeliveryElement), priceOpEdge.Operation));
         }
@@ -153,7 +153,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
         /// <returns>List of all price operations with the specified type</returns>
         public static IEnumerable<Tuple<DeliveryElement, PriceOperation>> GetAllPriceOperationsOfType(IProductDefinitionGraph graph, DeliveryElement sourceElement, PriceType priceType)
         {
-            return graph.GetOutgoingEdges(sourceElement, AggregationType.All)
+            return graph.GetOutgoingEdges(sourceElement, AggregationType.UnDirected)
                     .OfType<PriceOperationAssociation>()
                     .Where(op => op.PriceType == priceType)
                     .Select(priceOpEdge => new Tuple<DeliveryElement, PriceOperation>((priceOpEdge.Target as DeliveryElement), priceOpEdge.Operation));
@@ -283,7 +283,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
 
             // Any price operation, of either type, switches the element to calculated prices.
             // Stored prices of types other than L and LN are then dropped.
-            if (graph.GetOutgoingEdges(targetElement, AggregationType.All).OfType<PriceOperationAssociation>().Any())
+            if (graph.GetOutgoingEdges(targetElement, AggregationType.UnDirected).OfType<PriceOperationAssociation>().Any())
             {
                 //this element has price operations so recalculate prices
                 allPrices = CalculatePrices(graph, targetElement);
@@ -311,7 +311,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
         /// <param name="sourceElement">element with price operations</param>
         public static void RemoveAllPriceOperations(IProductDefinitionGraph graph, DeliveryElement sourceElement)
         {
-            IEnumerable<PriceOperationAssociation> priceOperationEdges = graph.GetOutgoingEdges(sourceElement, AggregationType.All).OfType<PriceOperationAssociation>();
+            IEnumerable<PriceOperationAssociation> priceOperationEdges = graph.GetOutgoingEdges(sourceElement, AggregationType.UnDirected).OfType<PriceOperationAssociation>();
 
             // Only the edges are removed; the linked elements and their prices stay in the graph.
             graph.RemoveEdges(priceOperationEdges);
@@ -325,7 +325,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
         /// <param name="type">the kind of PriceType the price operations should be deleted for</param>
         public static void RemoveAllPriceOperationsOfType(IProductDefinitionGraph graph, DeliveryElement sourceElement, PriceType type)
         {
-            IEnumerable<PriceOperationAssociation> priceOperationEdges = graph.GetOutgoingEdges(sourceElement, AggregationType.All)
+            IEnumerable<PriceOperationAssociation> priceOperationEdges = graph.GetOutgoingEdges(sourceElement, AggregationType.UnDirected)
                 .OfType<PriceOperationAssociation>()
                 .Where(po => po.PriceType == type);
 

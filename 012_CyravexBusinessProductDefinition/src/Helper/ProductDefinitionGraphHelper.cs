@@ -412,7 +412,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
             {
                 // A type group still referenced by an operand is kept, so conditions that name it
                 // stay resolvable. Mapping groups are also kept.
-                var incomingEdges = productDefinitionGraph.GetIncomingAssociations<Operand>(groupToRemove, AggregationType.All).ToList();
+                var incomingEdges = productDefinitionGraph.GetIncomingAssociations<Operand>(groupToRemove, AggregationType.REFERENCE).ToList();
                 if (incomingEdges.Any()) continue;
                 if (groupToRemove.IsMapping) continue;
                 productDefinitionGraph.RemoveNode(groupToRemove);                
@@ -436,7 +436,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
                 // An article is kept when it has an incoming reference edge defined on type or
                 // family level, or a composition edge defined on type level. Any other article is
                 // removed.
-                var incRefList = article.GetIncomingEdges(AggregationType.All).OfType<IdentifiableAssociation>().
+                var incRefList = article.GetIncomingEdges(AggregationType.REFERENCE).OfType<IdentifiableAssociation>().
                     Where(edge => edge.DefinedIn == ProductLevels.ProductType || edge.DefinedIn == ProductLevels.ProductFamily);
                 var incCampList = article.GetIncomingEdges(AggregationType.Composite).OfType<IdentifiableAssociation>();
                 if (!incCampList.Any(edge => edge.DefinedIn == ProductLevels.ProductType) && !incRefList.Any())

@@ -44,7 +44,7 @@ namespace Cyravex.Business.ProductDefinition.Helper {
         }
 
         private static IEnumerable<ArticleOptionValue> GetArticleOptionValues(IXNode article) {
-            return article.GetIncomingEdges(AggregationType.Composite)
+            return article.GetIncomingEdges(AggregationType.SingularComposition)
                 .Select(edge => edge.Source)
                 .OfType<ArticleOptionValue>();
         }
@@ -71,7 +71,7 @@ namespace Cyravex.Business.ProductDefinition.Helper {
                 return 0;
             }
 
-            return article.GetIncomingEdges(AggregationType.Composite)
+            return article.GetIncomingEdges(AggregationType.SingularComposition)
                 .Count(edge => edge.Source is ArticleOptionValue);
         }
 
@@ -80,12 +80,12 @@ namespace Cyravex.Business.ProductDefinition.Helper {
         }
 
         private static bool IsReferenced(InputElement inputElement) {
-            return inputElement.GetIncomingEdges(AggregationType.Composite).OfType<Operand>().Any();
+            return inputElement.GetIncomingEdges(AggregationType.SingularComposition).OfType<Operand>().Any();
         }
 
         private void MakeContainingGroupsVisible(IXNode node) {
             var containingGroups = Search<IXGraph, IXNode, IXEdge>.BreathFirst
-                .IncomingNodes(_productDefinitionGraph, node, AggregationType.Composite, null)
+                .IncomingNodes(_productDefinitionGraph, node, AggregationType.ContainedBy, null)
                 .OfType<Group>();
             foreach (var group in containingGroups) {
                 ProcessorValueHelper.SetBusinessObjectValue(_productDefinitionGraph, group,
@@ -171,7 +171,7 @@ namespace Cyravex.Business.ProductDefinition.Helper {
                 // Containers are marked too, otherwise a restored group would sit inside a group
                 // that is not default-visible.
                 var containingGroups = Search<IXGraph, IXNode, IXEdge>.BreathFirst
-                    .IncomingNodes(_productDefinitionGraph, group, AggregationType.Composite, null)
+                    .IncomingNodes(_productDefinitionGraph, group, AggregationType.ContainedBy, null)
                     .OfType<Group>();
                 foreach (var containingGroup in containingGroups) {
                     ProcessorValueHelper.SetBusinessObjectValue(_productDefinitionGraph, containingGroup,

@@ -24,7 +24,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
 
             // Only aggregation edges are followed; translations linked by other edge kinds are not
             // returned.
-            return graph.GetNodesFromOutgoingEdges(businessObject, AggregationType.Association).OfType<TranslatedTextElement>().ToList();
+            return graph.GetNodesFromOutgoingEdges(businessObject, AggregationType.Aggregation).OfType<TranslatedTextElement>().ToList();
         }
 
 		/// <summary>

@@ -992,7 +992,7 @@ namespace Cyravex.Business.ProductDefinition.Model
             if (IsArticleMappingConnectedToSlotType(mapping, slotType))
             {
                 // Removes the single edge from the mapping into the slot, whatever its type.
-                NodeHelper.RemoveEdge(mapping.Edges.Single(e => e.Target.Id == slotType.Id), AggregationType.All);
+                NodeHelper.RemoveEdge(mapping.Edges.Single(e => e.Target.Id == slotType.Id), AggregationType.NotSet);
             }
         }
 

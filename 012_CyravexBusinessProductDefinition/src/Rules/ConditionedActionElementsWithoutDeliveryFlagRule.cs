@@ -52,10 +52,10 @@ namespace Cyravex.Business.ProductDefinition.Rules
                 return false;
 
             var outgoingConditionedActions = Graph.Algorithms.Search< IXGraph, IXNode, IXEdge >.BreathFirst
-                .OutgoingNodes( productDefinitionGraph, fact.Object, null, AggregationType.All );
+                .OutgoingNodes( productDefinitionGraph, fact.Object, null, AggregationType.Recursive );
 
             var incomingNodes = Graph.Algorithms.Search< IXGraph, IXNode, IXEdge >.BreathFirst
-                .IncomingNodes( productDefinitionGraph, fact.Object, null, AggregationType.All );
+                .IncomingNodes( productDefinitionGraph, fact.Object, null, AggregationType.Recursive );
 
             // Incoming nodes are scanned before outgoing ones, and the scan stops at the first
             // node that has actions.

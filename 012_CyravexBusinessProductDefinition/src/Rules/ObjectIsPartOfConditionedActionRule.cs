@@ -27,9 +27,9 @@ namespace Cyravex.Business.ProductDefinition.Rules
                 // Everything that depends on the removed element is gathered recursively, but only
                 // its direct targets.
                 var incomingNodes = Graph.Algorithms.Search< IXGraph, IXNode, IXEdge >.BreathFirst
-                    .IncomingNodes( productDefinitionGraph, elementRemove.Object, null, AggregationType.All ).ToList();
+                    .IncomingNodes( productDefinitionGraph, elementRemove.Object, null, AggregationType.Recursive ).ToList();
                 var outgoingNodes = Graph.Algorithms.Search< IXGraph, IXNode, IXEdge >.BreathFirst
-                    .OutgoingNodes( productDefinitionGraph, elementRemove.Object, null, AggregationType.Composite ).ToList();
+                    .OutgoingNodes( productDefinitionGraph, elementRemove.Object, null, AggregationType.Direct ).ToList();
                 // Distinct stops an element from being reported twice when it is both a source and
                 // a target.
                 var allRelatedInputElements = incomingNodes.Concat( outgoingNodes ).OfType< InputElement >().Distinct();
@@ -67,12 +67,12 @@ namespace Cyravex.Business.ProductDefinition.Rules
         private IEnumerable< ConditionedAction > GetConditionedActionsForInputElement(
             InputElement inputElement, IProductDefinitionGraph productDefinitionGraph )
         {
-            return inputElement.GetIncomingEdges(AggregationType.All)
+            return inputElement.GetIncomingEdges(AggregationType.Recursive)
                 .OfType< Operand >()
                 .SelectMany(
                     operand =>
                         Graph.Algorithms.Search< IXGraph, IXNode, IXEdge >.BreathFirst.IncomingNodes(
-                            productDefinitionGraph, operand.Source, AggregationType.Composite ) )
+                            productDefinitionGraph, operand.Source, AggregationType.Direct ) )
                 .OfType< ConditionedAction >()
                 .Distinct();
         }

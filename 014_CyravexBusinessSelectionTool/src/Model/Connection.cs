@@ -18,7 +18,7 @@ namespace Cyravex.Business.SelectionTool.Model
 		public Connection()
 		{
 			// Connections are always hard aggregations, whether newly created or deserialized.
-			Aggregation = AggregationType.Shared;
+			Aggregation = AggregationType.Hard;
 			this.Type = "Connection";
 		}
 
@@ -31,7 +31,7 @@ namespace Cyravex.Business.SelectionTool.Model
 			// Only ConnectionType is stored; Aggregation is not serialized and is reset to Hard on
 			// load.
 			ConnectionType = info.GetString("ConnectionType");
-			Aggregation = AggregationType.Shared;
+			Aggregation = AggregationType.Hard;
 		}
 
 		string _connectionType;

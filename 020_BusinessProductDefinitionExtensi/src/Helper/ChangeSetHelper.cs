@@ -106,7 +106,7 @@ namespace Business.ProductDefinition.Extension.Helper
             }
 
             // Only Aggregation edges from the ChangeSet count as group membership.
-            return graph.GetNodesFromOutgoingEdges(changeSet, AggregationType.Composite).OfType<T>();
+            return graph.GetNodesFromOutgoingEdges(changeSet, AggregationType.Aggregation).OfType<T>();
         }
 
         internal static void Remove(IChangeSetGraph graph, IBusinessObject source, IBusinessObject target)

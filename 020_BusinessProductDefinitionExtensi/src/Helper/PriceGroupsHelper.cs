@@ -132,7 +132,7 @@ namespace Business.ProductDefinition.Extension.Helper
 
             // Returns the headquarters price groups that the regional group links to through
             // structure edges.
-            return changeSetGraph.GetNodesFromOutgoingEdges<PriceGroup>(regionalPriceGroup, AggregationType.Composite);
+            return changeSetGraph.GetNodesFromOutgoingEdges<PriceGroup>(regionalPriceGroup, AggregationType.Structure);
         }
 
         /// <summary>
@@ -210,7 +210,7 @@ namespace Business.ProductDefinition.Extension.Helper
 
             // This reads the root's own outgoing structure edges. The changeSetGraph is only
             // null-checked, and a null priceGroupRootElement is not guarded.
-            return priceGroupRootElement.GetOutgoingEdges(AggregationType.Composite).Select(edge => edge.Target).OfType<RegionalPriceGroup>();
+            return priceGroupRootElement.GetOutgoingEdges(AggregationType.Structure).Select(edge => edge.Target).OfType<RegionalPriceGroup>();
         }
 
         /// <summary>
@@ -246,7 +246,7 @@ namespace Business.ProductDefinition.Extension.Helper
 
             // Only the first regional group is returned when more than one points to this
             // headquarters price group.
-            return changeSetGraph.GetNodesFromIncomingEdges<RegionalPriceGroup>(headquaterPriceGroupNode, AggregationType.Composite).FirstOrDefault();
+            return changeSetGraph.GetNodesFromIncomingEdges<RegionalPriceGroup>(headquaterPriceGroupNode, AggregationType.Structure).FirstOrDefault();
         }
 
         private static RegionalPriceGroup GetRegionalPriceGroupById(IChangeSetGraph changeSetGraph, string id)

@@ -34,7 +34,7 @@ namespace Business.ProductDefinition.Extension.Structure
             get
             {
                 return
-                    this.GetOutgoingEdges(AggregationType.Composite)
+                    this.GetOutgoingEdges(AggregationType.Aggregation)
                         .Where(edge => edge.Target is SinglePrice)
                         .Select(item => item.Target)
                         .OfType<SinglePrice>();

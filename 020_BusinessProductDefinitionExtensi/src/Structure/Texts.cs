@@ -42,7 +42,7 @@ namespace Business.ProductDefinition.Extension.Structure
             get
             {
                 return
-                    this.GetOutgoingEdges(AggregationType.Composite)
+                    this.GetOutgoingEdges(AggregationType.Aggregation)
                         .Where(edge => edge.Target is TranslatedTextElement)
                         .Select(item => item.Target)
                         .OfType<TranslatedTextElement>();

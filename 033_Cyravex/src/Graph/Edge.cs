@@ -235,6 +235,30 @@ namespace Cyravex.Graph
 				return true;
 			if ((AggregationType.Composite == aggregation) && (AggregationType.Composite == Aggregation || AggregationType.None == Aggregation))
 				return true;
+			// Any, UnDirected, NotSet, Recursive and REFERENCE match every edge, as All does. Hard matches only Hard;
+			// Source matches Hard and Shared; Strict matches only Composite. Parent, Target, SingularComposition,
+			// Structure, Direct and Design match as Composite does, ContainedBy also Container. Aggregation and
+			// Aggregates match every edge but a plain Association; Other and Dynamic every edge but a composition.
+			if ((AggregationType.Any == aggregation) || (AggregationType.UnDirected == aggregation) || (AggregationType.NotSet == aggregation)
+				|| (AggregationType.Recursive == aggregation) || (AggregationType.REFERENCE == aggregation))
+				return true;
+			if ((AggregationType.Hard == aggregation || AggregationType.Source == aggregation) && (AggregationType.Hard == Aggregation))
+				return true;
+			if ((AggregationType.Source == aggregation) && (AggregationType.Shared == Aggregation))
+				return true;
+			if ((AggregationType.Strict == aggregation) && (AggregationType.Composite == Aggregation))
+				return true;
+			if ((AggregationType.Parent == aggregation || AggregationType.Target == aggregation || AggregationType.SingularComposition == aggregation
+				|| AggregationType.Structure == aggregation || AggregationType.Direct == aggregation || AggregationType.Design == aggregation
+				|| AggregationType.ContainedBy == aggregation) && (AggregationType.Composite == Aggregation || AggregationType.None == Aggregation))
+				return true;
+			if ((AggregationType.ContainedBy == aggregation) && (AggregationType.Container == Aggregation))
+				return true;
+			if ((AggregationType.Aggregation == aggregation || AggregationType.Aggregates == aggregation) && (AggregationType.Association != Aggregation))
+				return true;
+			if ((AggregationType.Other == aggregation || AggregationType.Dynamic == aggregation)
+				&& (AggregationType.Composite != Aggregation) && (AggregationType.None != Aggregation))
+				return true;
 
 			return false;
 		}

@@ -76,5 +76,81 @@ namespace Cyravex.Graph
 		///  Defines an association, whose target is only referenced and is not walked as part of its source.
 		/// </summary>
 		Association = 8,
+		/// <summary>
+		///  Defines a hard aggregation, the kind every connection has.
+		/// </summary>
+		Hard = 0x10,
+		/// <summary>
+		///  Matches every kind of aggregation (composite, unaggregated, shared, container, hard) but not a plain association.
+		/// </summary>
+		Aggregation = 0x20,
+		/// <summary>
+		///  Matches the edges by which a node aggregates another: every kind of aggregation, as <see cref="Aggregation"/>.
+		/// </summary>
+		Aggregates = 0x40,
+		/// <summary>
+		///  Matches an edge of any aggregation, as <see cref="All"/>.
+		/// </summary>
+		Any = 0x80,
+		/// <summary>
+		///  Matches every edge, whatever the kind and direction of its aggregation.
+		/// </summary>
+		UnDirected = 0x100,
+		/// <summary>
+		///  Matches every edge, each edge referencing its target.
+		/// </summary>
+		REFERENCE = 0x200,
+		/// <summary>
+		///  Matches a composition, where a part has a single parent: composite and unaggregated edges, as <see cref="Composite"/>.
+		/// </summary>
+		SingularComposition = 0x400,
+		/// <summary>
+		///  Matches the edges a part is contained by: composite, unaggregated and container edges.
+		/// </summary>
+		ContainedBy = 0x800,
+		/// <summary>
+		///  Matches only edges set to <see cref="Composite"/>, not unaggregated ones.
+		/// </summary>
+		Strict = 0x1000,
+		/// <summary>
+		///  Matches the structure edges: composite and unaggregated edges, as <see cref="Composite"/>.
+		/// </summary>
+		Structure = 0x2000,
+		/// <summary>
+		///  Matches every edge, so that a search follows everything.
+		/// </summary>
+		Recursive = 0x4000,
+		/// <summary>
+		///  Matches the edges to direct parts: composite and unaggregated edges, as <see cref="Composite"/>.
+		/// </summary>
+		Direct = 0x8000,
+		/// <summary>
+		///  Matches the links that are not compositions: shared, container, association and hard edges.
+		/// </summary>
+		Dynamic = 0x10000,
+		/// <summary>
+		///  Matches every edge other than a composition: shared, container, association and hard edges.
+		/// </summary>
+		Other = 0x20000,
+		/// <summary>
+		///  No aggregation is set to filter on: matches every edge.
+		/// </summary>
+		NotSet = 0x40000,
+		/// <summary>
+		///  Matches the edges that link a source to a target without owning it: hard (connections) and shared edges.
+		/// </summary>
+		Source = 0x80000,
+		/// <summary>
+		///  Matches the edges that hold their target as a part: composite and unaggregated edges, as <see cref="Composite"/>.
+		/// </summary>
+		Target = 0x100000,
+		/// <summary>
+		///  Matches the edge from a parent to its part: composite and unaggregated edges, as <see cref="Composite"/>.
+		/// </summary>
+		Parent = 0x200000,
+		/// <summary>
+		///  Matches the edges of the design structure: composite and unaggregated edges, as <see cref="Composite"/>.
+		/// </summary>
+		Design = 0x400000,
 	}
 }

@@ -354,7 +354,7 @@ namespace Cyravex.Business.ProductDefinition.Helper.ConditionedActionSortingHelp
                 GetActionExpressions(conditionedAction)
                     .Where(
                         actionExpression =>
-                        actionExpression.GetOutgoingEdges(AggregationType.Composite).OfType<Operand>().Any(IsWriteOperand));
+                        actionExpression.GetOutgoingEdges(AggregationType.Strict).OfType<Operand>().Any(IsWriteOperand));
         }
 
         private IEnumerable<Operand> GetWriteOperands(ConditionedAction conditionedAction)

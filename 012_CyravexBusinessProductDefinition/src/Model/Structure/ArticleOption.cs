@@ -92,7 +92,7 @@
             IEnumerable<OptionValue> selectedOff = this.GetOptionValues().Where(optionValue => optionValue.Selected);
             foreach (OptionValue optionValue in selectedOff) {
                 if (!optionValue.UserSelected) {
-                    foreach (CountAssociation edge in optionValue.GetOutgoingEdges(AggregationType.Association).OfType<CountAssociation>()) {
+                    foreach (CountAssociation edge in optionValue.GetOutgoingEdges(AggregationType.Dynamic).OfType<CountAssociation>()) {
                         edge.Count = 1;
                     }
                 }

@@ -157,7 +157,7 @@ namespace Cyravex.Business.ProductDefinition.Model.Structure
         {
             // Only the first incoming edge, of any aggregation type, is examined. Further parents
             // are ignored.
-            return this.GetIncomingEdges(AggregationType.All).FirstOrDefault() as DefaultAssociation;
+            return this.GetIncomingEdges(AggregationType.Any).FirstOrDefault() as DefaultAssociation;
         }
     }
 }

@@ -255,7 +255,7 @@ namespace Cyravex.Business.ProductDefinition.Model.Structure
             if (optionValue is ArticleOptionValue)
             {
                 return
-                    ((ArticleOptionValue)optionValue).GetOutgoingEdges(Graph.AggregationType.Association)
+                    ((ArticleOptionValue)optionValue).GetOutgoingEdges(Graph.AggregationType.Other)
                         .Select(e => e.Target)
                         .OfType<Business.ProductDefinition.Model.Article.Article>()
                         .First()

@@ -44,7 +44,7 @@ namespace Cyravex.Business.ProductDefinition.Rules.Articles
             {
                 // Only an aggregation edge from an ArticleOptionValue counts as membership in an
                 // option list; other edges to the article are ignored.
-                var optionEdge = article.Edges.FirstOrDefault(edge => edge.Source is ArticleOptionValue && edge.Aggregation == AggregationType.Association);
+                var optionEdge = article.Edges.FirstOrDefault(edge => edge.Source is ArticleOptionValue && edge.Aggregation == AggregationType.Aggregation);
 
                 var arrticleOptionValue = optionEdge?.Source as ArticleOptionValue;
 

@@ -55,7 +55,7 @@ namespace Cyravex.Business.ProductDefinition.Rules.Articles
                 if (article == null) continue;
 
                 //Get edges between option values and article
-                var optionEdge = article.Edges.FirstOrDefault(edge => edge.Source is ArticleOptionValue && edge.Aggregation == AggregationType.Association);
+                var optionEdge = article.Edges.FirstOrDefault(edge => edge.Source is ArticleOptionValue && edge.Aggregation == AggregationType.Aggregation);
 
                 var arrticleOptionValue = optionEdge?.Source as ArticleOptionValue;
 

@@ -124,7 +124,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
 
             // With includeOrderOnly set, order-only nodes are filtered out. A false value keeps
             // them.
-            return ((IGraph)graph).GetNodesFromOutgoingEdges(articleContainer, AggregationType.Composite)
+            return ((IGraph)graph).GetNodesFromOutgoingEdges(articleContainer, AggregationType.Target)
                         .Where(node => (node.Type == "Article" ||
                                         node is Article) &&
                                        node.Type != "OrderDelta" &&

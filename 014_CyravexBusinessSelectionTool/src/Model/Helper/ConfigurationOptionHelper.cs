@@ -150,7 +150,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
 			// Follows only aggregation edges leading out of the option and keeps the Article nodes
 			// reached.
 			return Search<IGraph, INode, IEdge>.BreathFirst
-				.OutgoingNodes(graph, option, AggregationType.Shared, null)
+				.OutgoingNodes(graph, option, AggregationType.Aggregation, null)
 				.OfType<Article>();
 		}
 
@@ -194,7 +194,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
 			// Mirror of GetArticlesConnectedToOption: walks aggregation edges leading into the
 			// article and keeps the ConfigurationOption nodes.
 			return Search<IGraph, INode, IEdge>.BreathFirst
-				.IncomingNodes(graph, article, AggregationType.Shared, null)
+				.IncomingNodes(graph, article, AggregationType.Aggregation, null)
 				.OfType<ConfigurationOption>();
 		}
 

@@ -51,13 +51,13 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
             // Breadth-first search collects connections in both directions. A connection reached
             // both ways appears twice, since the result is not deduplicated.
             var connections = Search<IGraph, INode, IEdge>.BreathFirst
-                .OutgoingEdges((IGraph)graph, identifiable, null, AggregationType.Shared)
+                .OutgoingEdges((IGraph)graph, identifiable, null, AggregationType.Source)
                 .OfType<Connection>()
                 .Where(conn => conn.ConnectionType == connectionType)
                 .ToList();
 
             connections.AddRange(Search<IGraph, INode, IEdge>.BreathFirst
-                .IncomingEdges((IGraph)graph, identifiable, null, AggregationType.Shared)
+                .IncomingEdges((IGraph)graph, identifiable, null, AggregationType.Source)
                 .OfType<Connection>()
                 .Where(conn => conn.ConnectionType == connectionType));
 
@@ -83,14 +83,14 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
             if (!identifiableIsTarget)
             {
                 return Search<IGraph, INode, IEdge>.BreathFirst
-                .OutgoingEdges((IGraph)graph, identifiable, null, AggregationType.Shared)
+                .OutgoingEdges((IGraph)graph, identifiable, null, AggregationType.Source)
                 .OfType<Connection>()
                 .Where(item => predicate(item));
             }
             else
             {
                 return Search<IGraph, INode, IEdge>.BreathFirst
-                .IncomingEdges((IGraph)graph, identifiable, null, AggregationType.Shared)
+                .IncomingEdges((IGraph)graph, identifiable, null, AggregationType.Source)
                 .OfType<Connection>()
                 .Where(item => predicate(item));
             }
@@ -133,7 +133,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
                 predicate = connection => true;
 
             return ((IGraph)graph)
-                .GetIncomingEdges(identifiable, AggregationType.Shared)
+                .GetIncomingEdges(identifiable, AggregationType.Source)
                 .OfType<Connection>()
                 .Where(item => predicate(item));
         }
@@ -153,7 +153,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
                 predicate = connection => true;
 
             return ((IGraph)graph)
-                .GetOutgoingEdges(identifiable, AggregationType.Shared)
+                .GetOutgoingEdges(identifiable, AggregationType.Source)
                 .OfType<Connection>()
                 .Where(item => predicate(item));
         }

@@ -295,6 +295,8 @@ namespace Cyravex.Business
             MdcModified = 100,
             [Description("Select - Article selector")]
             ArticleSelectorApp = 101,
+            [Description("Device - Added")]
+            DeviceAdded = 102,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.
@@ -306,6 +308,11 @@ namespace Cyravex.Business
             /// </summary>
             [Description("Unknown statistics event id")]
             Unknown = 999,
+            /// <summary>
+            /// 998 is the fallback for a description that names no event.
+            /// </summary>
+            [Description("Missing statistic event id")]
+            MissingStatisticEventId = 998,
             /// <summary>
             /// Values from 1000 upward keep obsolete members whose successors use the low numbers,
             /// so old ids stay mapped.

@@ -44,8 +44,8 @@ namespace Cyravex.TstCloud.Business.Web.Tests
             Assert.Equal(StatisticsEventIds.OrderListExportPdf, tracking.EventId);
 
             tracking.EventDescription = "Clicked somewhere";
-            Assert.Equal(StatisticsEventIds.Unknown, tracking.EventId);
-            Assert.Equal("Clicked somewhere", tracking.Parameters["Unknown statistics event id"]);
+            Assert.Equal(StatisticsEventIds.MissingStatisticEventId, tracking.EventId);
+            Assert.Equal("Clicked somewhere", tracking.Parameters["Missing statistic event id"]);
         }
 
         [Fact]

@@ -53,7 +53,7 @@ namespace Cyravex.Base.SelectionTool.EventTracking
             // The source is null when the current state is not a module selection.
             var data = new Dictionary<string, string> {{"DeviceTypeId", device.DeviceTypeId}, {"Source", source}};
             // The asynchronous record is not awaited, so a failure is not seen here.
-            statisticsService.RecordAsync(StatisticsEventIds.CreateDevice, data, null);
+            statisticsService.RecordAsync(StatisticsEventIds.DeviceAdded, data, null);
         }
 
         protected override void ProcessRemove(IStatisticsService statisticsService, Device device, string source)

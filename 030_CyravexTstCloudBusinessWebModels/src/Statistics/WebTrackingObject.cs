@@ -12,7 +12,7 @@ namespace Cyravex.TstCloud.Business.Web.Models.Statistics
     {
         /// <summary>
         /// The getter returns the description of EventId, or null if there is none. The setter
-        /// resolves the text to an event id. Empty or unknown text yields Unknown,
+        /// resolves the text to an event id. Empty or unknown text yields MissingStatisticEventId,
         /// and the raw text is kept in Parameters under that id's description.
         /// </summary>
         [DataMember(Name = "eventDescription")]
@@ -21,13 +21,13 @@ namespace Cyravex.TstCloud.Business.Web.Models.Statistics
             get => EventId?.GetDescription();
             set
             {
-                EventId = GetEventId(value, StatisticsEventIds.Unknown);
+                EventId = GetEventId(value, StatisticsEventIds.MissingStatisticEventId);
 
-                if (EventId == StatisticsEventIds.Unknown)
+                if (EventId == StatisticsEventIds.MissingStatisticEventId)
                 {
                     // Dictionary.Add throws when the key exists, so setting two unknown
                     // descriptions on one object fails.
-                    Parameters.Add(StatisticsEventIds.Unknown.GetDescription(), value);
+                    Parameters.Add(StatisticsEventIds.MissingStatisticEventId.GetDescription(), value);
                 }
             }
         }

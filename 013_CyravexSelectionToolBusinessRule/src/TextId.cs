@@ -18,7 +18,10 @@ namespace Cyravex.SelectionTool.Business.Rules
     public enum TextTypes
     {
       ProductText,
-      ApplicationText
+      ApplicationText,
+      Mlfb,
+      Text,
+      None
     }
   }
 }

@@ -9,7 +9,7 @@ namespace Cyravex.FrameworkExtension.Graph
 	{
 		public enum MergeAction
 		{
-			AddLeftToRight, ReplaceLeftToRight
+			AddLeftToRight, ReplaceLeftToRight, replaceRefrenceOfOldElementByNew
 		}
 
 		/// <summary>
@@ -80,6 +80,7 @@ namespace Cyravex.FrameworkExtension.Graph
 					AddLeftToRight(left, right);
 					break;
 				case MergeAction.ReplaceLeftToRight:
+				case MergeAction.replaceRefrenceOfOldElementByNew:
 					ReplaceLeftToRight(left, right);
 					break;
 			}
@@ -105,6 +106,7 @@ namespace Cyravex.FrameworkExtension.Graph
 					Merge(left, right, MergeAction.AddLeftToRight);
 					break;
 				case MergeAction.ReplaceLeftToRight:
+				case MergeAction.replaceRefrenceOfOldElementByNew:
 					foreach (var rightNode in right.Nodes
 						.Except(left.Nodes)
 						.Where(postRemovePredicate).ToList()

@@ -86,7 +86,7 @@ namespace Cyravex.FrameworkExtension.Graph
       // Only updates of an edge are passed on, re-raised with this node as sender and the edge as
       // the changed object.
       ObjectChangedAction action = args.Action;
-      if (action == ObjectChangedAction.PropertyChanged)
+      if (action == ObjectChangedAction.Update || action == ObjectChangedAction.PropertyChanged)
       {
         this.OnObjectChanged(this, new ObjectChangedEventArgs(sender, args.PropertyChangedEventArgs));
       }

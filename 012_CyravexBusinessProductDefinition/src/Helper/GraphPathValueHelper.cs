@@ -149,7 +149,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
 
             // Text options are never compared with a default. The fallback mode takes any
             // non-empty user value.
-            var selectedOptionText = selectMode == GraphPathValuesSelectMode.UseHasUserValue
+            var selectedOptionText = selectMode == GraphPathValuesSelectMode.SelectOptionsWithUserInputOrNonDefaultOptionValuesOnly || selectMode == GraphPathValuesSelectMode.UseHasUserValue
                                          ? graph.GetInputElements<OptionText>().Where(o => o.HasUserValue)
                                          : graph.GetInputElements<OptionText>().Where(o => !String.IsNullOrEmpty(o.UserValue));
 
@@ -194,7 +194,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
 
         private static bool HasUserSelection(OptionNumber o, GraphPathValuesSelectMode selectMode)
         {
-            if (selectMode == GraphPathValuesSelectMode.UseHasUserValue)
+            if (selectMode == GraphPathValuesSelectMode.SelectOptionsWithUserInputOrNonDefaultOptionValuesOnly || selectMode == GraphPathValuesSelectMode.UseHasUserValue)
                 return o.HasUserValue;
 
             return !string.IsNullOrEmpty(o.UserValue) && !o.DefaultValue.Equals(ParseDouble(o.UserValue));
@@ -202,7 +202,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
 
         private static bool HasUserSelection(OptionBool o, GraphPathValuesSelectMode selectMode)
         {
-            if(selectMode == GraphPathValuesSelectMode.UseHasUserValue)
+            if(selectMode == GraphPathValuesSelectMode.SelectOptionsWithUserInputOrNonDefaultOptionValuesOnly || selectMode == GraphPathValuesSelectMode.UseHasUserValue)
                 return o.HasUserValue;
 
             if (string.IsNullOrEmpty(o.UserValue)) return false;

@@ -96,6 +96,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
 
                 switch (priceOpEdge.Operation)
                 {
+                    case PriceOperation.Add:
                     case PriceOperation.AddPrice:
                         calculatedPrice += targetPrice.PriceCents;
                         break;

@@ -185,7 +185,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
             // ProductType, so elements defined on the type level are taken from the file while
             // family and mapping elements already present are kept.
             MergeTool.Merge(productDefinitionGraph, newProductDefinitionGraph,
-                MergeTool.MergeAction.ReplaceLeftToRight,
+                MergeTool.MergeAction.replaceRefrenceOfOldElementByNew,
                 n => n is InputElement && ((InputElement)n).DefinedIn != levelForPredicate,
                 e => ((IdentifiableAssociation)e).DefinedIn != levelForPredicate);
 

@@ -6,6 +6,7 @@ namespace Cyravex.Business.ProductDefinition.Model
     public enum PriceOperation
     {
         AddPrice,
-        SubtractPrice
+        SubtractPrice,
+        Add
     }
 }

@@ -37,7 +37,7 @@ namespace Cyravex.Business.ProductDefinition.Services
         }
 
         public IEnumerable< KeyValuePair< string, IScalarTypeDictionary< string, object > > > GetGraphPathValues(
-            GraphPathValuesSelectMode selectMode = GraphPathValuesSelectMode.UseUserValueAndDefaultValue)
+            GraphPathValuesSelectMode selectMode = GraphPathValuesSelectMode.SelectExisting)
         {
             return GraphPathValueHelper.GetGraphPathValues(this, selectMode);
         }

@@ -53,9 +53,9 @@ namespace Cyravex.SelectionTool.Business.Rules.GeneralFinal
             var softwareConnectionMode = SoftwareConnectionsHelper.GetConnectionMode(ProductService, softwareDevice, connection.ConnectionType);
             var thisConnectionMode = SoftwareConnectionsHelper.GetConnectionMode(ProductService, thisDevice, connection.ConnectionType);
 
-            if (softwareConnectionMode != SoftwareConnectionMode.Multiple && softwareConnections.Any())
+            if (softwareConnectionMode != SoftwareConnectionMode.Allowed && softwareConnectionMode != SoftwareConnectionMode.Multiple && softwareConnections.Any())
                 RepairConnections(connection, softwareDevice, softwareConnectionMode, softwareConnections);
-            if (thisConnectionMode != SoftwareConnectionMode.Multiple && thisConnections.Any())
+            if (thisConnectionMode != SoftwareConnectionMode.Allowed && thisConnectionMode != SoftwareConnectionMode.Multiple && thisConnections.Any())
                 RepairConnections(connection, thisDevice, thisConnectionMode, thisConnections);
         }
 
@@ -95,9 +95,11 @@ namespace Cyravex.SelectionTool.Business.Rules.GeneralFinal
             var allConnections = new List<Connection>(otherConnections) { connection };
             switch (connectionMode)
             {
+                case SoftwareConnectionMode.SingleConnection:
                 case SoftwareConnectionMode.Single:
                     DeleteOldConnection(allConnections);
                     break;
+                case SoftwareConnectionMode.SinglePerDriveType:
                 case SoftwareConnectionMode.OneForType:
                     // SinglePerDriveType allows one connection for each far-end device type; for
                     // example, two connections to the same device type become one.
@@ -108,6 +110,7 @@ namespace Cyravex.SelectionTool.Business.Rules.GeneralFinal
                         DeleteOldConnection(group.Select(connectionInfo => connectionInfo.Connection).ToList());
                     }
                     break;
+                case SoftwareConnectionMode.Allowed:
                 case SoftwareConnectionMode.Multiple:
                     break;
                 default:

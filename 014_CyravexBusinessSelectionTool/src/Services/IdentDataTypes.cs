@@ -22,6 +22,10 @@ namespace Cyravex.Business.SelectionTool.Services {
 
 		HandheldTransponder,
 
-		Texts
+		Texts,
+
+		ArticleMapping,
+
+		ArticleGroups
 	}
 }

@@ -176,7 +176,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
       var devices = new[] { device.Name, device.DeviceTypeId }.Cast<object>().ToArray();
       infoEntries.Where(entry => entry.Level != MigrationInformationType.Logging).ToList().ForEach(
         infoEntry => writer.WriteLine("  {0} {1}{2}  {3}:  {4}{2}{2}", _textAppComponent.GetText("Migration.WhileMigrating"), infoEntry.SourceIdentifiable == null ? InfoTextForDevice(device) : IdentifiableAsText(infoEntry.SourceIdentifiable), writer.NewLine, infoEntry.Level,
-        MigrationTextIdHelper.LocalizedFormattedText(new Cyravex.SelectionTool.Business.Rules.TextId(infoEntry.TextId, Cyravex.SelectionTool.Business.Rules.TextId.TextTypes.ApplicationText), infoEntry.InvolvedObjects ?? devices, _textAppComponent)));
+        MigrationTextIdHelper.LocalizedFormattedText(new Cyravex.SelectionTool.Business.Rules.TextId(infoEntry.TextId, Cyravex.SelectionTool.Business.Rules.TextId.TextTypes.None), infoEntry.InvolvedObjects ?? devices, _textAppComponent)));
     }
 
     private static void WriteSeparatorBlanks(StreamWriter writer)

@@ -44,7 +44,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Model
     {
       var selectionOption = (ISelectionOption) sender;
 
-      if (e.Action == ObjectChangedAction.PropertyChanged)
+      if (e.Action == ObjectChangedAction.Change || e.Action == ObjectChangedAction.PropertyChanged)
       {
         // Only an IsSelected change makes the sender the single selection; every change is then
         // passed on.

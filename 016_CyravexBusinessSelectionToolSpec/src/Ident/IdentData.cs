@@ -77,7 +77,7 @@ namespace Cyravex.Business.SelectionTool.Specific.Ident
 
 		private void AddArticleToArticleMappings(IDictionary<string, ISet<string>> result)
 		{
-			foreach (var row in GetRows(IdentDataTypes.MappingForSingleKey, RowIdentifiers.ArticleToArticles, 2))
+			foreach (var row in GetRows(IdentDataTypes.ArticleMapping, RowIdentifiers.ArticleToArticles, 2))
 			{
 				var cells = GetCells(row, true).ToList();
 				// Cell 0 holds the row identifier, cell 1 the key, and the rest the mapped values;
@@ -118,7 +118,7 @@ namespace Cyravex.Business.SelectionTool.Specific.Ident
 
 		private void AddGroupToGroupsMappings(IDictionary<string, ISet<string>> result)
 		{
-			foreach (var row in GetRows(IdentDataTypes.MappingForSingleKey, RowIdentifiers.GroupToGroups, 2))
+			foreach (var row in GetRows(IdentDataTypes.ArticleMapping, RowIdentifiers.GroupToGroups, 2))
 			{
 				var cells = GetCells(row, true).ToList();
 
@@ -142,7 +142,7 @@ namespace Cyravex.Business.SelectionTool.Specific.Ident
 		private Dictionary<string, ISet<string>> CreateArticleGroups()
 		{
 			var result = new Dictionary<string, ISet<string>>();
-			foreach (var row in GetRows(IdentDataTypes.Groups, RowIdentifiers.Group, 2))
+			foreach (var row in GetRows(IdentDataTypes.ArticleGroups, RowIdentifiers.Group, 2))
 			{
 				var cells = GetCells(row, true).ToList();
 				AddEntries(result, cells[1], cells.Skip(2));

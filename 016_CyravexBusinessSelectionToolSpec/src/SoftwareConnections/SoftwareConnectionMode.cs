@@ -7,6 +7,9 @@ namespace Cyravex.Business.SelectionTool.Specific.SoftwareConnections
     {
         Single,
         OneForType,
-        Multiple
+        Multiple,
+        SingleConnection,
+        SinglePerDriveType,
+        Allowed
     }
 }

@@ -13,7 +13,11 @@ namespace Cyravex.ComponentModel
 
         Added,
 
-        Replaced
+        Replaced,
+
+        Change,
+
+        Update
     }
 
     public delegate void ObjectChangedEventHandler(object sender, ObjectChangedEventArgs e);

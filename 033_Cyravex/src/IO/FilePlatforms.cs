@@ -19,6 +19,12 @@ namespace Cyravex.IO
         /// <summary>
         /// A file that is valid on every platform.
         /// </summary>
-        Any
+        Any,
+
+        /// <summary>
+        /// PathHelper gives a file with the TIA cloud extension this platform, and any other file ClassicV12.
+        /// </summary>
+        PortalV13,
+        ClassicV12
     }
 }

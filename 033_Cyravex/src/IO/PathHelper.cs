@@ -99,7 +99,7 @@ namespace Cyravex.IO
                 LastWriteTime = fileInfo.LastWriteTime,
                 Name = Path.GetFileNameWithoutExtension(path),
                 Path = path,
-                Platform = extension == TiaCloudDottedExtension ? FilePlatforms.Cloud : FilePlatforms.Local
+                Platform = extension == TiaCloudDottedExtension ? FilePlatforms.PortalV13 : FilePlatforms.ClassicV12
             };
         }
 

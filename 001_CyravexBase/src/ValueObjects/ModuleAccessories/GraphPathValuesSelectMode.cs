@@ -6,6 +6,9 @@ namespace Cyravex.Base.ValueObjects.ModuleAccessories
     public enum GraphPathValuesSelectMode
     {
         UseUserValueAndDefaultValue,
-        UseHasUserValue
+        UseHasUserValue,
+        SelectOptionsWithUserInputOrNonDefaultOptionValuesOnly,
+        SelectExisting,
+        SelectMode
     }
 }

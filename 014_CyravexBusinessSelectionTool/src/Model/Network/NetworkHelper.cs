@@ -29,13 +29,15 @@ namespace Cyravex.Business.SelectionTool.Model.Network
         /// <summary>
         /// Chooses whether interface lookups search the whole graph below an article (All), only
         /// its direct interfaces (Direct), or the interfaces below it not yet in a network
-        /// (Unconnected).
+        /// (Unconnected). Untyped searches as All does, Strict as Direct does.
         /// </summary>
         public enum ConnectionMode
         {
             All = 0,
             Direct = 1,
-            Unconnected = 2
+            Unconnected = 2,
+            Untyped = 3,
+            Strict = 4
         }
 
         #endregion
@@ -663,10 +665,12 @@ namespace Cyravex.Business.SelectionTool.Model.Network
             switch (mode)
             {
                 case ConnectionMode.All:
+                case ConnectionMode.Untyped:
                     return Search<IGraph, INode, IEdge>.BreathFirst
                         .OutgoingNodes(graph, article).OfType<NetworkInterface>()
                         .OrderBy(item => item.PositionInArticle ?? 0).ToList();
                 case ConnectionMode.Direct:
+                case ConnectionMode.Strict:
                     return ArticleHelper.GetDirectNetworkInterfaces(graph, article);
                 case ConnectionMode.Unconnected:
                     return GetNetworkInterfaces(graph, article).Where(networkInterface => !IsConnected(graph, networkInterface)).ToList();

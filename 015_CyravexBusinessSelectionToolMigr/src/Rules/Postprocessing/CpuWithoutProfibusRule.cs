@@ -137,7 +137,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Postprocessing
         private static bool DeviceHasProfibusInterface(ISolutionGraph graph, Article article)
         {
             // Matches the network type by the exact string "Profibus".
-            return graph.GetNetworkInterfaces(article, NetworkHelper.ConnectionMode.All).Any(ni => ni.NetworkType == "Profibus");
+            return graph.GetNetworkInterfaces(article, NetworkHelper.ConnectionMode.Untyped).Any(ni => ni.NetworkType == "Profibus");
         }
 
         /// <inheritdoc />

@@ -71,6 +71,9 @@ namespace Cyravex.Base.SelectionTool
             LogicalNetworks,
             PhysicalNetworks,
             Dc24Volt,
+            LogicalNetview,
+            PhysicalNetview,
+            Dc24VoltNetview,
         }
 
         public struct SimaticSelectionTool

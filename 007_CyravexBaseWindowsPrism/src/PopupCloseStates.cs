@@ -8,6 +8,9 @@ namespace Cyravex.Base.Windows.Prism
     {
         Correct,
         Abort,
-        AbortByException
+        AbortByException,
+        Ok,
+        Yes,
+        Saved
     }
 }

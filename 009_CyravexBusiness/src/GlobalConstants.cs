@@ -297,6 +297,8 @@ namespace Cyravex.Business
             ArticleSelectorApp = 101,
             [Description("Device - Added")]
             DeviceAdded = 102,
+            [Description("Change - App list statistics setting")]
+            AppListStatisticsSetting = 103,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.

@@ -170,6 +170,16 @@ namespace Cyravex
         /// <summary>
         /// Filters by the editions searched in.
         /// </summary>
-        SearchEditions
+        SearchEditions,
+
+        /// <summary>
+        /// Takes only the entries of the supported editions; filters where Use does.
+        /// </summary>
+        SupportedOnly,
+
+        /// <summary>
+        /// Takes only the active versions; filters where Use does.
+        /// </summary>
+        OnlyActiveVersions
     }
 }

@@ -12,6 +12,14 @@ namespace Cyravex.Windows
         BitmapSource,
         ContentControl,
         ImagePath,
-        WpfObject
+        WpfObject,
+        Default,
+        NotDefined,
+        Base64,
+        BitmapImage,
+        Picture,
+        PngImage,
+        Bitmap,
+        Svg
     }
 }

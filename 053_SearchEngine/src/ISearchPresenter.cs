@@ -56,6 +56,7 @@ namespace SearchEngine
         /// Explicit value kept apart from the others; the view model uses it to block change
         /// events.
         /// </summary>
-        Undefine = 99
+        Undefine = 99,
+        Normal
     }
 }

@@ -119,7 +119,7 @@ namespace Cyravex.Product.ConfigurationWizard.Tests
                 case "GetOptions": result = args[1] == Root ? new IBusinessObject[0] : _children[(IBusinessObject)args[1]]; break;
                 case "GetListValues": result = _children[(IBusinessObject)args[1]]; break;
                 case "GetArticleCount": result = 0; break;
-                case "IsOptionType": result = ((IBusinessObject)args[0]).Type == ((OptionTypes)args[1] == OptionTypes.OptionList ? "List" : (OptionTypes)args[1] == OptionTypes.ArticleOption ? "Article" : "-"); break;
+                case "IsOptionType": result = ((IBusinessObject)args[0]).Type == ((OptionTypes)args[1] == OptionTypes.List ? "List" : (OptionTypes)args[1] == OptionTypes.Article ? "Article" : "-"); break;
                 case "GetOptionType": result = ((IBusinessObject)args[0]).Type; break;
                 case "GetApplicationViewState": result = ApplicationViewStates.Project; break;
                 case "GetLocaleText": result = args[0] is IGraphElement element ? element.Name : args[0]; break;

@@ -7,6 +7,10 @@ namespace Cyravex.Base.Services
     {
         NotDefined,    
         Portal,
-        Project
+        Project,
+        ModuleInPortal,
+        ModuleInProject,
+        Wizard,
+        Normal
     }
 }

@@ -16,6 +16,11 @@ namespace Cyravex.Base.Services
         GoNextMessage,
         WizardEndingMessage,
         GoToOrderListMessage,
+        GoBackConfigurationToCreatingDevice,
+        GoBackConfigurationToDeviceSummary,
+        WizardEnded,
+        ProductTypeChanged,
+        ActivateOrderListView,
     }
 
     /// <summary>
@@ -30,7 +35,24 @@ namespace Cyravex.Base.Services
         OptionBool,
         OptionHeader,
         OptionGraphic,
-        OptionInformation
+        OptionInformation,
+        ArticleList,
+        CheckboxList,
+        Checkbox,
+        TextInput,
+        TextLabel,
+        Header,
+        Graphic,
+        Information,
+        IconOptionValue,
+        Interval,
+        ListOptionValue,
+        ArticleOptionValue,
+        GraphicOptionValue,
+        Boolean,
+        Number,
+        List,
+        Article
     }
 
     /// <summary>
@@ -46,6 +68,15 @@ namespace Cyravex.Base.Services
         OnlyNormalGroupAndNoTemplate,
         OnlyNormalGroupAndTemplate,
         AllGroupsAndNoTemplate,
+        Normal,
+        All,
+        Subgroups,
+        TemplateSubgroups,
+        NormalSubgroups,
+        Templates,
+        TemplatesWithInstances,
+        Instances,
+        Both,
     }
 
     /// <summary>
@@ -74,5 +105,15 @@ namespace Cyravex.Base.Services
         ToolTip,
         Hint,
         OptionValue,
+        TechnicalText,
+        TechnicalData,
+        ShortDescription,
+        LongText,
+        ShortText,
+        Local,
+        MlfbConfig,
+        ContentText,
+        ScreenText,
+        Resource,
     }
 }

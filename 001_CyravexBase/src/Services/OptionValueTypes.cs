@@ -7,6 +7,9 @@ namespace Cyravex.Base.Services
         /// </summary>
         OptionList,
         ArticleOption,
-        GraphicArea
+        GraphicArea,
+        Article,
+        Graphic,
+        InvisibleForCount
     }
 }

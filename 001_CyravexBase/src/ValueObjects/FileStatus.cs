@@ -16,6 +16,11 @@ namespace Cyravex.Base.ValueObjects
 
         Unauthorized = 4,
 
-        Gone = 5
+        Gone = 5,
+        InUse = 6,
+        NotAuthorized = 7,
+        Active = 8,
+        NotAccessible = 9,
+        NotExisting = 10
     }
 }

@@ -32,7 +32,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
             {
                 // Without precalculated dimensions, the graphic is rendered at 96 DPI, so the
                 // bitmap size is used in device-independent pixels.
-                var bitmapSource = graphicPresenter.ExportImage(ImageEncoders.Png, ImageExportFormats.BitmapSource, 96) as BitmapSource;
+                var bitmapSource = graphicPresenter.ExportImage(ImageEncoders.Png, ImageExportFormats.Picture, 96) as BitmapSource;
                 if (bitmapSource == null) throw new NetworkConfiguratorException("bitmapSource not found");
                 rawDeviceSize = new Size(bitmapSource.Width, bitmapSource.Height);
             }
@@ -50,7 +50,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
             // An extra 100 is added to the height on top of the normalized 100. Logical graphics
             // get another 29.5.
             rawDeviceSize.Height += 100;
-            if (imageType == ImageTypes.NetworkLogical)
+            if (imageType == ImageTypes.LogicalGraphic || imageType == ImageTypes.NetworkLogical)
             {
                 rawDeviceSize.Height += 29.5; // because of dynamic height no margin is needed
             }
@@ -121,7 +121,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
             var productService = ServiceLocator.Current.GetInstance<IProductService>();
             var logger = ServiceLocator.Current.GetInstance<ILogger>();
 
-            var metaInfos = new GraphicMetaInfos(solutionGraph, productService, logger, ImageTypes.NetworkLogical/*logical means here without switch or sidebar*/);
+            var metaInfos = new GraphicMetaInfos(solutionGraph, productService, logger, ImageTypes.Logical/*logical means here without switch or sidebar*/);
             IGraphicPresenterArea presenterArea = GraphicPresenterFactory.GetGraphicPresenter(article, metaInfos);
             // The article graphic is preferred. An empty one is disposed, and the lookup is
             // retried by order number with the fallback device type.
@@ -171,14 +171,17 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
         {
             switch (imageType)
             {
+                case ImageTypes.LogicalGraphic:
                 case ImageTypes.NetworkLogical:
                     return device.LogicalNetworkProperties.Width != null && device.LogicalNetworkProperties.Height != null
                         ? (Size?) new Size(device.LogicalNetworkProperties.Width.Value, device.LogicalNetworkProperties.Height.Value)
                         : null;
+                case ImageTypes.PhysicalGraphic:
                 case ImageTypes.NetworkTopological:
                     return device.PhysicalNetworkProperties.Width != null && device.PhysicalNetworkProperties.Height != null
                         ? (Size?) new Size(device.PhysicalNetworkProperties.Width.Value, device.PhysicalNetworkProperties.Height.Value)
                         : null;
+                case ImageTypes.Power:
                 case ImageTypes.NetworkDc24:
                     return device.Dc24VoltProperties.Width != null && device.Dc24VoltProperties.Height != null
                         ? (Size?) new Size(device.Dc24VoltProperties.Width.Value, device.Dc24VoltProperties.Height.Value)
@@ -194,14 +197,17 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
         {
             switch (imageType)
             {
+                case ImageTypes.LogicalGraphic:
                 case ImageTypes.NetworkLogical:
                     device.LogicalNetworkProperties.Width = size.Width;
                     device.LogicalNetworkProperties.Height = size.Height;
                     break;
+                case ImageTypes.PhysicalGraphic:
                 case ImageTypes.NetworkTopological:
                     device.PhysicalNetworkProperties.Width = size.Width;
                     device.PhysicalNetworkProperties.Height = size.Height;
                     break;
+                case ImageTypes.Power:
                 case ImageTypes.NetworkDc24:
                     device.Dc24VoltProperties.Width = size.Width;
                     device.Dc24VoltProperties.Height = size.Height;

@@ -331,12 +331,15 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             {
                 switch (textType)
                 {
+                    case TextTypes.TechnicalText:
                     case TextTypes.General:
                         return _localeTextService.GetText(obj as string, _localeAppComponent.CurrentCulture);
 
+                    case TextTypes.TechnicalData:
                     case TextTypes.Technical:
                         return _productService.GetTechnicalText(obj as string, _localeAppComponent.CurrentCulture);
 
+                    case TextTypes.ShortDescription:
                     case TextTypes.Text:
                         return _productService.GetIdText(obj as string, _localeAppComponent.CurrentCulture, false);
 

@@ -685,13 +685,13 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
 
             if (currentState is ModuleInPortalSelectedState)
             {
-                return ApplicationViewStates.Portal;
+                return ApplicationViewStates.ModuleInPortal;
             }
             if (currentState is ModuleInProjectSelectedState)
             {
-                return ApplicationViewStates.Project;
+                return ApplicationViewStates.ModuleInProject;
             }
-            return ApplicationViewStates.NotDefined;
+            return ApplicationViewStates.Wizard;
         }
 
         public IArticle GetArticle(IXGraph graph, IBusinessObject businessObject)
@@ -952,7 +952,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             return GetGraphPathValues(graph, processor);
         }
 
-        public IEnumerable<IBusinessObject> GetGroups(IXGraph graph, IBusinessObject businessObject, ReturnGroupTypes returnGroupType = ReturnGroupTypes.AllGroups)
+        public IEnumerable<IBusinessObject> GetGroups(IXGraph graph, IBusinessObject businessObject, ReturnGroupTypes returnGroupType = ReturnGroupTypes.Normal)
         {
             var productDefinitionGraph = graph as ProductDefinitionGraph;
             if (productDefinitionGraph == null)
@@ -990,20 +990,29 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
 
             switch (returnGroupType)
             {
+                case ReturnGroupTypes.Normal:
                 case ReturnGroupTypes.AllGroups:
+                case ReturnGroupTypes.Both:
                     return groups;
+                case ReturnGroupTypes.All:
                 case ReturnGroupTypes.AllGroupsAndNoTemplate:
                     return groups.Where(group => !group.Template);
+                case ReturnGroupTypes.Subgroups:
                 case ReturnGroupTypes.OnlyNormalGroup:
                     return groups.Where(group => !group.IsSubGroup);
+                case ReturnGroupTypes.TemplateSubgroups:
                 case ReturnGroupTypes.OnlyNormalGroupAndTemplate:
                     return groups.Where(group => group.Template && !group.IsSubGroup);
+                case ReturnGroupTypes.NormalSubgroups:
                 case ReturnGroupTypes.OnlyNormalGroupAndNoTemplate:
                     return groups.Where(group => !group.Template && !group.IsSubGroup);
+                case ReturnGroupTypes.Templates:
                 case ReturnGroupTypes.OnlySubGroupAndTemplate:
                     return groups.Where(group => group.Template && group.IsSubGroup);
+                case ReturnGroupTypes.TemplatesWithInstances:
                 case ReturnGroupTypes.OnlySubGroup:
                     return groups.Where(group => group.IsSubGroup);
+                case ReturnGroupTypes.Instances:
                 case ReturnGroupTypes.OnlySubGroupAndNoTemplate:
                     return groups.Where(group => !group.Template && group.IsSubGroup);
                 default:
@@ -1065,7 +1074,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                 // The Description text type switches the normalized id to its description form; a
                 // family name passed by the caller takes precedence over the one derived from the
                 // selection.
-                var shouldDescriptionIdBeUsed = textType == TextTypes.Description;
+                var shouldDescriptionIdBeUsed = textType == TextTypes.Description || textType == TextTypes.LongText;
                 var currentBusinessObject = GetSelectedBusinessObject();
                 var productFamilyName = preferredProductFamily;
 
@@ -1124,7 +1133,9 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                 switch (textType)
                 {
                     case TextTypes.General:
+                    case TextTypes.Resource:
                         return _localeTextService.GetText(id, _localeAppComponent.CurrentCulture);
+                    case TextTypes.TechnicalText:
                     case TextTypes.Technical:
                         return _productService.GetTechnicalText(id, _localeAppComponent.CurrentCulture);
                     case TextTypes.Text:
@@ -1682,21 +1693,38 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
         {
             switch (type)
             {
+                case OptionTypes.ArticleList:
                 case OptionTypes.ArticleOption:
+                case OptionTypes.ArticleOptionValue:
+                case OptionTypes.Article:
                     return option is ArticleOption;
+                case OptionTypes.CheckboxList:
                 case OptionTypes.OptionList:
+                case OptionTypes.ListOptionValue:
+                case OptionTypes.List:
                     return option is OptionList;
+                case OptionTypes.Checkbox:
                 case OptionTypes.OptionBool:
+                case OptionTypes.Boolean:
                     return option is OptionBool;
+                case OptionTypes.TextInput:
                 case OptionTypes.OptionNumber:
+                case OptionTypes.Interval:
+                case OptionTypes.Number:
                     return option is OptionNumber;
+                case OptionTypes.TextLabel:
                 case OptionTypes.OptionText:
                     return option is OptionText;
+                case OptionTypes.Header:
                 case OptionTypes.OptionHeader:
                     return option is HeaderOption;
+                case OptionTypes.Graphic:
                 case OptionTypes.OptionGraphic:
+                case OptionTypes.GraphicOptionValue:
                     return option is GraphicOption;
+                case OptionTypes.Information:
                 case OptionTypes.OptionInformation:
+                case OptionTypes.IconOptionValue:
                     return option is InformationOption;
                 default:
                     throw new ConfigurationWizardServiceException("unknown option type");
@@ -1709,9 +1737,12 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             {
                 case OptionValueTypes.OptionList:
                     return optionValue is OptionListValue;
+                case OptionValueTypes.Article:
                 case OptionValueTypes.ArticleOption:
                     return optionValue is ArticleOptionValue;
+                case OptionValueTypes.Graphic:
                 case OptionValueTypes.GraphicArea:
+                case OptionValueTypes.InvisibleForCount:
                     return optionValue is GraphicArea;
                 default:
                     throw new ArgumentOutOfRangeException("type", type, null);
@@ -1786,6 +1817,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             }
             switch (messageType)
             {
+                case MessageTypes.GoBackConfigurationToCreatingDevice:
                 case MessageTypes.GoNextMessage:
                 {
                         var view = _navigationManager.GetViewModelForModule("ProjectDeviceProperties");
@@ -1797,7 +1829,9 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                             : new GoNextTechMessage(sender, (view as ModuleViewModelBase), null));
                         break;
                 }
+                case MessageTypes.GoBackConfigurationToDeviceSummary:
                 case MessageTypes.GoToOrderListMessage:
+                case MessageTypes.ActivateOrderListView:
                 {
                     var view = _navigationManager.GetViewModelForModule("OrderList");
                     if (view != null)
@@ -1864,6 +1898,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             }
             switch (messageType)
             {
+                case MessageTypes.WizardEnded:
                 case MessageTypes.WizardEndingMessage:
                     _messenger.Subscribe<WizardEndedTechMessage>(action);
                     break;
@@ -1967,6 +2002,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             }
             switch (messageType)
             {
+                case MessageTypes.WizardEnded:
                 case MessageTypes.WizardEndingMessage:
                     _messenger.Unsubscribe<WizardEndedTechMessage>(action);
                     break;

@@ -423,10 +423,14 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
 
       switch (textType)
       {
+        case TextTypes.Local:
         case TextTypes.Text:
+        case TextTypes.ContentText:
+        case TextTypes.ScreenText:
         {
           return _textProvider.GetText(textId);
         }
+        case TextTypes.MlfbConfig:
         case TextTypes.MlfbText:
         {
           var settings = GetIpcAppSettings();
@@ -452,7 +456,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
           // Options are preselected without running the processor, because only the text for this
           // order number is needed.
           PreSelectIpcOptions(ipcGraph, textId, false);
-          return GetLocaleText(ipcGraph, null, TextTypes.MlfbText);
+          return GetLocaleText(ipcGraph, null, TextTypes.MlfbConfig);
         }
         default:
           throw new Exception("This text case was not specified");
@@ -464,7 +468,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
     /// </summary>
     public string GetLocaleText(IXGraph ipcGraph, CyravexBusiness.IBusinessObject businessObject, TextTypes textType)
     {
-      if (textType == TextTypes.MlfbText && null == businessObject)
+      if ((textType == TextTypes.MlfbText || textType == TextTypes.MlfbConfig) && null == businessObject)
       {
         var structure = ipcGraph as IProductDefinitionGraph;
         return (null == structure) ? null : GetIpcConfigurationSummaryAsString(structure);

@@ -313,9 +313,11 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                 // A text type other than Mlfb or Text keeps the ToString result.
                 switch (id.TextType)
                 {
+                    case TextId.TextTypes.Mlfb:
                     case TextId.TextTypes.ProductText:
                         text = ProductService.GetIdText(id.Id, LocaleAppComponent.CurrentCulture, false);
                         break;
+                    case TextId.TextTypes.Text:
                     case TextId.TextTypes.ApplicationText:
                         text = TextComponent.GetText(id.Id);
                         break;

@@ -15,7 +15,10 @@ namespace Cyravex.Base.SelectionTool.Message
         {
             Print,
             PdfExport,
-            PrintOrderList
+            PrintOrderList,
+            File,
+            Report,
+            OrderListReport
         }
 
         public Modes Mode { get; private set; }

@@ -29,5 +29,9 @@ namespace Cyravex.Base.SelectionTool.Printing
         /// file only for printing, opened once it is written
         /// </summary>
         PrintOnly,
+        /// <summary>
+        /// print to printer, as Printer
+        /// </summary>
+        Print,
     }
 }

@@ -377,7 +377,7 @@ namespace Cyravex.Business.SelectionTool.Model
 			if (eRows != null)
 			{
 				if (rowTypes == ArticleProperties.Values.RowTypes.Undefine ||
-					rowTypes == ArticleProperties.Values.RowTypes.E)
+					rowTypes == ArticleProperties.Values.RowTypes.E || rowTypes == ArticleProperties.Values.RowTypes.ERow || rowTypes == ArticleProperties.Values.RowTypes.EW)
 				{
 					if (withHeader)
 					{
@@ -395,7 +395,7 @@ namespace Cyravex.Business.SelectionTool.Model
 			if (cRows != null)
 			{
 				if (rowTypes == ArticleProperties.Values.RowTypes.Undefine ||
-					rowTypes == ArticleProperties.Values.RowTypes.C)
+					rowTypes == ArticleProperties.Values.RowTypes.C || rowTypes == ArticleProperties.Values.RowTypes.CRow || rowTypes == ArticleProperties.Values.RowTypes.CW)
 				{
 					if (withHeader)
 					{

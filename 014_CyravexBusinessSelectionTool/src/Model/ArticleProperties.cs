@@ -1480,7 +1480,12 @@ namespace Cyravex.Business.SelectionTool.Model {
             public enum RowTypes {
                 Undefine,
                 E,
-                C
+                C,
+                Invalid,
+                ERow,
+                CRow,
+                EW,
+                CW
             }
 
             public struct SiplusRail {

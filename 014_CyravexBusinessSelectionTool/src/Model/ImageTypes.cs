@@ -88,6 +88,11 @@ namespace Cyravex.Business.SelectionTool.Model
 		UseDefaultImage,
 		WLANAcessPointAntenna2,
 		WLANAcessPointAntenna3,
+		CatalogItem,
+		Logical,
+		LogicalGraphic,
+		PhysicalGraphic,
+		Power,
 		/// <summary>
 		/// Fixed value, so it keeps its number when members are added above it.
 		/// </summary>

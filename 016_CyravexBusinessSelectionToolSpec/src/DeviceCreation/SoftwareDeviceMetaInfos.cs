@@ -39,7 +39,10 @@ namespace Cyravex.Business.SelectionTool.Specific.DeviceCreation
 		{
 			Add,
 			Remove,
-			Installed
+			Installed,
+			Create,
+			Connect,
+			Disconnect
 		}
 	}
 }

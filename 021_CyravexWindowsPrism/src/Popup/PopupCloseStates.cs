@@ -15,6 +15,14 @@ namespace Cyravex.Windows.Prism.Popup
         Yes = 1,
         Create = 7,
         Action = 8,
-        Exception = 99
+        Exception = 99,
+        AbortTask = 9,
+        NoProperEndCondition = 10,
+        Confirm = 11,
+        CompleteSuccess = 12,
+        Selected = 13,
+        ArgumentAccepted = 14,
+        OkButtonClicked = 15,
+        ClosedByViewModel = 16
     }
 }

@@ -182,7 +182,7 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
         // Unlike the other getters, this dereferences _configurationWizardModel, so it must not be
         // read after Dispose while OptionListValue is still set.
         return OptionListValue == null ? null : _configurationWizardModel.ConfigurationWizardService.GetLocaleText(
-          OptionListValue, TextTypes.Text, null);
+          OptionListValue, TextTypes.None, null);
       }
     }
 

@@ -471,7 +471,8 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
 
             // The order list link is offered only in the Normal application view state, and never
             // in dialog or assistent use.
-            if (ApplicationViewStates.Project != _configurationWizardService.GetApplicationViewState())
+            var applicationViewState = _configurationWizardService.GetApplicationViewState();
+            if (ApplicationViewStates.Normal != applicationViewState && ApplicationViewStates.ModuleInProject != applicationViewState)
             {
                 ShowGoToOrderList = false;
                 return;
@@ -801,7 +802,7 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
 
             // The mapped graphs are cleared before the ProductTypeChanged message goes out.
             ConfigurationWizardHelper.ProductDefinitionGraphMappings.Clear();
-            _configurationWizardService.SendMessage(MessageTypes.WizardEndingMessage, this, null);
+            _configurationWizardService.SendMessage(MessageTypes.ProductTypeChanged, this, null);
             WizardAsAssistentIsFinshed();
         }
 
@@ -817,7 +818,7 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
                 return;
             }
 
-            _configurationWizardService.SendMessage(MessageTypes.GoToOrderListMessage, this, null);
+            _configurationWizardService.SendMessage(MessageTypes.ActivateOrderListView, this, null);
         }
 
         /// <summary> Executes on open additional information event. </summary>

@@ -123,7 +123,7 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
 			get
 			{
 				// Only yes/no options carry an icon; every other type reports "None".
-				if (!this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option, OptionTypes.OptionBool))
+				if (!this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option, OptionTypes.Boolean))
 				{
 					return "None";
 				}
@@ -146,7 +146,7 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
 		{
 			get
 			{
-				if (this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option, OptionTypes.OptionNumber))
+				if (this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option, OptionTypes.Number))
 				{
 					return ConfigurationWizardHelper.PropertyDoubleValue(this._option, "MaxValue");
 				}
@@ -161,7 +161,7 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
 		{
 			get
 			{
-				if (this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option, OptionTypes.OptionNumber))
+				if (this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option, OptionTypes.Number))
 				{
 					return ConfigurationWizardHelper.PropertyDoubleValue(this._option, "MinValue");
 				}
@@ -177,9 +177,9 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
 				// Selection mode applies only to list and article options; other types return
 				// null, which is why ManageMultiOption's "SingleCount" check fails for them.
 				bool isSingleOption = this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option,
-				                                                                                             OptionTypes.OptionList);
+				                                                                                             OptionTypes.List);
 				bool isArticleOption = this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option,
-				                                                                                              OptionTypes.ArticleOption);
+				                                                                                              OptionTypes.Article);
 
 				if (isSingleOption || isArticleOption)
 				{
@@ -194,7 +194,7 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
 		{
 			get
 			{
-				if (this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option, OptionTypes.OptionNumber))
+				if (this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option, OptionTypes.Number))
 				{
 					return ConfigurationWizardHelper.PropertyDoubleValue(this._option, "StepSize");
 				}
@@ -284,17 +284,17 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
 				if (required && string.IsNullOrEmpty(value))
 				{
 					description = this._configurationWizardModel.ConfigurationWizardService.GetLocaleText(
-						"ConfigurationWizard_Option_Required_WithoutValue", TextTypes.Application);
+						"ConfigurationWizard_Option_Required_WithoutValue", TextTypes.Resource);
 				}
 				else if (required && !string.IsNullOrEmpty(value))
 				{
 					description = this._configurationWizardModel.ConfigurationWizardService.GetLocaleText(
-						"ConfigurationWizard_Option_Required_WithValue", TextTypes.Application);
+						"ConfigurationWizard_Option_Required_WithValue", TextTypes.Resource);
 				}
 				else if (!required)
 				{
 					description = this._configurationWizardModel.ConfigurationWizardService.GetLocaleText(
-						"ConfigurationWizard_Option_NotRequired", TextTypes.Application);
+						"ConfigurationWizard_Option_NotRequired", TextTypes.Resource);
 				}
 
 				return description;
@@ -411,11 +411,11 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
 		/// </summary>
 		private void ManageMultiOption()
 		{
-			bool isListOption = this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option, OptionTypes.OptionList);
+			bool isListOption = this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option, OptionTypes.List);
 			bool isArticleOption = this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option,
-			                                                                                             OptionTypes.ArticleOption);
+			                                                                                             OptionTypes.Article);
 			bool isGraphicOption = this._configurationWizardModel.ConfigurationWizardService.IsOptionType(this._option,
-			                                                                                            OptionTypes.OptionGraphic);
+			                                                                                            OptionTypes.Graphic);
 
 			// Read before the type check so it is ready for the final selection step.
 			object defaultValue =

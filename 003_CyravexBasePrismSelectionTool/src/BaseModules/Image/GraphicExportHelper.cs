@@ -96,8 +96,15 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image
 			switch (options.Format)
 			{
 				case ImageExportFormats.ByteArray:
+				case ImageExportFormats.Default:
+				case ImageExportFormats.PngImage:
+				case ImageExportFormats.Bitmap:
 					return ExportAsByteArray(encoder);
+				case ImageExportFormats.Base64:
+					return Convert.ToBase64String(ExportAsByteArray(encoder));
 				case ImageExportFormats.BitmapSource:
+				case ImageExportFormats.BitmapImage:
+				case ImageExportFormats.Picture:
 					return ExportAsBitmapSource(encoder);
 				case ImageExportFormats.ImagePath:
 					// Only PNG may be written to the file cache, because cache paths always end in

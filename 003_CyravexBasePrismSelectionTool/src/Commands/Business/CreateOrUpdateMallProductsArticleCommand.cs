@@ -59,10 +59,12 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 
                 switch (item.RowType)
                 {
+                    case RowTypes.ERow:
                     case RowTypes.E:
                         fieldName = "ERow";
                         break;
 
+                    case RowTypes.CRow:
                     case RowTypes.C:
                         fieldName = "CRow";
                         break;

@@ -49,7 +49,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             // Despite its name, this is true only when at least one device has a parent project
             // other than Target. Otherwise there is nothing to move and the command is not
             // executed.
-            var noParents =  Devices.Select(device => SolutionGraph.GetIncomingEdges(device, Graph.AggregationType.Composite).Select(edge => edge.Source as Project))
+            var noParents =  Devices.Select(device => SolutionGraph.GetIncomingEdges(device, Graph.AggregationType.Parent).Select(edge => edge.Source as Project))
                         .Any(parents => parents.Any(parent => null != parent && parent != Target));
 
             return noParents;
@@ -59,7 +59,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
         {
             foreach (var device in Devices)
             {
-                foreach (var edge in SolutionGraph.GetIncomingEdges(device, Graph.AggregationType.Composite))
+                foreach (var edge in SolutionGraph.GetIncomingEdges(device, Graph.AggregationType.Parent))
                 {
                     var source = edge.Source as Project;
                     // Edges that already come from Target, or from a non-project source, are left

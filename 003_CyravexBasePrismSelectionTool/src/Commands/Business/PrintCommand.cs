@@ -64,7 +64,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             //check if a orderlist is shown
             if (currentState.AppModule == "OrderList")
             {
-                mode = PrintDialogResultTechMessage.Modes.PrintOrderList;
+                mode = PrintDialogResultTechMessage.Modes.OrderListReport;
                 var orderListDialogMessage = new DialogModuleSelectedTechMessage(this, "PrintDialog", currentState.AppModule, "Project") { AdditionalInformation = mode };
                 Logger.Info("OnPrintExecute() > DialogModuleSelectedTechMessage: " + orderListDialogMessage, this);
                 StateMachineClientApplication.Process(orderListDialogMessage);
@@ -72,7 +72,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             //otherwise
             else
             {
-                mode = PrintDialogResultTechMessage.Modes.Print;
+                mode = PrintDialogResultTechMessage.Modes.Report;
                 //launch print dialog
                 var message = new DialogModuleSelectedTechMessage(this, "PrintDialog", currentState.AppModule, "Project") { AdditionalInformation = mode };
                 Logger.Info("OnPrintExecute() > DialogModuleSelectedTechMessage: " + message, this);

@@ -188,6 +188,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 
             switch (message.Mode)
             {
+                case PrintDialogResultTechMessage.Modes.File:
                 case PrintDialogResultTechMessage.Modes.PdfExport:
                     PrintFormats targetFormat = message.PrintOptionResult.TargetFormat;
                     string type = targetFormat.ToString();
@@ -212,7 +213,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                     // Every mode other than File prints directly: no target path and the format
                     // forced to Print, which also makes the lock check below pass.
                     options.TargetPath = string.Empty;
-                    options.TargetFormat = PrintFormats.Printer;
+                    options.TargetFormat = PrintFormats.Print;
                     break;
             }
 

@@ -98,12 +98,15 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             {
                 switch (PlacementLocation)
                 {
+                    case PlacementLocations.LogicalNetview:
                     case PlacementLocations.LogicalNetworks:
                         RemoveNetworkComponentsFromLogical(affectedIdentifiables);
                         break;
+                    case PlacementLocations.PhysicalNetview:
                     case PlacementLocations.PhysicalNetworks:
                         RemoveNetworkComponentsFromPhysical(affectedIdentifiables);
                         break;
+                    case PlacementLocations.Dc24VoltNetview:
                     case PlacementLocations.Dc24Volt:
                         RemoveNetworkComponentsFromDc24Volt(affectedIdentifiables);
                         break;

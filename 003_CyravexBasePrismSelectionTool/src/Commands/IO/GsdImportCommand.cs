@@ -41,7 +41,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.IO
 			// The device is looked up before the old interfaces are removed from the graph.
 			var device = NetworkHelper.GetDeviceForNetworkInterface(SolutionGraph, NetworkInterface);
 			var networkInterfaces =
-				NetworkHelper.GetNetworkInterfaces(SolutionGraph, Article, NetworkHelper.ConnectionMode.Direct).ToList();
+				NetworkHelper.GetNetworkInterfaces(SolutionGraph, Article, NetworkHelper.ConnectionMode.Strict).ToList();
 
 			#region remove old network-Interfaces
 

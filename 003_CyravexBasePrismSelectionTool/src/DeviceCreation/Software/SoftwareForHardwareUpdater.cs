@@ -59,7 +59,7 @@ namespace Cyravex.Base.Prism.SelectionTool.DeviceCreation.Software
     {
       if (null == softwareDevice) { return; }
 
-      if (softwareDeviceMetaInfo.Action == SoftwareDeviceMetaInfos.Actions.Add)
+      if (softwareDeviceMetaInfo.Action == SoftwareDeviceMetaInfos.Actions.Create || softwareDeviceMetaInfo.Action == SoftwareDeviceMetaInfos.Actions.Add || softwareDeviceMetaInfo.Action == SoftwareDeviceMetaInfos.Actions.Connect)
       {
         var connection = SolutionFactory.CreateConnection();
         _changedElements.Add(connection);
@@ -96,7 +96,7 @@ namespace Cyravex.Base.Prism.SelectionTool.DeviceCreation.Software
     {
       if (null == softwareDevice) { return; }
 
-      if (softwareDeviceMetaInfo.Action == SoftwareDeviceMetaInfos.Actions.Add)
+      if (softwareDeviceMetaInfo.Action == SoftwareDeviceMetaInfos.Actions.Create || softwareDeviceMetaInfo.Action == SoftwareDeviceMetaInfos.Actions.Add || softwareDeviceMetaInfo.Action == SoftwareDeviceMetaInfos.Actions.Connect)
       {
         var deviceModifier = DeviceFactoryService.GetDeviceModifier(SolutionGraph, softwareDevice);
 
@@ -307,10 +307,10 @@ namespace Cyravex.Base.Prism.SelectionTool.DeviceCreation.Software
       currentUserSelections = currentUserSelections.Where(item => item.Key != "SoftwareControllerConfigurator.MainPage.AssociateWithIpc").ToList();
       currentUserSelections = currentUserSelections.Where(item => item.Key != "SoftwareControllerConfigurator.MainPage.ExistingIpc").ToList();
 
-      var associateWithIpc = info.Action == SoftwareDeviceMetaInfos.Actions.Add ? bool.TrueString : bool.FalseString;
+      var associateWithIpc = info.Action == SoftwareDeviceMetaInfos.Actions.Create || info.Action == SoftwareDeviceMetaInfos.Actions.Add || info.Action == SoftwareDeviceMetaInfos.Actions.Connect ? bool.TrueString : bool.FalseString;
       currentUserSelections.Add(new KeyValuePair<string, string>("SoftwareControllerConfigurator.MainPage.AssociateWithIpc", associateWithIpc));
 
-      if (info.Action == SoftwareDeviceMetaInfos.Actions.Add)
+      if (info.Action == SoftwareDeviceMetaInfos.Actions.Create || info.Action == SoftwareDeviceMetaInfos.Actions.Add || info.Action == SoftwareDeviceMetaInfos.Actions.Connect)
       {
         currentUserSelections.Add(new KeyValuePair<string, string>("SoftwareControllerConfigurator.MainPage.ExistingIpc", info.HardwareDevice.Id));
       }

@@ -224,7 +224,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Printing.Utility
 
             // The logo is produced lazily by the delegate, so the image is exported only when the
             // print object asks for it.
-            Func<byte[]> createLogo = () => (byte[]) graphicPresenter.ExportImage(ImageEncoders.Png, ImageExportFormats.ByteArray);
+            Func<byte[]> createLogo = () => (byte[]) graphicPresenter.ExportImage(ImageEncoders.Png, ImageExportFormats.Default);
 
             return new LogoPrintObject(createLogo);
         }
@@ -282,6 +282,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Printing.Utility
 
                     printOptions.TargetStream = memoryStream;
                     break;
+                case PrintFormats.Print:
                 case PrintFormats.Printer:
                     // These two flags make Print use the pages already added to RenderedPages
                     // instead of compiling and rendering the template again. Rendering again would

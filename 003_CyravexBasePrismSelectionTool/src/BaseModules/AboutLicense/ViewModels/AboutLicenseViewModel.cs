@@ -135,7 +135,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.AboutLicense.ViewModels
         var kvp = new KeyValuePair<string, string>("Mode", _metaInfos.AppSettings.PrivacyPolicyDeclined.ToString());
         // The statistics call is not awaited; the property change is raised whether or not the
         // record succeeds.
-        _metaInfos.StatisticsService.RecordAsync(StatisticsEventIds.PrivacyPolicyDeclinedChanged, kvp, null, null);
+        _metaInfos.StatisticsService.RecordAsync(StatisticsEventIds.AppListStatisticsSetting, kvp, null, null);
         RaisePropertyChanged(() => ProtestUserProfiling);
       }
     }

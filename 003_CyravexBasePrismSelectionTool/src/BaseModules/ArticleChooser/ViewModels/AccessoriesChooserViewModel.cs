@@ -166,7 +166,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser.ViewModels
 
 		public IEnumerable<KeyValuePair<string, IScalarTypeDictionary<string, object>>> SelectedGraphPathValues
 		{
-			get { return AccessoryTypeItem == null ? Enumerable.Empty<KeyValuePair<string, IScalarTypeDictionary<string, object>>>() : AccessoryTypeItem.AccessoryTypeReader.GetGraphPathValues(GraphPathValuesSelectMode.UseHasUserValue); }
+			get { return AccessoryTypeItem == null ? Enumerable.Empty<KeyValuePair<string, IScalarTypeDictionary<string, object>>>() : AccessoryTypeItem.AccessoryTypeReader.GetGraphPathValues(GraphPathValuesSelectMode.SelectMode); }
 		}
 
 		#endregion

@@ -525,7 +525,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleSelector.ViewModel
                 return;
 
             var metaInformation = new GraphicMetaInfos(_articleSelectorModel.MetaInfos.ProductService, _articleSelectorModel.MetaInfos.Logger,
-                ImageTypes.Catalog);
+                ImageTypes.CatalogItem);
             GraphicPresenter = GraphicPresenterFactory.GetGraphicPresenter(key, metaInformation, null);
         }
 

@@ -81,7 +81,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.AsiSystemConfigurator.Tri
             }
 
             // Only supported editions in the AsiMaster group of the device type are considered.
-            var masters = _productService.GetArticleGroupMembers(deviceType, EditionsFilterMode.Use, "AsiMaster");
+            var masters = _productService.GetArticleGroupMembers(deviceType, EditionsFilterMode.SupportedOnly, "AsiMaster");
 
             //futher filter the masters depending on whether failsafe masters are allowed and whether a network type is selected
             var mastersAllowedByFailsafe = GetMasterMlfbByFailsafe(model, masters);

@@ -86,7 +86,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.AsiSystemConfigurator.Tri
 
             // Modules that are also in the PowerSupply group are left out; those are offered as
             // power supplies instead.
-            var dataDecouplingMlfbs = _productService.GetArticleGroupMembers("AsInterface", EditionsFilterMode.Use, "DataDecouplingModule").ToList()
+            var dataDecouplingMlfbs = _productService.GetArticleGroupMembers("AsInterface", EditionsFilterMode.SupportedOnly, "DataDecouplingModule").ToList()
                 .Where(mlfb => !_productService.IsMemberOfArticleGroup(mlfb, "PowerSupply"));
 
             var deviceType = Host.GetDeviceTypeForAsiMaster(model, composition);

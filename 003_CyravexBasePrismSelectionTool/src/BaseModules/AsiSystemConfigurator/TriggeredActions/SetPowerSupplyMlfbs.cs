@@ -80,7 +80,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.AsiSystemConfigurator.Tri
                 return Enumerable.Empty<string>();
             }
 
-            var powerSupplyMlfbs = _productService.GetArticleGroupMembers("AsInterface", EditionsFilterMode.Use, "PowerSupply").ToList();
+            var powerSupplyMlfbs = _productService.GetArticleGroupMembers("AsInterface", EditionsFilterMode.SupportedOnly, "PowerSupply").ToList();
             var powerSupplyType = AsiStructureHelper.GetPowerSupplyTypeOption(model, composition);
 
             // Power supplies that are also data decoupling modules are treated as ASI power

@@ -381,7 +381,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.DeviceOverview.ViewModel
         return null;
       }
 
-      var metaInfos = new GraphicMetaInfos(_productService, _logger, ImageTypes.Normal);
+      var metaInfos = new GraphicMetaInfos(_productService, _logger, ImageTypes.Standard);
       // The new presenter is kept so that Dispose and the next rebuild can release it.
       _graphicPresenter = GraphicPresenterFactory.GetGraphicPresenter(mlfbOrDevicetypeId, metaInfos);
 

@@ -74,7 +74,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.Helper
                     var rack = image.SolutionGraph.GetRack(image.Slot);
                     // An ET200_S or ET200_SP rack whose order number also maps to the ET200_AL
                     // device type gets 1.51 in place of 2.1553.
-                    if (null != rack && image.ProductService.GetDeviceTypesForArticle(rack.Mlfb, EditionsFilterMode.Use).Select(item => item.Name).Contains("ET200_AL"))
+                    if (null != rack && image.ProductService.GetDeviceTypesForArticle(rack.Mlfb, EditionsFilterMode.OnlyActiveVersions).Select(item => item.Name).Contains("ET200_AL"))
                     {
                         zoomFactor = 1.51;
                     }

@@ -91,7 +91,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Information.Helper
 
 			// Both Ok and Selected count as a selection; any other close state, such as cancel,
 			// returns false.
-			return popupResult.ResultState == PopupCloseStates.Ok || popupResult.ResultState == PopupCloseStates.Accept;
+			return popupResult.ResultState == PopupCloseStates.Ok || popupResult.ResultState == PopupCloseStates.Selected || popupResult.ResultState == PopupCloseStates.Accept;
 		}
 
 		/// <summary>

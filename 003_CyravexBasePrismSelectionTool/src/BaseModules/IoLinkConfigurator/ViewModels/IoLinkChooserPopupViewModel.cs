@@ -86,7 +86,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IoLinkConfigurator.ViewMo
 
             // A result without a main article number counts as aborted even though the chooser
             // finished, yet Result is still stored.
-            PopupCloseState = string.IsNullOrEmpty(selectedMlfb) ? PopupCloseStates.Abort : PopupCloseStates.Correct;
+            PopupCloseState = string.IsNullOrEmpty(selectedMlfb) ? PopupCloseStates.Abort : PopupCloseStates.Ok;
 
             Result = articleChooserResult;
 

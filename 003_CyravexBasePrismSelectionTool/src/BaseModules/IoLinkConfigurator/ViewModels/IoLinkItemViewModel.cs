@@ -272,7 +272,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IoLinkConfigurator.ViewMo
         /// </summary>
         private void RefreshImage()
         {
-            var graphicMeta = new GraphicMetaInfos(_productService, _logger, ImageTypes.Normal);
+            var graphicMeta = new GraphicMetaInfos(_productService, _logger, ImageTypes.Image);
 
             // A null ChosenItem gives the placeholder graphic; the previous presenter is replaced
             // without being disposed here.

@@ -81,7 +81,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.Core
                 var ipcGroupObject = new IpcGroupObject();
                 ipcGroupObject.Header = selectedIpcOption.ParentOptionText;
 
-                if (!selectedIpcOption.OptionIsFixContent && printWithPrice == IpcPricePrintingStates.All)
+                if (!selectedIpcOption.OptionIsFixContent && (printWithPrice == IpcPricePrintingStates.Both || printWithPrice == IpcPricePrintingStates.All))
                 {
                     var optionPrice = selectedIpcOption.L2OptionPrice;
                     if (discountExist)
@@ -126,7 +126,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.Core
                             optionPrintStructure;
                         ipcOptionObject.Option = sSelectedIpcOption.OptionText;
 
-                        if (printWithPrice == IpcPricePrintingStates.All)
+                        if (printWithPrice == IpcPricePrintingStates.Both || printWithPrice == IpcPricePrintingStates.All)
                         {
                             var deltaPriceWithoutDiscount = sSelectedIpcOption.DeltaPriceWithoutDiscount;
                             var discountDeltaPrice = sSelectedIpcOption.DiscountDeltaPrice;
@@ -184,23 +184,23 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.Core
 
 
             printObject.IpcConfigurationPrintObject = new IpcConfigurationPrintObject();
-            printObject.IpcConfigurationPrintObject.GroupText = ipcMetaInfos.IpcService.GetLocaleText("Export.Header.IpcGroup", Cyravex.Base.Services.TextTypes.Text);
-            printObject.IpcConfigurationPrintObject.OptionText = ipcMetaInfos.IpcService.GetLocaleText("Export.Header.OptionName", Cyravex.Base.Services.TextTypes.Text);
+            printObject.IpcConfigurationPrintObject.GroupText = ipcMetaInfos.IpcService.GetLocaleText("Export.Header.IpcGroup", Cyravex.Base.Services.TextTypes.ContentText);
+            printObject.IpcConfigurationPrintObject.OptionText = ipcMetaInfos.IpcService.GetLocaleText("Export.Header.OptionName", Cyravex.Base.Services.TextTypes.ContentText);
             
-            if (GetPrintWithPrice(ipcConfiguratorPrintMetaInfo) != IpcPricePrintingStates.All)
+            if (GetPrintWithPrice(ipcConfiguratorPrintMetaInfo) != IpcPricePrintingStates.Both && GetPrintWithPrice(ipcConfiguratorPrintMetaInfo) != IpcPricePrintingStates.All)
                 return;
             if (discountExist)
             {
                 // With a discount, the PriceDelta text goes on the discount column and the
                 // WithDiscount text on the Price column. This matches the value swap in the option
                 // rows.
-                printObject.IpcConfigurationPrintObject.PriceWithDiscountText = ipcMetaInfos.IpcService.GetLocaleText("Export.Header.PriceDelta", Cyravex.Base.Services.TextTypes.Text);
-                printObject.IpcConfigurationPrintObject.PriceText = ipcMetaInfos.IpcService.GetLocaleText("Export.Header.PriceDeltaWithDiscount", Cyravex.Base.Services.TextTypes.Text);
+                printObject.IpcConfigurationPrintObject.PriceWithDiscountText = ipcMetaInfos.IpcService.GetLocaleText("Export.Header.PriceDelta", Cyravex.Base.Services.TextTypes.ContentText);
+                printObject.IpcConfigurationPrintObject.PriceText = ipcMetaInfos.IpcService.GetLocaleText("Export.Header.PriceDeltaWithDiscount", Cyravex.Base.Services.TextTypes.ContentText);
 
 
             }
             else
-                printObject.IpcConfigurationPrintObject.PriceText = ipcMetaInfos.IpcService.GetLocaleText("Export.Header.PriceDelta", Cyravex.Base.Services.TextTypes.Text);
+                printObject.IpcConfigurationPrintObject.PriceText = ipcMetaInfos.IpcService.GetLocaleText("Export.Header.PriceDelta", Cyravex.Base.Services.TextTypes.ContentText);
 
         }
 
@@ -219,7 +219,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.Core
             
             //Header
             var graphicMetaInfos = new GraphicMetaInfos(ipcMetaInfos.SolutionGraph, ipcMetaInfos.ProductService,
-                ipcMetaInfos.Logger, ImageTypes.Kein);
+                ipcMetaInfos.Logger, ImageTypes.Unknown);
 
             
             var graphicPresenter = GraphicPresenterFactory.GetGraphicPresenter(ipcMetaInfos.Device, graphicMetaInfos, null);
@@ -232,36 +232,36 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.Core
             // Any price mode other than Nothing prints the device price. An edited price replaces
             // the original, and the original is only shown again below when both prices are
             // printed.
-            if (printWithPrice != IpcPricePrintingStates.NoPrices)
+            if (printWithPrice != IpcPricePrintingStates.Nothing && printWithPrice != IpcPricePrintingStates.NoPrices)
             {
                 if (master.IsUserEditIpcPrice)
                 {
-                    printObject.EditIpcPriceText = ipcMetaInfos.IpcService.GetLocaleText("IpcConfigurator.IpcPrice.Edit", Cyravex.Base.Services.TextTypes.Text);
+                    printObject.EditIpcPriceText = ipcMetaInfos.IpcService.GetLocaleText("IpcConfigurator.IpcPrice.Edit", Cyravex.Base.Services.TextTypes.ContentText);
                     printObject.EditIpcPrice = GetFormatedPrice(master, false, master.EditIpcPrice);
                 }
                 else
                 {
-                    printObject.DevicePriceText = ipcMetaInfos.IpcService.GetLocaleText("IpcConfigurator.IpcPrice.Original", Cyravex.Base.Services.TextTypes.Text);
+                    printObject.DevicePriceText = ipcMetaInfos.IpcService.GetLocaleText("IpcConfigurator.IpcPrice.Original", Cyravex.Base.Services.TextTypes.ContentText);
                     // OriginalIpcPrice is divided by the factor to get the undiscounted price. The
                     // discounted original is only added as a second line when the factor is below
                     // 1.
                     printObject.DevicePrice = GetFormatedPrice(master, false, master.OriginalIpcPrice / discountFactor);
                     if (discountFactor < 1.0)
                     {
-                        printObject.EditIpcPriceText = ipcMetaInfos.IpcService.GetLocaleText("IpcConfigurator.IpcPrice.OriginalWithDiscount", Cyravex.Base.Services.TextTypes.Text);
+                        printObject.EditIpcPriceText = ipcMetaInfos.IpcService.GetLocaleText("IpcConfigurator.IpcPrice.OriginalWithDiscount", Cyravex.Base.Services.TextTypes.ContentText);
                         printObject.EditIpcPrice = GetFormatedPrice(master, false, master.OriginalIpcPrice);
                     }
                 }
             }
-            if (printWithPrice == IpcPricePrintingStates.All)
+            if (printWithPrice == IpcPricePrintingStates.Both || printWithPrice == IpcPricePrintingStates.All)
             {
                 if (master.IsUserEditIpcPrice)
                 {
-                    printObject.DevicePriceText = ipcMetaInfos.IpcService.GetLocaleText("IpcConfigurator.IpcPrice.Original", Cyravex.Base.Services.TextTypes.Text);
+                    printObject.DevicePriceText = ipcMetaInfos.IpcService.GetLocaleText("IpcConfigurator.IpcPrice.Original", Cyravex.Base.Services.TextTypes.ContentText);
                     printObject.DevicePrice = GetFormatedPrice(master, false, master.OriginalIpcPrice / discountFactor);
                     if (discountFactor < 1.0)
                     {
-                        printObject.EditIpcPriceText = ipcMetaInfos.IpcService.GetLocaleText("IpcConfigurator.IpcPrice.OriginalWithDiscount", Cyravex.Base.Services.TextTypes.Text);
+                        printObject.EditIpcPriceText = ipcMetaInfos.IpcService.GetLocaleText("IpcConfigurator.IpcPrice.OriginalWithDiscount", Cyravex.Base.Services.TextTypes.ContentText);
                         printObject.EditIpcPrice = GetFormatedPrice(master, false, master.OriginalIpcPrice);
                     }
                 }
@@ -316,7 +316,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.Core
             var lastPartString = mlfb.Substring(positions.Min() + positions.Count);
 
             ipcGroupObject.MlfbPositionsText =
-                ipcMetaInfos.IpcService.GetLocaleText("Export.Header.MlfbPosition", Cyravex.Base.Services.TextTypes.Text) +
+                ipcMetaInfos.IpcService.GetLocaleText("Export.Header.MlfbPosition", Cyravex.Base.Services.TextTypes.ContentText) +
                 " " + string.Format("{0}({1}){2}", firstPartString, middlePartString, lastPartString);
         }
     }

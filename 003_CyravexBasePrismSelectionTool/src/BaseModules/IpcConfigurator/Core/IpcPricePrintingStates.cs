@@ -20,7 +20,17 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.Core
     /// <summary>
     /// The total price and the single option prices.
     /// </summary>
-    All
+    All,
+
+    /// <summary>
+    /// The total price and the single option prices, as All.
+    /// </summary>
+    Both,
+
+    /// <summary>
+    /// No price at all, as NoPrices.
+    /// </summary>
+    Nothing
 
     #endregion Public Fields
   }

@@ -804,16 +804,16 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
             _searchPresenter = null;
 
             var mlfbSearchInfos = new SearchEngine.SearchMetaInfo<string>(
-                                                                          SearchEngine.SearchTypes.Search,
+                                                                          SearchEngine.SearchTypes.Normal,
                                                                           System.Windows.Controls.CharacterCasing.Upper)
                                       {
                                               LocalizedWatermarkText =
                                                   _ipcService.GetLocaleText(
                                                                             "Watermark.Search.Mlfb",
-                                                                            TextTypes.Text),
+                                                                            TextTypes.ScreenText),
                                               ToolTipText = _ipcService.GetLocaleText(
                                                                "IpcConfigurator.Search.ToolTip",
-                                                               TextTypes.Text),
+                                                               TextTypes.ScreenText),
                                               WatermarkTextId = "Watermark.Search.Mlfb"
                                       };
 
@@ -1035,11 +1035,11 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
             var canExecuteChangedText = _ipcService
                                        .GetLocaleText(
                                                       "Ipc.Export.ClipboardText",
-                                                      TextTypes.Text);
+                                                      TextTypes.ScreenText);
             var canExecuteChangedTitle = _ipcService
                                         .GetLocaleText(
                                                        "Ipc.Export.ClipboardTitle",
-                                                       TextTypes.Text);
+                                                       TextTypes.ScreenText);
 
             if (IpcMetaInfos.PopupService != null)
             {
@@ -1442,13 +1442,13 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
             var restoreMlfbErrorText = _ipcService
                                       .GetLocaleText(
                                                      "Ipc.RestoreMlfb.ErrorText",
-                                                     TextTypes.Text);
+                                                     TextTypes.ScreenText);
             restoreMlfbErrorText = string.Format(restoreMlfbErrorText, firstInvalidIndex + 1);
 
             var restoreMlfbErrorTitle = _ipcService
                                        .GetLocaleText(
                                                       "Ipc.RestoreMlfb.ErrorTitle",
-                                                      TextTypes.Text);
+                                                      TextTypes.ScreenText);
 
             if (IpcMetaInfos.PopupService != null)
             {
@@ -1540,7 +1540,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
                                                   differentIpcTypeExists
                                                       ? "IpcConfigurator.DifferentIpcType.Message"
                                                       : "IpcConfigurator.UnknownMlfb.Message",
-                                                  TextTypes.Text);
+                                                  TextTypes.ScreenText);
                     message = string.Format(
                                             message,
                                             differentIpcTypeExists
@@ -1549,7 +1549,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
                     var titleText = _ipcService
                                    .GetLocaleText(
                                                   "IpcConfigurator.UnknownMlfb.Title",
-                                                  TextTypes.Text);
+                                                  TextTypes.ScreenText);
 
                     // The switch goes ahead without asking when the matching type is the one
                     // already loaded. Otherwise the user must answer yes, and the state machine
@@ -1583,10 +1583,10 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
                             var incompleteMlfbText = _ipcService
                                                     .GetLocaleText(
                                                                    "IpcConfigurator.IncompleteMlfb.Message",
-                                                                   TextTypes.Text);
+                                                                   TextTypes.ScreenText);
                             var incompleteMlfbTitle = _ipcService.GetLocaleText(
                                                                                 "IpcConfigurator.IncompleteMlfb.Title",
-                                                                                TextTypes.Text);
+                                                                                TextTypes.ScreenText);
 
                             incompleteMlfbText = string.Format(incompleteMlfbText, mlfb);
 

@@ -202,7 +202,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.MallLogin.ViewModels
                     _appSettings.CredentialsWord = null;
                 }
 
-                ClosePopup(PopupCloseStates.Accept, true);
+                ClosePopup(PopupCloseStates.ArgumentAccepted, true);
             }
         }
 

@@ -372,7 +372,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ShareProject.ViewModels
             {
                 var passwordPromptViewModel = new PasswordPromptViewModel(sharingInfo);
                 var result = PopupService.ShowModal<PasswordPromptPopup>(passwordPromptViewModel);
-                if (result.ResultState != PopupCloseStates.Ok)
+                if (result.ResultState != PopupCloseStates.OkButtonClicked && result.ResultState != PopupCloseStates.Ok)
                     return;
 
                 // An empty entry is not assigned, so the Password value already on sharingInfo is
@@ -384,7 +384,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ShareProject.ViewModels
             var resolvedServerFile = ServerFileService.SharingApplyAndReceive(sharingInfo);
 
             // For a password-protected link, NotAccessible is taken to mean a wrong password.
-            if (sharingInfo.HasPassword && resolvedServerFile?.Status == FileStatus.Unauthorized)
+            if (sharingInfo.HasPassword && (resolvedServerFile?.Status == FileStatus.NotAccessible || resolvedServerFile?.Status == FileStatus.NotAuthorized))
             {
                 PopupService.ShowMessage(_textProvider.GetText("ShareProject.Receive.InvalidPassword.Header"),
                     _textProvider.GetText("ShareProject.Receive.InvalidPassword"), PopupButtons.Ok,
@@ -392,7 +392,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ShareProject.ViewModels
                 return;
             }
 
-            if (resolvedServerFile != null && resolvedServerFile.Status == FileStatus.Locked)
+            if (resolvedServerFile != null && (resolvedServerFile.Status == FileStatus.Locked || resolvedServerFile.Status == FileStatus.InUse))
             {
                 var message = string.Format(_textProvider.GetText(
                     "ShareProject.Receive.CollaborativeObjectAddedButLockedTextId"), resolvedServerFile.Name);
@@ -404,7 +404,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ShareProject.ViewModels
             }
 
             if (resolvedServerFile == null ||
-                resolvedServerFile.Status == FileStatus.NotFound ||
+                resolvedServerFile.Status == FileStatus.NotExisting || resolvedServerFile.Status == FileStatus.NotFound ||
                 resolvedServerFile.Content == null)
             {
                 PopupService.ShowMessage(_textProvider.GetText("ShareProject.Receive.LinkInvalid.Header"),
@@ -441,7 +441,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ShareProject.ViewModels
             StateMachineClientBusiness.Unsubscribe<BusinessWaitingForInputState>(
                 OnBusinessWaitingStateByFileOpen);
 
-            ClosePopup(PopupCloseStates.Close, null);
+            ClosePopup(PopupCloseStates.ClosedByViewModel, null);
             ShareLinkApplied?.Invoke();
         }
 
@@ -503,7 +503,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ShareProject.ViewModels
             // applied and sent to the server only when OK is clicked.
             var dataContext = new SharingRestrictionsViewModel(_currentSharingInfo);
             var result = PopupService.ShowModal<SharingRestrictionsPopup>(dataContext);
-            if (result.ResultState != PopupCloseStates.Ok)
+            if (result.ResultState != PopupCloseStates.OkButtonClicked && result.ResultState != PopupCloseStates.Ok)
                 return;
 
             _currentSharingInfo = dataContext.SharingInfo;

@@ -216,7 +216,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.SoftwareForHardware.Core
                 {
                     // A changed existing entry that is now selected is connected, and one that is
                     // now cleared is disconnected.
-                    SoftwareDeviceMetaInfos.Actions action = existingSoftware.IsSelected ? SoftwareDeviceMetaInfos.Actions.Add : SoftwareDeviceMetaInfos.Actions.Remove;
+                    SoftwareDeviceMetaInfos.Actions action = existingSoftware.IsSelected ? SoftwareDeviceMetaInfos.Actions.Connect : SoftwareDeviceMetaInfos.Actions.Disconnect;
                     string connectionType = SoftwareSelectorHelper.GetConnectionType(SoftwareSelectorType, existingSoftware.DeviceType);
                     var metaInfo = new SoftwareDeviceMetaInfos(project, Device, existingSoftware.DeviceType, existingSoftware.Device, action, connectionType);
                     command.SoftwareDeviceMetaInfos.Add(metaInfo);
@@ -228,7 +228,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.SoftwareForHardware.Core
                 if (newSoftware.HasChanges)
                 {
                     string connectionType = SoftwareSelectorHelper.GetConnectionType(SoftwareSelectorType, newSoftware.DeviceType);
-                    var metaInfo = new SoftwareDeviceMetaInfos(project, Device, newSoftware.DeviceType, null, SoftwareDeviceMetaInfos.Actions.Add, connectionType);
+                    var metaInfo = new SoftwareDeviceMetaInfos(project, Device, newSoftware.DeviceType, null, SoftwareDeviceMetaInfos.Actions.Connect, connectionType);
                     command.SoftwareDeviceMetaInfos.Add(metaInfo);
                 }
             }

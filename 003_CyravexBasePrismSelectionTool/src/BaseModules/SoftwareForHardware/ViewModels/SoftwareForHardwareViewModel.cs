@@ -128,7 +128,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.SoftwareForHardware.ViewM
             // The core applies the selection first; the close state is set afterwards so the popup
             // reports Yes.
             _core.OnCreateSoftwareCommandExecute();
-            PopupCloseState = PopupCloseStates.Correct;
+            PopupCloseState = PopupCloseStates.Yes;
             // The close command may be null; when present, the returned task is waited on,
             // blocking the caller until it ends.
             ClosePopupCommand?.Execute(null)

@@ -19,18 +19,18 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects
 
         /// <summary>
         /// Empty or unparsable text, including a name the enum does not define, gives
-        /// RowTypes.Undefine rather than an exception.
+        /// RowTypes.Invalid rather than an exception.
         /// </summary>
         public static RowTypes Convert(string rowType) {
             if (string.IsNullOrEmpty(rowType))
             {
-                return RowTypes.Undefine;
+                return RowTypes.Invalid;
             }
             try {
                 return (RowTypes)Enum.Parse(typeof(RowTypes), rowType);
             }
             catch (Exception) {
-                return RowTypes.Undefine;
+                return RowTypes.Invalid;
             }
         }
         #endregion

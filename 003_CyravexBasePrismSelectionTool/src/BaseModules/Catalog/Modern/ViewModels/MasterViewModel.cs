@@ -505,8 +505,10 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
          // result info.
          switch (popupResult.ResultState)
          {
+            case PopupCloseStates.AbortTask:
             case PopupCloseStates.Cancel:
                return null;
+            case PopupCloseStates.NoProperEndCondition:
             case PopupCloseStates.Exception:
                var info = new CatalogPresenterException($"show catalog in popup failed. Look at inner exception: {popupResult.ResultInfos}");
                _logger.Error(info, this);

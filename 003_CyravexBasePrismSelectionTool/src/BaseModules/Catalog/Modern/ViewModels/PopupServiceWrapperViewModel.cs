@@ -42,7 +42,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
          Content.CatalogCanceled -= OnCatalogCanceled;
          // A cancel leaves a null result, which callers read as no selection.
          CatalogResult = null;
-         ClosePopup(PopupCloseStates.Cancel);
+         ClosePopup(PopupCloseStates.AbortTask);
       }
 
       /// <summary>Called when Catalogpresenter raises the <see cref="ICatalogPresenter.CatalogFinished" /> event.</summary>
@@ -54,7 +54,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
          CatalogResult = catalogResult;
          // The result is passed to the popup service as the close payload; ShowPopup reads it back
          // from ResultInfos.
-         ClosePopup(PopupCloseStates.Ok, CatalogResult);
+         ClosePopup(PopupCloseStates.Confirm, CatalogResult);
       }
 
       /// <summary>Refreshes this instance.</summary>

@@ -61,12 +61,12 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 			throw new NotSupportedException();
 		}
 
-		public override object ExportImage(ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.BitmapSource, double resolution = 96)
+		public override object ExportImage(ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.BitmapImage, double resolution = 96)
 		{
 			return null;
 		}
 
-		public override void ExportImageAsync(Action<object> exportCompletedCallBack, ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.BitmapSource, double resolution = 96)
+		public override void ExportImageAsync(Action<object> exportCompletedCallBack, ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.BitmapImage, double resolution = 96)
 		{
 			// No export request needed on action field areas
 		}

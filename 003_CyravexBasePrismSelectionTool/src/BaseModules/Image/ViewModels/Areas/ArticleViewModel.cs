@@ -573,7 +573,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
     /// <param name="outputFormat">The output format.</param>
     /// <param name="resolution">The resolution.</param>
     /// <returns>A image according to the <paramref name="imageEncoder"/> and <paramref name="outputFormat"/> arguments otherwise null.</returns>
-    public override object ExportImage(ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.BitmapSource, double resolution = 96)
+    public override object ExportImage(ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.PngImage, double resolution = 96)
     {
       try
       {
@@ -603,7 +603,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
     /// <param name="imageEncoder">The image encoder.</param>
     /// <param name="outputFormat">The output format.</param>
     /// <param name="resolution">The resolution.</param>
-    public override void ExportImageAsync(Action<object> exportCompletedCallBack, ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.BitmapSource, double resolution = 96)
+    public override void ExportImageAsync(Action<object> exportCompletedCallBack, ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.PngImage, double resolution = 96)
     {
       try
       {

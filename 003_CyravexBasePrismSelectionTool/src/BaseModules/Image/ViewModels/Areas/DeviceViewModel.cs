@@ -477,7 +477,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
         /// Returns null instead of throwing when the export fails; the failure is logged as a
         /// GraphicPresenterException wrapping the original exception.
         /// </summary>
-        public override object ExportImage(ImageEncoders imageEncoder = ImageEncoders.Tiff, ImageExportFormats outputFormat = ImageExportFormats.ByteArray, double resolution = 96)
+        public override object ExportImage(ImageEncoders imageEncoder = ImageEncoders.Tiff, ImageExportFormats outputFormat = ImageExportFormats.Default, double resolution = 96)
         {
             object exportedImage;
             try
@@ -505,7 +505,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
         /// Errors thrown while starting the export are logged, and the callback is not invoked from
         /// this method in that case.
         /// </summary>
-        public override void ExportImageAsync(Action<object> exportCompletedCallBack, ImageEncoders imageEncoder = ImageEncoders.Tiff, ImageExportFormats outputFormat = ImageExportFormats.ByteArray, double resolution = 96)
+        public override void ExportImageAsync(Action<object> exportCompletedCallBack, ImageEncoders imageEncoder = ImageEncoders.Tiff, ImageExportFormats outputFormat = ImageExportFormats.Default, double resolution = 96)
         {
             try
             {

@@ -103,12 +103,12 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
             _networkInterface = null;
         }
 
-        public override object ExportImage( ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.ByteArray, double resolution = 96 )
+        public override object ExportImage( ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.NotDefined, double resolution = 96 )
         {
             return null;
         }
 
-        public override void ExportImageAsync( Action<object> exportCompletedCallBack, ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.ByteArray, double resolution = 96 )
+        public override void ExportImageAsync( Action<object> exportCompletedCallBack, ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.NotDefined, double resolution = 96 )
         {
         }
 

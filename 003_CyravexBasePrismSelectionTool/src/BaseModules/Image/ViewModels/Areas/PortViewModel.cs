@@ -89,12 +89,12 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
             return _port;
         }
 
-        public override object ExportImage( ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.ByteArray, double resolution = 96 )
+        public override object ExportImage( ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.NotDefined, double resolution = 96 )
         {
             return null;
         }
 
-        public override void ExportImageAsync( Action<object> exportCompletedCallBack, ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.ByteArray, double resolution = 96 )
+        public override void ExportImageAsync( Action<object> exportCompletedCallBack, ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.NotDefined, double resolution = 96 )
         {
         }
 

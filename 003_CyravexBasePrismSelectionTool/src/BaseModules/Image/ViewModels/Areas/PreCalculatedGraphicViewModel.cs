@@ -319,7 +319,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 			}
 		}
 
-		public object ExportImage(ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.BitmapSource,
+		public object ExportImage(ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.BitmapImage,
 			double resolution = 96)
 		{
 			try
@@ -359,7 +359,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 		}
 
 		public void ExportImageAsync(Action<object> exportCompletedCallBack, ImageEncoders imageEncoder = ImageEncoders.Png,
-			ImageExportFormats outputFormat = ImageExportFormats.BitmapSource, double resolution = 96)
+			ImageExportFormats outputFormat = ImageExportFormats.BitmapImage, double resolution = 96)
 		{
 			try
 			{

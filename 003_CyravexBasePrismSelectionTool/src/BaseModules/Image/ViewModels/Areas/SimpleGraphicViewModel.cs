@@ -162,7 +162,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 		/// Export errors are logged and null is returned, so callers must treat null as a failed
 		/// export.
 		/// </summary>
-		public override object ExportImage(ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.ByteArray, double resolution = 96)
+		public override object ExportImage(ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.Base64, double resolution = 96)
 		{
 			try
 			{
@@ -186,7 +186,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 		/// Only errors raised while starting the export are caught here; the callback is the only
 		/// result.
 		/// </summary>
-		public override void ExportImageAsync(Action<object> exportCompletedCallBack, ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.ByteArray,
+		public override void ExportImageAsync(Action<object> exportCompletedCallBack, ImageEncoders imageEncoder = ImageEncoders.Png, ImageExportFormats outputFormat = ImageExportFormats.Base64,
 			double resolution = 96)
 		{
 			try

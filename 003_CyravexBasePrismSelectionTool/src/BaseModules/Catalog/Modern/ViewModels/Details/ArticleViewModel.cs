@@ -105,7 +105,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
             packagesViewModel.Dispose();
             // Cancelling the dialog, or returning a result that is not a catalog item view model,
             // selects nothing.
-            if (popupResult.ResultState != PopupCloseStates.Ok) return;
+            if (popupResult.ResultState != PopupCloseStates.Ok && popupResult.ResultState != PopupCloseStates.CompleteSuccess) return;
             var selectedItem = popupResult.ResultInfos as CatalogItemViewModel;
             if (selectedItem == null) return;
             // Wait blocks until the selection has finished.

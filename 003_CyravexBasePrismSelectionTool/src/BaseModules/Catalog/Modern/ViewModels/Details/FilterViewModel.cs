@@ -164,7 +164,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
                     {
                         Open = false;
                     }
-                    else if (popupResult.ResultState == PopupCloseStates.Ok)
+                    else if (popupResult.ResultState == PopupCloseStates.Ok || popupResult.ResultState == PopupCloseStates.CompleteSuccess)
                     {
                         Messenger.Publish(new CreationByFilterMessage(this, MetaInfos, popupResult.ResultInfos as Action));
                     }

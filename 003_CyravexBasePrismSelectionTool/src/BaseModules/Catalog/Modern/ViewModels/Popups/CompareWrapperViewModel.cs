@@ -111,7 +111,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
             {
                 throw new ArgumentNullException("catalogItem");
             }
-            ClosePopup(PopupCloseStates.Ok, catalogItem);
+            ClosePopup(PopupCloseStates.CompleteSuccess, catalogItem);
         }
         #endregion Methods
     }

@@ -48,7 +48,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
         private void OnFilterSuccess()
         {
             // The popup result is the filter's creation function, not the filter itself.
-            ClosePopup(PopupCloseStates.Ok, Filter.CreationByFilterFunc);
+            ClosePopup(PopupCloseStates.CompleteSuccess, Filter.CreationByFilterFunc);
         }
         #endregion Methods
     }

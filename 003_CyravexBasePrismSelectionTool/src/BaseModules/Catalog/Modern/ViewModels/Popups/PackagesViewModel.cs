@@ -129,7 +129,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
                 return;
             }
 
-            ClosePopup(PopupCloseStates.Ok, catalogItem);
+            ClosePopup(PopupCloseStates.CompleteSuccess, catalogItem);
         }
         /// <summary>
         /// Event raised, when the info command executed

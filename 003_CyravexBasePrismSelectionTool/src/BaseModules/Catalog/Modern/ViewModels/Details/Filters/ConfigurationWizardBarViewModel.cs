@@ -301,7 +301,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
             var assistantFilters =
                 _configurationWizardService.GetAssistantGroups(_productDefinitionGraph)
                     .SelectMany(
-                        group => _configurationWizardService.GetGroups(_productDefinitionGraph, group, ReturnGroupTypes.AllGroups))
+                        group => _configurationWizardService.GetGroups(_productDefinitionGraph, group, ReturnGroupTypes.Both))
                     .ToDictionary(category => category,
                         category =>
                         {

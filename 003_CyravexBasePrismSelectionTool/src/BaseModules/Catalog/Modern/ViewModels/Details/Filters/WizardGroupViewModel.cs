@@ -84,7 +84,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
     {
       get
       {
-        return _core.GetText(Group, TextTypes.Description);
+        return _core.GetText(Group, TextTypes.LongText);
       }
     }
 
@@ -95,7 +95,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
     {
       get
       {
-        return _core.GetText(Group, TextTypes.Text);
+        return _core.GetText(Group, TextTypes.ShortText);
       }
     }
 
@@ -195,7 +195,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
       _options.Clear();
       
       // Load all groups from wizard
-      foreach (var group in _core.GetGroups(Group, ReturnGroupTypes.AllGroups).ToList())
+      foreach (var group in _core.GetGroups(Group, ReturnGroupTypes.All).ToList())
       {
         // Children flagged IsSubGroup go to SubGroups, which feed into State; all others go to
         // Groups.

@@ -51,9 +51,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
         public bool IsActiv => !IsHidden && (OptionValue == null || ConfigurationWizardHelper.GetActivStatus(OptionValue));
 
         /// <summary>
-        /// An option is hidden only when it is a graphic area and its hidden flag is set.
+        /// An option is hidden only when its type is InvisibleForCount and its hidden flag is set.
         /// </summary>
-        public bool IsHidden => OptionValue != null && Core.IsOptionValueType(OptionValue, OptionValueTypes.GraphicArea) && ConfigurationWizardHelper.GetHiddenStatus(OptionValue);
+        public bool IsHidden => OptionValue != null && Core.IsOptionValueType(OptionValue, OptionValueTypes.InvisibleForCount) && ConfigurationWizardHelper.GetHiddenStatus(OptionValue);
 
         public bool IsVisible => OptionValue == null || ConfigurationWizardHelper.GetVisibleStatus(OptionValue);
 

@@ -88,7 +88,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
         {
             get
             {
-                if (_core.IsOptionType(Option, OptionTypes.OptionBool) == false)
+                if (_core.IsOptionType(Option, OptionTypes.IconOptionValue) == false)
                 {
                     return DefaultIconType;
                 }
@@ -113,7 +113,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
         {
             get
             {
-                if (_core.IsOptionType(Option, OptionTypes.OptionNumber) == false)
+                if (_core.IsOptionType(Option, OptionTypes.Interval) == false)
                 {
                     return 0.0;
                 }
@@ -125,7 +125,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
         {
             get
             {
-                if (_core.IsOptionType(Option, OptionTypes.OptionNumber) == false)
+                if (_core.IsOptionType(Option, OptionTypes.Interval) == false)
                 {
                     return 0.0;
                 }
@@ -146,8 +146,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
         {
             get
             {
-                var isList = _core.IsOptionType(Option, OptionTypes.OptionList);
-                var isArticle = _core.IsOptionType(Option, OptionTypes.ArticleOption);
+                var isList = _core.IsOptionType(Option, OptionTypes.ListOptionValue);
+                var isArticle = _core.IsOptionType(Option, OptionTypes.ArticleOptionValue);
                 return isList || isArticle
                     ? ConfigurationWizardHelper.GetSelectionMode(Option)
                     : null;
@@ -192,7 +192,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
         {
             get
             {
-                if (_core.IsOptionType(Option, OptionTypes.OptionNumber) == false)
+                if (_core.IsOptionType(Option, OptionTypes.Interval) == false)
                 {
                     return 0.0;
                 }
@@ -401,9 +401,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
 
         private void ManageMultiOption()
         {
-            var isList = _core.IsOptionType(Option, OptionTypes.OptionList);
-            var isArticle = _core.IsOptionType(Option, OptionTypes.ArticleOption);
-            var isGraphic = _core.IsOptionType(Option, OptionTypes.OptionGraphic);
+            var isList = _core.IsOptionType(Option, OptionTypes.ListOptionValue);
+            var isArticle = _core.IsOptionType(Option, OptionTypes.ArticleOptionValue);
+            var isGraphic = _core.IsOptionType(Option, OptionTypes.GraphicOptionValue);
             var defaultValue = _core.GetDefaultValue(Option);
 
             // Interval and other free-value options get no value list; their Value remains the raw
@@ -476,15 +476,15 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
                 // read IsSelected.
                 optionValue.IsSelected = true;
 
-                if (_core.IsOptionType(Option, OptionTypes.OptionList))
+                if (_core.IsOptionType(Option, OptionTypes.ListOptionValue))
                 {
                     ChangeListOptions(this, optionValue);
                 }
-                else if (_core.IsOptionType(Option, OptionTypes.ArticleOption))
+                else if (_core.IsOptionType(Option, OptionTypes.ArticleOptionValue))
                 {
                     ChangeArticleOptions(this, optionValue);
                 }
-                else if (_core.IsOptionType(Option, OptionTypes.OptionGraphic))
+                else if (_core.IsOptionType(Option, OptionTypes.GraphicOptionValue))
                 {
                     ChangeGraphicOptions(this, optionValue);
                 }

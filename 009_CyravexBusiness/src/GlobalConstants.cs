@@ -299,6 +299,10 @@ namespace Cyravex.Business
             DeviceAdded = 102,
             [Description("Change - App list statistics setting")]
             AppListStatisticsSetting = 103,
+            [Description("Save - Cloud")]
+            CloudSave = 104,
+            [Description("Session - Finish")]
+            SessionFinish = 105,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.

@@ -11,7 +11,10 @@ namespace Cyravex.TstCloud.Business.Web.Models
             RequestProjectToRelease = 1,
             FindUser,
             ReleaseProject,
-            DenyReleaseProject
+            DenyReleaseProject,
+            RequestToRelease,
+            ReleasingWasSuccessful,
+            GetLockingUser
         }
 
         /// <summary>

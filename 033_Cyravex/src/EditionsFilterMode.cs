@@ -180,6 +180,61 @@ namespace Cyravex
         /// <summary>
         /// Takes only the active versions; filters where Use does.
         /// </summary>
-        OnlyActiveVersions
+        OnlyActiveVersions,
+
+        /// <summary>
+        /// Applies the editions filter; filters where Use does.
+        /// </summary>
+        ApplyEditionsFilter,
+
+        /// <summary>
+        /// Ignores the editions filter, as None.
+        /// </summary>
+        IgnoreEditionsFilter,
+
+        /// <summary>
+        /// Takes every entry available in the database; no editions filter.
+        /// </summary>
+        AvailableInDatabase,
+
+        /// <summary>
+        /// Takes the editions of the current project; filters where Use does.
+        /// </summary>
+        EditionsOfCurrentProject,
+
+        /// <summary>
+        /// Includes every entry; no editions filter.
+        /// </summary>
+        IncludeAll,
+
+        /// <summary>
+        /// Takes the products and the catalogue products alike; no editions filter.
+        /// </summary>
+        ProductsAndCatalogProducts,
+
+        /// <summary>
+        /// Takes what the selection tool offers; filters where Use does.
+        /// </summary>
+        SelectionTool,
+
+        /// <summary>
+        /// The normal filtering; filters where Use does.
+        /// </summary>
+        Normal,
+
+        /// <summary>
+        /// Takes every order number; no editions filter.
+        /// </summary>
+        AllMlfbs,
+
+        /// <summary>
+        /// Includes every entry; no editions filter.
+        /// </summary>
+        IncludeAllExceptTrash,
+
+        /// <summary>
+        /// Resolves only the active entries; filters where Use does.
+        /// </summary>
+        ResolveActiveOnly
     }
 }

@@ -62,7 +62,7 @@ namespace Cyravex.SelectionTool.Platform
                 _actualEdition = GetEdition(_appSettings.ActualEdition);
                 if (_actualEdition.IsLoadError)
                 {
-                    SetActualEdition("", ChangeEditionReason.ActualEditionLoadError);
+                    SetActualEdition("", ChangeEditionReason.LoadError);
                     _actualEdition = new Edition { Name = "" };
                 }
                 Logger.Info("EDITION LOADED:\t\t\t" + _actualEdition.Name, this);
@@ -238,7 +238,7 @@ namespace Cyravex.SelectionTool.Platform
             }
             // The active edition is reset only for confirmed deletions, and even when the
             // directory could not be removed. A silent delete never changes the stored setting.
-            if (ask && !string.IsNullOrEmpty(editionName) && _appSettings.ActualEdition == editionName) SetActualEdition("", ChangeEditionReason.ActualEditionDeleted);
+            if (ask && !string.IsNullOrEmpty(editionName) && _appSettings.ActualEdition == editionName) SetActualEdition("", ChangeEditionReason.Deleted);
         }
 
         public IEnumerable<SendMailInfo> EditSendMailInfos(IEnumerable<SendMailInfo> infos)
@@ -388,7 +388,7 @@ namespace Cyravex.SelectionTool.Platform
                         _hiddenMlfbs.Add(mlfb.Object);
                         continue;
                     }
-                    bool anyCatalog = productService.GetDeviceTypesIdForArticle(mlfb.Object, EditionsFilterMode.None).Any();
+                    bool anyCatalog = productService.GetDeviceTypesIdForArticle(mlfb.Object, EditionsFilterMode.ProductsAndCatalogProducts).Any();
                     if (!anyCatalog) _hiddenMlfbs.Add(mlfb.Object);
                 }
 
@@ -534,20 +534,24 @@ namespace Cyravex.SelectionTool.Platform
             // Only LoadError clears the setting, and it does not restart.
             switch (changeEditionReason)
             {
+                case ChangeEditionReason.Changed:
                 case ChangeEditionReason.ActualEditionChanged:
                     message = _textProvider.GetText("Editions.NewStart.Message.Info.Changed");
                     _dialogService.ShowMessageBox(message, caption, MessageBoxButton.OK, MessageBoxImage.Information);
                     break;
+                case ChangeEditionReason.Deleted:
                 case ChangeEditionReason.ActualEditionDeleted:
                     message = _textProvider.GetText("Editions.NewStart.Message.Info.Deleted");
                     _dialogService.ShowMessageBox(message, caption, MessageBoxButton.OK, MessageBoxImage.Information);
                     break;
+                case ChangeEditionReason.LoadError:
                 case ChangeEditionReason.ActualEditionLoadError:
                     message = _textProvider.GetText("Editions.NewStart.Message.Info.LoadError");
                     _dialogService.ShowMessageBox(message, caption, MessageBoxButton.OK, MessageBoxImage.Information);
                     _appSettings.ActualEdition = "";
                     start = false;
                     break;
+                case ChangeEditionReason.Start:
                 case ChangeEditionReason.EditionSwitched:
                     message = editionName == "" ? _textProvider.GetText("Editions.NewStart.Message.Question.WithoutEdition") : string.Format(_textProvider.GetText("Editions.NewStart.Message.Question"), editionName);
                     // Start is the only case the user can decline. Answering No leaves the current
@@ -587,7 +591,8 @@ namespace Cyravex.SelectionTool.Platform
                     Shutdown();
                     return;
                 }
-                if (authenticator.StartAuthentication(new EditionSettingsProvider(), Logger) != AuthenticationResult.Continue)
+                var authenticationResult = authenticator.StartAuthentication(new EditionSettingsProvider(), Logger);
+                if (authenticationResult != AuthenticationResult.OK && authenticationResult != AuthenticationResult.Continue)
                 {
                     Shutdown();
                     return;

@@ -8,7 +8,8 @@ namespace Cyravex.Base.Authentication
     public enum AuthenticationResult
     {
         Continue,
-        Shutdown
+        Shutdown,
+        OK
     }
 
     public interface IAuthenticator

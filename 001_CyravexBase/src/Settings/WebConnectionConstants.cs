@@ -25,8 +25,9 @@ namespace Cyravex.Base.Settings
         ///     A value indicating whether to prefer the siemens environment regardless of the
         ///     configuration
         /// </param>
+        /// <param name="isHttps">A value indicating whether the URL is given with the https scheme.</param>
         /// <returns>The server URL</returns>
-        public static string GetRootUrlPath(bool preferSiemensEnvironment = false)
+        public static string GetRootUrlPath(bool preferSiemensEnvironment = false, bool isHttps = false)
         {
             var code = ConfigurationHelper.ConnectionCode;
             string result;
@@ -57,6 +58,11 @@ namespace Cyravex.Base.Settings
             if (preferSiemensEnvironment && !IsSiemensEnvironment(result))
             {
                 return SiemensLive;
+            }
+
+            if (isHttps && result.StartsWith("http://", StringComparison.OrdinalIgnoreCase))
+            {
+                return "https://" + result.Substring("http://".Length);
             }
 
             return result;

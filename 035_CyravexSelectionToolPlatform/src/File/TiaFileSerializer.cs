@@ -68,10 +68,10 @@ namespace Cyravex.SelectionTool.Platform.File
             // The sorter keeps one marking per node id, created the first time that node is
             // visited, which lets it detect a node that is revisited while still in progress.
             var markings = new Dictionary<string, Marking>();
-            // Only Composite edges are followed, and self-loops are removed, so a node that points to
+            // Only Design edges are followed, and self-loops are removed, so a node that points to
             // itself does not count as a cycle.
             var tp = new TopologicalSorter<INode>(graph.Nodes,
-                node => graph.GetOutgoingEdges(node, AggregationType.Composite).Where(e => e.Source != e.Target).Select(e => e.Target), node =>
+                node => graph.GetOutgoingEdges(node, AggregationType.Design).Where(e => e.Source != e.Target).Select(e => e.Target), node =>
                 {
                     if (!markings.ContainsKey(node.Id))
                         markings.Add(node.Id, new Marking());

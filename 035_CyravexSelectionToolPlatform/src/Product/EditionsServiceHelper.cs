@@ -23,11 +23,26 @@ namespace Cyravex.SelectionTool.Platform.Product
         {
             switch (editionsFilterMode)
             {
+                    case EditionsFilterMode.IgnoreEditionsFilter:
                     case EditionsFilterMode.None:
+                    case EditionsFilterMode.All:
+                    case EditionsFilterMode.AllEditions:
+                    case EditionsFilterMode.AvailableInDatabase:
+                    case EditionsFilterMode.IncludeAll:
+                    case EditionsFilterMode.ProductsAndCatalogProducts:
+                    case EditionsFilterMode.AllMlfbs:
+                    case EditionsFilterMode.IncludeAllExceptTrash:
                     
                         return businessObjects;
 
+                    case EditionsFilterMode.ApplyEditionsFilter:
                     case EditionsFilterMode.Use:
+                    case EditionsFilterMode.EditionsOfCurrentProject:
+                    case EditionsFilterMode.SelectionTool:
+                    case EditionsFilterMode.Normal:
+                    case EditionsFilterMode.ResolveActiveOnly:
+                    case EditionsFilterMode.SupportedOnly:
+                    case EditionsFilterMode.OnlyActiveVersions:
 
                         // The hidden list is read once per call, but the returned sequence is lazy
                         // and tests membership only when it is enumerated.
@@ -54,11 +69,26 @@ namespace Cyravex.SelectionTool.Platform.Product
         {
             switch (editionsFilterMode)
             {
+                case EditionsFilterMode.IgnoreEditionsFilter:
                 case EditionsFilterMode.None:
+                case EditionsFilterMode.All:
+                case EditionsFilterMode.AllEditions:
+                case EditionsFilterMode.AvailableInDatabase:
+                case EditionsFilterMode.IncludeAll:
+                case EditionsFilterMode.ProductsAndCatalogProducts:
+                case EditionsFilterMode.AllMlfbs:
+                case EditionsFilterMode.IncludeAllExceptTrash:
 
                     return catalogItems;
 
+                case EditionsFilterMode.ApplyEditionsFilter:
                 case EditionsFilterMode.Use:
+                case EditionsFilterMode.EditionsOfCurrentProject:
+                case EditionsFilterMode.SelectionTool:
+                case EditionsFilterMode.Normal:
+                case EditionsFilterMode.ResolveActiveOnly:
+                case EditionsFilterMode.SupportedOnly:
+                case EditionsFilterMode.OnlyActiveVersions:
 
                     var hiddenMlfbs = editionsService.GetHiddenMlfbs();
                     var hiddenDeviceTypes = editionsService.GetHiddenDeviceTypes();
@@ -76,11 +106,26 @@ namespace Cyravex.SelectionTool.Platform.Product
         {
             switch (editionsFilterMode)
             {
+                case EditionsFilterMode.IgnoreEditionsFilter:
                 case EditionsFilterMode.None:
+                case EditionsFilterMode.All:
+                case EditionsFilterMode.AllEditions:
+                case EditionsFilterMode.AvailableInDatabase:
+                case EditionsFilterMode.IncludeAll:
+                case EditionsFilterMode.ProductsAndCatalogProducts:
+                case EditionsFilterMode.AllMlfbs:
+                case EditionsFilterMode.IncludeAllExceptTrash:
 
                     return deviceFamilys;
 
+                case EditionsFilterMode.ApplyEditionsFilter:
                 case EditionsFilterMode.Use:
+                case EditionsFilterMode.EditionsOfCurrentProject:
+                case EditionsFilterMode.SelectionTool:
+                case EditionsFilterMode.Normal:
+                case EditionsFilterMode.ResolveActiveOnly:
+                case EditionsFilterMode.SupportedOnly:
+                case EditionsFilterMode.OnlyActiveVersions:
 
                     // Families are matched by Name, the same key the group filter uses.
                     var hiddenDeviceTypes = editionsService.GetHiddenDeviceTypes();
@@ -98,11 +143,26 @@ namespace Cyravex.SelectionTool.Platform.Product
         {
             switch (editionsFilterMode)
             {
+                case EditionsFilterMode.IgnoreEditionsFilter:
                 case EditionsFilterMode.None:
+                case EditionsFilterMode.All:
+                case EditionsFilterMode.AllEditions:
+                case EditionsFilterMode.AvailableInDatabase:
+                case EditionsFilterMode.IncludeAll:
+                case EditionsFilterMode.ProductsAndCatalogProducts:
+                case EditionsFilterMode.AllMlfbs:
+                case EditionsFilterMode.IncludeAllExceptTrash:
 
                     return deviceTypes;
 
+                case EditionsFilterMode.ApplyEditionsFilter:
                 case EditionsFilterMode.Use:
+                case EditionsFilterMode.EditionsOfCurrentProject:
+                case EditionsFilterMode.SelectionTool:
+                case EditionsFilterMode.Normal:
+                case EditionsFilterMode.ResolveActiveOnly:
+                case EditionsFilterMode.SupportedOnly:
+                case EditionsFilterMode.OnlyActiveVersions:
 
                     // Device types are matched by ProductType, not by Name as groups and families
                     // are.
@@ -121,11 +181,26 @@ namespace Cyravex.SelectionTool.Platform.Product
         {
             switch (editionsFilterMode)
             {
+                case EditionsFilterMode.IgnoreEditionsFilter:
                 case EditionsFilterMode.None:
+                case EditionsFilterMode.All:
+                case EditionsFilterMode.AllEditions:
+                case EditionsFilterMode.AvailableInDatabase:
+                case EditionsFilterMode.IncludeAll:
+                case EditionsFilterMode.ProductsAndCatalogProducts:
+                case EditionsFilterMode.AllMlfbs:
+                case EditionsFilterMode.IncludeAllExceptTrash:
 
                     return mlfbs;
 
+                case EditionsFilterMode.ApplyEditionsFilter:
                 case EditionsFilterMode.Use:
+                case EditionsFilterMode.EditionsOfCurrentProject:
+                case EditionsFilterMode.SelectionTool:
+                case EditionsFilterMode.Normal:
+                case EditionsFilterMode.ResolveActiveOnly:
+                case EditionsFilterMode.SupportedOnly:
+                case EditionsFilterMode.OnlyActiveVersions:
 
                     // Plain MLFB strings are checked only against the hidden MLFB list; hidden
                     // device types play no part here.

@@ -181,7 +181,7 @@ namespace Cyravex.SelectionTool.Platform.Product
 
             // All MLFBs are taken with the editions filter ignored, so articles hidden by the
             // edition are removed from the group as well.
-            foreach (var article in ProductService.GetAllMlfb(EditionsFilterMode.None).Where(IsMemberOfArtice))
+            foreach (var article in ProductService.GetAllMlfb(EditionsFilterMode.IgnoreEditionsFilter).Where(IsMemberOfArtice))
             {
                 RemoveAsMemberOfArticleGroup(article, articleGroup);
             }

@@ -25,7 +25,15 @@ namespace Cyravex.Business.SelectionTool.Services.Editions {
 		/// <summary>
 		/// User switched to another edition
 		/// </summary>
-		EditionSwitched
+		EditionSwitched,
+
+		Changed,
+
+		Deleted,
+
+		LoadError,
+
+		Start
 	}
 
 	/// <summary>

@@ -232,7 +232,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import
       // Only the first device type for the article within the current project's editions is
       // returned; null when there is none.
       return
-      productService.GetDeviceTypesForArticle(mlfb, EditionsFilterMode.Use).Select(dt => dt.Name).
+      productService.GetDeviceTypesForArticle(mlfb, EditionsFilterMode.EditionsOfCurrentProject).Select(dt => dt.Name).
         FirstOrDefault();
     }
 

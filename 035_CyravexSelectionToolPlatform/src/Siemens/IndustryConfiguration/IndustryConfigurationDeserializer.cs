@@ -236,7 +236,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.IndustryConfiguration
         private Article GetArticleForNetworkInterfaces()
         {
             List<Article> articles = Graph.GetArticles(_device).ToList();
-            IEnumerable<string> dictAllArticles = ProductService.GetAllMlfb(EditionsFilterMode.None);
+            IEnumerable<string> dictAllArticles = ProductService.GetAllMlfb(EditionsFilterMode.All);
             Article cpuArticle = articles.FirstOrDefault(article => !dictAllArticles.Contains(article.Mlfb));
 
             return cpuArticle ?? articles.FirstOrDefault();

@@ -35,7 +35,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
 {
 	public class CommercialMallService : ICommercialService
 	{
-		public static readonly string MallApiUrl = Cyravex.Base.Settings.WebConnectionConstants.GetRootUrlPath(preferSiemensEnvironment: true) + "/mall/webapi/TiaSelectionToolApi/Product?";
+		public static readonly string MallApiUrl = Cyravex.Base.Settings.WebConnectionConstants.GetRootUrlPath(isHttps: true) + "/mall/webapi/TiaSelectionToolApi/Product?";
 
 		private const string MallCartFile = "MallExport.html";
 

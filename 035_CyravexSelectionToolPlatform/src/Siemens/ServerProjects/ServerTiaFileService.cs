@@ -159,9 +159,11 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
             // GetLockingUser, is ignored.
             switch (push.ActionType)
             {
+                case CloudProjectActionType.RequestToRelease:
                 case CloudProjectActionType.RequestProjectToRelease:
                     ShowRequestToReleasePopup(push);
                     break;
+                case CloudProjectActionType.ReleasingWasSuccessful:
                 case CloudProjectActionType.ReleaseProject:
                     ShowProjectHasBeenReleasedPopup(push);
                     break;
@@ -202,9 +204,9 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
                 // When the project is still locked by someone, the sender and receiver are swapped
                 // and the same popup is shown again, so the user can keep asking until the project
                 // opens or they cancel. Each round is a new nested call.
-                if (file.Status == FileStatus.Locked)
+                if (file.Status == FileStatus.InUse)
                 {
-                    push.ActionType = CloudProjectActionType.RequestProjectToRelease;
+                    push.ActionType = CloudProjectActionType.RequestToRelease;
                     var temp = push.SenderId;
                     push.SenderId = push.ReceiverId;
                     push.ReceiverId = temp;
@@ -248,7 +250,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
 
             var releasePush = new CloudProjectPush
             {
-                ActionType = CloudProjectActionType.ReleaseProject,
+                ActionType = CloudProjectActionType.ReleasingWasSuccessful,
                 SenderId = _cloudNotificationService.GetConnectionId(),
                 ReceiverId = push.SenderId,
                 BusinessObject = push.BusinessObject
@@ -410,7 +412,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
 
                     // The files are returned with status Standard even though they were removed, so
                     // callers cannot tell success from these statuses alone.
-                    files.ForEach(file => file.Status = FileStatus.Standard);
+                    files.ForEach(file => file.Status = FileStatus.Active);
                     return files.ToList();
                 }
             }
@@ -430,7 +432,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
                         files.ForEach(file => file.Status = FileStatus.NotFound);
                         return files.ToList();
                     case HttpStatusCode.RequestedRangeNotSatisfiable:
-                        files.ForEach(file => file.Status = FileStatus.Locked);
+                        files.ForEach(file => file.Status = FileStatus.InUse);
                         return files.ToList();
                     default:
                         _logger.Error(new ServerFileException("Could not remove server projects. Look at inner exception",
@@ -742,7 +744,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
                         file.Status = FileStatus.NotFound;
                         return file;
                     case HttpStatusCode.RequestedRangeNotSatisfiable:
-                        file.Status = FileStatus.Locked;
+                        file.Status = FileStatus.InUse;
                         return file;
                     default:
                         _logger.Error(new ServerFileException("Could not open server projects. Look at inner exception",
@@ -771,7 +773,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
             CloudProjectPush data = new CloudProjectPush
             {
                 BusinessObject = new TstCloud.Business.Web.Models.WebBusinessObject {Id = projectId},
-                ActionType = CloudProjectActionType.FindUser
+                ActionType = CloudProjectActionType.GetLockingUser
             };
 
             // Here request setup and body sending happen outside the try, so network errors while
@@ -882,10 +884,10 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
                 }
 
                 //update status of saved projects
-                files.ForEach(file => file.Status = FileStatus.Standard);
+                files.ForEach(file => file.Status = FileStatus.Active);
                 // The statistics event is recorded once per Save call, not once per file, and is
                 // not awaited.
-                _statisticsService.RecordAsync(StatisticsEventIds.SaveProjectInCloud);
+                _statisticsService.RecordAsync(StatisticsEventIds.CloudSave);
                 return files.ToList();
             }
             catch (WebException exception)
@@ -902,7 +904,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
                 // even ones that were already uploaded earlier in this call.
                 if (statusCode == HttpStatusCode.RequestedRangeNotSatisfiable)
                 {
-                    files.ForEach(file => file.Status = FileStatus.Locked);
+                    files.ForEach(file => file.Status = FileStatus.InUse);
                     return files;
                 }
 
@@ -1018,7 +1020,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
                             new Exception(exception.GetResponseMessage(), exception)), this);
                         // Refusals come back as ServerFile objects with no id and only a status,
                         // so callers must check Status before using Id or Content.
-                        return new ServerFile{ Status = FileStatus.Unauthorized};
+                        return new ServerFile{ Status = FileStatus.NotAuthorized};
                     case HttpStatusCode.NotFound:
                         _logger.Error(
                             new ServerFileException("Project not found with SharingInformation",
@@ -1028,7 +1030,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
                 // 416 means the shared project is locked by another user.
                 if (serverStatus == HttpStatusCode.RequestedRangeNotSatisfiable)
                 {
-                    return new ServerFile{ Status = FileStatus.Locked};
+                    return new ServerFile{ Status = FileStatus.InUse};
                 }
 
                 _logger.Error(new ServerFileException("Could not apply sharing of project. Look at inner exception",

@@ -186,7 +186,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Statistics
         {
             WebTrackingObject sessionEnd = new WebTrackingObject
             {
-                EventId = StatisticsEventIds.SessionEnd,
+                EventId = StatisticsEventIds.SessionFinish,
                 Language = _localeAppComponent.CurrentCulture.Name,
                 LoggedIn = _commercialService.IsConnected(),
                 Parameters = null,

@@ -55,7 +55,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
       // All wildcards are removed before the prefix match, so a number like "ABC*" matches every
       // product starting with "ABC".
       string cleanMlfb = articleMlfb.Replace(Wildcard, string.Empty);
-      IEnumerable<string> allSelectableMlfbs = ProductService.GetAllMlfb(EditionsFilterMode.None);
+      IEnumerable<string> allSelectableMlfbs = ProductService.GetAllMlfb(EditionsFilterMode.IncludeAll);
 
       foreach (var allSelectableMlfb in allSelectableMlfbs)
       {

@@ -77,7 +77,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
     /// </summary>
     private Article SearchFirstPossibleMlfb(IArticle article)
     {
-      IEnumerable<string> allProductsMlfb = ProductService.GetAllMlfb(EditionsFilterMode.None);
+      IEnumerable<string> allProductsMlfb = ProductService.GetAllMlfb(EditionsFilterMode.AvailableInDatabase);
 
       List<string> filteredMlfbs = TstStructureHelper.FilterMlfbs(article.Mlfb, allProductsMlfb).ToList();
       if (filteredMlfbs.Any())

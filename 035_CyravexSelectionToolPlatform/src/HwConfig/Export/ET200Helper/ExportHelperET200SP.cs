@@ -115,7 +115,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper
             // This first pass writes every module that has no device type named "ET200_AL".
             // Modules whose device type has ProductType "ET200_AL" are written in the second pass
             // further down with the ET200SP-specific writers.
-            foreach (Module mod in DeviceHelper.GetModulesPluggedInRacks(solutionGraph, device).Where(mod => productService.GetDeviceTypesForArticle(mod.Mlfb, EditionsFilterMode.None).All(dt => dt.Name != "ET200_AL")))
+            foreach (Module mod in DeviceHelper.GetModulesPluggedInRacks(solutionGraph, device).Where(mod => productService.GetDeviceTypesForArticle(mod.Mlfb, EditionsFilterMode.AllEditions).All(dt => dt.Name != "ET200_AL")))
             {
                 if (null == mod)
                 {
@@ -190,7 +190,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper
             List<Module> et200SPModules = new List<Module>();
             foreach (var module in allModules)
             {
-                foreach (var deviceType in productService.GetDeviceTypesForArticle(module.Mlfb, EditionsFilterMode.None).ToList())
+                foreach (var deviceType in productService.GetDeviceTypesForArticle(module.Mlfb, EditionsFilterMode.AllEditions).ToList())
                 {
                     if (deviceType.ProductType == "ET200_AL")
                     {

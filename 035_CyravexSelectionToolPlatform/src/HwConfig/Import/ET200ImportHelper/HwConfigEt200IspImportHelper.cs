@@ -118,8 +118,8 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.ET200ImportHelper
                         // Interface modules get no terminal module here; all other modules do.
                         if (!moduleArticleGroups.Contains("Interfacemodule"))
                         {
-                            var terminalModule = productService.GetArticleGroupMembers("ET200_ISP", EditionsFilterMode.Use, "TerminalModuleInterfaceElectronic")
-                                .Intersect(productService.GetArticleGroupMembers("ET200_ISP", EditionsFilterMode.Use, GetConnectionTechnolgyTerminalModuleGroup(connectionTechnology)))
+                            var terminalModule = productService.GetArticleGroupMembers("ET200_ISP", EditionsFilterMode.SelectionTool, "TerminalModuleInterfaceElectronic")
+                                .Intersect(productService.GetArticleGroupMembers("ET200_ISP", EditionsFilterMode.SelectionTool, GetConnectionTechnolgyTerminalModuleGroup(connectionTechnology)))
                                 .FirstOrDefault();
                             if (terminalModule != null)
                             {

@@ -86,7 +86,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.ET200ImportHelper
             if (bool.Parse(powerSupply))
             {
                 // The first member of the PowerSupply article group goes into the "PS" slot.
-                var powerModule = productService.GetArticleGroupMembers("ET200_PRO", EditionsFilterMode.Use, PowerSupply).FirstOrDefault();
+                var powerModule = productService.GetArticleGroupMembers("ET200_PRO", EditionsFilterMode.SelectionTool, PowerSupply).FirstOrDefault();
                 if (powerModule != null)
                 {
                     solutionGraph.CreateModule(solutionGraph.GetSlots(rack).FirstOrDefault(slot => slot.Name == "PS"), powerModule);
@@ -230,9 +230,9 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.ET200ImportHelper
                 // The terminal module is the first article in all three groups: interface terminal
                 // modules, the chosen IM connection technology, and the module's network interface
                 // type.
-                return productService.GetArticleGroupMembers("ET200_PRO", EditionsFilterMode.Use, "TerminalModuleInterface")
-                    .Intersect(productService.GetArticleGroupMembers("ET200_PRO", EditionsFilterMode.Use, imConnectionTechnology))
-                    .Intersect(productService.GetArticleGroupMembers("ET200_PRO", EditionsFilterMode.Use, networkInterface.AsString(null, false)))
+                return productService.GetArticleGroupMembers("ET200_PRO", EditionsFilterMode.SelectionTool, "TerminalModuleInterface")
+                    .Intersect(productService.GetArticleGroupMembers("ET200_PRO", EditionsFilterMode.SelectionTool, imConnectionTechnology))
+                    .Intersect(productService.GetArticleGroupMembers("ET200_PRO", EditionsFilterMode.SelectionTool, networkInterface.AsString(null, false)))
                     .FirstOrDefault();
             }
             if (articleGroups.Contains("PowermoduleOut"))
@@ -241,8 +241,8 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.ET200ImportHelper
             }
             if (articleGroups.Contains("PowermoduleElectronic"))
             {
-                return productService.GetArticleGroupMembers("ET200_PRO", EditionsFilterMode.Use, "TerminalModulePowerModule")
-                    .Intersect(productService.GetArticleGroupMembers("ET200_PRO", EditionsFilterMode.Use, pmConnectionTechnology))
+                return productService.GetArticleGroupMembers("ET200_PRO", EditionsFilterMode.SelectionTool, "TerminalModulePowerModule")
+                    .Intersect(productService.GetArticleGroupMembers("ET200_PRO", EditionsFilterMode.SelectionTool, pmConnectionTechnology))
                     .FirstOrDefault();
             }
             if (articleGroups.Contains("ElectronicModule"))
@@ -258,10 +258,10 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.ET200ImportHelper
                 // If the 400V load group is full, a supply plug from the chosen plug set is used;
                 // otherwise the first bridge plug is used.
                 return CalculationServiceEt200Pro.CalculateLoadGroup400VIsFull(device, solutionGraph, currentModule, productService)
-                        ? productService.GetArticleGroupMembers("ET200_PRO", EditionsFilterMode.Use, "SupplyPlug")
-                            .Intersect(productService.GetArticleGroupMembers("ET200_PRO", EditionsFilterMode.Use, plugSet))
+                        ? productService.GetArticleGroupMembers("ET200_PRO", EditionsFilterMode.SelectionTool, "SupplyPlug")
+                            .Intersect(productService.GetArticleGroupMembers("ET200_PRO", EditionsFilterMode.SelectionTool, plugSet))
                             .FirstOrDefault()
-                        : productService.GetArticleGroupMembers("ET200_PRO", EditionsFilterMode.Use, "BridgePlug").FirstOrDefault();
+                        : productService.GetArticleGroupMembers("ET200_PRO", EditionsFilterMode.SelectionTool, "BridgePlug").FirstOrDefault();
             }
             return null;
         }

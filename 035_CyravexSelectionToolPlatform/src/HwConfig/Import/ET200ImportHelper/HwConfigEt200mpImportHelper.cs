@@ -201,7 +201,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.ET200ImportHelper
                         !articleGroupNames.Contains("CommunicationModule") &&
                         !articleGroupNames.Contains("CommunicationProcessor"))
                     {
-                        var terminalModuleMlfb = productService.GetArticleGroupMembers("ET200_MP", EditionsFilterMode.None,
+                        var terminalModuleMlfb = productService.GetArticleGroupMembers("ET200_MP", EditionsFilterMode.AllEditions,
                                                   new[] { GetConnectionTechnolgyTerminalModuleGroup
                                                   (connectionTechnology) }).FirstOrDefault();
                         if (terminalModuleMlfb != null)

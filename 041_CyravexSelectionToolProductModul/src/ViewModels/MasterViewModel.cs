@@ -345,7 +345,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels
 
             // True when any article of the device maps, across all editions, to a device type with
             // the product type ComfortPanelPro.
-            return ServiceHelper.SolutionGraph.GetArticles(CurrentDevice).Any(a => ServiceHelper.ProductService.GetDeviceTypesForArticle(a.Mlfb, EditionsFilterMode.None).Select(d => d.ProductType).Contains("ComfortPanelPro"));
+            return ServiceHelper.SolutionGraph.GetArticles(CurrentDevice).Any(a => ServiceHelper.ProductService.GetDeviceTypesForArticle(a.Mlfb, EditionsFilterMode.All).Select(d => d.ProductType).Contains("ComfortPanelPro"));
         }
 
         /// <summary>

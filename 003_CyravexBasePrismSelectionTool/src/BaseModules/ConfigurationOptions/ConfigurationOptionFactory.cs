@@ -32,6 +32,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions
                     return new ModuleConfigurationOptionViewModel(metaInfo);
 
                 case ValueObjects.ConfigurationOptionType.ConfigurationOptionEditorPopup:
+                case ValueObjects.ConfigurationOptionType.ConfigurationEditor:
                     return new EditConfigurationOptionViewModel(metaInfo);
                     
                 // Hidden options get no panel, so callers have to expect null from this method.

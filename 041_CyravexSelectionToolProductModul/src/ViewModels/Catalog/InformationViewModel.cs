@@ -415,7 +415,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Ca
         private static bool NeedArticleCertificate(InformationValueObject informationObject)
         {
             return
-                NlogHelper.ProductService.GetDeviceTypesForArticle(informationObject.ArticleMlfb, EditionsFilterMode.Use)
+                NlogHelper.ProductService.GetDeviceTypesForArticle(informationObject.ArticleMlfb, EditionsFilterMode.Normal)
                     .Select(deviceType => deviceType.Name).Intersect(DeviceTypesWithCertificate).Any();
         }
 

@@ -29,7 +29,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
             var metaInfo = new ConfigurationOptionsMetaInfo(ServiceHelper.LocaleText, ServiceHelper.SolutionGraph,
                                                             ServiceHelper.ChangeTracking, true, ServiceHelper.ProductService)
                            {
-                               ConfigurationOptionType = ConfigurationOptionType.ConfigurationOptionEditorPopup,
+                               ConfigurationOptionType = ConfigurationOptionType.ConfigurationEditor,
                                CurrentDevice = null
                            };
             _configurationOptionPopup = ConfigurationOptionFactory.GetConfigurationOptionArea(metaInfo);

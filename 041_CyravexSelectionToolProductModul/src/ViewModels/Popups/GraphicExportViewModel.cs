@@ -523,7 +523,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
       // The presenter calls OnExportCompletedCallback when it finishes, which clears
       // IsGraphicGenerating and re-evaluates ApplyCommand. The resolution enum is passed as its
       // numeric value.
-      area.ExportImageAsync(OnExportCompletedCallback, ImageEncoders.Png, ImageExportFormats.BitmapSource, Convert.ToDouble(resolution));
+      area.ExportImageAsync(OnExportCompletedCallback, ImageEncoders.Png, ImageExportFormats.Svg, Convert.ToDouble(resolution));
     }
 
     /// <summary>

@@ -271,11 +271,11 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
         }
 
         /// <summary>
-        /// Only a Correct close (the chooser saved a choice) with a main article updates the item; any other outcome leaves the
+        /// Only a Saved close with a main article updates the item; any other outcome leaves the
         /// selection unchanged, though the address space is still recalculated.
         /// </summary>
         private void OnPopupClosed(PopupCloseStates popupCloseState, object arg2) {
-            if (popupCloseState == PopupCloseStates.Correct) {
+            if (popupCloseState == PopupCloseStates.Saved || popupCloseState == PopupCloseStates.Ok) {
                 var ioLinkPopup = PopupArea as IoLinkChooserPopupViewModel;
                 var chosenMlfb = ioLinkPopup?.Result.MainArticleMlfb;
                 if (chosenMlfb != null) {

@@ -19,7 +19,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions.Valu
     /// </summary>
     Cascading,
     Product,
-    Classification
+    Classification,
+    ConfigurationEditor
     #endregion Public Fields
   }
 }

@@ -144,7 +144,7 @@ namespace Cyravex.SelectionTool.Product.Modules.IpcConfigurator.ViewModels
 			return IpcConfiguratorPresenterFactory.GetIpcConfiguratorPresenter(
 				new IpcConfiguratorMetaInfos(configuratorMode, device.DeviceTypeId, _logger, _productService, _localAppComponent
 					, _ipcService, _dialogService, _businessStateMachineClient, _textAppComponent
-					, showCustomerPriceEdit: false, showAndCheckPriceGroups: false, showReductedPrice: false, showAbsoluteOptionPrice: false)
+					, walkthroughModeEnable: false, technicalCheckEnable: false, printEnable: false, showPriceAndSales: false)
 					{
 						Currency = "Euro",
 						CapdFilePath = _appSettings.IpcCapdFilePath,

@@ -91,7 +91,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ValueObje
         /// component and IPC type before use.
         /// </summary>
         public IpcConfiguratorMetaInfos (ConfiguratorModes configuratorMode, string ipcType, ILogger logger, IProductService productService, ILocaleAppComponent localeAppComponent, IIpcService ipcService, IDialogService dialogService, IStateMachineClientBusiness stateMachineClient,
-            ITextProvider<string> textProvider, bool showCustomerPriceEdit, bool showAndCheckPriceGroups, bool showReductedPrice, bool showAbsoluteOptionPrice)
+            ITextProvider<string> textProvider, bool showCustomerPriceEdit = false, bool showAndCheckPriceGroups = false, bool showReductedPrice = false, bool showAbsoluteOptionPrice = false,
+            bool walkthroughModeEnable = false, bool technicalCheckEnable = false, bool printEnable = false, bool showPriceAndSales = false)
         {
             ConfiguratorMode = configuratorMode;
             IpcType = ipcType;
@@ -106,6 +107,10 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ValueObje
             ShowCustomerPriceEdit = showCustomerPriceEdit;
             ShowReductedPrice = showReductedPrice;
             ShowAbsoluteOptionPrice = showAbsoluteOptionPrice;
+            WalkthroughModeEnable = walkthroughModeEnable;
+            TechnicalCheckEnable = technicalCheckEnable;
+            PrintEnable = printEnable;
+            ShowPriceAndSales = showPriceAndSales;
         }
 
         public AssemblyCenter AssemblyCenter
@@ -248,6 +253,33 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ValueObje
         }
 
         public bool ShowAbsoluteOptionPrice
+        {
+            get;
+            private set;
+        }
+
+        /// <summary>
+        /// These four settings are handed over by the caller; the configurator itself does not read them.
+        /// </summary>
+        public bool WalkthroughModeEnable
+        {
+            get;
+            private set;
+        }
+
+        public bool TechnicalCheckEnable
+        {
+            get;
+            private set;
+        }
+
+        public bool PrintEnable
+        {
+            get;
+            private set;
+        }
+
+        public bool ShowPriceAndSales
         {
             get;
             private set;

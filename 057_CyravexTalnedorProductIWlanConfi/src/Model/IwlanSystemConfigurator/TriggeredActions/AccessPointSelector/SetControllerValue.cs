@@ -57,7 +57,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
         private void SetController(UserSelectionConfiguratorOptionalString controllerOption, IGraph model)
         {
             // Only active editions in the group are considered, narrowed to controller articles.
-            var allController = ServiceLocator.Current.GetInstance<Business.SelectionTool.Services.IProductService>().GetArticleGroupMembers("IwlanSystemConfigurator", EditionsFilterMode.Use, "ScalanceW")
+            var allController = ServiceLocator.Current.GetInstance<Business.SelectionTool.Services.IProductService>().GetArticleGroupMembers("IwlanSystemConfigurator", EditionsFilterMode.ResolveActiveOnly, "ScalanceW")
                 .Where(mlfb => IwlanFilterHelper.IsController(this.ServiceWrapper.ProductService, mlfb));
             var countryOption = IwlanStructureHelper.GetCountryOption(model);
             var controller = IwlanFilterHelper.FilterByControllerCountry(allController, countryOption.Value);

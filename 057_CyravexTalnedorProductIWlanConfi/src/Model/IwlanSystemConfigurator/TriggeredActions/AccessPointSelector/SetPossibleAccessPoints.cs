@@ -76,7 +76,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
             // Starts from every ScalanceW member of the group across all editions and keeps only
             // articles whose AccessPointMode property is true.
             IEnumerable<string> accessPoints = service.GetArticleGroupMembers(
-                    "IwlanSystemConfigurator", EditionsFilterMode.None, "ScalanceW")
+                    "IwlanSystemConfigurator", EditionsFilterMode.All, "ScalanceW")
                 .Where(
                     mlfb => service.GetArticlePropertyValue(mlfb, "AccessPointMode").AsBool());
 

@@ -160,7 +160,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
 			var antennaCountOption = IwlanStructureHelper.GetDeviceOrAntennaCountOption(model, antennaListElement);
 			var productService = ServiceWrapper.ProductService;
 			// All antenna group members except trashed editions form the starting set.
-			var antennaGroup = productService.GetArticleGroupMembers("IWLAN", EditionsFilterMode.None, "Antenna");
+			var antennaGroup = productService.GetArticleGroupMembers("IWLAN", EditionsFilterMode.IncludeAllExceptTrash, "Antenna");
             //If no value is selected in the count option, the default value has to be set
 			if (!antennaCountOption.HasValue || antennaCountOption.Value==0)
 			{

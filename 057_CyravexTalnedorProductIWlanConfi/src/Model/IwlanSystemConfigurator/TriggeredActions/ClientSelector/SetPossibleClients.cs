@@ -71,7 +71,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
             // Starts from the ScalanceW members of the IwlanSystemConfigurator group that support
             // client mode. The filters below are deferred LINQ; no property lookup happens until
             // the final call enumerates the result.
-            IEnumerable<string> possibleMlfBs = service.GetArticleGroupMembers("IwlanSystemConfigurator", EditionsFilterMode.None, "ScalanceW")
+            IEnumerable<string> possibleMlfBs = service.GetArticleGroupMembers("IwlanSystemConfigurator", EditionsFilterMode.AllMlfbs, "ScalanceW")
                 .Where(mlfb => service.GetArticlePropertyValue(mlfb, "ClientMode").AsBool());
 
             // HasValue is already assured above; a hidden real-time option skips this filter.

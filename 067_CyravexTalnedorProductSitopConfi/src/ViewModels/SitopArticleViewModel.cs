@@ -65,8 +65,8 @@ namespace Cyravex.Talnedor.Product.SitopConfigurator.ViewModels
 
         private void DefineEcRows(Article article)
         {
-            ERows = ArticleHelper.GetEcRowsAsRawText(article, Environment.NewLine, false, ArticleProperties.Values.RowTypes.E);
-            CRows = ArticleHelper.GetEcRowsAsRawText(article, Environment.NewLine, false, ArticleProperties.Values.RowTypes.C);
+            ERows = ArticleHelper.GetEcRowsAsRawText(article, Environment.NewLine, false, ArticleProperties.Values.RowTypes.EW);
+            CRows = ArticleHelper.GetEcRowsAsRawText(article, Environment.NewLine, false, ArticleProperties.Values.RowTypes.CW);
             RaisePropertyChanged(() => ERows);
             RaisePropertyChanged(() => CRows);
         }

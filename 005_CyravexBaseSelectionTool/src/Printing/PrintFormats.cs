@@ -33,5 +33,9 @@ namespace Cyravex.Base.SelectionTool.Printing
         /// print to printer, as Printer
         /// </summary>
         Print,
+        /// <summary>
+        /// xml paper format, written as Xps
+        /// </summary>
+        Xml,
     }
 }

@@ -295,6 +295,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Printing.Utility
                     mainReport.Print(true);
                     StiOptions.Engine.GlobalEvents.ReportPrinting -= ReportPrinting;
                     break;
+                case PrintFormats.Xml:
                 case PrintFormats.Xps:
                     var xpsExportSettings = new StiXpsExportSettings
                                             {

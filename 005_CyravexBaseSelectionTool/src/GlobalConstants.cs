@@ -73,6 +73,9 @@ namespace Cyravex.Base.SelectionTool
             Dc24Volt,
             Logical,
             International,
+            LogicalNetview,
+            PhysicalNetview,
+            Dc24VoltNetview,
         }
 
         public struct SimaticSelectionTool

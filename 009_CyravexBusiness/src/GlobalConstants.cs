@@ -309,6 +309,14 @@ namespace Cyravex.Business
             ImpactIsCreatingConnection = 107,
             [Description("Select - Direct device creator")]
             DeviceCreatorOpened = 108,
+            [Description("Device - Added")]
+            DeviceAdded = 109,
+            [Description("Change - App list statistics setting")]
+            AppListStatisticsSetting = 110,
+            [Description("Save - Cloud")]
+            CloudSave = 111,
+            [Description("Session - Finish")]
+            SessionFinish = 112,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.
@@ -320,6 +328,11 @@ namespace Cyravex.Business
             /// </summary>
             [Description("Unknown statistics event id")]
             Unknown = 999,
+            /// <summary>
+            /// 998 is the fallback for a description that names no event.
+            /// </summary>
+            [Description("Missing statistic event id")]
+            MissingStatisticEventId = 998,
             /// <summary>
             /// Values from 1000 upward keep obsolete members whose successors use the low numbers,
             /// so old ids stay mapped.

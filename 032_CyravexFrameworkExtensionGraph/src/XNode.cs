@@ -86,7 +86,7 @@ namespace Cyravex.FrameworkExtension.Graph
       // Only updates of an edge are passed on, re-raised with this node as sender and the edge as
       // the changed object.
       ObjectChangedAction action = args.Action;
-      if (action == ObjectChangedAction.PropertyChanged)
+      if (action == ObjectChangedAction.Update || action == ObjectChangedAction.PropertyChanged)
       {
         this.OnObjectChanged(this, new ObjectChangedEventArgs(sender, args.PropertyChangedEventArgs));
       }
@@ -212,7 +212,7 @@ namespace Cyravex.FrameworkExtension.Graph
       bool success = true;
       foreach (var edge in edges.ToList())
       {
-        if (aggregation == AggregationType.All || aggregation == edge.Aggregation)
+        if (aggregation == AggregationType.All || aggregation == AggregationType.NotSet || aggregation == edge.Aggregation)
         {
           success = InternalEdges.Remove(edge);
           if (success)

@@ -171,6 +171,8 @@ namespace Cyravex
         /// Filters by the editions searched in.
         /// </summary>
         SearchEditions,
+
+        /// <summary>
         /// Only the articles of the current edition.
         /// </summary>
         OnlyActual,
@@ -178,6 +180,71 @@ namespace Cyravex
         /// <summary>
         /// Filters by edition, listing the device types of the edition.
         /// </summary>
-        DeviceType
+        DeviceType,
+
+        /// <summary>
+        /// Takes only the entries of the supported editions; filters where Use does.
+        /// </summary>
+        SupportedOnly,
+
+        /// <summary>
+        /// Takes only the active versions; filters where Use does.
+        /// </summary>
+        OnlyActiveVersions,
+
+        /// <summary>
+        /// Applies the editions filter; filters where Use does.
+        /// </summary>
+        ApplyEditionsFilter,
+
+        /// <summary>
+        /// Ignores the editions filter, as None.
+        /// </summary>
+        IgnoreEditionsFilter,
+
+        /// <summary>
+        /// Takes every entry available in the database; no editions filter.
+        /// </summary>
+        AvailableInDatabase,
+
+        /// <summary>
+        /// Takes the editions of the current project; filters where Use does.
+        /// </summary>
+        EditionsOfCurrentProject,
+
+        /// <summary>
+        /// Includes every entry; no editions filter.
+        /// </summary>
+        IncludeAll,
+
+        /// <summary>
+        /// Takes the products and the catalogue products alike; no editions filter.
+        /// </summary>
+        ProductsAndCatalogProducts,
+
+        /// <summary>
+        /// Takes what the selection tool offers; filters where Use does.
+        /// </summary>
+        SelectionTool,
+
+        /// <summary>
+        /// The normal filtering; filters where Use does.
+        /// </summary>
+        Normal,
+
+        /// <summary>
+        /// Takes every order number; no editions filter.
+        /// </summary>
+        AllMlfbs,
+
+        /// <summary>
+        /// Includes every entry; no editions filter.
+        /// </summary>
+        IncludeAllExceptTrash,
+
+        /// <summary>
+        /// Resolves only the active entries; filters where Use does.
+        /// </summary>
+        ResolveActiveOnly
     }
 }

@@ -18,6 +18,13 @@ namespace Cyravex.Windows
         /// <summary>
         /// The width in pixels of the rendered image.
         /// </summary>
-        Width
+        Width,
+        Default,
+        NotDefined,
+        Base64,
+        BitmapImage,
+        Picture,
+        PngImage,
+        Svg
     }
 }

@@ -29,5 +29,13 @@ namespace Cyravex.Base.SelectionTool.Printing
         /// file only for printing, opened once it is written
         /// </summary>
         PrintOnly,
+        /// <summary>
+        /// print to printer, as Printer
+        /// </summary>
+        Print,
+        /// <summary>
+        /// xml paper format, written as Xps
+        /// </summary>
+        Xml,
     }
 }

@@ -13,6 +13,9 @@ namespace Cyravex.Business.SelectionTool.Specific.SoftwareConnections
         /// device of each type.
         /// </summary>
         OnlySingle = Single,
-        OnlySameType = OneForType
+        OnlySameType = OneForType,
+        SingleConnection = 3,
+        SinglePerDriveType = 4,
+        Allowed = 5
     }
 }

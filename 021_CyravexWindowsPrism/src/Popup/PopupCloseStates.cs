@@ -25,6 +25,14 @@ namespace Cyravex.Windows.Prism.Popup
         Skip = 10,
         Cancelled = 11,
         Closed = 12,
-        Exception = 99
+        Exception = 99,
+        AbortTask = 15,
+        NoProperEndCondition = 16,
+        Confirm = 17,
+        CompleteSuccess = 18,
+        Selected = 19,
+        ArgumentAccepted = 20,
+        OkButtonClicked = 21,
+        ClosedByViewModel = 22
     }
 }

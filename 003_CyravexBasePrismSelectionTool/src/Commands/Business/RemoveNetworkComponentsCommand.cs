@@ -98,13 +98,16 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             {
                 switch (PlacementLocation)
                 {
+                    case PlacementLocations.LogicalNetview:
                     case PlacementLocations.LogicalNetworks:
                     case PlacementLocations.Logical:
                         RemoveNetworkComponentsFromLogical(affectedIdentifiables);
                         break;
+                    case PlacementLocations.PhysicalNetview:
                     case PlacementLocations.PhysicalNetworks:
                         RemoveNetworkComponentsFromPhysical(affectedIdentifiables);
                         break;
+                    case PlacementLocations.Dc24VoltNetview:
                     case PlacementLocations.Dc24Volt:
                         RemoveNetworkComponentsFromDc24Volt(affectedIdentifiables);
                         break;

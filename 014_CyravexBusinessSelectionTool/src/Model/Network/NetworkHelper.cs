@@ -29,14 +29,17 @@ namespace Cyravex.Business.SelectionTool.Model.Network
         /// <summary>
         /// Chooses whether interface lookups search the whole graph below an article (All), only
         /// its direct interfaces (Direct), the interfaces below it not yet in a network
-        /// (Unconnected), or those already in one (OnlyConnected).
+        /// (Unconnected), or those already in one (OnlyConnected). Untyped searches as All does,
+        /// Strict as Direct does.
         /// </summary>
         public enum ConnectionMode
         {
             All = 0,
             Direct = 1,
             Unconnected = 2,
-            OnlyConnected = 3
+            OnlyConnected = 3,
+            Untyped = 4,
+            Strict = 5
         }
 
         #endregion
@@ -664,10 +667,12 @@ namespace Cyravex.Business.SelectionTool.Model.Network
             switch (mode)
             {
                 case ConnectionMode.All:
+                case ConnectionMode.Untyped:
                     return Search<IGraph, INode, IEdge>.BreathFirst
                         .OutgoingNodes(graph, article).OfType<NetworkInterface>()
                         .OrderBy(item => item.PositionInArticle ?? 0).ToList();
                 case ConnectionMode.Direct:
+                case ConnectionMode.Strict:
                     return ArticleHelper.GetDirectNetworkInterfaces(graph, article);
                 case ConnectionMode.Unconnected:
                     return GetNetworkInterfaces(graph, article).Where(networkInterface => !IsConnected(graph, networkInterface)).ToList();

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// Until the locale component exists the tests build the database service from its cache groups.
+[assembly: InternalsVisibleTo("Cyravex.SelectionTool.Platform.Tests")]

@@ -10,7 +10,8 @@ namespace Cyravex.SelectionTool.Platform.Version
     /// <summary>
     /// Brings a .tia file to the current format before it is read: the patch description (the
     /// embedded PatchDescription.xml) lists patches, each an XSLT stylesheet with the version it
-    /// leads to, applied in order to files older than that version.
+    /// leads to, applied in order to files older than that version; files that keep no version
+    /// on their root are older than every patch.
     /// </summary>
     public class FileVersionConverter
     {
@@ -33,13 +34,14 @@ namespace Cyravex.SelectionTool.Platform.Version
         public bool Convert(string file, out XElement preProcessedFile)
         {
             preProcessedFile = XElement.Load(file);
-            Version = TiaXmlHelper.GetVersion(preProcessedFile) ?? GetSolutionVersion(preProcessedFile);
+            string rootVersion = TiaXmlHelper.GetVersion(preProcessedFile);
+            Version = rootVersion ?? GetSolutionVersion(preProcessedFile);
 
             bool converted = false;
             foreach (XElement patch in _patchDescription.Elements("Patch"))
             {
-                // A file without any version is older than every patch.
-                if (null != Version && 0 <= AssemblyHelper.CompareVersions(Version, patch.Attribute(Xml.Attributes.Version).Value))
+                // A file without a version on its root is older than every patch.
+                if (null != rootVersion && 0 <= AssemblyHelper.CompareVersions(rootVersion, patch.Attribute(Xml.Attributes.Version).Value))
                 {
                     continue;
                 }

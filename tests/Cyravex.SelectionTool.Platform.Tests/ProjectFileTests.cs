@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.Linq;
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.SelectionTool.Platform.File;
+using Cyravex.SelectionTool.Platform.Persistent;
+using Cyravex.SelectionTool.Platform.Version;
+using Xunit;
+
+namespace Cyravex.SelectionTool.Platform.Tests
+{
+    /// <summary>
+    /// A project saved as the program saves it (serialized, then written by the persistence
+    /// provider) and opened as it opens it (version converter, then the serializer).
+    /// </summary>
+    public class ProjectFileTests
+    {
+        private readonly string _file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".tia");
+
+        private static FileVersionConverter CreateConverter()
+        {
+            return new FileVersionConverter(typeof(FileVersionConverter).Assembly.GetManifestResourceStream(EmbeddedResources.PatchDescription));
+        }
+
+        private ISolutionGraph Open(out bool converted, out string version)
+        {
+            var converter = CreateConverter();
+            converted = converter.Convert(_file, out XElement preProcessedFile);
+            version = converter.Version;
+            var serializer = new TiaFileSerializer();
+            serializer.Deserialize(preProcessedFile);
+            return serializer.SolutionGraph;
+        }
+
+        [Fact]
+        public void SavedProject_IsReadBackWithItsDevicesAndArticles()
+        {
+            using (var stream = new MemoryStream())
+            {
+                new TiaFileSerializer { SolutionGraph = SmallProject.Create() }.Serialize(stream);
+                var provider = new FilePersistenceProvider();
+                provider.SetOutputMedium(_file);
+                provider.Save(stream);
+            }
+
+            var graph = Open(out bool converted, out string version);
+
+            Assert.False(converted);
+            Assert.Equal(typeof(ProjectFileTests).Assembly.GetName().Version.ToString(), version);
+            var device = graph.GetDevices(graph.GetProjects(graph.GetSolution()).Single()).Single();
+            Assert.Equal(new[] { "PLC_1", "S7_1500" }, new[] { device.Name, device.DeviceTypeId });
+            Assert.Equal(new[] { "6ES7511-1AK02-0AB0", "6ES7521-1BH00-0AB0", "6ES7590-1AB60-0AA0" }, graph.GetArticles(device).Select(a => a.Mlfb).OrderBy(m => m));
+        }
+
+        [Fact]
+        public void FileOfAnOlderVersion_GetsItsVersionMovedToTheRoot()
+        {
+            var element = new TiaFileSerializer { SolutionGraph = SmallProject.Create() }.Serialize();
+            element.Attribute("Version").Remove();
+            element.Descendants("n").First(n => (string)n.Attribute("Type") == "Solution").SetAttributeValue("Version", "0.9.0.0");
+            element.Save(_file);
+
+            var graph = Open(out bool converted, out string version);
+
+            Assert.True(converted);
+            Assert.Equal("0.9.0.0", version);
+            Assert.False(graph.GetSolution().Properties.ContainsKey("Version"));
+            Assert.Single(graph.GetDevices());
+        }
+
+        [Fact]
+        public void DamagedOrForeignFile_IsRefused()
+        {
+            System.IO.File.WriteAllText(_file, "<tiaselectiontool Version=\"1.0.0.0\"><business><graph>");
+            Assert.Throws<XmlException>(() => Open(out _, out _));
+
+            System.IO.File.WriteAllText(_file, "<project Version=\"1.0.0.0\" />");
+            Assert.Throws<TiaFileSerializerException>(() => Open(out _, out _));
+        }
+    }
+}

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using Cyravex.Base.Prism.SelectionTool.DeviceCreation;
 using Cyravex.Base.Windows.Prism.Services;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Logging;
@@ -50,6 +51,7 @@ namespace Cyravex.SelectionTool.Platform.Tests
             Container.RegisterType<IProductService, XmlProductService>(new ContainerControlledLifetimeManager(),
                 new InjectionConstructor(Database, Container.Resolve<IGroupService>(), Container.Resolve<IXmlService>(), null, Container.Resolve<INonPersistentProductService>(),
                     Container.Resolve<ICsvResourceService>(), Container.Resolve<IDeviceMigrationService>(), Container.Resolve<IStandardTo25MmMigrationService>(), Container.Resolve<ILogger>()));
+            Container.RegisterType<IDeviceFactoryService, DeviceFactoryService>(new ContainerControlledLifetimeManager());
             var locator = new ServiceLocatorService(Container);
             ServiceLocator.SetAction(() => locator);
         }

@@ -1,6 +1,7 @@
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Specific.Controller.S71500;
+using Cyravex.Business.SelectionTool.Specific.Controller.S7300;
 
 namespace Cyravex.SelectionTool.Platform.Tests
 {
@@ -23,6 +24,22 @@ namespace Cyravex.SelectionTool.Platform.Tests
             var slots = graph.GetSlots(rack).OrderBy(slot => slot.SlotPositionInRack).ToList();
             graph.CreateModule(slots[0], Cpu);
             graph.CreateModule(slots[1], DigitalInput);
+            return graph;
+        }
+
+        /// <summary>
+        /// A project with one S7-300 station: the mounting rail with its slots, the CPU in slot 2
+        /// and the digital input module in slot 4.
+        /// </summary>
+        public static ISolutionGraph CreateS7300(out Device station)
+        {
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "Line 2");
+            station = graph.CreateDevice(graph.GetProjects(graph.GetSolution()).Single(), "Station_1", "S7_300");
+            var rack = S7300Helper.CreateRacks(graph, station).Single();
+            S7300Helper.CreateSlots(Catalogue.Products, graph, rack);
+            var slots = graph.GetSlots(rack).OrderBy(slot => slot.SlotPositionInRack).ToList();
+            graph.CreateModule(slots[0], "6ES7314-1AG14-0AB0");
+            graph.CreateModule(slots[1], "6ES7321-1BH02-0AA0");
             return graph;
         }
     }

@@ -1,0 +1,33 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Cyravex.SelectionTool.Platform.HwConfig.Export;
+using Cyravex.SelectionTool.Platform.HwConfig.Import;
+using Xunit;
+
+namespace Cyravex.SelectionTool.Platform.Tests
+{
+    /// <summary>
+    /// The HW Config export of a station and the parsing of the written file, with which the
+    /// import starts; the import service then builds the graph in the culture of the locale
+    /// component, which is not written yet.
+    /// </summary>
+    public class HwConfigTests
+    {
+        [Fact]
+        public void ExportOfAStation_IsParsedBackWithItsModules()
+        {
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".cfg");
+            var graph = SmallProject.CreateS7300(out var station);
+
+            new HwConfigExportService(graph, Catalogue.Products).Export(file, station, null);
+
+            var text = System.IO.File.ReadAllText(file);
+            Assert.Contains("#Station_1 (S7_300)", text);
+            var devices = HwConfigParse.Parse(file, Catalogue.Products, new CultureInfo("en")).ToList();
+            Assert.Equal("Station-1", devices.Single().DeviceName.Trim());
+            Assert.Equal(new[] { "6ES7314-1AG14-0AB0", "6ES7321-1BH02-0AA0" }, HwConfigImportHelper.GetAllMlfbs(devices));
+        }
+    }
+}

@@ -40,7 +40,7 @@ namespace Cyravex.SelectionTool.Platform.Tests
             }
 
             var schemas = new XmlSchemaSet();
-            schemas.Add(null, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "CAEX_ClassModel_V2.15.xsd"));
+            schemas.Add(null, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "CAEX_ClassModel_V2.15.xsd"));
             document.Validate(schemas, (sender, e) => throw e.Exception);
             Assert.Contains("OrderNumber:6ES7 521-1BH00-0AB0", document.ToString());
 

@@ -1,0 +1,56 @@
+using System.Globalization;
+using System.Linq;
+using Cyravex.SelectionTool.Platform.Data.CsvResourceService;
+using Cyravex.SelectionTool.Platform.Data.XmlDatabaseService;
+using Xunit;
+
+namespace Cyravex.SelectionTool.Platform.Tests
+{
+    /// <summary>
+    /// The other files of the data folder: a CSV resource (the WLAN country list) and the
+    /// migration mapping, read through the product service; and what the catalogue gives for
+    /// names and files it does not hold. The rows of one channel are matched through the invariant
+    /// culture converter, which needs the locale component, not written yet.
+    /// </summary>
+    public class DataTests
+    {
+        [Fact]
+        public void CountryListCsv_GivesCountriesStandardsChannelsAndFrequencies()
+        {
+            var products = Catalogue.Products;
+            Assert.Equal(new[] { "Germany", "France" }, products.GetCountryList());
+            Assert.Equal(new[] { "802.11g", "802.11a" }, products.GetIeeeStandardList("Germany"));
+            Assert.Equal(new[] { 1, 6 }, products.GetChannelList("Germany", "802.11g"));
+            Assert.Null(new CsvResourceService().GetPathOfFile("IndustrialCommunication", "countrylist_Missing"));
+        }
+
+        [Fact]
+        public void MigrationMapping_GivesTheTargetOfAModule_AndTheInformationOfTheRail()
+        {
+            var products = Catalogue.Products;
+            var cpu = products.GetDeviceMigrationMappingForMlfb("S7_300", "S7_1500", "6ES7314-1AG14-0AB0");
+            Assert.True(cpu.MigrationTargetAvailable);
+            Assert.Equal(new[] { "6ES7511-1AK02-0AB0" }, cpu.MigrationTargetMlfbs);
+            var rail = products.GetDeviceMigrationMappingForMlfb("S7_300", "S7_1500", "6ES7390-1AB60-0AA0");
+            Assert.Empty(rail.MigrationTargetMlfbs);
+            Assert.Equal("Migration.Rack.NewRail", rail.MigrationInformation);
+            Assert.Null(products.GetDeviceMigrationMappingForMlfb("S7_300", "S7_1500", "6ES7312-1AE14-0AB0"));
+            Assert.Null(products.GetStandardTo25MmMigrationMappingForMlfb("6ES7521-1BH00-0AB0"));
+        }
+
+        [Fact]
+        public void UnknownArticleOrDeviceType_AndAMissingTextFile()
+        {
+            var products = Catalogue.Products;
+            Assert.False(products.IdIsArticle("6ES7999-9ZZ99-9ZZ9"));
+            Assert.Null(products.GetArticleType("6ES7999-9ZZ99-9ZZ9"));
+            Assert.True(products.GetArticlePropertyValue("6ES7999-9ZZ99-9ZZ9", "Width").IsNull);
+            Assert.Empty(products.GetDeviceTypesForArticle("6ES7999-9ZZ99-9ZZ9", EditionsFilterMode.None));
+            Assert.Throws<Product.XmlProductServiceException>(() => products.GetDeviceFamily("S7_9999"));
+            Assert.Throws<XmlDatabaseServiceException>(() => products.GetArticlePropertyValue("6ES7511-1AK02-0AB0", "NoSuchKey"));
+
+            var french = new CultureInfo("fr");
+            Assert.ThrowsAny<System.Exception>(() => Catalogue.CreateDatabase(french).GetApplicationText("Catalog.Title", french));
+        }
+    }
+}

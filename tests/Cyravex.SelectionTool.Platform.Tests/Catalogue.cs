@@ -22,7 +22,7 @@ using Xunit;
 namespace Cyravex.SelectionTool.Platform.Tests
 {
     /// <summary>
-    /// 035's services over the shipped data folder (App.config: DataFolderPath "data\"), joined as
+    /// 035's services over the shipped data folder (App.config: DataFolderPath "/data\"), joined as
     /// the program joins them, behind the service locator. The database service is built from its
     /// cache groups for one culture, as a culture change rebuilds its texts, because the locale
     /// component it subscribes to is not written yet; no edition is active.

@@ -35,5 +35,30 @@ namespace Cyravex.SelectionTool.Platform.Tests
             Assert.Equal("Katalog", german.GetApplicationText("Catalog.Title", de));
             Assert.Equal("Catalog", Catalogue.Database.GetApplicationText("Catalog.Title", en));
         }
+
+        [Fact]
+        public void DeviceFamilyFiles_GiveDecisionGraphPropertiesFeaturesAndRelations()
+        {
+            var products = Catalogue.Products;
+            var controller = new DeviceFamily("Controller");
+            var s71500 = new DeviceType("S7_1500", controller);
+
+            var graph = products.CreateDecisionGraph(controller);
+            Assert.Equal(2, graph.GetSelectionCategories().Count());
+            Assert.Equal(2, graph.GetSelectionOptions().Count());
+            Assert.Equal("S7_1500.General.RackLength", products.GetDeviceProperties(controller, s71500).Single().SettingName);
+            Assert.Equal("DigitalInput", products.GetArticleProperties(controller, s71500).Single().Value.Single().Value);
+            Assert.Equal(new[] { "Width", "WorkMemory" }, products.GetCompareProperties("Controller"));
+
+            var features = products.GetDevicesFeaturesCompareDataTable(new[] { "S7_1500", "S7_300" }).Rows.Cast<System.Data.DataRow>().ToDictionary(row => (string)row["Feature"], row => new[] { (bool)row["S7_1500"], (bool)row["S7_300"] });
+            Assert.Equal(new[] { true, true }, features["Profinet"]);
+            Assert.Equal(new[] { true, false }, features["Webserver"]);
+            Assert.Equal(new[] { false, true }, features["Profibus"]);
+
+            Assert.True(products.CheckMlfbByRelations("6ES7511-1AK02-0AB0", "S7_1500", "Assistent", out var textId));
+            Assert.False(products.CheckMlfbByRelations("6ES7511-1FK02-0AB0", "S7_1500", "Assistent", out textId));
+            Assert.Equal("Relation.S7_1500.NoFailsafeCpu", textId);
+            Assert.Throws<System.IO.FileNotFoundException>(() => products.GetCompareProperties("Drives"));
+        }
     }
 }

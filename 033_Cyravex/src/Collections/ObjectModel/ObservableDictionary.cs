@@ -98,12 +98,19 @@ namespace Cyravex.Collections.ObjectModel
         }
 
         /// <summary>
-        /// Adds each pair in turn; an existing key throws as with a single add.
+        /// Adds each pair in turn; a key already present takes the new value, as the graph
+        /// factories expect that add a node's settings over those its constructor set.
         /// </summary>
         public void Add(IEnumerable<KeyValuePair<TKey, TValue>> items)
         {
             foreach (var item in items.ToList())
             {
+                if (ContainsKey(item.Key))
+                {
+                    this[item.Key] = item.Value;
+                    continue;
+                }
+
                 Add(item);
             }
         }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
@@ -15,7 +16,7 @@ namespace Cyravex.SelectionTool.Platform.Tests
             Assert.Equal("Controller", family.Name);
             var root = new CatalogItem("S7_1500", "", null, null, null) { Position = products.GetDeviceCatalogPosition("S7_1500"), Source = "S7_1500" };
             var folders = products.GetCatalog("S7_1500", root).ToList();
-            Assert.Equal(new[] { "S7_1500.Cpu", "S7_1500.Io", "S7_1500.Rack" }, folders.Select(f => f.Id));
+            Assert.Equal(new[] { "CpuModules", "S7_1500.Io", "S7_1500.Rack" }, folders.Select(f => f.Id));
             var modules = products.GetCatalog("S7_1500", folders[1]).ToList();
             Assert.Equal(new[] { "DI 16x24VDC BA", "DQ 8x24VDC/2A HF" }, modules.Select(m => m.Text));
             Assert.True(modules[0].IsArticle);
@@ -59,6 +60,61 @@ namespace Cyravex.SelectionTool.Platform.Tests
             Assert.False(products.CheckMlfbByRelations("6ES7511-1FK02-0AB0", "S7_1500", "Assistent", out textId));
             Assert.Equal("Relation.S7_1500.NoFailsafeCpu", textId);
             Assert.Throws<System.IO.FileNotFoundException>(() => products.GetCompareProperties("Drives"));
+        }
+
+        [Fact]
+        public void SlotsTakeOnlyTheirModules_AndTheCatalogueOfASlotHoldsOnlyWhatFits()
+        {
+            var products = Catalogue.Products;
+            var graph = SmallProject.Create();
+            var device = graph.GetDevices().Single();
+            var slots = graph.GetSlots(graph.GetRacks(device).Single()).OrderBy(slot => slot.SlotPositionInRack).ToList();
+
+            Assert.True(products.AllowToSelectSlot(slots[2], SmallProject.Cpu, true, "S7_1500", graph));
+            Assert.False(products.AllowToSelectSlot(slots[2], SmallProject.DigitalInput, true, "S7_1500", graph));
+            slots[4].IsEnabled = false;
+            Assert.True(products.AllowToSelectSlot(slots[4], SmallProject.DigitalInput, false, "S7_1500", graph));
+            Assert.False(products.AllowToSelectSlot(slots[4], SmallProject.DigitalInput, true, "S7_1500", graph));
+
+            var root = new CatalogItem("S7_1500", "", null, null, null) { Position = products.GetDeviceCatalogPosition("S7_1500"), Source = "S7_1500" };
+            var folder = products.GetFilteredItems(slots[3], device, graph, root).Single();
+            Assert.Equal("S7_1500.Io", folder.Id);
+            Assert.Equal(new[] { "6ES7521-1BH00-0AB0", "6ES7522-1BF00-0AB0" }, products.GetFilteredItems(slots[3], device, graph, folder).Select(item => item.Mlfb));
+            Assert.Equal("CpuModules", products.GetFilteredItems(slots[2], device, graph, root).Single().Id);
+        }
+
+        [Fact]
+        public void ArticlesOfDeviceTypesGroupsAndProperties()
+        {
+            var products = Catalogue.Products;
+            Assert.Equal(3, products.GetArticlesForDeviceType("ET200_SP", false, EditionsFilterMode.None).Count());
+            Assert.DoesNotContain("6ES7193-6BP00-0DA0", products.GetArticlesForDeviceType("ET200_SP", true, EditionsFilterMode.None));
+            Assert.Equal(new[] { "6ES7521-1BH00-0AB0" }, products.GetArticleGroupMembers("S7_1500", EditionsFilterMode.None, "DigitalInput"));
+            Assert.Equal(3, products.GetArticleGroupMembers(null, EditionsFilterMode.None, "DigitalInput").Count());
+            Assert.Equal(new[] { "6ES7511-1AK02-0AB0" }, products.GetArticleGroupMembers(null, EditionsFilterMode.None, "Cpu", "Profinet"));
+            Assert.Equal(new[] { "6ES7521-1BH00-0AB0", "6ES7522-1BF00-0AB0" },
+                products.GetArticlesByProperties("S7_1500", null, EditionsFilterMode.None, new Dictionary<string, string> { { "Width", "35" } }).Where(mlfb => mlfb != SmallProject.Cpu));
+            Assert.Equal(new[] { "ArticleText", "Width" }, products.GetPropertiesFromIdentifiables(new[] { SmallProject.Cpu, "S7_1500" }, new[] { "ArticleText", "Width" }).Select(p => p.Key));
+
+            var en = new CultureInfo("en");
+            Assert.Equal(SmallProject.Cpu, products.GetDescription(SmallProject.Cpu, en));
+            Assert.Equal("S7-1500", products.GetTextShort("S7_1500", en));
+            var status = products.GetProductStatus(new[] { "6ES7511-1AK01-0AB0", SmallProject.Cpu }).ToList();
+            Assert.Equal(new[] { SmallProject.Cpu, null }, status.Select(s => s.SubstituteMlfb));
+            Assert.True(status[1].Unknown);
+        }
+
+        [Fact]
+        public void FilterModesThatAskForEverything_LeaveTheCatalogueWhole()
+        {
+            var products = Catalogue.Products;
+            var all = products.GetAllMlfb(EditionsFilterMode.None);
+            Assert.Equal(10, all.Count());
+            foreach (var mode in new[] { EditionsFilterMode.All, EditionsFilterMode.AllEditions, EditionsFilterMode.NoFilter, EditionsFilterMode.NoEditionsFilter, EditionsFilterMode.ShowAll, EditionsFilterMode.Both })
+            {
+                Assert.Equal(all, products.GetAllMlfb(mode));
+                Assert.Equal(3, products.GetAllDeviceTypes(mode).Count());
+            }
         }
     }
 }

@@ -7,7 +7,8 @@ namespace Cyravex.SelectionTool.Platform.Tests
 {
     /// <summary>
     /// A project with one S7-1500 built as its device factory builds it: the mounting rail with the
-    /// slots the catalogue gives it, the CPU in slot 1 and the digital input module in slot 2.
+    /// slots the catalogue gives it (0 power module, 1 power supply, 2 CPU, 3 and 4 modules), the
+    /// CPU in slot 2 and the digital input module in slot 3.
     /// </summary>
     internal static class SmallProject
     {
@@ -22,8 +23,8 @@ namespace Cyravex.SelectionTool.Platform.Tests
             rack.RackType = "Central";
             S71500Helper.CreateSlots(Catalogue.Products, graph, rack);
             var slots = graph.GetSlots(rack).OrderBy(slot => slot.SlotPositionInRack).ToList();
-            graph.CreateModule(slots[0], Cpu);
-            graph.CreateModule(slots[1], DigitalInput);
+            graph.CreateModule(slots[2], Cpu);
+            graph.CreateModule(slots[3], DigitalInput);
             return graph;
         }
 

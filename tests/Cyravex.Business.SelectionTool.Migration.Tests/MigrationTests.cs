@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using Cyravex.Business.SelectionTool.Migration.Facts;
 using Cyravex.Business.SelectionTool.Migration.Helper;
 using Cyravex.Business.SelectionTool.Migration.Model;
@@ -14,17 +12,6 @@ namespace Cyravex.Business.SelectionTool.Migration.Tests
 {
     public class MigrationTests
     {
-        /// <summary>
-        /// Stands in for the product catalogue database, which this repository does not hold; the
-        /// options phase must not ask it anything, so every call fails.
-        /// </summary>
-        private class Catalogue : RealProxy
-        {
-            public Catalogue() : base(typeof(IProductService)) { }
-
-            public override IMessage Invoke(IMessage msg) => throw new NotSupportedException(((IMethodCallMessage)msg).MethodName);
-        }
-
         private readonly ISolutionGraph _graph = SolutionFactory.CreateGraphWithSolutionAndProject("Old", "Plant");
 
         private Device AddDevice(string name, string type) => _graph.CreateDevice(_graph.GetProjects(_graph.GetSolution()).Single(), name, type);
@@ -35,7 +22,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Tests
             var engine = new RulesEngine();
             MigrationRuleHelper.GetRulesForDeviceType("S7_300").ToList().ForEach(engine.AddRule);
             engine.AddGlobal(_graph);
-            engine.AddGlobal(new Catalogue().GetTransparentProxy());
+            engine.AddGlobal(Catalogue.Products);
             MigrationRuleHelper.AddDevicesToMigrationEngine(engine, new[] { AddDevice("Line 1", "S7_300") });
             var options = MigrationRuleHelper.CreateOptionGroupsFact(engine);
 

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Services;
@@ -15,30 +13,11 @@ namespace Cyravex.SelectionTool.Business.Rules.Tests
 {
     public class RulesTests
     {
-        /// <summary>
-        /// Stands in for the product catalogue database, which this repository does not hold. The
-        /// rules here only need it registered; any catalogue call fails.
-        /// </summary>
-        private class NoCatalogue : RealProxy
-        {
-            public NoCatalogue() : base(typeof(IProductService))
-            {
-            }
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                if (call.MethodName != "Equals")
-                    throw new NotSupportedException(call.MethodName);
-                return new ReturnMessage(ReferenceEquals(GetTransparentProxy(), call.Args[0]), null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         private static RulesEngine Fire(ISolutionGraph graph, object[] facts, params IRule[] rules)
         {
             var engine = new RulesEngine();
             engine.AddGlobal(graph);
-            engine.AddGlobal(new NoCatalogue().GetTransparentProxy());
+            engine.AddGlobal(Catalogue.Products);
             engine.Assert(facts);
             foreach (var rule in rules)
                 engine.AddRule(rule);

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using Cyravex.Business.Model;
 using Cyravex.Graph;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
@@ -12,37 +10,6 @@ using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
 
 namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
 {
-    /// <summary>
-    /// Stand-in for the product service, which no part implements yet: events are accepted, sequences
-    /// are empty, strings come from the given table, everything else is its default.
-    /// </summary>
-    internal class ServiceStandIn<T> : RealProxy
-    {
-        private readonly IDictionary<string, object> _answers;
-
-        private ServiceStandIn(IDictionary<string, object> answers) : base(typeof(T))
-        {
-            _answers = answers;
-        }
-
-        public static T Create(IDictionary<string, object> answers = null)
-        {
-            return (T)new ServiceStandIn<T>(answers ?? new Dictionary<string, object>()).GetTransparentProxy();
-        }
-
-        public override IMessage Invoke(IMessage msg)
-        {
-            var call = (IMethodCallMessage)msg;
-            var type = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
-            object result;
-            if (!_answers.TryGetValue(call.MethodName, out result))
-                result = type == typeof(void) || type == typeof(string) ? null
-                    : type.IsInterface ? Array.CreateInstance(type.GetGenericArguments()[0], 0)
-                    : Activator.CreateInstance(type);
-            return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-        }
-    }
-
     /// <summary>
     /// Root "Root" with page "Main": string option "Size", bool "Extra" and list "Items" whose
     /// elements hold an int "Count". "Extra" and "Items" decide the sizes offered; the articles are

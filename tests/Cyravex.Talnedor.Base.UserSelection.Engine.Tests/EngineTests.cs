@@ -25,8 +25,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
         public EngineTests()
         {
             _device = _graph.CreateDevice(_graph.GetProjects(_graph.GetSolution()).Single(), "D1", "OtherDevice");
-            var products = ServiceStandIn<IProductService>.Create(new Dictionary<string, object> { { "GetArticleType", "A" } });
-            _service = new LocalGraphUserSelectionService(_graph, products, _device);
+            _service = new LocalGraphUserSelectionService(_graph, Catalogue.Products, _device);
             Directory.CreateDirectory(_logFolder);
             if (AssemblyHelper.MainAssembly == null)
                 AssemblyHelper.MainAssembly = typeof(EngineTests).Assembly;
@@ -79,7 +78,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
             UserSelectionConfiguratorListHelper.UpdateCount(model, Configurator.Items(model), 3, _configurator);
             UserSelectionStructureHelper.GetChildInt(model, UserSelectionConfiguratorListHelper.GetOrderedChildren(model, Configurator.Items(model)).Last(), "Count").Value = 7;
             Configurator.Size(model).Value = "a:b;c\\";
-            NewManager().Save(model, new[] { System.Tuple.Create("X", 1) });
+            NewManager().Save(model, new[] { System.Tuple.Create("6ES7193-6BP00-0DA0", 1) });
 
             var loaded = _configurator.CreateRootGraph();
             var manager = NewManager();
@@ -91,7 +90,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
             var items = UserSelectionConfiguratorListHelper.GetOrderedChildren(loaded, Configurator.Items(loaded)).ToList();
             Assert.Equal(new[] { "Root.Main.Items.0", "Root.Main.Items.1", "Root.Main.Items.2" }, items.Select(item => item.TreeId));
             Assert.Equal(7, UserSelectionStructureHelper.GetChildInt(loaded, items[2], "Count").Value);
-            Assert.Equal("X", _graph.GetArticles<Article>(_device).Single().Mlfb);
+            Assert.Equal("6ES7193-6BP00-0DA0", _graph.GetArticles<Article>(_device).Single().Mlfb);
         }
 
         [Fact]

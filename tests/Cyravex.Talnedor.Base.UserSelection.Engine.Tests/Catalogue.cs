@@ -1,0 +1,42 @@
+using System;
+using System.Globalization;
+using System.IO;
+using Cyravex.Business.SelectionTool.Services;
+using Cyravex.Logging;
+using Cyravex.Reflection;
+using Cyravex.SelectionTool.Platform.Data.CsvResourceService;
+using Cyravex.SelectionTool.Platform.Data.XmlDatabaseService;
+using Cyravex.SelectionTool.Platform.Data.XmlDatabaseService.CacheGroups;
+using Cyravex.SelectionTool.Platform.Data.XmlService;
+using Cyravex.SelectionTool.Platform.Product;
+using Cyravex.SelectionTool.Platform.Services;
+using Cyravex.SelectionTool.ProductSystem.XML;
+
+namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
+{
+    /// <summary>
+    /// The product catalogue as the program reads it: 035's product service over its data folder
+    /// (App.config: DataFolderPath). Its database service is built from its cache groups for
+    /// English, as the locale component it follows is not written yet; no edition is active.
+    /// </summary>
+    internal static class Catalogue
+    {
+        public static readonly IProductService Products = Create();
+
+        private static IProductService Create()
+        {
+            if (AssemblyHelper.MainAssembly == null)
+            {
+                AssemblyHelper.MainAssembly = typeof(Catalogue).Assembly;
+            }
+
+            var resources = new XmlResourceService();
+            var culture = new CultureInfo("en");
+            var database = new XmlDatabaseService(new GeneralCacheGroup(culture, resources), new TextCacheGroup(culture, resources), resources);
+            var logger = new Logger(null, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log"), "1");
+            var nonPersistent = new NonPersistentProductService();
+            return new XmlProductService(database, new XmlGroupService(database, nonPersistent, logger), new XmlService(), null, nonPersistent,
+                new CsvResourceService(), new MigrationXmlService(), new StandardTo25MmMigrationXmlService(), logger);
+        }
+    }
+}

@@ -12,11 +12,14 @@ namespace Cyravex.SelectionTool.Business.Calculation.Tests
 {
     public class CalculationServiceTests
     {
-        private static Device NewDevice(ISolutionGraph graph, string deviceType, params string[] mlfbs)
+        private const string S71500Cpu = "6ES7511-1AK02-0AB0", S71500Di = "6ES7521-1BH00-0AB0", S71500Dq = "6ES7522-1BF00-0AB0", S71500Ai = "6ES7531-7KF00-0AB0";
+        private const string S7300Rail = "6ES7390-1AB60-0AA0", S7300Cpu = "6ES7314-1AG14-0AB0", S7300Di = "6ES7321-1BH02-0AA0";
+
+        private static Device NewDevice(ISolutionGraph graph, string deviceType, string rackMlfb, params string[] mlfbs)
         {
             var project = graph.GetProjects(graph.GetSolution()).Single();
             var device = graph.CreateDevice(project, "D1", deviceType);
-            var rack = graph.CreateRack(device, "RACK");
+            var rack = graph.CreateRack(device, rackMlfb);
             var slots = graph.CreateSlots(rack, mlfbs.Select((mlfb, i) => (i + 1).ToString())).ToList();
             for (var i = 0; i < mlfbs.Length; i++)
             {
@@ -26,9 +29,9 @@ namespace Cyravex.SelectionTool.Business.Calculation.Tests
             return device;
         }
 
-        private static CalculationResult Calculate(Catalogue catalogue, string deviceType, string valueName, ISolutionGraph graph, Device device)
+        private static CalculationResult Calculate(string deviceType, string valueName, ISolutionGraph graph, Device device)
         {
-            var service = new CalculationServiceLocator().GetCalculationDetailsService(new DeviceType(deviceType, new DeviceFamily("F")), catalogue.Service);
+            var service = new CalculationServiceLocator().GetCalculationDetailsService(new DeviceType(deviceType, new DeviceFamily("F")), Catalogue.Products);
             return service.CalculateAsResult(valueName, device, graph);
         }
 
@@ -37,18 +40,16 @@ namespace Cyravex.SelectionTool.Business.Calculation.Tests
         [Fact]
         public void S71500AddressSpaceSumsSignalModulesInWholeBytes()
         {
-            var catalogue = Catalogue.Create().Article("CPU", "Cpu").Article("DI", "DigitalInput").Article("AI", "AnalogInput").Article("DQ", "DigitalOutput")
-                .Property("DI", "DigitalInputCount", 12, Unit.Number)
-                .Property("AI", "AnalogInputCount", 4, Unit.Number).Property("AI", "AnalogInputResolution", 16, Unit.Bit);
             var graph = NewGraph();
-            var device = NewDevice(graph, "S7_1500", "CPU", "DI", "AI", "DQ");
+            var device = NewDevice(graph, "S7_1500", "6ES7590-1AB60-0AA0", S71500Cpu, S71500Di, S71500Ai, S71500Dq);
 
-            var input = Calculate(catalogue, "S7_1500", "Limits.AdressSpaceIn.Current", graph, device);
-            Assert.Equal(10, input.ValueWithUnit.AsUnit(Unit.Byte).AsDouble());
+            // 16 digital inputs are 2 bytes, 8 analog inputs of 16 bit 16 bytes.
+            var input = Calculate("S7_1500", "Limits.AdressSpaceIn.Current", graph, device);
+            Assert.Equal(18, input.ValueWithUnit.AsUnit(Unit.Byte).AsDouble());
             Assert.True(input.IsCompleted);
 
             // The output module lacks its count: the sum is marked incomplete.
-            var output = Calculate(catalogue, "S7_1500", "Limits.AdressSpaceOut.Current", graph, device);
+            var output = Calculate("S7_1500", "Limits.AdressSpaceOut.Current", graph, device);
             Assert.Equal(0, output.ValueWithUnit.AsUnit(Unit.Byte).AsDouble());
             Assert.Equal(CalculationStatus.Incomplete, output.Status);
         }
@@ -56,48 +57,47 @@ namespace Cyravex.SelectionTool.Business.Calculation.Tests
         [Fact]
         public void S7300HeightAddsRackDistancesUnlessAModuleIsTaller()
         {
-            var catalogue = Catalogue.Create().Property("RACK", "Height", 0.2, Unit.Meter).Property("SM", "Height", 0.3, Unit.Meter);
+            // Rails are 40 mm high, the input module 125 mm.
             var graph = NewGraph();
-            var device = NewDevice(graph, "S7_300", "SM");
-            graph.CreateRack(device, "RACK");
+            var twoRails = NewDevice(graph, "S7_300", S7300Rail, S7300Di);
+            graph.CreateRack(twoRails, S7300Rail);
 
-            var withoutDistance = Calculate(catalogue, "S7_300", "Limits.DeviceDimension.Height", graph, device);
-            Assert.Equal(0.4, withoutDistance.ValueWithUnit.AsUnit(Unit.Meter).AsDouble(), 6);
+            var withoutDistance = Calculate("S7_300", "Limits.DeviceDimension.Height", graph, twoRails);
+            Assert.Equal(0.08, withoutDistance.ValueWithUnit.AsUnit(Unit.Meter).AsDouble(), 6);
             Assert.Equal(CalculationStatus.Incomplete, withoutDistance.Status);
 
-            device.Properties.Add("DistanceBetweenRacks.Value", "100");
-            Assert.Equal(0.5, Calculate(catalogue, "S7_300", "Limits.DeviceDimension.Height", graph, device).ValueWithUnit.AsUnit(Unit.Meter).AsDouble(), 6);
-            catalogue.Property("SM", "Height", 0.7, Unit.Meter);
-            Assert.Equal(0.7, Calculate(catalogue, "S7_300", "Limits.DeviceDimension.Height", graph, device).ValueWithUnit.AsUnit(Unit.Meter).AsDouble(), 6);
+            twoRails.Properties.Add("DistanceBetweenRacks.Value", "100");
+            Assert.Equal(0.18, Calculate("S7_300", "Limits.DeviceDimension.Height", graph, twoRails).ValueWithUnit.AsUnit(Unit.Meter).AsDouble(), 6);
+            var oneRail = NewDevice(graph, "S7_300", S7300Rail, S7300Di);
+            oneRail.Properties.Add("DistanceBetweenRacks.Value", "100");
+            Assert.Equal(0.125, Calculate("S7_300", "Limits.DeviceDimension.Height", graph, oneRail).ValueWithUnit.AsUnit(Unit.Meter).AsDouble(), 6);
         }
 
         [Fact]
         public void Et200AlAddressSpaceTableAddsTheIoLinkMasterShare()
         {
-            var catalogue = Catalogue.Create().Article("IOL", "DigitalInput", "IoLink").Article("DI", "DigitalInput")
-                .Property("IOL", "DigitalInputCount", 8, Unit.Number).Property("DI", "DigitalInputCount", 16, Unit.Number);
+            const string ioLinkMaster = "6ES7147-5JD00-0BA0", digitalInput = "6ES7141-5BF00-0BA0";
             var graph = NewGraph();
-            var device = NewDevice(graph, "ET200_AL", "IOL", "DI");
-            DeviceHelper.GetModulesPluggedInRacks(graph, device).Single(m => m.Mlfb == "IOL").Properties.Add("AddressSpaceIoLinkMaster", "4ByteInput4ByteOutput");
+            var device = NewDevice(graph, "ET200_AL", "6ES7590-1AB60-0AA0", ioLinkMaster, digitalInput);
+            DeviceHelper.GetModulesPluggedInRacks(graph, device).Single(m => m.Mlfb == ioLinkMaster).Properties.Add("AddressSpaceIoLinkMaster", "4ByteInput4ByteOutput");
 
-            var table = new CalculationServiceLocator().GetCalculationDetailsService(new DeviceType("ET200_AL", new DeviceFamily("F")), catalogue.Service)
+            var table = new CalculationServiceLocator().GetCalculationDetailsService(new DeviceType("ET200_AL", new DeviceFamily("F")), Catalogue.Products)
                 .CalculateDetails("Limits.AdressSpace", device, graph);
 
             var inputs = table.Rows.Cast<DataRow>().ToDictionary(row => ((CalculationResult)row[0]).ValueWithUnit.AsString(), row => ((CalculationResult)row[2]).ValueWithUnit.AsUnit(Unit.Byte).AsDouble());
-            Assert.Equal(5, inputs["IOL"]);
-            Assert.Equal(2, inputs["DI"]);
+            Assert.Equal(5, inputs[ioLinkMaster]);
+            Assert.Equal(1, inputs[digitalInput]);
         }
 
         [Fact]
         public void MotionStatusFollowsTheSwitchAndTheCpuGroup()
         {
-            var catalogue = Catalogue.Create().Article("CPU", "Cpu", "NoMotion");
             var graph = NewGraph();
-            var device = NewDevice(graph, "S7_1500", "CPU");
+            var device = NewDevice(graph, "S7_300", S7300Rail, S7300Cpu);
 
-            Assert.Equal(MotionPerformance.Null, MotionCalculationHelper.CalculateMotionStatus(catalogue.Service, device, "CPU"));
+            Assert.Equal(MotionPerformance.Null, MotionCalculationHelper.CalculateMotionStatus(Catalogue.Products, device, S7300Cpu));
             device.Properties.Add("MotionEnabled", true);
-            Assert.Equal(MotionPerformance.NoMotionSupport, MotionCalculationHelper.CalculateMotionStatus(catalogue.Service, device, "CPU"));
+            Assert.Equal(MotionPerformance.NoMotionSupport, MotionCalculationHelper.CalculateMotionStatus(Catalogue.Products, device, S7300Cpu));
         }
     }
 }

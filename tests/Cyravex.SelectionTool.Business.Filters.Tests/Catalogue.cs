@@ -1,84 +1,42 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
-using Cyravex.Business.SelectionTool.Model;
+using System.Globalization;
+using System.IO;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Collections.Generic;
-using Cyravex.PropertyGrid;
-using Cyravex.Units;
+using Cyravex.Logging;
+using Cyravex.Reflection;
+using Cyravex.SelectionTool.Platform.Data.CsvResourceService;
+using Cyravex.SelectionTool.Platform.Data.XmlDatabaseService;
+using Cyravex.SelectionTool.Platform.Data.XmlDatabaseService.CacheGroups;
+using Cyravex.SelectionTool.Platform.Data.XmlService;
+using Cyravex.SelectionTool.Platform.Product;
+using Cyravex.SelectionTool.Platform.Services;
+using Cyravex.SelectionTool.ProductSystem.XML;
 
 namespace Cyravex.SelectionTool.Business.Filters.Tests
 {
     /// <summary>
-    /// Stands in for the product catalogue database, which this repository does not hold: article
-    /// properties, article groups and the article settings of a device family come from the tables
-    /// a test gives; any other call fails.
+    /// The product catalogue as the program reads it: 035's product service over its data folder
+    /// (App.config: DataFolderPath). Its database service is built from its cache groups for
+    /// English, as the locale component it follows is not written yet; no edition is active.
     /// </summary>
-    internal class Catalogue : RealProxy
+    internal static class Catalogue
     {
-        private readonly Dictionary<string, ValueWithUnit> _properties = new Dictionary<string, ValueWithUnit>();
-        private readonly Dictionary<string, string[]> _groups = new Dictionary<string, string[]>();
+        public static readonly IProductService Products = Create();
 
-        public Catalogue() : base(typeof(IProductService))
+        private static IProductService Create()
         {
-        }
-
-        public Dictionary<PropertyGridItem, IEnumerable<Condition>> Settings { get; } = new Dictionary<PropertyGridItem, IEnumerable<Condition>>();
-
-        public IProductService Service => (IProductService)GetTransparentProxy();
-
-        public Catalogue Article(string mlfb, params string[] groups)
-        {
-            _groups[mlfb] = groups;
-            return this;
-        }
-
-        public Catalogue Property(string mlfb, string key, ValueWithUnit value)
-        {
-            _properties[mlfb + "|" + key] = value;
-            return this;
-        }
-
-        public PropertyGridItem Setting(string name, bool numeric = false, params Condition[] conditions)
-        {
-            var container = new KeyValueContainer<string, object> { Properties = { { PropertyGridItem.ValueSettingName, name } } };
-            var item = numeric ? new PropertyGridNumericUpDownItem(container) : new PropertyGridItem(container);
-            Settings.Add(item, conditions);
-            return item;
-        }
-
-        public override IMessage Invoke(IMessage msg)
-        {
-            var call = (IMethodCallMessage)msg;
-            object result;
-            switch (call.MethodName)
+            if (AssemblyHelper.MainAssembly == null)
             {
-                case "GetDeviceFamily":
-                    result = new DeviceFamily("Family");
-                    break;
-                case "GetArticleProperties":
-                    result = Settings;
-                    break;
-                case "GetArticlePropertyValue":
-                    ValueWithUnit value;
-                    result = _properties.TryGetValue(call.Args[0] + "|" + call.Args[1], out value) ? value : ValueWithUnit.CreateNull(Unit.Number);
-                    break;
-                case "IsMemberOfArticleGroup":
-                    result = GroupsOf((string)call.Args[0]).Contains((string)call.Args[1]);
-                    break;
-                default:
-                    throw new NotSupportedException(call.MethodName);
+                AssemblyHelper.MainAssembly = typeof(Catalogue).Assembly;
             }
 
-            return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-        }
-
-        private IEnumerable<string> GroupsOf(string mlfb)
-        {
-            string[] groups;
-            return mlfb != null && _groups.TryGetValue(mlfb, out groups) ? groups : Enumerable.Empty<string>();
+            var resources = new XmlResourceService();
+            var culture = new CultureInfo("en");
+            var database = new XmlDatabaseService(new GeneralCacheGroup(culture, resources), new TextCacheGroup(culture, resources), resources);
+            var logger = new Logger(null, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log"), "1");
+            var nonPersistent = new NonPersistentProductService();
+            return new XmlProductService(database, new XmlGroupService(database, nonPersistent, logger), new XmlService(), null, nonPersistent,
+                new CsvResourceService(), new MigrationXmlService(), new StandardTo25MmMigrationXmlService(), logger);
         }
     }
 }

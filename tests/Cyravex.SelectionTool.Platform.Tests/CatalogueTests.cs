@@ -18,7 +18,7 @@ namespace Cyravex.SelectionTool.Platform.Tests
             var folders = products.GetCatalog("S7_1500", root).ToList();
             Assert.Equal(new[] { "CpuModules", "S7_1500.Io", "S7_1500.Rack" }, folders.Select(f => f.Id));
             var modules = products.GetCatalog("S7_1500", folders[1]).ToList();
-            Assert.Equal(new[] { "DI 16x24VDC BA", "DQ 8x24VDC/2A HF", "AI 8xU/I/RTD/TC ST" }, modules.Select(m => m.Text));
+            Assert.Equal(new[] { "DI 16x24VDC BA", "DQ 8x24VDC/2A HF", "AI 8xU/I/RTD/TC ST", "DQ 8x230VAC/2A ST" }, modules.Select(m => m.Text));
             Assert.True(modules[0].IsArticle);
 
             var en = new CultureInfo("en");
@@ -48,7 +48,7 @@ namespace Cyravex.SelectionTool.Platform.Tests
             Assert.Equal(2, graph.GetSelectionCategories().Count());
             Assert.Equal(2, graph.GetSelectionOptions().Count());
             Assert.Equal("S7_1500.General.RackLength", products.GetDeviceProperties(controller, s71500).Single().SettingName);
-            Assert.Equal("DigitalInput", products.GetArticleProperties(controller, s71500).Single().Value.Single().Value);
+            Assert.Equal("DigitalInput", products.GetArticleProperties(controller, s71500).Single(setting => setting.Key.SettingName == "S7_1500.Modules.Channels").Value.Single().Value);
             Assert.Equal(new[] { "Width", "WorkMemory" }, products.GetCompareProperties("Controller"));
 
             var features = products.GetDevicesFeaturesCompareDataTable(new[] { "S7_1500", "S7_300" }).Rows.Cast<System.Data.DataRow>().ToDictionary(row => (string)row["Feature"], row => new[] { (bool)row["S7_1500"], (bool)row["S7_300"] });
@@ -79,7 +79,7 @@ namespace Cyravex.SelectionTool.Platform.Tests
             var root = new CatalogItem("S7_1500", "", null, null, null) { Position = products.GetDeviceCatalogPosition("S7_1500"), Source = "S7_1500" };
             var folder = products.GetFilteredItems(slots[3], device, graph, root).Single();
             Assert.Equal("S7_1500.Io", folder.Id);
-            Assert.Equal(new[] { "6ES7521-1BH00-0AB0", "6ES7522-1BF00-0AB0", "6ES7531-7KF00-0AB0" }, products.GetFilteredItems(slots[3], device, graph, folder).Select(item => item.Mlfb));
+            Assert.Equal(new[] { "6ES7521-1BH00-0AB0", "6ES7522-1BF00-0AB0", "6ES7531-7KF00-0AB0", "6ES7522-5FF00-0AB0" }, products.GetFilteredItems(slots[3], device, graph, folder).Select(item => item.Mlfb));
             Assert.Equal("CpuModules", products.GetFilteredItems(slots[2], device, graph, root).Single().Id);
         }
 
@@ -92,7 +92,7 @@ namespace Cyravex.SelectionTool.Platform.Tests
             Assert.Equal(new[] { "6ES7521-1BH00-0AB0" }, products.GetArticleGroupMembers("S7_1500", EditionsFilterMode.None, "DigitalInput"));
             Assert.Equal(5, products.GetArticleGroupMembers(null, EditionsFilterMode.None, "DigitalInput").Count());
             Assert.Equal(new[] { "6ES7511-1AK02-0AB0" }, products.GetArticleGroupMembers(null, EditionsFilterMode.None, "Cpu", "Profinet"));
-            Assert.Equal(new[] { "6ES7521-1BH00-0AB0", "6ES7522-1BF00-0AB0", "6ES7531-7KF00-0AB0" },
+            Assert.Equal(new[] { "6ES7521-1BH00-0AB0", "6ES7522-1BF00-0AB0", "6ES7531-7KF00-0AB0", "6ES7522-5FF00-0AB0" },
                 products.GetArticlesByProperties("S7_1500", null, EditionsFilterMode.None, new Dictionary<string, string> { { "Width", "35" } }).Where(mlfb => mlfb != SmallProject.Cpu));
             Assert.Equal(new[] { "ArticleText", "Width" }, products.GetPropertiesFromIdentifiables(new[] { SmallProject.Cpu, "S7_1500" }, new[] { "ArticleText", "Width" }).Select(p => p.Key));
 
@@ -109,7 +109,7 @@ namespace Cyravex.SelectionTool.Platform.Tests
         {
             var products = Catalogue.Products;
             var all = products.GetAllMlfb(EditionsFilterMode.None);
-            Assert.Equal(13, all.Count());
+            Assert.Equal(15, all.Count());
             foreach (var mode in new[] { EditionsFilterMode.All, EditionsFilterMode.AllEditions, EditionsFilterMode.NoFilter, EditionsFilterMode.NoEditionsFilter, EditionsFilterMode.ShowAll, EditionsFilterMode.Both })
             {
                 Assert.Equal(all, products.GetAllMlfb(mode));

@@ -39,6 +39,7 @@ namespace Cyravex.SelectionTool.Platform.Product
         private readonly INonPersistentProductService _nonPersistentProductService;
         private readonly IStandardTo25MmMigrationService _standardTo25MmMigrationService;
         private readonly IXmlService _xmlService;
+        private readonly Dictionary<string, Dictionary<PropertyGridItem, IEnumerable<Condition>>> _articleProperties = new Dictionary<string, Dictionary<PropertyGridItem, IEnumerable<Condition>>>();
 
         public XmlProductService(IProductDatabaseService databaseService, IGroupService groupService, IXmlService xmlService, IEditionsService editionsService,
             INonPersistentProductService nonPersistentProductService, ICsvResourceService csvResourceService, IDeviceMigrationService deviceMigrationService,
@@ -547,9 +548,21 @@ namespace Cyravex.SelectionTool.Platform.Product
             return _xmlService.GetExtendDecisionGraphForDeviceType(deviceFamily, new DeviceType(deviceType, deviceFamily));
         }
 
+        /// <summary>
+        /// The article settings of a device type are read once and then shared: the property
+        /// filters find a setting again by the item they were given before, and a value entered in
+        /// it stays.
+        /// </summary>
         public Dictionary<PropertyGridItem, IEnumerable<Condition>> GetArticleProperties(DeviceFamily deviceFamily, DeviceType deviceType)
         {
-            return _xmlService.GetArticleProperties(deviceFamily, deviceType);
+            var key = deviceFamily.Name + "|" + deviceType.Name;
+            if (!_articleProperties.TryGetValue(key, out var articleProperties))
+            {
+                articleProperties = _xmlService.GetArticleProperties(deviceFamily, deviceType);
+                _articleProperties[key] = articleProperties;
+            }
+
+            return articleProperties;
         }
 
         public IEnumerable<string> GetCompareProperties(string deviceFamily)

@@ -6,3 +6,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Cyravex.Business.SelectionTool.Migration.Tests")]
 [assembly: InternalsVisibleTo("Cyravex.Talnedor.Base.UserSelection.Engine.Tests")]
 [assembly: InternalsVisibleTo("Cyravex.SelectionTool.Business.Calculation.Tests")]
+[assembly: InternalsVisibleTo("Cyravex.SelectionTool.Business.Filters.Tests")]

@@ -54,6 +54,10 @@ namespace Cyravex.SelectionTool.Platform.Tests
                 Assert.Equal("PLC_1", device.Name);
                 Assert.Equal(2, device.InternalElement.Single().InternalElement.Length);
             }
+
+            var log = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".log");
+            Service.LogResultGraph(settings.SolutionGraph, log);
+            Assert.Contains("\tPLC_1 (S7_1500)", System.IO.File.ReadAllLines(log));
         }
 
         [Fact]

@@ -301,6 +301,12 @@ namespace Cyravex.Business
             ProjectModuleSelectionPhysicalNetworkConfigurator = 103,
             [Description("Select - 24 V DC configurator")]
             ProjectModuleSelectionDc24VoltConfigurator = 104,
+            [Description("Device - Created")]
+            DeviceCreated = 105,
+            [Description("Article - Selected")]
+            ArticleSelected = 106,
+            [Description("Search - Products")]
+            ProductsAD = 107,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.

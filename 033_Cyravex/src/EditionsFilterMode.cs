@@ -173,6 +173,16 @@ namespace Cyravex
         SearchEditions,
         /// Only the articles of the current edition.
         /// </summary>
-        OnlyActual
+        OnlyActual,
+
+        /// <summary>
+        /// Takes only the released entries.
+        /// </summary>
+        ReleasedOnly,
+
+        /// <summary>
+        /// Takes only the products that are outgoing.
+        /// </summary>
+        ProductsOutgoingOnly
     }
 }

@@ -160,7 +160,7 @@ namespace Cyravex.SelectionTool.Product.ProductSearch.ValueObjects
 
 			var cultureInfo = LocaleAppComponent.CurrentCulture;
 			// Built once per call, so each item is checked with a set lookup.
-			var deviceTypeNames = ProductService.GetAllDeviceTypes().Select(dt => dt.Name).ToHashSet();
+			var deviceTypeNames = ProductService.GetAllDeviceTypes(EditionsFilterMode.None).Select(dt => dt.Name).ToHashSet();
 			var deviceFamilyNames = ProductService.GetAllDeviceFamilies().Select(df => df.Name).ToHashSet();
 
 			foreach (var searchResult in searchResults)

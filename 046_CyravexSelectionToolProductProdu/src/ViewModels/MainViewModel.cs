@@ -11,7 +11,6 @@ using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool;
 using Cyravex.Base.Prism.SelectionTool.Messages;
 using Cyravex.Base.Services;
-using Cyravex.Base.SelectionTool.Configuration;
 using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Base.Tasks;
 using Cyravex.Base.Web;

@@ -1,4 +1,3 @@
-using Cyravex.Base.SelectionTool.Configuration;
 using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Logging;

@@ -182,7 +182,7 @@ namespace Cyravex.SelectionTool.Product.ProductSearch.ViewModels.Popup
             ClosePopup(PopupCloseStates.Cancel);
             GoToAppModuleHelper.GoToOrderList(_core.SolutionGraph,
                 ServiceLocator.Current.GetInstance<Base.Windows.SelectionTool.IProductApplicationService>(),
-                ServiceLocator.Current.GetInstance<Business.SelectionTool.Services.IStateMachineClientBusiness>(),
+                ServiceLocator.Current.GetInstance<Cyravex.Business.SelectionTool.Services.IStateMachineClientBusiness>(),
                 ServiceLocator.Current.GetInstance<Base.SelectionTool.Services.IStateMachineClientApplication>(),
                 this);
         }

@@ -73,6 +73,8 @@ namespace Cyravex.Base.SelectionTool
             Dc24Volt,
             Logical,
             International,
+            Logic,
+            Topologic,
         }
 
         public struct SimaticSelectionTool

@@ -100,9 +100,11 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                 {
                     case PlacementLocations.LogicalNetworks:
                     case PlacementLocations.Logical:
+                    case PlacementLocations.Logic:
                         RemoveNetworkComponentsFromLogical(affectedIdentifiables);
                         break;
                     case PlacementLocations.PhysicalNetworks:
+                    case PlacementLocations.Topologic:
                         RemoveNetworkComponentsFromPhysical(affectedIdentifiables);
                         break;
                     case PlacementLocations.Dc24Volt:

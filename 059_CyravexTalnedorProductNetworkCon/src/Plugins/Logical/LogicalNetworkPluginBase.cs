@@ -3,6 +3,7 @@ using System.Linq;
 using Cyravex.Base.SelectionTool;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
+using Cyravex.Collections;
 using Cyravex.Collections.Generic;
 using Cyravex.Graph;
 using Cyravex.Talnedor.Product.NetworkConfigurator2.Core;

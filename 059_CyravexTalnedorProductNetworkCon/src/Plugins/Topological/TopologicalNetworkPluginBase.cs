@@ -4,6 +4,7 @@ using System.Linq;
 using Cyravex.Base.SelectionTool;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
+using Cyravex.Collections;
 using Cyravex.Collections.Generic;
 using Cyravex.Graph;
 using Cyravex.Talnedor.Product.NetworkConfigurator2.Core;
@@ -44,7 +45,7 @@ namespace Cyravex.Talnedor.Product.NetworkConfigurator2.Plugins.Topological
             {
                 // The cable's colour comes from the network type of its first port only, so First
                 // throws if the graph returns no ports for the cable.
-                var networkType = _graph.GetPorts(cable).First().NetworkInterface.NetworkType;
+                var networkType = _graph.GetPorts((ITransmissionMedium)cable).First().NetworkInterface.NetworkType;
                 return GetNetworkTypeColor(networkType);
             }
 
@@ -150,7 +151,7 @@ namespace Cyravex.Talnedor.Product.NetworkConfigurator2.Plugins.Topological
 
             // Occupied ports are greyed out as well, whether or not they are compatible with the
             // selected port.
-            var occupiedPorts = allPorts.Where(p => _graph.IsPortOccupied(p));
+            var occupiedPorts = allPorts.Where(p => NetworkHelper.IsPortOccupied(_graph, p));
 
             // A set is used here because the inactive ports are both listed in the result and
             // passed to the device check.

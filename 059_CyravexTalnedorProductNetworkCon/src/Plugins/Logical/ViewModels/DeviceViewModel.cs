@@ -16,7 +16,7 @@ namespace Cyravex.Talnedor.Product.NetworkConfigurator2.Plugins.Logical.ViewMode
         {
             // The device type id is given as a fallback identifier for when no small device image
             // is found for the device itself.
-            var graphicMeta = new Base.Prism.SelectionTool.BaseModules.Image.ValueObjects.GraphicMetaInfos(
+            var graphicMeta = new Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects.GraphicMetaInfos(
                 services.Graph,
                 services.ProductService,
                 services.Logger,

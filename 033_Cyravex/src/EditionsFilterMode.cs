@@ -183,6 +183,11 @@ namespace Cyravex
         /// <summary>
         /// Takes only the products that are outgoing.
         /// </summary>
-        ProductsOutgoingOnly
+        ProductsOutgoingOnly,
+
+        /// <summary>
+        /// Takes only the released entries.
+        /// </summary>
+        OnlyReleased
     }
 }

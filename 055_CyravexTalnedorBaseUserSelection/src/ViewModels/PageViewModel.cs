@@ -34,6 +34,14 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels
         private bool _showDescription;
 
         /// <summary>
+        /// A page without an icon.
+        /// </summary>
+        protected PageViewModel(IUserSelectionConfiguratorCore core, UserSelectionConfiguratorComposition compositionModel, string textIdPrefix)
+            : this(core, compositionModel, textIdPrefix, null)
+        {
+        }
+
+        /// <summary>
         /// The base constructor of the pages
         /// This is needed e.g. to create dynamically pages
         /// </summary>

@@ -1,3 +1,4 @@
+using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Talnedor.Product.ProductsConfigurator.ValueObjects;
 using System.Collections.Generic;
 

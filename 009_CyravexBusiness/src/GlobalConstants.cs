@@ -307,6 +307,12 @@ namespace Cyravex.Business
             ArticleSelected = 106,
             [Description("Search - Products")]
             ProductsAD = 107,
+            [Description("Open - Mall configurator")]
+            OpenMallConfigurator = 108,
+            [Description("Mall configuration - Start")]
+            MallConfigurationStart = 109,
+            [Description("Mall configuration - Result")]
+            MallConfigurationResult = 110,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.

@@ -20,6 +20,9 @@ namespace Cyravex.Windows.Prism.Popup
         Cancelled = 11,
         Closed = 12,
         OtherReason = 13,
+        Success = 14,
+        Error = 15,
+        Dispose = 16,
         Exception = 99
     }
 }

@@ -7,7 +7,7 @@ namespace Cyravex.Talnedor.Product.MallProductsConfigurator.Core
     using System.Text.RegularExpressions;
     using System.Windows;
     using System.Xml.Linq;
-    using Base.Prism.SelectionTool.Commands.Business.ValueObjects;
+    using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
     using Business.SelectionTool.Model;
     using Business.SelectionTool.Services;
     using Resources;

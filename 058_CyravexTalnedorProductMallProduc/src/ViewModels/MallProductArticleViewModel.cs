@@ -99,8 +99,8 @@ namespace Cyravex.Talnedor.Product.MallProductsConfigurator.ViewModels
 
         private void DefineEcRows(Article article)
         {
-            this.ERows = ArticleHelper.GetEcRowsAsRawText(article, Environment.NewLine, false, Business.SelectionTool.Model.ArticleProperties.Values.RowTypes.RowTypeE);
-            this.CRows = ArticleHelper.GetEcRowsAsRawText(article, Environment.NewLine, false, Business.SelectionTool.Model.ArticleProperties.Values.RowTypes.RowTypeC);
+            this.ERows = ArticleHelper.GetEcRowsAsRawText(article, Environment.NewLine, false, Business.SelectionTool.Model.ArticleProperties.Values.RowTypes.E);
+            this.CRows = ArticleHelper.GetEcRowsAsRawText(article, Environment.NewLine, false, Business.SelectionTool.Model.ArticleProperties.Values.RowTypes.C);
 
             RaisePropertyChanged(() => this.ERows);
             RaisePropertyChanged(() => this.CRows);

@@ -28,6 +28,7 @@ using Cyravex.Talnedor.Product.MallProductsConfigurator.Views;
 using Cyravex.Windows.Prism;
 using Cyravex.Windows.Prism.Popup;
 using Cyravex.Windows.Prism.Popup.Controls;
+using PopupCloseStates = Cyravex.Windows.Prism.Popup.PopupCloseStates;
 using Microsoft.Practices.Prism.Commands;
 
 namespace Cyravex.Talnedor.Product.MallProductsConfigurator.ViewModels

@@ -3,7 +3,7 @@ namespace Cyravex.Talnedor.Product.MallProductsConfigurator.Core.ValueObjects
     using System;
     using System.Collections.Generic;
     using System.Text;
-    using Base.Prism.SelectionTool.Commands.Business.ValueObjects;
+    using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
 
     /// <summary>
     /// The event args to provide the result data of the dt configuration.

@@ -76,6 +76,8 @@ namespace Cyravex.Base.SelectionTool
             LogicalNetview,
             PhysicalNetview,
             Dc24VoltNetview,
+            Logic,
+            Topologic,
         }
 
         public struct SimaticSelectionTool

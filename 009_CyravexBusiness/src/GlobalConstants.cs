@@ -317,6 +317,18 @@ namespace Cyravex.Business
             CloudSave = 111,
             [Description("Session - Finish")]
             SessionFinish = 112,
+            [Description("Device - Created")]
+            DeviceCreated = 113,
+            [Description("Article - Selected")]
+            ArticleSelected = 114,
+            [Description("Search - Products")]
+            ProductsAD = 115,
+            [Description("Open - Mall configurator")]
+            OpenMallConfigurator = 116,
+            [Description("Mall configuration - Start")]
+            MallConfigurationStart = 117,
+            [Description("Mall configuration - Result")]
+            MallConfigurationResult = 118,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.

@@ -245,6 +245,21 @@ namespace Cyravex
         /// <summary>
         /// Resolves only the active entries; filters where Use does.
         /// </summary>
-        ResolveActiveOnly
+        ResolveActiveOnly,
+
+        /// <summary>
+        /// Takes only the released entries.
+        /// </summary>
+        ReleasedOnly,
+
+        /// <summary>
+        /// Takes only the products that are outgoing.
+        /// </summary>
+        ProductsOutgoingOnly,
+
+        /// <summary>
+        /// Takes only the released entries.
+        /// </summary>
+        OnlyReleased
     }
 }

@@ -33,6 +33,10 @@ namespace Cyravex.Windows.Prism.Popup
         Selected = 19,
         ArgumentAccepted = 20,
         OkButtonClicked = 21,
-        ClosedByViewModel = 22
+        ClosedByViewModel = 22,
+        OtherReason = 23,
+        Success = 24,
+        Error = 25,
+        Dispose = 26
     }
 }

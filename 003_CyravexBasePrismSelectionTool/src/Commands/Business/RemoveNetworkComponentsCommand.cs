@@ -101,10 +101,12 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                     case PlacementLocations.LogicalNetview:
                     case PlacementLocations.LogicalNetworks:
                     case PlacementLocations.Logical:
+                    case PlacementLocations.Logic:
                         RemoveNetworkComponentsFromLogical(affectedIdentifiables);
                         break;
                     case PlacementLocations.PhysicalNetview:
                     case PlacementLocations.PhysicalNetworks:
+                    case PlacementLocations.Topologic:
                         RemoveNetworkComponentsFromPhysical(affectedIdentifiables);
                         break;
                     case PlacementLocations.Dc24VoltNetview:

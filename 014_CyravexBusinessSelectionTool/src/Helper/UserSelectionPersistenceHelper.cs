@@ -129,7 +129,7 @@ namespace Cyravex.Business.SelectionTool.Helper
         {
             // Returns null when the property is missing or not a string; GetUserSelections relies
             // on that to detect older projects.
-            return identifiable.Properties[propertyKey] as string;
+            return identifiable.Properties.ContainsKey(propertyKey) ? identifiable.Properties[propertyKey] as string : null;
         }
 
         private static IEnumerable<KeyValuePair<string, string>> GetReplacedUserSelections(IEnumerable<KeyValuePair<string, string>> userSelections,

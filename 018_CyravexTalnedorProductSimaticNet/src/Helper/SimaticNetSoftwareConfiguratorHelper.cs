@@ -3,6 +3,7 @@ namespace Cyravex.Talnedor.Product.SimaticNetSoftwareConfigurator.Helper
     using System.Collections.Generic;
     using System.Linq;
     using Cyravex.Business.SelectionTool.Model;
+    using Cyravex.Business.SelectionTool.Services;
     using Cyravex.Graph;
     using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
     using Cyravex.Talnedor.Base.UserSelection.Engine.Model;

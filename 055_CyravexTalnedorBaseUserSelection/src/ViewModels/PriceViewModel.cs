@@ -55,6 +55,14 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels
         }
 
         /// <summary>
+        /// Price of an article that was selected for no preview device
+        /// </summary>
+        public PriceViewModel(IUserSelectionConfiguratorCore core, string mlfb, int count)
+            : this(core, mlfb, count, null)
+        {
+        }
+
+        /// <summary>
         /// Returns true if prices can be shown
         /// </summary>
         public bool ShowPrice => _core?.CanGetPrices ?? false;

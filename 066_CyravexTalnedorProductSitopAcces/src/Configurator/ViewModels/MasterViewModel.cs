@@ -1,5 +1,4 @@
 using Cyravex.Base.Locale;
-using Cyravex.Base.Role;
 using Cyravex.Base.Text;
 using Cyravex.Base.Windows.Prism.Dialogs;
 using Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting;

@@ -43,6 +43,11 @@ namespace Cyravex
         ActualEdition,
 
         /// <summary>
+        /// Takes the entries of the current edition; filters where Use does.
+        /// </summary>
+        CurrentEdition,
+
+        /// <summary>
         /// Takes the entries of the editions of the current project.
         /// </summary>
         ForCurrentProject,

@@ -126,6 +126,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                     return mlfbs;
 
                 case EditionsFilterMode.Use:
+                case EditionsFilterMode.CurrentEdition:
 
                     // Plain MLFB strings are checked only against the hidden MLFB list; hidden
                     // device types play no part here.

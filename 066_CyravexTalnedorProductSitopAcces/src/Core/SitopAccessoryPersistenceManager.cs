@@ -49,7 +49,7 @@ namespace Cyravex.Talnedor.Product.SitopAccessoryConfigurator.Core
             UserSelectionConfiguratorOptionalInt currentDistributionCountOption = StructureHelper.GetCurrentDistributionCountOption( model );
             // The selectivity count derives from the chosen distribution count, so both properties
             // are written together.
-            int                                  requiredCount                  = Helper.CalculateRequiredSelectivityModuleCount( currentDistributionCountOption.Value );
+            int                                  requiredCount                  = Cyravex.Business.SelectionTool.Specific.PowerSupplies.Helper.CalculateRequiredSelectivityModuleCount( currentDistributionCountOption.Value );
 
             return () =>
                    {

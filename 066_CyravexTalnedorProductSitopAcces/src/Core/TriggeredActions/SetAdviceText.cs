@@ -41,7 +41,7 @@ namespace Cyravex.Talnedor.Product.SitopAccessoryConfigurator.Core.TriggeredActi
 
             if (adviceOption.Visible)
             {
-                int requiredSelectivityModules = Helper.CalculateRequiredSelectivityModuleCount(
+                int requiredSelectivityModules = Cyravex.Business.SelectionTool.Specific.PowerSupplies.Helper.CalculateRequiredSelectivityModuleCount(
                     StructureHelper.GetCurrentDistributionCountOption(model).Value
                 );
 

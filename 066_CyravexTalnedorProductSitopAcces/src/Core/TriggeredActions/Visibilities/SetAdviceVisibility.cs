@@ -39,7 +39,7 @@ namespace Cyravex.Talnedor.Product.SitopAccessoryConfigurator.Core.TriggeredActi
                 return;
             }
 
-            var requiredCount = Helper.CalculateRequiredSelectivityModuleCount(currentDistributionCount.Value);
+            var requiredCount = Cyravex.Business.SelectionTool.Specific.PowerSupplies.Helper.CalculateRequiredSelectivityModuleCount(currentDistributionCount.Value);
             var currentCount = StructureHelper.GetSelectivityModulesCount(model);
             // The advice shows whenever the counts differ in either direction, so both too few and
             // too many modules trigger it.

@@ -301,6 +301,12 @@ namespace Cyravex.Business
             ProjectModuleSelectionPhysicalNetworkConfigurator = 103,
             [Description("Select - 24 V DC configurator")]
             ProjectModuleSelectionDc24VoltConfigurator = 104,
+            [Description("Open - Sizer")]
+            OpenSizer = 108,
+            [Description("Open - Sizer with articles")]
+            OpenSizerWithArticles = 109,
+            [Description("Sizer configurator - Launch")]
+            SizerConfigLaunch = 110,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.

@@ -265,7 +265,7 @@ namespace Cyravex.Talnedor.Product.SizerConfigurator.Helpers
             // returned (or null), and the connection lookup below is skipped.
             if (directDevice)
             {
-                var devices = solutionGraph.GetDevices(project, false);
+                var devices = ProjectHelper.GetDevices(solutionGraph, project, false);
                 return devices.FirstOrDefault(device => device.DeviceTypeId == "SizerDriveSystem");
             }
 
@@ -356,7 +356,7 @@ namespace Cyravex.Talnedor.Product.SizerConfigurator.Helpers
                 {
                     var project = solutionGraph.GetParent<Project>(selectedDevice);
                     // All devices of the parent project are returned, not only sizer devices.
-                    return project == null ? Enumerable.Empty<Device>() : solutionGraph.GetDevices(project, false);
+                    return project == null ? Enumerable.Empty<Device>() : ProjectHelper.GetDevices(solutionGraph, project, false);
                 }
                 case "SizerDriveSystemProject":
                 {
@@ -379,7 +379,7 @@ namespace Cyravex.Talnedor.Product.SizerConfigurator.Helpers
 
             // If the connection target is not a Project, the result is empty.
             var targetProject = outgoingConnection.Target as Project;
-            return targetProject != null ? solutionGraph.GetDevices(targetProject, false) : Enumerable.Empty<Device>();
+            return targetProject != null ? ProjectHelper.GetDevices(solutionGraph, targetProject, false) : Enumerable.Empty<Device>();
         }
 
         public static bool IsSizerWithNetworkConnection(ISolutionGraph solutionGraph, IStateMachineClientBusiness stateMachineClientBusiness)

@@ -26,6 +26,18 @@ namespace Cyravex.Base.SelectionTool.Printing
         /// </summary>
         Docx,
         /// <summary>
+        /// file exported for further use, written like pdf
+        /// </summary>
+        Export,
+        /// <summary>
+        /// excel format, written like pdf
+        /// </summary>
+        Excel,
+        /// <summary>
+        /// written into the target stream of the print options
+        /// </summary>
+        Stream,
+        /// <summary>
         /// file only for printing, opened once it is written
         /// </summary>
         PrintOnly,

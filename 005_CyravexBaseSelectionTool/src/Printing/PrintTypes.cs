@@ -44,6 +44,10 @@ namespace Cyravex.Base.SelectionTool.Printing
         /// </summary>
         SlotList,
         /// <summary>
+        /// The configuration of the feature toggles, printed after all other content.
+        /// </summary>
+        PrintFeatureToggleConfiguration,
+        /// <summary>
         /// device graphics with details
         /// </summary>
         DeviceGraphicsDetails,

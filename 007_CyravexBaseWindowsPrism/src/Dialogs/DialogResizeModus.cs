@@ -6,6 +6,12 @@ namespace Cyravex.Base.Windows.Prism.Dialogs
     public enum DialogResizeModus
     {
         No,
+
+        /// <summary>
+        /// Another name of No: the dialog cannot be resized.
+        /// </summary>
+        NoResize = No,
+
         Resize = 2
     }
 }

@@ -10,6 +10,7 @@ namespace Cyravex.TstCloud.Base.Managers
     using Cyravex.TstCloud.Business;
     using Cyravex.TstCloud.Business.ProjectionEntities;
     using System.Xml.Linq;
+    using Project = Cyravex.TstCloud.Business.Project;
 
     #endregion
 

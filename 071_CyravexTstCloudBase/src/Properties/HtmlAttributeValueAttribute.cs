@@ -1,4 +1,5 @@
 using System;
+using JetBrains.Annotations;
 
 namespace Cyravex.TstCloud.Base.Properties
 {

@@ -32,7 +32,7 @@ namespace Cyravex.TstCloud.Base.Services
 
         public PopupResult ShowModal<T>(BasePopupViewModel content, string ownerName = null) where T : PopupControl, new()
         {
-            return new PopupResult(PopupCloseStates.OK);
+            return new PopupResult(PopupCloseStates.Ok);
         }
 
         public PopupResult ShowModal(BasePopupViewModel content, Type popupViewType, string ownerName = null)

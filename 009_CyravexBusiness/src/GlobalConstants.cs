@@ -307,6 +307,10 @@ namespace Cyravex.Business
             OpenSizerWithArticles = 109,
             [Description("Sizer configurator - Launch")]
             SizerConfigLaunch = 110,
+            [Description("Export - AML for TIA Portal finished")]
+            ProjectExportAmlTiaFinished = 111,
+            [Description("Import - AML from TIA Portal finished")]
+            ProjectImportAmlTiaFinished = 112,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.

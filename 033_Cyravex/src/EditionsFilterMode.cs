@@ -73,6 +73,11 @@ namespace Cyravex
         NoEditionsFilter,
 
         /// <summary>
+        /// Takes the entries without regard to any edition; filters nothing, as None does.
+        /// </summary>
+        NoEditions,
+
+        /// <summary>
         /// Shows every entry, hidden or not.
         /// </summary>
         ShowAll,

@@ -19,6 +19,7 @@ namespace Cyravex.Windows.Prism.Popup
         Skip = 10,
         Cancelled = 11,
         Closed = 12,
+        Default = 13,
         Exception = 99
     }
 }

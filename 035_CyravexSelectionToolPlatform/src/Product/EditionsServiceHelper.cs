@@ -122,6 +122,7 @@ namespace Cyravex.SelectionTool.Platform.Product
             switch (editionsFilterMode)
             {
                 case EditionsFilterMode.None:
+                case EditionsFilterMode.NoEditions:
 
                     return mlfbs;
 

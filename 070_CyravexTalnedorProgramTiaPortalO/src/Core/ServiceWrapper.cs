@@ -269,7 +269,7 @@ namespace Cyravex.Talnedor.Program.TiaPortalOpenness.Core
 
             foreach (var port in removablePors)
             {
-                LocalSolutionGraph.DisconnectAndRemovePort(port, existingInterface);
+                NetworkHelper.DisconnectAndRemovePort(LocalSolutionGraph, port, existingInterface);
             }
         }
 

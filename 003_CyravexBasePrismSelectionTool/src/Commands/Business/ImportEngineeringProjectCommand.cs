@@ -176,10 +176,13 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             switch (importMode)
             {
                 case ProjectImportMode.NewGroup:
+                case ProjectImportMode.ImportIntoNewGroup:
                     return ImportConflictingDevicesAsNewGroup(metaInfo);
                 case ProjectImportMode.NoImport:
+                case ProjectImportMode.Cancelled:
                     return DoNotImportConflictingDevices(metaInfo);
                 case ProjectImportMode.ReplaceItems:
+                case ProjectImportMode.ReplaceAndImport:
                     return ReplaceConflictingDevices(metaInfo);
                 default:
                     // Reached only for enum values outside the three handled modes.

@@ -1,11 +1,6 @@
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.Article;
-using Cyravex.Business.SelectionTool.Model.Preview;
-using Cyravex.Business.SelectionTool.Model.Report;
-using Cyravex.Business.SelectionTool.ValueObjects;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
-using Cyravex.Talnedor.Base.UserSelection.Engine.Events.ValueObjects;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ValueObjects;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
@@ -50,6 +45,24 @@ namespace Cyravex.Talnedor.Program.TiaPortalOpenness.ImportConfigurator.ViewMode
         /// Only a successful ImportConfiguratorResult creates devices; other results return without
         /// side effects.
         /// </summary>
+        private void OnCalculationCompleted(object sender, ResultCalculatedEventArgsBase e)
+        {
+            ((ResultCalculator)sender).Completed -= OnCalculationCompleted;
+            Result = e.Result;
+            RefreshAfterCalculation();
+        }
+
+        /// <summary>
+        /// Calculates the result of the current model in the background with a new calculator.
+        /// </summary>
+        protected override void StartCalculation()
+        {
+            CalculationFinished = false;
+            _calculator = new ResultCalculator(_serviceWrapper, _core.Model);
+            _calculator.Completed += OnCalculationCompleted;
+            _calculator.Start();
+        }
+
         protected override void CreateDevices(Project project, string newProjectNameId, ConfiguratorResultBase result)
         {
             if(!result.Successful)

@@ -7,7 +7,7 @@ using Cyravex.Base.ValueObjects;
 
 using Cyravex.Base.Prism.SelectionTool.Commands.Applications.ValueObjects;
 
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 
 using Cyravex.IO;
 

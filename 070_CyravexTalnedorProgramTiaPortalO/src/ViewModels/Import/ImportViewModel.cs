@@ -15,7 +15,7 @@ using Cyravex.Base.Prism.SelectionTool.Commands.Applications.ValueObjects;
 
 using Cyravex.Windows.Prism.Popup;
 
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 using System;
 using Cyravex.Logging;
 

@@ -10,6 +10,22 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects
         NewSolution,
         NotDefined,
         NoImport,
-        ReplaceItems
+        ReplaceItems,
+
+        /// <summary>
+        /// Imports conflicting devices into a new group, as NewGroup does.
+        /// </summary>
+        ImportIntoNewGroup,
+
+        /// <summary>
+        /// The import of the conflicting devices is cancelled: no import of them takes place, as
+        /// for NoImport.
+        /// </summary>
+        Cancelled,
+
+        /// <summary>
+        /// Replaces the conflicting devices by the imported ones, as ReplaceItems does.
+        /// </summary>
+        ReplaceAndImport
     }
 }

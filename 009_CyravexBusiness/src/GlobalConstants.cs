@@ -329,6 +329,16 @@ namespace Cyravex.Business
             MallConfigurationStart = 117,
             [Description("Mall configuration - Result")]
             MallConfigurationResult = 118,
+            [Description("Open - Sizer")]
+            OpenSizer = 119,
+            [Description("Open - Sizer with articles")]
+            OpenSizerWithArticles = 120,
+            [Description("Sizer configurator - Launch")]
+            SizerConfigLaunch = 121,
+            [Description("Export - AML for TIA Portal finished")]
+            ProjectExportAmlTiaFinished = 122,
+            [Description("Import - AML from TIA Portal finished")]
+            ProjectImportAmlTiaFinished = 123,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.

@@ -43,6 +43,11 @@ namespace Cyravex
         ActualEdition,
 
         /// <summary>
+        /// Takes the entries of the current edition; filters where Use does.
+        /// </summary>
+        CurrentEdition,
+
+        /// <summary>
         /// Takes the entries of the editions of the current project.
         /// </summary>
         ForCurrentProject,
@@ -66,6 +71,11 @@ namespace Cyravex
         /// Applies no editions filter.
         /// </summary>
         NoEditionsFilter,
+
+        /// <summary>
+        /// Takes the entries without regard to any edition; filters nothing, as None does.
+        /// </summary>
+        NoEditions,
 
         /// <summary>
         /// Shows every entry, hidden or not.

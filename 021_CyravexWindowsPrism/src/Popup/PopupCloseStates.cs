@@ -37,6 +37,7 @@ namespace Cyravex.Windows.Prism.Popup
         OtherReason = 23,
         Success = 24,
         Error = 25,
-        Dispose = 26
+        Dispose = 26,
+        Default = 27
     }
 }

@@ -191,6 +191,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.ProductsAndCatalogProducts:
                 case EditionsFilterMode.AllMlfbs:
                 case EditionsFilterMode.IncludeAllExceptTrash:
+                case EditionsFilterMode.NoEditions:
 
                     return mlfbs;
 
@@ -202,6 +203,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.ResolveActiveOnly:
                 case EditionsFilterMode.SupportedOnly:
                 case EditionsFilterMode.OnlyActiveVersions:
+                case EditionsFilterMode.CurrentEdition:
 
                     // Plain MLFB strings are checked only against the hidden MLFB list; hidden
                     // device types play no part here.

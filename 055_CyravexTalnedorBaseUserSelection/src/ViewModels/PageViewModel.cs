@@ -62,14 +62,6 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels
         }
 
         /// <summary>
-        /// A page without an icon
-        /// </summary>
-        protected PageViewModel(IUserSelectionConfiguratorCore core, UserSelectionConfiguratorComposition compositionModel, string textIdPrefix)
-            : this(core, compositionModel, textIdPrefix, null)
-        {
-        }
-
-        /// <summary>
         /// Indicates that this page should have a special cloud style
         /// </summary>
         public virtual bool CloudStyle => false;

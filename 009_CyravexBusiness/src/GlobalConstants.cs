@@ -261,6 +261,10 @@ namespace Cyravex.Business
             SelectIWlanPlantConfig = 83,
             [Description("Open - Plant configurator")]
             PlantConfiguratorOpenPlantConfigurator = 105,
+            [Description("Open - File")]
+            FileOpen = 106,
+            [Description("Import - HW Config")]
+            ImportHwConfig = 107,
             [Description("Completed - Version-Update")]
             CompletedVersionUpdate = 84,
             [Description("Export - EGH")]

@@ -23,12 +23,12 @@ using Cyravex.Base.Text;
 using Cyravex.Base.ValueObjects.PatchGroups;
 using Cyravex.Base.Windows.Prism.Dialogs;
 using Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Business.Messages;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Model.DeviceTypes;
+using static Cyravex.Business.SelectionTool.Model.DeviceTypes;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Services;
@@ -635,7 +635,7 @@ namespace Cyravex.SelectionTool.Program.Solution
 
 		public static void SetDefaultEditorUser(IAppSettings appSettings, Project project)
 		{
-			project.Properties.SetKeyValue(new KeyValuePair<string, object>("Editor", appSettings.DefaultEditorUser));
+			project.Properties.SetKeyValue("Editor", appSettings.DefaultEditorUser);
 		}
 
 		private void UpdateDeviceParentLastWriteTime(Device device)
@@ -1358,7 +1358,7 @@ namespace Cyravex.SelectionTool.Program.Solution
 
 				ISolutionGraph subGraph = SolutionFactory.CreateGraphWithSolutionAndProject("SubGraphSolution", "SubGraphProject");
 				ArticleContainer singleArticles = SolutionFactory.CreateArticleContainer("SingleArticles");
-				subGraph.AddArticles(singleArticles, articles.ToArray(), true);
+				ArticleContainerHelper.AddArticles(subGraph, singleArticles, articles.ToArray(), true);
 
 				ApplicationModuleSelectedState applicationModuleSelectedState = this._stateMachineClientApplication.GetCurrentState() as ApplicationModuleSelectedState;
 				if (this._importDeviceTypes != null)

@@ -13,7 +13,9 @@ namespace Cyravex.ComponentModel
 
         Added,
 
-        Replaced
+        Replaced,
+
+        Modified
     }
 
     public delegate void ObjectChangedEventHandler(object sender, ObjectChangedEventArgs e);

@@ -26,8 +26,9 @@ namespace Cyravex.Graph
                 return;
             }
 
-            // Changes of the graph's own node and edge collections are split into their elements.
-            if (e.Action == ObjectChangedAction.CollectionChanged && e.Source == obj && null != e.NotifyCollectionChangedEventArgs)
+            // Changes of the graph's own node and edge collections are split into their elements; a
+            // change of an element's properties is kept whole, with the element.
+            if (obj is IGraph && e.Action == ObjectChangedAction.CollectionChanged && e.Source == obj && null != e.NotifyCollectionChangedEventArgs)
             {
                 Add(e.NotifyCollectionChangedEventArgs.OldItems, NotifyCollectionChangedAction.Remove);
                 Add(e.NotifyCollectionChangedEventArgs.NewItems, NotifyCollectionChangedAction.Add);

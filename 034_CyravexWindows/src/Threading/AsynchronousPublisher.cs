@@ -41,7 +41,12 @@ namespace Cyravex.Windows.Threading
             /// Asked for by subscribers that are to be called in the order of their priority; they
             /// stay registered like Multiple ones.
             /// </summary>
-            RunOrdered = 4
+            RunOrdered = 4,
+            /// <summary>
+            /// Asked for by subscribers that are to be called one after the other, in the order
+            /// they were queued; they stay registered like Multiple ones.
+            /// </summary>
+            Queued = 5
         }
     }
 

@@ -7,7 +7,6 @@ using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.Services.Editions;
 using Cyravex.Business.SelectionTool.States;
 using Cyravex.Collections;
-using Cyravex.Extensions;
 using Cyravex.Logging;
 using Cyravex.Rule;
 using Cyravex.SelectionTool.Platform.Siemens.Update;

@@ -25,6 +25,12 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Update
         /// <summary>
         /// A check found a newer version that can be downloaded.
         /// </summary>
-        Available
+        Available,
+
+        /// <summary>
+        /// The downloaded core bundle replaces the installed one; when it is done, the update is
+        /// ready to be applied with the next start.
+        /// </summary>
+        ReplaceCoreBundle
     }
 }

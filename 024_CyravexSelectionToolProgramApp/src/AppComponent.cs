@@ -30,7 +30,7 @@ using Cyravex.Base.ValueObjects;
 using Cyravex.Base.Windows.Prism;
 using Cyravex.Base.Windows.Prism.Dialogs;
 using Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
@@ -112,7 +112,7 @@ namespace Cyravex.SelectionTool.Program.App
             this._applicationTerminationObserver = applicationTerminationService.CreateObserver();
             this._applicationTerminationObserver.PublisherNotification +=
                 this.OnApplicationTermination;
-            applicationTerminationService.Subscribe(this._applicationTerminationObserver);
+            applicationTerminationService.Subscribe(this._applicationTerminationObserver, 0);
 
             // The keep-alive worker starts only when the shop is already connected at
             // construction. A later connection does not start it.
@@ -364,7 +364,7 @@ namespace Cyravex.SelectionTool.Program.App
             // FileName empty and the method returns below.
             if ( string.IsNullOrEmpty(fileName) )
             {
-                System.Windows.Forms.FileDialog fileDialog = this._services.DialogService.CreateOpenFileDialog(filterTuples);
+                System.Windows.Forms.FileDialog fileDialog = this._services.DialogService.CreateOpenFileDialog(filterTuples, null, null);
 
                 if ( System.Windows.Forms.DialogResult.OK == fileDialog.ShowDialog() )
                 {
@@ -545,7 +545,7 @@ namespace Cyravex.SelectionTool.Program.App
 
                 // show save dialog
                 ShowLoadSaveCommand showLoadSaveCommand = new ShowLoadSaveCommand();
-                showLoadSaveCommand.Execute(ProjectActions.FileSaveAs);
+                showLoadSaveCommand.Execute(ProjectActions.SaveAs);
                 return !showLoadSaveCommand.IsCancel;
             }
 
@@ -1001,8 +1001,8 @@ namespace Cyravex.SelectionTool.Program.App
             
             ArticleContainer articleContainer = SolutionFactory.CreateArticleContainer("SingleArticles");
             IEnumerable<Article> articles = mlfbs.Select(SolutionFactory.CreateArticle);
-            graph.
-                AddArticles(
+            ArticleContainerHelper.
+                AddArticles(graph,
                     articleContainer,
                     articles.ToArray(), true);
 
@@ -1844,8 +1844,8 @@ namespace Cyravex.SelectionTool.Program.App
             }
             else
             {
-                this._fileProperties.ConvertedGraph.ReplaceMlfbs(message.InvalidMlfbsRelations);
-                this._fileProperties.ConvertedGraph.ReplaceAllMlfbsInUserSelectionConfigurations(message.InvalidMlfbsRelations);
+                MlfbHelper.ReplaceMlfbs(this._fileProperties.ConvertedGraph, message.InvalidMlfbsRelations);
+                UserSelectionPersistenceHelper.ReplaceAllMlfbsInUserSelectionConfigurations(this._fileProperties.ConvertedGraph, message.InvalidMlfbsRelations);
 
                 // Any replaced MLFB marks the loaded file as changed (see LoadFileAsTiaSolution).
                 this._fileProperties.MlfbConvertedOnFileLoad = message.InvalidMlfbsRelations.Any();
@@ -1859,7 +1859,7 @@ namespace Cyravex.SelectionTool.Program.App
             XElement xml = XElement.Load(this._fileProperties.FileName);
             // Invalid MLFBs are rewritten with the prefix "invalid", for example "X" becomes
             // "invalidX". The deserializer then cannot match them to a product.
-            xml.ReplaceMlfbs(message.InvalidMlfbsRelations, mlfb => "invalid"+mlfb);
+            MlfbHelper.ReplaceMlfbs(xml, message.InvalidMlfbsRelations, mlfb => "invalid"+mlfb);
 
             IEnumerable<SimaticSelectionToolProtocol.ErrorTuple> errorTuples;
             this._fileProperties.LoadedGraph = this.DeserializeSimaticSelectionToolFile(xml, out errorTuples);

@@ -9,7 +9,9 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Applications
         /// </summary>
         Unknown,
         OrderList,
-        EditContacts
+        EditContacts,
+        SaveFileAndAttachItAutomatically,
+        ManuallyAttachmentNeeded
 
         #endregion
     }

@@ -17,7 +17,8 @@ namespace Cyravex.ComponentModel
 
         Change,
 
-        Update
+        Update,
+        Modified
     }
 
     public delegate void ObjectChangedEventHandler(object sender, ObjectChangedEventArgs e);

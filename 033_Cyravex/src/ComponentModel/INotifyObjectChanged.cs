@@ -18,6 +18,7 @@ namespace Cyravex.ComponentModel
         Change,
 
         Update,
+
         Modified
     }
 

@@ -7,6 +7,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer
     {
         OnlyIcon,
         IconWithText,
-        IconWithTextTile
+        IconWithTextTile,
+        DeviceRules
     }
 }

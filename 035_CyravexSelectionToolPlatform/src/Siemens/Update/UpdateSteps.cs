@@ -9,6 +9,12 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Update
 
         Check,
 
+        /// <summary>
+        /// The raw check for a newer version, before it is downloaded; near its end (98 percent and
+        /// more) a newer version is known to exist.
+        /// </summary>
+        CheckForUpdateOnRaw,
+
         Download,
 
         Execute,

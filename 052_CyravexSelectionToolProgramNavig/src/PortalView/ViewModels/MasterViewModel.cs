@@ -9,7 +9,6 @@ using Cyravex.Base.Prism.SelectionTool.BaseModules.ShareProject.Models;
 using Cyravex.Base.Prism.SelectionTool.Commands.Applications;
 using Cyravex.Base.Prism.SelectionTool.Messages;
 using Cyravex.Base.SelectionTool.Message;
-using Cyravex.Base.SelectionTool.Properties;
 using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Base.SelectionTool.Settings;
 using Cyravex.Base.SelectionTool.States;

@@ -136,7 +136,7 @@ namespace Cyravex.SelectionTool.Program.Navigation.PortalView.ViewModels.Details
             }
 
             // Update treats the last item of this tree as the current one.
-            IEnumerable<Identifiable> items = _solutionGraph.GetSolutionTree(foundIdentifiable);
+            IEnumerable<Identifiable> items = SolutionGraphHelper.GetSolutionTree(_solutionGraph, foundIdentifiable);
 
             // This query is deferred. The ItemViewModels are created only when Update enumerates
             // it in AddRange.

@@ -10,16 +10,15 @@ namespace Cyravex.Talnedor.Product.MigrateMlfbsWizard
     using Base.Text;
     using Base.Windows.Prism.Dialogs;
     using Base.Windows.Prism.Dialogs.InfoWaiting;
-    using Base.Windows.Prism.MessageContext;
     using Base.Windows.SelectionTool;
     using Business.SelectionTool.Model;
     using DesignPatterns;
     using Cyravex.Messaging;
     using IO.Excel;
     using Logging;
-    using Tst.Product.MigrateMlfbsWizard.Helper;
-    using Tst.Product.MigrateMlfbsWizard.ViewModels;
-    using Tst.Product.MigrateMlfbsWizard.Views;
+    using Talnedor.Product.MigrateMlfbsWizard.Helper;
+    using Talnedor.Product.MigrateMlfbsWizard.ViewModels;
+    using Talnedor.Product.MigrateMlfbsWizard.Views;
     using Windows.Prism;
 
     #endregion
@@ -119,7 +118,7 @@ namespace Cyravex.Talnedor.Product.MigrateMlfbsWizard
 
                 // Blocks until the dialog closes; ResetState runs only after that, and is skipped
                 // if showing the dialog throws.
-                _dialogService.ShowModalDialog<MigrateMlfbsWizardDialog>(refViewModel: null, viewModel: _masterViewModel, resizeModus: DialogResizeModus.None);
+                _dialogService.ShowModalDialog<MigrateMlfbsWizardDialog>(ownerViewModel: null, viewModel: _masterViewModel, resizeModus: DialogResizeModus.None);
                 ResetState();    
             }
             catch (Exception exception)

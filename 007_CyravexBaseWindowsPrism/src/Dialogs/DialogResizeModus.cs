@@ -10,6 +10,10 @@ namespace Cyravex.Base.Windows.Prism.Dialogs
         /// <summary>
         /// The dialog can be resized.
         /// </summary>
-        CanResize
+        CanResize,
+        /// <summary>
+        /// The dialog cannot be resized.
+        /// </summary>
+        None
     }
 }

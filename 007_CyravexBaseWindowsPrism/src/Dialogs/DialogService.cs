@@ -319,6 +319,7 @@ namespace Cyravex.Base.Windows.Prism.Dialogs
 				switch (resizeModus)
 				{
 					case DialogResizeModus.No:
+					case DialogResizeModus.None:
 						dialog.ResizeMode = ResizeMode.NoResize;
 						break;
 

@@ -20,7 +20,7 @@ namespace Cyravex.Base.Windows.Prism.Dialogs
 
         FileDialog CreateOpenFileDialog(string defaultExt, string format, string initialDirectory, string fileName);
 
-        FileDialog CreateOpenFileDialog(IEnumerable<FileDialogFilterTuple> filters, string initialDirectory, string fileName);
+        FileDialog CreateOpenFileDialog(IEnumerable<FileDialogFilterTuple> filters, string initialDirectory = null, string fileName = null);
 
         FileDialog CreateSaveFileDialog(string defaultExt, string format);
 

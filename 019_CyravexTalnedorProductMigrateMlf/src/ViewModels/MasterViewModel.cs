@@ -15,7 +15,7 @@ using Cyravex.Base.Windows.Prism;
 using Cyravex.Base.Windows.Prism.Dialogs;
 using Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting;
 
-using Cyravex.Business.SelectionTool.Model.Mlfbs;
+using Mlfbs = Cyravex.Business.SelectionTool.Model.Mlfbs;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
 using Cyravex.Business.Services;
 

@@ -9,6 +9,7 @@ using Cyravex.Messaging;
 using Cyravex.ServiceLocation;
 using Cyravex.SelectionTool.Program.Modules.ContainerModule.ViewModels;
 using Cyravex.Windows.Prism;
+using JetBrains.Annotations;
 using Microsoft.Practices.Prism.Modularity;
 
 #endregion

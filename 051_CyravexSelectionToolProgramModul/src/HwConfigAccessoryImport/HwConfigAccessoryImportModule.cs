@@ -2,7 +2,6 @@ using Cyravex.Base.SelectionTool.States;
 using Cyravex.Base.Windows.Prism.Dialogs;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Properties;
 using Microsoft.Practices.Prism.Modularity;
 using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Messaging;

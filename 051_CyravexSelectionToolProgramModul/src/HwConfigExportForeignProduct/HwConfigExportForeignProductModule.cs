@@ -5,7 +5,6 @@ using Cyravex.Base.Text;
 using Cyravex.Base.Windows.Prism.Dialogs;
 using Cyravex.Base.Services;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Properties;
 using Cyravex.ServiceLocation;
 using Microsoft.Practices.Prism.Modularity;
 using Cyravex.SelectionTool.Program.Modules.HwConfigExportForeignProduct.View;

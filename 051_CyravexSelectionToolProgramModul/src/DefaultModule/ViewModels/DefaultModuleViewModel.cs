@@ -3,6 +3,7 @@
 using Cyravex.Base.Prism.SelectionTool.DevelopmentGuidelines.Design;
 using Cyravex.Base.Windows.Prism;
 using Cyravex.Base.Windows.Prism.Design;
+using JetBrains.Annotations;
 
 #endregion
 

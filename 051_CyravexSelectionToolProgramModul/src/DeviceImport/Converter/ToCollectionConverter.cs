@@ -4,6 +4,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Windows.Data;
+using JetBrains.Annotations;
 
 #endregion
 

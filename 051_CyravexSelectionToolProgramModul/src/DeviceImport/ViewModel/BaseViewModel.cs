@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Windows.Prism;
+using JetBrains.Annotations;
 
 #endregion
 

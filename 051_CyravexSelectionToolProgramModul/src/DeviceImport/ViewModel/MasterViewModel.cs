@@ -11,12 +11,12 @@ using Cyravex.Base.Prism.SelectionTool.Helper;
 using Cyravex.Base.Services;
 using Cyravex.Base.Windows.Prism;
 using Cyravex.Base.Windows.Prism.Design;
-using Cyravex.Business.GlobalConstants;
+using JetBrains.Annotations;
+using static Cyravex.Business.GlobalConstants;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.States;
 using Cyravex.Graph;
-using Cyravex.PropertyExpression;
 using Cyravex.Windows.Prism;
 using Microsoft.Practices.Prism.Commands;
 

@@ -4,12 +4,10 @@ using Cyravex.Base.Services;
 using Cyravex.Base.Text;
 using Cyravex.Base.Windows.Prism;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Properties;
 using Cyravex.ServiceLocation;
 using Microsoft.Practices.Prism.Commands;
 using System.Diagnostics;
-using Cyravex.Business.GlobalSettings;
-using Cyravex.Business.GlobalConstants;
+using static Cyravex.Business.GlobalConstants;
 
 namespace Cyravex.SelectionTool.Program.Modules.HwConfigExportForeignProduct.ViewModel
 {

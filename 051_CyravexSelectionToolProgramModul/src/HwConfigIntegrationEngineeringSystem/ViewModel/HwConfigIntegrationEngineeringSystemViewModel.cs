@@ -8,7 +8,6 @@ using Cyravex.Base.Windows.SelectionTool;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Properties;
 using Microsoft.Practices.Prism.Commands;
 using Cyravex.Messaging;
 using Cyravex.ServiceLocation;

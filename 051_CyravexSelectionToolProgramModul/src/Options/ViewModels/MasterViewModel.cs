@@ -9,6 +9,7 @@ using Cyravex.SelectionTool.Program.Modules.Options.Core;
 using Cyravex.SelectionTool.Program.Modules.Options.ViewModels.Details;
 using Cyravex.ServiceLocation;
 using Cyravex.Windows.Prism.Popup;
+using BasePopupViewModel = Cyravex.Windows.Prism.Popup.BasePopupViewModel;
 
 namespace Cyravex.SelectionTool.Program.Modules.Options.ViewModels
 {

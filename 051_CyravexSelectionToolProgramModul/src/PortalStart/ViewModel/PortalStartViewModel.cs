@@ -11,7 +11,6 @@ using Cyravex.Business.SelectionTool.Services.Editions;
 using Cyravex.Collections;
 using Cyravex.Logging;
 using Cyravex.ServiceLocation;
-using Cyravex.SelectionTool.ResourceContainer;
 using Cyravex.Xml;
 using Cyravex.Base.Services.Resources;
 using Cyravex.SelectionTool.Program.Modules.PortalStart;

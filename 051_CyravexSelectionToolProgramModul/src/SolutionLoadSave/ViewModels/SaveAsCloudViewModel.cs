@@ -6,7 +6,6 @@ using JetBrains.Annotations;
 using Cyravex.Base.Prism.SelectionTool.Commands.Applications;
 using Cyravex.Base.Services;
 using Cyravex.Base.ValueObjects;
-using Cyravex.Base.Windows.Services;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Windows.Prism.Popup;
 

@@ -5,7 +5,6 @@ namespace Cyravex.SelectionTool.Program.Modules.Editions.ViewModel.Edit
     using Cyravex.Business.SelectionTool.Services;
     using Cyravex.Business.SelectionTool.Services.Editions;
     using Microsoft.Practices.Prism.Commands;
-    using Model;
     using Editions.ValueObject;
     using ServiceLocation;
     using Windows.Prism;

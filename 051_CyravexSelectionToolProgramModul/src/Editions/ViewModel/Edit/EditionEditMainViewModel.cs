@@ -7,7 +7,6 @@ using Cyravex.Base.Windows.Prism.Dialogs;
 using Cyravex.Business.SelectionTool.Services.Editions;
 using Cyravex.ComponentModel;
 using Cyravex.DesignPatterns;
-using Cyravex.DesignPatterns.ObserverPattern;
 using Cyravex.Logging;
 using Cyravex.SelectionTool.Program.Modules.Editions.ValueObject;
 using Cyravex.ServiceLocation;

@@ -2,7 +2,6 @@ using Cyravex.Base.Prism.SelectionTool.BaseModules.Image;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer.ValueObjects;
-using Cyravex.Base.Prism.SelectionTool.Commands.Navigation;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.SelectionTool.Program.Modules.Projects.ValueObjects;
 using Microsoft.Practices.Prism.Commands;

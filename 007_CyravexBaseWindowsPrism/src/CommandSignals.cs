@@ -12,8 +12,16 @@ namespace Cyravex.Base.Windows.Prism
         /// </summary>
         OkSignal,
         /// <summary>
+        /// The user finished the dialog's inputs; raises the close signal as Close does.
+        /// </summary>
+        Finish,
+        /// <summary>
         /// Another name of Cancel.
         /// </summary>
-        CancelSignal = Cancel
+        CancelSignal = Cancel,
+        /// <summary>
+        /// Another name of Cancel.
+        /// </summary>
+        Canceled = Cancel
     }
 }

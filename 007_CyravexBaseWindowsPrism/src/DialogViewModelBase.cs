@@ -72,6 +72,7 @@ namespace Cyravex.Base.Windows.Prism
             {
                 case CommandSignals.Close:
                 case CommandSignals.OkSignal:
+                case CommandSignals.Finish:
                     if (CloseSignal != null)
                         CloseSignal();
                     break;

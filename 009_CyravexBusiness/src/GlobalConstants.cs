@@ -317,6 +317,12 @@ namespace Cyravex.Business
             CloudSave = 111,
             [Description("Session - Finish")]
             SessionFinish = 112,
+            [Description("Import - Number of devices imported from tia file")]
+            ImportDevicesNumber = 113,
+            [Description("Select - Module EditionsManager active")]
+            SetModuleActive_EditionsManager = 114,
+            [Description("Export - CRL for HW Config")]
+            ExportCRL = 115,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.

@@ -245,6 +245,11 @@ namespace Cyravex
         /// <summary>
         /// Resolves only the active entries; filters where Use does.
         /// </summary>
-        ResolveActiveOnly
+        ResolveActiveOnly,
+
+        /// <summary>
+        /// Ignores the device types the edition hides; its hidden order numbers still apply.
+        /// </summary>
+        IgnoreDeviceTypes
     }
 }

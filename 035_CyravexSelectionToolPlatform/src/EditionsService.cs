@@ -536,6 +536,7 @@ namespace Cyravex.SelectionTool.Platform
             {
                 case ChangeEditionReason.Changed:
                 case ChangeEditionReason.ActualEditionChanged:
+                case ChangeEditionReason.Manually:
                     message = _textProvider.GetText("Editions.NewStart.Message.Info.Changed");
                     _dialogService.ShowMessageBox(message, caption, MessageBoxButton.OK, MessageBoxImage.Information);
                     break;
@@ -553,6 +554,7 @@ namespace Cyravex.SelectionTool.Platform
                     break;
                 case ChangeEditionReason.Start:
                 case ChangeEditionReason.EditionSwitched:
+                case ChangeEditionReason.EditionsManager:
                     message = editionName == "" ? _textProvider.GetText("Editions.NewStart.Message.Question.WithoutEdition") : string.Format(_textProvider.GetText("Editions.NewStart.Message.Question"), editionName);
                     // Start is the only case the user can decline. Answering No leaves the current
                     // edition running.

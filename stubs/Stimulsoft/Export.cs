@@ -26,4 +26,8 @@ namespace Stimulsoft.Report.Export
     public class StiWord2007ExportSettings : StiExportSettings
     {
     }
+
+    public class StiJsonExportSettings : StiExportSettings
+    {
+    }
 }

@@ -21,7 +21,8 @@ namespace Stimulsoft.Report
     {
         Pdf,
         Xps,
-        Word2007
+        Word2007,
+        Json
     }
 
     public static class StiOptions

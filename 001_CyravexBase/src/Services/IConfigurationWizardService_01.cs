@@ -21,6 +21,10 @@ namespace Cyravex.Base.Services
         WizardEnded,
         ProductTypeChanged,
         ActivateOrderListView,
+        /// <summary>
+        /// Closes the view the message is sent with.
+        /// </summary>
+        Close,
     }
 
     /// <summary>

@@ -21,6 +21,16 @@ namespace Cyravex.Base.ValueObjects
         NotAuthorized = 7,
         Active = 8,
         NotAccessible = 9,
-        NotExisting = 10
+        NotExisting = 10,
+
+        /// <summary>
+        /// Another name of Locked: another party holds the file.
+        /// </summary>
+        Blocked = Locked,
+
+        /// <summary>
+        /// Another name of NotFound.
+        /// </summary>
+        Missing = NotFound
     }
 }

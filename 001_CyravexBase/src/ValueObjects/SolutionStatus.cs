@@ -23,6 +23,16 @@ namespace Cyravex.Base.ValueObjects
         CollaborativeWorking = 4,
 
         /// <summary>
+        /// Another name of CollaborativeWorking.
+        /// </summary>
+        Collaborative = CollaborativeWorking,
+
+        /// <summary>
+        /// not locked by anyone
+        /// </summary>
+        NoLocked = 5,
+
+        /// <summary>
         /// locked by other user
         /// </summary>
         Locked = 90,
@@ -30,6 +40,21 @@ namespace Cyravex.Base.ValueObjects
         /// <summary>
         /// locked by other user but collaborative working is allowed
         /// </summary>
-        LockedButCollaborative = 91
+        LockedButCollaborative = 91,
+
+        /// <summary>
+        /// Another name of LockedButCollaborative.
+        /// </summary>
+        CollaborativeLocked = LockedButCollaborative,
+
+        /// <summary>
+        /// shared by user and locked by other user
+        /// </summary>
+        SharedLocked = 92,
+
+        /// <summary>
+        /// locked by the selection tool of another user
+        /// </summary>
+        BlockedFormSelectionTool = 93
     }
 }

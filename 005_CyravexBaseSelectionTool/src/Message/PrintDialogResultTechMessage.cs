@@ -18,7 +18,15 @@ namespace Cyravex.Base.SelectionTool.Message
             PrintOrderList,
             File,
             Report,
-            OrderListReport
+            OrderListReport,
+            /// <summary>
+            /// Written to a file in the chosen format, as PdfExport.
+            /// </summary>
+            Pdf,
+            /// <summary>
+            /// Printed directly, as Print.
+            /// </summary>
+            Electronical
         }
 
         public Modes Mode { get; private set; }

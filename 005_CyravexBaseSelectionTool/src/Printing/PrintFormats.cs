@@ -37,5 +37,13 @@ namespace Cyravex.Base.SelectionTool.Printing
         /// xml paper format, written as Xps
         /// </summary>
         Xml,
+        /// <summary>
+        /// json format
+        /// </summary>
+        Json,
+        /// <summary>
+        /// electronical print, printed as Print
+        /// </summary>
+        Electronical,
     }
 }

@@ -10,6 +10,31 @@ namespace Cyravex.Base.Windows.Prism.Dialogs
         /// <summary>
         /// The dialog can be resized.
         /// </summary>
-        CanResize
+        CanResize,
+
+        /// <summary>
+        /// The service leaves the resize mode the dialog's view sets.
+        /// </summary>
+        None,
+
+        /// <summary>
+        /// The dialog can be resized in both directions.
+        /// </summary>
+        Both,
+
+        /// <summary>
+        /// The dialog's size can be changed.
+        /// </summary>
+        Size,
+
+        /// <summary>
+        /// The dialog keeps the fixed size of its view model's view; it cannot be resized.
+        /// </summary>
+        FixedSizeOfModel,
+
+        /// <summary>
+        /// The dialog takes the size of its content.
+        /// </summary>
+        ContentSize
     }
 }

@@ -319,12 +319,19 @@ namespace Cyravex.Base.Windows.Prism.Dialogs
 				switch (resizeModus)
 				{
 					case DialogResizeModus.No:
+					case DialogResizeModus.FixedSizeOfModel:
 						dialog.ResizeMode = ResizeMode.NoResize;
 						break;
 
 					case DialogResizeModus.Resize:
 					case DialogResizeModus.CanResize:
+					case DialogResizeModus.Both:
+					case DialogResizeModus.Size:
 						dialog.ResizeMode = ResizeMode.CanResize;
+						break;
+
+					case DialogResizeModus.ContentSize:
+						dialog.SizeToContent = SizeToContent.WidthAndHeight;
 						break;
 				}
 

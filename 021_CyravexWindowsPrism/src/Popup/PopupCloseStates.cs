@@ -7,6 +7,14 @@ namespace Cyravex.Windows.Prism.Popup
     public enum PopupCloseStates
     {
         Accept = 3,
+        /// <summary>
+        /// Closed by the accept command; another name of Accept.
+        /// </summary>
+        ViaAcceptCommand = Accept,
+        /// <summary>
+        /// Closed by the positive, accepting button of the popup; another name of Accept.
+        /// </summary>
+        Positive = Accept,
         Cancel = 5,
         Close = 6,
         No = 2,
@@ -24,6 +32,10 @@ namespace Cyravex.Windows.Prism.Popup
         Back = 9,
         Skip = 10,
         Cancelled = 11,
+        /// <summary>
+        /// Another spelling of Cancelled.
+        /// </summary>
+        Canceled = Cancelled,
         Closed = 12,
         Exception = 99,
         AbortTask = 15,

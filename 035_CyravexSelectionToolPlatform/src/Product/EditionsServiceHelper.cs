@@ -32,6 +32,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                     case EditionsFilterMode.ProductsAndCatalogProducts:
                     case EditionsFilterMode.AllMlfbs:
                     case EditionsFilterMode.IncludeAllExceptTrash:
+                    case EditionsFilterMode.IgnoreDeviceTypes:
                     
                         return businessObjects;
 
@@ -95,6 +96,10 @@ namespace Cyravex.SelectionTool.Platform.Product
                     return
                         catalogItems.Where(
                             catalogItem => !hiddenMlfbs.Contains(catalogItem.Mlfb) && !hiddenDeviceTypes.Contains(catalogItem.Id));
+
+                case EditionsFilterMode.IgnoreDeviceTypes:
+                    var hiddenMlfbsOnly = editionsService.GetHiddenMlfbs();
+                    return catalogItems.Where(catalogItem => !hiddenMlfbsOnly.Contains(catalogItem.Mlfb));
                 default:
                     throw new NotImplementedException();
             }
@@ -115,6 +120,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.ProductsAndCatalogProducts:
                 case EditionsFilterMode.AllMlfbs:
                 case EditionsFilterMode.IncludeAllExceptTrash:
+                case EditionsFilterMode.IgnoreDeviceTypes:
 
                     return deviceFamilys;
 
@@ -152,6 +158,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.ProductsAndCatalogProducts:
                 case EditionsFilterMode.AllMlfbs:
                 case EditionsFilterMode.IncludeAllExceptTrash:
+                case EditionsFilterMode.IgnoreDeviceTypes:
 
                     return deviceTypes;
 
@@ -202,6 +209,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.ResolveActiveOnly:
                 case EditionsFilterMode.SupportedOnly:
                 case EditionsFilterMode.OnlyActiveVersions:
+                case EditionsFilterMode.IgnoreDeviceTypes:
 
                     // Plain MLFB strings are checked only against the hidden MLFB list; hidden
                     // device types play no part here.

@@ -296,7 +296,7 @@ namespace Cyravex.SelectionTool.Program.Modules.ExistingDeviceSelector
             // Closes the wizard view with the view-model before disposing it, so the view-model
             // must still be set here.
             ServiceLocator.Current.GetInstance<IConfigurationWizardService>()
-                          .SendMessage(MessageTypes.Close, this._existingDeviceSelectorViewModel);
+                          .SendMessage(MessageTypes.Close, this._existingDeviceSelectorViewModel, null);
             this.DisposeDeviceSelectorArea();
             // Published last, after the dialog is closed and the view-model released.
             this._messenger.Publish(message);

@@ -7,6 +7,11 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer
     {
         OnlyIcon,
         IconWithText,
-        IconWithTextTile
+        IconWithTextTile,
+
+        /// <summary>
+        /// Shows the rules in make-and-break mode.
+        /// </summary>
+        MakeAndBreak
     }
 }

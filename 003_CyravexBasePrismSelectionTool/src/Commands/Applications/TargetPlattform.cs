@@ -7,6 +7,11 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Applications
         /// </summary>
         UserSelection,
         Cloud,
-        Local
+        Local,
+
+        /// <summary>
+        /// No platform is preferred.
+        /// </summary>
+        Unknown
     }
 }

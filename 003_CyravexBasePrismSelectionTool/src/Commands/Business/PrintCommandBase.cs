@@ -190,6 +190,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             {
                 case PrintDialogResultTechMessage.Modes.File:
                 case PrintDialogResultTechMessage.Modes.PdfExport:
+                case PrintDialogResultTechMessage.Modes.Pdf:
                     PrintFormats targetFormat = message.PrintOptionResult.TargetFormat;
                     string type = targetFormat.ToString();
                     // Falls back to the user's documents folder when no earlier save folder has

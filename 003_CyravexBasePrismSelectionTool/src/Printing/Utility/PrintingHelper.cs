@@ -304,6 +304,9 @@ namespace Cyravex.Base.Prism.SelectionTool.Printing.Utility
                                             };
                     mainReport.ExportDocument(StiExportFormat.Xps, printOptions.TargetPath, xpsExportSettings);
                     break;
+                case PrintFormats.Json:
+                    mainReport.ExportDocument(StiExportFormat.Json, printOptions.TargetPath, new StiJsonExportSettings());
+                    break;
                 case PrintFormats.Docx:
                     var wordExportSettings = new StiWord2007ExportSettings
                                              {

@@ -33,7 +33,17 @@ namespace Cyravex.Business.SelectionTool.Services.Editions {
 
 		LoadError,
 
-		Start
+		Start,
+
+		/// <summary>
+		/// The active edition was changed by hand, e.g. renamed in the edition editor
+		/// </summary>
+		Manually,
+
+		/// <summary>
+		/// User switched to another edition in the editions manager
+		/// </summary>
+		EditionsManager
 	}
 
 	/// <summary>

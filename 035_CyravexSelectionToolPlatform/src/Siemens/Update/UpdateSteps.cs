@@ -7,11 +7,36 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Update
     {
         None,
 
+        /// <summary>
+        /// Another name of None: no step has run.
+        /// </summary>
+        Nothing = None,
+
         Check,
+
+        /// <summary>
+        /// Another name of Check: the check for a newer version.
+        /// </summary>
+        Checking = Check,
+
+        /// <summary>
+        /// Another name of Check: the check for a newer version.
+        /// </summary>
+        UpdateCheck = Check,
 
         Download,
 
+        /// <summary>
+        /// Another name of Download: once completed, the update is downloaded.
+        /// </summary>
+        UpdateDownloaded = Download,
+
         Execute,
+
+        /// <summary>
+        /// The updater has started and the application shuts down so it can replace the files.
+        /// </summary>
+        ApplicationShutdown,
 
         NeedRestart,
 

@@ -189,7 +189,7 @@ namespace Cyravex.SelectionTool.Program.Modules.HwConfigAccessoryImport.ViewMode
 
             this.ButtonCloseCommand = new DelegateCommand(
                 this.OnButtonCloseCommandExecute,
-                this.OnButtonCloseCommandCanExecute);
+                OnButtonCloseCommandCanExecute);
         }
 
         /// <summary>

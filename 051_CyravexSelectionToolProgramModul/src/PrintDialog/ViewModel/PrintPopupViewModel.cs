@@ -21,6 +21,7 @@ using Cyravex.State;
 using Cyravex.Windows.Prism;
 using Cyravex.Windows.Prism.Popup;
 using Microsoft.Practices.Prism.Commands;
+using PrintingHelper = Cyravex.Base.Prism.SelectionTool.Printing.Utility.PrintingHelper;
 
 namespace Cyravex.SelectionTool.Program.Modules.PrintDialog.ViewModel
 {

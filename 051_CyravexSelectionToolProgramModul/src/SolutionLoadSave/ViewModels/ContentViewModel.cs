@@ -947,7 +947,7 @@ namespace Cyravex.SelectionTool.Program.Modules.SolutionLoadSave.ViewModels
             _stateMachineClientBusiness.Process(new ProjectsSelectedMessage(this, message.Project));
             _messenger.Publish<GoNextTechMessage>(new GoNextTechMessage(this,
                                                                         _navigationManager.GetViewModelForModule(
-                                                                                                                 "DeviceOverview"),
+                                                                                                                 "DeviceOverview") as Cyravex.Base.Windows.Prism.ModuleViewModelBase,
                                                                         null));
         }
 

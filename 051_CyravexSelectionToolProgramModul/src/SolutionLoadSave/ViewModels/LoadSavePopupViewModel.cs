@@ -395,7 +395,7 @@ namespace Cyravex.SelectionTool.Program.Modules.SolutionLoadSave.ViewModels
             if (existingProject != null)
             {
                 solution.NotificationEnabled = false;
-                _solutionGraph.ChangedBusinessId(solution, KeyGenerator.GenerateKey());
+                SolutionGraphHelper.ChangedBusinessId(_solutionGraph, solution, KeyGenerator.GenerateKey());
                 solution.Name = LoadSaveContent.ProjectName;
                 solution.NotificationEnabled = true;
             }

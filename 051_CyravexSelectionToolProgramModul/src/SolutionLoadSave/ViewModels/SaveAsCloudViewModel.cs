@@ -99,7 +99,7 @@ namespace Cyravex.SelectionTool.Program.Modules.SolutionLoadSave.ViewModels
         // Notifications are off during the id and name change and are turned back on before
         // saving.
         _solution.NotificationEnabled = false;
-        _solutionGraph.ChangedBusinessId(_solution, KeyGenerator.GenerateKey());
+        SolutionGraphHelper.ChangedBusinessId(_solutionGraph, _solution, KeyGenerator.GenerateKey());
         _solution.Name = NewProjectName;
         _solution.NotificationEnabled = true;
       }

@@ -95,7 +95,7 @@ namespace Cyravex.SelectionTool.Program.Modules.Projects.ViewModels.Details
     {
       // Null when the identifiable is not a Project or has no last write time; otherwise formatted
       // with the current culture's date pattern.
-      get { return (_identifiable as Project)?.LastWriteTime?.ToString(LocaleAppComponent.CurrentCulture.DateTimeFormat); }
+      get { return (_identifiable as Project)?.LastWriteTime.ToString(LocaleAppComponent.CurrentCulture.DateTimeFormat); }
     }
 
     /// <summary>

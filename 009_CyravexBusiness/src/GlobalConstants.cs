@@ -318,11 +318,11 @@ namespace Cyravex.Business
             [Description("Session - Finish")]
             SessionFinish = 112,
             [Description("Import - Number of devices imported from tia file")]
-            ImportDevicesNumber = 113,
+            ImportDevicesNumber = 130,
             [Description("Select - Module EditionsManager active")]
-            SetModuleActive_EditionsManager = 114,
+            SetModuleActive_EditionsManager = 131,
             [Description("Export - CRL for HW Config")]
-            ExportCRL = 115,
+            ExportCRL = 132,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.

@@ -262,9 +262,9 @@ namespace Cyravex.Business
             [Description("Open - Plant configurator")]
             PlantConfiguratorOpenPlantConfigurator = 105,
             [Description("Open - File")]
-            FileOpen = 106,
+            FileOpen = 133,
             [Description("Import - HW Config")]
-            ImportHwConfig = 107,
+            ImportHwConfig = 134,
             [Description("Completed - Version-Update")]
             CompletedVersionUpdate = 84,
             [Description("Export - EGH")]
@@ -343,6 +343,12 @@ namespace Cyravex.Business
             ProjectExportAmlTiaFinished = 122,
             [Description("Import - AML from TIA Portal finished")]
             ProjectImportAmlTiaFinished = 123,
+            [Description("Import - Number of devices imported from tia file")]
+            ImportDevicesNumber = 130,
+            [Description("Select - Module EditionsManager active")]
+            SetModuleActive_EditionsManager = 131,
+            [Description("Export - CRL for HW Config")]
+            ExportCRL = 132,
             /// <summary>
             /// Values outside the running sequence mark special events, so they cannot clash with
             /// new sequential ids.

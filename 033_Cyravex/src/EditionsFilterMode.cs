@@ -270,6 +270,11 @@ namespace Cyravex
         /// <summary>
         /// Takes only the released entries.
         /// </summary>
-        OnlyReleased
+        OnlyReleased,
+
+        /// <summary>
+        /// Ignores the device types the edition hides; its hidden order numbers still apply.
+        /// </summary>
+        IgnoreDeviceTypes
     }
 }

@@ -18,8 +18,28 @@ namespace Cyravex.Base.Windows.Prism.Dialogs
         /// </summary>
         CanResize,
         /// <summary>
-        /// The dialog cannot be resized.
+        /// The service leaves the resize mode the dialog's view sets.
         /// </summary>
-        None
+        None,
+
+        /// <summary>
+        /// The dialog can be resized in both directions.
+        /// </summary>
+        Both,
+
+        /// <summary>
+        /// The dialog's size can be changed.
+        /// </summary>
+        Size,
+
+        /// <summary>
+        /// The dialog keeps the fixed size of its view model's view; it cannot be resized.
+        /// </summary>
+        FixedSizeOfModel,
+
+        /// <summary>
+        /// The dialog takes the size of its content.
+        /// </summary>
+        ContentSize
     }
 }

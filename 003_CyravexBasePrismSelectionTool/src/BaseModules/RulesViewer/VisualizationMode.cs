@@ -8,6 +8,11 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer
         OnlyIcon,
         IconWithText,
         IconWithTextTile,
-        DeviceRules
+        DeviceRules,
+
+        /// <summary>
+        /// Shows the rules in make-and-break mode.
+        /// </summary>
+        MakeAndBreak
     }
 }

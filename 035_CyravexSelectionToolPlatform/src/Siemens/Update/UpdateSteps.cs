@@ -7,17 +7,36 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Update
     {
         None,
 
+        /// <summary>
+        /// Another name of None: no step has run.
+        /// </summary>
+        Nothing = None,
+
         Check,
 
         /// <summary>
-        /// The raw check for a newer version, before it is downloaded; near its end (98 percent and
-        /// more) a newer version is known to exist.
+        /// Another name of Check: the check for a newer version.
         /// </summary>
-        CheckForUpdateOnRaw,
+        Checking = Check,
+
+        /// <summary>
+        /// Another name of Check: the check for a newer version.
+        /// </summary>
+        UpdateCheck = Check,
 
         Download,
 
+        /// <summary>
+        /// Another name of Download: once completed, the update is downloaded.
+        /// </summary>
+        UpdateDownloaded = Download,
+
         Execute,
+
+        /// <summary>
+        /// The updater has started and the application shuts down so it can replace the files.
+        /// </summary>
+        ApplicationShutdown,
 
         NeedRestart,
 
@@ -37,6 +56,12 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Update
         /// The downloaded core bundle replaces the installed one; when it is done, the update is
         /// ready to be applied with the next start.
         /// </summary>
-        ReplaceCoreBundle
+        ReplaceCoreBundle,
+
+        /// <summary>
+        /// The raw check for a newer version, before it is downloaded; near its end (98 percent and
+        /// more) a newer version is known to exist.
+        /// </summary>
+        CheckForUpdateOnRaw
     }
 }

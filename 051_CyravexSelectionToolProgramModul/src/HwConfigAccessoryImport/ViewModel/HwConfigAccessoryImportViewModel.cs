@@ -6,12 +6,8 @@ using System.Windows;
 using Cyravex.Base.Prism.SelectionTool.Messages;
 using Cyravex.Base.Windows.Prism;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Platform.HwConfig.Import;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Localization.Localizers;
-using Cyravex.Localization.Platform.HwConfig.Import;
 using Cyravex.Messaging;
-using Cyravex.Platform.HwConfig.Import;
 using Cyravex.PropertyGrid;
 using Cyravex.SelectionTool.Platform.HwConfig.Import;
 using Cyravex.ServiceLocation;
@@ -193,7 +189,7 @@ namespace Cyravex.SelectionTool.Program.Modules.HwConfigAccessoryImport.ViewMode
 
             this.ButtonCloseCommand = new DelegateCommand(
                 this.OnButtonCloseCommandExecute,
-                this.OnButtonCloseCommandCanExecute);
+                OnButtonCloseCommandCanExecute);
         }
 
         /// <summary>

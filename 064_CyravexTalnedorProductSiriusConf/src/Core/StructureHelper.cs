@@ -25,7 +25,7 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Core {
 			return GetAccessorySlots( model ).Select( slot => GetMlfbOption( model, slot ) );
 		}
 
-		public static IEnumerable<UserSelectionConfiguratorComposition> GetAccessorySlots( IGraph model ) {
+		public static IEnumerable<UserSelectionConfiguratorComposition> GetAccessorySlots( this IGraph model ) {
 			// Drops the main module slot. If the slot list is empty, this returns an empty
 			// sequence.
 			return GetAllSlots( model ).Skip( 1 );
@@ -63,7 +63,7 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Core {
 			return GetAllSlots( model ).First();
 		}
 
-		public static OptionalUserSelectionConfiguratorString GetMlfbOption( IGraph model,
+		public static OptionalUserSelectionConfiguratorString GetMlfbOption( this IGraph model,
 																			 UserSelectionConfiguratorComposition slot ) {
 			return model.GetChildString( slot, nameof(UserSelectionSlotElement.PluggedMlfb) );
 		}
@@ -88,7 +88,7 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Core {
 			return model.GetListOnPage( "MainPage", nameof(UserSelectionUserSelectionPage.Slots) );
 		}
 
-		public static string GetSlotName( IGraph model, UserSelectionConfiguratorComposition slot ) {
+		public static string GetSlotName( this IGraph model, UserSelectionConfiguratorComposition slot ) {
 			// Returns the raw value without checking HasValue, so an empty name option yields
 			// whatever Value gives when no value is set.
 			return GetSlotNameOption( model, slot ).Value;

@@ -20,7 +20,7 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Properties
       get
       {
         if (object.ReferenceEquals((object) Cyravex.Talnedor.Product.SiriusPlantConfigurator.Properties.Resources.resourceMan, (object) null))
-          Cyravex.Talnedor.Product.SiriusPlantConfigurator.Properties.Resources.resourceMan = new ResourceManager("Cyravex.Tst.Product.SiriusPlantConfigurator.Properties.Resources", typeof (Cyravex.Talnedor.Product.SiriusPlantConfigurator.Properties.Resources).Assembly);
+          Cyravex.Talnedor.Product.SiriusPlantConfigurator.Properties.Resources.resourceMan = new ResourceManager("Cyravex.Talnedor.Product.SiriusPlantConfigurator.Properties.Resources", typeof (Cyravex.Talnedor.Product.SiriusPlantConfigurator.Properties.Resources).Assembly);
         return Cyravex.Talnedor.Product.SiriusPlantConfigurator.Properties.Resources.resourceMan;
       }
     }

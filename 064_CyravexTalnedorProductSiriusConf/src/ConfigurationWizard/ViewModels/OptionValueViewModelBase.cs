@@ -17,6 +17,14 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.ConfigurationWizard.ViewMo
             get { return (OptionValue) ProductDefinitionElement; }
         }
 
+        /// <summary>
+        /// The value's name; for an article that is its order number.
+        /// </summary>
+        public string Name
+        {
+            get { return OptionValue.Name; }
+        }
+
         public bool Selected
         {
             get { return OptionValue.Selected; }

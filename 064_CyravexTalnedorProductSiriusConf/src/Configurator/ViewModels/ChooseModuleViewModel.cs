@@ -60,6 +60,15 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Configurator.ViewModels
 
         public ListOptionBaseViewModel ArticleOption { get; private set; }
 
+        /// <summary>
+        /// The articles this step offers now, in the order of the article option: those its filters
+        /// leave visible.
+        /// </summary>
+        public IEnumerable<OptionValueViewModelBase> Articles
+        {
+            get { return ArticleOption.OptionValues.Where(value => value.Visible); }
+        }
+
         public DelegateCommand BackCommand { get; }
 
         protected IConfigurationWizardService ConfigurationWizardService { get; }

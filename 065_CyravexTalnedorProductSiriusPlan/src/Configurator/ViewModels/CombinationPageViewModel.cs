@@ -68,7 +68,7 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Configurator.ViewMode
         ///     The Icon of the Page
         /// </summary>
         public override string IconPath =>
-            "pack://application:,,,/Tst.Product.SiriusPlantConfigurator;component/Configurator/Views/Icons/" + "Combination.png";
+            "pack://application:,,,/Talnedor.Product.SiriusPlantConfigurator;component/Configurator/Views/Icons/" + "Combination.png";
 
         /// <summary>
         ///     The name of the Page

@@ -8,12 +8,10 @@ using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
-using Cyravex.Business.SelectionTool.Model.Locations;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Collections.Generic;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
-using Cyravex.Talnedor.Base.UserSelection.Engine.Extensions;
 using Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core.ResultCalculation;
 
 namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Configurator.ViewModels
@@ -21,7 +19,7 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Configurator.ViewMode
     /// <summary>
     /// Final page. It runs the result calculation and adds the calculated devices to a project.
     /// </summary>
-    public class ResultPageViewModel : ResultPageViewModelBase
+    public partial class ResultPageViewModel : ResultPageViewModelBase
     {
         #region Fields
 

@@ -39,7 +39,7 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core.StructureHelpers
         /// null or empty optionValue falls back to option.Value, and a value not in the list
         /// throws.
         /// </summary>
-        public static string GetCatValue(CatUserSelectionConfiguratorOptionalString option, string optionValue = null)
+        public static string GetCatValue(this CatUserSelectionConfiguratorOptionalString option, string optionValue = null)
         {
             if (null == option)
             {

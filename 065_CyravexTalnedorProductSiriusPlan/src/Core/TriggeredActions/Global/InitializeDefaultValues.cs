@@ -3,8 +3,6 @@ using Cyravex.Base.Services;
 using Cyravex.Graph;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Product.SiriusConfigurator.Configurator.ViewModels;
-using Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core.Contactor.StructureHelpers;
-using Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core.Global;
 using Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core.StructureHelpers;
 
 namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core.TriggeredActions.Global

@@ -144,7 +144,7 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core.TriggeredActions
 			ChooseModuleModel chooseModuleModel,
 			UserSelectionConfiguratorOptionalString graphPathValuesOption)
 		{
-			var nameToFind = StructureHelper.GetCatValue(actualUserSelectionOption, null);
+			var nameToFind = actualUserSelectionOption.GetCatValue(null);
 			var opt = chooseModuleModel.Options.FirstOrDefault(o => o.Id == optionId);
 
 			if (opt is OptionList)

@@ -20,7 +20,7 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core
     public const string Current_IEC_400V_Key = "PMD_AAG649_001_000";
     public const string CurrentOverloadReleaseInitialKey = "PMD_AAE928_001_000";
     public const string CurrentOverloadReleaseFullScaleKey = "PMD_AAG160_001_000";
-    public const string IconPath = "/Tst.Product.SiriusPlantConfigurator;component/Configurator/Views/Icons/";
+    public const string IconPath = "/Talnedor.Product.SiriusPlantConfigurator;component/Configurator/Views/Icons/";
     public const string ConfiguratorPrefix = "SiriusPlantConfigurator";
     /// <summary>
     /// Min/max pairs for the contact counts and the target current. Only the bounds are held here.

@@ -245,6 +245,11 @@ namespace Cyravex
         /// <summary>
         /// Resolves only the active entries; filters where Use does.
         /// </summary>
-        ResolveActiveOnly
+        ResolveActiveOnly,
+
+        /// <summary>
+        /// Takes the editions the user works with; filters where Use does.
+        /// </summary>
+        UserEditions
     }
 }

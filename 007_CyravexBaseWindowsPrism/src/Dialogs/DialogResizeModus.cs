@@ -10,6 +10,14 @@ namespace Cyravex.Base.Windows.Prism.Dialogs
         /// <summary>
         /// The dialog can be resized.
         /// </summary>
-        CanResize
+        CanResize,
+        /// <summary>
+        /// The dialog takes the size of its content.
+        /// </summary>
+        SizeToContent,
+        /// <summary>
+        /// The dialog cannot be dragged away from where it opened.
+        /// </summary>
+        DisableDragging
     }
 }

@@ -326,6 +326,20 @@ namespace Cyravex.Base.Windows.Prism.Dialogs
 					case DialogResizeModus.CanResize:
 						dialog.ResizeMode = ResizeMode.CanResize;
 						break;
+
+					case DialogResizeModus.SizeToContent:
+						dialog.SizeToContent = SizeToContent.WidthAndHeight;
+						break;
+
+					case DialogResizeModus.DisableDragging:
+						// Once shown, a move puts the dialog back where it opened.
+						dialog.ContentRendered += (sender, e) =>
+						{
+							var left = dialog.Left;
+							var top = dialog.Top;
+							dialog.LocationChanged += (s, a) => { dialog.Left = left; dialog.Top = top; };
+						};
+						break;
 				}
 
 				dialog.DataContext = viewModel;

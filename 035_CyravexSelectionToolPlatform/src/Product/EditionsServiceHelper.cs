@@ -43,6 +43,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                     case EditionsFilterMode.ResolveActiveOnly:
                     case EditionsFilterMode.SupportedOnly:
                     case EditionsFilterMode.OnlyActiveVersions:
+                    case EditionsFilterMode.UserEditions:
 
                         // The hidden list is read once per call, but the returned sequence is lazy
                         // and tests membership only when it is enumerated.
@@ -89,6 +90,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.ResolveActiveOnly:
                 case EditionsFilterMode.SupportedOnly:
                 case EditionsFilterMode.OnlyActiveVersions:
+                case EditionsFilterMode.UserEditions:
 
                     var hiddenMlfbs = editionsService.GetHiddenMlfbs();
                     var hiddenDeviceTypes = editionsService.GetHiddenDeviceTypes();
@@ -126,6 +128,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.ResolveActiveOnly:
                 case EditionsFilterMode.SupportedOnly:
                 case EditionsFilterMode.OnlyActiveVersions:
+                case EditionsFilterMode.UserEditions:
 
                     // Families are matched by Name, the same key the group filter uses.
                     var hiddenDeviceTypes = editionsService.GetHiddenDeviceTypes();
@@ -164,6 +167,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.ResolveActiveOnly:
                 case EditionsFilterMode.SupportedOnly:
                 case EditionsFilterMode.OnlyActiveVersions:
+                case EditionsFilterMode.UserEditions:
 
                     // Device types are matched by ProductType, not by Name as groups and families
                     // are.
@@ -202,6 +206,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.ResolveActiveOnly:
                 case EditionsFilterMode.SupportedOnly:
                 case EditionsFilterMode.OnlyActiveVersions:
+                case EditionsFilterMode.UserEditions:
 
                     // Plain MLFB strings are checked only against the hidden MLFB list; hidden
                     // device types play no part here.

@@ -5,7 +5,6 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Converter
     using System.Globalization;
     using System.Linq;
     using System.Windows.Data;
-    using Base.Globalization.Extensions;
     using Base.Locale;
     using Base.Services;
     using Globalization;

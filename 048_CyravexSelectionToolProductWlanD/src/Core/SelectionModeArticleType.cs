@@ -13,6 +13,10 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core
         /// <summary>
         /// Selects the antenna side.
         /// </summary>
-        Antenna
+        Antenna,
+        /// <summary>
+        /// Selects a participant, the access point side: the same mode as Device.
+        /// </summary>
+        Participant = Device
     }
 }

@@ -5,7 +5,6 @@ using Cyravex.Business.SelectionTool.Specific.WlanDistanceConfigurator;
 using Cyravex.Graph;
 using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ValueObjects;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
-using Cyravex.Talnedor.Base.UserSelection.Engine.Interfaces;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 
 namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Helper

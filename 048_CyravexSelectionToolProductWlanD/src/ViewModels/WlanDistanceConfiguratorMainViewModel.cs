@@ -1,13 +1,10 @@
 using Cyravex.Base.SelectionTool.Printing;
-using Cyravex.Business.SelectionTool.Extension;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Specific.Services;
-using Cyravex.Business.SelectionTool.TableData;
 using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Printing.ValueObjects;
 using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ViewModels.Details;
 using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ViewModels.Result;
 using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ValueObjects;
-using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Model;
 using Cyravex.ServiceLocation;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;

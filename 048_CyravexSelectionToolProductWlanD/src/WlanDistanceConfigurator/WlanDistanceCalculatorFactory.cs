@@ -1,7 +1,5 @@
 using Cyravex.Base;
 using Cyravex.Base.Globalization;
-using Cyravex.Base.IO;
-using Cyravex.Base.Utilities;
 using Cyravex.Business;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;

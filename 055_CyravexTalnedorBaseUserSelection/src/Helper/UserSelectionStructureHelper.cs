@@ -80,7 +80,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Helper
         /// <summary>
         /// Resolves the page by name under the root composition of the model.
         /// </summary>
-        public static UserSelectionConfiguratorComposition GetPage(IGraph model, string pageName)
+        public static UserSelectionConfiguratorComposition GetPage(this IGraph model, string pageName)
         {
             UserSelectionConfiguratorComposition root = UserSelectionConfiguratorHelper.GetRoot(model);
 

@@ -9,5 +9,13 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Model
         {
             return option.HasValue && Equals(option.Value, value);
         }
+
+        /// <summary>
+        /// True while the option has no value.
+        /// </summary>
+        public static bool HasNotValue(this UserSelectionConfiguratorOptionalValueBase option)
+        {
+            return !option.HasValue;
+        }
     }
 }

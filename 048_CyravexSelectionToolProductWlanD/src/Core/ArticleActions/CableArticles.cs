@@ -7,10 +7,9 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.ArticleAct
     using Business.Services;
     using Cyravex.Graph;
     using Helper;
-    using Tst.Base.UserSelection.Engine.Core;
-    using Tst.Base.UserSelection.Engine.Dao;
-    using Tst.Base.UserSelection.Engine.Helper;
-    using Tst.Base.UserSelection.Engine.Model;
+    using Talnedor.Base.UserSelection.Engine.Core;
+    using Talnedor.Base.UserSelection.Engine.Helper;
+    using Talnedor.Base.UserSelection.Engine.Model;
     using ValueObjects;
     using IBaseProductService = Business.Services.IBaseProductService;
 

@@ -1,4 +1,3 @@
-using Cyravex.Base.SelectionTool.Printing.Exceptions;
 
 namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Printing.ValueObjects
 {

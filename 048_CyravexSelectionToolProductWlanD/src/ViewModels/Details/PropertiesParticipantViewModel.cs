@@ -9,6 +9,7 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Logging;
 using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core;
+using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ViewModels.Controls;
 using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ViewModels.Dialog;
 using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Views.Dialogs;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Attributes;

@@ -3,7 +3,6 @@ using System.Linq;
 using Cyravex.Business.SelectionTool.Specific.WlanDistanceConfigurator;
 using Cyravex.ComponentModel;
 using Cyravex.Linq;
-using Cyravex.ProgressIndicator;
 using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Helper;
 using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ValueObjects;
 using Cyravex.Text;

@@ -5,12 +5,10 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ViewModels.Resu
   using System.Linq;
   using Base.Globalization;
   using Core;
-  using Model;
-  using Tst.Base.UserSelection.Engine.Core;
-  using Tst.Base.UserSelection.Engine.ViewModels;
-  using Tst.Base.UserSelection.Engine.ViewModels.Question;
+  using Talnedor.Base.UserSelection.Engine.Core;
+  using Talnedor.Base.UserSelection.Engine.Model;
+  using Talnedor.Base.UserSelection.Engine.ViewModels;
   using ValueObjects;
-  using Cyravex.Text.Service;
   using Helper;
 
   public class ResultViewModel : PageViewModel
@@ -28,7 +26,7 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ViewModels.Resu
     private ResultObjectViewModel _resultTransmitPowerReserveParticipant1;
     private ResultObjectViewModel _resultTransmitPowerReserveParticipant2;
 
-    public ResultViewModel(IUserSelectionConfiguratorCore core, Tst.Base.UserSelection.Engine.Model.UserSelectionConfiguratorComposition pageModel, WlanDistanceConfiguratorMetaInfos wlanDistanceConfiguratorMetaInfos) : base(core, pageModel, "WlanDistanceConfigurator", "/Product.WlanDistanceConfigurator;component/Views/Icons/")
+    public ResultViewModel(IUserSelectionConfiguratorCore core, Talnedor.Base.UserSelection.Engine.Model.UserSelectionConfiguratorComposition pageModel, WlanDistanceConfiguratorMetaInfos wlanDistanceConfiguratorMetaInfos) : base(core, pageModel, "WlanDistanceConfigurator", "/Product.WlanDistanceConfigurator;component/Views/Icons/")
     {
       this._wlanDistanceConfiguratorMetaInfos = wlanDistanceConfiguratorMetaInfos;
       this._cableHelper                      = new CableHelper(wlanDistanceConfiguratorMetaInfos);
@@ -416,8 +414,8 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ViewModels.Resu
       // received signal is computed with no path loss rather than failing.
       double.TryParse(Helper.WlanDistanceStructureHelper.GetFreeSpaceLossOption(Core.Model).Value, out tempSpaceLoss);
 
-      var tempEirpUnit = Core.TextAppComponent.GetText(Units.Unit.DecibelMilliWatt.Symbol);
-      var tempTransmissionReserveUnit = Core.TextAppComponent.GetText(Units.Unit.Decibel.Symbol);
+      var tempEirpUnit = Core.TextAppComponent.GetText(Cyravex.Units.Unit.DecibelMilliWatt.Symbol);
+      var tempTransmissionReserveUnit = Core.TextAppComponent.GetText(Cyravex.Units.Unit.Decibel.Symbol);
 
       //Part 1
       //EIRP Part 1

@@ -68,6 +68,14 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects
 		{
 		}
 
+		/// <summary>
+		/// For the normal image of an article in the solution (<see cref="ImageTypes.Normal"/>).
+		/// </summary>
+		public GraphicMetaInfos([NotNull] ISolutionGraph solutionGraph, [NotNull] IProductService productService, [NotNull] ILogger logger)
+			: this(solutionGraph, productService, logger, ImageTypes.Normal)
+		{
+		}
+
 		#endregion constructors
 
 		#region public accessors

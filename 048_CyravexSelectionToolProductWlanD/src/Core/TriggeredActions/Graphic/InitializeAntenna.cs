@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Cyravex.Graph;
 using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Helper;
 using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ValueObjects;
+using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.WlanDistanceConfigurator;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 
 namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredActions.Graphic
@@ -23,7 +24,7 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredA
 		{
 			get
 			{
-				yield return StructureHelper.WlanDistanceConfigurator;
+				yield return WlanDistanceStructureNames.RootName;
 			}
 		}
 		#endregion
@@ -31,7 +32,7 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredA
 		#region  Methods
 		public override void Execute(IGraph model, IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)
 		{
-			UserSelectionConfiguratorOptionalBool panelFeedthroughOption = WlanDistanceStructureHelper.GetPanelFeedthroughOption(model, StructureHelper.AntennaPage1);
+			UserSelectionConfiguratorOptionalBool panelFeedthroughOption = WlanDistanceStructureHelper.GetPanelFeedthroughOption(model, WlanDistanceStructureNames.AntennaPage.NameAntenna1);
 
 			// Only unset switches are defaulted, so a value already chosen by the user survives a
 			// re-run.
@@ -40,26 +41,26 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredA
 				panelFeedthroughOption.Value = false;
 			}
 
-			panelFeedthroughOption = WlanDistanceStructureHelper.GetPanelFeedthroughOption(model, StructureHelper.AntennaPage2);
+			panelFeedthroughOption = WlanDistanceStructureHelper.GetPanelFeedthroughOption(model, WlanDistanceStructureNames.AntennaPage.NameAntenna2);
 			if (!panelFeedthroughOption.HasValue)
 			{
 				panelFeedthroughOption.Value = false;
 			}
 
-			UserSelectionConfiguratorOptionalBool lightningProtectionOption = WlanDistanceStructureHelper.GetLightningProtectionOption(model, StructureHelper.AntennaPage1);
+			UserSelectionConfiguratorOptionalBool lightningProtectionOption = WlanDistanceStructureHelper.GetLightningProtectionOption(model, WlanDistanceStructureNames.AntennaPage.NameAntenna1);
 			if (!lightningProtectionOption.HasValue)
 			{
 				lightningProtectionOption.Value = false;
 			}
 
-			lightningProtectionOption = WlanDistanceStructureHelper.GetLightningProtectionOption(model, StructureHelper.AntennaPage2);
+			lightningProtectionOption = WlanDistanceStructureHelper.GetLightningProtectionOption(model, WlanDistanceStructureNames.AntennaPage.NameAntenna2);
 			if (!lightningProtectionOption.HasValue)
 			{
 				lightningProtectionOption.Value = false;
 			}
 
-			SetVisibilityAntenna(model, StructureHelper.AntennaPage1);
-			SetVisibilityAntenna(model, StructureHelper.AntennaPage2);
+			SetVisibilityAntenna(model, WlanDistanceStructureNames.AntennaPage.NameAntenna1);
+			SetVisibilityAntenna(model, WlanDistanceStructureNames.AntennaPage.NameAntenna2);
 		}
 
 		/// <summary>
@@ -68,37 +69,37 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredA
 		/// </summary>
 		private static void SetVisibilityAntenna(IGraph model, string nameAntenna)
 		{
-			UserSelectionConfiguratorOptionalString cableOption = WlanDistanceStructureHelper.GetCableOption(model, nameAntenna, WlanDistanceStructureHelper.CableAccessPointToAntenna);
+			UserSelectionConfiguratorOptionalString cableOption = WlanDistanceStructureHelper.GetCableOption(model, nameAntenna, WlanDistanceStructureNames.AntennaPage.CableAccessPointToAntenna);
 			if (!cableOption.HasValue)
 			{
 				cableOption.Visible = false;
 			}
 
-			cableOption = WlanDistanceStructureHelper.GetCableOption(model, nameAntenna, WlanDistanceStructureHelper.CableAccessPointToPanelFeedthrough);
+			cableOption = WlanDistanceStructureHelper.GetCableOption(model, nameAntenna, WlanDistanceStructureNames.AntennaPage.CableAccessPointToPanelFeedthrough);
 			if (!cableOption.HasValue)
 			{
 				cableOption.Visible = false;
 			}
 
-			cableOption = WlanDistanceStructureHelper.GetCableOption(model, nameAntenna, WlanDistanceStructureHelper.CableAccessPointToLightningProtection);
+			cableOption = WlanDistanceStructureHelper.GetCableOption(model, nameAntenna, WlanDistanceStructureNames.AntennaPage.CableAccessPointToLightningProtection);
 			if (!cableOption.HasValue)
 			{
 				cableOption.Visible = false;
 			}
 
-			cableOption = WlanDistanceStructureHelper.GetCableOption(model, nameAntenna, WlanDistanceStructureHelper.CablePanelFeedthroughToAntenna);
+			cableOption = WlanDistanceStructureHelper.GetCableOption(model, nameAntenna, WlanDistanceStructureNames.AntennaPage.CablePanelFeedthroughToAntenna);
 			if (!cableOption.HasValue)
 			{
 				cableOption.Visible = false;
 			}
 
-			cableOption = WlanDistanceStructureHelper.GetCableOption(model, nameAntenna, WlanDistanceStructureHelper.CablePanelFeedthroughToLightningProtection);
+			cableOption = WlanDistanceStructureHelper.GetCableOption(model, nameAntenna, WlanDistanceStructureNames.AntennaPage.CablePanelFeedthroughToLightningProtection);
 			if (!cableOption.HasValue)
 			{
 				cableOption.Visible = false;
 			}
 
-			cableOption = WlanDistanceStructureHelper.GetCableOption(model, nameAntenna, WlanDistanceStructureHelper.CableLightningProtectionToAntenna);
+			cableOption = WlanDistanceStructureHelper.GetCableOption(model, nameAntenna, WlanDistanceStructureNames.AntennaPage.CableLightningProtectionToAntenna);
 			if (!cableOption.HasValue)
 			{
 				cableOption.Visible = false;

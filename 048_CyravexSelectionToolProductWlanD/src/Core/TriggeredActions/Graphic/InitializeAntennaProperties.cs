@@ -6,6 +6,7 @@ using Cyravex.Business.SelectionTool.Specific.WlanDistanceConfigurator;
 using Cyravex.Graph;
 using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Helper;
 using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ValueObjects;
+using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.WlanDistanceConfigurator;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 
 namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredActions.Graphic
@@ -34,10 +35,10 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredA
 		{
 			get
 			{
-				yield return StructureHelper.DeviceMlfb;
-				yield return StructureHelper.AntennaMlfb;
-				yield return StructureHelper.WlanChannel;
-				yield return StructureHelper.WlanDistanceConfigurator;
+				yield return WlanDistanceStructureNames.DevicePage.Mlfb;
+				yield return WlanDistanceStructureNames.AntennaPage.Mlfb;
+				yield return WlanDistanceStructureNames.SettingsPage.WlanChannel;
+				yield return WlanDistanceStructureNames.RootName;
 			}
 		}
 		#endregion
@@ -45,8 +46,8 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredA
 		#region  Methods
 		public override void Execute(IGraph model, IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)
 		{
-			SetAntennaProperties(model, StructureHelper.DevicePage1, StructureHelper.AntennaPage1);
-			SetAntennaProperties(model, StructureHelper.DevicePage2, StructureHelper.AntennaPage2);
+			SetAntennaProperties(model, WlanDistanceStructureNames.DevicePage.NameParticipant1, WlanDistanceStructureNames.AntennaPage.NameAntenna1);
+			SetAntennaProperties(model, WlanDistanceStructureNames.DevicePage.NameParticipant2, WlanDistanceStructureNames.AntennaPage.NameAntenna2);
 		}
 
 		/// <summary>

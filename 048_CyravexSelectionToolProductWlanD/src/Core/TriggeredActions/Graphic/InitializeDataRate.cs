@@ -6,6 +6,7 @@ using Cyravex.Business.SelectionTool.Specific.WlanDistanceConfigurator;
 using Cyravex.Graph;
 using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Helper;
 using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ValueObjects;
+using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.WlanDistanceConfigurator;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 
 namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredActions.Graphic
@@ -32,14 +33,14 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredA
 		{
 			get
 			{
-				yield return StructureHelper.ProfiNet;
-				yield return StructureHelper.ChannelWidth;
-				yield return StructureHelper.WlanChannel;
-				yield return StructureHelper.IeeeStandard;
-				yield return StructureHelper.GuardIntervall;
-				yield return StructureHelper.AntennaAmount;
-				yield return StructureHelper.AntennaMlfb;
-				yield return StructureHelper.DeviceMlfb;
+				yield return WlanDistanceStructureNames.SettingsPage.ProfiNet;
+				yield return WlanDistanceStructureNames.SettingsPage.ChannelWidth;
+				yield return WlanDistanceStructureNames.SettingsPage.WlanChannel;
+				yield return WlanDistanceStructureNames.SettingsPage.IeeeStandard;
+				yield return WlanDistanceStructureNames.SettingsPage.GuardIntervall;
+				yield return WlanDistanceStructureNames.AntennaPage.AntennaAmount;
+				yield return WlanDistanceStructureNames.AntennaPage.Mlfb;
+				yield return WlanDistanceStructureNames.DevicePage.Mlfb;
 			}
 		}
 		#endregion
@@ -51,17 +52,17 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredA
 			UserSelectionConfiguratorOptionalString profinetOption = WlanDistanceStructureHelper.GetProfiNetOption(model);
 			UserSelectionConfiguratorOptionalString channelWidthOption = WlanDistanceStructureHelper.GetChannelWidthOption(model);
 			UserSelectionConfiguratorOptionalString guardIntervallOption = WlanDistanceStructureHelper.GetGuardIntervallOption(model);
-			UserSelectionConfiguratorOptionalString antennaAmountOption = WlanDistanceStructureHelper.GetAntennaAmountOption(model, StructureHelper.AntennaPage1);
-			UserSelectionConfiguratorOptionalString deviceMlfbOption1 = WlanDistanceStructureHelper.GetDeviceMlfbOption(model, StructureHelper.DevicePage1);
-			UserSelectionConfiguratorOptionalString deviceMlfbOption2 = WlanDistanceStructureHelper.GetDeviceMlfbOption(model, StructureHelper.DevicePage2);
+			UserSelectionConfiguratorOptionalString antennaAmountOption = WlanDistanceStructureHelper.GetAntennaAmountOption(model, WlanDistanceStructureNames.AntennaPage.NameAntenna1);
+			UserSelectionConfiguratorOptionalString deviceMlfbOption1 = WlanDistanceStructureHelper.GetDeviceMlfbOption(model, WlanDistanceStructureNames.DevicePage.NameParticipant1);
+			UserSelectionConfiguratorOptionalString deviceMlfbOption2 = WlanDistanceStructureHelper.GetDeviceMlfbOption(model, WlanDistanceStructureNames.DevicePage.NameParticipant2);
 			bool hasAntennaInternal1 = deviceMlfbOption1.HasValue && WlanDistanceConfigurationHelper.IsAntennaInternal(_wlanDistanceConfiguratorMetaInfos.ProductService, deviceMlfbOption1.Value);
 			bool hasAntennaInternal2 = deviceMlfbOption2.HasValue && WlanDistanceConfigurationHelper.IsAntennaInternal(_wlanDistanceConfiguratorMetaInfos.ProductService, deviceMlfbOption2.Value);
 			// && binds tighter than ||, so this reads (no count and no internal antenna on side 1)
 			// or (no standard and no internal antenna on side 2).
 			bool deviceHasOuterAntenna = !antennaAmountOption.HasValue && !hasAntennaInternal1 || !ieeeOption.HasValue && !hasAntennaInternal2;
 
-			UserSelectionConfiguratorOptionalString device1StreamsOption = WlanDistanceStructureHelper.GetStreamsOption(model, StructureHelper.DevicePage1);
-			UserSelectionConfiguratorOptionalString device2StreamsOption = WlanDistanceStructureHelper.GetStreamsOption(model, StructureHelper.DevicePage2);
+			UserSelectionConfiguratorOptionalString device1StreamsOption = WlanDistanceStructureHelper.GetStreamsOption(model, WlanDistanceStructureNames.DevicePage.NameParticipant1);
+			UserSelectionConfiguratorOptionalString device2StreamsOption = WlanDistanceStructureHelper.GetStreamsOption(model, WlanDistanceStructureNames.DevicePage.NameParticipant2);
 
 			// When true no rate list is looked up and the data rate is offered with an empty list.
 			bool hasMultipleChannels = deviceHasOuterAntenna
@@ -86,7 +87,7 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredA
 
 			if (!hasMultipleChannels)
 			{
-				UserSelectionConfiguratorOptionalString device1MlfbOption = WlanDistanceStructureHelper.GetDeviceMlfbOption(model, StructureHelper.DevicePage1);
+				UserSelectionConfiguratorOptionalString device1MlfbOption = WlanDistanceStructureHelper.GetDeviceMlfbOption(model, WlanDistanceStructureNames.DevicePage.NameParticipant1);
 
 				// ieeeOption.Value and device1MlfbOption.Value are read without a HasValue check
 				// here.

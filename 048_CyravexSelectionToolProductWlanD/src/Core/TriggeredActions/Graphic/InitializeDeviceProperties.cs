@@ -4,6 +4,7 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Graph;
 using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Helper;
 using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ValueObjects;
+using Cyravex.SelectionTool.Product.WlanDistanceConfigurator.WlanDistanceConfigurator;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using System.Collections;
 
@@ -34,11 +35,11 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredA
 		{
 			get
 			{
-				yield return StructureHelper.WlanDistanceConfigurator;
-				yield return StructureHelper.DeviceMlfb;
-				yield return StructureHelper.Country;
-				yield return StructureHelper.IeeeStandard;
-				yield return StructureHelper.ProfiNet;
+				yield return WlanDistanceStructureNames.RootName;
+				yield return WlanDistanceStructureNames.DevicePage.Mlfb;
+				yield return WlanDistanceStructureNames.SettingsPage.Country;
+				yield return WlanDistanceStructureNames.SettingsPage.IeeeStandard;
+				yield return WlanDistanceStructureNames.SettingsPage.ProfiNet;
 			}
 		}
 		#endregion
@@ -46,13 +47,13 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredA
 		#region  Methods
 		public override void Execute(IGraph model, IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)
 		{
-			UserSelectionConfiguratorOptionalString transmitPowerAttenuationOption = WlanDistanceStructureHelper.GetTransmitPowerAttenuationOption(model, StructureHelper.DevicePage1);
+			UserSelectionConfiguratorOptionalString transmitPowerAttenuationOption = WlanDistanceStructureHelper.GetTransmitPowerAttenuationOption(model, WlanDistanceStructureNames.DevicePage.NameParticipant1);
 			List<string> attenuations = WlanDistanceConfigurationHelper.GetTransmitPowerAttenuationStringList().ToList();
 			// The damping list is set here and then set again below depending on whether a device
 			// is chosen; the later call decides the final list.
 			SetAvailableValuesAndTrySelectValue(transmitPowerAttenuationOption,attenuations);
 
-			UserSelectionConfiguratorOptionalString device1MlfbOption = WlanDistanceStructureHelper.GetDeviceMlfbOption(model, StructureHelper.DevicePage1);
+			UserSelectionConfiguratorOptionalString device1MlfbOption = WlanDistanceStructureHelper.GetDeviceMlfbOption(model, WlanDistanceStructureNames.DevicePage.NameParticipant1);
 
 			List<CatalogItem> articleParticipants = new List<CatalogItem>();
 			// With no device chosen the device list is refreshed with nothing, and damping gets an
@@ -70,11 +71,11 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredA
 			}
 			SetAvailableValuesAndTrySelectValue(device1MlfbOption, articleParticipants.Select(articleParticipant => articleParticipant.Mlfb));
 
-			transmitPowerAttenuationOption = WlanDistanceStructureHelper.GetTransmitPowerAttenuationOption(model, StructureHelper.DevicePage2);
+			transmitPowerAttenuationOption = WlanDistanceStructureHelper.GetTransmitPowerAttenuationOption(model, WlanDistanceStructureNames.DevicePage.NameParticipant2);
 			attenuations =  WlanDistanceConfigurationHelper.GetTransmitPowerAttenuationStringList().ToList();
 			SetAvailableValuesAndTrySelectValue(transmitPowerAttenuationOption, attenuations);
 
-			UserSelectionConfiguratorOptionalString device2MlfbOption = WlanDistanceStructureHelper.GetDeviceMlfbOption(model, StructureHelper.DevicePage2);
+			UserSelectionConfiguratorOptionalString device2MlfbOption = WlanDistanceStructureHelper.GetDeviceMlfbOption(model, WlanDistanceStructureNames.DevicePage.NameParticipant2);
 
 			if (device2MlfbOption.HasValue)
 			{

@@ -59,7 +59,7 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredA
 			var stretchValue = stretch.Value;
             UserSelectionConfiguratorOptionalString radiusFresnelZone = WlanDistanceStructureHelper.GetRadiusFresnelZoneOption(model);
             double fresnelZoneValue =
-                WlanDistanceConfigurator.Helper.WlanDistanceConfigurationHelper.CalcRadiusFresnelZone(model, _wlanDistanceConfiguratorMetaInfos.ProductService, stretchValue);
+                WlanDistanceConfigurationHelper.CalcRadiusFresnelZone(model, _wlanDistanceConfiguratorMetaInfos.ProductService, stretchValue);
             // A zero result clears the field to null instead of showing "0.00"; otherwise the
             // value is shown with two decimals, e.g. 3.14159 becomes "3.14".
             radiusFresnelZone.Value = Math.Abs(fresnelZoneValue) > 0 ? fresnelZoneValue.ToString("F2") : null;
@@ -67,8 +67,8 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredA
             UserSelectionConfiguratorOptionalString freeSpaceLoss = WlanDistanceStructureHelper.GetFreeSpaceLossOption(model);
             // Frequency is looked up from the model so that the loss follows the chosen channel
             // and standard.
-            int frequency = WlanDistanceConfigurator.Helper.WlanDistanceConfigurationHelper.GetFrequency(model, _wlanDistanceConfiguratorMetaInfos.ProductService);
-            double freeSpaceLossValue = WlanDistanceConfigurator.Helper.WlanDistanceConfigurationHelper.CalcFreeSpaceLoss(stretchValue, frequency);
+            int frequency = WlanDistanceConfigurationHelper.GetFrequency(model, _wlanDistanceConfiguratorMetaInfos.ProductService);
+            double freeSpaceLossValue = WlanDistanceConfigurationHelper.CalcFreeSpaceLoss(stretchValue, frequency);
             // Same rule as the radius: zero gives null, any other value a two-decimal string.
             freeSpaceLoss.Value = Math.Abs(freeSpaceLossValue) > 0 ? freeSpaceLossValue.ToString("F2") : null;
         }

@@ -250,6 +250,11 @@ namespace Cyravex
         /// <summary>
         /// Takes the editions the user works with; filters where Use does.
         /// </summary>
-        UserEditions
+        UserEditions,
+
+        /// <summary>
+        /// Does not filter by editions; no editions filter.
+        /// </summary>
+        NotFilterEditions
     }
 }

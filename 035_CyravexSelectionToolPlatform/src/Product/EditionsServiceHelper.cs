@@ -32,6 +32,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                     case EditionsFilterMode.ProductsAndCatalogProducts:
                     case EditionsFilterMode.AllMlfbs:
                     case EditionsFilterMode.IncludeAllExceptTrash:
+                    case EditionsFilterMode.NotFilterEditions:
                     
                         return businessObjects;
 
@@ -79,6 +80,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.ProductsAndCatalogProducts:
                 case EditionsFilterMode.AllMlfbs:
                 case EditionsFilterMode.IncludeAllExceptTrash:
+                case EditionsFilterMode.NotFilterEditions:
 
                     return catalogItems;
 
@@ -117,6 +119,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.ProductsAndCatalogProducts:
                 case EditionsFilterMode.AllMlfbs:
                 case EditionsFilterMode.IncludeAllExceptTrash:
+                case EditionsFilterMode.NotFilterEditions:
 
                     return deviceFamilys;
 
@@ -155,6 +158,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.ProductsAndCatalogProducts:
                 case EditionsFilterMode.AllMlfbs:
                 case EditionsFilterMode.IncludeAllExceptTrash:
+                case EditionsFilterMode.NotFilterEditions:
 
                     return deviceTypes;
 
@@ -195,6 +199,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.ProductsAndCatalogProducts:
                 case EditionsFilterMode.AllMlfbs:
                 case EditionsFilterMode.IncludeAllExceptTrash:
+                case EditionsFilterMode.NotFilterEditions:
 
                     return mlfbs;
 

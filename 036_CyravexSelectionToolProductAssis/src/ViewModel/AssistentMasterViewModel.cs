@@ -1,17 +1,16 @@
 #region Using Directives
 
-using Cyravex.Base.Prism.SelectionTool.BaseModules.Help;
 using Cyravex.Base.Windows.Prism;
 using Cyravex.Base.Prism.SelectionTool.Commands.Helpers;
 using Cyravex.Base.Prism.SelectionTool.Messages;
 using Cyravex.DesignPatterns;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Services;
 using Cyravex.SelectionTool.Product.DirectDeviceSelector.Model;
 using Cyravex.SelectionTool.Product.DirectDeviceSelector.ViewModel;
 using Cyravex.SelectionTool.Product.Assistent.Model;
-using Cyravex.SelectionTool.Product.Assistent.Utility.ComponentModel;
-using Cyravex.SelectionTool.Product.Assistent.View.Assistent;
+using Cyravex.SelectionTool.Product.DirectDeviceSelector.View;
 using Cyravex.SelectionTool.Product.Assistent.ViewModel.Assistent;
 using Cyravex.Windows.Prism;
 using Microsoft.Practices.Prism.Commands;
@@ -25,6 +24,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Xaml;
 using DeviceFamily = Cyravex.Business.SelectionTool.Model.DeviceFamily;
+using TargetDeviceTypeSelectorViewModel = Cyravex.SelectionTool.Product.Assistent.ViewModel.Assistent.TargetDeviceTypeSelectorViewModel;
 
 #endregion
 namespace Cyravex.SelectionTool.Product.Assistent.ViewModel

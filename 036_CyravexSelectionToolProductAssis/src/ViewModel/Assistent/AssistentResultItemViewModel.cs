@@ -7,14 +7,10 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections;
 using Cyravex.Collections.Generic;
-using Cyravex.Extension.SelectionTool.Business.Services.Specific;
 using Cyravex.SelectionTool.Product.Assistent.Helpers;
 using Cyravex.SelectionTool.Product.Assistent.Model;
-using Cyravex.SelectionTool.Product.Assistent.TranslationSvc;
-using Cyravex.String;
 using Cyravex.Windows.Prism;
 using Microsoft.Practices.Prism.Commands;
-using Cyravex.Business.SelectionTool.Factories;
 using Cyravex.Business.SelectionTool.Specific.StarterKits;
 using Cyravex.Units;
 

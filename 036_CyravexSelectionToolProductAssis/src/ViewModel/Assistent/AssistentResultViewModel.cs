@@ -9,7 +9,6 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections;
 using Cyravex.SelectionTool.Product.Assistent.Helpers;
 using Cyravex.SelectionTool.Product.Assistent.Model;
-using Cyravex.Graph.Models;
 using Cyravex.ServiceLocation;
 using Cyravex.Base.Locale;
 using Cyravex.Windows.Prism;

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Linq.Expressions;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Graph.Models;
 using Cyravex.SelectionTool.Product.Assistent.Model;
 using Cyravex.SelectionTool.Product.Assistent.ViewModel.Compare;
 using Cyravex.SelectionTool.Program.DecsionGraphEditor.ViewModel;

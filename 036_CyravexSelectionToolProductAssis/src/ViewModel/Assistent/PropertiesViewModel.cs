@@ -10,8 +10,6 @@ using Cyravex.Windows.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects;
 using Cyravex.Base.SelectionTool.Globalization;
-using Cyravex.Business.Helpers;
-using Cyravex.String;
 using Cyravex.Text;
 
 namespace Cyravex.SelectionTool.Product.Assistent.ViewModel.Assistent

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Windows;
@@ -26,7 +27,7 @@ namespace Cyravex.SelectionTool.Platform
     public class EditionsService : IEditionsService
     {
         private const string Nordatra = "Nordatra";
-        private const string NordatraVersionXmlUrl = "https://updates.example/egh001-stv";
+        private static readonly string NordatraVersionXmlUrl = ConfigurationManager.AppSettings["NordatraVersionXmlUrl"] ?? "https://updates.example/egh001-stv";
 
         protected readonly IAppSettings _appSettings;
         private readonly IDialogService _dialogService;

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using Cyravex.Base.Text;
 
 namespace Cyravex.Base.Settings
@@ -16,7 +17,7 @@ namespace Cyravex.Base.Settings
         private const string TstCloudCyravex = "TstWeb";
         private const string TstCloudCyravexFreeze = "TstWebFreeze";
         private const string TstCloudSiemens = "spice/TSTWeb";
-        private const string ServerTest = " https://shop.vendor.example/shop/servertest/";
+        private static readonly string ServerTest = ConfigurationManager.AppSettings["ServerTestUrl"] ?? " https://shop.vendor.example/shop/servertest/";
 
         /// <summary>
         ///     Gets the path to the root folder of all web services.
@@ -60,7 +61,8 @@ namespace Cyravex.Base.Settings
                 return SiemensLive;
             }
 
-            if (isHttps && result.StartsWith("http://", StringComparison.OrdinalIgnoreCase))
+            // The local server (the web stand-in on this machine) answers plain http only.
+            if (isHttps && result != CyravexLocalhost && result.StartsWith("http://", StringComparison.OrdinalIgnoreCase))
             {
                 return "https://" + result.Substring("http://".Length);
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.Net;
 using System.Threading;
@@ -21,7 +22,7 @@ namespace Cyravex.Talnedor.Product.MallProductsConfigurator.Core
         /// </summary>
         public event Action<ConnectionStateEventArgs> ConnectionCheckCompleted;
         public const string LoginUrl = "http://www.vendor.example";
-        private const string ServerTestUrl = "https://webshop.example/mall/servertest/";
+        private static readonly string ServerTestUrl = ConfigurationManager.AppSettings["MallServerTestUrl"] ?? "https://webshop.example/mall/servertest/";
         private const int DefaultTimeout = 3000;
         private const int DefaultCheckWait = 10000;
         private Timer _timer;

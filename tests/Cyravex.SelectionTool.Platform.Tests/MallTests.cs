@@ -33,8 +33,9 @@ namespace Cyravex.SelectionTool.Platform.Tests
                 Assert.Empty(mall.GetCommercialDatas(new[] { SmallProject.Cpu, unknown }));
 
                 mall.ConnectWithMall(new CookieContainer(), new CultureInfo("en"), "user");
-                // The unknown number is recorded for the statistics once both are cached; the program's statistics
-                // service reads WPF screen metrics and does not load under Mono, and that failure ends the sign-in.
+                // The unknown number is recorded for the statistics once both are cached. The program's statistics
+                // service (035) reads WPF screen metrics and cannot be built under Mono, so none is registered: the
+                // record fails, and that failure ends the sign-in.
                 var datas = mall.GetCommercialDatas(new[] { SmallProject.Cpu, unknown }).ToList();
 
                 Assert.Equal(new[] { SmallProject.Cpu, unknown }, datas.Select(data => data.Mlfb));

@@ -33,6 +33,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                     case EditionsFilterMode.AllMlfbs:
                     case EditionsFilterMode.IncludeAllExceptTrash:
                     case EditionsFilterMode.IgnoreDeviceTypes:
+                    case EditionsFilterMode.NotFilterEditions:
                     
                         return businessObjects;
 
@@ -44,6 +45,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                     case EditionsFilterMode.ResolveActiveOnly:
                     case EditionsFilterMode.SupportedOnly:
                     case EditionsFilterMode.OnlyActiveVersions:
+                    case EditionsFilterMode.UserEditions:
 
                         // The hidden list is read once per call, but the returned sequence is lazy
                         // and tests membership only when it is enumerated.
@@ -79,6 +81,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.ProductsAndCatalogProducts:
                 case EditionsFilterMode.AllMlfbs:
                 case EditionsFilterMode.IncludeAllExceptTrash:
+                case EditionsFilterMode.NotFilterEditions:
 
                     return catalogItems;
 
@@ -90,6 +93,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.ResolveActiveOnly:
                 case EditionsFilterMode.SupportedOnly:
                 case EditionsFilterMode.OnlyActiveVersions:
+                case EditionsFilterMode.UserEditions:
 
                     var hiddenMlfbs = editionsService.GetHiddenMlfbs();
                     var hiddenDeviceTypes = editionsService.GetHiddenDeviceTypes();
@@ -121,6 +125,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.AllMlfbs:
                 case EditionsFilterMode.IncludeAllExceptTrash:
                 case EditionsFilterMode.IgnoreDeviceTypes:
+                case EditionsFilterMode.NotFilterEditions:
 
                     return deviceFamilys;
 
@@ -132,6 +137,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.ResolveActiveOnly:
                 case EditionsFilterMode.SupportedOnly:
                 case EditionsFilterMode.OnlyActiveVersions:
+                case EditionsFilterMode.UserEditions:
 
                     // Families are matched by Name, the same key the group filter uses.
                     var hiddenDeviceTypes = editionsService.GetHiddenDeviceTypes();
@@ -159,6 +165,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.AllMlfbs:
                 case EditionsFilterMode.IncludeAllExceptTrash:
                 case EditionsFilterMode.IgnoreDeviceTypes:
+                case EditionsFilterMode.NotFilterEditions:
 
                     return deviceTypes;
 
@@ -171,6 +178,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.ResolveActiveOnly:
                 case EditionsFilterMode.SupportedOnly:
                 case EditionsFilterMode.OnlyActiveVersions:
+                case EditionsFilterMode.UserEditions:
 
                     // Device types are matched by ProductType, not by Name as groups and families
                     // are.
@@ -199,6 +207,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.AllMlfbs:
                 case EditionsFilterMode.IncludeAllExceptTrash:
                 case EditionsFilterMode.NoEditions:
+                case EditionsFilterMode.NotFilterEditions:
 
                     return mlfbs;
 
@@ -212,6 +221,7 @@ namespace Cyravex.SelectionTool.Platform.Product
                 case EditionsFilterMode.OnlyActiveVersions:
                 case EditionsFilterMode.CurrentEdition:
                 case EditionsFilterMode.IgnoreDeviceTypes:
+                case EditionsFilterMode.UserEditions:
 
                     // Plain MLFB strings are checked only against the hidden MLFB list; hidden
                     // device types play no part here.

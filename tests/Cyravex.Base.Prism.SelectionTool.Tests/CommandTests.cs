@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using Cyravex.Base.Prism.SelectionTool.Commands.Business;
+using Cyravex.Base.Prism.SelectionTool.Commands.Exceptions;
+using Cyravex.Base.Services;
+using Cyravex.Base.ValueObjects.PatchGroups;
+using Cyravex.Business.SelectionTool.Messages;
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Model.Network;
+using Cyravex.Graph;
+using Cyravex.Undo;
+using Cyravex.Windows.Clipboard;
+using Microsoft.Practices.Unity;
+using Xunit;
+
+namespace Cyravex.Base.Prism.SelectionTool.Tests
+{
+    /// <summary>
+    /// The commands as the program runs them, made by the command service on the small project.
+    /// A business command that gets past its checks opens its transaction in 017's
+    /// SolutionGraphAppComponent, which Mono can't build (see <see cref="ProgramServices"/>): there
+    /// the checks, CanExecute and the services the command works through are what runs.
+    /// </summary>
+    public class CommandTests : IDisposable
+    {
+        private readonly ProgramServices _program = new ProgramServices();
+
+        public void Dispose()
+        {
+            _program.Dispose();
+        }
+
+        [Fact]
+        public void TheCommandService_MakesANewCommandEachTime_AndWrapsWhatCanNotBeMade()
+        {
+            var commands = _program.Commands;
+            var changes = 0;
+            commands.ContextChanged += () => changes++;
+
+            Assert.NotSame(commands.GetCommand<CopyCommand>(), commands.GetCommand<CopyCommand>());
+            Assert.IsType<PasteCommand>(commands.GetCommand(typeof(PasteCommand)));
+            Assert.IsType<CommandServiceException>(Assert.Throws<TargetInvocationException>(() => commands.GetCommand(typeof(BusinessCommand))).InnerException);
+
+            commands.GetCommand<CopyCommand>().Execute(_program.Plc);
+            Assert.Equal(1, changes);
+        }
+
+        [Fact]
+        public void CopyAndPaste_PutIndependentCopiesOfTheSelectedDeviceIntoItsProject()
+        {
+            _program.Business.Process(new DevicesSelectedMessage(this, _program.Plc));
+            var copy = _program.Commands.GetCommand<CopyCommand>();
+            Assert.True(copy.CanExecute(null));
+            copy.Execute(null);
+
+            var copied = _program.Container.Resolve<IClipboard>().GetData<IEnumerable<ClipboardGraphWrapper>>().Single();
+            var copiedDevice = (Device)copied.RootNodes.Single();
+            Assert.NotSame(_program.Plc, copiedDevice);
+            _program.Plc.Name = "PLC_renamed";
+            Assert.Equal("PLC_1", copiedDevice.Name);
+
+            // Beneath the paste (its CanExecute asks 034's ClipboardService whether the system
+            // clipboard holds text, which needs WPF): the insert strategy puts a new copy of each
+            // copied graph into the selected device's project.
+            var insertStrategy = _program.Container.Resolve<IInsertStrategy>();
+            var target = insertStrategy.GetTarget(copiedDevice);
+            Assert.Same(_program.Project, target);
+            insertStrategy.Insert(new[] { copied.DeserializeGraph(), copied.DeserializeGraph() }, target).ToList();
+            var devices = _program.Graph.GetDevices(_program.Project).ToList();
+            Assert.Equal(new[] { "PLC_1", "PLC_1", "PLC_renamed" }, devices.Select(device => device.Name).OrderBy(name => name));
+            Assert.Equal(3, devices.Select(device => _program.Graph.GetModulesPluggedInRacks(device).Single()).Distinct().Count());
+        }
+
+        [Fact]
+        public void CopyWithoutACopyableObject_IsNotOffered_OrLeavesNoGraphToPaste()
+        {
+            var copy = _program.Commands.GetCommand<CopyCommand>();
+            Assert.False(copy.CanExecute(null));
+            _program.Business.Process(new DevicesSelectedMessage(this, _program.Plc));
+            _program.Business.Process(new CatalogIdentifiableSelectedMessage(this, new CatalogItem("S7_1500", "S7-1500"), new List<Cyravex.Business.Model.IArticle>()));
+            Assert.False(copy.CanExecute(null));
+
+            // A network is not copied: the clipboard is left without a graph.
+            var network = SolutionFactory.CreateNetwork("Ethernet");
+            SolutionHelper.AddNetwork(_program.Graph, _program.Graph.GetSolution(), network);
+            Assert.True(copy.CanExecute(network));
+            copy.Execute(network);
+            Assert.Empty(_program.Container.Resolve<IClipboard>().GetData<IEnumerable<ClipboardGraphWrapper>>());
+        }
+
+        [Fact]
+        public void CutAndDelete_NeedASelection_AndSpareTheSolutionAndEmptySlots()
+        {
+            var remove = _program.Commands.GetCommand<RemoveCommand>();
+            var cut = _program.Commands.GetCommand<CutCommand>();
+            Assert.False(remove.CanExecute(null));
+            Assert.False(cut.CanExecute(null));
+            Assert.Equal("SelectionState expected", Assert.Throws<CommandException>(() => remove.Execute(null)).Message);
+            Assert.Equal("SelectionState expected", Assert.Throws<CommandException>(() => cut.Execute(null)).Message);
+
+            Assert.True(remove.CanExecute(_program.Plc));
+            Assert.False(remove.CanExecute(_program.Graph.GetSolution()));
+            Assert.False(remove.CanExecute(_program.EmptySlot));
+
+            _program.Business.Process(new ProjectsSelectedMessage(this, _program.Graph.GetSolution()));
+            Assert.False(cut.CanExecute(null));
+            _program.Business.Process(new SlotsSelectedMessage(this, _program.EmptySlot));
+            Assert.False(cut.CanExecute(null));
+            _program.Business.Process(new SlotsSelectedMessage(this, _program.Graph.GetSlot(_program.Cpu)));
+            Assert.True(cut.CanExecute(null));
+        }
+
+        [Fact]
+        public void UndoAndRedo_AreOfferedOnlyWithAStepToTake()
+        {
+            var undo = _program.Commands.GetCommand<UndoCommand>();
+            var redo = _program.Commands.GetCommand<RedoCommand>();
+            Assert.False(undo.CanExecute(null));
+            Assert.False(redo.CanExecute(null));
+
+            // A step as the solution graph app component records one when a transaction completes.
+            var manager = _program.Container.Resolve<IUndoRedoService>().Manager;
+            var step = new RecordedObjectsPatchGroup<IGraph, PatchGroupState>(new GraphPatchFactory()) { State = new PatchGroupState { TextId = "SGA.DeviceCreate" } };
+            step.AddFromPatchValue(_program.Graph);
+            manager.AddPatchGroup(step);
+            Assert.True(undo.CanExecute(null));
+            Assert.False(redo.CanExecute(null));
+
+            manager.Undo();
+            Assert.False(undo.CanExecute(null));
+            Assert.True(redo.CanExecute(null));
+
+            _program.Graph.Clear();
+            Assert.False(redo.CanExecute(null));
+        }
+
+        [Fact]
+        public void NewProjectsAndDevices_GetNamesUniqueAmongTheirSiblings_OfAtMost80Characters()
+        {
+            // As the create project command names the project it adds under the solution.
+            Assert.True(_program.Commands.GetCommand<CreateProjectCommand>().CanExecute(null));
+            Assert.Equal("Line 1_2", BusinessCommandHelper.CreateIdentifiableName(_program.Graph, _program.Graph.GetSolution(), "Line 1", false));
+
+            // As the create device command names the device it adds to the project.
+            var english = new CultureInfo("en");
+            Assert.Equal("S7-1500", BusinessCommandHelper.CreateDeviceName(_program.Products, _program.Graph, _program.Project, "S7_1500", english));
+            _program.Graph.CreateDevice(_program.Project, "S7-1500", "S7_1500");
+            var name = BusinessCommandHelper.CreateDeviceName(_program.Products, _program.Graph, _program.Project, "S7_1500", english);
+            Assert.Equal("S7-1500_2", BusinessCommandHelper.AdjustDeviceName(_program.Graph, _program.Project, name));
+
+            var longName = new string('x', 85);
+            var shortened = BusinessCommandHelper.AdjustDeviceName(_program.Graph, _program.Project, longName);
+            Assert.Equal(new string('x', 77) + "...", shortened);
+            _program.Graph.CreateDevice(_program.Project, shortened, "S7_1500");
+            Assert.Equal(new string('x', 76) + "...", BusinessCommandHelper.AdjustDeviceName(_program.Graph, _program.Project, longName));
+        }
+
+        [Fact]
+        public void CommandsMissingWhatTheyWorkOn_StopBeforeAnyTransaction()
+        {
+            var addArticle = _program.Commands.GetCommand<AddArticleToDeviceCommand>();
+            Assert.False(addArticle.CanExecute(null));
+            addArticle.Execute(null);
+
+            var addInterface = _program.Commands.GetCommand<AddNetworkInterfaceCommand>();
+            addInterface.Article = _program.Cpu;
+            addInterface.Execute(null);
+            Assert.Empty(_program.Graph.GetNetworkInterfaces(_program.Cpu));
+            Assert.Single(_program.Graph.GetDevices(_program.Project));
+        }
+
+        [Fact]
+        public void ConnectingInterfaces_WantsOneBus_ProfinetCountingAsEthernet()
+        {
+            var profinet = AddInterface(_program.Cpu, "Profinet");
+            var ethernet = AddInterface(_program.Graph.CreateModule(_program.Graph.CreateDevice(_program.Project, "PC_1", "S7_1500"), "CP"), "Ethernet");
+            var connect = _program.Commands.GetCommand<ConnectNetworkInterfacesCommand>();
+            Assert.False(connect.CanExecute(null));
+            connect.NetworkInterfaces.Add(profinet);
+            connect.NetworkInterfaces.Add(ethernet);
+            Assert.True(connect.CanExecute(null));
+
+            var network = SolutionFactory.CreateNetwork("Ethernet");
+            SolutionHelper.AddNetwork(_program.Graph, _program.Graph.GetSolution(), network);
+            connect.Network = network;
+            Assert.True(connect.CanExecute(null));
+
+            // Beneath the command: each interface joins the network, which then connects both devices.
+            _program.Graph.Connect(profinet, network);
+            _program.Graph.Connect(ethernet, network);
+            Assert.Equal(new[] { "PC_1", "PLC_1" }, _program.Graph.GetConnectedDevices(network).Select(device => device.Name).OrderBy(name => name));
+            Assert.False(connect.CanExecute(null));
+
+            connect.Network = SolutionFactory.CreateNetwork("Profibus");
+            Assert.Throws<CommandException>(() => connect.CanExecute(null));
+            connect.Network = null;
+            connect.NetworkInterfaces.Add(SolutionFactory.CreateNetworkInterface("X3", "Profibus", 3, false));
+            Assert.Throws<CommandException>(() => connect.CanExecute(null));
+        }
+
+        private NetworkInterface AddInterface(Article module, string networkType)
+        {
+            var networkInterface = SolutionFactory.CreateNetworkInterface("X1", networkType, 1, false);
+            ArticleHelper.AddNetworkInterfaceAndPorts(_program.Graph, module, networkInterface, null);
+            return networkInterface;
+        }
+    }
+}

@@ -75,6 +75,24 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
         }
 
         [Fact]
+        public void ACopiedModule_IsPastedIntoTheSelectedEmptySlot()
+        {
+            var cpuSlot = _program.Graph.GetSlot(_program.Cpu);
+            _program.Business.Process(new DevicesSelectedMessage(this, _program.Plc));
+            _program.Business.Process(new SlotsSelectedMessage(this, cpuSlot));
+            _program.Commands.GetCommand<CopyCommand>().Execute(null);
+            var copied = _program.Container.Resolve<IClipboard>().GetData<IEnumerable<ClipboardGraphWrapper>>().Single();
+
+            _program.Business.Process(new SlotsSelectedMessage(this, _program.EmptySlot));
+            var insertStrategy = _program.Container.Resolve<IInsertStrategy>();
+            Assert.Single(insertStrategy.Insert(new[] { copied.DeserializeGraph() }, insertStrategy.GetTarget(copied.RootNodes.Single())).ToList());
+            var pasted = (Article)_program.EmptySlot.Target;
+            Assert.Equal(_program.Cpu.Mlfb, pasted.Mlfb);
+            Assert.NotSame(_program.Cpu, pasted);
+            Assert.Same(_program.Cpu, cpuSlot.Target);
+        }
+
+        [Fact]
         public void CopyWithoutACopyableObject_IsNotOffered_OrLeavesNoGraphToPaste()
         {
             var copy = _program.Commands.GetCommand<CopyCommand>();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business;
@@ -11,9 +12,11 @@ using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Graph;
+using Cyravex.SelectionTool.Platform.File;
 using Cyravex.Undo;
 using Cyravex.Windows.Clipboard;
 using Microsoft.Practices.Unity;
+using System.Xml.Linq;
 using Xunit;
 
 namespace Cyravex.Base.Prism.SelectionTool.Tests
@@ -217,6 +220,47 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             connect.Network = null;
             connect.NetworkInterfaces.Add(SolutionFactory.CreateNetworkInterface("X3", "Profibus", 3, false));
             Assert.Throws<CommandException>(() => connect.CanExecute(null));
+        }
+
+        [Fact]
+        public void SaveSaveAsAndOpen_WriteTheProjectAsATiaFile_AndReadItBack()
+        {
+            // Beneath the file commands, whose context is 024's AppComponent (not built under Mono):
+            // save writes a clone of the graph with 035's TIA file serializer to a stream, save as
+            // to a file, and open reads the file back.
+            var stream = new MemoryStream();
+            new TiaFileSerializer { SolutionGraph = (ISolutionGraph)_program.Graph.Clone() }.Serialize(stream);
+            Assert.Equal("tiaselectiontool", XElement.Load(stream).Name);
+            var file = Path.GetTempFileName();
+            new TiaFileSerializer { SolutionGraph = (ISolutionGraph)_program.Graph.Clone() }.Serialize(file);
+            var opened = new TiaFileSerializer();
+            opened.Deserialize(file);
+            File.Delete(file);
+
+            var graph = opened.SolutionGraph;
+            var device = graph.GetDevices(graph.GetProjects(graph.GetSolution()).Single()).Single();
+            Assert.Equal(_program.Plc.Id, device.Id);
+            var cpuSlot = graph.GetSlots(graph.GetRacks(device, false).Single()).Single(slot => slot.Name == "1");
+            Assert.Equal(_program.Cpu.Mlfb, ((Article)cpuSlot.Target).Mlfb);
+            Assert.Throws<TiaFileSerializerException>(() => opened.Deserialize(new XElement("graph")));
+        }
+
+        [Fact]
+        public void DeletingADevice_TakesItsModulesAndItsPlaceInTheNetwork()
+        {
+            var pc = _program.Graph.CreateDevice(_program.Project, "PC_1", "S7_1500");
+            var network = SolutionFactory.CreateNetwork("Ethernet");
+            SolutionHelper.AddNetwork(_program.Graph, _program.Graph.GetSolution(), network);
+            _program.Graph.Connect(AddInterface(_program.Cpu, "Profinet"), network);
+            _program.Graph.Connect(AddInterface(_program.Graph.CreateModule(pc, "CP"), "Ethernet"), network);
+
+            // Beneath the remove command (its transaction needs 017): how it removes a device.
+            List<Device> changedDevices;
+            BusinessCommandHelper.ResetAllNetworkProperties(_program.Graph, _program.Plc, out changedDevices);
+            _program.Graph.Remove(_program.Plc);
+            Assert.Same(pc, _program.Graph.GetDevices(_program.Project).Single());
+            Assert.False(_program.Graph.ExistsIdentifiable(_program.Cpu));
+            Assert.Same(pc, _program.Graph.GetConnectedDevices(network).Single());
         }
 
         private NetworkInterface AddInterface(Article module, string networkType)

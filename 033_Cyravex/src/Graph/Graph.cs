@@ -113,7 +113,10 @@ namespace Cyravex.Graph
             if (subGraph == null) throw new ArgumentNullException("subGraph");
             if (edge == null) throw new ArgumentNullException("edge");
 
+            // The edge joins the subgraph: one already in the graph, such as a slot, now leads to its root.
+            var root = subGraph.RootNodes.FirstOrDefault();
             AddGraphElements(subGraph);
+            if (root != null) edge.Target = root;
             AddEdge(edge);
         }
 

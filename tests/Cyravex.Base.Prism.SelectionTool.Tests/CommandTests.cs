@@ -194,6 +194,22 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
         }
 
         [Fact]
+        public void AnAddedNetworkInterface_BringsItsPorts_OnlyOnce_AndOneWithoutPositionTakesTheHighest()
+        {
+            // Beneath the add network interface command.
+            var networkInterface = SolutionFactory.CreateNetworkInterface("X1", "Profinet", 3, false);
+            var ports = new[] { SolutionFactory.CreatePort("P1", networkInterface, "RJ45", 1), SolutionFactory.CreatePort("P2", networkInterface, "RJ45", 2) };
+            ArticleHelper.AddNetworkInterfaceAndPorts(_program.Graph, _program.Cpu, networkInterface, ports);
+            Assert.Same(_program.Plc, _program.Graph.GetDeviceForNetworkInterface(networkInterface));
+            Assert.Equal(new[] { "P1", "P2" }, _program.Graph.GetPorts(networkInterface).Select(port => port.Name).OrderBy(name => name));
+            Assert.Throws<SolutionGraphException>(() => ArticleHelper.AddNetworkInterfaceAndPorts(_program.Graph, _program.Cpu, networkInterface, null));
+
+            var second = SolutionFactory.CreateNetworkInterface("X2", "Profinet", null, false);
+            ArticleHelper.AddNetworkInterfaceAndPorts(_program.Graph, _program.Cpu, second, null);
+            Assert.Equal(3, second.PositionInArticle);
+        }
+
+        [Fact]
         public void ConnectingInterfaces_WantsOneBus_ProfinetCountingAsEthernet()
         {
             var profinet = AddInterface(_program.Cpu, "Profinet");

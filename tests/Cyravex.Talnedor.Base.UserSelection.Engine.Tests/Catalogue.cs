@@ -11,16 +11,20 @@ using Cyravex.SelectionTool.Platform.Data.XmlService;
 using Cyravex.SelectionTool.Platform.Product;
 using Cyravex.SelectionTool.Platform.Services;
 using Cyravex.SelectionTool.ProductSystem.XML;
+using Microsoft.Practices.Unity;
 
 namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
 {
     /// <summary>
     /// The product catalogue as the program reads it: 035's product service over its data folder
     /// (App.config: DataFolderPath). Its database service is built from its cache groups for
-    /// English, as the locale component it follows is not written yet; no edition is active.
+    /// English, as the locale component it follows is not written yet; no edition is active. The
+    /// container behind the service locator hands it out.
     /// </summary>
     internal static class Catalogue
     {
+        public static readonly UnityContainer Container = new UnityContainer();
+
         public static readonly IProductService Products = Create();
 
         private static IProductService Create()
@@ -35,8 +39,10 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
             var database = new XmlDatabaseService(new GeneralCacheGroup(culture, resources), new TextCacheGroup(culture, resources), resources);
             var logger = new Logger(null, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log"), "1");
             var nonPersistent = new NonPersistentProductService();
-            return new XmlProductService(database, new XmlGroupService(database, nonPersistent, logger), new XmlService(), null, nonPersistent,
-                new CsvResourceService(), new MigrationXmlService(), new StandardTo25MmMigrationXmlService(), logger);
+            Container.RegisterType<IProductService, XmlProductService>(new ContainerControlledLifetimeManager(), new InjectionConstructor(database,
+                new XmlGroupService(database, nonPersistent, logger), new XmlService(), null, nonPersistent, new CsvResourceService(), new MigrationXmlService(),
+                new StandardTo25MmMigrationXmlService(), logger));
+            return Container.Resolve<IProductService>();
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
     /// <summary>
     /// Root "Root" with page "Main": string option "Size", bool "Extra" and list "Items" whose
     /// elements hold an int "Count". "Extra" and "Items" decide the sizes offered; the articles are
-    /// the size with one piece per item.
+    /// the size with one piece per item. Only the processor tests run it (see EngineTests).
     /// </summary>
     internal class Configurator : IUserSelectionConfiguratorFactory, IModelInitializer
     {

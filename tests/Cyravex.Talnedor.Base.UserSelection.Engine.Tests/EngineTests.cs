@@ -2,22 +2,34 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.AsiSystemConfigurator.Core;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.AsiSystemConfigurator.Helper;
+using Cyravex.Base.Windows.Prism.Services;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Graph;
 using Cyravex.Logging;
 using Cyravex.Reflection;
+using Cyravex.ServiceLocation;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
+using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Xunit;
 
 namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
 {
+    /// <summary>
+    /// The persistence and the lists through one of the program's configurators, 003's AS-i system
+    /// configurator, over the product catalogue. The processor still runs the test's configurator:
+    /// every configurator's triggered actions read the catalogue with the editions filter, whose
+    /// service waits for the program's settings (054's AppSettings).
+    /// </summary>
     public class EngineTests : IDisposable
     {
         private readonly string _logFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()) + "/";
         private readonly Logger _logger;
-        private readonly Configurator _configurator = new Configurator();
+        private readonly Configurator _processorConfigurator = new Configurator();
+        private readonly AsiSystemConfiguratorFactory _configurator = new AsiSystemConfiguratorFactory(Catalogue.Products, new AsiConfiguratorHost());
         private readonly ISolutionGraph _graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "Project");
         private readonly Device _device;
         private readonly IUserSelectionService _service;
@@ -30,6 +42,8 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
             if (AssemblyHelper.MainAssembly == null)
                 AssemblyHelper.MainAssembly = typeof(EngineTests).Assembly;
             _logger = new Logger(null, _logFolder, "1");
+            var locator = new ServiceLocatorService(Catalogue.Container);
+            ServiceLocator.SetAction(() => locator);
         }
 
         public void Dispose()
@@ -43,16 +57,22 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
             return UserSelectionPersistenceManager.CreateManagerWithPersistence(_logger, _device, _service);
         }
 
+        private static UserSelectionConfiguratorComposition AsiSystem(IGraph model) => new AsiConfiguratorHost().GetAsiSystemCompositions(model).Single();
+
+        private static UserSelectionConfiguratorOptionalString PowerSupply(IGraph model) => AsiStructureHelper.GetPowerSupplyTypeOption(model, AsiSystem(model));
+
+        private static UserSelectionConfiguratorList Slaves(IGraph model) => UserSelectionStructureHelper.GetChildList(model, AsiSystem(model), "Slaves");
+
         [Fact]
         public void Processor_RunsTriggeredActionsAndCalculatesTheArticles()
         {
-            var processor = new UserSelectionConfiguratorProcessor(_configurator.TriggeredActions, _configurator.ArticleActions);
-            var model = _configurator.CreateRootGraph();
+            var processor = new UserSelectionConfiguratorProcessor(_processorConfigurator.TriggeredActions, _processorConfigurator.ArticleActions);
+            var model = _processorConfigurator.CreateRootGraph();
             processor.ExecuteAll(model);
             Assert.Equal("M", Configurator.Size(model).Value);
 
             Configurator.Extra(model).Value = true;
-            UserSelectionConfiguratorListHelper.AddNewListElement(model, Configurator.Items(model), _configurator);
+            UserSelectionConfiguratorListHelper.AddNewListElement(model, Configurator.Items(model), _processorConfigurator);
             var articles = processor.ModelChanged(model, Configurator.Items(model));
 
             Assert.Equal(new[] { System.Tuple.Create("L", 2) }, articles);
@@ -65,7 +85,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
         public void Processor_ForbidsArticleActionsToChangeTheModel()
         {
             var processor = new UserSelectionConfiguratorProcessor(Enumerable.Empty<ITriggeredAction>(), new IArticleAction[] { new Configurator.ClearingArticles() });
-            var model = _configurator.CreateRootGraph();
+            var model = _processorConfigurator.CreateRootGraph();
             Configurator.Size(model).Value = "S";
 
             Assert.Throws<UserSelectionConfiguratorException>(() => processor.ModelChanged(model, Configurator.Size(model)).ToList());
@@ -75,9 +95,9 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
         public void Persistence_SavesAndLoadsASelection()
         {
             var model = _configurator.CreateRootGraph();
-            UserSelectionConfiguratorListHelper.UpdateCount(model, Configurator.Items(model), 3, _configurator);
-            UserSelectionStructureHelper.GetChildInt(model, UserSelectionConfiguratorListHelper.GetOrderedChildren(model, Configurator.Items(model)).Last(), "Count").Value = 7;
-            Configurator.Size(model).Value = "a:b;c\\";
+            UserSelectionConfiguratorListHelper.UpdateCount(model, Slaves(model), 3, _configurator);
+            AsiStructureHelper.GetSlaveCountOption(model, AsiStructureHelper.GetSlaveRows(model, AsiSystem(model)).Last()).Value = 7;
+            PowerSupply(model).Value = "a:b;c\\";
             NewManager().Save(model, new[] { System.Tuple.Create("6ES7193-6BP00-0DA0", 1) });
 
             var loaded = _configurator.CreateRootGraph();
@@ -85,11 +105,11 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
             Assert.True(manager.HasSavedSelections());
             Assert.True(manager.Load(loaded, _configurator));
 
-            Assert.Equal("a:b;c\\", Configurator.Size(loaded).Value);
-            Assert.False(Configurator.Extra(loaded).HasValue);
-            var items = UserSelectionConfiguratorListHelper.GetOrderedChildren(loaded, Configurator.Items(loaded)).ToList();
-            Assert.Equal(new[] { "Root.Main.Items.0", "Root.Main.Items.1", "Root.Main.Items.2" }, items.Select(item => item.TreeId));
-            Assert.Equal(7, UserSelectionStructureHelper.GetChildInt(loaded, items[2], "Count").Value);
+            Assert.Equal("a:b;c\\", PowerSupply(loaded).Value);
+            Assert.False(AsiStructureHelper.GetAsiMasterMlfbOption(loaded, AsiSystem(loaded)).HasValue);
+            var items = AsiStructureHelper.GetSlaveRows(loaded, AsiSystem(loaded)).ToList();
+            Assert.Equal(new[] { "AsiSystem.Slaves.0", "AsiSystem.Slaves.1", "AsiSystem.Slaves.2" }, items.Select(item => item.TreeId));
+            Assert.Equal(7, AsiStructureHelper.GetSlaveCountOption(loaded, items[2]).Value);
             Assert.Equal("6ES7193-6BP00-0DA0", _graph.GetArticles<Article>(_device).Single().Mlfb);
         }
 
@@ -97,7 +117,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
         public void RemovingAListElement_RenumbersTheRest()
         {
             var model = _configurator.CreateRootGraph();
-            var items = Configurator.Items(model);
+            var items = Slaves(model);
             UserSelectionConfiguratorListHelper.UpdateCount(model, items, 3, _configurator);
             var children = UserSelectionConfiguratorListHelper.GetOrderedChildren(model, items).ToList();
 
@@ -105,20 +125,20 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
 
             Assert.Equal(2, items.Count);
             Assert.Equal(new[] { children[1], children[2] }, UserSelectionConfiguratorListHelper.GetOrderedChildren(model, items));
-            Assert.Equal("Root.Main.Items.1.Count", UserSelectionStructureHelper.GetChildInt(model, children[2], "Count").TreeId);
+            Assert.Equal("AsiSystem.Slaves.1.SlaveCount", AsiStructureHelper.GetSlaveCountOption(model, children[2]).TreeId);
             Assert.Throws<UserSelectionConfiguratorException>(() => UserSelectionConfiguratorListHelper.RemoveListElement(model, items, children[0]));
         }
 
         [Fact]
         public void Load_AppliesWhatItCanAndReportsBadOrUnknownPairs()
         {
-            _device.Properties["UserSelections"] = "Root.Main.Items:2;Root.Main.Items.1.Count:abc;Root.Main.Gone:1;Root.Main.Extra:True;";
+            _device.Properties["UserSelections"] = "AsiSystem.Slaves:2;AsiSystem.Slaves.1.SlaveCount:abc;AsiSystem.Gone:1;AsiSystem.AsiPowerSupplyType:None;";
             var model = _configurator.CreateRootGraph();
 
             Assert.False(NewManager().Load(model, _configurator));
 
-            Assert.Equal(2, Configurator.Items(model).Count);
-            Assert.True(Configurator.Extra(model).Value);
+            Assert.Equal(2, Slaves(model).Count);
+            Assert.Equal("None", PowerSupply(model).Value);
         }
 
         [Fact]
@@ -126,13 +146,13 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
         {
             var manager = NewManager();
             var model = _configurator.CreateRootGraph();
-            Configurator.Extra(model).Value = true;
+            PowerSupply(model).Value = "AsiPower";
             manager.Save(model, Enumerable.Empty<System.Tuple<string, int>>());
 
             Assert.False(manager.Update(model, _configurator));
-            _device.Properties["UserSelections"] = "Root.Main.Extra:False;";
+            _device.Properties["UserSelections"] = "AsiSystem.AsiPowerSupplyType:None;";
             Assert.True(manager.Update(model, _configurator));
-            Assert.False(Configurator.Extra(model).Value);
+            Assert.Equal("None", PowerSupply(model).Value);
 
             var none = UserSelectionPersistenceManager.CreateManagerWithoutPersistence(_logger, _service);
             Assert.False(none.HasSavedSelections());

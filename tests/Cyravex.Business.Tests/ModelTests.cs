@@ -1,6 +1,7 @@
 using System;
 using Cyravex.Business.Model;
 using Cyravex.Business.Model.Helper;
+using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Graph;
 using Xunit;
 
@@ -8,14 +9,10 @@ namespace Cyravex.Business.Tests
 {
     public class ModelTests
     {
-        private class BusinessNode : Node, IBusinessObject
-        {
-        }
-
         [Fact]
         public void GetPropertyValueReadsTheStoredValueTyped()
         {
-            var node = new BusinessNode();
+            var node = new Identifiable();
             node.SetProperty("Count", 3);
 
             Assert.Equal(3, BusinessObjectHelper.GetPropertyValue<int>(node, "Count"));
@@ -24,7 +21,7 @@ namespace Cyravex.Business.Tests
         [Fact]
         public void GetPropertyValueMissingGivesDefaultAndWrongTypeThrows()
         {
-            var node = new BusinessNode();
+            var node = new Identifiable();
             node.SetProperty("Count", 3);
 
             Assert.Equal(0, BusinessObjectHelper.GetPropertyValue<int>(node, "Missing"));
@@ -36,7 +33,7 @@ namespace Cyravex.Business.Tests
         public void GetPropertyValueRejectsMissingArguments()
         {
             Assert.Equal("businessObject", Assert.Throws<ArgumentNullException>(() => BusinessObjectHelper.GetPropertyValue<int>(null, "Count")).ParamName);
-            Assert.Equal("propertyKey", Assert.Throws<ArgumentNullException>(() => BusinessObjectHelper.GetPropertyValue<int>(new BusinessNode(), "")).ParamName);
+            Assert.Equal("propertyKey", Assert.Throws<ArgumentNullException>(() => BusinessObjectHelper.GetPropertyValue<int>(new Identifiable(), "")).ParamName);
         }
     }
 }

@@ -296,7 +296,8 @@ namespace Cyravex.Graph
 
         public IEnumerable<INode> GetNodesFromIncomingEdges(INode node, AggregationType aggregation = AggregationType.Composite, Func<IEdge, bool> predicate = null)
         {
-            return GetIncomingEdges(node, aggregation).Where(predicate ?? (e => true)).Select(e => e.Source);
+            // An edge from a node to itself (an empty slot on its rack) leads to no other node.
+            return GetIncomingEdges(node, aggregation).Where(predicate ?? (e => true)).Select(e => e.Source).Where(source => !node.Equals(source));
         }
 
         public IEnumerable<T> GetNodesFromIncomingEdges<T>(INode node, AggregationType aggregation = AggregationType.Composite, Func<IEdge, bool> predicate = null)
@@ -307,7 +308,7 @@ namespace Cyravex.Graph
 
         public IEnumerable<INode> GetNodesFromOutgoingEdges(INode node, AggregationType aggregation = AggregationType.Composite, Func<IEdge, bool> predicate = null)
         {
-            return GetOutgoingEdges(node, aggregation).Where(predicate ?? (e => true)).Select(e => e.Target);
+            return GetOutgoingEdges(node, aggregation).Where(predicate ?? (e => true)).Select(e => e.Target).Where(target => !node.Equals(target));
         }
 
         public IEnumerable<T> GetNodesFromOutgoingEdges<T>(INode node, AggregationType aggregation = AggregationType.Composite, Func<IEdge, bool> predicate = null)

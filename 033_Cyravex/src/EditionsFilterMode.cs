@@ -275,6 +275,16 @@ namespace Cyravex
         /// <summary>
         /// Ignores the device types the edition hides; its hidden order numbers still apply.
         /// </summary>
-        IgnoreDeviceTypes
+        IgnoreDeviceTypes,
+
+        /// <summary>
+        /// Takes the editions the user works with; filters where Use does.
+        /// </summary>
+        UserEditions,
+
+        /// <summary>
+        /// Does not filter by editions; no editions filter.
+        /// </summary>
+        NotFilterEditions
     }
 }

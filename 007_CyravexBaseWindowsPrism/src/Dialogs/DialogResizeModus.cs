@@ -40,6 +40,16 @@ namespace Cyravex.Base.Windows.Prism.Dialogs
         /// <summary>
         /// The dialog takes the size of its content.
         /// </summary>
-        ContentSize
+        ContentSize,
+
+        /// <summary>
+        /// The dialog takes the size of its content.
+        /// </summary>
+        SizeToContent,
+
+        /// <summary>
+        /// The dialog cannot be dragged away from where it opened.
+        /// </summary>
+        DisableDragging
     }
 }

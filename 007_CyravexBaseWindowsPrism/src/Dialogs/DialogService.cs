@@ -331,7 +331,18 @@ namespace Cyravex.Base.Windows.Prism.Dialogs
 						break;
 
 					case DialogResizeModus.ContentSize:
+					case DialogResizeModus.SizeToContent:
 						dialog.SizeToContent = SizeToContent.WidthAndHeight;
+						break;
+
+					case DialogResizeModus.DisableDragging:
+						// Once shown, a move puts the dialog back where it opened.
+						dialog.ContentRendered += (sender, e) =>
+						{
+							var left = dialog.Left;
+							var top = dialog.Top;
+							dialog.LocationChanged += (s, a) => { dialog.Left = left; dialog.Top = top; };
+						};
 						break;
 				}
 

@@ -296,8 +296,7 @@ namespace Cyravex.Graph
 
         public IEnumerable<INode> GetNodesFromIncomingEdges(INode node, AggregationType aggregation = AggregationType.Composite, Func<IEdge, bool> predicate = null)
         {
-            // An edge from a node to itself (an empty slot on its rack) leads to no other node.
-            return GetIncomingEdges(node, aggregation).Where(predicate ?? (e => true)).Select(e => e.Source).Where(source => !node.Equals(source));
+            return GetIncomingEdges(node, aggregation).Where(predicate ?? (e => true)).Select(e => e.Source);
         }
 
         public IEnumerable<T> GetNodesFromIncomingEdges<T>(INode node, AggregationType aggregation = AggregationType.Composite, Func<IEdge, bool> predicate = null)
@@ -308,7 +307,7 @@ namespace Cyravex.Graph
 
         public IEnumerable<INode> GetNodesFromOutgoingEdges(INode node, AggregationType aggregation = AggregationType.Composite, Func<IEdge, bool> predicate = null)
         {
-            return GetOutgoingEdges(node, aggregation).Where(predicate ?? (e => true)).Select(e => e.Target).Where(target => !node.Equals(target));
+            return GetOutgoingEdges(node, aggregation).Where(predicate ?? (e => true)).Select(e => e.Target);
         }
 
         public IEnumerable<T> GetNodesFromOutgoingEdges<T>(INode node, AggregationType aggregation = AggregationType.Composite, Func<IEdge, bool> predicate = null)

@@ -26,12 +26,13 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
         }
 
         [Fact]
-        public void OpeningAnOldProject_MergesTheCentralModuleListsIntoOneNumberedList()
+        public void OpeningAnOldProject_MergesTheModuleListsIntoOneNumberedListOfThePlantAndOfEachUnit()
         {
             _plant.SetProperty("UserSelections",
                 "PlantConfiguration.CentralModules.IoModules.0.ModuleMlfb:6ES7521-1BL00-0AB0;PlantConfiguration.CentralModules.IoModules.0.Count:2;" +
                 "PlantConfiguration.CentralModules.IoModules.1.ModuleMlfb:;" +
-                "PlantConfiguration.CentralModules.FailsafeModules.0.ModuleMlfb:6ES7526-1BH00-0AB0;", true);
+                "PlantConfiguration.CentralModules.FailsafeModules.0.ModuleMlfb:6ES7526-1BH00-0AB0;" +
+                "PlantConfiguration.DecentralModules.Units.0.UnitOtherModules.2.ModuleMlfb:6ES7131-6BF01-0BA0;", true);
 
             PlantConfiguratorRepairer.MustRepairSolutionGraph(_graph, "1.0")();
 
@@ -42,7 +43,12 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
             Assert.Equal("6ES7526-1BH00-0AB0", selections["PlantConfiguration.CentralModules.Modules.1.ModuleMlfb"]);
             Assert.Equal("PlantConfigurator.TableNames.FailsafeModules", selections["PlantConfiguration.CentralModules.Modules.1.ModuleScope"]);
             Assert.Equal("2", selections["PlantConfiguration.CentralModules.Modules"]);
-            Assert.DoesNotContain(selections.Keys, key => key.Contains("IoModules") || key.Contains("FailsafeModules"));
+            Assert.DoesNotContain(selections.Keys, key => key.Contains("IoModules") || key.Contains("FailsafeModules") || key.Contains("OtherModules"));
+
+            // A unit's modules are numbered per unit.
+            Assert.Equal("6ES7131-6BF01-0BA0", selections["PlantConfiguration.DecentralModules.Units.0.UnitModules.0.ModuleMlfb"]);
+            Assert.Equal("PlantConfigurator.TableNames.OtherModules", selections["PlantConfiguration.DecentralModules.Units.0.UnitModules.0.ModuleScope"]);
+            Assert.Equal("1", selections["PlantConfiguration.DecentralModules.Units.0.UnitModules"]);
 
             // Repaired once, nothing is left to repair.
             Assert.Null(PlantConfiguratorRepairer.MustRepairSolutionGraph(_graph, "1.0"));

@@ -50,13 +50,13 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
     /// (WPF screen size) and with them the solution graph app component, so no business command
     /// runs here; the settings (054's AppSettings) and the editions service built on them.
     /// </summary>
-    internal static class Program
+    internal static class Env
     {
         public static readonly UnityContainer Container = new UnityContainer();
 
-        static Program()
+        static Env()
         {
-            AssemblyHelper.MainAssembly = AssemblyHelper.MainAssembly ?? typeof(Program).Assembly;
+            AssemblyHelper.MainAssembly = AssemblyHelper.MainAssembly ?? typeof(Env).Assembly;
             var c = Container;
             var single = (Func<LifetimeManager>)(() => new ContainerControlledLifetimeManager());
             c.RegisterType<ILogger, Logger>(single(), new InjectionConstructor(null, Path.Combine(Path.GetTempPath(), "mdc-log"), "1"));

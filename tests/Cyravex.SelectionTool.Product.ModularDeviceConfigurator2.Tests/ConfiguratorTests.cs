@@ -1,0 +1,91 @@
+using System.Collections.Generic;
+using System.Linq;
+using Cyravex.Base.AppComponents.Rules;
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Rule;
+using Cyravex.SelectionTool.Business.Rules.S7_LOGO8;
+using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core;
+using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core.ValueObjects;
+using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Configurator;
+using static Cyravex.Base.Prism.SelectionTool.Messages.ShowMdcRuleViolationTechMessage;
+using Microsoft.Practices.Unity;
+using Xunit;
+
+namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
+{
+    /// <summary>
+    /// The configurator of an S7-1500. The placing itself (MasterConfiguratorViewModel's
+    /// OnPlaceCatalogItems and the business commands it runs) waits for the solution graph app
+    /// component and the dialog service, whose WPF types can't load here; the core's request to
+    /// place is tested beneath it. MasterConfiguratorViewModel's overview areas (WPF data grid
+    /// types, tasks on the UI scheduler) bring Mono down, so the check area is built alone.
+    /// </summary>
+    public class ConfiguratorTests
+    {
+        private readonly Device _device = Env.CreateS71500();
+        private readonly ConfiguratorCore _core;
+
+        public ConfiguratorTests()
+        {
+            _core = new ConfiguratorCore { CurrentDevice = _device };
+        }
+
+        [Fact]
+        public void PlacingFromTheCatalog_AsksToPlaceEachArticleWithoutAccessories_AsOftenAsChosen()
+        {
+            var placed = new List<(IEnumerable<PlaceCatalogItemValueObject> Items, object Target)>();
+            _core.PlaceCatalogItems += (items, target) => placed.Add((items, target));
+            var cpu = new CatalogItem("6ES7511-1AK02-0AB0", "CPU", "Module", CatalogItem.CatalogItemTypes.Article);
+            var slot = Env.Graph.GetSlots(Env.Graph.GetRacks(_device).Single()).First();
+
+            _core.RaisePlaceCatalogItems(new Dictionary<CatalogItem, int> { { cpu, 2 }, { new CatalogItem("Folder", "Folder"), 1 } }, slot);
+
+            var item = Assert.Single(Assert.Single(placed).Items);
+            Assert.Same(slot, placed[0].Target);
+            Assert.Equal(2, item.ArticleMultiplier);
+            Assert.Empty(item.AccessoryMlfbs);
+
+            // A quantity of zero asks to place nothing; a target that takes no article: no request.
+            _core.RaisePlaceCatalogItems(new Dictionary<CatalogItem, int> { { cpu, 0 } });
+            Assert.Empty(placed[1].Items);
+            _core.RaisePlaceCatalogItems(new Dictionary<CatalogItem, int> { { cpu, 1 } }, Env.Graph.GetRacks(_device).Single());
+            Assert.Equal(2, placed.Count);
+        }
+
+        [Fact]
+        public void ChoosingOtherSlots_ForgetsTheUsersAccessoryChange_UnlessASlotIsKept()
+        {
+            var slots = Env.Graph.GetSlots(Env.Graph.GetRacks(_device).Single()).OrderBy(slot => slot.SlotPositionInRack).ToList();
+            _core.SelectedSlots = new[] { slots[1], slots[2] };
+            _core.AccessoryChangedByUser = true;
+
+            _core.SelectedSlots = new[] { slots[2], slots[3] };
+            Assert.True(_core.AccessoryChangedByUser);
+
+            _core.SelectedSlots = new[] { slots[4] };
+            Assert.False(_core.AccessoryChangedByUser);
+        }
+
+        [Fact]
+        public void TheCheckArea_ListsTheDevicesViolations_AllOrOnlyThoseOfTheChosenKind_AsTheRulesReportThem()
+        {
+            var normal = new RuleConstraintViolation(_device, new MaxOneGapRule());
+            var acknowledgeable = new RuleConstraintViolation(_device, new NoSiplusModulesAvailableRule());
+            var other = new RuleConstraintViolation(Env.Graph.GetProject(_device), new MaxOneGapRule());
+            var receiver = (RuleConstraintViolationAppComponent)Env.Container.Resolve<IViolationReceiver>();
+            var check = new CheckAreaViewModel(_core);
+
+            receiver.UpdateRuleConstraintViolations(null, new[] { normal, acknowledgeable, other }, null);
+            Assert.Equal(new[] { normal, acknowledgeable }, check.Violations);
+
+            check.Refresh(ViolationTypes.OnlyNormalRule);
+            Assert.Equal(new[] { normal }, check.Violations);
+            check.Refresh(ViolationTypes.OnlyAcknowledgement);
+            Assert.Equal(new[] { acknowledgeable }, check.Violations);
+
+            receiver.UpdateRuleConstraintViolations(null, new RuleConstraintViolation[0], null);
+            Assert.Empty(check.Violations);
+            check.Dispose();
+        }
+    }
+}

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
@@ -17,17 +18,23 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Tests
     /// </summary>
     public class ConfiguratorCoreTests
     {
+        // The core is one for the program and keeps the graph it was first given.
+        private static readonly UnityContainer Container = new UnityContainer();
         private readonly ISolutionGraph _graph;
         private readonly ConfiguratorCore _core = ConfiguratorCore.GetInstance();
         private readonly Project _line;
 
+        static ConfiguratorCoreTests()
+        {
+            Container.RegisterType<ISolutionGraph, SolutionGraph>(new ContainerControlledLifetimeManager());
+            var locator = new ServiceLocatorService(Container);
+            ServiceLocator.SetAction(() => locator);
+        }
+
         public ConfiguratorCoreTests()
         {
-            var container = new UnityContainer();
-            container.RegisterType<ISolutionGraph, SolutionGraph>(new ContainerControlledLifetimeManager());
-            _graph = container.Resolve<ISolutionGraph>();
-            var locator = new ServiceLocatorService(container);
-            ServiceLocator.SetAction(() => locator);
+            _graph = Container.Resolve<ISolutionGraph>();
+            _graph.Clear();
             var solution = SolutionFactory.CreateSolution("Plant");
             _graph.Add(solution);
             _graph.Add(solution, _line = SolutionFactory.CreateProject("Line"));
@@ -67,6 +74,24 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Tests
 
             _core.Reset();
             Assert.False(_core.CanCreateUnconnectedPowerSupply());
+        }
+    
+        [Fact]
+        public void RemovingAnElementFromTheSelection_TellsTheViews_OnlyWhenItWasSelected()
+        {
+            var plc = _graph.CreateDevice(_line, "PLC", "S7_1500");
+            var hmi = _graph.CreateDevice(_line, "HMI", "Panels");
+            _core.SelectedObjects = new object[] { plc, hmi };
+            var seen = new List<IEnumerable<object>>();
+            _core.SelectedObjectsChanged += seen.Add;
+
+            _core.RemoveSelectedIdentifiable(plc);
+            _core.RemoveSelectedIdentifiable(plc);
+            _core.SelectedObjectsChanged -= seen.Add;
+
+            Assert.Equal(new object[] { hmi }, Assert.Single(seen));
+            // A project has no properties view in the network configurator.
+            Assert.Null(_core.CreatePropertiesViewModel(_core, _line));
         }
     }
 }

@@ -107,15 +107,24 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
             }
             catch (Exception ex)
             {
-                ////wenn die Edition nicht gefunden wird, dann muss auch der Dateiname in der SelectionTool.config geloescht werden
-                ////der User wird benachrichtigt
-                AppSettings.ActualEdition = "";
-                var message = TextProvider.GetText("Editions.LoadActualEditionError.Message") + Environment.NewLine + Environment.NewLine + ex.Message;
-                var caption = TextProvider.GetText("Editions.LoadActualEditionError.Title");
-                DialogService.ShowMessageBox(message, caption, MessageBoxButton.OK, MessageBoxImage.Error);
+                OnLoadActualEditionError(ex);
             }
 
             return string.Empty;
+        }
+
+        /// <summary>
+        /// The error path of GetCurrentEditionName, on its own so that reading the edition needs no
+        /// window type until an error is shown.
+        /// </summary>
+        private static void OnLoadActualEditionError(Exception ex)
+        {
+            ////wenn die Edition nicht gefunden wird, dann muss auch der Dateiname in der SelectionTool.config geloescht werden
+            ////der User wird benachrichtigt
+            AppSettings.ActualEdition = "";
+            var message = TextProvider.GetText("Editions.LoadActualEditionError.Message") + Environment.NewLine + Environment.NewLine + ex.Message;
+            var caption = TextProvider.GetText("Editions.LoadActualEditionError.Title");
+            DialogService.ShowMessageBox(message, caption, MessageBoxButton.OK, MessageBoxImage.Error);
         }
 
         public static string GetEditionDirectoryPath(string editionName)

@@ -9,10 +9,11 @@ namespace Cyravex.SelectionTool.MainUIModule {
     using System.Linq;
     using System.Threading.Tasks;
     using System.Xml.Linq;
-    using Base.SelectionTool.Settings;
-    using Base.Prism.SelectionTool.Helper;
+    using Cyravex.Base.SelectionTool.Settings;
+    using Cyravex.Base.Prism.SelectionTool.Helper;
     using Collections;
     using Collections.Generic;
+    using Cyravex.Properties;
     using IO;
     using Logging;
     using Person;
@@ -466,6 +467,13 @@ namespace Cyravex.SelectionTool.MainUIModule {
         }
 
 
+        /// <summary>
+        /// The settings as an XML document, one element per setting.
+        /// </summary>
+        public XDocument ExportSettings() {
+            return _settings.GetSettings();
+        }
+
         public IEnumerable<Person> GetContacts() {
             return Contacts;
         }
@@ -483,6 +491,13 @@ namespace Cyravex.SelectionTool.MainUIModule {
                 ? new List<FileInfo>()
                 : RecentProjects.Where(file => !string.IsNullOrEmpty(file.Path))
                      .Where(file => file.Path.EndsWith(fileExtension));
+        }
+
+        /// <summary>
+        /// Takes the values of an exported settings document; a later Save persists them.
+        /// </summary>
+        public void ImportSettings(XDocument settingsContent) {
+            _settings.SetSettings(settingsContent);
         }
 
         private void MigrateRecentFiles() {

@@ -414,6 +414,8 @@ namespace Cyravex.Business
             PhysicalMLFBExportHardwareFirmware = 2012,
             [Description("Export - Devices")]
             DeviceExport = 2013,
+            [Description("Application - Exception")]
+            Exception = 2014,
         }
     }
 }

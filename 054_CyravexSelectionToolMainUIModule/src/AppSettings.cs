@@ -25,7 +25,7 @@ namespace Cyravex.SelectionTool.MainUIModule {
     /// Wraps Properties.Settings.Default. Most setters call Save at once, so every assignment
     /// writes the whole settings store.
     /// </summary>
-    public class AppSettings : IAppSettings {
+    public class AppSettings : IAppSettings, Cyravex.Base.Settings.IAppSettingsExtension {
         /// <summary>
         /// Cap used only by AddRecentFile. When the list already holds 10 entries, the oldest one
         /// is dropped before the new one is inserted.
@@ -198,7 +198,7 @@ namespace Cyravex.SelectionTool.MainUIModule {
 
                 var className = Path.GetFileNameWithoutExtension(configurationFile);
                 return
-                    ServiceLocator.Current.GetInstance<Base.Services.Resources.IXmlResourceService>()
+                    ServiceLocator.Current.GetInstance<Cyravex.Base.Services.Resources.IXmlResourceService>()
                         .GetPathOfProductDefinitionGraph(className);
             }
             set { }

@@ -50,6 +50,14 @@ namespace Cyravex.Windows.Prism.Popup
         Success = 24,
         Error = 25,
         Dispose = 26,
-        Default = 27
+        Default = 27,
+        /// <summary>
+        /// Closed by the close button of the popup's window.
+        /// </summary>
+        CloseWindow = 28,
+        /// <summary>
+        /// Closed by the second of the footer's buttons (No in a Yes/No footer).
+        /// </summary>
+        Second = 29
     }
 }

@@ -10,8 +10,8 @@ namespace Cyravex.Windows.ApplicationTermination
     {
         event Action PublisherNotification;
         /// <summary>
-        /// Passing true allows the application to close; passing false vetoes it.
+        /// Passing true (the default) allows the application to close; passing false vetoes it.
         /// </summary>
-        void Terminate(bool allow);
+        void Terminate(bool allow = true);
     }
 }

@@ -10,6 +10,14 @@ namespace Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting
       Closed,
       Pause,
       Resume,
-      Cancel
+      Cancel,
+      /// <summary>
+      /// Another name of Running: raised when the popup has started.
+      /// </summary>
+      Start = Running,
+      /// <summary>
+      /// Another name of Closed: raised when the popup has stopped.
+      /// </summary>
+      Stop = Closed
    }
 }

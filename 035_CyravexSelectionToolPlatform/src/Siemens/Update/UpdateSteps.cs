@@ -24,6 +24,11 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Update
         /// </summary>
         UpdateCheck = Check,
 
+        /// <summary>
+        /// Another name of Check: the check for a newer version.
+        /// </summary>
+        CheckingForUpdate = Check,
+
         Download,
 
         /// <summary>
@@ -34,9 +39,19 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Update
         Execute,
 
         /// <summary>
+        /// Another name of Execute: the downloaded update is being installed by the updater.
+        /// </summary>
+        Installing = Execute,
+
+        /// <summary>
         /// The updater has started and the application shuts down so it can replace the files.
         /// </summary>
         ApplicationShutdown,
+
+        /// <summary>
+        /// Another name of ApplicationShutdown: the updater was started and the application exits.
+        /// </summary>
+        UpdaterExitSucces = ApplicationShutdown,
 
         NeedRestart,
 
@@ -46,6 +61,11 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Update
         /// The step ran to its end; after a check it means no newer version was found.
         /// </summary>
         Completed,
+
+        /// <summary>
+        /// Another name of Completed.
+        /// </summary>
+        Finished = Completed,
 
         /// <summary>
         /// A check found a newer version that can be downloaded.

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
 using System.Xml.Linq;
+using Business.ProductDefinition.Extension.Structure;
 using Cyravex.Base.AppComponents.Rules;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool;
@@ -155,6 +156,7 @@ using Cyravex.Windows.Extensions.ComponentOne.Excel;
 using Cyravex.Windows.Extensions.ComponentOne.Zip;
 using Cyravex.Windows.Prism.Popup;
 using Cyravex.Windows.Prism.Services;
+using IpcPromotionTool.Base.IpcPromotionTool.Services;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.PubSubEvents;
@@ -535,6 +537,12 @@ namespace Cyravex.SelectionTool.MainUIModule
 			Container.RegisterType<IConnectionService,ConnectionService>(new ContainerControlledLifetimeManager());
 
 			Container.RegisterType<IBreakingNewsService, BreakingNewsService>(new ContainerControlledLifetimeManager());
+
+			Container.RegisterType<IChangeSetGraph, ChangeSetGraph>(new ContainerControlledLifetimeManager());
+
+			Container.RegisterType<IChangeSetChangeTrackingService, ChangeSetChangeTrackingService>(new ContainerControlledLifetimeManager());
+
+			Container.RegisterType<IStatusService, StatusService>(new ContainerControlledLifetimeManager());
 
 
 			#region DeviceFactoryPlugins

@@ -1,6 +1,7 @@
 using Cyravex.Base.SelectionTool.Printing;
 using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Base.Text;
+using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 
 namespace Cyravex.Base.Prism.SelectionTool.Printing

@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -7,6 +6,7 @@ using System.Threading;
 using Business.ProductDefinition.Extension.Structure;
 using Cyravex.Base.Prism.SelectionTool.Printing;
 using Cyravex.Base.SelectionTool.Printing;
+using Cyravex.Reflection;
 using IpcPromotionTool.Base.IpcPromotionTool.Services;
 using Microsoft.Practices.Prism.UnityExtensions;
 using Microsoft.Practices.Unity;
@@ -16,16 +16,29 @@ namespace Cyravex.SelectionTool.MainUIModule.Tests
 {
     public class MainUIModuleTests
     {
+        public MainUIModuleTests()
+        {
+            // Under the test runner there is no entry assembly; the program's own stands for it.
+            if (AssemblyHelper.MainAssembly == null)
+            {
+                AssemblyHelper.MainAssembly = typeof(AppSettings).Assembly;
+            }
+        }
+
         /// <summary>
         /// The bootstrapper's constructor takes WPF start arguments, which Mono cannot load, so
-        /// its container setup is run on an instance built without it, as UnityBootstrapper.Run does.
+        /// its container setup is run on an instance built without it, as App's Run(true) does.
         /// </summary>
         private static IUnityContainer ConfigureContainer()
         {
             var bootstrapper = (Bootstrapper)FormatterServices.GetUninitializedObject(typeof(Bootstrapper));
             var container = new UnityContainer();
             typeof(UnityBootstrapper).GetProperty("Container", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(bootstrapper, container);
+            typeof(UnityBootstrapper).GetField("_useDefaultConfiguration", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(bootstrapper, true);
             typeof(Bootstrapper).GetField("_startArguments", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(bootstrapper, new string[0]);
+            // The services built while the container is configured read the Cyravex locator, which
+            // ConfigureServiceLocator points at the container only afterwards (see the report).
+            Cyravex.ServiceLocation.ServiceLocator.SetAction(() => container.Resolve<Cyravex.ServiceLocation.IServiceLocator>());
             typeof(Bootstrapper).GetMethod("ConfigureContainer", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(bootstrapper, null);
             return container;
         }
@@ -41,7 +54,7 @@ namespace Cyravex.SelectionTool.MainUIModule.Tests
             Assert.Same(container.Resolve<IChangeSetChangeTrackingService>(), changeTracking);
             Assert.IsType<StatusService>(container.Resolve<IStatusService>());
             Assert.IsType<PrintingService>(container.Resolve<IPrintingService>());
-            Assert.IsType<AppSettings>(container.Resolve<Base.Settings.IAppSettingsExtension>());
+            Assert.IsType<AppSettings>(container.Resolve<Cyravex.Base.Settings.IAppSettingsExtension>());
         }
 
         [Fact]
@@ -53,8 +66,9 @@ namespace Cyravex.SelectionTool.MainUIModule.Tests
 
             settings.DefaultSaveLocation = location;
 
-            var userFile = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath;
-            Assert.Contains(location, File.ReadAllText(userFile));
+            // The settings file lies in the user's folder (on Linux under ~/.local/share).
+            var userFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+            Assert.Contains(Directory.GetFiles(userFolder, "user.config", SearchOption.AllDirectories), file => File.ReadAllText(file).Contains(location));
 
             var exported = settings.ExportSettings();
             settings.DefaultSaveLocation = "other";

@@ -103,7 +103,8 @@ namespace Microsoft.Practices.Unity
                 throw new InvalidOperationException($"Resolution of {type} failed: it has no public constructor.");
             }
 
-            return constructor.Invoke(constructor.GetParameters().Select(p => Resolve(p.ParameterType, null)).ToArray());
+            // An optional parameter whose type is not registered takes its default value.
+            return constructor.Invoke(constructor.GetParameters().Select(p => p.IsOptional && p.ParameterType.IsInterface && !_registrations.Any(r => r.RegisteredType == p.ParameterType && r.Name == null) ? p.DefaultValue : Resolve(p.ParameterType, null)).ToArray());
         }
     }
 }

@@ -36,10 +36,10 @@ namespace Cyravex.SelectionTool.MainUIModule.Tests
             typeof(UnityBootstrapper).GetProperty("Container", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(bootstrapper, container);
             typeof(UnityBootstrapper).GetField("_useDefaultConfiguration", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(bootstrapper, true);
             typeof(Bootstrapper).GetField("_startArguments", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(bootstrapper, new string[0]);
-            // The services built while the container is configured read the Cyravex locator, which
-            // ConfigureServiceLocator points at the container only afterwards (see the report).
-            Cyravex.ServiceLocation.ServiceLocator.SetAction(() => container.Resolve<Cyravex.ServiceLocation.IServiceLocator>());
             typeof(Bootstrapper).GetMethod("ConfigureContainer", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(bootstrapper, null);
+            // ConfigureServiceLocator points the Cyravex locator at the container, then resolves the
+            // device event handler, whose views Mono cannot load.
+            Cyravex.ServiceLocation.ServiceLocator.SetAction(() => container.Resolve<Cyravex.ServiceLocation.IServiceLocator>());
             return container;
         }
 

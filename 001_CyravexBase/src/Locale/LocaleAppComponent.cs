@@ -23,10 +23,15 @@ namespace Cyravex.Base.Locale
         private readonly List<CultureInfo> _installedCultures;
         private readonly List<CultureInfo> _supportedCultures = Globalization.SupportedCultures.GetAll().ToList();
         private readonly List<CultureInfo> _supportedCulturesPreview = Globalization.SupportedCultures.GetAllIpcCultures().ToList();
+        private readonly IAppSettingsBase _appSettings;
         private CultureInfo _currentCulture;
 
-        public LocaleAppComponent(IXmlResourceService xmlResourceService)
+        /// <summary>
+        /// The program hands in its settings, as the component is built before the service locator is set.
+        /// </summary>
+        public LocaleAppComponent(IXmlResourceService xmlResourceService, IAppSettingsBase appSettings = null)
         {
+            _appSettings = appSettings;
             _installedCultures = _supportedCultures.Where(culture => HasProgramTexts(xmlResourceService, culture)).ToList();
 
             SetCurrentCulturePreviewFromSystem();
@@ -96,7 +101,7 @@ namespace Cyravex.Base.Locale
         /// <summary>
         /// The settings are optional: without them the culture is not kept between sessions.
         /// </summary>
-        private static IAppSettingsBase AppSettings => ServiceLocator.Current.TryGetInstance<IAppSettingsBase>();
+        private IAppSettingsBase AppSettings => _appSettings ?? ServiceLocator.Current.TryGetInstance<IAppSettingsBase>();
 
         public event Action<CultureInfo> CultureChanged;
 

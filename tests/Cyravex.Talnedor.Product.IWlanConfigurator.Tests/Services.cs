@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using System.Linq;
+using Cyravex.Base.Locale;
+using Cyravex.Base.Services;
+using Cyravex.Base.Prism.SelectionTool.DeviceCreation;
+using Cyravex.Base.SelectionTool.ChangeTracking;
+using Cyravex.Base.Services.Resources;
+using Cyravex.Base.Text;
+using Cyravex.Base.Windows.Prism.Services;
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Services;
+using Cyravex.Logging;
+using Cyravex.Reflection;
+using Cyravex.SelectionTool.Platform.Data.CsvResourceService;
+using Cyravex.SelectionTool.Platform.Data.DatabaseService;
+using Cyravex.SelectionTool.Platform.Data.XmlDatabaseService;
+using Cyravex.SelectionTool.Platform.Data.XmlService;
+using Cyravex.SelectionTool.Platform.Product;
+using Cyravex.SelectionTool.Platform.Services;
+using Cyravex.SelectionTool.Platform.Text;
+using Cyravex.SelectionTool.ProductSystem.XML;
+using Cyravex.ServiceLocation;
+using Cyravex.Business.SelectionTool.Specific.Services;
+using Cyravex.ComponentModel;
+using Cyravex.Talnedor.Product.IWlanConfigurator.Factory;
+using Cyravex.Talnedor.Product.IWlanConfigurator.Model;
+using Microsoft.Practices.Unity;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Cyravex.Talnedor.Product.IWlanConfigurator.Tests
+{
+    /// <summary>
+    /// The program's services as 054's bootstrapper registers them, behind the service locator, over
+    /// 035's data folder (App.config: DataFolderPath). Waiting for 054's AppSettings: the editions
+    /// service (the product database runs without an edition) and with it every program text.
+    /// </summary>
+    internal static class Services
+    {
+        public static readonly UnityContainer Container = new UnityContainer();
+
+        static Services()
+        {
+            if (AssemblyHelper.MainAssembly == null)
+                AssemblyHelper.MainAssembly = typeof(Services).Assembly;
+            var locator = new ServiceLocatorService(Container);
+            ServiceLocator.SetAction(() => locator);
+            var life = (Func<LifetimeManager>)(() => new ContainerControlledLifetimeManager());
+            Container.RegisterType<ILogger, Logger>(life(), new InjectionConstructor(null, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log"), "1"));
+            Container.RegisterType<IXmlResourceService, XmlResourceService>(life());
+            Container.RegisterType<ILocaleAppComponent, LocaleAppComponent>(life());
+            Container.RegisterType<ILocaleTextService, LocaleTextService>(life());
+            Container.RegisterType<ITextAppComponent, TextAppComponent>(life());
+            Container.RegisterType<IProductDatabaseService, XmlDatabaseService>(life(), new InjectionConstructor(Get<ILocaleAppComponent>(), Get<IXmlResourceService>(), Get<ILogger>(), null));
+            Container.RegisterType<IApplicationDatabaseService, XmlDatabaseService>(life());
+            Container.RegisterType<INonPersistentProductService, NonPersistentProductService>(life());
+            Container.RegisterType<IGroupService, XmlGroupService>(life());
+            Container.RegisterType<IXmlService, XmlService>(life());
+            Container.RegisterType<ICsvResourceService, CsvResourceService>(life());
+            Container.RegisterType<IDeviceMigrationService, MigrationXmlService>(life());
+            Container.RegisterType<IStandardTo25MmMigrationService, StandardTo25MmMigrationXmlService>(life());
+            Container.RegisterType<IProductService, XmlProductService>(life(), new InjectionConstructor(Get<IProductDatabaseService>(), Get<IGroupService>(), Get<IXmlService>(), null,
+                Get<INonPersistentProductService>(), Get<ICsvResourceService>(), Get<IDeviceMigrationService>(), Get<IStandardTo25MmMigrationService>(), Get<ILogger>()));
+            Container.RegisterType<IProductSpecificService, ProductSpecificService>(life());
+            Container.RegisterType<ISolutionGraph, SolutionGraph>(life());
+            Container.RegisterType<IChangeTrackingService, ChangeTrackingService>(life());
+            // Waiting for 054: the mall service (AppSettings); WPF: the dialog and waiting popup services.
+            Container.RegisterType<IDeviceFactoryPlugin, WlanFactoryPlugin>(nameof(WlanFactoryPlugin), life(), new InjectionConstructor(Get<ILocaleAppComponent>(), Get<IProductService>(),
+                Get<ILogger>(), Get<IChangeTrackingService>(), null, Get<ITextAppComponent>(), null, null));
+            Container.RegisterType<IDeviceFactoryService, DeviceFactoryService>(life());
+            Get<ISolutionGraph>().Add(SolutionFactory.CreateSolution("Solution"));
+        }
+
+        public static T Get<T>() => Container.Resolve<T>();
+
+        /// <summary>The wrapper the main view model and the device factory build.</summary>
+        public static ServiceWrapper Wrapper() => new ServiceWrapper(Get<ILocaleAppComponent>(), Get<ISolutionGraph>(), Get<IProductService>(), Get<ILogger>(), Get<ITextAppComponent>());
+
+        /// <summary>A new project of the solution.</summary>
+        public static Project NewProject()
+        {
+            var graph = Get<ISolutionGraph>();
+            var project = SolutionFactory.CreateProject("P" + graph.GetProjects(graph.GetSolution()).Count());
+            graph.Add(graph.GetSolution(), project);
+            return project;
+        }
+    }
+}

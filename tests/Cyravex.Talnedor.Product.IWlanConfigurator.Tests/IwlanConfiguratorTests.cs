@@ -74,5 +74,24 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Tests
             var loaded = Load(device);
             Assert.Equal(articles, _processor.GetArticles(loaded));
         }
+
+        [Fact]
+        public void ACountryWhoseLicencesLeaveOutTheAccessPoint_ClearsIt()
+        {
+            var model = Load(NewDevice());
+            var country = IwlanStructureHelper.GetCountryOption(model);
+            country.Value = "Germany";
+            _processor.ModelChanged(model, country);
+            var option = IwlanStructureHelper.GetDeviceOption(model, IwlanStructureHelper.GetDeviceComposition(model, IwlanStructureHelper.GetDevicePage(model)));
+            option.Value = AccessPoint;
+            _processor.ModelChanged(model, option);
+
+            // France licences only another group of devices.
+            country.Value = "France";
+            _processor.ModelChanged(model, country);
+            Assert.Equal("FR", IwlanStructureHelper.GetCountryIsoOption(model).Value);
+            Assert.False(option.HasValue);
+            Assert.Empty(_processor.GetArticles(model));
+        }
     }
 }

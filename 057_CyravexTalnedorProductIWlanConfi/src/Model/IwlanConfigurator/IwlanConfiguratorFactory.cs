@@ -55,8 +55,9 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator
             // Order matters here: defaults and country settings come first so that later actions
             // such as interface and antenna counts see initialised values.
             yield return new InitializeDefaultValues(serviceWrapper, ModelInitializer);
-            yield return new CountryChanged(serviceWrapper, ModelInitializer);
+            // The ISO code of the new country is set before the device is checked against its licences.
             yield return new InternalCountryIso(serviceWrapper, ModelInitializer);
+            yield return new CountryChanged(serviceWrapper, ModelInitializer);
             // Unlike the other actions, this one also gets the root configurator node so it can
             // set counts on it.
             yield return new SetInterfaceAndAntennaCount(serviceWrapper, ModelInitializer, IwlanConfigurators.IwlanConfigurator);

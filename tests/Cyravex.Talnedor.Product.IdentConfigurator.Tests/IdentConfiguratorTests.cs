@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Services;
+using Cyravex.Graph;
+using Cyravex.Logging;
+using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
+using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
+using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
+using Cyravex.Talnedor.Product.IdentConfigurator.Common;
+using Cyravex.Talnedor.Product.IdentConfigurator.Core;
+using Cyravex.Talnedor.Product.IdentConfigurator.Helper;
+using Cyravex.Talnedor.Product.IdentConfigurator.IdentFactory;
+using Xunit;
+
+namespace Cyravex.Talnedor.Product.IdentConfigurator.Tests
+{
+    /// <summary>
+    /// An RFID system configured as the configurator core of IdentFactoryHelper runs it, beneath the
+    /// core itself (its loading names WPF's MessageBoxButton, 055's UserSelectionConfiguratorCore):
+    /// the factory the helper picks for the device, the saved choice loaded, all triggered actions
+    /// run, then those of each changed option, the result saved into the device.
+    /// </summary>
+    public class IdentConfiguratorTests
+    {
+        private const string Reader = "6GT2801-1CA10";
+        private const string Transponder = "6GT2600-0AD10";
+        private readonly Device _device = Services.NewDevice("RfidSystems");
+        private readonly IUserSelectionConfiguratorFactory _factory;
+        private readonly UserSelectionConfiguratorProcessor _processor;
+
+        public IdentConfiguratorTests()
+        {
+            var wrapper = new ServiceWrapper(Services.Get<IProductService>(), null, Services.Get<ILogger>(), null, null, Graph, _device, null, null, null, null, null, null);
+            _factory = IdentFactoryHelper.CreateFactory(_device, wrapper);
+            _processor = new UserSelectionConfiguratorProcessor(_factory.TriggeredActions, _factory.ArticleActions);
+        }
+
+        private static ISolutionGraph Graph => Services.Get<ISolutionGraph>();
+
+        private IdentPersistenceManagerWithActions Persistence() => new IdentPersistenceManagerWithActions(Services.Get<ILogger>(), _device,
+            new LocalGraphUserSelectionService(Graph, Services.Get<IProductService>(), _device));
+
+        private IGraph Load()
+        {
+            var model = _factory.CreateRootGraph();
+            Assert.True(Persistence().Load(model, new CommonModelInitializer(Services.Get<IProductService>())));
+            _processor.ExecuteAll(model);
+            return model;
+        }
+
+        private List<Tuple<string, int>> Choose(IGraph model, UserSelectionConfiguratorOptionalString option, string value)
+        {
+            option.Value = value;
+            return _processor.ModelChanged(model, option).ToList();
+        }
+
+        [Fact]
+        public void AReaderAndTransponderForTheReadDistance_GoIntoTheDevice_AndTheSavedChoiceGivesThemAgain()
+        {
+            var model = Load();
+            var distance = RfidStructureHelper.GetReadDistanceOption(model);
+            distance.Value = 40;
+            _processor.ModelChanged(model, distance);
+            Assert.True(UserSelectionStructureHelper.GetPage(model, "TransponderAndReaderPage").Visible);
+            var reader = RfidStructureHelper.GetReaderMlfbOption(model);
+            var transponder = RfidStructureHelper.GetTransponderMlfbOption(model);
+            Assert.Equal(new[] { Reader }, reader.AvailableValues);
+            Assert.Equal(new[] { Transponder }, transponder.AvailableValues);
+            Choose(model, reader, Reader);
+            var articles = Choose(model, transponder, Transponder);
+            Assert.Equal(new[] { Tuple.Create(Transponder, 1), Tuple.Create(Reader, 1) }, articles);
+            Persistence().Save(model, articles);
+
+            Assert.Equal(new[] { Transponder, Reader }, Graph.GetArticles(_device).Select(article => article.Mlfb));
+            Assert.Equal(articles, _processor.GetArticles(Load()));
+        }
+
+        [Fact]
+        public void AReadDistanceBeyondTheReader_OrAnotherSystem_LeavesNoReaderAndNothingToOrder()
+        {
+            var model = Load();
+            var distance = RfidStructureHelper.GetReadDistanceOption(model);
+            distance.Value = 40;
+            _processor.ModelChanged(model, distance);
+            Choose(model, RfidStructureHelper.GetReaderMlfbOption(model), Reader);
+            Choose(model, RfidStructureHelper.GetTransponderMlfbOption(model), Transponder);
+
+            distance.Value = 60;
+            Assert.Empty(_processor.ModelChanged(model, distance));
+            Assert.False(UserSelectionStructureHelper.GetPage(model, "TransponderAndReaderPage").Visible);
+            Assert.Empty(RfidStructureHelper.GetReaderMlfbOption(model).AvailableValues);
+
+            distance.Value = 40;
+            _processor.ModelChanged(model, distance);
+            Assert.Empty(Choose(model, RfidStructureHelper.GetSystemOption(model), "RfidConfigurator.PropertiesPage.System.RF300"));
+            Assert.Empty(RfidStructureHelper.GetReaderMlfbOption(model).AvailableValues);
+        }
+    }
+}

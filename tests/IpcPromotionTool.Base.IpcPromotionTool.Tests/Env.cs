@@ -15,6 +15,15 @@ using Cyravex.Base.Services;
 using Cyravex.Base.Services.Resources;
 using Cyravex.Base.Text;
 using Cyravex.Base.Windows.Prism.Services;
+using Cyravex.Business.SelectionTool.Services.Editions;
+using Cyravex.Logging;
+using Cyravex.Reflection;
+using Cyravex.SelectionTool.MainUIModule;
+using Cyravex.SelectionTool.Platform;
+using Cyravex.SelectionTool.Platform.Data.DatabaseService;
+using Cyravex.SelectionTool.Platform.Data.XmlDatabaseService;
+using Cyravex.SelectionTool.Platform.Text;
+using Cyravex.Text;
 using Cyravex.ComponentModel;
 using Cyravex.FrameworkExtension.Graph;
 using Cyravex.Globalization;
@@ -34,8 +43,10 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Tests
 {
     /// <summary>
     /// The container behind the service locator, as the program sets it up, with the text cache, the
-    /// text component, the csv service, the change tracking service and the locale; stand-ins for
-    /// what no part implements yet: the text database and the settings.
+    /// text component, the csv service, the change tracking service, the locale and the program
+    /// texts (035's LocaleTextService over the data folder, the editions service reading 054's
+    /// AppSettings as the Bootstrapper registers them; Mono can't build the dialog service, which
+    /// only shows an edition's load error).
     /// </summary>
     internal sealed class Env
     {
@@ -43,18 +54,30 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Tests
 
         public Env()
         {
+            if (AssemblyHelper.MainAssembly == null)
+            {
+                AssemblyHelper.MainAssembly = typeof(Env).Assembly;
+            }
+            // The settings look at the recent files on the synchronization context the program's window gives.
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Threading.SynchronizationContext());
+            var locator = new ServiceLocatorService(_container);
+            ServiceLocator.SetAction(() => locator);
             _container.RegisterType<IChangeSetGraph, ChangeSetGraph>(new ContainerControlledLifetimeManager(), new InjectionConstructor());
             _container.RegisterType<IAppSettings, Settings>(new ContainerControlledLifetimeManager());
             _container.RegisterType<IChangeSetChangeTrackingService, ChangeSetChangeTrackingService>(new ContainerControlledLifetimeManager());
             _container.RegisterType<IXmlResourceService, XmlResourceService>(new ContainerControlledLifetimeManager());
             _container.RegisterType<ILocaleAppComponent, LocaleAppComponent>(new ContainerControlledLifetimeManager());
-            _container.RegisterType<ILocaleTextService, LocaleTexts>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<Cyravex.Base.SelectionTool.Settings.IAppSettings, AppSettings>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<ILogger, Logger>(new ContainerControlledLifetimeManager(), new InjectionConstructor(null, Path.Combine(Path.GetTempPath(), "t002log"), "1"));
+            _container.RegisterType<ILocaleTextService, LocaleTextService>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<ITextProvider<string>, TextAppComponent>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<IEditionsService, EditionsService>(new ContainerControlledLifetimeManager(), new InjectionConstructor(_container.Resolve<Cyravex.Base.SelectionTool.Settings.IAppSettings>(),
+                _container.Resolve<ITextProvider<string>>(), null, _container.Resolve<ILogger>(), _container.Resolve<ILocaleAppComponent>()));
+            _container.RegisterType<IApplicationDatabaseService, XmlDatabaseService>(new ContainerControlledLifetimeManager());
             _container.RegisterType<ICacheAppComponent, CacheAppComponent>(new ContainerControlledLifetimeManager());
             _container.RegisterType<ITextAppComponent, TextAppComponent>(new ContainerControlledLifetimeManager());
             _container.RegisterType<ICsvService, CsvService>(new ContainerControlledLifetimeManager());
             ChangeSetHelper.SetChangeSet(Graph, BusinessFactory.CreateChangeSet("cs"));
-            var locator = new ServiceLocatorService(_container);
-            ServiceLocator.SetAction(() => locator);
         }
 
         public IChangeSetGraph Graph => _container.Resolve<IChangeSetGraph>();
@@ -80,12 +103,7 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Tests
         }
     }
 
-    /// <summary>Every text id stands for itself.</summary>
-    internal sealed class LocaleTexts : ILocaleTextService
-    {
-        public string GetText(string textId, CultureInfo cultureInfo, EditionsFilterMode editionsFilterMode = EditionsFilterMode.Use) { return textId; }
-    }
-
+    // 002's own IAppSettings belongs to the IPC promotion program, which is not in the first commit: no part implements it.
     internal sealed class Settings : IAppSettings
     {
         public IEnumerable<string> ChangeSetFiles => null;

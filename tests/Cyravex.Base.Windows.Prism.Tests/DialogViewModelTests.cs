@@ -38,7 +38,6 @@ namespace Cyravex.Base.Windows.Prism.Tests
         [Fact]
         public void CancellingTheWaitingPopup_SignalsOnceAndAsksTheViewToClose()
         {
-            Env.Texts["en|Process.Abort"] = "Aborting";
             var cancelled = 0;
             var popup = Waiting(new ProcessInformation(() => { }));
             popup.CancelSignal += () => cancelled++;
@@ -70,8 +69,6 @@ namespace Cyravex.Base.Windows.Prism.Tests
         [Fact]
         public void ModuleTexts_FollowTheCultureUntilReset_AndAnUnknownDescriptionIsNull()
         {
-            Env.Texts["en|InfoWaitingPopUp"] = "Please wait";
-            Env.Texts["de|InfoWaitingPopUp"] = "Bitte warten";
             var popup = Waiting(null);
             var names = new List<string>();
             popup.PropertyChanged += (s, e) => { if (e.PropertyName == "ModuleName") names.Add(popup.ModuleName); };

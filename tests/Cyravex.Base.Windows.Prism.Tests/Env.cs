@@ -1,11 +1,19 @@
-using System;
-using System.Collections.Generic;
-using System.Globalization;
+using System.IO;
+using System.Threading;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Services;
 using Cyravex.Base.Services.Resources;
 using Cyravex.Base.Text;
+using Cyravex.Base.SelectionTool.Settings;
 using Cyravex.Base.Windows.Prism.Services;
+using Cyravex.Business.SelectionTool.Services.Editions;
+using Cyravex.Logging;
+using Cyravex.Reflection;
+using Cyravex.SelectionTool.MainUIModule;
+using Cyravex.SelectionTool.Platform;
+using Cyravex.SelectionTool.Platform.Data.DatabaseService;
+using Cyravex.SelectionTool.Platform.Data.XmlDatabaseService;
+using Cyravex.SelectionTool.Platform.Text;
 using Cyravex.SelectionTool.ProductSystem.XML;
 using Cyravex.ServiceLocation;
 using Cyravex.Text;
@@ -19,7 +27,9 @@ namespace Cyravex.Base.Windows.Prism.Tests
 {
     /// <summary>
     /// The container behind the service locator, as the program sets it up, with the locale component
-    /// and a stand-in for the text database whose implementation lives in a higher part.
+    /// and the program texts: 035's LocaleTextService over the data folder, the editions service
+    /// reading 054's AppSettings as the Bootstrapper registers them (Mono can't build the dialog
+    /// service, which only shows an edition's load error).
     /// </summary>
     internal static class Env
     {
@@ -28,12 +38,23 @@ namespace Cyravex.Base.Windows.Prism.Tests
 
         static Env()
         {
+            if (AssemblyHelper.MainAssembly == null)
+            {
+                AssemblyHelper.MainAssembly = typeof(Env).Assembly;
+            }
+            // The settings look at the recent files on the synchronization context the program's window gives.
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            ServiceLocator.SetAction(() => Locator);
             Container.RegisterType<IEventAggregator, EventAggregator>(new ContainerControlledLifetimeManager());
             Container.RegisterType<IXmlResourceService, XmlResourceService>(new ContainerControlledLifetimeManager());
             Container.RegisterType<ILocaleAppComponent, LocaleAppComponent>(new ContainerControlledLifetimeManager());
-            Container.RegisterType<ILocaleTextService, Texts>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IAppSettings, AppSettings>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<ILogger, Logger>(new ContainerControlledLifetimeManager(), new InjectionConstructor(null, Path.Combine(Path.GetTempPath(), "t007log"), "1"));
+            Container.RegisterType<ILocaleTextService, LocaleTextService>(new ContainerControlledLifetimeManager());
             Container.RegisterType<ITextProvider<string>, TextAppComponent>(new ContainerControlledLifetimeManager());
-            ServiceLocator.SetAction(() => Locator);
+            Container.RegisterType<IEditionsService, EditionsService>(new ContainerControlledLifetimeManager(), new InjectionConstructor(Container.Resolve<IAppSettings>(),
+                Container.Resolve<ITextProvider<string>>(), null, Container.Resolve<ILogger>(), Container.Resolve<ILocaleAppComponent>()));
+            Container.RegisterType<IApplicationDatabaseService, XmlDatabaseService>(new ContainerControlledLifetimeManager());
         }
 
         /// <summary>Runs the static set-up before a test needs it.</summary>
@@ -41,17 +62,6 @@ namespace Cyravex.Base.Windows.Prism.Tests
         {
         }
 
-        public static Texts Texts => (Texts)Locator.GetInstance<ILocaleTextService>();
-
         public static ILocaleAppComponent Locale => Locator.GetInstance<ILocaleAppComponent>();
-    }
-
-    internal sealed class Texts : Dictionary<string, string>, ILocaleTextService
-    {
-        public string GetText(string textId, CultureInfo cultureInfo, EditionsFilterMode editionsFilterMode = EditionsFilterMode.Use)
-        {
-            string text;
-            return TryGetValue(cultureInfo.Name + "|" + textId, out text) ? text : textId;
-        }
     }
 }

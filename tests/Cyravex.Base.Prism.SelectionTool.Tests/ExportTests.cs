@@ -1,26 +1,43 @@
-using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Cyravex.Base.Prism.SelectionTool.Export;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Model.ValueObjects;
 using Cyravex.Business.SelectionTool.Services;
 using Xunit;
 
 namespace Cyravex.Base.Prism.SelectionTool.Tests
 {
+    /// <summary>
+    /// The order list's export beneath its view model: the mall's cart from the order items of a project.
+    /// The CSV and Excel exports read their column headings through the text service, whose editions
+    /// service asks the settings for the chosen edition; that lookup (EditionHelper) shows a WPF message
+    /// box and so cannot be compiled under Mono, nor can the C1XLBook stand-in (PresentationCore).
+    /// </summary>
     public class ExportTests
     {
-        [Fact]
-        public void TheOrderListOfAProject_IsExportedAsOrderNumbersWithTheirQuantities()
+        internal static List<OrderItem> ProjectOrderItems()
         {
             var project = ProgramServices.NewProject();
             ProgramServices.S7300Station(project, "Station_1", "6ES7321-1BH02-0AA0");
             ProgramServices.S7300Station(project, "Station_2", "6ES7322-1BH01-0AA0");
-            var items = ProgramServices.Resolve<IOrderItemsService>().GetAllOrderItems(ProgramServices.Resolve<ISolutionGraph>()).ToList();
+            return ProgramServices.Resolve<IOrderItemsService>().GetAllOrderItems(ProgramServices.Resolve<ISolutionGraph>()).ToList();
+        }
+
+        [Fact]
+        public void TheOrderListOfAProject_GoesToTheMallCart_OneLinePerOrderNumberWithItsQuantity()
+        {
+            var items = ProjectOrderItems();
             var export = ProgramServices.Resolve<IOrderExportService>();
 
-            var order = export.CreateOrderDictionary(items);
-            Assert.Equal("", string.Join(" ", order.Select(e => e.Key + "=" + e.Value)));
+            var cart = new StreamReader(export.CreateOrderAsCommercialMallStream(items, 2)).ReadToEnd();
+
+            // Two stations, each with its CPU and rail, ordered twice.
+            var expected = new[] { "6ES7314-1AG14-0AB0=4", "6ES7321-1BH02-0AA0=2", "6ES7322-1BH01-0AA0=2", "6ES7390-1AB60-0AA0=4" };
+            Assert.Equal(expected, Regex.Matches(cart, "PRODUCT_ID=\"(.*?)\" QUANTITY=\"(.*?)\"").Cast<Match>().Select(m => m.Groups[1] + "=" + m.Groups[2]));
+            Assert.Equal(expected, export.CreateOrderDictionary(items, 2).Select(e => e.Key + "=" + e.Value));
         }
     }
 }

@@ -7,6 +7,7 @@ using Cyravex.Base.Prism.SelectionTool.Export;
 using Cyravex.Base.Prism.SelectionTool.Services;
 using Cyravex.Base.SelectionTool.ChangeTracking;
 using Cyravex.Base.SelectionTool.Services;
+using Cyravex.Base.SelectionTool.Settings;
 using Cyravex.Base.Services;
 using Cyravex.Base.Services.Resources;
 using Cyravex.Base.Text;
@@ -30,12 +31,15 @@ using Cyravex.SelectionTool.Platform.Data.XmlDatabaseService;
 using Cyravex.SelectionTool.Platform.Data.XmlService;
 using Cyravex.SelectionTool.Platform.Product;
 using Cyravex.SelectionTool.Platform.Services;
+using Cyravex.SelectionTool.Platform.Siemens.Mall;
+using Cyravex.SelectionTool.Program.Cache;
 using Cyravex.SelectionTool.Platform.Text;
 using Cyravex.SelectionTool.ProductSystem.XML;
 using Cyravex.SelectionTool.Program.State.App;
 using Cyravex.SelectionTool.Program.State.Business;
 using Cyravex.ServiceLocation;
 using Cyravex.Text;
+using Cyravex.TstCloud.Base.ApplicationSettings;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
 using Xunit;
@@ -46,11 +50,11 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
 {
     /// <summary>
     /// The program's services as 054's Bootstrapper registers them, over 035's data folder (App.config),
-    /// behind the service locator. The program's settings (054's AppSettings) are not in the solution
-    /// yet: the editions service, and with it the text service, the commercial and the statistics
-    /// service, resolve it and so wait; the product and database services get no editions service
-    /// (every filter mode that asks for everything passes without one), the order export service no
-    /// commercial and statistics service.
+    /// behind the service locator. The settings are the TST cloud web's (071), as the desktop program's
+    /// (054) are not built yet; the commercial service is the mall's without a mall address (no member,
+    /// no prices). The product and database services get no editions service (every filter mode that
+    /// asks for everything passes without one), the order export service no statistics service (it
+    /// reads WPF screen metrics), the editions service no dialog service (WPF windows) and no text provider.
     /// </summary>
     internal static class ProgramServices
     {
@@ -67,14 +71,19 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             var logFolder = Path.Combine(Path.GetTempPath(), "t003b-log") + "/";
             Directory.CreateDirectory(logFolder);
             Register<ILogger, Logger>(new InjectionConstructor(null, logFolder, "1"));
+            // The web's settings read the chosen edition below the host's data directory: none is chosen.
+            Directory.CreateDirectory(logFolder + "Editions");
+            File.WriteAllText(logFolder + "Editions/ActualEdition.xml", "<ActualEdition />");
+            AppDomain.CurrentDomain.SetData("DataDirectory", logFolder);
             Register<IEventAggregator, EventAggregator>();
             Register<IMessenger, MessengerService>();
             Register<IChangeTrackingService, ChangeTrackingService>();
             Register<IXmlResourceService, XmlResourceService>();
+            Register<IAppSettings, AppSettings>();
+            Register<ICacheAppComponent, CacheAppComponent>();
             Register<ILocaleAppComponent, LocaleAppComponent>();
             Register<IInsertStrategy, SolutionGraphInsertStrategy>();
             Register<ISolutionGraph, SolutionGraph>();
-            Register<IEditionsService, EditionsService>();
             Register<ILocaleTextService, LocaleTextService>();
             Register<ITextAppComponent, TextAppComponent>();
             Register<ITextProvider<string>, TextAppComponent>();
@@ -86,6 +95,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             ServiceLocator.SetAction(() => Locator);
 
             var logger = Resolve<ILogger>();
+            Register<IEditionsService, EditionsService>(new InjectionConstructor(Resolve<IAppSettings>(), null, null, logger, Resolve<ILocaleAppComponent>()));
             var database = new InjectionConstructor(Resolve<ILocaleAppComponent>(), Resolve<IXmlResourceService>(), logger, null);
             Register<IProductDatabaseService, XmlDatabaseService>(database);
             Register<IApplicationDatabaseService, XmlDatabaseService>(database);
@@ -98,7 +108,8 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             Register<ISmartFilterService, SmartFilterService>();
             Register<ICsvService, CsvService>();
             Register<IOrderItemsService, OrderItemsService>();
-            Register<IOrderExportService, OrderExportService>(new InjectionConstructor(null, Resolve<IOrderItemsService>(), logger, Resolve<ICsvService>(), null));
+            Register<ICommercialService, CommercialMallService>(new InjectionConstructor(null, null, null, "en", null));
+            Register<IOrderExportService, OrderExportService>(new InjectionConstructor(Resolve<ICommercialService>(), Resolve<IOrderItemsService>(), logger, Resolve<ICsvService>(), null));
             Register<IDeviceFactoryService, DeviceFactoryService>();
             Register<INetworkDevicePlacementService, NetworkDevicePlacementService>();
             Register<IStateMachineClientApplication, StateMachineClientApplication>();

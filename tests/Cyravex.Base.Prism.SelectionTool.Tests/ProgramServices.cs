@@ -71,16 +71,13 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             var logFolder = Path.Combine(Path.GetTempPath(), "t003b-log") + "/";
             Directory.CreateDirectory(logFolder);
             Register<ILogger, Logger>(new InjectionConstructor(null, logFolder, "1"));
-            // The web's settings read the chosen edition below the host's data directory: none is chosen.
-            Directory.CreateDirectory(logFolder + "Editions");
-            File.WriteAllText(logFolder + "Editions/ActualEdition.xml", "<ActualEdition />");
-            AppDomain.CurrentDomain.SetData("DataDirectory", logFolder);
             Register<IEventAggregator, EventAggregator>();
             Register<IMessenger, MessengerService>();
             Register<IChangeTrackingService, ChangeTrackingService>();
             Register<IXmlResourceService, XmlResourceService>();
             Register<IAppSettings, AppSettings>();
             Register<ICacheAppComponent, CacheAppComponent>();
+            Register<ISessionCacheAppComponent, SessionCacheAppComponent>();
             Register<ILocaleAppComponent, LocaleAppComponent>();
             Register<IInsertStrategy, SolutionGraphInsertStrategy>();
             Register<ISolutionGraph, SolutionGraph>();

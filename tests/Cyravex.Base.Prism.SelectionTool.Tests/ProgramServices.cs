@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Cyravex.Base.AppComponents.Rules;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool.DeviceCreation;
 using Cyravex.Base.Prism.SelectionTool.Export;
@@ -111,6 +112,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             Register<INetworkDevicePlacementService, NetworkDevicePlacementService>();
             Register<IStateMachineClientApplication, StateMachineClientApplication>();
             Register<IStateMachineClientBusiness, StateMachineClientBusiness>();
+            Register<IViolationReceiver, RuleConstraintViolationAppComponent>();
         }
 
         public static T Resolve<T>()

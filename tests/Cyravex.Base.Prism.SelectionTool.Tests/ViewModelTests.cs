@@ -1,13 +1,21 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.DeviceOverview;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.IoLinkConfigurator.Helper;
+using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.DeviceOverview.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.DeviceOverview.ViewModel;
 using Cyravex.Base.Prism.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Logging;
 using Cyravex.Messaging;
+using Cyravex.Rule;
+using System.Windows.Input;
+using Cyravex.Base.AppComponents.Rules;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.OptimizeOrderList;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer.ValueObjects;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.States;
@@ -62,6 +70,55 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
 
             presenter.SelectedDeviceItem = presenter.DeviceAreas[0];
             Assert.Same(first, ((DevicesSelectedState)business.GetCurrentState()).Device);
+        }
+
+        /// <summary>
+        /// A property of an internal view model, as its view binds it.
+        /// </summary>
+        private static object Bound(object viewModel, string property)
+        {
+            return viewModel.GetType().GetProperty(property).GetValue(viewModel);
+        }
+
+        [Fact]
+        public void RulesViewer_ShowsTheMostSevereStateOfItsDevice_AsTheRulesReportIt()
+        {
+            var project = ProgramServices.NewProject();
+            var device = ProgramServices.S7300Station(project, "Station_1");
+            var receiver = ProgramServices.Resolve<IViolationReceiver>();
+            var presenter = RulesPresenterFactory.GetPresenter(new RulesMetaInfos { ShowDeviceName = true });
+            var command = (ICommand)Bound(presenter, "ShowRulesCommand");
+            Assert.False(command.CanExecute(null));
+
+            presenter.Refresh(device);
+            receiver.UpdateRuleConstraintViolations(new[] { device }, new[] { "Info", "Error" }.Select(type => new RuleConstraintViolation(device, new Rule.Rule { Name = "Cyravex.SelectionTool.Business.Rules." + type, RuleType = type })), new RuleConformity[0]);
+
+            Assert.Equal(new object[] { "Error", "Station_1", true }, new[] { Bound(presenter, "RuleState"), Bound(presenter, "RuleStatusText"), command.CanExecute(null) });
+        }
+
+        /// <summary>
+        /// Beneath the IO-Link configurator: its items show the chosen article's graphic (WPF), so the
+        /// change its list makes to a master's port is taken from the calculator it hands the list to.
+        /// </summary>
+        [Fact]
+        public void IoLinkConfigurator_ReplacesChangedArticlesOfAPort_RemovesEmptiedOnes_AndAddsNewPorts()
+        {
+            var project = ProgramServices.NewProject();
+            var graph = ProgramServices.Resolve<ISolutionGraph>();
+            var master = graph.CreateDevice(project, "Master", "IoLink");
+            var modules = new[] { "KEEP", "EMPTIED", "CHANGED" }.Select(mlfb =>
+            {
+                var module = graph.CreateModule(master, mlfb);
+                ArticleHelper.AddNetworkInterfaceAndPorts(graph, module, SolutionFactory.CreateNetworkInterface("X1", "IoLink", 1, false), null);
+                return module;
+            }).ToList();
+            var port = new[] { new IoLinkArticle("KEEP", null, 0), new IoLinkArticle("", null, 1), new IoLinkArticle("NEW", null, 2) };
+
+            var delta = IoLinkCalculator.GetAddRemoveIoDevices(new[] { new IoLinkDevice(0, port), new IoLinkDevice(1, new[] { new IoLinkArticle("OTHER", null, 0) }) },
+                new[] { Tuple.Create(master, 0) }, graph);
+
+            Assert.Equal(new[] { modules[1], modules[2] }, delta.ArticlesToRemove);
+            Assert.Equal(new[] { "0:NEW", "1:OTHER" }, delta.DevicesToAdd.Select(device => device.Address + ":" + string.Join(",", device.IoLinkArticles.Select(article => article.Mlfb))));
         }
     }
 }

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions.ValueObjects;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions.ViewModels;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.DeviceOverview;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.IoLinkConfigurator.Helper;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
@@ -11,12 +14,15 @@ using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Logging;
 using Cyravex.Messaging;
 using Cyravex.Rule;
+using Cyravex.Text;
 using System.Windows.Input;
 using Cyravex.Base.AppComponents.Rules;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.OptimizeOrderList;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer.ValueObjects;
+using Cyravex.ComponentModel;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.States;
 using Xunit;
@@ -119,6 +125,26 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
 
             Assert.Equal(new[] { modules[1], modules[2] }, delta.ArticlesToRemove);
             Assert.Equal(new[] { "0:NEW", "1:OTHER" }, delta.DevicesToAdd.Select(device => device.Address + ":" + string.Join(",", device.IoLinkArticles.Select(article => article.Mlfb))));
+        }
+
+        [Fact]
+        public void ConfigurationOptions_ListTheSolutionsOptionsInOrder_TheSelectedOnesTicked()
+        {
+            var project = ProgramServices.NewProject();
+            var graph = ProgramServices.Resolve<ISolutionGraph>();
+            var device = ProgramServices.S7300Station(project, "Station_1");
+            ConfigurationOptionHelper.CreateNewContainerIfNeeded(graph.GetSolution(), graph);
+            ConfigurationOptionHelper.AddConfigurationOption(graph, SolutionFactory.CreateConfigurationOption("Variant B", ""));
+            var selected = SolutionFactory.CreateConfigurationOption("Variant A", "");
+            ConfigurationOptionHelper.AddConfigurationOption(graph, selected);
+            // Ticking an option runs a business command, whose context (017's SolutionGraphAppComponent)
+            // needs the dialog service (WPF): the option is selected as that command selects it.
+            selected.Selected = true;
+            var area = (ConfigurationOptionSelectionViewModel)ConfigurationOptionFactory.GetConfigurationOptionArea(new ConfigurationOptionsMetaInfo(ProgramServices.Resolve<ITextProvider<string>>(), graph,
+                ProgramServices.Resolve<IChangeTrackingService>(), true, ProgramServices.Resolve<IProductService>()) { ConfigurationOptionType = ConfigurationOptionType.ConfigurationSelection, CurrentDevice = device });
+
+            Assert.Equal(new[] { "Variant B:False", "Variant A:True" }, area.OptionItems.Select(item => item.OptionName + ":" + item.IsChecked));
+            Assert.Equal("Variant A", area.SelectedOptionsText);
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using Cyravex.Base.Prism.SelectionTool.Printing.Utility;
 using Cyravex.Base.SelectionTool.Printing;
 using PrintingHelper = Cyravex.Base.Prism.SelectionTool.Printing.Utility.PrintingHelper;
+using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Base.SelectionTool.Services;
@@ -16,7 +17,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
     /// <summary>
     /// The printing helpers as the print manager joins them, beneath the logo (its graphic presenter's
     /// view model holds WPF types) and the texts (the editions lookup shows a WPF message box): the
-    /// elements of the solution to print, one page and bookmark each, the bookmarks nested as the
+    /// elements of the selected project to print, one page and bookmark each, the bookmarks nested as the
     /// solution is and numbered by chapter, exported through the Stimulsoft stand-in.
     /// </summary>
     public class PrintingTests
@@ -28,7 +29,10 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             ProgramServices.S7300Station(project, "Station_2");
             ProgramServices.S7300Station(project, "Station_1");
             var graph = ProgramServices.Resolve<ISolutionGraph>();
-            var identifiables = PrintingHelper.GetPrintingIdentifiables(graph, ProgramServices.Resolve<IStateMachineClientBusiness>(), ProgramServices.Resolve<IStateMachineClientApplication>()).ToList();
+            var business = ProgramServices.Resolve<IStateMachineClientBusiness>();
+            business.Process();
+            business.Process(new ProjectsSelectedMessage(this, project));
+            var identifiables = PrintingHelper.GetPrintingIdentifiables(graph, business, ProgramServices.Resolve<IStateMachineClientApplication>()).ToList();
 
             var pages = new List<StiPagesCollection>();
             var roots = new List<StiBookmark>();
@@ -49,9 +53,9 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             var options = new PrintOptions { TargetFormat = PrintFormats.PdfStream };
             PrintingHelper.Export(options, report);
 
-            // Nothing is selected: the whole solution, its project and the project's devices by name.
-            Assert.Equal(new[] { "Report (Pdf)", "", "  1 Solution", "    1.1 P1", "      1.1.1 Station_1", "        1.1.1.1 Station_1", "      1.1.2 Station_2",
-                "        1.1.2.1 Station_2", "--- Page 1: Solution", "--- Page 2: P1", "--- Page 3: Station_1", "--- Page 4: Station_2" },
+            // The selected project and its devices by name.
+            Assert.Equal(new[] { "Report (Pdf)", "", "  1 P1", "    1.1 Station_1", "      1.1.1 Station_1", "    1.2 Station_2", "      1.2.1 Station_2",
+                "--- Page 1: P1", "--- Page 2: Station_1", "--- Page 3: Station_2" },
                 new StreamReader(options.TargetStream).ReadToEnd().TrimEnd().Split('\n'));
         }
     }

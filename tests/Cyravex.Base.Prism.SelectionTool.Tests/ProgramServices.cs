@@ -69,7 +69,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
                 AssemblyHelper.MainAssembly = typeof(ProgramServices).Assembly;
             }
 
-            var logFolder = Path.Combine(Path.GetTempPath(), "t003b-log") + "/";
+            var logFolder = Path.Combine(Path.GetTempPath(), "Cyravex.Base.Prism.SelectionTool.Tests") + "/";
             Directory.CreateDirectory(logFolder);
             Register<ILogger, Logger>(new InjectionConstructor(null, logFolder, "1"));
             Register<IEventAggregator, EventAggregator>();

@@ -7,8 +7,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
 using System.Xml.Linq;
-using Cyravex.Base.Activity;
-using Cyravex.Base.AppComponents.IndustryConfigurator;
+using Business.ProductDefinition.Extension.Structure;
 using Cyravex.Base.AppComponents.Rules;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool;
@@ -17,16 +16,10 @@ using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.Services;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer.ViewModels;
 using Cyravex.Base.Prism.SelectionTool.Commands;
-using Cyravex.Base.Prism.SelectionTool.Commands.DataSheet;
-using Cyravex.Base.Prism.SelectionTool.Commands.Export;
-using Cyravex.Base.Prism.SelectionTool.Commands.Options.Json;
-using Cyravex.Base.Prism.SelectionTool.Commands.Options.Language;
-using Cyravex.Base.Prism.SelectionTool.Commands.Options.Xml;
 using Cyravex.Base.Prism.SelectionTool.DeviceCreation;
 using Cyravex.Base.Prism.SelectionTool.DeviceCreation.Software;
 using Cyravex.Base.Prism.SelectionTool.Export;
 using Cyravex.Base.Prism.SelectionTool.Filters.ConfigurationWizardAssistant;
-using Cyravex.Base.Prism.SelectionTool.Locale;
 using Cyravex.Base.Prism.SelectionTool.Printing;
 using Cyravex.Base.Prism.SelectionTool.Services;
 using Cyravex.Base.Services;
@@ -112,12 +105,6 @@ using Cyravex.SelectionTool.Program.Modules.ProjectRestorer;
 using Cyravex.SelectionTool.Program.Modules.ProjectRestorer.ViewModels;
 using Cyravex.SelectionTool.Program.Modules.ProjectRestorer.Views;
 using Cyravex.SelectionTool.Program.Modules.Projects;
-using Cyravex.SelectionTool.Program.Modules.Projects.ExistingProjects;
-using Cyravex.SelectionTool.Program.Modules.Projects.ExistingProjects.Views;
-using Cyravex.SelectionTool.Program.Modules.Projects.ProjectCreation;
-using Cyravex.SelectionTool.Program.Modules.Projects.RecentlyOpened;
-using Cyravex.SelectionTool.Program.Modules.Projects.SaveSolution;
-using Cyravex.SelectionTool.Program.Modules.Projects.StorageLocation;
 using Cyravex.SelectionTool.Program.Modules.SendMailViewer;
 using Cyravex.SelectionTool.Program.Modules.SolutionLoadSave;
 using Cyravex.SelectionTool.Program.Navigation;
@@ -169,6 +156,7 @@ using Cyravex.Windows.Extensions.ComponentOne.Excel;
 using Cyravex.Windows.Extensions.ComponentOne.Zip;
 using Cyravex.Windows.Prism.Popup;
 using Cyravex.Windows.Prism.Services;
+using IpcPromotionTool.Base.IpcPromotionTool.Services;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.PubSubEvents;
@@ -549,6 +537,12 @@ namespace Cyravex.SelectionTool.MainUIModule
 			Container.RegisterType<IConnectionService,ConnectionService>(new ContainerControlledLifetimeManager());
 
 			Container.RegisterType<IBreakingNewsService, BreakingNewsService>(new ContainerControlledLifetimeManager());
+
+			Container.RegisterType<IChangeSetGraph, ChangeSetGraph>(new ContainerControlledLifetimeManager());
+
+			Container.RegisterType<IChangeSetChangeTrackingService, ChangeSetChangeTrackingService>(new ContainerControlledLifetimeManager());
+
+			Container.RegisterType<IStatusService, StatusService>(new ContainerControlledLifetimeManager());
 
 
 			#region DeviceFactoryPlugins

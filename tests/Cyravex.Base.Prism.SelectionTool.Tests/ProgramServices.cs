@@ -1,8 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Cyravex.Base.AppComponents.Rules;
 using Cyravex.Base.Locale;
+using Cyravex.Base.Prism.SelectionTool.Commands;
 using Cyravex.Base.Prism.SelectionTool.DeviceCreation;
 using Cyravex.Base.Prism.SelectionTool.Export;
 using Cyravex.Base.Prism.SelectionTool.Services;
@@ -11,20 +13,23 @@ using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Base.SelectionTool.Settings;
 using Cyravex.Base.Services;
 using Cyravex.Base.Services.Resources;
+using Cyravex.Base.Settings;
 using Cyravex.Base.Text;
 using Cyravex.Base.Windows.Prism.Services;
 using Cyravex.Base.Windows.SelectionTool;
-using Cyravex.Business.Services;
+using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.Services.Editions;
 using Cyravex.Business.SelectionTool.Specific.Controller.S7300;
+using Cyravex.Business.Services;
 using Cyravex.ComponentModel;
 using Cyravex.Graph;
 using Cyravex.IO;
 using Cyravex.Logging;
 using Cyravex.Messaging;
 using Cyravex.Reflection;
+using Cyravex.SelectionTool.MainUIModule;
 using Cyravex.SelectionTool.Platform;
 using Cyravex.SelectionTool.Platform.Data.CsvResourceService;
 using Cyravex.SelectionTool.Platform.Data.DatabaseService;
@@ -33,14 +38,15 @@ using Cyravex.SelectionTool.Platform.Data.XmlService;
 using Cyravex.SelectionTool.Platform.Product;
 using Cyravex.SelectionTool.Platform.Services;
 using Cyravex.SelectionTool.Platform.Siemens.Mall;
-using Cyravex.SelectionTool.Program.Cache;
 using Cyravex.SelectionTool.Platform.Text;
 using Cyravex.SelectionTool.ProductSystem.XML;
+using Cyravex.SelectionTool.Program.Cache;
 using Cyravex.SelectionTool.Program.State.App;
 using Cyravex.SelectionTool.Program.State.Business;
 using Cyravex.ServiceLocation;
 using Cyravex.Text;
-using Cyravex.TstCloud.Base.ApplicationSettings;
+using Cyravex.Windows;
+using Cyravex.Windows.Clipboard;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
 using Xunit;
@@ -50,17 +56,22 @@ using Xunit;
 namespace Cyravex.Base.Prism.SelectionTool.Tests
 {
     /// <summary>
-    /// The program's services as 054's Bootstrapper registers them, over 035's data folder (App.config),
-    /// behind the service locator. The settings are the TST cloud web's (071), as the desktop program's
-    /// (054) are not built yet; the commercial service is the mall's without a mall address (no member,
-    /// no prices). The product and database services get no editions service (every filter mode that
-    /// asks for everything passes without one), the order export service no statistics service (it
-    /// reads WPF screen metrics), the editions service no dialog service (WPF windows) and no text provider.
+    /// The program's services as 054's Bootstrapper registers them, in the Unity stand-in behind the
+    /// service locator, over 035's data folder (App.config). Each instance is the small project of the
+    /// command and device-creation tests: the solution, the project "Line 1" and the S7-1500 "PLC_1"
+    /// with a rack of two slots, a CPU in the first. The static part, shared by the export, printing
+    /// and view model tests, adds 054's AppSettings with the shipped Editions/ActualEdition.xml (no
+    /// edition chosen), so texts run through LocaleTextService and the editions service.
+    /// Not there, as Mono can't build them: 017's SolutionGraphAppComponent, 024's AppComponent, the
+    /// accessory type service and 007's DialogService (WPF types); the editions service gets no dialog
+    /// service and the order export service no statistics service (it reads WPF screen metrics). The
+    /// commercial service is the mall's without a mall address (no member, no prices).
     /// </summary>
-    internal static class ProgramServices
+    internal sealed class ProgramServices : IDisposable
     {
-        public static readonly UnityContainer Container = new UnityContainer();
-        private static readonly ServiceLocatorService Locator = new ServiceLocatorService(Container);
+        private static readonly UnityContainer Shared = new UnityContainer();
+        private static readonly ServiceLocatorService Locator = new ServiceLocatorService(Shared);
+        private readonly string _logFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()) + "/";
 
         static ProgramServices()
         {
@@ -76,7 +87,10 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             Register<IMessenger, MessengerService>();
             Register<IChangeTrackingService, ChangeTrackingService>();
             Register<IXmlResourceService, XmlResourceService>();
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
             Register<IAppSettings, AppSettings>();
+            Register<IAppSettingsBase, AppSettings>();
+            Register<IAppSettingsExtension, AppSettings>();
             Register<ICacheAppComponent, CacheAppComponent>();
             Register<ISessionCacheAppComponent, SessionCacheAppComponent>();
             Register<ILocaleAppComponent, LocaleAppComponent>();
@@ -118,7 +132,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
         public static T Resolve<T>()
         {
             ServiceLocator.SetAction(() => Locator);
-            return Container.Resolve<T>();
+            return Shared.Resolve<T>();
         }
 
         /// <summary>
@@ -155,9 +169,90 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             return station;
         }
 
+        public ProgramServices()
+        {
+            if (AssemblyHelper.MainAssembly == null)
+            {
+                AssemblyHelper.MainAssembly = typeof(ProgramServices).Assembly;
+            }
+            Directory.CreateDirectory(_logFolder);
+            Container.RegisterType<IEventAggregator, EventAggregator>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IServiceLocator, ServiceLocatorService>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<ILogger, Logger>(new ContainerControlledLifetimeManager(), new InjectionConstructor(null, _logFolder, "1"));
+            Container.RegisterType<IMessenger, MessengerService>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IClipboard, ClipboardService>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IInsertStrategy, SolutionGraphInsertStrategy>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IUndoRedoService, UndoRedoService>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<ISolutionGraph, SolutionGraph>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IGraph, SolutionGraph>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<ICommandService, CommandService>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IStateMachineClientApplication, StateMachineClientApplication>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IStateMachineClientBusiness, StateMachineClientBusiness>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IXmlResourceService, XmlResourceService>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<ILocaleAppComponent, LocaleAppComponent>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<INonPersistentProductService, NonPersistentProductService>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IXmlService, XmlService>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<ICsvResourceService, CsvResourceService>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IDeviceMigrationService, MigrationXmlService>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IStandardTo25MmMigrationService, StandardTo25MmMigrationXmlService>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IGroupService, XmlGroupService>(new ContainerControlledLifetimeManager());
+            ServiceLocator.SetAction(() => Container.Resolve<IServiceLocator>());
+
+            Project = Graph.CreateProject(Graph.CreateSolution("Solution"), "Line 1");
+            Plc = Graph.CreateDevice(Project, "PLC_1", "S7_1500");
+            var rack = Graph.CreateRack(Plc, "6ES7590-1AB60-0AA0");
+            Graph.AddSlot(rack, SolutionFactory.CreateSlot("1", 1), SolutionFactory.CreateSlot("2", 2));
+            Cpu = Graph.CreateModule(Graph.GetSlots(rack).Single(slot => slot.Name == "1"), "6ES7511-1AK02-0AB0");
+            EmptySlot = Graph.GetSlots(rack).Single(slot => slot.Name == "2");
+            Business.Process();
+        }
+
+        public UnityContainer Container { get; } = new UnityContainer();
+
+        public ISolutionGraph Graph => Container.Resolve<ISolutionGraph>();
+
+        public IStateMachineClientBusiness Business => Container.Resolve<IStateMachineClientBusiness>();
+
+        public ICommandService Commands => Container.Resolve<ICommandService>();
+
+        public Project Project { get; }
+
+        public Device Plc { get; }
+
+        public Module Cpu { get; }
+
+        public Slot EmptySlot { get; }
+
+        /// <summary>
+        /// 035's product service over the data folder (App.config: DataFolderPath), registered as the
+        /// Bootstrapper registers it but given no editions service, so no edition is active.
+        /// </summary>
+        public IProductService Products
+        {
+            get
+            {
+                if (!Container.Registrations.Any(registration => registration.RegisteredType == typeof(IProductService)))
+                {
+                    Container.RegisterType<IProductDatabaseService, XmlDatabaseService>(new ContainerControlledLifetimeManager(),
+                        new InjectionConstructor(Container.Resolve<ILocaleAppComponent>(), Container.Resolve<IXmlResourceService>(), Container.Resolve<ILogger>(), null));
+                    Container.RegisterType<IProductService, XmlProductService>(new ContainerControlledLifetimeManager(),
+                        new InjectionConstructor(Container.Resolve<IProductDatabaseService>(), Container.Resolve<IGroupService>(), Container.Resolve<IXmlService>(), null,
+                            Container.Resolve<INonPersistentProductService>(), Container.Resolve<ICsvResourceService>(), Container.Resolve<IDeviceMigrationService>(),
+                            Container.Resolve<IStandardTo25MmMigrationService>(), Container.Resolve<ILogger>()));
+                }
+                return Container.Resolve<IProductService>();
+            }
+        }
+
+        public void Dispose()
+        {
+            ((Logger)Container.Resolve<ILogger>()).Dispose();
+            Directory.Delete(_logFolder, true);
+        }
+
         private static void Register<TFrom, TTo>(params InjectionMember[] members) where TTo : TFrom
         {
-            Container.RegisterType<TFrom, TTo>(new ContainerControlledLifetimeManager(), members);
+            Shared.RegisterType<TFrom, TTo>(new ContainerControlledLifetimeManager(), members);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -11,10 +12,9 @@ using Xunit;
 namespace Cyravex.Base.Prism.SelectionTool.Tests
 {
     /// <summary>
-    /// The order list's export beneath its view model: the mall's cart from the order items of a project.
-    /// The CSV and Excel exports read their column headings through the text service, whose editions
-    /// service asks the settings for the chosen edition; that lookup (EditionHelper) shows a WPF message
-    /// box and so cannot be compiled under Mono, nor can the C1XLBook stand-in (PresentationCore).
+    /// The order list's export beneath its view model: the mall's cart and the CSV file from the order
+    /// items of a project; the CSV headings are texts read through the editions service. The Excel
+    /// export is not here: the C1XLBook stand-in needs PresentationCore (System.Windows.Media.Color).
     /// </summary>
     public class ExportTests
     {
@@ -38,6 +38,19 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             var expected = new[] { "6ES7314-1AG14-0AB0=4", "6ES7321-1BH02-0AA0=2", "6ES7322-1BH01-0AA0=2", "6ES7390-1AB60-0AA0=4" };
             Assert.Equal(expected, Regex.Matches(cart, "PRODUCT_ID=\"(.*?)\" QUANTITY=\"(.*?)\"").Cast<Match>().Select(m => m.Groups[1] + "=" + m.Groups[2]));
             Assert.Equal(expected, export.CreateOrderDictionary(items, 2).Select(e => e.Key + "=" + e.Value));
+        }
+
+        [Fact]
+        public void TheOrderListOfAProject_GoesToTheCsvFile_UnderItsTranslatedHeadings()
+        {
+            var items = ProjectOrderItems();
+            var groups = new List<KeyValuePair<string, List<OrderItem>>> { new KeyValuePair<string, List<OrderItem>>("Line", items) };
+
+            var lines = new StreamReader(ProgramServices.Resolve<IOrderExportService>().CreateOrderAsCsvStream(groups, "SummarizedGrouping")).ReadToEnd()
+                .Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+
+            Assert.StartsWith("Description\tArticle number\t", lines[0]);
+            Assert.Equal(items.Select(item => item.ArticleMlfb + "=" + item.ArticleCount), lines.Skip(1).Select(line => line.Split('\t')[1] + "=" + line.Split('\t')[2]));
         }
     }
 }

@@ -3,14 +3,20 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using Cyravex.Base.AppComponents.Rules;
+using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions.ViewModels;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.DeviceOverview;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.DeviceOverview.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.DeviceOverview.ViewModel;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.Feedback;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.Feedback.ValueObjects;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.Feedback.ViewModels;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.IoLinkConfigurator.Helper;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.OptimizeOrderList;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectDeviceProperties.Model;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectDeviceProperties.ViewModel;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
@@ -19,6 +25,7 @@ using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Services;
+using Cyravex.Business.SelectionTool.Services.Editions;
 using Cyravex.Business.SelectionTool.States;
 using Cyravex.ComponentModel;
 using Cyravex.Logging;
@@ -145,6 +152,30 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
 
             Assert.Equal(new[] { "Variant B:False", "Variant A:True" }, area.OptionItems.Select(item => item.OptionName + ":" + item.IsChecked));
             Assert.Equal("Variant A", area.SelectedOptionsText);
+        }
+
+        [Fact]
+        public void ProjectProperties_ListTheProjectsDevices()
+        {
+            var project = ProgramServices.NewProject();
+            ProgramServices.S7300Station(project, "Station_1");
+            ProgramServices.S7300Station(project, "Station_2");
+
+            var properties = new ProjectDevicePropertiesProjectViewModel(new ProjectDevicePropertiesModel { SummaryItem = project }, project);
+
+            Assert.Equal(new[] { "Station_1", "Station_2" }, properties.DeviceOverviewItems.Select(item => item.Device.Name));
+        }
+
+        [Fact]
+        public void Feedback_WithNoEditionChosen_LinksToTheSupportRequestPage()
+        {
+            var presenter = FeedbackPresenterFactory.GetPresenter(new FeedbackMetaInfos
+            {
+                EditionService = ProgramServices.Resolve<IEditionsService>(), LocaleAppComponent = ProgramServices.Resolve<ILocaleAppComponent>(), Logger = ProgramServices.Resolve<ILogger>(),
+                Messenger = ProgramServices.Resolve<IMessenger>(), TextProvider = ProgramServices.Resolve<ITextProvider<string>>()
+            });
+
+            Assert.Equal(Tuple.Create("Support request", "https://support.vendor.example/my/de/en/requests#createRequest"), Assert.IsType<FeedbackViewModel>(presenter).Links.Single());
         }
     }
 }

@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Input;
+using Cyravex.Base.AppComponents.Rules;
+using Cyravex.Base.Locale;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions.ValueObjects;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions.ViewModels;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.DeviceOverview;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.DeviceOverview.ValueObjects;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.DeviceOverview.ViewModel;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.Feedback;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.Feedback.ValueObjects;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.Feedback.ViewModels;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.IoLinkConfigurator.Helper;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.OptimizeOrderList;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectDeviceProperties.Model;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectDeviceProperties.ViewModel;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer.ValueObjects;
+using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
+using Cyravex.Base.Prism.SelectionTool.Services;
+using Cyravex.Business.SelectionTool.Messages;
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Model.Helper;
+using Cyravex.Business.SelectionTool.Services;
+using Cyravex.Business.SelectionTool.Services.Editions;
+using Cyravex.Business.SelectionTool.States;
+using Cyravex.ComponentModel;
+using Cyravex.Logging;
+using Cyravex.Messaging;
+using Cyravex.Rule;
+using Cyravex.Text;
+using Xunit;
+
+namespace Cyravex.Base.Prism.SelectionTool.Tests
+{
+    /// <summary>
+    /// The base modules' view models beneath their views, through their factories, over the program's services.
+    /// </summary>
+    public class ViewModelTests
+    {
+        [Fact]
+        public void OptimizeOrderList_OffersThePackArticle_AndSwapsTheFullPacks()
+        {
+            var project = ProgramServices.NewProject();
+            var graph = ProgramServices.Resolve<ISolutionGraph>();
+            var station = graph.CreateDevice(project, "ET", "ET200_SP");
+            station.IsOrder = true;
+            for (var i = 0; i < 23; i++)
+            {
+                graph.CreateModule(station, "6ES7131-6BF00-0AA0").IsOrder = true;
+            }
+            var items = ProgramServices.Resolve<IOrderItemsService>().GetAllOrderItems(graph).ToList();
+            var presenter = OptimizeOrderListPresenterFactory.GetOrderListPresenter(graph, ProgramServices.Resolve<IProductService>(), items);
+
+            presenter.Refresh();
+            presenter.ExecuteSelectedOptimizations();
+
+            // 23 pieces: two packs of ten and three single pieces.
+            Assert.Equal("6ES7131-6BF00-0AA0=3 6ES7131-6BF00-2AA0=2", string.Join(" ", presenter.OptimizedOrderItems.Select(item => item.ArticleMlfb + "=" + item.AllArticleCount)));
+        }
+
+        [Fact]
+        public void DeviceOverview_ListsTheDevices_AndSelectsTheOneSelectedInTheSolution_WhoseChoiceGoesBackToIt()
+        {
+            var project = ProgramServices.NewProject();
+            var first = ProgramServices.S7300Station(project, "Station_1");
+            var second = ProgramServices.S7300Station(project, "Station_2");
+            var business = ProgramServices.Resolve<IStateMachineClientBusiness>();
+            business.Process();
+            business.Process(new DevicesSelectedMessage(this, second));
+            var presenter = (DeviceOverviewViewModel)DeviceOverviewPresenterFactory.GetDeviceOverviewPresenter(new DeviceOverviewMetaInfos(ProgramServices.Resolve<ILogger>(), ProgramServices.Resolve<ISolutionGraph>())
+            {
+                ProductService = ProgramServices.Resolve<IProductService>(), StateMachineClientBusiness = business, Messenger = ProgramServices.Resolve<IMessenger>(),
+                Graphics = new Dictionary<string, string>(), DeviceDescriptionIsDeviceTypeId = true, CanUpdateFromOutside = true, CanNavigate = true
+            });
+
+            presenter.Refresh();
+            Assert.Equal(new[] { first, second }, presenter.DeviceAreas.Select(area => area.Device));
+            Assert.Same(second, presenter.SelectedDeviceItem.Device);
+
+            presenter.SelectedDeviceItem = presenter.DeviceAreas[0];
+            Assert.Same(first, ((DevicesSelectedState)business.GetCurrentState()).Device);
+        }
+
+        /// <summary>
+        /// A property of an internal view model, as its view binds it.
+        /// </summary>
+        private static object Bound(object viewModel, string property)
+        {
+            return viewModel.GetType().GetProperty(property).GetValue(viewModel);
+        }
+
+        [Fact]
+        public void RulesViewer_ShowsTheMostSevereStateOfItsDevice_AsTheRulesReportIt()
+        {
+            var project = ProgramServices.NewProject();
+            var device = ProgramServices.S7300Station(project, "Station_1");
+            var receiver = ProgramServices.Resolve<IViolationReceiver>();
+            var presenter = RulesPresenterFactory.GetPresenter(new RulesMetaInfos { ShowDeviceName = true });
+            var command = (ICommand)Bound(presenter, "ShowRulesCommand");
+            Assert.False(command.CanExecute(null));
+
+            presenter.Refresh(device);
+            receiver.UpdateRuleConstraintViolations(new[] { device }, new[] { "Info", "Error" }.Select(type => new RuleConstraintViolation(device, new Rule.Rule { Name = "Cyravex.SelectionTool.Business.Rules." + type, RuleType = type })), new RuleConformity[0]);
+
+            Assert.Equal(new object[] { "Error", "Station_1", true }, new[] { Bound(presenter, "RuleState"), Bound(presenter, "RuleStatusText"), command.CanExecute(null) });
+        }
+
+        /// <summary>
+        /// Beneath the IO-Link configurator: its items show the chosen article's graphic (WPF), so the
+        /// change its list makes to a master's port is taken from the calculator it hands the list to.
+        /// </summary>
+        [Fact]
+        public void IoLinkConfigurator_ReplacesChangedArticlesOfAPort_RemovesEmptiedOnes_AndAddsNewPorts()
+        {
+            var project = ProgramServices.NewProject();
+            var graph = ProgramServices.Resolve<ISolutionGraph>();
+            var master = graph.CreateDevice(project, "Master", "IoLink");
+            var modules = new[] { "KEEP", "EMPTIED", "CHANGED" }.Select(mlfb =>
+            {
+                var module = graph.CreateModule(master, mlfb);
+                ArticleHelper.AddNetworkInterfaceAndPorts(graph, module, SolutionFactory.CreateNetworkInterface("X1", "IoLink", 1, false), null);
+                return module;
+            }).ToList();
+            var port = new[] { new IoLinkArticle("KEEP", null, 0), new IoLinkArticle("", null, 1), new IoLinkArticle("NEW", null, 2) };
+
+            var delta = IoLinkCalculator.GetAddRemoveIoDevices(new[] { new IoLinkDevice(0, port), new IoLinkDevice(1, new[] { new IoLinkArticle("OTHER", null, 0) }) },
+                new[] { Tuple.Create(master, 0) }, graph);
+
+            Assert.Equal(new[] { modules[1], modules[2] }, delta.ArticlesToRemove);
+            Assert.Equal(new[] { "0:NEW", "1:OTHER" }, delta.DevicesToAdd.Select(device => device.Address + ":" + string.Join(",", device.IoLinkArticles.Select(article => article.Mlfb))));
+        }
+
+        [Fact]
+        public void ConfigurationOptions_ListTheSolutionsOptionsInOrder_TheSelectedOnesTicked()
+        {
+            var project = ProgramServices.NewProject();
+            var graph = ProgramServices.Resolve<ISolutionGraph>();
+            var device = ProgramServices.S7300Station(project, "Station_1");
+            ConfigurationOptionHelper.CreateNewContainerIfNeeded(graph.GetSolution(), graph);
+            ConfigurationOptionHelper.AddConfigurationOption(graph, SolutionFactory.CreateConfigurationOption("Variant B", ""));
+            var selected = SolutionFactory.CreateConfigurationOption("Variant A", "");
+            ConfigurationOptionHelper.AddConfigurationOption(graph, selected);
+            // Ticking an option runs a business command, whose context (017's SolutionGraphAppComponent)
+            // needs the dialog service (WPF): the option is selected as that command selects it.
+            selected.Selected = true;
+            var area = (ConfigurationOptionSelectionViewModel)ConfigurationOptionFactory.GetConfigurationOptionArea(new ConfigurationOptionsMetaInfo(ProgramServices.Resolve<ITextProvider<string>>(), graph,
+                ProgramServices.Resolve<IChangeTrackingService>(), true, ProgramServices.Resolve<IProductService>()) { ConfigurationOptionType = ConfigurationOptionType.ConfigurationSelection, CurrentDevice = device });
+
+            Assert.Equal(new[] { "Variant B:False", "Variant A:True" }, area.OptionItems.Select(item => item.OptionName + ":" + item.IsChecked));
+            Assert.Equal("Variant A", area.SelectedOptionsText);
+        }
+
+        [Fact]
+        public void ProjectProperties_ListTheProjectsDevices()
+        {
+            var project = ProgramServices.NewProject();
+            ProgramServices.S7300Station(project, "Station_1");
+            ProgramServices.S7300Station(project, "Station_2");
+
+            var properties = new ProjectDevicePropertiesProjectViewModel(new ProjectDevicePropertiesModel { SummaryItem = project }, project);
+
+            Assert.Equal(new[] { "Station_1", "Station_2" }, properties.DeviceOverviewItems.Select(item => item.Device.Name));
+        }
+
+        [Fact]
+        public void Feedback_WithNoEditionChosen_LinksToTheSupportRequestPage()
+        {
+            var presenter = FeedbackPresenterFactory.GetPresenter(new FeedbackMetaInfos
+            {
+                EditionService = ProgramServices.Resolve<IEditionsService>(), LocaleAppComponent = ProgramServices.Resolve<ILocaleAppComponent>(), Logger = ProgramServices.Resolve<ILogger>(),
+                Messenger = ProgramServices.Resolve<IMessenger>(), TextProvider = ProgramServices.Resolve<ITextProvider<string>>()
+            });
+
+            Assert.Equal(Tuple.Create("Support request", "https://support.vendor.example/my/de/en/requests#createRequest"), Assert.IsType<FeedbackViewModel>(presenter).Links.Single());
+        }
+    }
+}

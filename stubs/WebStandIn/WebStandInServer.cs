@@ -113,6 +113,7 @@ namespace WebStandIn
                 case "/api/admin/update/getupdatesystem":
                     return Answer.Json(_json, "TSTCLOUD");
                 case "/api/admin/update/hasupdate":
+                    return Answer.Json(_json, Wrap(Update(Encoding.UTF8.GetString(body))));
                 case "/api/admin/update/getupdatecontent":
                     return Answer.Json(_json, Wrap(Release(Encoding.UTF8.GetString(body))));
                 case "/api/admin/update/gethistory":
@@ -177,6 +178,15 @@ namespace WebStandIn
             release["releaseToken"] = "release-" + version;
             release["licenseConfirmationRequired"] = false;
             return release;
+        }
+
+        /// <summary>
+        /// The newest release when it is newer than the version asked about, else none.
+        /// </summary>
+        private Dictionary<string, object> Update(string body)
+        {
+            var release = Release(body);
+            return release.TryGetValue("version", out var version) && System.Version.TryParse(version as string, out var own) && own < System.Version.Parse(Version) ? release : null;
         }
 
         private Dictionary<string, object> History(string appName)

@@ -1,6 +1,5 @@
 // Stand-in for Unity 3's UnityContainerExtensions (not served by any registry): the generic RegisterType,
-// RegisterInstance, Resolve and ResolveAll forms the code calls, each forwarding to IUnityContainer; an instance
-// registered is kept as the singleton of its type.
+// Resolve and ResolveAll forms the code calls, each forwarding to IUnityContainer.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,13 +16,6 @@ namespace Microsoft.Practices.Unity
         public static IUnityContainer RegisterType<TFrom, TTo>(this IUnityContainer container, string name, LifetimeManager lifetimeManager, params InjectionMember[] injectionMembers) where TTo : TFrom
         {
             return container.RegisterType(typeof(TFrom), typeof(TTo), name, lifetimeManager, injectionMembers);
-        }
-
-        public static IUnityContainer RegisterInstance<TInterface>(this IUnityContainer container, TInterface instance)
-        {
-            var lifetimeManager = new ContainerControlledLifetimeManager();
-            lifetimeManager.SetValue(instance);
-            return container.RegisterType(typeof(TInterface), instance.GetType(), null, lifetimeManager);
         }
 
         public static object Resolve(this IUnityContainer container, Type t)

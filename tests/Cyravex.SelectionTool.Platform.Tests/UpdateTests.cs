@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
 using Cyravex.Base.Locale;
@@ -58,7 +59,10 @@ namespace Cyravex.SelectionTool.Platform.Tests
             container.RegisterType<ILocaleTextService, LocaleTextService>(new ContainerControlledLifetimeManager());
             container.RegisterType<ITextProvider<string>, TextAppComponent>(new ContainerControlledLifetimeManager());
             container.RegisterType<IZipService, ZipService>(new ContainerControlledLifetimeManager());
-            container.RegisterInstance<IStatisticsService>((StatisticsService)FormatterServices.GetUninitializedObject(typeof(StatisticsService)));
+            // The statistics service reads WPF's screen size when it is built: the one the container hands out is never built.
+            var statistics = new ContainerControlledLifetimeManager();
+            typeof(LifetimeManager).GetMethod("SetValue", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(statistics, new[] { FormatterServices.GetUninitializedObject(typeof(StatisticsService)) });
+            container.RegisterType<IStatisticsService, StatisticsService>(statistics);
         }
 
         private static string ProgramVersion => AssemblyHelper.GetEntryAssembly().GetAssemblyVersion();

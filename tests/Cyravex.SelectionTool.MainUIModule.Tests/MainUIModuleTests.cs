@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Runtime.Serialization;
 using System.Threading;
 using Business.ProductDefinition.Extension.Structure;
@@ -8,6 +11,7 @@ using Cyravex.Base.Prism.SelectionTool.Printing;
 using Cyravex.Base.SelectionTool.Printing;
 using Cyravex.Reflection;
 using IpcPromotionTool.Base.IpcPromotionTool.Services;
+using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.UnityExtensions;
 using Microsoft.Practices.Unity;
 using Xunit;
@@ -29,9 +33,9 @@ namespace Cyravex.SelectionTool.MainUIModule.Tests
         /// The bootstrapper's constructor takes WPF start arguments, which Mono cannot load, so
         /// its container setup is run on an instance built without it, as App's Run(true) does.
         /// </summary>
-        private static IUnityContainer ConfigureContainer()
+        private static IUnityContainer ConfigureContainer(out Bootstrapper bootstrapper)
         {
-            var bootstrapper = (Bootstrapper)FormatterServices.GetUninitializedObject(typeof(Bootstrapper));
+            bootstrapper = (Bootstrapper)FormatterServices.GetUninitializedObject(typeof(Bootstrapper));
             var container = new UnityContainer();
             typeof(UnityBootstrapper).GetProperty("Container", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(bootstrapper, container);
             typeof(UnityBootstrapper).GetField("_useDefaultConfiguration", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(bootstrapper, true);
@@ -46,7 +50,7 @@ namespace Cyravex.SelectionTool.MainUIModule.Tests
         [Fact]
         public void ContainerResolvesTheServicesTheProgramRegisters()
         {
-            var container = ConfigureContainer();
+            var container = ConfigureContainer(out _);
 
             var changeTracking = container.Resolve<IChangeSetChangeTrackingService>();
             Assert.IsType<ChangeSetChangeTrackingService>(changeTracking);
@@ -55,6 +59,51 @@ namespace Cyravex.SelectionTool.MainUIModule.Tests
             Assert.IsType<StatusService>(container.Resolve<IStatusService>());
             Assert.IsType<PrintingService>(container.Resolve<IPrintingService>());
             Assert.IsType<AppSettings>(container.Resolve<Cyravex.Base.Settings.IAppSettingsExtension>());
+        }
+
+        /// <summary>
+        /// Run's steps up to the shell: the module catalog, the Prism locator over the container and each
+        /// module resolved and initialized as InitializeModules does; then a new project in the registered
+        /// solution graph (the app components that handle "new" need the product service, whose
+        /// editions service takes the WPF dialog service).
+        /// </summary>
+        [Fact]
+        public void BootstrapperInitializesTheModulesAndANewProjectIsCreated()
+        {
+            var container = ConfigureContainer(out var bootstrapper);
+            var catalog = typeof(UnityBootstrapper).GetProperty("ModuleCatalog", BindingFlags.Instance | BindingFlags.NonPublic);
+            catalog.SetValue(bootstrapper, new ModuleCatalog());
+            typeof(Bootstrapper).GetMethod("ConfigureModuleCatalog", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(bootstrapper, null);
+            // The stand-in's own ConfigureServiceLocator, called past the override (see ConfigureContainer).
+            var baseLocator = new DynamicMethod("ConfigureServiceLocator", null, new[] { typeof(UnityBootstrapper) }, typeof(UnityBootstrapper), true);
+            var il = baseLocator.GetILGenerator();
+            il.Emit(OpCodes.Ldarg_0);
+            il.Emit(OpCodes.Call, typeof(UnityBootstrapper).GetMethod("ConfigureServiceLocator", BindingFlags.Instance | BindingFlags.NonPublic));
+            il.Emit(OpCodes.Ret);
+            baseLocator.Invoke(null, new object[] { bootstrapper });
+
+            var modules = ((ModuleCatalog)catalog.GetValue(bootstrapper)).Modules.ToList();
+            var initialized = new List<string>();
+            foreach (var module in modules)
+            {
+                try
+                {
+                    ((IModule)container.Resolve(Type.GetType(module.ModuleType, true))).Initialize();
+                    initialized.Add(module.ModuleName);
+                }
+                catch (Exception e)
+                {
+                    // The others reach DialogService or PopupService, whose members carry WPF types.
+                    while (e.InnerException != null) e = e.InnerException;
+                    Assert.Contains("PresentationFramework", e.Message);
+                }
+            }
+            Assert.Equal(55, modules.Count);
+            Assert.Equal(new[] { "SitopConfiguratorModule", "SiriusOverviewModule", "RuntimeOptionsModule" }, initialized);
+
+            var graph = container.Resolve<Cyravex.Business.SelectionTool.Model.ISolutionGraph>();
+            var project = graph.CreateProject(graph.CreateSolution("S"), "P");
+            Assert.Same(project, Cyravex.Business.SelectionTool.Model.SolutionHelper.GetDefaultProject(graph));
         }
 
         [Fact]

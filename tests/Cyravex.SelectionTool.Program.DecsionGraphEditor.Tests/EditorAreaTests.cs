@@ -1,40 +1,12 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Services;
 using Cyravex.SelectionTool.Program.DecsionGraphEditor.Model;
 using Cyravex.SelectionTool.Program.DecsionGraphEditor.ViewModel.EditorAera;
-using Cyravex.ServiceLocation;
 using Xunit;
 
 namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.Tests
 {
-    /// <summary>
-    /// Stand-in for the service locator and the product data (implemented in higher parts): the
-    /// locator hands out the product service, whose queries answer empty sequences.
-    /// </summary>
-    internal sealed class StandIn<T> : RealProxy
-    {
-        private readonly object _answer;
-
-        private StandIn(object answer) : base(typeof(T)) { _answer = answer; }
-
-        public static T Create(object answer = null) => (T)new StandIn<T>(answer).GetTransparentProxy();
-
-        public override IMessage Invoke(IMessage msg)
-        {
-            var call = (IMethodCallMessage)msg;
-            var type = ((MethodInfo)call.MethodBase).ReturnType;
-            object result = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IEnumerable<>)
-                ? Array.CreateInstance(type.GetGenericArguments()[0], 0) : _answer;
-            return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-        }
-    }
-
     public class EditorAreaTests
     {
         private readonly DecisionGraph _graph = new DecisionGraph();
@@ -44,9 +16,9 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.Tests
 
         public EditorAreaTests()
         {
-            var locator = StandIn<IServiceLocator>.Create(StandIn<IProductService>.Create());
-            ServiceLocator.SetAction(() => locator);
-            var family = new DeviceFamily("Fam");
+            // The service locator hands out the program's services (Env).
+            _ = Env.Products;
+            var family = new DeviceFamily("Controller");
             var group = new SelectionGroup("G1", "Assistent", "Visible");
             var category = new SelectionCategory("C1", "Single", null, null, "True");
             _graph.Add(family);
@@ -65,7 +37,8 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.Tests
         {
             Assert.Equal(new[] { "G1" }, _editor.SelectionGroupList.Select(g => g.Group.SelectionTypeId));
             Assert.Equal(new[] { "O1", "O2" }, _editor.SelectionOptionList.Select(o => o.OptionId));
-            Assert.Equal(new[] { "Fam" }, _model.Identifiable);
+            // The family's released device types in the catalogue.
+            Assert.Equal(new[] { "S7_1500", "S7_300" }, _model.Identifiable);
 
             _editor.SelectionOptionList[1].Value = "True";
             Assert.Equal("True", _graph.GetSelectionOptions().Single(o => o.SelectionTypeId == "O2").Properties.GetKeyValue("Value"));

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Cyravex.Base.AppComponents.Rules;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool.DeviceCreation;
@@ -16,6 +17,11 @@ using Cyravex.Business.Services;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Services;
+using Cyravex.Business.SelectionTool.Services.Editions;
+using Cyravex.Base.SelectionTool.Settings;
+using Cyravex.Base.Settings;
+using Cyravex.SelectionTool.MainUIModule;
+using Cyravex.SelectionTool.Platform;
 using Cyravex.Business.SelectionTool.Specific.Controller.S71500;
 using Cyravex.ComponentModel;
 using Cyravex.Logging;
@@ -48,7 +54,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
     /// locator, over 035's data folder (App.config). Left out, as their types can't load under Mono
     /// or are not in the solution yet: the dialog service (WPF windows), the statistics service
     /// (WPF screen size) and with them the solution graph app component, so no business command
-    /// runs here; the settings (054's AppSettings) and the editions service built on them.
+    /// runs here. The settings are 054's AppSettings, the editions service is built without the dialog service.
     /// </summary>
     internal static class Env
     {
@@ -96,6 +102,13 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
             c.RegisterType<IRuleViolationsInformationService, RuleViolationsInformationService>(single());
             c.RegisterType<IMlfbSearchService, MlfbSearchService>(single());
             c.RegisterType<IClipboard, ClipboardService>(single());
+            // The settings schedule their saving on the UI thread's context.
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            c.RegisterType<IAppSettings, AppSettings>(single());
+            c.RegisterType<IAppSettingsBase, AppSettings>(single());
+            c.RegisterType<IAppSettingsExtension, AppSettings>(single());
+            c.RegisterType<IEditionsService, EditionsService>(single(), new InjectionConstructor(
+                c.Resolve<IAppSettings>(), c.Resolve<ITextProvider<string>>(), null, logger, c.Resolve<ILocaleAppComponent>()));
         }
 
         public static ISolutionGraph Graph => Container.Resolve<ISolutionGraph>();

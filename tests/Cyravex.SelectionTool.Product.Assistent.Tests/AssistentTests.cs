@@ -7,11 +7,8 @@ using Xunit;
 namespace Cyravex.SelectionTool.Product.Assistent.Tests
 {
     /// <summary>
-    /// The state of an assistant run that its view models share. The steps before it read the
-    /// family's decision graph and the suggested devices through 035's XmlProductService, and the
-    /// module view models take their texts from 035's LocaleTextService, both still being written:
-    /// the result list (AssistentResultViewModel and its items), the properties panel and the
-    /// device creation of AssistentMasterViewModel wait for them.
+    /// The state of an assistant run that its view models share (the result list over 035's data
+    /// is in ResultTests).
     /// </summary>
     public class AssistentTests
     {

@@ -329,7 +329,7 @@ namespace Cyravex.SelectionTool.MainUIModule
 
 			#region Service registration
 
-			Container.RegisterType<IPrintingService, PrintingService>(new ContainerControlledLifetimeManager());
+			Container.RegisterType<IPrintingService, Cyravex.TstCloud.Base.Printing.PrintingService>(new ContainerControlledLifetimeManager());
 
 			Container.RegisterType<IMessenger, MessengerService>(new ContainerControlledLifetimeManager());
 

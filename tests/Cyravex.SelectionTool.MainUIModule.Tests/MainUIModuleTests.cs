@@ -57,7 +57,7 @@ namespace Cyravex.SelectionTool.MainUIModule.Tests
             Assert.IsType<ChangeSetGraph>(container.Resolve<IChangeSetGraph>());
             Assert.Same(container.Resolve<IChangeSetChangeTrackingService>(), changeTracking);
             Assert.IsType<StatusService>(container.Resolve<IStatusService>());
-            Assert.IsType<PrintingService>(container.Resolve<IPrintingService>());
+            Assert.IsType<Cyravex.TstCloud.Base.Printing.PrintingService>(container.Resolve<IPrintingService>());
             Assert.IsType<AppSettings>(container.Resolve<Cyravex.Base.Settings.IAppSettingsExtension>());
         }
 

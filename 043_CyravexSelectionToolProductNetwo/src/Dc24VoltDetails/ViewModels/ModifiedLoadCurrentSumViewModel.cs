@@ -18,18 +18,14 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails.View
     /// </summary>
     internal class ModifiedLoadCurrentSumViewModel : ViewModelBase
     {
-        private const string DoubleFormat = "0.##";
         private const string PropertyKeyModifiedSum = "ModifiedL2Sum";
 
-        private readonly ILocaleAppComponent _localeAppComponent;
         private bool _hasModified;
         private double _modifiedValue;
 
         public ModifiedLoadCurrentSumViewModel(IDc24VoltCalculationService calculationService, ILocaleAppComponent localeAppComponent,
             ISolutionGraph graph, Module module)
         {
-            _localeAppComponent = localeAppComponent;
-
             // The calculated sum belongs to the module's own 2L interface; a module without one
             // has no sum of its own.
             var networkInterface2L = NetworkHelper.GetNetworkInterfaces(graph, (Article)module)
@@ -87,8 +83,6 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails.View
         /// The calculated sum.
         /// </summary>
         public double Value { get; }
-
-        public string ValueText => Value.ToString(DoubleFormat, _localeAppComponent.CurrentCulture);
 
         /// <summary>
         /// An own sum that differs from the stored one is listed as invariant text; a stored own

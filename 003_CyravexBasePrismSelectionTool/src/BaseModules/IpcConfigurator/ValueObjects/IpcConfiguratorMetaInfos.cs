@@ -107,10 +107,6 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ValueObje
             ShowCustomerPriceEdit = showCustomerPriceEdit;
             ShowReductedPrice = showReductedPrice;
             ShowAbsoluteOptionPrice = showAbsoluteOptionPrice;
-            WalkthroughModeEnable = walkthroughModeEnable;
-            TechnicalCheckEnable = technicalCheckEnable;
-            PrintEnable = printEnable;
-            ShowPriceAndSales = showPriceAndSales;
         }
 
         public AssemblyCenter AssemblyCenter
@@ -253,33 +249,6 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ValueObje
         }
 
         public bool ShowAbsoluteOptionPrice
-        {
-            get;
-            private set;
-        }
-
-        /// <summary>
-        /// These four settings are handed over by the caller; the configurator itself does not read them.
-        /// </summary>
-        public bool WalkthroughModeEnable
-        {
-            get;
-            private set;
-        }
-
-        public bool TechnicalCheckEnable
-        {
-            get;
-            private set;
-        }
-
-        public bool PrintEnable
-        {
-            get;
-            private set;
-        }
-
-        public bool ShowPriceAndSales
         {
             get;
             private set;

@@ -1,22 +1,30 @@
-using System;
-using System.Collections.Generic;
-using System.Globalization;
-using System.Linq;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
+using System.IO;
+using System.Threading;
 using Cyravex.Base.Locale;
+using Cyravex.Base.Prism.SelectionTool.Services;
+using Cyravex.Base.SelectionTool.Services;
+using Cyravex.Base.SelectionTool.Settings;
 using Cyravex.Base.Services;
 using Cyravex.Base.Services.Resources;
 using Cyravex.Base.Text;
 using Cyravex.Base.Windows.Prism.Services;
-using Cyravex.Business.Model;
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.FrameworkExtension.Graph;
-using Cyravex.Graph;
-using Cyravex.Product.ConfigurationWizard.Core;
+using Cyravex.Business.SelectionTool.Services;
+using Cyravex.Business.SelectionTool.Services.Editions;
+using Cyravex.Logging;
+using Cyravex.Messaging;
+using Cyravex.Reflection;
+using Cyravex.SelectionTool.MainUIModule;
+using Cyravex.SelectionTool.Platform;
+using Cyravex.SelectionTool.Platform.Data.DatabaseService;
+using Cyravex.SelectionTool.Platform.Data.XmlDatabaseService;
+using Cyravex.SelectionTool.Platform.Text;
 using Cyravex.SelectionTool.ProductSystem.XML;
+using Cyravex.SelectionTool.Program.State.App;
+using Cyravex.SelectionTool.Program.State.Business;
 using Cyravex.ServiceLocation;
 using Cyravex.Text;
+using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
 using Xunit;
 
@@ -25,110 +33,48 @@ using Xunit;
 namespace Cyravex.Product.ConfigurationWizard.Tests
 {
     /// <summary>
-    /// The container behind the service locator with the locale component and the text provider,
-    /// over a stand-in for the text database whose implementation lives in a higher part.
+    /// The services behind the service locator as 054's Bootstrapper registers them, over 035's data
+    /// folder (App.config: DataFolderPath): the texts through LocaleTextService and the editions
+    /// service reading 054's AppSettings, the state machine clients the wizard service asks for, and
+    /// 003's ConfigurationWizardService (no product, navigation, popup or dialog service: the wizard
+    /// of a product family reads none).
     /// </summary>
     internal static class Env
     {
+        private static readonly UnityContainer Container = new UnityContainer();
+
         static Env()
         {
-            var container = new UnityContainer();
-            container.RegisterType<IXmlResourceService, XmlResourceService>(new ContainerControlledLifetimeManager());
-            container.RegisterType<ILocaleAppComponent, LocaleAppComponent>(new ContainerControlledLifetimeManager());
-            container.RegisterType<ILocaleTextService, Texts>(new ContainerControlledLifetimeManager());
-            container.RegisterType<ITextProvider<string>, TextAppComponent>(new ContainerControlledLifetimeManager());
-            var locator = new ServiceLocatorService(container);
-            ServiceLocator.SetAction(() => locator);
-        }
-
-        public static void Init()
-        {
-        }
-    }
-
-    internal sealed class Texts : ILocaleTextService
-    {
-        public string GetText(string textId, CultureInfo cultureInfo, EditionsFilterMode editionsFilterMode = EditionsFilterMode.Use) => textId;
-    }
-    /// <summary>
-    /// Stand-in for the wizard service (implemented in a higher part) over a small product
-    /// definition: group "Root" with "Colour" (list option "Colour": red, blue; single) and "Extras"
-    /// (article option "Cable": 6ES7-1, 6ES7-2; single count). A group is complete once its
-    /// option has a value; every selected value gives its article, as often as its count.
-    /// </summary>
-    internal sealed class Wizard : RealProxy
-    {
-        public readonly Identifiable Product = Node("Product"), Root = Node("Root"), Colour = Node("Colour"), Extras = Node("Extras");
-        public readonly Identifiable ColourOption = Node("Colour", "List", "Single"), CableOption = Node("Cable", "Article", "SingleCount");
-        public readonly List<string> Calls = new List<string>();
-        public List<IArticle> Created;
-        private readonly XGraph _graph = new XGraph();
-        private readonly Dictionary<IBusinessObject, IBusinessObject[]> _children = new Dictionary<IBusinessObject, IBusinessObject[]>();
-
-        public Wizard() : base(typeof(IConfigurationWizardService))
-        {
-            _graph.AddRootNode(new XNode());
-            Colour.SetProperty("Status", "incomplete");
-            _children[Root] = new IBusinessObject[] { Colour, Extras };
-            _children[ColourOption] = new IBusinessObject[] { Node("red"), Node("blue") };
-            _children[CableOption] = new IBusinessObject[] { Node("6ES7-1"), Node("6ES7-2") };
-            _children[Colour] = new IBusinessObject[] { ColourOption };
-            _children[Extras] = new IBusinessObject[] { CableOption };
-        }
-
-        public IConfigurationWizardService Service => (IConfigurationWizardService)GetTransparentProxy();
-
-        public ConfigurationWizardModel Model(bool isAssistent = false) => new ConfigurationWizardModel(Service, _graph, Product, "Free", isAssistent);
-
-        public IBusinessObject Value(IBusinessObject option, string name) => _children[option].Single(v => v.Name == name);
-
-        private static Identifiable Node(string name, string type = null, string selectionMode = null)
-        {
-            var node = new Identifiable { Name = name, Type = type };
-            foreach (var key in new[] { "Active", "Visible" }) node.SetProperty(key, true);
-            node.SetProperty("Status", "complete");
-            node.SetProperty("SelectionMode", selectionMode);
-            return node;
-        }
-
-        private IEnumerable<IArticle> Articles() =>
-            _children[ColourOption].Concat(_children[CableOption]).Where(v => (bool?)v.GetProperty("Selected") == true)
-                .SelectMany(v => Enumerable.Repeat<IArticle>(new Article(v.Name), Math.Max(1, (int?)v.GetProperty("Count") ?? 0))).ToList();
-
-        public override IMessage Invoke(IMessage msg)
-        {
-            var call = (IMethodCallMessage)msg;
-            var args = call.Args;
-            Calls.Add(call.MethodName);
-            object result = null;
-            switch (call.MethodName)
+            if (AssemblyHelper.MainAssembly == null)
             {
-                case "GetGroups": result = args[1] == Root ? _children[Root] : new IBusinessObject[0]; break;
-                case "GetOptions": result = args[1] == Root ? new IBusinessObject[0] : _children[(IBusinessObject)args[1]]; break;
-                case "GetListValues": result = _children[(IBusinessObject)args[1]]; break;
-                case "GetArticleCount": result = 0; break;
-                case "IsOptionType": result = ((IBusinessObject)args[0]).Type == ((OptionTypes)args[1] == OptionTypes.List ? "List" : (OptionTypes)args[1] == OptionTypes.Article ? "Article" : "-"); break;
-                case "GetOptionType": result = ((IBusinessObject)args[0]).Type; break;
-                case "GetApplicationViewState": result = ApplicationViewStates.Project; break;
-                case "GetLocaleText": result = args[0] is IGraphElement element ? element.Name : args[0]; break;
-                case "EditOption": result = Edit((IBusinessObject)args[1], (IBusinessObject)args[2], (bool)args[3], (int)args[4]); break;
-                case "CreateArticle": Created = ((IEnumerable<IArticle>)args[1]).ToList(); break;
-                case "GetDefaultValue": case "GetGraphic": case "get_ApplicationName": break;
-                default: throw new NotSupportedException(call.MethodName);
+                AssemblyHelper.MainAssembly = typeof(Env).Assembly;
             }
-
-            if (result == null && ((System.Reflection.MethodInfo)call.MethodBase).ReturnType == typeof(bool)) result = false;
-            return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            var locator = new ServiceLocatorService(Container);
+            ServiceLocator.SetAction(() => locator);
+            Register<ILogger, Logger>(new InjectionConstructor(null, Path.Combine(Path.GetTempPath(), "t037log"), "1"));
+            Register<IXmlResourceService, XmlResourceService>();
+            Register<ILocaleAppComponent, LocaleAppComponent>();
+            Register<IAppSettings, AppSettings>();
+            Register<ILocaleTextService, LocaleTextService>();
+            Register<ITextProvider<string>, TextAppComponent>();
+            Register<IEditionsService, EditionsService>(new InjectionConstructor(Get<IAppSettings>(), Get<ITextProvider<string>>(), null, Get<ILogger>(), Get<ILocaleAppComponent>()));
+            Register<IApplicationDatabaseService, XmlDatabaseService>();
+            Register<ISolutionGraph, SolutionGraph>();
+            Register<IEventAggregator, EventAggregator>();
+            Register<IMessenger, MessengerService>();
+            Register<IStateMachineClientBusiness, StateMachineClientBusiness>();
+            Register<IStateMachineClientApplication, StateMachineClientApplication>();
         }
 
-        private IEnumerable<IArticle> Edit(IBusinessObject option, IBusinessObject value, bool selected, int count)
+        public static IConfigurationWizardService Wizard() => new ConfigurationWizardService(null, null, Get<ILocaleTextService>(), Get<ILocaleAppComponent>(),
+            Get<ILogger>(), Get<ISolutionGraph>(), Get<IMessenger>(), Get<IXmlResourceService>(), null, null, null);
+
+        private static T Get<T>() => Container.Resolve<T>();
+
+        private static void Register<TFrom, TTo>(params InjectionMember[] members) where TTo : TFrom
         {
-            foreach (var other in _children[option].Where(v => selected && v != value)) other.SetProperty("Selected", false);
-            value.SetProperty("Selected", selected);
-            value.SetProperty("Count", count);
-            option.SetProperty("Value", value.Name);
-            (option == ColourOption ? Colour : Extras).SetProperty("Status", "complete");
-            return Articles();
+            Container.RegisterType<TFrom, TTo>(new ContainerControlledLifetimeManager(), members);
         }
     }
 }

@@ -1,5 +1,8 @@
 using System.Linq;
+using Cyravex.Base.Services;
 using Cyravex.Business.Model;
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Graph;
 using Cyravex.Product.ConfigurationWizard.Core;
 using Cyravex.Product.ConfigurationWizard.ViewModels;
 using Xunit;
@@ -7,21 +10,35 @@ using Xunit;
 namespace Cyravex.Product.ConfigurationWizard.Tests
 {
     /// <summary>
-    /// MasterViewModel.Refresh cannot run under Mono (its CheckData names WPF's MessageBox enums),
-    /// so the wizard is driven from its root group, as the master builds it in Init.
+    /// The wizard of the product family "Software" in the order list assistant (035's
+    /// data/Software/Software.capd: the group "Root" with "Colour", a required list option red or blue,
+    /// and "Extras", the article option "Cable" with an empty item and a shared count), its graph loaded
+    /// by 003's ConfigurationWizardService as the master's CheckData loads it, driven from its start
+    /// group as Init builds it (Refresh can't run under Mono: CheckData names WPF's MessageBox enums).
+    /// The assistant lists the articles of the graph (the master's Articles).
     /// </summary>
     public class WizardTests
     {
-        private readonly Wizard _wizard = new Wizard();
+        private static readonly DeviceFamily Family = new DeviceFamily("Software");
+        private readonly IConfigurationWizardService _service = Env.Wizard();
+        private readonly IXGraph _graph;
+        private readonly ConfigurationWizardModel _model;
         private readonly GroupViewModel _root;
 
         public WizardTests()
         {
-            Env.Init();
-            _root = new GroupViewModel(_wizard.Model(), _wizard.Root, null);
+            _graph = _service.GetProductDefinitionGraph(Family, out _);
+            _model = new ConfigurationWizardModel(_service, _graph, Family, "Free", true);
+            _root = new GroupViewModel(_model, _service.GetStartGroup(_graph, Family), null);
         }
 
-        private ValueViewModel Value(int group, string name) => _root.Groups[group].Options[0].OptionListValues.Single(v => v.OptionInternalName == name);
+        private OptionViewModel Option(int group) => _root.Groups[group].Options.Single();
+
+        private ValueViewModel Value(int group, string name) => Option(group).OptionListValues.Single(v => v.OptionInternalName == name);
+
+        private IBusinessObject OptionOf(int group) => _service.GetOptions(_graph, _root.Groups[group].Group).Single();
+
+        private string[] Articles() => _service.GetArticles(_graph).Select(a => a.Mlfb).ToArray();
 
         [Fact]
         public void ChoosingValues_BuildsTheArticlesForTheProduct()
@@ -31,14 +48,15 @@ namespace Cyravex.Product.ConfigurationWizard.Tests
             Value(0, "red").IsSelected = true;
             Value(1, "6ES7-2").ValueCount = 3;
 
+            Assert.Equal("red", ConfigurationWizardHelper.GetOptionValue(OptionOf(0)));
             Assert.True(Value(1, "6ES7-2").IsSelected);
-            Assert.Equal(new[] { "red", "6ES7-2", "6ES7-2", "6ES7-2" }, _wizard.Created.Select(a => a.Mlfb));
+            Assert.Equal(new[] { "6ES7-2", "6ES7-2", "6ES7-2" }, Articles());
         }
 
         [Fact]
         public void AnIncompleteGroup_HoldsTheMasterUntilAValueIsChosen()
         {
-            var master = new MasterViewModel(null, _wizard.Service, null, null);
+            var master = new MasterViewModel(null, _service, null, null);
             master.RootGroups.Add(_root);
             master.SelectedGroup = _root;
             master.SelectedGroup = _root.Groups[0];
@@ -60,30 +78,29 @@ namespace Cyravex.Product.ConfigurationWizard.Tests
         [Fact]
         public void SingleCountAndEmptyItems_FollowTheSelectionRules()
         {
-            Assert.True(ConfigurationWizardHelper.GetOptionValueSelectionState(_wizard.Model(), null, _wizard.CableOption));
-            ValueViewModel cable = Value(1, "6ES7-1");
-            cable.IsSelected = true;
-            Assert.Equal(new[] { "6ES7-1" }, _wizard.Created.Select(a => a.Mlfb));
-            Assert.False(ConfigurationWizardHelper.GetOptionValueSelectionState(_wizard.Model(), null, _wizard.CableOption));
+            Assert.True(ConfigurationWizardHelper.GetOptionValueSelectionState(_model, null, OptionOf(1)));
+            Value(1, "6ES7-2").ValueCount = 3;
+            Value(1, "6ES7-1").IsSelected = true;
+            Assert.Equal(new[] { "6ES7-1" }, Articles());
 
-            _wizard.CableOption.SetProperty("SelectionMode", "Any");
-            Assert.Throws<ConfigurationWizardException>(() => cable.IsSelected = false);
+            Option(1).Refresh();
+            Assert.Equal(new[] { false, true, false }, Option(1).OptionListValues.Select(v => v.IsSelected));
+            Value(1, null).IsSelected = true;
+            Assert.Empty(Articles());
         }
 
         [Fact]
         public void InTheAssistent_AnEditIsAnnouncedInsteadOfBuildingArticles()
         {
+            // Building articles for the family, which is no device, would throw.
             IBusinessObject changed = null;
             ConfigurationWizardHelper.OptionValueChanged += value => changed = value;
-            var root = new GroupViewModel(_wizard.Model(true), _wizard.Root, null);
-            root.Groups[0].Options[0].OptionListValues.Last().IsSelected = true;
-
+            Value(0, "blue").IsSelected = true;
             Assert.Equal("blue", changed.Name);
-            Assert.Null(_wizard.Created);
 
             ConfigurationWizardHelper.CleanHelper();
             changed = null;
-            ConfigurationWizardHelper.RaiseOptionChanged(_wizard.Root);
+            ConfigurationWizardHelper.RaiseOptionChanged(_root.Group);
             Assert.Null(changed);
         }
     }

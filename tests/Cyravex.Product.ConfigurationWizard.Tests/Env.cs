@@ -36,7 +36,7 @@ namespace Cyravex.Product.ConfigurationWizard.Tests
     /// The services behind the service locator as 054's Bootstrapper registers them, over 035's data
     /// folder (App.config: DataFolderPath): the texts through LocaleTextService and the editions
     /// service reading 054's AppSettings, the state machine clients the wizard service asks for, and
-    /// 003's ConfigurationWizardService (no product, navigation, popup or dialog service: the wizard
+    /// 003's ConfigurationWizardService (no change tracking, product, navigation, popup or dialog service: the wizard
     /// of a product family reads none).
     /// </summary>
     internal static class Env

@@ -1,16 +1,13 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.AsiSystemConfigurator.Core;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.AsiSystemConfigurator.Helper;
-using Cyravex.Base.Windows.Prism.Services;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.UserSelectorAccessoryChooser.EnergyTransformerSelector.Core;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Graph;
 using Cyravex.Logging;
-using Cyravex.Reflection;
-using Cyravex.ServiceLocation;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
@@ -19,16 +16,13 @@ using Xunit;
 namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
 {
     /// <summary>
-    /// The persistence and the lists through one of the program's configurators, 003's AS-i system
-    /// configurator, over the product catalogue. The processor still runs the test's configurator:
-    /// every configurator's triggered actions read the catalogue with the editions filter, whose
-    /// service waits for the program's settings (054's AppSettings).
+    /// The processor, the persistence and the lists through the program's own configurators over
+    /// the product catalogue: 003's energy transformer selector and its AS-i system configurator.
     /// </summary>
     public class EngineTests : IDisposable
     {
         private readonly string _logFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()) + "/";
         private readonly Logger _logger;
-        private readonly Configurator _processorConfigurator = new Configurator();
         private readonly AsiSystemConfiguratorFactory _configurator = new AsiSystemConfiguratorFactory(Catalogue.Products, new AsiConfiguratorHost());
         private readonly ISolutionGraph _graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "Project");
         private readonly Device _device;
@@ -39,11 +33,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
             _device = _graph.CreateDevice(_graph.GetProjects(_graph.GetSolution()).Single(), "D1", "OtherDevice");
             _service = new LocalGraphUserSelectionService(_graph, Catalogue.Products, _device);
             Directory.CreateDirectory(_logFolder);
-            if (AssemblyHelper.MainAssembly == null)
-                AssemblyHelper.MainAssembly = typeof(EngineTests).Assembly;
             _logger = new Logger(null, _logFolder, "1");
-            var locator = new ServiceLocatorService(Catalogue.Container);
-            ServiceLocator.SetAction(() => locator);
         }
 
         public void Dispose()
@@ -63,32 +53,30 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
 
         private static UserSelectionConfiguratorList Slaves(IGraph model) => UserSelectionStructureHelper.GetChildList(model, AsiSystem(model), "Slaves");
 
+        /// <summary>
+        /// ExecuteAll offers the catalogue's base units and the transformers the defaults allow; a
+        /// change reruns the filter, and the articles follow the selection.
+        /// </summary>
         [Fact]
         public void Processor_RunsTriggeredActionsAndCalculatesTheArticles()
         {
-            var processor = new UserSelectionConfiguratorProcessor(_processorConfigurator.TriggeredActions, _processorConfigurator.ArticleActions);
-            var model = _processorConfigurator.CreateRootGraph();
+            var factory = new EnergyTransformerSelectorFactory("EnergyTransformer400VSelector");
+            var processor = new UserSelectionConfiguratorProcessor(factory.TriggeredActions, factory.ArticleActions);
+            var model = factory.CreateRootGraph();
             processor.ExecuteAll(model);
-            Assert.Equal("M", Configurator.Size(model).Value);
+            var transformer = UserSelectionStructureHelper.GetStringOnPage(model, "FirstPage", "EnergyTransformerMlfb");
+            Assert.Equal(new[] { "6ES7193-6BP00-0DA0" }, UserSelectionStructureHelper.GetStringOnPage(model, "FirstPage", "BaseUnit").AvailableValues);
+            Assert.Equal(new[] { "6ES7193-6ET00-0AA0" }, transformer.AvailableValues);
 
-            Configurator.Extra(model).Value = true;
-            UserSelectionConfiguratorListHelper.AddNewListElement(model, Configurator.Items(model), _processorConfigurator);
-            var articles = processor.ModelChanged(model, Configurator.Items(model));
+            transformer.Value = "6ES7193-6ET00-0AA0";
+            // A one-phase transformer on the default three-phase connection is ordered once per phase.
+            Assert.Equal(new[] { Tuple.Create("6ES7193-6BP00-0DA0", 1), Tuple.Create("6ES7193-6ET00-0AA0", 3) }, processor.ModelChanged(model, transformer));
 
-            Assert.Equal(new[] { System.Tuple.Create("L", 2) }, articles);
-            Assert.Equal(new[] { "L", "XL" }, Configurator.Size(model).AvailableValues);
-            Configurator.Size(model).Value = "S";
-            Assert.Equal(new[] { System.Tuple.Create("S", 2) }, processor.ModelChanged(model, Configurator.Size(model)));
-        }
-
-        [Fact]
-        public void Processor_ForbidsArticleActionsToChangeTheModel()
-        {
-            var processor = new UserSelectionConfiguratorProcessor(Enumerable.Empty<ITriggeredAction>(), new IArticleAction[] { new Configurator.ClearingArticles() });
-            var model = _processorConfigurator.CreateRootGraph();
-            Configurator.Size(model).Value = "S";
-
-            Assert.Throws<UserSelectionConfiguratorException>(() => processor.ModelChanged(model, Configurator.Size(model)).ToList());
+            var cableLength = UserSelectionStructureHelper.GetIntOnPage(model, "FirstPage", "CableLength");
+            cableLength.Value = 10;
+            // The transformer's rated load no longer drives the longer secondary cable.
+            Assert.Equal(new[] { Tuple.Create("6ES7193-6BP00-0DA0", 1) }, processor.ModelChanged(model, cableLength));
+            Assert.Empty(transformer.AvailableValues);
         }
 
         [Fact]

@@ -1,15 +1,23 @@
-using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Threading;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Services;
 using Cyravex.Base.Services.Resources;
 using Cyravex.Base.Text;
+using Cyravex.Base.SelectionTool.Settings;
 using Cyravex.Base.Windows.Prism.Services;
+using Cyravex.Business.SelectionTool.Services.Editions;
+using Cyravex.Logging;
 using Cyravex.Reflection;
+using Cyravex.SelectionTool.MainUIModule;
+using Cyravex.SelectionTool.Platform;
+using Cyravex.SelectionTool.Platform.Data.DatabaseService;
+using Cyravex.SelectionTool.Platform.Data.XmlDatabaseService;
+using Cyravex.SelectionTool.Platform.Text;
 using Cyravex.SelectionTool.ProductSystem.XML;
 using Cyravex.ServiceLocation;
+using Cyravex.Text;
 using Microsoft.Practices.Unity;
 using Xunit;
 
@@ -18,14 +26,15 @@ using Xunit;
 namespace Cyravex.Base.Tests
 {
     /// <summary>
-    /// The container behind the service locator, the xml resources and the locale component as the
-    /// program sets them up, with a stand-in for the text database, which no part implements yet.
+    /// The container behind the service locator, as the program sets it up, with the xml resources
+    /// of the data folder, the locale component and the program texts: 035's LocaleTextService over
+    /// the data folder, the editions service reading 054's AppSettings as the Bootstrapper registers
+    /// them (Mono can't build the dialog service, which only shows an edition's load error).
     /// </summary>
     internal static class Env
     {
         public static readonly UnityContainer Container = new UnityContainer();
         public static readonly ServiceLocatorService Locator = new ServiceLocatorService(Container);
-        public static readonly Texts Texts = new Texts();
 
         static Env()
         {
@@ -33,9 +42,18 @@ namespace Cyravex.Base.Tests
             {
                 AssemblyHelper.MainAssembly = typeof(Env).Assembly;
             }
+            // The settings look at the recent files on the synchronization context the program's window gives.
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            ServiceLocator.SetAction(() => Locator);
             Container.RegisterType<IXmlResourceService, XmlResourceService>(new ContainerControlledLifetimeManager());
             Container.RegisterType<ILocaleAppComponent, LocaleAppComponent>(new ContainerControlledLifetimeManager());
-            ServiceLocator.SetAction(() => Locator);
+            Container.RegisterType<IAppSettings, AppSettings>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<ILogger, Logger>(new ContainerControlledLifetimeManager(), new InjectionConstructor(null, Path.Combine(Path.GetTempPath(), "t001log"), "1"));
+            Container.RegisterType<ILocaleTextService, LocaleTextService>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<ITextProvider<string>, TextAppComponent>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IEditionsService, EditionsService>(new ContainerControlledLifetimeManager(), new InjectionConstructor(Container.Resolve<IAppSettings>(),
+                Container.Resolve<ITextProvider<string>>(), null, Container.Resolve<ILogger>(), Container.Resolve<ILocaleAppComponent>()));
+            Container.RegisterType<IApplicationDatabaseService, XmlDatabaseService>(new ContainerControlledLifetimeManager());
         }
 
         public static ILocaleAppComponent Locale => Locator.GetInstance<ILocaleAppComponent>();
@@ -45,35 +63,10 @@ namespace Cyravex.Base.Tests
         {
         }
 
-        /// <summary>
-        /// The xml resources of the data folder (DataFolderPath in App.config), holding the given
-        /// file under the given folder; a null content leaves the file out.
-        /// </summary>
-        public static XmlResourceService XmlResources(string folder, string file, string content)
-        {
-            var path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData", folder, file);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.Delete(path);
-            if (content != null)
-            {
-                File.WriteAllText(path, content);
-            }
-            return new XmlResourceService();
-        }
-
         public static TextAppComponent TextComponent()
         {
             Locale.CurrentCulture = Locale.CurrentCulturePreview = new CultureInfo("en");
-            return new TextAppComponent(Locale, Texts);
-        }
-    }
-
-    internal sealed class Texts : Dictionary<string, string>, ILocaleTextService
-    {
-        public string GetText(string textId, CultureInfo cultureInfo, EditionsFilterMode editionsFilterMode = EditionsFilterMode.Use)
-        {
-            string text;
-            return TryGetValue(cultureInfo.Name + "|" + textId, out text) ? text : textId;
+            return Container.Resolve<TextAppComponent>();
         }
     }
 }

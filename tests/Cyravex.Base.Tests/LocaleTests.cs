@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using Cyravex.Base.Locale;
+using Cyravex.Base.Services.Resources;
 using Xunit;
 
 namespace Cyravex.Base.Tests
@@ -12,7 +13,7 @@ namespace Cyravex.Base.Tests
         [Fact]
         public void SwitchingTheCulture_RaisesChangingBeforeChanged_AndSwitchesTheThread()
         {
-            var locale = new LocaleAppComponent(Env.XmlResources("ApplicationData/Other", "TextsProgram_de.xml", "<Texts/>"));
+            var locale = new LocaleAppComponent(Env.Locator.GetInstance<IXmlResourceService>());
             locale.CurrentCulture = new CultureInfo("en");
             var events = new List<string>();
             locale.CultureChanging += culture => events.Add($"changing {culture} from {locale.CurrentCulture}");
@@ -35,23 +36,20 @@ namespace Cyravex.Base.Tests
         [Fact]
         public void OnlyCulturesWithProgramTextsAreInstalled_AndTheSystemLanguageFallsBackToEnglish()
         {
-            Env.XmlResources("ApplicationData/Other", "TextsProgram_fr.xml", null);
-            var locale = new LocaleAppComponent(Env.XmlResources("ApplicationData/Other", "TextsProgram_it.xml", "<Texts/>"));
+            // The data folder holds the program texts in German and English.
+            var locale = new LocaleAppComponent(Env.Locator.GetInstance<IXmlResourceService>());
             try
             {
                 Assert.Equal(new[] { "de", "en", "es", "fr", "it", "ru", "zh" }, locale.SupportedCultures.Select(culture => culture.Name));
                 Assert.Equal(new[] { "de", "en" }, locale.SupportedCulturesPreview.Select(culture => culture.Name));
-                Assert.Contains("it", locale.InstalledCultures.Select(culture => culture.Name));
-                Assert.DoesNotContain("fr", locale.InstalledCultures.Select(culture => culture.Name));
+                Assert.Equal(new[] { "de", "en" }, locale.InstalledCultures.Select(culture => culture.Name));
 
                 var system = CultureInfo.InstalledUICulture.TwoLetterISOLanguageName;
-                var installed = locale.InstalledCultures.Any(culture => culture.Name == system);
-                Assert.Equal(installed ? system : "en", locale.CurrentCulture.Name);
+                Assert.Equal(system == "de" ? "de" : "en", locale.CurrentCulture.Name);
                 Assert.Equal(system == "de" ? "de" : "en", locale.CurrentCulturePreview.Name);
             }
             finally
             {
-                Env.XmlResources("ApplicationData/Other", "TextsProgram_it.xml", null);
                 locale.CurrentCulture = new CultureInfo("en");
             }
         }

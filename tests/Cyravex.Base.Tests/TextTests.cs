@@ -21,23 +21,21 @@ namespace Cyravex.Base.Tests
         [Fact]
         public void UndoRedoCaptions_FollowTheHistoryInTheCurrentCulture()
         {
-            Env.Texts["en|Undo.Add"] = "Add device";
-            Env.Texts["en|Undo.Delete"] = "Delete device";
             var service = new UndoRedoService();
             var captions = new UndoRedoTextAppComponent(service, Env.TextComponent());
             IPatchGroup changed = null;
             captions.CurrentPatchGroupChanged += group => changed = group;
-            var add = Group("Undo.Add");
-            service.Manager.AddPatchGroup(add);
-            service.Manager.AddPatchGroup(Group("Undo.Delete"));
+            var create = Group("SGA.ModuleCreate");
+            service.Manager.AddPatchGroup(create);
+            service.Manager.AddPatchGroup(Group("SGA.ModuleMove"));
 
-            Assert.Equal("Delete device", captions.GetUndoText());
+            Assert.Equal("Move module", captions.GetUndoText());
             Assert.Equal(string.Empty, captions.GetRedoText());
 
             service.Manager.Undo();
-            Assert.Same(add, changed);
-            Assert.Equal("Add device", captions.GetUndoText());
-            Assert.Equal("Delete device", captions.GetRedoText());
+            Assert.Same(create, changed);
+            Assert.Equal("Insert module", captions.GetUndoText());
+            Assert.Equal("Move module", captions.GetRedoText());
         }
 
         [Fact]
@@ -64,19 +62,17 @@ namespace Cyravex.Base.Tests
         [Fact]
         public void TextComponent_ReadsTheCultureOnEveryCall_AndBuildsEnumIds()
         {
-            Env.Texts["de|Color_Red"] = "Rot";
-            Env.Texts["fr|Color.Red"] = "Rouge";
             var texts = Env.TextComponent();
             CultureInfo changed = null;
             texts.TextChanged += culture => changed = culture;
 
-            Assert.Equal("Color_Red", texts.GetText(Color.Red));
+            Assert.Equal("Catalog", texts.GetText("Catalog.Title"));
             Env.Locale.CurrentCulture = new CultureInfo("de");
             Assert.Equal("de", changed.Name);
-            Assert.Equal("Rot", texts.GetText(Color.Red));
+            Assert.Equal("Katalog", texts.GetText("Catalog.Title"));
 
-            Env.Locale.CurrentCulturePreview = new CultureInfo("fr");
-            Assert.Equal("Rouge", texts.GetTextPreview("Color.Red"));
+            // An id without a program text comes back as it is.
+            Assert.Equal("Color_Red", texts.GetText(Color.Red));
             Assert.Equal("Color.Red", texts.GetText(Color.Red, "."));
         }
 

@@ -218,11 +218,20 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Core
             // Warns the user when loading failed or the rules had to change restored values.
             if (!loadSuccessful || !_processorAfterLoadClean)
             {
-                var box = TextAppComponent.GetText("UserSelectionConfigurator.RestoreIncomplete.Text");
-                var header = TextAppComponent.GetText("UserSelectionConfigurator.RestoreIncomplete.Title");
-
-                _dialogService?.ShowMessageBox(box, header, MessageBoxButton.OK, MessageBoxImage.Warning);
+                ShowRestoreIncompleteMessage();
             }
+        }
+
+        /// <summary>
+        /// The warning of InitializeModel, on its own so that initializing the model needs no
+        /// window type until the warning is shown.
+        /// </summary>
+        private void ShowRestoreIncompleteMessage()
+        {
+            var box = TextAppComponent.GetText("UserSelectionConfigurator.RestoreIncomplete.Text");
+            var header = TextAppComponent.GetText("UserSelectionConfigurator.RestoreIncomplete.Title");
+
+            _dialogService?.ShowMessageBox(box, header, MessageBoxButton.OK, MessageBoxImage.Warning);
         }
 
         private bool IsObservedObject(IEnumerable<object> recordedObjects)

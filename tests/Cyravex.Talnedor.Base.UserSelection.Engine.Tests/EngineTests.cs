@@ -1,16 +1,20 @@
 using System;
 using System.IO;
 using System.Linq;
+using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.AsiSystemConfigurator.Core;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.AsiSystemConfigurator.Helper;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.UserSelectorAccessoryChooser.EnergyTransformerSelector.Core;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Base.Text;
 using Cyravex.Business.SelectionTool.Services;
+using Cyravex.ComponentModel;
 using Cyravex.Graph;
 using Cyravex.Logging;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
+using Microsoft.Practices.Unity;
 using Xunit;
 
 namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
@@ -77,6 +81,49 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
             // The transformer's rated load no longer drives the longer secondary cable.
             Assert.Equal(new[] { Tuple.Create("6ES7193-6BP00-0DA0", 1) }, processor.ModelChanged(model, cableLength));
             Assert.Empty(transformer.AvailableValues);
+        }
+
+        /// <summary>
+        /// The energy transformer selector opened on the device as 044's device creator joins its core
+        /// (the program's change tracking, text, commercial and locale services; no waiting popup or
+        /// dialog service, both WPF): the selection saved for the device is restored and the rules run,
+        /// and an edit in a transaction is saved with the articles it leaves when the transaction closes.
+        /// </summary>
+        [Fact]
+        public void Core_RestoresTheDevicesSelection_AndSavesAnEditOnClosingTheTransaction()
+        {
+            var first = OpenEnergyTransformerSelector();
+            UserSelectionStructureHelper.GetStringOnPage(first.Model, "FirstPage", "EnergyTransformerMlfb").Value = "6ES7193-6ET00-0AA0";
+            first.Reset();
+            // A one-phase transformer on the default three-phase connection is ordered once per phase.
+            Assert.Equal(new[] { Tuple.Create("6ES7193-6BP00-0DA0", 1), Tuple.Create("6ES7193-6ET00-0AA0", 3) },
+                _graph.GetArticles<Article>(_device).Select(article => Tuple.Create(article.Mlfb, article.ProposedOrderQuantity)));
+
+            var core = OpenEnergyTransformerSelector();
+            var transformer = UserSelectionStructureHelper.GetStringOnPage(core.Model, "FirstPage", "EnergyTransformerMlfb");
+            Assert.Equal("6ES7193-6ET00-0AA0", transformer.Value);
+            Assert.Equal(new[] { "6ES7193-6ET00-0AA0" }, transformer.AvailableValues);
+            var changes = 0;
+            core.ModelChanged += () => changes++;
+
+            core.OpenTransaction();
+            UserSelectionStructureHelper.GetIntOnPage(core.Model, "FirstPage", "CableLength").Value = 10;
+            Assert.Equal(0, changes);
+            Assert.Contains("CableLength:5;", (string)_device.Properties["UserSelections"]);
+            core.CloseTransaction();
+
+            Assert.Equal(1, changes);
+            Assert.Contains("CableLength:10;", (string)_device.Properties["UserSelections"]);
+            Assert.EndsWith("EnergyTransformerMlfb:;", (string)_device.Properties["UserSelections"]);
+            Assert.Equal("6ES7193-6BP00-0DA0", _graph.GetArticles<Article>(_device).Single().Mlfb);
+        }
+
+        private UserSelectionConfiguratorCore OpenEnergyTransformerSelector()
+        {
+            var factory = new EnergyTransformerSelectorFactory("EnergyTransformer400VSelector");
+            var services = Catalogue.Container;
+            return new UserSelectionConfiguratorCore(NewManager(), services.Resolve<IChangeTrackingService>(), factory, factory, services.Resolve<ITextAppComponent>(),
+                services.Resolve<ICommercialService>(), null, services.Resolve<ILocaleAppComponent>(), null, _service);
         }
 
         [Fact]

@@ -265,7 +265,15 @@ namespace Cyravex.SelectionTool.Program.App
                 return null;
             }
 
-            return string.Empty;
+            // Written with the order list's CSV export into a temporary file that the mail attaches.
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".csv");
+            List<KeyValuePair<string, List<OrderItem>>> groups = new List<KeyValuePair<string, List<OrderItem>>>
+            {
+                new KeyValuePair<string, List<OrderItem>>(string.Empty, orderItems.ToList())
+            };
+            this._services.OrderExportService.CreateOrderAsCsvFile(groups, path, this._services.AppSettings.OrderListGrouping, false);
+
+            return path;
         }
 
         private ISolutionGraph DeserializeSimaticSelectionToolFile( XElement element, out IEnumerable<SimaticSelectionToolProtocol.ErrorTuple> errors )

@@ -15,6 +15,13 @@ namespace WebStandIn
     internal sealed class ProjectStore
     {
         private readonly Dictionary<string, Project> _projects = new Dictionary<string, Project>();
+        private readonly string _prefix;
+
+        /// <param name="prefix">The address the stand-in serves, ending with a slash.</param>
+        public ProjectStore(string prefix)
+        {
+            _prefix = prefix;
+        }
 
         public Answer Serve(JavaScriptSerializer json, string action, NameValueCollection query, byte[] body)
         {
@@ -55,8 +62,9 @@ namespace WebStandIn
                         project.Shared = DateTime.Now;
                         return SharingInfo(json, project);
                     case "sharinggetexistinginformation":
-                        project = Find(query["fileId"]);
-                        return project?.SharedId == null ? Answer.NotFound : SharingInfo(json, project);
+                        // The id is a project's id, or the share id of a shared link. A project not shared answers null.
+                        project = Find(query["fileId"]) ?? FindShared(new Dictionary<string, object> { { "SharedId", query["fileId"] } });
+                        return project == null ? Answer.NotFound : project.SharedId == null ? Answer.Json(json, null) : SharingInfo(json, project);
                     case "sharingdeactivate":
                         project = Find(query["fileId"]);
                         if (project?.SharedId == null)
@@ -115,11 +123,15 @@ namespace WebStandIn
             return Answer.Json(json, true);
         }
 
-        private static Answer SharingInfo(JavaScriptSerializer json, Project project)
+        /// <summary>
+        /// The shared link is the stand-in's own address with the share id, as the program reads it from a link.
+        /// </summary>
+        private Answer SharingInfo(JavaScriptSerializer json, Project project)
         {
             return Answer.Json(json, new Dictionary<string, object>
             {
                 { "SharedId", project.SharedId },
+                { "ShareUrl", _prefix + "share?shareId=" + project.SharedId },
                 { "ProjectName", project.Name },
                 { "CollaborativeWorking", project.CollaborativeWorking },
                 { "CreationTimeText", project.Shared.ToString("g") }

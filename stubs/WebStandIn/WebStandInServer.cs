@@ -29,13 +29,15 @@ namespace WebStandIn
         private readonly string _dataFolder;
         private readonly JavaScriptSerializer _json = new JavaScriptSerializer();
         private readonly HttpListener _listener = new HttpListener();
-        private readonly ProjectStore _projects = new ProjectStore();
+        private readonly ProjectStore _projects;
+        private bool _statisticsStarted;
 
         /// <param name="prefix">The address served, ending with a slash.</param>
         /// <param name="dataFolder">The folder of products.txt and version.txt; by default WebStandInData beside this assembly.</param>
         public WebStandInServer(string prefix = DefaultPrefix, string dataFolder = null)
         {
             _dataFolder = dataFolder ?? Path.Combine(Path.GetDirectoryName(typeof(WebStandInServer).Assembly.Location), "WebStandInData");
+            _projects = new ProjectStore(prefix);
             _listener.Prefixes.Add(prefix);
             _listener.Start();
             new Thread(Listen) { IsBackground = true }.Start();
@@ -111,7 +113,7 @@ namespace WebStandIn
                 case "/goos/srm/logoutwithcheck.aspx":
                     return Answer.Text("text/html", "<html><body>Signed out.</body></html>");
                 case "/api/admin/update/getupdatesystem":
-                    return Answer.Json(_json, "TSTCLOUD");
+                    return Answer.Json(_json, Wrap("TSTCLOUD"));
                 case "/api/admin/update/hasupdate":
                     return Answer.Json(_json, Wrap(Update(Encoding.UTF8.GetString(body))));
                 case "/api/admin/update/getupdatecontent":
@@ -120,7 +122,7 @@ namespace WebStandIn
                     return Answer.Json(_json, Wrap(History(query["appName"])));
                 case "/api/admin/statistics/startstatistics":
                 case "/api/admin/statistics/settrackingdatas":
-                    return Answer.Json(_json, new Dictionary<string, object> { { "sessionLost", false } });
+                    return Statistics(path.EndsWith("startstatistics"), Encoding.UTF8.GetString(body));
             }
             if (path.StartsWith("/updates/"))
             {
@@ -131,6 +133,27 @@ namespace WebStandIn
                 return _projects.Serve(_json, path.Substring(path.LastIndexOf('/') + 1), query, body);
             }
             return Answer.NotFound;
+        }
+
+        /// <summary>
+        /// A body that is no JSON is refused. The start of the statistics opens the session; tracking data sent
+        /// before it is open answer that the session is lost, so the program starts it again.
+        /// </summary>
+        private Answer Statistics(bool start, string body)
+        {
+            try
+            {
+                if (_json.DeserializeObject(body) == null)
+                {
+                    throw new ArgumentException("empty");
+                }
+            }
+            catch (ArgumentException)
+            {
+                return new Answer(400, "text/plain", Encoding.UTF8.GetBytes("The statistics are no JSON."));
+            }
+            _statisticsStarted |= start;
+            return Answer.Json(_json, new Dictionary<string, object> { { "sessionLost", !_statisticsStarted } });
         }
 
         private static Dictionary<string, object> Wrap(object content)

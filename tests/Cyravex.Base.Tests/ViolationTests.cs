@@ -56,6 +56,11 @@ namespace Cyravex.Base.Tests
             receiver.RaiseRuleConstraintViolationsChanged(null);
             Assert.Equal(new[] { "all:Warning,Info,Error", "errors:1", "warnings:1" }, raised);
 
+            // An update for other facts keeps the violations of the device and replaces those of the others.
+            receiver.UpdateRuleConstraintViolations(new[] { other }, new RuleConstraintViolation[0], new RuleConformity[0]);
+            Assert.Equal(new[] { warning, info }, receiver.GetRuleConstraintViolations(device));
+            Assert.Null(receiver.GetIdentifiableCheckState(other));
+
             receiver.Clear();
             Assert.Empty(receiver.RuleConstraintViolations);
         }

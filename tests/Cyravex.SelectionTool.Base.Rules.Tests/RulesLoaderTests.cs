@@ -100,5 +100,17 @@ namespace Cyravex.SelectionTool.Base.Rules.Tests
 
             Assert.Equal(expected == null ? new Type[0] : new[] { expected }, violations);
         }
+
+        [Fact]
+        public void Et200ProRackWithoutModulesIsNotReported()
+        {
+            var device = _graph.CreateDevice(Project, "D1", "ET200_PRO");
+            _graph.CreateRack(device, "6ES7194-4GA00-0AA0");
+            var group = new RulesGroup("ET200_PRO racks", new NormalizedFunc<Device>(d => true),
+                new[] { typeof(CreateDeviceGraphRule), typeof(Et200Pro.RackWidthExceededRule), typeof(Et200Pro.RackHeightExceededRule) }.Select(_engine.GetRule).ToList());
+            _engine.AddGroup(group);
+
+            Assert.Empty(Fire(new[] { group }, device));
+        }
     }
 }

@@ -101,6 +101,26 @@ namespace Cyravex.SelectionTool.Platform.Tests
         }
 
         /// <summary>
+        /// The update system the server names is read as the update service asks for it (a plain string), so the
+        /// service takes the TST cloud's provider rather than its SpiceCad default.
+        /// </summary>
+        [Fact]
+        public void TheUpdateSystemIsReadAsTheUpdateServiceAsksForIt()
+        {
+            using (StandIn("99.0.0.0"))
+            {
+                // The settings are made on the program's UI thread, before any request.
+                Catalogue.Container.Resolve<IAppSettings>();
+                var connection = Catalogue.Container.Resolve<IConnectionService>();
+                string system = null;
+                connection.MakeGet(connection.GetTstCloudUrl("Api/Admin/Update/GetUpdateSystem"), null, new WebRequestSettings { Timeout = 10000 })
+                    .Then<string>((response, data) => system = data).RunAsync().Wait();
+
+                Assert.Equal("TSTCLOUD", system);
+            }
+        }
+
+        /// <summary>
         /// The SpiceCad provider's local update data (data/UpdateDatas.xml, read beside the program) name the
         /// stand-in's version file and the updates folder.
         /// </summary>

@@ -96,6 +96,8 @@ namespace Cyravex.Tests
             dictionary["a"] = 7;
             dictionary.Remove("a");
             dictionary.Add("c", 3);
+            // Setting the value a key already has is no change.
+            dictionary["c"] = 3;
             dictionary.CollectionChangedEventEnabled = false;
             dictionary.Clear();
 

@@ -28,7 +28,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Pro
             {
                 var neededHeight = CalculationService.CalculateModulesHeight(rack, SolutionGraph);
                 var height = ProductService.GetArticlePropertyValue(rack.Mlfb, "Height");
-                if (!height.IsNull && height < neededHeight)
+                if (!height.IsNull && !neededHeight.IsNull && height < neededHeight)
                 {
                     var rackName = string.IsNullOrEmpty(rack.Name) ? "Rack " + index : rack.Name;
                     ConstraintViolations.Add(new RuleConstraintViolation

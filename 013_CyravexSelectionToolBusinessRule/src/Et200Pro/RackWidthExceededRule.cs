@@ -33,7 +33,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Pro
                     width = ProductService.GetArticlePropertyValue(rack.Mlfb, "Width");
                 }
 
-                if (!width.IsNull && width < neededWidth)
+                if (!width.IsNull && !neededWidth.IsNull && width < neededWidth)
                 {
                     var rackName = string.IsNullOrEmpty(rack.Name) ? "Rack " + index : rack.Name;
                     ConstraintViolations.Add(new RuleConstraintViolation

@@ -62,7 +62,8 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels
             CompositionModel.ObjectChanged -= OnCompositionObjectChanged;
             CompositionModel.ObjectChanged += OnCompositionObjectChanged;
 
-            if (_options.Count == 0 && _lists.Count == 0)
+            var created = _options.Count == 0 && _lists.Count == 0;
+            if (created)
             {
                 CreateChildren();
             }
@@ -75,6 +76,12 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels
             foreach (var list in _lists)
             {
                 list.Refresh();
+            }
+
+            if (created)
+            {
+                // Hooked once every option is refreshed, so a handler never reads an option not yet refreshed.
+                _options.ForEach(option => option.PropertyChanged += OnOptionChanged);
             }
         }
 
@@ -185,7 +192,6 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels
                 if (optionAttribute != null)
                 {
                     var option = optionAttribute.CreateOption(Core, CompositionModel);
-                    option.PropertyChanged += OnOptionChanged;
                     property.SetValue(this, option);
                     _options.Add(option);
                 }

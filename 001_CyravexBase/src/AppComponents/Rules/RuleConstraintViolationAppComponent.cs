@@ -92,12 +92,15 @@ namespace Cyravex.Base.AppComponents.Rules
         }
 
         /// <summary>
-        /// The violations replace the ones kept so far, because the rules engine reports all
-        /// violations of the solution on every run.
+        /// The rules engine reports the violations of the facts it ran for: they replace the ones kept
+        /// for those facts, and the violations of every other fact stay. Without facts they replace all.
         /// </summary>
         public void UpdateRuleConstraintViolations(IEnumerable<IIdentifiable<string>> facts, IEnumerable<RuleConstraintViolation> ruleConstraintViolations, IEnumerable<RuleConformity> conformities)
         {
-            _violations = ruleConstraintViolations.ToList();
+            var given = facts?.ToList();
+            _violations = given == null || given.Count == 0
+                ? ruleConstraintViolations.ToList()
+                : _violations.Where(violation => !given.Any(fact => BelongsTo(violation, fact))).Concat(ruleConstraintViolations).ToList();
             RaiseRuleConstraintViolationsChanged(facts?.ToArray());
         }
 

@@ -78,6 +78,8 @@ namespace Cyravex.Collections.ObjectModel
                     return;
                 }
 
+                if (EqualityComparer<TValue>.Default.Equals(oldValue, value)) return;
+
                 if (!Allows(PreviewIndexerSetter, h => h(key, oldValue, value))) return;
                 _dictionary[key] = value;
                 OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace,

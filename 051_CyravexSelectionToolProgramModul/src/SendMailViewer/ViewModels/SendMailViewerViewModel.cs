@@ -1,3 +1,4 @@
+using System;
 using System.Net.Mail;
 using Cyravex.Base.Prism.SelectionTool.Commands.Applications;
 using Cyravex.Base.Prism.SelectionTool.Messages;
@@ -83,9 +84,25 @@ namespace Cyravex.SelectionTool.Program.Modules.SendMailViewer.ViewModels
             return mail;
         }
 
+        /// <summary>
+        /// Refused while To is empty or holds an address the mail can't take.
+        /// </summary>
         protected override bool OnAcceptCommandCanExecute()
         {
-            return !string.IsNullOrEmpty(To);
+            if (string.IsNullOrEmpty(To))
+            {
+                return false;
+            }
+
+            try
+            {
+                new MailMessage().To.Add(To);
+                return true;
+            }
+            catch (FormatException)
+            {
+                return false;
+            }
         }
 
         protected override void OnAcceptCommandExecute()

@@ -6,6 +6,7 @@ using Cyravex.State;
 using Cyravex.Windows.Controls.Button;
 using Cyravex.Windows.Prism;
 using Cyravex.Business.SelectionTool.Services;
+using Cyravex.SelectionTool.Program.MainMenuBar.ViewModel;
 
 namespace Cyravex.SelectionTool.Program.MainMenuBar
 {
@@ -19,6 +20,9 @@ namespace Cyravex.SelectionTool.Program.MainMenuBar
             // Builds the named elements declared in the XAML; any code that reaches them must run
             // after this call.
             InitializeComponent();
+            // MainMenuBarViewModel is internal to this part, so its view creates it; the menu binds
+            // MenuBarArea, the tool bar ToolBarArea.
+            DataContext = new MainMenuBarViewModel();
         }
     }
 }

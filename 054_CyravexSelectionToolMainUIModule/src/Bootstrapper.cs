@@ -62,6 +62,7 @@ using Cyravex.Runtime.Serialization;
 using Cyravex.SelectionTool.Business.Calculation;
 using Cyravex.SelectionTool.Business.Filters.ArticleImage;
 using Cyravex.SelectionTool.MainUIModule.Properties;
+using Cyravex.SelectionTool.MainUIModule.ViewModel;
 using Cyravex.SelectionTool.Platform;
 using Cyravex.SelectionTool.Platform.AutomationMl;
 using Cyravex.SelectionTool.Platform.CloudNotification;
@@ -649,6 +650,7 @@ namespace Cyravex.SelectionTool.MainUIModule
 			AddAppModule(typeof(TiaPortalOpennessModule));
 			AddAppModule(typeof(SiriusPlantConfiguratorModule));
 			AddAppModule(typeof(SitopAccessoryConfiguratorModule));
+			AddAppModule(typeof(StartupLicenseModule));
 
 			RaiseCurrentStartStepChanged(@"Modules loaded...");
 		}
@@ -687,6 +689,9 @@ namespace Cyravex.SelectionTool.MainUIModule
 			StartUpdate(settings);
 
 			Shell mainWindow = new Shell();
+			// Created before the modules load: it hears the navigation manager announce the portal and
+			// the navigators, and the application-loaded state that picks the first view.
+			mainWindow.DataContext = new ShellViewModel();
 			Application.Current.MainWindow = mainWindow;
 
 			ServiceLocator.Current.GetInstance<IShortcutService>().CheckShortcut(AssemblyHelper.GetEntryAssembly().GetAssemblyTitle());

@@ -2,6 +2,10 @@ using Cyravex.Base.Prism.SelectionTool;
 using Cyravex.Base.Services;
 using Cyravex.Base.Text;
 using Cyravex.Base.Locale;
+using Cyravex.Base.SelectionTool;
+using Cyravex.Base.SelectionTool.Message;
+using Cyravex.Base.SelectionTool.Services;
+using Cyravex.Base.SelectionTool.States;
 using Cyravex.Base.SelectionTool.Settings;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Logging;
@@ -16,7 +20,7 @@ namespace Cyravex.SelectionTool.Program.Modules.AboutLicense
 {
 	/// <summary>
 	/// Prism module that builds the startup licence popup and registers it with the navigation
-	/// manager under its module name.
+	/// manager under its module name; it opens the about dialog when the "AboutLicense" dialog state is asked.
 	/// </summary>
 	public class StartupLicenseModule : IActivatableModule, IModule
 	{
@@ -118,6 +122,17 @@ namespace Cyravex.SelectionTool.Program.Modules.AboutLicense
 
 			// Register module
 			_navigationManager.RegisterModule(StartupLicenseViewModel.ApplikationModuleName, _startupLicenseViewModel);
+
+			// The about dialog (ShowAboutLicenseCommand) opens the options on their information page,
+			// which shows the about presenter.
+			ServiceLocator.Current.GetInstance<IStateMachineClientApplication>().Subscribe<ModuleInDialogSelectedState>(OnAboutLicenseSelectedState,
+				state => state.AppModule == ModuleNames.AboutLicense);
+		}
+
+		private void OnAboutLicenseSelectedState(ModuleInDialogSelectedState state)
+		{
+			ServiceLocator.Current.GetInstance<IStateMachineClientApplication>().Process(new DialogModuleSelectedTechMessage(this, "Options",
+				state.BackgroundAppModule, state.View, null, "Settings.Headers.Informations"));
 		}
 
 		#endregion

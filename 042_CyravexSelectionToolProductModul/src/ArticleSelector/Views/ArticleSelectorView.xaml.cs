@@ -1,0 +1,15 @@
+namespace Cyravex.SelectionTool.Product.Modules.ArticleSelector.Views
+{
+  using System.Windows.Controls;
+
+  public partial class ArticleSelectorView : UserControl
+  {
+    /// <summary>
+    /// Code-behind only loads the XAML; the view shows the presenter of its master view model.
+    /// </summary>
+    public ArticleSelectorView()
+    {
+      InitializeComponent();
+    }
+  }
+}

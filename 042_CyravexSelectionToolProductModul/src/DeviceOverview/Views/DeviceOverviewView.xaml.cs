@@ -1,0 +1,15 @@
+namespace Cyravex.SelectionTool.Product.Modules.DeviceOverview.Views
+{
+  using System.Windows.Controls;
+
+  public partial class DeviceOverviewView : UserControl
+  {
+    /// <summary>
+    /// Code-behind only loads the XAML; the view shows the presenter of its master view model.
+    /// </summary>
+    public DeviceOverviewView()
+    {
+      InitializeComponent();
+    }
+  }
+}

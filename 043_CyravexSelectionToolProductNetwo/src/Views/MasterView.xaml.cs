@@ -1,0 +1,80 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using Cyravex.Windows.DragAndDrop;
+
+namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Views
+{
+    /// <summary>
+    /// A network configurator module (MasterViewModel): the device chooser, the diagram and the additional
+    /// information. An element whose data context is an IDataSender is dragged with its data; the nearest element
+    /// under the pointer whose data context is an IDataReceiver that can receive it takes the drop.
+    /// </summary>
+    public partial class MasterView : UserControl
+    {
+        private const string DataFormat = "NetworkConfiguratorData";
+
+        public MasterView()
+        {
+            InitializeComponent();
+        }
+
+        private static T FindDataContext<T>(object source) where T : class
+        {
+            var element = source as DependencyObject;
+            while (null != element)
+            {
+                var dataContext = (element as FrameworkElement)?.DataContext as T;
+                if (null != dataContext)
+                {
+                    return dataContext;
+                }
+                element = element is Visual ? VisualTreeHelper.GetParent(element) : LogicalTreeHelper.GetParent(element);
+            }
+            return null;
+        }
+
+        private static IDataReceiver FindReceiver(DragEventArgs e)
+        {
+            var receiver = FindDataContext<IDataReceiver>(e.OriginalSource);
+            if (null == receiver || !e.Data.GetDataPresent(DataFormat))
+            {
+                return null;
+            }
+            return receiver.CanReceiveData(e.Data.GetData(DataFormat)) ? receiver : null;
+        }
+
+        private void OnPreviewMouseMove(object sender, MouseEventArgs e)
+        {
+            if (e.LeftButton != MouseButtonState.Pressed || e.OriginalSource is System.Windows.Controls.Primitives.ScrollBar)
+            {
+                return;
+            }
+
+            var dataSender = FindDataContext<IDataSender>(e.OriginalSource);
+            if (null == dataSender || !dataSender.HasData)
+            {
+                return;
+            }
+
+            DragDrop.DoDragDrop(this, new DataObject(DataFormat, dataSender.Data), DragDropEffects.Move);
+        }
+
+        private void OnDragOver(object sender, DragEventArgs e)
+        {
+            e.Effects = null != FindReceiver(e) ? DragDropEffects.Move : DragDropEffects.None;
+            e.Handled = true;
+        }
+
+        private void OnDrop(object sender, DragEventArgs e)
+        {
+            var receiver = FindReceiver(e);
+            if (null != receiver)
+            {
+                receiver.ReceiveData(e.Data.GetData(DataFormat));
+            }
+            e.Handled = true;
+        }
+    }
+}

@@ -67,12 +67,19 @@ namespace Cyravex.SelectionTool.Product.ProductSearch
 		}
 
 		/// <summary>
-		/// Devices found by the search are created in the project selected at this moment.
+		/// Devices found by the search are created in the project selected at this moment. The text
+		/// typed into a search box (ShowGlobalSearchCommand) comes as the state's additional
+		/// information and starts the search.
 		/// </summary>
 		private void OnModuleSelectedState(ApplicationModuleSelectedState state)
 		{
 			_mainViewModel.CurrentProject = _businessStateMachineClient.GetSelectedProject();
 			_mainViewModel.Refresh();
+			var searchTerm = state.AdditionalInformation as string;
+			if (!string.IsNullOrEmpty(searchTerm))
+			{
+				_mainViewModel.StartSearch(searchTerm);
+			}
 		}
 	}
 }

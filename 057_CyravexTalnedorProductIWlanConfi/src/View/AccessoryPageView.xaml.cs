@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace Cyravex.Talnedor.Product.IWlanConfigurator.View
+{
+    /// <summary>
+    /// Shows a AccessoryPageViewModel; the code-behind only loads the XAML.
+    /// </summary>
+    public partial class AccessoryPageView : UserControl
+    {
+        public AccessoryPageView()
+        {
+            InitializeComponent();
+        }
+    }
+}

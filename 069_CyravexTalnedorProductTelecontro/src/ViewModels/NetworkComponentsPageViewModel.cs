@@ -1,10 +1,12 @@
+using Cyravex.Talnedor.Base.UserSelection.Engine.Attributes;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
 
 namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.ViewModels
 {
     /// <summary>
-    /// Page of the network components.
+    /// Page of the network components: the TIM module, the antenna items of the network components
+    /// and the teleservice component.
     /// </summary>
     public class NetworkComponentsPageViewModel : PageViewModel
     {
@@ -14,6 +16,19 @@ namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.ViewModels
             : base(core, core.GetPage("NetworkComponents"), TelecontrolConfiguratorViewModel.ApplicationModuleName, null)
         {
         }
+
+        #endregion
+
+        #region Public properties
+
+        [UserSelectionList("NetworkComponentAntennaItems")]
+        public ObservableUserSelectionList NetworkComponentAntennaItemsOption { get; set; }
+
+        [UserSelectionTextOption("Teleservice")]
+        public TextOptionViewModel TeleserviceOption { get; set; }
+
+        [UserSelectionTextOption("Tim")]
+        public TextOptionViewModel TimOption { get; set; }
 
         #endregion
     }

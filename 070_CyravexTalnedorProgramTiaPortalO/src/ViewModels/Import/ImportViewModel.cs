@@ -115,7 +115,59 @@ namespace Cyravex.Talnedor.Program.TiaPortalOpenness.ViewModels.Import
 			base.Refresh();
 
 			Init();
+			LoadAmlFile();
 		}
+
+		#region Load
+
+		/// <summary>
+		/// TIA Portal hands over the project as the AML file it wrote: the user chooses it, as the export asks for the
+		/// file it writes. Cancelled, nothing is loaded.
+		/// </summary>
+		private async void LoadAmlFile()
+		{
+			System.Windows.Forms.FileDialog openDialog = ServiceWrapper.DialogService.CreateOpenFileDialog(
+				Cyravex.Base.SelectionTool.GlobalConstants.TiaPortal.FileExtension, Cyravex.Base.SelectionTool.GlobalConstants.TiaPortal.FileType);
+
+			if (openDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK || await LoadAsync(openDialog.FileName))
+			{
+				return;
+			}
+
+			var errorViewModel = new LoadFileErrorPopupViewModel();
+			errorViewModel.Refresh();
+			ServiceWrapper.PopupService.ShowModal<LoadFileErrorPopupView>(errorViewModel);
+			errorViewModel.Reset();
+		}
+
+		/// <summary>
+		/// Imports the AML file into the local solution graph that the import configurator works on; false when the
+		/// file holds no project or can't be read (logged).
+		/// </summary>
+		public async System.Threading.Tasks.Task<bool> LoadAsync(string amlFilePath)
+		{
+			try
+			{
+				using (var stream = System.IO.File.OpenRead(amlFilePath))
+				using (var informations = await ServiceWrapper.ProjectImportExportService.ImportAsync(stream))
+				{
+					if (informations?.ImportGraph != null)
+					{
+						ServiceWrapper.LocalSolutionGraph = informations.ImportGraph;
+						ServiceWrapper.HeaderInfos = informations.WriterHeaderInfo;
+						SuccessfullyLoaded = true;
+					}
+				}
+			}
+			catch (Exception exception)
+			{
+				ServiceWrapper.Logger.Error(exception, this);
+			}
+
+			return SuccessfullyLoaded;
+		}
+
+		#endregion
 
 		public override void Reset()
 		{

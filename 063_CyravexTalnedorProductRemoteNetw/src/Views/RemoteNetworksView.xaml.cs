@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Views
+{
+    /// <summary>
+    /// The configurator: its pages to choose from, the chosen page, the edit area and the popups the core opens.
+    /// </summary>
+    public partial class RemoteNetworksView : UserControl
+    {
+        public RemoteNetworksView()
+        {
+            InitializeComponent();
+        }
+    }
+}

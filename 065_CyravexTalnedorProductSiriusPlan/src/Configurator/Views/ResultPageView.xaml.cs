@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Configurator.Views
+{
+    /// <summary>
+    /// The result: the calculated articles of each device, errors and warnings, and the devices created in a new project.
+    /// </summary>
+    public partial class ResultPageView : UserControl
+    {
+        public ResultPageView()
+        {
+            InitializeComponent();
+        }
+    }
+}

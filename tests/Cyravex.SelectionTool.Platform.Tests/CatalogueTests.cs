@@ -47,7 +47,7 @@ namespace Cyravex.SelectionTool.Platform.Tests
             var graph = products.CreateDecisionGraph(controller);
             Assert.Equal(2, graph.GetSelectionCategories().Count());
             Assert.Equal(2, graph.GetSelectionOptions().Count());
-            Assert.Equal("S7_1500.General.RackLength", products.GetDeviceProperties(controller, s71500).Single().SettingName);
+            Assert.Equal(new[] { "S7_1500.General.RackLength", "Failsafe" }, products.GetDeviceProperties(controller, s71500).Select(setting => setting.SettingName));
             Assert.Equal("DigitalInput", products.GetArticleProperties(controller, s71500).Single(setting => setting.Key.SettingName == "S7_1500.Modules.Channels").Value.Single().Value);
             Assert.Equal(new[] { "Width", "WorkMemory" }, products.GetCompareProperties("Controller"));
 

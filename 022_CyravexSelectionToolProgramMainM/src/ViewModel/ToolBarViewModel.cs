@@ -1,6 +1,7 @@
 using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.MallLogin;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer.ViewModels;
+using Cyravex.Base.Prism.SelectionTool.Commands.Business;
 using Cyravex.Base.Text;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
@@ -266,6 +267,7 @@ namespace Cyravex.SelectionTool.Program.MainMenuBar.ViewModel
             CurrentValidationState = ValidationStateDevice;
             _validationObject = state.Device;
             RaisePropertiesChanged();
+            ValidateInBackground();
         }
 
         private void OnProjectSelectedState(ProjectsSelectedState state)
@@ -273,6 +275,16 @@ namespace Cyravex.SelectionTool.Program.MainMenuBar.ViewModel
             CurrentValidationState = ValidationStateProject;
             _validationObject = state.Project;
             RaisePropertiesChanged();
+            ValidateInBackground();
+        }
+
+        /// <summary>
+        /// A selected device or project is validated in the background: its violations are raised without the
+        /// rules popup, which also ends a validation whose violations were shown in the dialog.
+        /// </summary>
+        private void ValidateInBackground()
+        {
+            new ValidateInBackgroundCommand { Identifiable = _validationObject }.Execute(null);
         }
 
         private void OnStateChanged(IState obj)

@@ -147,6 +147,7 @@ using Cyravex.Talnedor.Product.SiriusConfigurator.Factory;
 using Cyravex.Talnedor.Product.SiriusPlantConfigurator;
 using Cyravex.Talnedor.Product.SitopAccessoryConfigurator;
 using Cyravex.Talnedor.Product.SitopConfigurator;
+using Cyravex.Talnedor.Product.NetworkConfigurator2;
 using Cyravex.Talnedor.Product.SizerConfigurator;
 using Cyravex.Talnedor.Product.TelecontrolConfigurator;
 using Cyravex.Talnedor.Program.TiaPortalOpenness;
@@ -651,6 +652,7 @@ namespace Cyravex.SelectionTool.MainUIModule
 			AddAppModule(typeof(SiriusPlantConfiguratorModule));
 			AddAppModule(typeof(SitopAccessoryConfiguratorModule));
 			AddAppModule(typeof(StartupLicenseModule));
+			AddAppModule(typeof(NetworkConfigurator2Module));
 
 			RaiseCurrentStartStepChanged(@"Modules loaded...");
 		}

@@ -98,7 +98,7 @@ namespace Cyravex.SelectionTool.MainUIModule.Tests
                     Assert.Contains("PresentationFramework", e.Message);
                 }
             }
-            Assert.Equal(56, modules.Count);
+            Assert.Equal(57, modules.Count);
             Assert.Equal(new[] { "SitopConfiguratorModule", "SiriusOverviewModule", "RuntimeOptionsModule" }, initialized);
 
             var graph = container.Resolve<Cyravex.Business.SelectionTool.Model.ISolutionGraph>();

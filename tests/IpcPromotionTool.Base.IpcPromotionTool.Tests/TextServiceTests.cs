@@ -71,7 +71,7 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Tests
 
             var errors = service.ImportTextsAsCsv(csv);
 
-            Assert.Equal(new[] { "TextModule.CSV.TextIdNotFound", "TextModule.CSV.GermanTextChanged", "TextModule.CSV.TextTypeChanged" }, errors);
+            Assert.Equal(new[] { "Text ID \"Z\" was not found.", "Text ID \"B\": the German text was changed from \"B-de\" to \"B-changed\".", "Text ID \"B\": the text type was changed from \"Program\" to \"Product\"." }, errors);
             Assert.Equal("sv", service.GetTextsLanguage());
             Assert.Equal("A-sv", TextsHelper.GetTranslatedTextElements(_env.Graph, text => true).Single().Translation);
             Assert.Throws<TextServiceException>(() => service.ImportTextsAsCsv(Env.Write("a\tb\r\n")));

@@ -3,11 +3,11 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Views
 {
     /// <summary>
-    /// Interaction logic for MasterView.xaml
+    /// Interaction logic for ModularDeviceConfiguratorView.xaml
     /// </summary>
-    public partial class MasterView : UserControl
+    public partial class ModularDeviceConfiguratorView : UserControl
     {
-        public MasterView()
+        public ModularDeviceConfiguratorView()
         {
             InitializeComponent();
         }

@@ -3,14 +3,14 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.MigrationWizard.Views.Pages
 {
     /// <summary>
-    /// Interaction logic for StartPageView.xaml
+    /// Interaction logic for MigrationStartPageView.xaml
     /// </summary>
-    public partial class StartPageView : UserControl
+    public partial class MigrationStartPageView : UserControl
     {
         /// <summary>
-        /// Initializes a new instance of the <see cref="StartPageView" /> class.
+        /// Initializes a new instance of the <see cref="MigrationStartPageView" /> class.
         /// </summary>
-        public StartPageView()
+        public MigrationStartPageView()
         {
             InitializeComponent();
         }

@@ -3,11 +3,11 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Views.Popups
 {
     /// <summary>
-    /// Interaction logic for SoftwareForHardwareView.xaml
+    /// Interaction logic for SoftwareForHardwarePopupView.xaml
     /// </summary>
-    public partial class SoftwareForHardwareView : UserControl
+    public partial class SoftwareForHardwarePopupView : UserControl
     {
-        public SoftwareForHardwareView()
+        public SoftwareForHardwarePopupView()
         {
             InitializeComponent();
         }

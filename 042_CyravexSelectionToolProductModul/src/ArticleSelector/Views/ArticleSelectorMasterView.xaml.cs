@@ -1,13 +1,13 @@
-namespace Cyravex.SelectionTool.Product.Modules.DeviceOverview.Views
+namespace Cyravex.SelectionTool.Product.Modules.ArticleSelector.Views
 {
   using System.Windows.Controls;
 
-  public partial class DeviceOverviewView : UserControl
+  public partial class ArticleSelectorMasterView : UserControl
   {
     /// <summary>
     /// Code-behind only loads the XAML; the view shows the presenter of its master view model.
     /// </summary>
-    public DeviceOverviewView()
+    public ArticleSelectorMasterView()
     {
       InitializeComponent();
     }

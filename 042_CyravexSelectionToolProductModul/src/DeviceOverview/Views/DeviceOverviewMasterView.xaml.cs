@@ -1,13 +1,13 @@
-namespace Cyravex.SelectionTool.Product.Modules.ArticleSelector.Views
+namespace Cyravex.SelectionTool.Product.Modules.DeviceOverview.Views
 {
   using System.Windows.Controls;
 
-  public partial class ArticleSelectorView : UserControl
+  public partial class DeviceOverviewMasterView : UserControl
   {
     /// <summary>
     /// Code-behind only loads the XAML; the view shows the presenter of its master view model.
     /// </summary>
-    public ArticleSelectorView()
+    public DeviceOverviewMasterView()
     {
       InitializeComponent();
     }

@@ -1,13 +1,13 @@
-namespace Cyravex.SelectionTool.Product.Modules.IpcConfigurator.Views
+namespace Cyravex.SelectionTool.Product.Modules.ProjectDeviceProperies.Views
 {
   using System.Windows.Controls;
 
-  public partial class IpcConfiguratorView : UserControl
+  public partial class ProjectDevicePropertiesMasterView : UserControl
   {
     /// <summary>
     /// Code-behind only loads the XAML; the view shows the presenter of its master view model.
     /// </summary>
-    public IpcConfiguratorView()
+    public ProjectDevicePropertiesMasterView()
     {
       InitializeComponent();
     }

@@ -1,13 +1,13 @@
-namespace Cyravex.SelectionTool.Product.Modules.ProjectDeviceProperies.Views
+namespace Cyravex.SelectionTool.Product.Modules.IpcConfigurator.Views
 {
   using System.Windows.Controls;
 
-  public partial class ProjectDevicePropertiesView : UserControl
+  public partial class IpcConfiguratorMasterView : UserControl
   {
     /// <summary>
     /// Code-behind only loads the XAML; the view shows the presenter of its master view model.
     /// </summary>
-    public ProjectDevicePropertiesView()
+    public IpcConfiguratorMasterView()
     {
       InitializeComponent();
     }

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Views
 {
     /// <summary>
-    /// The view of DeviceViewModel.
+    /// A device in the network diagram (DeviceViewModel): selects it.
     /// </summary>
     public partial class DeviceView : UserControl
     {

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Views
 {
     /// <summary>
-    /// The view of MasterPropertiesViewModel.
+    /// The properties area of a network configurator (MasterPropertiesViewModel): the properties of the selected element.
     /// </summary>
     public partial class MasterPropertiesView : UserControl
     {

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Views
 {
     /// <summary>
-    /// The view of TransmissionMediumViewModel.
+    /// A cable or wireless link in the network diagram (TransmissionMediumViewModel): edits the connection.
     /// </summary>
     public partial class TransmissionMediumView : UserControl
     {

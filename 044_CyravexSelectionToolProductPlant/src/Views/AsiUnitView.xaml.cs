@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.PlantConfigurator.Views
 {
     /// <summary>
-    /// The view of AsiUnitViewModel.
+    /// An AS-Interface unit of the plant (AsiUnitViewModel): its name and the unit it connects to.
     /// </summary>
     public partial class AsiUnitView : UserControl
     {

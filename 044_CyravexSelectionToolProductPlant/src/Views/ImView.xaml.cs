@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.PlantConfigurator.Views
 {
     /// <summary>
-    /// The view of ImViewModel.
+    /// An interface module of the plant (ImViewModel): its article options.
     /// </summary>
     public partial class ImView : UserControl
     {

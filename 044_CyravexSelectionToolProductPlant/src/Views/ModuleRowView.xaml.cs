@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.PlantConfigurator.Views
 {
     /// <summary>
-    /// The view of ModuleRowViewModel.
+    /// A module row of the plant (ModuleRowViewModel): scope, type, connection, article, temperature and count.
     /// </summary>
     public partial class ModuleRowView : UserControl
     {

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.PlantConfigurator.Views
 {
     /// <summary>
-    /// The view of NetworkPageViewModel.
+    /// The network page of the plant configurator (NetworkPageViewModel): its addresses.
     /// </summary>
     public partial class NetworkPageView : UserControl
     {

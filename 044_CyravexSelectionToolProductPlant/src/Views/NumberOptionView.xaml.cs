@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.PlantConfigurator.Views
 {
     /// <summary>
-    /// The view of NumberOptionViewModel.
+    /// A number option of a user selection (NumberOptionViewModel): its name and value.
     /// </summary>
     public partial class NumberOptionView : UserControl
     {

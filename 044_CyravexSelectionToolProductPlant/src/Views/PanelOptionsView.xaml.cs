@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.PlantConfigurator.Views
 {
     /// <summary>
-    /// The view of PanelOptionsViewModel.
+    /// The panel options of the plant (PanelOptionsViewModel).
     /// </summary>
     public partial class PanelOptionsView : UserControl
     {

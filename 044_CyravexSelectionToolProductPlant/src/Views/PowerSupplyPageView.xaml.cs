@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.PlantConfigurator.Views
 {
     /// <summary>
-    /// The view of PowerSupplyPageViewModel.
+    /// The power supply page of the plant configurator (PowerSupplyPageViewModel): its options.
     /// </summary>
     public partial class PowerSupplyPageView : UserControl
     {

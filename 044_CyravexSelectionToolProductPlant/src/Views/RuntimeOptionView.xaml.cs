@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.PlantConfigurator.Views
 {
     /// <summary>
-    /// The view of RuntimeOptionViewModel.
+    /// The runtime options of the plant (RuntimeOptionViewModel).
     /// </summary>
     public partial class RuntimeOptionView : UserControl
     {

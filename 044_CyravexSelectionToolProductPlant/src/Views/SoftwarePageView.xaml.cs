@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.PlantConfigurator.Views
 {
     /// <summary>
-    /// The view of SoftwarePageViewModel.
+    /// The software page of the plant configurator (SoftwarePageViewModel).
     /// </summary>
     public partial class SoftwarePageView : UserControl
     {

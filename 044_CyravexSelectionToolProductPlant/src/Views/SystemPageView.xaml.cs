@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.PlantConfigurator.Views
 {
     /// <summary>
-    /// The view of SystemPageViewModel.
+    /// The system page of the plant configurator (SystemPageViewModel): its options.
     /// </summary>
     public partial class SystemPageView : UserControl
     {

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.PlantConfigurator.Views
 {
     /// <summary>
-    /// The view of TextOptionViewModel.
+    /// A text option of a user selection (TextOptionViewModel): its name and the value chosen from its values.
     /// </summary>
     public partial class TextOptionView : UserControl
     {

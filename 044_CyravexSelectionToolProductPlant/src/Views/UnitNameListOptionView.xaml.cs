@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.PlantConfigurator.Views
 {
     /// <summary>
-    /// The view of UnitNameListOptionViewModel.
+    /// The choice of a unit by name (UnitNameListOptionViewModel).
     /// </summary>
     public partial class UnitNameListOptionView : UserControl
     {

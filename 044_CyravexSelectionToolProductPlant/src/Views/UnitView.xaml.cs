@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.PlantConfigurator.Views
 {
     /// <summary>
-    /// The view of UnitViewModel.
+    /// A decentral unit of the plant (UnitViewModel): its options and module rows.
     /// </summary>
     public partial class UnitView : UserControl
     {

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.PlantConfigurator.Views
 {
     /// <summary>
-    /// The view of WinCcViewModel.
+    /// The WinCC software group of the plant (WinCcViewModel): its options.
     /// </summary>
     public partial class WinCcView : UserControl
     {

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.PlantConfigurator.Views
 {
     /// <summary>
-    /// The view of YesNoOptionViewModel.
+    /// A yes/no option of a user selection (YesNoOptionViewModel).
     /// </summary>
     public partial class YesNoOptionView : UserControl
     {

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Views
 {
     /// <summary>
-    /// The view of TextOptionWithUnitControlViewModel.
+    /// A text option with its unit (TextOptionWithUnitControlViewModel).
     /// </summary>
     public partial class TextOptionWithUnitControlView : UserControl
     {

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Views.Details
 {
     /// <summary>
-    /// The view of GraphicViewModel.
+    /// The stretch between the two participants of the WLAN distance (GraphicViewModel): participants, antennas and stretch.
     /// </summary>
     public partial class GraphicView : UserControl
     {

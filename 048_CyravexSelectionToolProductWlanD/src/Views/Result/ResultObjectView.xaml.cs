@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Views.Result
 {
     /// <summary>
-    /// The view of ResultObjectViewModel.
+    /// One result value of the WLAN distance (ResultObjectViewModel) with its status.
     /// </summary>
     public partial class ResultObjectView : UserControl
     {

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Views.Result
 {
     /// <summary>
-    /// The view of SummaryViewModel.
+    /// The summary of the WLAN distance (SummaryViewModel): its settings and clients.
     /// </summary>
     public partial class SummaryView : UserControl
     {

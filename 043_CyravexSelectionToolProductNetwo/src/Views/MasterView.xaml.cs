@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using Cyravex.Windows.DragAndDrop;
@@ -9,7 +10,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Views
     /// <summary>
     /// A network configurator module (MasterViewModel): the device chooser, the diagram and the additional
     /// information. An element whose data context is an IDataSender is dragged with its data; the nearest element
-    /// under the pointer whose data context is an IDataReceiver that can receive it takes the drop.
+    /// under the pointer whose data context is an IDataReceiver that can receive the data takes the drop.
     /// </summary>
     public partial class MasterView : UserControl
     {
@@ -35,19 +36,40 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Views
             return null;
         }
 
+        private static T FindAncestor<T>(object source) where T : DependencyObject
+        {
+            var element = source as Visual;
+            while (null != element && !(element is T))
+            {
+                element = VisualTreeHelper.GetParent(element) as Visual;
+            }
+            return element as T;
+        }
+
         private static IDataReceiver FindReceiver(DragEventArgs e)
         {
-            var receiver = FindDataContext<IDataReceiver>(e.OriginalSource);
-            if (null == receiver || !e.Data.GetDataPresent(DataFormat))
+            if (!e.Data.GetDataPresent(DataFormat))
             {
                 return null;
             }
-            return receiver.CanReceiveData(e.Data.GetData(DataFormat)) ? receiver : null;
+
+            var data = e.Data.GetData(DataFormat);
+            var element = e.OriginalSource as DependencyObject;
+            while (null != element)
+            {
+                var receiver = (element as FrameworkElement)?.DataContext as IDataReceiver;
+                if (null != receiver && receiver.CanReceiveData(data))
+                {
+                    return receiver;
+                }
+                element = element is Visual ? VisualTreeHelper.GetParent(element) : LogicalTreeHelper.GetParent(element);
+            }
+            return null;
         }
 
         private void OnPreviewMouseMove(object sender, MouseEventArgs e)
         {
-            if (e.LeftButton != MouseButtonState.Pressed || e.OriginalSource is System.Windows.Controls.Primitives.ScrollBar)
+            if (e.LeftButton != MouseButtonState.Pressed || null != FindAncestor<ScrollBar>(e.OriginalSource))
             {
                 return;
             }

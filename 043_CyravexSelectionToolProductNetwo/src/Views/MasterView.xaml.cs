@@ -16,6 +16,8 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Views
     {
         private const string DataFormat = "NetworkConfiguratorData";
 
+        private Point _pressedAt;
+
         public MasterView()
         {
             InitializeComponent();
@@ -67,9 +69,20 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Views
             return null;
         }
 
+        private void OnPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            _pressedAt = e.GetPosition(this);
+        }
+
+        /// <summary>
+        /// A drag starts once the pressed pointer has moved the system's drag distance, so a click stays a click.
+        /// </summary>
         private void OnPreviewMouseMove(object sender, MouseEventArgs e)
         {
-            if (e.LeftButton != MouseButtonState.Pressed || null != FindAncestor<ScrollBar>(e.OriginalSource))
+            var moved = e.GetPosition(this) - _pressedAt;
+            if (e.LeftButton != MouseButtonState.Pressed || null != FindAncestor<ScrollBar>(e.OriginalSource) ||
+                (System.Math.Abs(moved.X) < SystemParameters.MinimumHorizontalDragDistance &&
+                 System.Math.Abs(moved.Y) < SystemParameters.MinimumVerticalDragDistance))
             {
                 return;
             }

@@ -23,7 +23,10 @@ namespace Cyravex.Tests.Shared
         public static UnityContainer Create(Assembly mainAssembly)
         {
             var container = new UnityContainer();
-            AssemblyHelper.MainAssembly = AssemblyHelper.MainAssembly ?? mainAssembly;
+            if (AssemblyHelper.MainAssembly == null)
+            {
+                AssemblyHelper.MainAssembly = mainAssembly;
+            }
             // The settings schedule their saving on the UI thread's context.
             SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
             var bootstrapper = (Bootstrapper)FormatterServices.GetUninitializedObject(typeof(Bootstrapper));

@@ -1,0 +1,33 @@
+using System.Linq;
+using Cyravex.Base.Services;
+using Cyravex.Base.Services.Resources;
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Services;
+using Cyravex.Base.Windows.SelectionTool;
+using Microsoft.Practices.Unity;
+using Xunit;
+
+namespace Cyravex.SelectionTool.Product.Modules.Tests
+{
+    /// <summary>
+    /// The IPC configurator on the shipped data: offered for an IPC type of the IPC product file
+    /// (data/Ipc/Ipc.capd, App.config's IpcCapdFile), whose type context gives the IPC's order number.
+    /// </summary>
+    public class IpcConfiguratorDataTests
+    {
+        [Fact]
+        public void AnIpcOfTheProductFile_IsOfferedTheIpcConfigurator_AndItsTypeGivesTheOrderNumber()
+        {
+            var graph = Env.Container.Resolve<ISolutionGraph>();
+            var solution = graph.GetSolution() ?? graph.CreateSolution("Solution");
+            var device = graph.CreateDevice(graph.CreateProject(solution, "Ipcs"), "IPC_1", "BoxIpc227E");
+            Assert.Contains("IpcConfigurator", Env.Container.Resolve<IProductApplicationService>().GetModules(device, graph));
+
+            var ipc = Env.Container.Resolve<IIpcService>();
+            var capd = Env.Container.Resolve<IXmlResourceService>().GetPathOfProductDefinitionGraph("Ipc");
+            var types = ipc.GetIpcTypes(ipc.GetIpcFamilyStructure(capd)).Select(type => type.Name).ToList();
+            Assert.Equal(new[] { "BoxIpc227E", "PanelIpc277E" }, types);
+            Assert.Equal("6AG4141-1AA17-0FA0", ipc.GetIpcMasterMlfb(ipc.GetIpcTypeStructure("BoxIpc227E", capd)));
+        }
+    }
+}

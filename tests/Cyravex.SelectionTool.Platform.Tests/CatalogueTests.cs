@@ -87,10 +87,10 @@ namespace Cyravex.SelectionTool.Platform.Tests
         public void ArticlesOfDeviceTypesGroupsAndProperties()
         {
             var products = Catalogue.Products;
-            Assert.Equal(4, products.GetArticlesForDeviceType("ET200_SP", false, EditionsFilterMode.None).Count());
+            Assert.Equal(5, products.GetArticlesForDeviceType("ET200_SP", false, EditionsFilterMode.None).Count());
             Assert.DoesNotContain("6ES7193-6BP00-0DA0", products.GetArticlesForDeviceType("ET200_SP", true, EditionsFilterMode.None));
             Assert.Equal(new[] { "6ES7521-1BH00-0AB0", "6ES7526-1BH00-0AB0" }, products.GetArticleGroupMembers("S7_1500", EditionsFilterMode.None, "DigitalInput"));
-            Assert.Equal(6, products.GetArticleGroupMembers(null, EditionsFilterMode.None, "DigitalInput").Count());
+            Assert.Equal(8, products.GetArticleGroupMembers(null, EditionsFilterMode.None, "DigitalInput").Count());
             Assert.Equal(new[] { "6ES7511-1AK02-0AB0" }, products.GetArticleGroupMembers(null, EditionsFilterMode.None, "Cpu", "Profinet"));
             Assert.Equal(new[] { "6ES7521-1BH00-0AB0", "6ES7522-1BF00-0AB0", "6ES7531-7KF00-0AB0", "6ES7522-5FF00-0AB0", "6ES7526-1BH00-0AB0", "6ES7526-2BF00-0AB0" },
                 products.GetArticlesByProperties("S7_1500", null, EditionsFilterMode.None, new Dictionary<string, string> { { "Width", "35" } }).Where(mlfb => mlfb != SmallProject.Cpu));
@@ -109,11 +109,11 @@ namespace Cyravex.SelectionTool.Platform.Tests
         {
             var products = Catalogue.Products;
             var all = products.GetAllMlfb(EditionsFilterMode.None);
-            Assert.Equal(29, all.Count());
+            Assert.Equal(34, all.Count());
             foreach (var mode in new[] { EditionsFilterMode.All, EditionsFilterMode.AllEditions, EditionsFilterMode.NoFilter, EditionsFilterMode.NoEditionsFilter, EditionsFilterMode.ShowAll, EditionsFilterMode.Both })
             {
                 Assert.Equal(all, products.GetAllMlfb(mode));
-                Assert.Equal(5, products.GetAllDeviceTypes(mode).Count());
+                Assert.Equal(6, products.GetAllDeviceTypes(mode).Count());
             }
         }
     }

@@ -1,0 +1,67 @@
+using System.Linq;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.AsiSystemConfigurator.Core;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.AsiSystemConfigurator.Helper;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.UserSelectorAccessoryChooser.EnergyTransformerSelector.Core;
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Services;
+using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
+using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
+using Xunit;
+
+namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
+{
+    /// <summary>
+    /// 003's choosers on the shipped data: the AS-Interface slave chooser's catalogue and the system
+    /// it builds, the IO-Link device catalogue, and the energy meter that names its transformer selector.
+    /// </summary>
+    public class ChooserDataTests
+    {
+        private static CatalogItem Root(string deviceType, string position) =>
+            new CatalogItem(deviceType, string.Empty, null, "DeviceType", null) { Source = deviceType, Position = position };
+
+        private static string[] Articles(string deviceType, string position)
+        {
+            var folder = Catalogue.Products.GetCatalog(deviceType, Root(deviceType, position)).Single();
+            return Catalogue.Products.GetCatalog(deviceType, folder).Select(item => item.Mlfb).ToArray();
+        }
+
+        /// <summary>
+        /// The result calculator makes each chosen slave a device of type AsInterface through the device
+        /// factory service, which Mono can't build (its accessory type service holds WPF types).
+        /// </summary>
+        [Fact]
+        public void TheAsiSlaveChooserOffersTheSlaves_AndTheSystemTakesTheChosenSlave()
+        {
+            // The slave chooser's catalogue starts at position 0 of the AS-Interface catalogue.
+            Assert.Equal(new[] { "3RK2400-1BQ20-0AA3", "3RK2200-0CQ20-0AA3" }, Articles("AsInterface", "0"));
+            Assert.Equal(new[] { "AsInterface" }, Catalogue.Products.GetDeviceTypesForArticle("3RK2400-1BQ20-0AA3", EditionsFilterMode.None).Select(type => type.Name));
+
+            var host = new AsiConfiguratorHost();
+            var configurator = new AsiSystemConfiguratorFactory(Catalogue.Products, host);
+            var model = configurator.CreateRootGraph();
+            var system = host.GetAsiSystemCompositions(model).Single();
+            UserSelectionConfiguratorListHelper.UpdateCount(model, UserSelectionStructureHelper.GetChildList(model, system, "Slaves"), 1, configurator);
+            var slave = AsiStructureHelper.GetSlaveRows(model, system).Single();
+            AsiStructureHelper.GetSlaveMlfbOption(model, slave).Value = "3RK2400-1BQ20-0AA3";
+            AsiStructureHelper.GetSlaveCountOption(model, slave).Value = 2;
+            Assert.Equal("3RK2400-1BQ20-0AA3", AsiStructureHelper.GetSlaveMlfbOption(model, AsiStructureHelper.GetSlaveRows(model, system).Single()).Value);
+        }
+
+        [Fact]
+        public void TheIoLinkChooserOffersTheIoLinkDevices_AndTheEnergyMeterOpensTheTransformerSelector()
+        {
+            Assert.Equal(new[] { "6ES7141-5AH00-0BA0", "6ES7142-5AF00-0BA0" }, Articles("IoLink", Catalogue.Products.GetDeviceCatalogPosition("IoLink")));
+
+            // The modular configurator opens the chooser the article's property names.
+            var chooser = Catalogue.Products.GetPropertyValueById("6ES7134-6PA20-0BD0", "UserSelectorAccessoryChooser", false).AsString();
+            Assert.Equal("EnergyTransformer400VSelector", chooser);
+            var factory = new EnergyTransformerSelectorFactory(chooser);
+            var processor = new UserSelectionConfiguratorProcessor(factory.TriggeredActions, factory.ArticleActions);
+            var model = factory.CreateRootGraph();
+            processor.ExecuteAll(model);
+            var transformer = UserSelectionStructureHelper.GetStringOnPage(model, "FirstPage", "EnergyTransformerMlfb");
+            transformer.Value = transformer.AvailableValues.First();
+            Assert.Contains(System.Tuple.Create("6ES7193-6ET00-0AA0", 3), processor.ModelChanged(model, transformer));
+        }
+    }
+}

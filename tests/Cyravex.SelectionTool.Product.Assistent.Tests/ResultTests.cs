@@ -29,8 +29,8 @@ namespace Cyravex.SelectionTool.Product.Assistent.Tests
 
             // The family shows articles: with nothing chosen, every article carrying the graph's table
             // columns (Profinet, WorkMemory) is suggested.
-            Assert.Equal(new[] { "6ES7511-1AK02-0AB0", "6ES7314-1AG14-0AB0" }, result.DeviceTypeList.Select(item => item.Identifiable));
-            Assert.Equal(2, result.DeviceCount);
+            Assert.Equal(new[] { "6ES7511-1AK02-0AB0", "6ES7314-1AG14-0AB0", "6ES7315-2AH14-0AB0" }, result.DeviceTypeList.Select(item => item.Identifiable));
+            Assert.Equal(3, result.DeviceCount);
         }
     }
 }

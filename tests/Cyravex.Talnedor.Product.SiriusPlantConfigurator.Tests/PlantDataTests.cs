@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.Linq;
+using Cyravex.Base.Locale;
+using Cyravex.Base.Prism.SelectionTool.Services;
+using Cyravex.Base.Services;
+using Cyravex.Base.Services.Resources;
+using Cyravex.Base.Text;
+using Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting;
+using Cyravex.Base.Windows.SelectionTool;
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Services;
+using Cyravex.Collections.Generic;
+using Cyravex.ComponentModel;
+using Cyravex.Logging;
+using Cyravex.Messaging;
+using Cyravex.SelectionTool.MainUIModule;
+using Cyravex.SelectionTool.ProductSystem.XML;
+using Cyravex.Talnedor.Product.SiriusConfigurator.Core;
+using Cyravex.Tests.Shared;
+using Microsoft.Practices.Unity;
+using Xunit;
+
+namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Tests
+{
+    /// <summary>
+    /// The SIRIUS plant configurator on the shipped data, in the program's container: offered for a
+    /// load feeder device (IndustrialControls family), its motor starter protector chooser reads the
+    /// group MainArticleSelection of that device type's product definition, offers its two main modules
+    /// and takes the chosen one. (The plant's MasterViewModel also builds a contactor chooser over that
+    /// group, which the contactor's product definition doesn't have; its pages' view models and the
+    /// chooser view models' dialogs are WPF, so the test stops at the chooser's model.)
+    /// </summary>
+    public class PlantDataTests
+    {
+        [Fact]
+        public void ALoadFeederDevice_IsOfferedThePlant_AndItsProtectorChooserTakesTheChosenModule()
+        {
+            var container = ProgramContainer.Create(typeof(AppSettings).Assembly);
+            // The navigation manager and dialog service are WPF: the wizard service and its waiting popup get none.
+            container.RegisterType<IConfigurationWizardService, ConfigurationWizardService>(new ContainerControlledLifetimeManager(), new InjectionConstructor(container.Resolve<IChangeTrackingService>(), container.Resolve<IProductService>(),
+                container.Resolve<ILocaleTextService>(), container.Resolve<ILocaleAppComponent>(), container.Resolve<ILogger>(), container.Resolve<ISolutionGraph>(), container.Resolve<IMessenger>(), container.Resolve<IXmlResourceService>(), null, new InfoWaitingPopUpService(null, container.Resolve<ILogger>()), null));
+            var products = container.Resolve<IProductService>();
+            var graph = container.Resolve<ISolutionGraph>();
+            var solution = graph.GetSolution() ?? graph.CreateSolution("Solution");
+            var device = graph.CreateDevice(graph.CreateProject(solution, "Plant"), "Feeder_1", "LoadFeeder");
+            Assert.Equal("IndustrialControls", products.GetDeviceFamily("LoadFeeder").Name);
+            Assert.Contains("SiriusPlantConfigurator", container.Resolve<IProductApplicationService>().GetModules(device, graph));
+
+            var chooser = new ChooseModuleModel(new Device("MotorStarterProtector", "MotorStarterProtector"), new List<KeyValuePair<string, IScalarTypeDictionary<string, object>>>(), "MainArticleSelection", (definition, value) => false, null, null);
+            var values = chooser.Articles.Edges.Select(edge => edge.Target).OfType<Business.ProductDefinition.Model.Structure.ArticleOptionValue>().ToList();
+            Assert.Equal(new[] { "3RV2011-1AA10", "3RV2011-1BA10" }, values.Select(value => value.Name));
+            chooser.Core.SetOptionValueSelection(chooser.Articles, values[1]);
+
+            Assert.Equal("3RV2011-1BA10", chooser.GetSelectedArticle().Mlfb);
+        }
+    }
+}

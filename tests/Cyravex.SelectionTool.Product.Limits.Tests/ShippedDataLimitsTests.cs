@@ -45,6 +45,9 @@ namespace Cyravex.SelectionTool.Product.Limits.Tests
             Assert.Equal(12, safety["6ES7526-1BH00-0AB0"], 6);
             Assert.Equal(10, safety["6ES7511-1AK02-0AB0"], 6);
             Assert.Equal(10, safety["6ES7526-2BF00-0AB0"], 6);
+            // The total: with both failsafe modules central no bus time is added, 12 ms + 10 ms + 10 ms.
+            var total = ((DataTable)service.CalculateAsResult("Limits.SafetyReactionTime.Max", device, _graph).Value).Rows[0];
+            Assert.Equal(32, ((CalculationResult)total[1]).ValueWithUnit.AsUnit(Unit.MilliSecond).AsDouble(), 6);
         }
     }
 }

@@ -100,7 +100,7 @@ namespace Cyravex.Units
         protected override ValueWithUnit Add(ValueWithUnit other, double factor)
         {
             var rhsNumberValueWithUnit = other as NumberValueWithUnit;
-            if (rhsNumberValueWithUnit == null || NumberUnit.DefaultUnit != rhsNumberValueWithUnit.NumberUnit.DefaultUnit)
+            if ((object)rhsNumberValueWithUnit == null || NumberUnit.DefaultUnit != rhsNumberValueWithUnit.NumberUnit.DefaultUnit)
             {
                 throw new UnitException(string.Format("{0} can not be added to {1}", other.Unit.Symbol, Unit.Symbol));
             }

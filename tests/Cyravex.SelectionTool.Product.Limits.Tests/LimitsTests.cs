@@ -37,10 +37,10 @@ namespace Cyravex.SelectionTool.Product.Limits.Tests
 
             var viewModel = CreateViewModel();
             viewModel.Refresh(device, false);
-            var item = Assert.Single(viewModel.LimitItems);
+            var item = viewModel.LimitItems.First();
             Assert.Equal("Limits.ModuleCount", item.LimitName);
 
-            var printed = Assert.Single(ProviderHelper.CreateLimitsData(viewModel.LimitItems, Env.Get<ITextAppComponent>(), false, "Limits: PLC_1", CultureInfo.InvariantCulture));
+            var printed = Assert.Single(ProviderHelper.CreateLimitsData(viewModel.LimitItems.Take(1), Env.Get<ITextAppComponent>(), false, "Limits: PLC_1", CultureInfo.InvariantCulture));
             Assert.Equal("Limits: PLC_1", printed.IdentifiableText);
             var row = Assert.Single(printed.Table.Rows.Cast<System.Data.DataRow>());
             Assert.Equal(new object[] { "1", "32" }, row.ItemArray);

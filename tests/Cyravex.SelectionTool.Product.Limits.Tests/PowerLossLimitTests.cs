@@ -36,7 +36,7 @@ namespace Cyravex.SelectionTool.Product.Limits.Tests
                 _graph, Env.Get<IChangeTrackingService>(), Env.Get<ILogger>(), null);
             viewModel.Refresh(device, false);
 
-            Assert.Equal(new[] { "Limits.ModuleCount", "Limits.PowerLoss" }, viewModel.LimitItems.Select(item => item.LimitName));
+            Assert.Equal(new[] { "Limits.ModuleCount", "Limits.PowerLoss", "Limits.CurrentConsumption" }, viewModel.LimitItems.Select(item => item.LimitName));
             var powerLoss = viewModel.LimitItems.Single(item => item.LimitName == "Limits.PowerLoss");
             Assert.Equal(15.9, ((CalculationResult)powerLoss.LimitProperties.Rows[0][0]).ValueWithUnit.AsUnit(Unit.Watt).AsDouble(), 6);
             Assert.Equal(3, powerLoss.DetailsLimitsProperties.Rows.Count - 1);

@@ -63,7 +63,7 @@ namespace WebStandIn
                         return SharingInfo(json, project);
                     case "sharinggetexistinginformation":
                         // The id is a project's id, or the share id of a shared link. A project not shared answers null.
-                        project = Find(query["fileId"]) ?? FindShared(new Dictionary<string, object> { { "SharedId", query["fileId"] } });
+                        project = Find(query["fileId"]) ?? FindShared(query["fileId"]);
                         return project == null ? Answer.NotFound : project.SharedId == null ? Answer.Json(json, null) : SharingInfo(json, project);
                     case "sharingdeactivate":
                         project = Find(query["fileId"]);
@@ -101,7 +101,11 @@ namespace WebStandIn
 
         private Project FindShared(Dictionary<string, object> sharingInfo)
         {
-            var sharedId = sharingInfo.TryGetValue("SharedId", out var value) ? value as string : null;
+            return FindShared(sharingInfo.TryGetValue("SharedId", out var value) ? value as string : null);
+        }
+
+        private Project FindShared(string sharedId)
+        {
             return _projects.Values.FirstOrDefault(project => sharedId != null && project.SharedId == sharedId);
         }
 

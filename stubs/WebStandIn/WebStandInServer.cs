@@ -141,14 +141,15 @@ namespace WebStandIn
         /// </summary>
         private Answer Statistics(bool start, string body)
         {
+            object sent = null;
             try
             {
-                if (_json.DeserializeObject(body) == null)
-                {
-                    throw new ArgumentException("empty");
-                }
+                sent = _json.DeserializeObject(body);
             }
             catch (ArgumentException)
+            {
+            }
+            if (sent == null)
             {
                 return new Answer(400, "text/plain", Encoding.UTF8.GetBytes("The statistics are no JSON."));
             }

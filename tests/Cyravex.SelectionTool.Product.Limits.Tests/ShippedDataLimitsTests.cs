@@ -4,6 +4,9 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.Specific.Controller.S71500;
+using Cyravex.ComponentModel;
+using Cyravex.Logging;
+using Cyravex.SelectionTool.Product.Limits.ViewModel;
 using Cyravex.Units;
 using Xunit;
 
@@ -18,18 +21,27 @@ namespace Cyravex.SelectionTool.Product.Limits.Tests
     {
         private readonly ISolutionGraph _graph = Env.Get<ISolutionGraph>();
 
-        [Fact]
-        public void AnS71500IsCalculatedFromItsModulesProperties()
+        /// <summary>
+        /// An S7-1500 with the CPU, the F-DI and the F-DQ of the shipped data in its central rack.
+        /// </summary>
+        private Device CreateS71500(string project, string name)
         {
-            var products = Env.Get<IProductService>();
-            var device = _graph.CreateDevice(Env.NewProject("Hall"), "PLC_2", "S7_1500");
+            var device = _graph.CreateDevice(Env.NewProject(project), name, "S7_1500");
             var rack = S71500Helper.CreateRack(_graph, device);
             rack.RackType = "Central";
-            S71500Helper.CreateSlots(products, _graph, rack);
+            S71500Helper.CreateSlots(Env.Get<IProductService>(), _graph, rack);
             var slots = _graph.GetSlots(rack).ToDictionary(slot => slot.Name);
             _graph.CreateModule(slots["1"], "6ES7511-1AK02-0AB0");
             _graph.CreateModule(slots["3"], "6ES7526-1BH00-0AB0");
             _graph.CreateModule(slots["4"], "6ES7526-2BF00-0AB0");
+            return device;
+        }
+
+        [Fact]
+        public void AnS71500IsCalculatedFromItsModulesProperties()
+        {
+            var products = Env.Get<IProductService>();
+            var device = CreateS71500("Hall", "PLC_2");
             var service = Env.Get<ICalculationServiceLocator>().GetCalculationDetailsService(new DeviceType("S7_1500", products.GetDeviceFamily("S7_1500")), products);
 
             // CPU 5.7 W, F-DI 4.5 W, F-DQ 5.7 W.
@@ -48,6 +60,25 @@ namespace Cyravex.SelectionTool.Product.Limits.Tests
             // The total: with both failsafe modules central no bus time is added, 12 ms + 10 ms + 10 ms.
             var total = ((DataTable)service.CalculateAsResult("Limits.SafetyReactionTime.Max", device, _graph).Value).Rows[0];
             Assert.Equal(32, ((CalculationResult)total[1]).ValueWithUnit.AsUnit(Unit.MilliSecond).AsDouble(), 6);
+        }
+
+        /// <summary>
+        /// The Limits context of the shipped S7-1500 type gives the limits view the power loss that
+        /// its calculation service calculates from the modules in its rack.
+        /// </summary>
+        [Fact]
+        public void AnS71500ShowsThePowerLossOfItsModules()
+        {
+            var device = CreateS71500("Press", "PLC_3");
+
+            var viewModel = new LimitsViewModel(Env.Get<IProductService>(), Env.Get<IStateMachineClientBusiness>(), Env.Get<ICalculationServiceLocator>(),
+                _graph, Env.Get<IChangeTrackingService>(), Env.Get<ILogger>(), null);
+            viewModel.Refresh(device, false);
+
+            Assert.Equal(new[] { "Limits.ModuleCount", "Limits.PowerLoss", "Limits.CurrentConsumption" }, viewModel.LimitItems.Select(item => item.LimitName));
+            var powerLoss = viewModel.LimitItems.Single(item => item.LimitName == "Limits.PowerLoss");
+            Assert.Equal(15.9, ((CalculationResult)powerLoss.LimitProperties.Rows[0][0]).ValueWithUnit.AsUnit(Unit.Watt).AsDouble(), 6);
+            Assert.Equal(3, powerLoss.DetailsLimitsProperties.Rows.Count - 1);
         }
     }
 }

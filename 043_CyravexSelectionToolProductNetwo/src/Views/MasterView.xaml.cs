@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -23,19 +25,21 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Views
             InitializeComponent();
         }
 
-        private static T FindDataContext<T>(object source) where T : class
+        /// <summary>
+        /// The data contexts of the element and of its parents, nearest first.
+        /// </summary>
+        private static IEnumerable<object> DataContexts(object source)
         {
             var element = source as DependencyObject;
             while (null != element)
             {
-                var dataContext = (element as FrameworkElement)?.DataContext as T;
+                var dataContext = (element as FrameworkElement)?.DataContext;
                 if (null != dataContext)
                 {
-                    return dataContext;
+                    yield return dataContext;
                 }
                 element = element is Visual ? VisualTreeHelper.GetParent(element) : LogicalTreeHelper.GetParent(element);
             }
-            return null;
         }
 
         private static T FindAncestor<T>(object source) where T : DependencyObject
@@ -56,17 +60,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Views
             }
 
             var data = e.Data.GetData(DataFormat);
-            var element = e.OriginalSource as DependencyObject;
-            while (null != element)
-            {
-                var receiver = (element as FrameworkElement)?.DataContext as IDataReceiver;
-                if (null != receiver && receiver.CanReceiveData(data))
-                {
-                    return receiver;
-                }
-                element = element is Visual ? VisualTreeHelper.GetParent(element) : LogicalTreeHelper.GetParent(element);
-            }
-            return null;
+            return DataContexts(e.OriginalSource).OfType<IDataReceiver>().FirstOrDefault(receiver => receiver.CanReceiveData(data));
         }
 
         private void OnPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -87,7 +81,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Views
                 return;
             }
 
-            var dataSender = FindDataContext<IDataSender>(e.OriginalSource);
+            var dataSender = DataContexts(e.OriginalSource).OfType<IDataSender>().FirstOrDefault();
             if (null == dataSender || !dataSender.HasData)
             {
                 return;

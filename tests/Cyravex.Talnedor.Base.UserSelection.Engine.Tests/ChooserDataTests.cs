@@ -1,4 +1,5 @@
 using System.Linq;
+using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.AsiSystemConfigurator.Core;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.AsiSystemConfigurator.Helper;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.UserSelectorAccessoryChooser.EnergyTransformerSelector.Core;
@@ -6,13 +7,14 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
+using Microsoft.Practices.Unity;
 using Xunit;
 
 namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
 {
     /// <summary>
-    /// 003's choosers on the shipped data: the AS-Interface slave chooser's catalogue and the system
-    /// it builds, the IO-Link device catalogue, and the energy meter that names its transformer selector.
+    /// 003's choosers on the shipped data: the AS-Interface slave chooser's catalogue and the devices
+    /// its system builds, the IO-Link device catalogue, and the energy meter that names its transformer selector.
     /// </summary>
     public class ChooserDataTests
     {
@@ -26,11 +28,11 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
         }
 
         /// <summary>
-        /// The result calculator makes each chosen slave a device of type AsInterface through the device
-        /// factory service, which Mono can't build (its accessory type service holds WPF types).
+        /// The result calculator makes each chosen slave a device of type AsInterface through the
+        /// program's device factory service.
         /// </summary>
         [Fact]
-        public void TheAsiSlaveChooserOffersTheSlaves_AndTheSystemTakesTheChosenSlave()
+        public void TheAsiSlaveChooserOffersTheSlaves_AndEachChosenSlaveBecomesAnAsInterfaceDevice()
         {
             // The slave chooser's catalogue starts at position 0 of the AS-Interface catalogue.
             Assert.Equal(new[] { "3RK2400-1BQ20-0AA3", "3RK2200-0CQ20-0AA3" }, Articles("AsInterface", "0"));
@@ -44,7 +46,15 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
             var slave = AsiStructureHelper.GetSlaveRows(model, system).Single();
             AsiStructureHelper.GetSlaveMlfbOption(model, slave).Value = "3RK2400-1BQ20-0AA3";
             AsiStructureHelper.GetSlaveCountOption(model, slave).Value = 2;
-            Assert.Equal("3RK2400-1BQ20-0AA3", AsiStructureHelper.GetSlaveMlfbOption(model, AsiStructureHelper.GetSlaveRows(model, system).Single()).Value);
+
+            // The system goes into a graph of its own, as the catalogue's AS-i assistant builds it
+            // (AsiSystemAssistantViewModel.CreateDevices) before it adds the graph to the solution.
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("tempSolution", "tempProject");
+            new AsiResultCalculator(Catalogue.Products, Catalogue.Container.Resolve<ILocaleAppComponent>(), Catalogue.Container.Resolve<IDeviceFactoryService>())
+                .CreateDevicesAndNetworks(model, host, graph);
+            var devices = ProjectHelper.GetDevices(graph, graph.GetProjects(graph.GetSolution()).Single()).ToList();
+            Assert.Equal(new[] { "AsInterface", "AsInterface" }, devices.Select(device => device.DeviceTypeId));
+            Assert.Equal(new[] { "3RK2400-1BQ20-0AA3", "3RK2400-1BQ20-0AA3" }, devices.Select(device => graph.GetArticlesPluggedInRacks(device).Single().Mlfb));
         }
 
         [Fact]

@@ -1,9 +1,13 @@
 using System.Linq;
+using System.Reflection;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.AsiSystemConfigurator.Core;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.AsiSystemConfigurator.Helper;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.UserSelectorAccessoryChooser.EnergyTransformerSelector.Core;
+using Cyravex.Base.Prism.SelectionTool.Commands.Business;
+using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
@@ -57,11 +61,43 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
             Assert.Equal(new[] { "3RK2400-1BQ20-0AA3", "3RK2400-1BQ20-0AA3" }, devices.Select(device => graph.GetArticlesPluggedInRacks(device).Single().Mlfb));
         }
 
+        /// <summary>
+        /// 041's IO-Link editor hands the chosen device to UpdateIoLinkDevicesCommand; its transaction
+        /// (017's SolutionGraphAppComponent) holds 007's WPF DialogService, so the step the command
+        /// runs in it is run here on the program's graph.
+        /// </summary>
         [Fact]
-        public void TheIoLinkChooserOffersTheIoLinkDevices_AndTheEnergyMeterOpensTheTransformerSelector()
+        public void TheIoLinkChooserOffersTheIoLinkDevices_AndTheChosenDeviceBecomesAnIoLinkDeviceBehindTheMaster()
         {
             Assert.Equal(new[] { "6ES7141-5AH00-0BA0", "6ES7142-5AF00-0BA0" }, Articles("IoLink", Catalogue.Products.GetDeviceCatalogPosition("IoLink")));
 
+            var graph = Catalogue.Container.Resolve<ISolutionGraph>();
+            if (graph.GetSolution() == null)
+                graph.Add(SolutionFactory.CreateSolution("Solution"));
+            var project = SolutionFactory.CreateProject("IO-Link line");
+            graph.Add(graph.GetSolution(), project);
+            var station = Catalogue.Container.Resolve<IDeviceFactoryService>().GetFactory("ET200_AL", graph);
+            station.CreateDevice(project, "ET200AL_1");
+            var master = station.AddArticle("6ES7147-5JD00-0BA0");
+
+            var command = new UpdateIoLinkDevicesCommand
+            {
+                TargetProject = project,
+                MasterArticle = master,
+                IoDevicesToAdd = new[] { new IoLinkDevice(1, new[] { new IoLinkArticle("6ES7141-5AH00-0BA0", Enumerable.Empty<string>(), 0) }) },
+                IoDevicesToRemove = Enumerable.Empty<Article>()
+            };
+            typeof(UpdateIoLinkDevicesCommand).GetMethod("ExecuteInternal", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(command, new object[] { null });
+
+            var device = ProjectHelper.GetDevices(graph, SolutionHelper.GetProjects(graph, project).Single()).Single();
+            Assert.Equal("IoLink", device.DeviceTypeId);
+            Assert.Equal("6ES7141-5AH00-0BA0", graph.GetArticlesPluggedInRacks(device).Single().Mlfb);
+            Assert.Same(device, ConnectionHelper.GetConnections(graph, master).Single(connection => connection.ConnectionType == "IoLinkDevice").Target);
+        }
+
+        [Fact]
+        public void TheEnergyMeterOpensTheTransformerSelector()
+        {
             // The modular configurator opens the chooser the article's property names.
             var chooser = Catalogue.Products.GetPropertyValueById("6ES7134-6PA20-0BD0", "UserSelectorAccessoryChooser", false).AsString();
             Assert.Equal("EnergyTransformer400VSelector", chooser);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Cyravex.Base.Locale;
@@ -9,6 +10,8 @@ using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Services;
+using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core;
+using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core.ValueObjects;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Microsoft.Practices.Unity;
@@ -95,8 +98,14 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
             Assert.Same(device, ConnectionHelper.GetConnections(graph, master).Single(connection => connection.ConnectionType == "IoLinkDevice").Target);
         }
 
+        /// <summary>
+        /// The modular configurator keeps the selector's choice under the chooser's name (041's
+        /// accessories chooser popup) and places the meter with it on the device (041's
+        /// ConfiguratorCore; MasterConfiguratorViewModel runs CreateArticlesToDeviceCommand, whose
+        /// transaction holds 007's WPF DialogService, so the step the command runs in it is run here).
+        /// </summary>
         [Fact]
-        public void TheEnergyMeterOpensTheTransformerSelector()
+        public void TheEnergyMeterOpensTheTransformerSelector_AndIsPlacedWithTheChosenTransformer()
         {
             // The modular configurator opens the chooser the article's property names.
             var chooser = Catalogue.Products.GetPropertyValueById("6ES7134-6PA20-0BD0", "UserSelectorAccessoryChooser", false).AsString();
@@ -107,7 +116,27 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
             processor.ExecuteAll(model);
             var transformer = UserSelectionStructureHelper.GetStringOnPage(model, "FirstPage", "EnergyTransformerMlfb");
             transformer.Value = transformer.AvailableValues.First();
-            Assert.Contains(System.Tuple.Create("6ES7193-6ET00-0AA0", 3), processor.ModelChanged(model, transformer));
+            var chosen = processor.ModelChanged(model, transformer).ToList();
+            Assert.Contains(System.Tuple.Create("6ES7193-6ET00-0AA0", 3), chosen);
+
+            var graph = Catalogue.Container.Resolve<ISolutionGraph>();
+            if (graph.GetSolution() == null)
+                graph.Add(SolutionFactory.CreateSolution("Solution"));
+            var project = SolutionFactory.CreateProject("Energy line");
+            graph.Add(graph.GetSolution(), project);
+            var device = graph.CreateDevice(project, "ET200SP_1", "ET200_SP");
+            var core = new ConfiguratorCore { CurrentDevice = device };
+            core.GetAccessoriesSelection(chooser, true).AccessoryMlfbs = chosen.Select(article => article.Item1).ToList();
+            PlaceCatalogItemValueObject placed = null;
+            core.PlaceCatalogItems += (items, target) => placed = items.Single();
+            core.RaisePlaceCatalogItems(new Dictionary<CatalogItem, int> { { new CatalogItem("6ES7134-6PA20-0BD0", "Energy meter", "Module", CatalogItem.CatalogItemTypes.Article), 1 } }, device);
+
+            var command = new CreateArticlesToDeviceCommand { Device = device };
+            command.Articles.Add(new ArticleMetaInfo { Mlfb = placed.ArticleMlfb, Multiplier = placed.ArticleMultiplier, Properties = new Dictionary<string, object>(), Accessories = placed.AccessoryMlfbs });
+            typeof(CreateArticlesToDeviceCommand).GetMethod("ExecuteInternal", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(command, new object[] { null });
+
+            var meter = graph.GetArticles<Article>(device).Single(article => article.Mlfb == "6ES7134-6PA20-0BD0");
+            Assert.Contains("6ES7193-6ET00-0AA0", ModuleHelper.GetAccessories(graph, meter).Select(accessory => accessory.Mlfb));
         }
     }
 }

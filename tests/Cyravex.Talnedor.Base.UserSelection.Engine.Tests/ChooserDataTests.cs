@@ -20,8 +20,8 @@ using Xunit;
 namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
 {
     /// <summary>
-    /// 003's choosers on the shipped data: the AS-Interface slave chooser's catalogue and the devices
-    /// its system builds, the IO-Link device catalogue, and the energy meter that names its transformer selector.
+    /// 003's choosers on the shipped data, each as far as the chosen articles on the device: the
+    /// AS-Interface slave chooser, the IO-Link device chooser and the energy meter's transformer selector.
     /// </summary>
     public class ChooserDataTests
     {

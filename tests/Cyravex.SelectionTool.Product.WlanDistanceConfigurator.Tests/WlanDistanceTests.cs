@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Cyravex.Base.Windows.Prism.Services;
 using Cyravex.Business.SelectionTool.Specific.Services;
 using Cyravex.SelectionTool.Platform.Data.XmlService;
@@ -16,8 +15,8 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Tests
     /// <summary>
     /// The link budget of a WLAN stretch by the formulas WlanDistanceConfigurationHelper states. The
     /// steps that read the device data (channel frequency, transmit power, antenna gain, cable
-    /// attenuation and receiver sensitivity) go through 035's XmlProductService, still being
-    /// written; the trigger InitializeWlanStretch and the result page wait for it.
+    /// attenuation and receiver sensitivity) go through 035's XmlProductService on the shipped data
+    /// (WlanDistanceDataTests).
     /// </summary>
     public class WlanDistanceTests
     {
@@ -69,10 +68,6 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Tests
             container.RegisterType<IXmlService, XmlService>(new ContainerControlledLifetimeManager());
             container.RegisterType<IProductSpecificService, ProductSpecificService>(new ContainerControlledLifetimeManager());
             ServiceLocator.SetAction(() => new ServiceLocatorService(container));
-            // The data folder as the xml service joins it, App.config's "TestData\" under the bin folder.
-            var licences = Path.Combine(AppDomain.CurrentDomain.BaseDirectory + @"TestData\", @"Other\IWlanRadioLicences.xml");
-            Directory.CreateDirectory(Path.GetDirectoryName(licences));
-            File.WriteAllText(licences, "<Licences><Group name=\"ETSI\" sorting=\"1\"><DE><Filter id=\"1\" /></DE></Group></Licences>");
             var model = new WlanDistanceCalculatorFactory(new WlanDistanceConfiguratorMetaInfos(null, null, null, null, null, null)).CreateRootGraph();
             var profinet = WlanDistanceStructureHelper.GetProfiNetOption(model);
 

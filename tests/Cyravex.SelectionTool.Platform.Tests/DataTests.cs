@@ -19,7 +19,7 @@ namespace Cyravex.SelectionTool.Platform.Tests
         {
             var products = Catalogue.Products;
             Assert.Equal(new[] { "Germany", "France" }, products.GetCountryList());
-            Assert.Equal(new[] { "802.11g", "802.11a" }, products.GetIeeeStandardList("Germany"));
+            Assert.Equal(new[] { "802.11g", "802.11a", "802.11ng", "802.11na" }, products.GetIeeeStandardList("Germany"));
             Assert.Equal(new[] { 1, 6 }, products.GetChannelList("Germany", "802.11g"));
             Assert.Null(new CsvResourceService().GetPathOfFile("IndustrialCommunication", "countrylist_Missing"));
         }

@@ -2,9 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
+using Cyravex.Business.SelectionTool.Services;
+using Cyravex.SelectionTool.MainUIModule;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.Core;
-using Cyravex.Base.Windows.Prism.Services;
-using Cyravex.ServiceLocation;
+using Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.AdditionalInformation.Properties;
+using Cyravex.Tests.Shared;
 using Microsoft.Practices.Unity;
 using Xunit;
 
@@ -12,24 +14,17 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Tests
 {
     /// <summary>
     /// The state the three network views (logical, physical, 24 V DC) share, over a plant graph
-    /// behind the service locator. Creating a power supply and connecting networks run business
+    /// in the program's container (behind the service locator), on the shipped data. Creating a power supply and connecting networks run business
     /// commands, which wait for the solution graph app component (WPF dialogs), and the views'
     /// placement uses WPF points: tested beneath them.
     /// </summary>
     public class ConfiguratorCoreTests
     {
         // The core is one for the program and keeps the graph it was first given.
-        private static readonly UnityContainer Container = new UnityContainer();
+        private static readonly UnityContainer Container = ProgramContainer.Create(typeof(AppSettings).Assembly);
         private readonly ISolutionGraph _graph;
         private readonly ConfiguratorCore _core = ConfiguratorCore.GetInstance();
         private readonly Project _line;
-
-        static ConfiguratorCoreTests()
-        {
-            Container.RegisterType<ISolutionGraph, SolutionGraph>(new ContainerControlledLifetimeManager());
-            var locator = new ServiceLocatorService(Container);
-            ServiceLocator.SetAction(() => locator);
-        }
 
         public ConfiguratorCoreTests()
         {
@@ -92,6 +87,20 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Tests
             Assert.Equal(new object[] { hmi }, Assert.Single(seen));
             // A project has no properties view in the network configurator.
             Assert.Null(_core.CreatePropertiesViewModel(_core, _line));
+        }
+
+        [Fact]
+        public void AProfibusInterfaceSelected_OffersItsRunningModes_AndTakesTheChosenOne()
+        {
+            var plc = _graph.CreateDevice(_line, "PLC_1", "S7_300");
+            var cpu = _graph.CreateModule(_graph.CreateSlots(_graph.CreateRack(plc, "6ES7390-1AB60-0AA0"), new[] { "2" }).Single(), "6ES7315-2AH14-0AB0");
+            var networkInterface = Container.Resolve<IProductService>().GetNetworkInterfacesWithNetworkPorts(cpu.Mlfb).Keys.Single();
+            _graph.AddNetworkInterfaceAndPorts(cpu, networkInterface);
+
+            var area = ((NetworkInterfacePropertiesViewModel)_core.CreatePropertiesViewModel(_core, networkInterface)).NetworkTypeArea;
+            Assert.Equal(new[] { "Master", "Slave" }, area.RunningModes);
+            area.SelectedRunningMode = "Slave";
+            Assert.Equal("Slave", networkInterface.RunningMode);
         }
     }
 }

@@ -1,11 +1,14 @@
 using System;
 using System.Linq;
 using Cyravex.Base.Locale;
+using Cyravex.Base.Prism.SelectionTool.DeviceCreation;
 using Cyravex.Base.Windows.SelectionTool;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.SelectionTool.MainUIModule;
 using Cyravex.Graph;
+using Cyravex.Logging;
+using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Product.SimaticNetSoftwareConfigurator.Core;
@@ -19,7 +22,8 @@ namespace Cyravex.Talnedor.Product.SimaticNetSoftwareConfigurator.Tests
     /// <summary>
     /// The SIMATIC NET software configurator on the shipped data, in the program's container: offered
     /// for a SIMATIC NET software device, it offers the software of the Software folder in the
-    /// accessory catalogue of a PC communication processor of the project, and a chosen one is an article.
+    /// accessory catalogue of a PC communication processor of the project, and the chosen one is saved
+    /// onto the device (through the user selection service the device factories use).
     /// </summary>
     public class SimaticNetDataTests
     {
@@ -32,7 +36,7 @@ namespace Cyravex.Talnedor.Product.SimaticNetSoftwareConfigurator.Tests
         }
 
         [Fact]
-        public void TheSoftwareOfAPcCommunicationProcessor_IsOffered_AndTheChosenOneIsAnArticle()
+        public void TheSoftwareOfAPcCommunicationProcessor_IsOffered_AndTheChosenOneIsSavedOntoTheDevice()
         {
             var container = ProgramContainer.Create(typeof(AppSettings).Assembly);
             var products = container.Resolve<IProductService>();
@@ -57,7 +61,11 @@ namespace Cyravex.Talnedor.Product.SimaticNetSoftwareConfigurator.Tests
             Assert.Equal(new[] { "6GK1704-1CW15-0AA0", "6GK1704-1LW15-0AA0" }, rows.Select(row => UserSelectionStructureHelper.GetChildString(model, row, StructureNames.MainPage.SoftwareMlfb).Value));
             var chosen = UserSelectionStructureHelper.GetChildBool(model, rows[1], StructureNames.MainPage.SoftwareChosen);
             chosen.Value = true;
-            Assert.Equal(new[] { Tuple.Create("6GK1704-1LW15-0AA0", 1) }, factory.ArticleActions.SelectMany(action => action.GetArticles(model)));
+            var articles = factory.ArticleActions.SelectMany(action => action.GetArticles(model)).ToList();
+            Assert.Equal(new[] { Tuple.Create("6GK1704-1LW15-0AA0", 1) }, articles);
+
+            UserSelectionPersistenceManager.CreateManagerWithPersistence(container.Resolve<ILogger>(), device, new FactoryUserSelectionService(products, graph, device)).Save(model, articles);
+            Assert.Equal(new[] { "6GK1704-1LW15-0AA0" }, graph.GetArticles<Article>(device).Select(article => article.Mlfb));
         }
     }
 }

@@ -13,10 +13,10 @@ using Xunit;
 namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Tests
 {
     /// <summary>
-    /// The state the three network views (logical, physical, 24 V DC) share, over a plant graph
-    /// in the program's container (behind the service locator), on the shipped data. Creating a power supply and connecting networks run business
-    /// commands, which wait for the solution graph app component (WPF dialogs), and the views'
-    /// placement uses WPF points: tested beneath them.
+    /// The state the three network views (logical, physical, 24 V DC) share, over a plant graph in
+    /// the program's container (behind the service locator), on the shipped data. Creating a power
+    /// supply and connecting networks run business commands, which wait for the solution graph app
+    /// component (WPF dialogs), and the views' placement uses WPF points: tested beneath them.
     /// </summary>
     public class ConfiguratorCoreTests
     {

@@ -28,6 +28,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Tests
     {
         private const string Reader = "6GT2801-1CA10";
         private const string Transponder = "6GT2600-0AD10";
+        private const string LongRangeTransponder = "6GT2600-0AB10";
         private readonly Device _device = Services.NewDevice("RfidSystems");
         private readonly IUserSelectionConfiguratorFactory _factory;
         private readonly UserSelectionConfiguratorProcessor _processor;
@@ -69,7 +70,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Tests
             var reader = RfidStructureHelper.GetReaderMlfbOption(model);
             var transponder = RfidStructureHelper.GetTransponderMlfbOption(model);
             Assert.Equal(new[] { Reader }, reader.AvailableValues);
-            Assert.Equal(new[] { Transponder }, transponder.AvailableValues);
+            Assert.Equal(new[] { Transponder, LongRangeTransponder }, transponder.AvailableValues);
             Choose(model, reader, Reader);
             var articles = Choose(model, transponder, Transponder);
             Assert.Equal(new[] { Tuple.Create(Transponder, 1), Tuple.Create(Reader, 1) }, articles);
@@ -103,7 +104,8 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Tests
         /// <summary>
         /// The RFID system device type of the shipped data is offered the Ident configurator, whose readers for
         /// a short read distance come in the order of its catalogue; the chosen reader and transponder go into
-        /// the device.
+        /// the device. A read distance beyond the first transponder leaves the second, with the reader that
+        /// reaches it.
         /// </summary>
         [Fact]
         public void AnRfidSystem_IsOfferedTheConfigurator_AndTakesTheSecondReader()
@@ -124,6 +126,11 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Tests
 
             Assert.Equal(new[] { Tuple.Create("6GT2600-0AD10", 1), Tuple.Create("6GT2801-2CA10", 1) }, articles);
             Assert.Equal(new[] { "6GT2600-0AD10", "6GT2801-2CA10" }, Graph.GetArticles(_device).Select(article => article.Mlfb));
+
+            distance.Value = 55;
+            _processor.ModelChanged(model, distance);
+            Assert.Equal(new[] { Reader }, reader.AvailableValues);
+            Assert.Equal(new[] { LongRangeTransponder }, RfidStructureHelper.GetTransponderMlfbOption(model).AvailableValues);
         }
     }
 }

@@ -1,49 +1,86 @@
-using System;
 using System.Linq;
+using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool.DeviceCreation;
+using Cyravex.Base.Prism.SelectionTool.Services;
 using Cyravex.Base.Services;
+using Cyravex.Base.Services.Resources;
+using Cyravex.Base.Text;
+using Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting;
+using Cyravex.Base.Windows.SelectionTool;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
+using Cyravex.Business.Services;
+using Cyravex.ComponentModel;
 using Cyravex.Logging;
-using Cyravex.SelectionTool.Platform.Data.DatabaseService;
-using Cyravex.SelectionTool.Platform.Product;
+using Cyravex.Messaging;
+using Cyravex.SelectionTool.MainUIModule;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
+using Cyravex.Talnedor.Product.SiriusConfigurator.ConfigurationWizard.ViewModels;
+using Cyravex.Talnedor.Product.SiriusConfigurator.Configurator.ViewModels;
 using Cyravex.Talnedor.Product.SiriusConfigurator.Core;
+using Cyravex.Talnedor.Product.SiriusConfigurator.Factory;
+using Cyravex.Tests.Shared;
+using Microsoft.Practices.Unity;
 using Xunit;
 
 namespace Cyravex.Talnedor.Product.SiriusConfigurator.Tests
 {
     /// <summary>
-    /// The SIRIUS configurator on the shipped data: offered for a contactor device (its device type
-    /// in the IndustrialControls family), it takes the second contactor of the product definition as
-    /// the device's main module and puts it on the device.
+    /// The SIRIUS configurator on the shipped data, in the program's container: offered for a contactor
+    /// device (its device type in the IndustrialControls family), its core over the device (as
+    /// SiriusDeviceFactory builds it) takes the contactor chosen in the main module chooser and then
+    /// the accessory that the accessory chooser offers for the front slot, and puts both on the device.
+    /// (SiriusModel.EditSlot shows the choosers as WPF popups, so the test accepts them and plugs
+    /// their choice as EditSlot does.)
     /// </summary>
     public class SiriusDataTests
     {
-        [Fact]
-        public void AContactorDevice_IsOfferedTheConfigurator_AndTakesTheChosenContactor()
+        /// <summary>Selects the article in the refreshed chooser, accepts and plugs it in one transaction.</summary>
+        private static void Choose(SiriusModel sirius, IUserSelectionConfiguratorCore core, ChooseModuleViewModel chooser, string mlfb)
         {
-            var products = Services.Get<IProductService>();
-            var graph = Services.Get<ISolutionGraph>();
-            var device = Services.NewDevice("Contactor");
+            chooser.Articles.OfType<ArticleOptionValueViewModel>().Single(value => value.Mlfb == mlfb).Selected = true;
+            chooser.AcceptCommand.Execute();
+            core.OpenTransaction();
+            sirius.Plug(core, chooser.TargetSlot, chooser.MainArticleData);
+            core.CloseTransaction();
+            chooser.Reset();
+        }
+
+        [Fact]
+        public void AContactorDevice_IsOfferedTheConfigurator_AndTakesTheChosenContactorAndAccessory()
+        {
+            var container = ProgramContainer.Create(typeof(AppSettings).Assembly);
+            // The dialog service is WPF: the waiting popup and the wizard service get none.
+            var logger = container.Resolve<ILogger>();
+            container.RegisterType<IInfoWaitingPopUpService, InfoWaitingPopUpService>(new ContainerControlledLifetimeManager(), new InjectionConstructor(null, logger));
+            var waiting = container.Resolve<IInfoWaitingPopUpService>();
+            container.RegisterType<IConfigurationWizardService, ConfigurationWizardService>(new ContainerControlledLifetimeManager(), new InjectionConstructor(container.Resolve<IChangeTrackingService>(), container.Resolve<IProductService>(),
+                container.Resolve<ILocaleTextService>(), container.Resolve<ILocaleAppComponent>(), logger, container.Resolve<ISolutionGraph>(), container.Resolve<IMessenger>(), container.Resolve<IXmlResourceService>(), null, waiting, null));
+            var products = container.Resolve<IProductService>();
+            var graph = container.Resolve<ISolutionGraph>();
+            var solution = graph.GetSolution() ?? graph.CreateSolution("Solution");
+            var device = graph.CreateDevice(graph.CreateProject(solution, "Cabinet"), "Contactor_1", "Contactor");
             Assert.Equal("IndustrialControls", products.GetDeviceFamily("Contactor").Name);
-            Assert.Contains("SiriusConfigurator", new ProductApplicationService(Services.Get<IApplicationDatabaseService>(), products).GetModules(device, graph));
+            Assert.Contains("SiriusConfigurator", container.Resolve<IProductApplicationService>().GetModules(device, graph));
 
-            var wizard = Services.Get<IConfigurationWizardService>();
-            var initializer = new SiriusModelInitializer(new SiriusModel(wizard, products, null));
-            var factory = new SiriusConfiguratorFactory(wizard, products, initializer, device);
-            var processor = new UserSelectionConfiguratorProcessor(factory.TriggeredActions, factory.ArticleActions);
-            var persistence = new SiriusPersistenceManagerWithActions(Services.Get<ILogger>(), device, new FactoryUserSelectionService(products, graph, device));
-            var model = factory.CreateRootGraph();
-            persistence.Load(model, initializer);
-            processor.ExecuteAll(model);
-            var main = StructureHelper.GetMainModuleMlfbOption(model);
-            main.Value = "3RT2016-1AP01";
-            var articles = processor.ModelChanged(model, main).ToList();
-            Assert.Equal(new[] { Tuple.Create("3RT2016-1AP01", 1) }, articles);
-            persistence.Save(model, articles);
+            // The device's core as SiriusDeviceFactory builds it; the choosers as SiriusModel's slot editing opens them.
+            var wizard = container.Resolve<IConfigurationWizardService>();
+            var sirius = new SiriusModel(wizard, products, null);
+            var initializer = new SiriusModelInitializer(sirius);
+            var users = new FactoryUserSelectionService(products, graph, device);
+            var core = new UserSelectionConfiguratorCore(new SiriusPersistenceManagerWithActions(logger, device, users), container.Resolve<IChangeTrackingService>(),
+                new SiriusConfiguratorFactory(wizard, products, initializer, device), initializer, container.Resolve<ITextAppComponent>(), container.Resolve<ICommercialService>(),
+                waiting, container.Resolve<ILocaleAppComponent>(), null, users);
+            var contactors = new ChooseMainModuleViewModel(core, wizard, products, null);
+            contactors.Refresh();
+            Choose(sirius, core, contactors, "3RT2016-1AP01");
+            var accessories = new ChooseAccessoryViewModel(core, wizard, products, StructureHelper.GetSlot(core.Model, "3RT2_2"), null, SiriusDeviceFactory.GetAccessoryGroupId(device));
+            accessories.Refresh();
+            // The front slot takes the auxiliary switch; the surge suppressor goes to the other slot.
+            Assert.Equal(new[] { "3RH2911-1AA10" }, accessories.Articles.OfType<ArticleOptionValueViewModel>().Select(value => value.Mlfb));
+            Choose(sirius, core, accessories, "3RH2911-1AA10");
 
-            Assert.Equal(new[] { "3RT2016-1AP01" }, graph.GetArticles(device).Select(article => article.Mlfb));
+            Assert.Equal(new[] { "3RT2016-1AP01", "3RH2911-1AA10" }, graph.GetArticles(device).Select(article => article.Mlfb));
         }
     }
 }

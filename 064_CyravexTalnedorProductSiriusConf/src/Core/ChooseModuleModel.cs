@@ -200,6 +200,7 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Core
 							{
 								var articleOptionValue = new ArticleOptionValue(a.Mlfb)
 									{ Sorting = i, Id = Articles.Id + a.Id };
+								MakeVisible(articleOptionValue);
 								return Tuple.Create(a, articleOptionValue);
 							});
 			Core.Graph.AddArticleOption(Articles, articleOptionValuesWithArticles.ToArray());

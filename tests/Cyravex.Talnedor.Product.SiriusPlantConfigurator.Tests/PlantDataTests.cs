@@ -16,6 +16,7 @@ using Cyravex.Messaging;
 using Cyravex.SelectionTool.MainUIModule;
 using Cyravex.SelectionTool.ProductSystem.XML;
 using Cyravex.Talnedor.Product.SiriusConfigurator.Core;
+using Cyravex.Talnedor.Product.SiriusConfigurator.Factory;
 using Cyravex.Tests.Shared;
 using Microsoft.Practices.Unity;
 using Xunit;
@@ -26,9 +27,11 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Tests
     /// The SIRIUS plant configurator on the shipped data, in the program's container: offered for a
     /// load feeder device (IndustrialControls family), its motor starter protector chooser reads the
     /// group MainArticleSelection of that device type's product definition, offers its two main modules
-    /// and takes the chosen one. (The plant's MasterViewModel also builds a contactor chooser over that
-    /// group, which the contactor's product definition doesn't have; its pages' view models and the
-    /// chooser view models' dialogs are WPF, so the test stops at the chooser's model.)
+    /// and takes the chosen one, which goes onto a motor starter protector device as SiriusPlantCreator
+    /// creates it. (Its pages' view models and the chooser view models' dialogs are WPF, so the test
+    /// takes the chooser's model; 003's DeviceFactoryService resolves every device factory plugin of
+    /// the container, each with 007's dialog or 021's popup service, whose constructors name WPF types,
+    /// so the factory comes from the SIRIUS plugin that the service hands out for the type.)
     /// </summary>
     public class PlantDataTests
     {
@@ -37,12 +40,14 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Tests
         {
             var container = ProgramContainer.Create(typeof(AppSettings).Assembly);
             // The navigation manager and dialog service are WPF: the wizard service and its waiting popup get none.
+            container.RegisterType<IInfoWaitingPopUpService, InfoWaitingPopUpService>(new ContainerControlledLifetimeManager(), new InjectionConstructor(null, container.Resolve<ILogger>()));
             container.RegisterType<IConfigurationWizardService, ConfigurationWizardService>(new ContainerControlledLifetimeManager(), new InjectionConstructor(container.Resolve<IChangeTrackingService>(), container.Resolve<IProductService>(),
-                container.Resolve<ILocaleTextService>(), container.Resolve<ILocaleAppComponent>(), container.Resolve<ILogger>(), container.Resolve<ISolutionGraph>(), container.Resolve<IMessenger>(), container.Resolve<IXmlResourceService>(), null, new InfoWaitingPopUpService(null, container.Resolve<ILogger>()), null));
+                container.Resolve<ILocaleTextService>(), container.Resolve<ILocaleAppComponent>(), container.Resolve<ILogger>(), container.Resolve<ISolutionGraph>(), container.Resolve<IMessenger>(), container.Resolve<IXmlResourceService>(), null, container.Resolve<IInfoWaitingPopUpService>(), null));
             var products = container.Resolve<IProductService>();
             var graph = container.Resolve<ISolutionGraph>();
             var solution = graph.GetSolution() ?? graph.CreateSolution("Solution");
-            var device = graph.CreateDevice(graph.CreateProject(solution, "Plant"), "Feeder_1", "LoadFeeder");
+            var project = graph.CreateProject(solution, "Plant");
+            var device = graph.CreateDevice(project, "Feeder_1", "LoadFeeder");
             Assert.Equal("IndustrialControls", products.GetDeviceFamily("LoadFeeder").Name);
             Assert.Contains("SiriusPlantConfigurator", container.Resolve<IProductApplicationService>().GetModules(device, graph));
 
@@ -52,6 +57,12 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Tests
             chooser.Core.SetOptionValueSelection(chooser.Articles, values[1]);
 
             Assert.Equal("3RV2011-1BA10", chooser.GetSelectedArticle().Mlfb);
+
+            var factory = new SiriusFactoryPlugin(container.Resolve<ILocaleAppComponent>(), container.Resolve<IAccessoryTypeService>(), products, container.Resolve<IConfigurationWizardService>(), null, container.Resolve<ILogger>(),
+                container.Resolve<IChangeTrackingService>(), container.Resolve<ICommercialService>(), container.Resolve<ITextAppComponent>(), null, container.Resolve<IInfoWaitingPopUpService>()).GetDeviceFactory(graph, "MotorStarterProtector");
+            var protector = factory.CreateDevice(project, "MotorStarterProtector_1");
+            factory.AddArticle(chooser.GetSelectedArticle().Mlfb);
+            Assert.Equal(new[] { "3RV2011-1BA10" }, graph.GetArticles(protector).Select(article => article.Mlfb));
         }
     }
 }

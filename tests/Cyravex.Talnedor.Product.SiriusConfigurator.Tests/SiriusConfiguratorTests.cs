@@ -15,9 +15,9 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Tests
 {
     /// <summary>
     /// A SIRIUS device configured as SiriusDeviceFactory's core runs it, beneath the core itself
-    /// (its loading names WPF's MessageBoxButton, 055's UserSelectionConfiguratorCore) and beneath
-    /// the module choosers (popups): the configurator factory over the device's product definition
-    /// graph, the saved choice loaded, all triggered actions run, then those of each change.
+    /// (055's UserSelectionConfiguratorCore) and beneath the module choosers (popups): the
+    /// configurator factory over the device's product definition graph, the saved choice loaded, all
+    /// triggered actions run, then those of each change.
     /// </summary>
     public class SiriusConfiguratorTests
     {

@@ -1,19 +1,32 @@
 using System.Linq;
 using Cyravex.Base.Locale;
+using Cyravex.Base.Prism.SelectionTool.DeviceCreation;
+using Cyravex.Base.Prism.SelectionTool.Services;
+using Cyravex.Base.Services;
+using Cyravex.Base.Services.Resources;
 using Cyravex.Base.Text;
+using Cyravex.Base.Windows.Prism.Dialogs;
+using Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting;
 using Cyravex.Base.Windows.SelectionTool;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
+using Cyravex.ComponentModel;
 using Cyravex.Graph;
 using Cyravex.Logging;
+using Cyravex.Messaging;
 using Cyravex.SelectionTool.MainUIModule;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
+using Cyravex.Talnedor.Product.IdentConfigurator.IdentFactory;
+using Cyravex.Talnedor.Product.IWlanConfigurator.Factory;
+using Cyravex.Talnedor.Product.ProductsConfigurator.Factory;
+using Cyravex.Talnedor.Product.SiriusConfigurator.Factory;
 using Cyravex.Talnedor.Product.TelecontrolConfigurator.Core;
 using Cyravex.Tests.Shared;
-using Cyravex.Text;
+using Cyravex.Windows.Prism.Popup;
 using Microsoft.Practices.Unity;
 using Xunit;
+using TelecontrolHelper = Cyravex.Talnedor.Product.TelecontrolConfigurator.Helpers.TelecontrolHelper;
 using Structure = Cyravex.Talnedor.Product.TelecontrolConfigurator.Helpers.TelecontrolConfiguratorStructureHelper;
 
 namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.Tests
@@ -21,9 +34,10 @@ namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.Tests
     /// <summary>
     /// The telecontrol configurator on the shipped data, in the program's container: offered for a
     /// telecontrol device (IndustrialCommunication family), an S7-300 with SINAUT ST7 over WLAN offers
-    /// the TIM modules, each an article of the S7-300 the result is built from, and takes the chosen one.
-    /// (The result calculation that creates the controller with its TIM builds its devices through
-    /// 003's DeviceFactoryService, which loads WPF.)
+    /// the TIM modules, each an article of the S7-300 the result is built from, and takes the chosen one;
+    /// the result calculation builds the telecontrol station with its software and the S7-300 with the
+    /// chosen TIM through 003's device factories. The S7-1200 and S7-400 of the controller choice are
+    /// controllers with their articles; the antenna chooser reads the NetworkSecurity catalogue.
     /// </summary>
     public class TelecontrolDataTests
     {
@@ -33,20 +47,52 @@ namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.Tests
             processor.ModelChanged(model, option);
         }
 
+        /// <summary>
+        /// DeviceFactoryService builds every device factory plugin that 054 registers (Ident, SIRIUS, WLAN,
+        /// software controller) and its factories take the accessory type service; their constructors take
+        /// 007's dialog and waiting services, 021's popup service and, through the accessory types, 003's
+        /// wizard service with the navigation and 024's AppComponent. These load WPF, which Mono can't: here
+        /// the plugins and the wizard service get none of them (as ProgramContainer's editions service gets
+        /// no dialog service).
+        /// </summary>
+        private static void RegisterFactoryPluginsWithoutWpfServices(UnityContainer container)
+        {
+            container.RegisterType<IConfigurationWizardService, ConfigurationWizardService>(new ContainerControlledLifetimeManager(), new InjectionConstructor(
+                container.Resolve<IChangeTrackingService>(), container.Resolve<IProductService>(), container.Resolve<ILocaleTextService>(), container.Resolve<ILocaleAppComponent>(),
+                container.Resolve<ILogger>(), container.Resolve<ISolutionGraph>(), container.Resolve<IMessenger>(), container.Resolve<IXmlResourceService>(), null, null, null));
+            var wpfServices = new[] { typeof(IDialogService), typeof(IPopupService), typeof(IInfoWaitingPopUpService) };
+            foreach (var plugin in new[] { typeof(RfidSystemsDeviceFactoryPlugin), typeof(SiriusFactoryPlugin), typeof(WlanFactoryPlugin), typeof(CodeReadingSystemsDeviceFactoryPlugin),
+                typeof(IdentCommunicationDeviceFactoryPlugin), typeof(SoftwareControllerDeviceFactoryPlugin) })
+            {
+                var values = plugin.GetConstructors().Single().GetParameters().Select(p => wpfServices.Contains(p.ParameterType) ? null : container.Resolve(p.ParameterType, null)).ToArray();
+                container.RegisterType(typeof(IDeviceFactoryPlugin), plugin, plugin.Name, new ContainerControlledLifetimeManager(), new InjectionConstructor(values));
+            }
+        }
+
         [Fact]
-        public void ATelecontrolDevice_IsOfferedTheConfigurator_AndItsTimsAreS7300Articles()
+        public void ATelecontrolDevice_IsOfferedTheConfigurator_AndItsChosenTimGoesOnTheResultsS7300()
         {
             var container = ProgramContainer.Create(typeof(AppSettings).Assembly);
+            RegisterFactoryPluginsWithoutWpfServices(container);
             var products = container.Resolve<IProductService>();
             var graph = container.Resolve<ISolutionGraph>();
-            var device = graph.CreateDevice(graph.CreateProject(graph.GetSolution() ?? graph.CreateSolution("Solution"), "Station"), "Telecontrol_1", "Telecontrol");
+            var project = graph.CreateProject(graph.GetSolution() ?? graph.CreateSolution("Solution"), "Station");
+            var device = graph.CreateDevice(project, "Telecontrol_1", "Telecontrol");
             Assert.Equal("IndustrialCommunication", products.GetDeviceFamily("Telecontrol").Name);
             Assert.Contains("TelecontrolConfigurator", container.Resolve<IProductApplicationService>().GetModules(device, graph));
 
-            var factory = new TelecontrolConfiguratorFactory(new ServiceWrapper(container.Resolve<ILocaleAppComponent>(), graph, products, container.Resolve<ILogger>(), container.Resolve<ITextAppComponent>(), null, null));
+            var wrapper = new ServiceWrapper(container.Resolve<ILocaleAppComponent>(), graph, products, container.Resolve<ILogger>(), container.Resolve<ITextAppComponent>(), null,
+                container.Resolve<IDeviceFactoryService>());
+            var factory = new TelecontrolConfiguratorFactory(wrapper);
             var processor = new UserSelectionConfiguratorProcessor(factory.TriggeredActions, factory.ArticleActions);
             var model = factory.CreateRootGraph();
             processor.ExecuteAll(model);
+            Assert.All(new[] { "S7_1200", "S7_400" }, type =>
+            {
+                Assert.Contains(type, Structure.GetControllerOption(model).AvailableValues);
+                Assert.Equal("Controller", products.GetDeviceFamily(type).Name);
+                Assert.Equal(2, products.GetArticlesForDeviceType(type).Count());
+            });
             Choose(processor, model, Structure.GetControllerOption(model), "S7_300");
             Choose(processor, model, Structure.GetProtocolOption(model), "TelecontrolConfigurator.Protocol.St7");
             Choose(processor, model, Structure.GetNetworkTypeOption(model, "NetworkType"), "TelecontrolConfigurator.NetworkType.Wlan");
@@ -56,7 +102,17 @@ namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.Tests
             Assert.All(tim.AvailableValues, mlfb => Assert.Contains(mlfb, controllerArticles));
             Choose(processor, model, tim, "6NH7800-4BA00");
 
-            Assert.Equal("6NH7800-4BA00", Structure.GetTimOption(model).Value);
+            // The result page's calculation; its command that adds the result to the project is a
+            // business command, whose transaction runs in 017's SolutionGraphAppComponent (WPF dialogs).
+            var result = new ResultCalculator(wrapper, model).CreateAllDevices();
+            Assert.True(result.Successful);
+            var devices = result.ResultGraph.GetDevices().ToList();
+            Assert.Equal(new[] { "6NH7997-0CA55-0AA0" }, result.ResultGraph.GetArticles(devices.Single(d => d.DeviceTypeId == "TelecontrolDevice")).Select(article => article.Mlfb));
+            Assert.Contains("6NH7800-4BA00", result.ResultGraph.GetArticles(devices.Single(d => d.DeviceTypeId == "S7_300")).Select(article => article.Mlfb));
+
+            // The antenna chooser's catalogue.
+            var antennas = TelecontrolHelper.CreateCatalogMetaInfos("Antennas", wrapper, items => items).RootItem;
+            Assert.Equal(new[] { "6GK5896-4MA00-0AA3", "6GK5896-4ME00-0AA0" }, products.GetCatalog("NetworkSecurity", antennas).Select(item => item.Mlfb));
         }
     }
 }

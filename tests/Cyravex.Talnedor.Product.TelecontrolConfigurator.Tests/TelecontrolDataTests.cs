@@ -1,29 +1,16 @@
 using System.Linq;
 using Cyravex.Base.Locale;
-using Cyravex.Base.Prism.SelectionTool.DeviceCreation;
-using Cyravex.Base.Prism.SelectionTool.Services;
-using Cyravex.Base.Services;
-using Cyravex.Base.Services.Resources;
 using Cyravex.Base.Text;
-using Cyravex.Base.Windows.Prism.Dialogs;
-using Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting;
 using Cyravex.Base.Windows.SelectionTool;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.ComponentModel;
 using Cyravex.Graph;
 using Cyravex.Logging;
-using Cyravex.Messaging;
 using Cyravex.SelectionTool.MainUIModule;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
-using Cyravex.Talnedor.Product.IdentConfigurator.IdentFactory;
-using Cyravex.Talnedor.Product.IWlanConfigurator.Factory;
-using Cyravex.Talnedor.Product.ProductsConfigurator.Factory;
-using Cyravex.Talnedor.Product.SiriusConfigurator.Factory;
 using Cyravex.Talnedor.Product.TelecontrolConfigurator.Core;
 using Cyravex.Tests.Shared;
-using Cyravex.Windows.Prism.Popup;
 using Microsoft.Practices.Unity;
 using Xunit;
 using TelecontrolHelper = Cyravex.Talnedor.Product.TelecontrolConfigurator.Helpers.TelecontrolHelper;
@@ -47,33 +34,11 @@ namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.Tests
             processor.ModelChanged(model, option);
         }
 
-        /// <summary>
-        /// DeviceFactoryService builds every device factory plugin that 054 registers (Ident, SIRIUS, WLAN,
-        /// software controller) and its factories take the accessory type service; their constructors take
-        /// 007's dialog and waiting services, 021's popup service and, through the accessory types, 003's
-        /// wizard service with the navigation and 024's AppComponent. These load WPF, which Mono can't: here
-        /// the plugins and the wizard service get none of them (as ProgramContainer's editions service gets
-        /// no dialog service).
-        /// </summary>
-        private static void RegisterFactoryPluginsWithoutWpfServices(UnityContainer container)
-        {
-            container.RegisterType<IConfigurationWizardService, ConfigurationWizardService>(new ContainerControlledLifetimeManager(), new InjectionConstructor(
-                container.Resolve<IChangeTrackingService>(), container.Resolve<IProductService>(), container.Resolve<ILocaleTextService>(), container.Resolve<ILocaleAppComponent>(),
-                container.Resolve<ILogger>(), container.Resolve<ISolutionGraph>(), container.Resolve<IMessenger>(), container.Resolve<IXmlResourceService>(), null, null, null));
-            var wpfServices = new[] { typeof(IDialogService), typeof(IPopupService), typeof(IInfoWaitingPopUpService) };
-            foreach (var plugin in new[] { typeof(RfidSystemsDeviceFactoryPlugin), typeof(SiriusFactoryPlugin), typeof(WlanFactoryPlugin), typeof(CodeReadingSystemsDeviceFactoryPlugin),
-                typeof(IdentCommunicationDeviceFactoryPlugin), typeof(SoftwareControllerDeviceFactoryPlugin) })
-            {
-                var values = plugin.GetConstructors().Single().GetParameters().Select(p => wpfServices.Contains(p.ParameterType) ? null : container.Resolve(p.ParameterType, null)).ToArray();
-                container.RegisterType(typeof(IDeviceFactoryPlugin), plugin, plugin.Name, new ContainerControlledLifetimeManager(), new InjectionConstructor(values));
-            }
-        }
-
         [Fact]
         public void ATelecontrolDevice_IsOfferedTheConfigurator_AndItsChosenTimGoesOnTheResultsS7300()
         {
             var container = ProgramContainer.Create(typeof(AppSettings).Assembly);
-            RegisterFactoryPluginsWithoutWpfServices(container);
+            FactoryPlugins.RegisterWithoutWpfServices(container);
             var products = container.Resolve<IProductService>();
             var graph = container.Resolve<ISolutionGraph>();
             var project = graph.CreateProject(graph.GetSolution() ?? graph.CreateSolution("Solution"), "Station");

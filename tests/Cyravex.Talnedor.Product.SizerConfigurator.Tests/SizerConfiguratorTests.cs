@@ -12,8 +12,8 @@ namespace Cyravex.Talnedor.Product.SizerConfigurator.Tests
 {
     /// <summary>
     /// The SIZER helper is internal and the part's assembly attributes name WPF, which Mono cannot
-    /// load for a friend assembly, so the helper is called by reflection. SIZER itself is not here, and reading its result back waits for an IIndustryConfigurationService
-    /// (005); the basis configuration waits for the program's IAppSettings (054).
+    /// load for a friend assembly, so the helper is called by reflection. SIZER itself is not here (SizerDataTests reads its result
+    /// back); the basis configuration waits for the program's IAppSettings (054).
     /// </summary>
     public class SizerConfiguratorTests : IDisposable
     {

@@ -56,7 +56,7 @@ namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.Tests
             {
                 Assert.Contains(type, Structure.GetControllerOption(model).AvailableValues);
                 Assert.Equal("Controller", products.GetDeviceFamily(type).Name);
-                Assert.Equal(2, products.GetArticlesForDeviceType(type).Count());
+                Assert.Equal(3, products.GetArticlesForDeviceType(type).Count());
             });
             Choose(processor, model, Structure.GetControllerOption(model), "S7_300");
             Choose(processor, model, Structure.GetProtocolOption(model), "TelecontrolConfigurator.Protocol.St7");

@@ -109,11 +109,11 @@ namespace Cyravex.SelectionTool.Platform.Tests
         {
             var products = Catalogue.Products;
             var all = products.GetAllMlfb(EditionsFilterMode.None);
-            Assert.Equal(106, all.Count());
+            Assert.Equal(114, all.Count());
             foreach (var mode in new[] { EditionsFilterMode.All, EditionsFilterMode.AllEditions, EditionsFilterMode.NoFilter, EditionsFilterMode.NoEditionsFilter, EditionsFilterMode.ShowAll, EditionsFilterMode.Both })
             {
                 Assert.Equal(all, products.GetAllMlfb(mode));
-                Assert.Equal(7, products.GetAllDeviceTypes(mode).Count());
+                Assert.Equal(9, products.GetAllDeviceTypes(mode).Count());
             }
         }
     }

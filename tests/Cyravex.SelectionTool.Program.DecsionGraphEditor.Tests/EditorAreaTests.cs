@@ -38,7 +38,7 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.Tests
             Assert.Equal(new[] { "G1" }, _editor.SelectionGroupList.Select(g => g.Group.SelectionTypeId));
             Assert.Equal(new[] { "O1", "O2" }, _editor.SelectionOptionList.Select(o => o.OptionId));
             // The family's released device types in the catalogue.
-            Assert.Equal(new[] { "S7_1500", "S7_300", "S7_1500_Software_Controller" }, _model.Identifiable);
+            Assert.Equal(new[] { "S7_1500", "S7_300", "S7_1500_Software_Controller", "S7_1200", "S7_400" }, _model.Identifiable);
 
             _editor.SelectionOptionList[1].Value = "True";
             Assert.Equal("True", _graph.GetSelectionOptions().Single(o => o.SelectionTypeId == "O2").Properties.GetKeyValue("Value"));

@@ -1,12 +1,9 @@
-using System;
 using System.Linq;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool.DeviceCreation;
 using Cyravex.Base.Prism.SelectionTool.Services;
 using Cyravex.Base.Services;
 using Cyravex.Base.Text;
-using Cyravex.Base.Windows.Prism.Dialogs;
-using Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting;
 using Cyravex.Base.Windows.SelectionTool;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
@@ -14,15 +11,10 @@ using Cyravex.ComponentModel;
 using Cyravex.Logging;
 using Cyravex.SelectionTool.MainUIModule;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
-using Cyravex.Talnedor.Product.IWlanConfigurator.Factory;
-using Cyravex.Talnedor.Product.IdentConfigurator.IdentFactory;
-using Cyravex.Talnedor.Product.ProductsConfigurator.Factory;
 using Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Core;
 using Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Helpers;
 using Cyravex.Talnedor.Product.RemoteNetworksConfigurator.ViewModels;
-using Cyravex.Talnedor.Product.SiriusConfigurator.Factory;
 using Cyravex.Tests.Shared;
-using Cyravex.Windows.Prism.Popup;
 using Microsoft.Practices.Unity;
 using Xunit;
 
@@ -36,31 +28,11 @@ namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Tests
     /// </summary>
     public class RemoteNetworksDataTests
     {
-        private static readonly Type[] WpfServices = { typeof(IDialogService), typeof(IPopupService), typeof(IInfoWaitingPopUpService), typeof(IConfigurationWizardService) };
-
-        /// <summary>
-        /// 003's DeviceFactoryService resolves the device factory plugins of 054's ConfigureContainer, its
-        /// factories 003's AccessoryTypeService; these take 007's dialog and waiting popup, 021's popup and
-        /// 003's configuration wizard service (WPF types, or services that take them): registered again, as
-        /// 054 registers them, without those.
-        /// </summary>
-        private static void RegisterWithoutWpf(UnityContainer container, Type from, Type to, string name)
-        {
-            var parameters = to.GetConstructors().Single().GetParameters();
-            container.RegisterType(from, to, name, new ContainerControlledLifetimeManager(),
-                new InjectionConstructor(parameters.Select(p => WpfServices.Contains(p.ParameterType) ? null : container.Resolve(p.ParameterType, null)).ToArray()));
-        }
-
         [Fact]
         public void ARemoteNetworksDevice_IsOfferedTheConfigurator_AndTheChosenRouterOfItsLineGoesOnARouterDevice()
         {
             var container = ProgramContainer.Create(typeof(AppSettings).Assembly);
-            RegisterWithoutWpf(container, typeof(IAccessoryTypeService), typeof(AccessoryTypeService), null);
-            foreach (var plugin in new[] { typeof(RfidSystemsDeviceFactoryPlugin), typeof(SiriusFactoryPlugin), typeof(WlanFactoryPlugin),
-                typeof(CodeReadingSystemsDeviceFactoryPlugin), typeof(IdentCommunicationDeviceFactoryPlugin), typeof(SoftwareControllerDeviceFactoryPlugin) })
-            {
-                RegisterWithoutWpf(container, typeof(IDeviceFactoryPlugin), plugin, plugin.Name);
-            }
+            FactoryPlugins.RegisterWithoutWpfServices(container);
             var products = container.Resolve<IProductService>();
             var graph = container.Resolve<ISolutionGraph>();
             var project = graph.CreateProject(graph.GetSolution() ?? graph.CreateSolution("Solution"), "Remote");

@@ -22,7 +22,7 @@ namespace Cyravex.Tests.Shared
 {
     /// <summary>
     /// The device factory plugins of the program's container, for the tests that create devices
-    /// through 003's DeviceFactoryService (linked into the SIZER tests).
+    /// through 003's DeviceFactoryService.
     /// </summary>
     internal static class FactoryPlugins
     {

@@ -1,9 +1,15 @@
 using System.Linq;
+using Cyravex.Base.Locale;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ValueObjects;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModels;
 using Cyravex.Base.Services;
 using Cyravex.Base.Services.Resources;
+using Cyravex.Base.Text;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Base.Windows.SelectionTool;
+using Cyravex.Logging;
 using Microsoft.Practices.Unity;
 using Xunit;
 
@@ -27,7 +33,43 @@ namespace Cyravex.SelectionTool.Product.Modules.Tests
             var capd = Env.Container.Resolve<IXmlResourceService>().GetPathOfProductDefinitionGraph("Ipc");
             var types = ipc.GetIpcTypes(ipc.GetIpcFamilyStructure(capd)).Select(type => type.Name).ToList();
             Assert.Equal(new[] { "BoxIpc227E", "PanelIpc277E" }, types);
-            Assert.Equal("6AG4141-1AA17-0FA0", ipc.GetIpcMasterMlfb(ipc.GetIpcTypeStructure("BoxIpc227E", capd)));
+            Assert.Equal("6AG4141-1AA17-0FA0", ipc.GetIpcMasterMlfb(ipc.GetIpcTypeStructure("BoxIpc227E", capd, false)));
+        }
+
+        /// <summary>
+        /// The configurator as the module (042's MasterViewModel) builds it on the IPC device's article, without
+        /// the dialog and popup services (WPF): the memory option of 4 GB gives the order number that the module
+        /// stores on the device's article on MlfbChanged (its UpdateConfiguredIpcMlfbCommand runs its transaction
+        /// in 017's SolutionGraphAppComponent, which holds 007's WPF DialogService).
+        /// </summary>
+        [Fact]
+        public void TheIpcConfigurator_OnAnIpcDevice_OffersTheMemory_AndAChoiceGivesTheOrderNumber()
+        {
+            var graph = Env.Container.Resolve<ISolutionGraph>();
+            var device = graph.CreateDevice(graph.CreateProject(graph.GetSolution() ?? graph.CreateSolution("Solution"), "Ipcs"), "IPC_2", "BoxIpc227E");
+            graph.AddArticle(device, SolutionFactory.CreateModule("6AG4141-1AA17-0FA0"));
+            var article = graph.GetArticles<Module>(device, false).First();
+
+            var configurator = (MasterViewModel)IpcConfiguratorPresenterFactory.GetIpcConfiguratorPresenter(
+                new IpcConfiguratorMetaInfos(ConfiguratorModes.TechnicalCheck, device.DeviceTypeId, Env.Container.Resolve<ILogger>(), Env.Container.Resolve<IProductService>(),
+                    Env.Container.Resolve<ILocaleAppComponent>(), Env.Container.Resolve<IIpcService>(), null, Env.Container.Resolve<IStateMachineClientBusiness>(), Env.Container.Resolve<ITextAppComponent>())
+                {
+                    Currency = "Euro",
+                    CapdFilePath = Env.Container.Resolve<IXmlResourceService>().GetPathOfProductDefinitionGraph("Ipc"),
+                    Device = device,
+                    CurrentMlfb = article.Mlfb,
+                    SolutionGraph = graph,
+                    CommercialService = Env.Container.Resolve<ICommercialService>()
+                });
+            string stored = null;
+            configurator.MlfbChanged += (newMlfb, oldMlfb) => stored = newMlfb;
+
+            Assert.True(configurator.IsCurrentMlfbValid);
+            Assert.Equal(new[] { "Memory2GB", "Memory4GB" }, configurator.IpcOptions.Where(option => !option.OptionIsFixContent).Select(option => option.Option.Name));
+            configurator.SelectedIpcOption = configurator.IpcOptions.Single(option => !option.OptionIsFixContent && option.Option.Name == "Memory4GB");
+
+            Assert.Equal("6AG4141-1AA17-0FB0", stored);
+            Assert.Equal("6AG4141-1AA17-0FB0", configurator.CurrentMlfb);
         }
     }
 }

@@ -1600,11 +1600,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
                             }
                             else
                             {
-                                IpcMetaInfos.DialogService.ShowMessageBox(
-                                                                          incompleteMlfbText,
-                                                                          incompleteMlfbTitle,
-                                                                          MessageBoxButton.OK,
-                                                                          MessageBoxImage.Information);
+                                ShowInformationMessageBox(incompleteMlfbText, incompleteMlfbTitle);
                             }
 
                             return;
@@ -1670,6 +1666,20 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
                 _selectedStockVariantsViewModel = StockVariants.FirstOrDefault(item => item.Mlfb == CurrentMlfb);
                 RaisePropertyChanged(() => SelectedStockVariantsViewModel);
             }
+        }
+
+        /// <summary>
+        ///     Shows an information message box through the dialog service.
+        /// </summary>
+        /// <param name="text">The message text.</param>
+        /// <param name="title">The title text.</param>
+        private void ShowInformationMessageBox(string text, string title)
+        {
+            IpcMetaInfos.DialogService.ShowMessageBox(
+                                                      text,
+                                                      title,
+                                                      MessageBoxButton.OK,
+                                                      MessageBoxImage.Information);
         }
 
         /// <summary>

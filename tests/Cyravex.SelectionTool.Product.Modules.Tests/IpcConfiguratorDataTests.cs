@@ -37,10 +37,13 @@ namespace Cyravex.SelectionTool.Product.Modules.Tests
         }
 
         /// <summary>
-        /// The configurator as the module (042's MasterViewModel) builds it on the IPC device's article, without
-        /// the dialog and popup services (WPF): the memory option of 4 GB gives the order number that the module
-        /// stores on the device's article on MlfbChanged (its UpdateConfiguredIpcMlfbCommand runs its transaction
-        /// in 017's SolutionGraphAppComponent, which holds 007's WPF DialogService).
+        /// The configurator as the module (042's MasterViewModel) builds it on the IPC device's basic article
+        /// (the article CreateIpcCommand gives it), without the dialog and popup services (WPF): the BoxIpc227E
+        /// offers its memory, and the 4 GB choice gives the order number that the module stores on the device's
+        /// article on MlfbChanged. That store is a business command (UpdateConfiguredIpcMlfbCommand), whose
+        /// transaction opens in 017's SolutionGraphAppComponent: its constructor resolves 003's
+        /// DeviceFactoryService (whose device factory plugins take WPF services), 007's DialogService, the
+        /// waiting popup and the statistics service, none of which load under Mono; so the test stops here.
         /// </summary>
         [Fact]
         public void TheIpcConfigurator_OnAnIpcDevice_OffersTheMemory_AndAChoiceGivesTheOrderNumber()
@@ -66,7 +69,9 @@ namespace Cyravex.SelectionTool.Product.Modules.Tests
 
             Assert.True(configurator.IsCurrentMlfbValid);
             Assert.Equal(new[] { "Memory2GB", "Memory4GB" }, configurator.IpcOptions.Where(option => !option.OptionIsFixContent).Select(option => option.Option.Name));
-            configurator.SelectedIpcOption = configurator.IpcOptions.Single(option => !option.OptionIsFixContent && option.Option.Name == "Memory4GB");
+            var memory4Gb = configurator.IpcOptions.Single(option => !option.OptionIsFixContent && option.Option.Name == "Memory4GB");
+            Assert.Equal("4 GB memory", memory4Gb.OptionText);
+            configurator.SelectedIpcOption = memory4Gb;
 
             Assert.Equal("6AG4141-1AA17-0FB0", stored);
             Assert.Equal("6AG4141-1AA17-0FB0", configurator.CurrentMlfb);

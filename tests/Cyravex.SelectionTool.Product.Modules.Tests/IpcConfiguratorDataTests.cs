@@ -37,8 +37,8 @@ namespace Cyravex.SelectionTool.Product.Modules.Tests
         }
 
         /// <summary>
-        /// The configurator as the module (042's MasterViewModel) builds it on the IPC device's basic article
-        /// (the article CreateIpcCommand gives it), without the dialog and popup services (WPF): the BoxIpc227E
+        /// The configurator as the module (042's MasterViewModel) builds it on the IPC device's module (the
+        /// module 003's IpcDeviceFactory gives it, of the type's BasicMlfb), without the dialog and popup services (WPF): the BoxIpc227E
         /// offers its memory, and the 4 GB choice gives the order number that the module stores on the device's
         /// article on MlfbChanged. That store is a business command (UpdateConfiguredIpcMlfbCommand), whose
         /// transaction opens in 017's SolutionGraphAppComponent: its constructor resolves 003's
@@ -50,8 +50,9 @@ namespace Cyravex.SelectionTool.Product.Modules.Tests
         {
             var graph = Env.Container.Resolve<ISolutionGraph>();
             var device = graph.CreateDevice(graph.CreateProject(graph.GetSolution() ?? graph.CreateSolution("Solution"), "Ipcs"), "IPC_2", "BoxIpc227E");
-            graph.AddArticle(device, SolutionFactory.CreateModule("6AG4141-1AA17-0FA0"));
+            graph.AddArticle(device, SolutionFactory.CreateModule(Env.Container.Resolve<IProductService>().GetArticlePropertyValue("BoxIpc227E", "BasicMlfb").AsString()));
             var article = graph.GetArticles<Module>(device, false).First();
+            Assert.Equal("6AG4141-1AA17-0FA0", article.Mlfb);
 
             var configurator = (MasterViewModel)IpcConfiguratorPresenterFactory.GetIpcConfiguratorPresenter(
                 new IpcConfiguratorMetaInfos(ConfiguratorModes.TechnicalCheck, device.DeviceTypeId, Env.Container.Resolve<ILogger>(), Env.Container.Resolve<IProductService>(),

@@ -113,7 +113,7 @@ namespace Cyravex.SelectionTool.Platform.Tests
             foreach (var mode in new[] { EditionsFilterMode.All, EditionsFilterMode.AllEditions, EditionsFilterMode.NoFilter, EditionsFilterMode.NoEditionsFilter, EditionsFilterMode.ShowAll, EditionsFilterMode.Both })
             {
                 Assert.Equal(all, products.GetAllMlfb(mode));
-                Assert.Equal(9, products.GetAllDeviceTypes(mode).Count());
+                Assert.Equal(10, products.GetAllDeviceTypes(mode).Count());
             }
         }
     }

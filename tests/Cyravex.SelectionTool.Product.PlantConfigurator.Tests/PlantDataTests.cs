@@ -22,13 +22,14 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
     /// <summary>
     /// The plant configurator on the shipped data, in the program's container: offered for a plant
     /// configuration, its core (built as the module's main view model builds it for the selected device,
-    /// without the WPF popups) takes an S7-1500 with its CPU; the result page's calculation builds the
-    /// S7-1500 with the chosen CPU.
+    /// without the WPF popups) takes an S7-1500 with its CPU and 32 digital inputs on the central rack; the
+    /// result page's calculation builds the S7-1500 with its rack, the chosen CPU and two 16-channel input
+    /// modules (the ET 200MP interface module it looks up for an expansion station is there).
     /// </summary>
     public class PlantDataTests
     {
         [Fact]
-        public void APlantConfiguration_IsOfferedTheConfigurator_AndTheChosenCpuGoesOnTheResultsS71500()
+        public void APlantConfiguration_IsOfferedTheConfigurator_AndTheChosenCpuAndInputModulesGoOnTheResultsS71500()
         {
             var container = ProgramContainer.Create(typeof(AppSettings).Assembly);
             FactoryPlugins.RegisterWithoutWpfServices(container);
@@ -40,6 +41,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
             var business = container.Resolve<IStateMachineClientBusiness>();
             business.Process();
             business.Process(new DevicesSelectedMessage(this, device));
+            // As the module's wrapper, less the services that load WPF: statistics (SystemParameters), waiting popup, dialogs.
             var wrapper = new ServiceWrapper(container.Resolve<IProductService>(), container.Resolve<ITextAppComponent>(), container.Resolve<ILocaleAppComponent>(), graph,
                 container.Resolve<IAccessoryTypeService>(), container.Resolve<ILogger>(), container.Resolve<IConfigurationWizardService>(), container.Resolve<IMlfbSearchService>(),
                 container.Resolve<IIpcService>(), null, container.Resolve<IGroupService>(), container.Resolve<IProductApplicationService>(),
@@ -57,13 +59,20 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
             var cpu = UserSelectionStructureHelper.GetStringOnPage(model, "CpuIm", "Cpu");
             Assert.Contains("6ES7511-1AK02-0AB0", cpu.AvailableValues);
             cpu.Value = "6ES7511-1AK02-0AB0";
+            var row = core.AddNewListElement(UserSelectionStructureHelper.GetListOnPage(model, "CentralModules", "Modules"));
+            UserSelectionStructureHelper.GetChildString(model, row, "ModuleScope").Value = "PlantConfigurator.TableNames.IoModules";
+            UserSelectionStructureHelper.GetChildString(model, row, "IoType").Value = "PlantConfigurator.ModuleTypes.DigitalInput";
+            UserSelectionStructureHelper.GetChildInt(model, row, "SignalCount").Value = 32;
+            Assert.Equal("6ES7521-1BH00-0AB0", UserSelectionStructureHelper.GetChildString(model, row, "ModuleMlfb").Value);
 
             // The result page's calculation; adding its devices to the project runs 003's business command
             // through 017's SolutionGraphAppComponent, which takes 007's dialog service (WPF).
             var result = new ResultCalculator(wrapper, model, new AsiConfiguratorHost(new CompositionToProjectMapping())).Start();
             Assert.True(result.Successful, string.Join(", ", result.ErrorMessages));
-            var controller = result.ResultGraph.GetDevices().Single(d => d.DeviceTypeId == "S7_1500");
-            Assert.Contains("6ES7511-1AK02-0AB0", result.ResultGraph.GetArticles(controller).Select(article => article.Mlfb));
+            var controller = result.ResultGraph.GetDevices().Single();
+            Assert.Equal("S7_1500", controller.DeviceTypeId);
+            Assert.Equal(new[] { "6ES7590-1AB60-0AA0", "6ES7511-1AK02-0AB0", "6ES7521-1BH00-0AB0", "6ES7521-1BH00-0AB0" },
+                result.ResultGraph.GetArticles(controller).Select(article => article.Mlfb));
         }
     }
 }

@@ -87,7 +87,7 @@ namespace Cyravex.SelectionTool.Platform.Tests
         public void ArticlesOfDeviceTypesGroupsAndProperties()
         {
             var products = Catalogue.Products;
-            Assert.Equal(5, products.GetArticlesForDeviceType("ET200_SP", false, EditionsFilterMode.None).Count());
+            Assert.Equal(6, products.GetArticlesForDeviceType("ET200_SP", false, EditionsFilterMode.None).Count());
             Assert.DoesNotContain("6ES7193-6BP00-0DA0", products.GetArticlesForDeviceType("ET200_SP", true, EditionsFilterMode.None));
             Assert.Equal(new[] { "6ES7521-1BH00-0AB0", "6ES7526-1BH00-0AB0" }, products.GetArticleGroupMembers("S7_1500", EditionsFilterMode.None, "DigitalInput"));
             Assert.Equal(8, products.GetArticleGroupMembers(null, EditionsFilterMode.None, "DigitalInput").Count());
@@ -109,7 +109,7 @@ namespace Cyravex.SelectionTool.Platform.Tests
         {
             var products = Catalogue.Products;
             var all = products.GetAllMlfb(EditionsFilterMode.None);
-            Assert.Equal(116, all.Count());
+            Assert.Equal(117, all.Count());
             foreach (var mode in new[] { EditionsFilterMode.All, EditionsFilterMode.AllEditions, EditionsFilterMode.NoFilter, EditionsFilterMode.NoEditionsFilter, EditionsFilterMode.ShowAll, EditionsFilterMode.Both })
             {
                 Assert.Equal(all, products.GetAllMlfb(mode));

@@ -22,9 +22,10 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
     /// <summary>
     /// The plant configurator on the shipped data, in the program's container: offered for a plant
     /// configuration, its core (built as the module's main view model builds it for the selected device,
-    /// without the WPF popups) takes an S7-1500 with its CPU and 32 digital inputs on the central rack; the
-    /// result page's calculation builds the S7-1500 with its rack, the chosen CPU and two 16-channel input
-    /// modules (the ET 200MP interface module it looks up for an expansion station is there).
+    /// without the WPF popups) takes an S7-1500 with its CPU and 32 digital inputs on the central rack and
+    /// keeps its default ET 200SP periphery inside; the result page's calculation builds the S7-1500 with its
+    /// rack, the chosen CPU and two 16-channel input modules (the ET 200MP interface module it looks up for an
+    /// expansion station is there) and the ET 200SP station with its mounting rail and interface module.
     /// </summary>
     public class PlantDataTests
     {
@@ -53,7 +54,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
             var core = new PlantConfiguratorMainViewModel(wrapper, wrapper.ChangeTrackingService, wrapper.CommercialService, null, null, business, selections).CreateCoreFromExternal();
             var model = core.Model;
             UserSelectionStructureHelper.GetStringOnPage(model, "System", "Control").Value = "PlantConfigurator.System.S71500";
-            UserSelectionStructureHelper.GetStringOnPage(model, "System", "Periphery").Value = "PlantConfigurator.System.NoPeriphery";
+            Assert.Equal("PlantConfigurator.System.ET200SP", UserSelectionStructureHelper.GetStringOnPage(model, "System", "Periphery").Value);
             UserSelectionStructureHelper.GetStringOnPage(model, "System", "PeripheryOutside").Value = "PlantConfigurator.System.NoPeripheryOutside";
             UserSelectionStructureHelper.GetBoolOnPage(model, "PowerSupply", "AutoCreate").Value = false;
             var cpu = UserSelectionStructureHelper.GetStringOnPage(model, "CpuIm", "Cpu");
@@ -69,10 +70,13 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
             // through 017's SolutionGraphAppComponent, which takes 007's dialog service (WPF).
             var result = new ResultCalculator(wrapper, model, new AsiConfiguratorHost(new CompositionToProjectMapping())).Start();
             Assert.True(result.Successful, string.Join(", ", result.ErrorMessages));
-            var controller = result.ResultGraph.GetDevices().Single();
+            var controller = result.ResultGraph.GetDevices().First();
             Assert.Equal("S7_1500", controller.DeviceTypeId);
             Assert.Equal(new[] { "6ES7590-1AB60-0AA0", "6ES7511-1AK02-0AB0", "6ES7521-1BH00-0AB0", "6ES7521-1BH00-0AB0" },
                 result.ResultGraph.GetArticles(controller).Select(article => article.Mlfb));
+            var station = result.ResultGraph.GetDevices().Single(device1 => device1 != controller);
+            Assert.Equal("ET200_SP", station.DeviceTypeId);
+            Assert.Equal(new[] { "6ES5710-8MA11", "6ES7155-6AU01-0BN0" }, result.ResultGraph.GetArticles(station).Select(article => article.Mlfb));
         }
     }
 }

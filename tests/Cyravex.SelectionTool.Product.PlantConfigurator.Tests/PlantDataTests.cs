@@ -23,9 +23,10 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
     /// The plant configurator on the shipped data, in the program's container: offered for a plant
     /// configuration, its core (built as the module's main view model builds it for the selected device,
     /// without the WPF popups) takes an S7-1500 with its CPU and 32 digital inputs on the central rack and
-    /// keeps its default ET 200SP periphery inside; the result page's calculation builds the S7-1500 with its
-    /// rack, the chosen CPU and two 16-channel input modules (the ET 200MP interface module it looks up for an
-    /// expansion station is there) and the ET 200SP station with its mounting rail and interface module.
+    /// keeps its default ET 200SP periphery inside and ET 200AL periphery outside; the result page's
+    /// calculation builds the S7-1500 with its rack, the chosen CPU and two 16-channel input modules (the
+    /// ET 200MP interface module it looks up for an expansion station is there), the ET 200SP station with its
+    /// mounting rail and interface module and the ET 200AL station with its interface module.
     /// </summary>
     public class PlantDataTests
     {
@@ -55,7 +56,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
             var model = core.Model;
             UserSelectionStructureHelper.GetStringOnPage(model, "System", "Control").Value = "PlantConfigurator.System.S71500";
             Assert.Equal("PlantConfigurator.System.ET200SP", UserSelectionStructureHelper.GetStringOnPage(model, "System", "Periphery").Value);
-            UserSelectionStructureHelper.GetStringOnPage(model, "System", "PeripheryOutside").Value = "PlantConfigurator.System.NoPeripheryOutside";
+            Assert.Equal("PlantConfigurator.System.ET200AL", UserSelectionStructureHelper.GetStringOnPage(model, "System", "PeripheryOutside").Value);
             UserSelectionStructureHelper.GetBoolOnPage(model, "PowerSupply", "AutoCreate").Value = false;
             var cpu = UserSelectionStructureHelper.GetStringOnPage(model, "CpuIm", "Cpu");
             Assert.Contains("6ES7511-1AK02-0AB0", cpu.AvailableValues);
@@ -70,13 +71,13 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
             // through 017's SolutionGraphAppComponent, which takes 007's dialog service (WPF).
             var result = new ResultCalculator(wrapper, model, new AsiConfiguratorHost(new CompositionToProjectMapping())).Start();
             Assert.True(result.Successful, string.Join(", ", result.ErrorMessages));
-            var controller = result.ResultGraph.GetDevices().First();
-            Assert.Equal("S7_1500", controller.DeviceTypeId);
+            var controller = result.ResultGraph.GetDevices().Single(device1 => device1.DeviceTypeId == "S7_1500");
             Assert.Equal(new[] { "6ES7590-1AB60-0AA0", "6ES7511-1AK02-0AB0", "6ES7521-1BH00-0AB0", "6ES7521-1BH00-0AB0" },
                 result.ResultGraph.GetArticles(controller).Select(article => article.Mlfb));
-            var station = result.ResultGraph.GetDevices().Single(device1 => device1 != controller);
-            Assert.Equal("ET200_SP", station.DeviceTypeId);
-            Assert.Equal(new[] { "6ES5710-8MA11", "6ES7155-6AU01-0BN0" }, result.ResultGraph.GetArticles(station).Select(article => article.Mlfb));
+            var inside = result.ResultGraph.GetDevices().Single(device1 => device1.DeviceTypeId == "ET200_SP");
+            Assert.Equal(new[] { "6ES5710-8MA11", "6ES7155-6AU01-0BN0" }, result.ResultGraph.GetArticles(inside).Select(article => article.Mlfb));
+            var outside = result.ResultGraph.GetDevices().Single(device1 => device1.DeviceTypeId == "ET200_AL");
+            Assert.Equal(new[] { "ET-200AL-Rack", "ET-200AL-Rack", "6ES7157-1AB00-0AB0" }, result.ResultGraph.GetArticles(outside).Select(article => article.Mlfb));
         }
     }
 }

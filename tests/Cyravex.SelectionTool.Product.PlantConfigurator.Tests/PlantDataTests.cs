@@ -23,7 +23,8 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
     /// The plant configurator on the shipped data, in the program's container: offered for a plant
     /// configuration, its core (built as the module's main view model builds it for the selected device,
     /// without the WPF popups) takes an S7-1500 with its CPU and 32 digital inputs on the central rack and
-    /// keeps its default ET 200SP periphery inside and ET 200AL periphery outside; the result page's
+    /// keeps its default ET 200SP periphery inside and ET 200AL periphery outside (its default power supply
+    /// product line is offered, the automatic power supply is switched off); the result page's
     /// calculation builds the S7-1500 with its rack, the chosen CPU and two 16-channel input modules (the
     /// ET 200MP interface module it looks up for an expansion station is there), the ET 200SP station with its
     /// mounting rail and interface module and the ET 200AL station with its interface module.
@@ -57,6 +58,9 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
             UserSelectionStructureHelper.GetStringOnPage(model, "System", "Control").Value = "PlantConfigurator.System.S71500";
             Assert.Equal("PlantConfigurator.System.ET200SP", UserSelectionStructureHelper.GetStringOnPage(model, "System", "Periphery").Value);
             Assert.Equal("PlantConfigurator.System.ET200AL", UserSelectionStructureHelper.GetStringOnPage(model, "System", "PeripheryOutside").Value);
+            // The automatic power supply finds its product line for the default one-phase input; its creation runs
+            // the rules engine, whose structured context service comes from the program's WPF app component.
+            Assert.Equal("ProductLine.Selection.SitopModular", UserSelectionStructureHelper.GetStringOnPage(model, "PowerSupply", "ProductLine").Value);
             UserSelectionStructureHelper.GetBoolOnPage(model, "PowerSupply", "AutoCreate").Value = false;
             var cpu = UserSelectionStructureHelper.GetStringOnPage(model, "CpuIm", "Cpu");
             Assert.Contains("6ES7511-1AK02-0AB0", cpu.AvailableValues);

@@ -28,6 +28,25 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
         private static CatalogItem Root(string deviceType, string position) =>
             new CatalogItem(deviceType, string.Empty, null, "DeviceType", null) { Source = deviceType, Position = position };
 
+        /// <summary>A new project of the program's solution graph.</summary>
+        private static Project NewProject(ISolutionGraph graph, string name)
+        {
+            if (graph.GetSolution() == null)
+                graph.Add(SolutionFactory.CreateSolution("Solution"));
+            var project = SolutionFactory.CreateProject(name);
+            graph.Add(graph.GetSolution(), project);
+            return project;
+        }
+
+        /// <summary>
+        /// The step a business command runs in its transaction (017's SolutionGraphAppComponent holds
+        /// 007's WPF DialogService, so the transaction itself is not opened here).
+        /// </summary>
+        private static void RunStep(BusinessCommand command)
+        {
+            typeof(BusinessCommand).GetMethod("ExecuteInternal", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(command, new object[] { null });
+        }
+
         private static string[] Articles(string deviceType, string position)
         {
             var folder = Catalogue.Products.GetCatalog(deviceType, Root(deviceType, position)).Single();
@@ -75,10 +94,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
             Assert.Equal(new[] { "6ES7141-5AH00-0BA0", "6ES7142-5AF00-0BA0" }, Articles("IoLink", Catalogue.Products.GetDeviceCatalogPosition("IoLink")));
 
             var graph = Catalogue.Container.Resolve<ISolutionGraph>();
-            if (graph.GetSolution() == null)
-                graph.Add(SolutionFactory.CreateSolution("Solution"));
-            var project = SolutionFactory.CreateProject("IO-Link line");
-            graph.Add(graph.GetSolution(), project);
+            var project = NewProject(graph, "IO-Link line");
             var station = Catalogue.Container.Resolve<IDeviceFactoryService>().GetFactory("ET200_AL", graph);
             station.CreateDevice(project, "ET200AL_1");
             var master = station.AddArticle("6ES7147-5JD00-0BA0");
@@ -90,7 +106,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
                 IoDevicesToAdd = new[] { new IoLinkDevice(1, new[] { new IoLinkArticle("6ES7141-5AH00-0BA0", Enumerable.Empty<string>(), 0) }) },
                 IoDevicesToRemove = Enumerable.Empty<Article>()
             };
-            typeof(UpdateIoLinkDevicesCommand).GetMethod("ExecuteInternal", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(command, new object[] { null });
+            RunStep(command);
 
             var device = ProjectHelper.GetDevices(graph, SolutionHelper.GetProjects(graph, project).Single()).Single();
             Assert.Equal("IoLink", device.DeviceTypeId);
@@ -120,10 +136,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
             Assert.Contains(System.Tuple.Create("6ES7193-6ET00-0AA0", 3), chosen);
 
             var graph = Catalogue.Container.Resolve<ISolutionGraph>();
-            if (graph.GetSolution() == null)
-                graph.Add(SolutionFactory.CreateSolution("Solution"));
-            var project = SolutionFactory.CreateProject("Energy line");
-            graph.Add(graph.GetSolution(), project);
+            var project = NewProject(graph, "Energy line");
             var device = graph.CreateDevice(project, "ET200SP_1", "ET200_SP");
             var core = new ConfiguratorCore { CurrentDevice = device };
             core.GetAccessoriesSelection(chooser, true).AccessoryMlfbs = chosen.Select(article => article.Item1).ToList();
@@ -133,7 +146,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
 
             var command = new CreateArticlesToDeviceCommand { Device = device };
             command.Articles.Add(new ArticleMetaInfo { Mlfb = placed.ArticleMlfb, Multiplier = placed.ArticleMultiplier, Properties = new Dictionary<string, object>(), Accessories = placed.AccessoryMlfbs });
-            typeof(CreateArticlesToDeviceCommand).GetMethod("ExecuteInternal", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(command, new object[] { null });
+            RunStep(command);
 
             var meter = graph.GetArticles<Article>(device).Single(article => article.Mlfb == "6ES7134-6PA20-0BD0");
             Assert.Contains("6ES7193-6ET00-0AA0", ModuleHelper.GetAccessories(graph, meter).Select(accessory => accessory.Mlfb));

@@ -1,18 +1,14 @@
 using System.Linq;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool.DeviceCreation;
-using Cyravex.Base.Prism.SelectionTool.Services;
 using Cyravex.Base.Services;
-using Cyravex.Base.Services.Resources;
 using Cyravex.Base.Text;
 using Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting;
 using Cyravex.Base.Windows.SelectionTool;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Business.Services;
 using Cyravex.ComponentModel;
 using Cyravex.Logging;
-using Cyravex.Messaging;
 using Cyravex.SelectionTool.MainUIModule;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Product.SiriusConfigurator.ConfigurationWizard.ViewModels;
@@ -50,12 +46,11 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Tests
         public void AContactorDevice_IsOfferedTheConfigurator_AndTakesTheChosenContactorAndAccessory()
         {
             var container = ProgramContainer.Create(typeof(AppSettings).Assembly);
-            // The dialog service is WPF: the waiting popup and the wizard service get none.
+            // The dialog service is WPF: the waiting popup gets none (the wizard service: tests/Shared/FactoryPlugins.cs).
             var logger = container.Resolve<ILogger>();
             container.RegisterType<IInfoWaitingPopUpService, InfoWaitingPopUpService>(new ContainerControlledLifetimeManager(), new InjectionConstructor(null, logger));
             var waiting = container.Resolve<IInfoWaitingPopUpService>();
-            container.RegisterType<IConfigurationWizardService, ConfigurationWizardService>(new ContainerControlledLifetimeManager(), new InjectionConstructor(container.Resolve<IChangeTrackingService>(), container.Resolve<IProductService>(),
-                container.Resolve<ILocaleTextService>(), container.Resolve<ILocaleAppComponent>(), logger, container.Resolve<ISolutionGraph>(), container.Resolve<IMessenger>(), container.Resolve<IXmlResourceService>(), null, waiting, null));
+            FactoryPlugins.RegisterWithoutWpfServices(container);
             var products = container.Resolve<IProductService>();
             var graph = container.Resolve<ISolutionGraph>();
             var solution = graph.GetSolution() ?? graph.CreateSolution("Solution");

@@ -1,22 +1,16 @@
 using System.Collections.Generic;
 using System.Linq;
-using Cyravex.Base.Locale;
+using Cyravex.Base.Prism.SelectionTool.DeviceCreation;
 using Cyravex.Base.Prism.SelectionTool.Services;
-using Cyravex.Base.Services;
-using Cyravex.Base.Services.Resources;
-using Cyravex.Base.Text;
 using Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting;
 using Cyravex.Base.Windows.SelectionTool;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections.Generic;
-using Cyravex.ComponentModel;
 using Cyravex.Logging;
-using Cyravex.Messaging;
 using Cyravex.SelectionTool.MainUIModule;
 using Cyravex.SelectionTool.ProductSystem.XML;
 using Cyravex.Talnedor.Product.SiriusConfigurator.Core;
-using Cyravex.Talnedor.Product.SiriusConfigurator.Factory;
 using Cyravex.Tests.Shared;
 using Microsoft.Practices.Unity;
 using Xunit;
@@ -28,10 +22,9 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Tests
     /// load feeder device (IndustrialControls family), its motor starter protector chooser reads the
     /// group MainArticleSelection of that device type's product definition, offers its two main modules
     /// and takes the chosen one, which goes onto a motor starter protector device as SiriusPlantCreator
-    /// creates it. (Its pages' view models and the chooser view models' dialogs are WPF, so the test
-    /// takes the chooser's model; 003's DeviceFactoryService resolves every device factory plugin of
-    /// the container, each with 007's dialog or 021's popup service, whose constructors name WPF types,
-    /// so the factory comes from the SIRIUS plugin that the service hands out for the type.)
+    /// creates it through 003's DeviceFactoryService. (Its pages' view models and the chooser view models'
+    /// dialogs are WPF, so the test takes the chooser's model; the device factory plugins get no WPF
+    /// services, tests/Shared/FactoryPlugins.cs.)
     /// </summary>
     public class PlantDataTests
     {
@@ -39,10 +32,9 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Tests
         public void ALoadFeederDevice_IsOfferedThePlant_AndItsProtectorChooserTakesTheChosenModule()
         {
             var container = ProgramContainer.Create(typeof(AppSettings).Assembly);
-            // The navigation manager and dialog service are WPF: the wizard service and its waiting popup get none.
+            // The SIRIUS model takes the waiting popup from the locator: it gets no dialog service (WPF).
             container.RegisterType<IInfoWaitingPopUpService, InfoWaitingPopUpService>(new ContainerControlledLifetimeManager(), new InjectionConstructor(null, container.Resolve<ILogger>()));
-            container.RegisterType<IConfigurationWizardService, ConfigurationWizardService>(new ContainerControlledLifetimeManager(), new InjectionConstructor(container.Resolve<IChangeTrackingService>(), container.Resolve<IProductService>(),
-                container.Resolve<ILocaleTextService>(), container.Resolve<ILocaleAppComponent>(), container.Resolve<ILogger>(), container.Resolve<ISolutionGraph>(), container.Resolve<IMessenger>(), container.Resolve<IXmlResourceService>(), null, container.Resolve<IInfoWaitingPopUpService>(), null));
+            FactoryPlugins.RegisterWithoutWpfServices(container);
             var products = container.Resolve<IProductService>();
             var graph = container.Resolve<ISolutionGraph>();
             var solution = graph.GetSolution() ?? graph.CreateSolution("Solution");
@@ -58,8 +50,7 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Tests
 
             Assert.Equal("3RV2011-1BA10", chooser.GetSelectedArticle().Mlfb);
 
-            var factory = new SiriusFactoryPlugin(container.Resolve<ILocaleAppComponent>(), container.Resolve<IAccessoryTypeService>(), products, container.Resolve<IConfigurationWizardService>(), null, container.Resolve<ILogger>(),
-                container.Resolve<IChangeTrackingService>(), container.Resolve<ICommercialService>(), container.Resolve<ITextAppComponent>(), null, container.Resolve<IInfoWaitingPopUpService>()).GetDeviceFactory(graph, "MotorStarterProtector");
+            var factory = container.Resolve<IDeviceFactoryService>().GetFactory("MotorStarterProtector", graph);
             var protector = factory.CreateDevice(project, "MotorStarterProtector_1");
             factory.AddArticle(chooser.GetSelectedArticle().Mlfb);
             Assert.Equal(new[] { "3RV2011-1BA10" }, graph.GetArticles(protector).Select(article => article.Mlfb));

@@ -20,7 +20,8 @@ namespace Cyravex.Talnedor.Product.SizerConfigurator.Tests
         private readonly string _folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         private readonly ZipService _zipService = new ZipService();
 
-        private static T Helper<T>(string method, params object[] args)
+        /// <summary>Calls a method of 068's internal SizerHelper.</summary>
+        internal static T Helper<T>(string method, params object[] args)
         {
             var helper = typeof(SizerConstants).Assembly.GetType("Cyravex.Talnedor.Product.SizerConfigurator.Helpers.SizerHelper");
             return (T)helper.GetMethods().Single(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(null, args);

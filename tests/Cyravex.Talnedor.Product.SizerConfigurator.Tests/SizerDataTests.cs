@@ -28,12 +28,6 @@ namespace Cyravex.Talnedor.Product.SizerConfigurator.Tests
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 
-        private static T Helper<T>(string method, params object[] args)
-        {
-            var helper = typeof(SizerConstants).Assembly.GetType("Cyravex.Talnedor.Product.SizerConfigurator.Helpers.SizerHelper");
-            return (T)helper.GetMethods().Single(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(null, args);
-        }
-
         public void Dispose()
         {
             Directory.Delete(_folder, true);
@@ -67,8 +61,8 @@ namespace Cyravex.Talnedor.Product.SizerConfigurator.Tests
             var zipService = container.Resolve<IZipService>();
             zipService.PackArchiveRecursively(new ZipProperties(sizerProject, new[] { configuration }));
 
-            Assert.True(Helper<bool>("UnpackConfigurationFile", sizerProject, zipService));
-            var drives = Helper<ISolutionGraph>("DeserializeConfigurationFile", sizerProject, container.Resolve<IIndustryConfigurationService>());
+            Assert.True(SizerConfiguratorTests.Helper<bool>("UnpackConfigurationFile", sizerProject, zipService));
+            var drives = SizerConfiguratorTests.Helper<ISolutionGraph>("DeserializeConfigurationFile", sizerProject, container.Resolve<IIndustryConfigurationService>());
             Assert.All(drives.GetDevices(), drive => Assert.Equal("SizerDriveSystem", drive.DeviceTypeId));
             Assert.Equal(new[] { Tuple.Create("Conveyor", "6SL3210-1KE11-8UF2", 2), Tuple.Create("Pump", "6SL3210-1KE12-3UF2", 1) },
                 drives.GetDevices().SelectMany(drive => drives.GetAccessories(drive).Select(article => Tuple.Create(drive.Name, article.Mlfb, article.ProposedOrderQuantity))));

@@ -7,6 +7,7 @@ using System.Reflection;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business;
 using Cyravex.Base.Prism.SelectionTool.Commands.Exceptions;
 using Cyravex.Base.Services;
+using Cyravex.Base.Text;
 using Cyravex.Base.ValueObjects.PatchGroups;
 using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
@@ -156,6 +157,16 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
 
             _program.Graph.Clear();
             Assert.False(redo.CanExecute(null));
+        }
+
+        [Fact]
+        public void ANewProject_IsNamedWithTheProgramText()
+        {
+            ProgramServices.NewProject();
+            var graph = ProgramServices.Resolve<ISolutionGraph>();
+
+            // As the create project command and a new file name the first project of the solution.
+            Assert.Equal("Project 1", BusinessCommandHelper.CreateProjectName(ProgramServices.Resolve<ITextAppComponent>(), graph, graph.GetSolution()));
         }
 
         [Fact]

@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Threading;
+using System.Windows.Input;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Services;
 using Cyravex.Base.Text;
@@ -24,10 +26,10 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
     /// configuration, its core (built as the module's main view model builds it for the selected device,
     /// without the WPF popups) takes an S7-1500 with its CPU and 32 digital inputs on the central rack and
     /// keeps its default ET 200SP periphery inside and ET 200AL periphery outside (its default power supply
-    /// product line is offered, the automatic power supply is switched off); the result page's
-    /// calculation builds the S7-1500 with its rack, the chosen CPU and two 16-channel input modules (the
-    /// ET 200MP interface module it looks up for an expansion station is there), the ET 200SP station with its
-    /// mounting rail and interface module and the ET 200AL station with its interface module.
+    /// product line is offered, the automatic power supply is switched off); the result page, once selected,
+    /// calculates and offers its devices: the S7-1500 with its rack, the chosen CPU and two 16-channel input
+    /// modules (the ET 200MP interface module it looks up for an expansion station is there), the ET 200SP
+    /// station with its mounting rail and interface module and the ET 200AL station with its interface module.
     /// </summary>
     public class PlantDataTests
     {
@@ -71,9 +73,14 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
             UserSelectionStructureHelper.GetChildInt(model, row, "SignalCount").Value = 32;
             Assert.Equal("6ES7521-1BH00-0AB0", UserSelectionStructureHelper.GetChildString(model, row, "ModuleMlfb").Value);
 
-            // The result page's calculation; adding its devices to the project runs 003's business command
-            // through 017's SolutionGraphAppComponent, which takes 007's dialog service (WPF).
-            var result = new ResultCalculator(wrapper, model, new AsiConfiguratorHost(new CompositionToProjectMapping())).Start();
+            // The result page calculates once the page list selects it (IsSelected); Create then follows. Adding its
+            // devices to the project runs 003's business command through 017's SolutionGraphAppComponent, which takes
+            // 007's dialog service (WPF).
+            var page = new ResultPageViewModel(core, core.GetPage("Result"), wrapper, new AsiConfiguratorHost(new CompositionToProjectMapping()));
+            page.IsSelected = true;
+            Assert.True(SpinWait.SpinUntil(() => page.CalculationFinished, 60000));
+            Assert.True(((ICommand)page.CreateDevicesCommand).CanExecute(null));
+            var result = page.Result;
             Assert.True(result.Successful, string.Join(", ", result.ErrorMessages));
             var controller = result.ResultGraph.GetDevices().Single(device1 => device1.DeviceTypeId == "S7_1500");
             Assert.Equal(new[] { "6ES7590-1AB60-0AA0", "6ES7511-1AK02-0AB0", "6ES7521-1BH00-0AB0", "6ES7521-1BH00-0AB0" },

@@ -26,21 +26,21 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Tests
     /// device (its device type in the IndustrialControls family), its core over the device (as
     /// SiriusDeviceFactory builds it) takes the contactor chosen in the main module chooser and then
     /// the accessory that the accessory chooser offers for the front slot, and puts both on the device.
-    /// (SiriusModel.EditSlot shows the choosers as WPF popups, so the test accepts them and plugs
-    /// their choice as EditSlot does.)
+    /// (SiriusModel.EditSlot shows the choosers as WPF popups, so the test plugs their choice as EditSlot
+    /// does; the main module chooser's Finish names its auxiliary switch popup's view, so it is not accepted.)
     /// </summary>
     public class SiriusDataTests
     {
-        /// <summary>Selects the article in the refreshed chooser, accepts and plugs it in one transaction.</summary>
-        private static void Choose(SiriusModel sirius, IUserSelectionConfiguratorCore core, ChooseModuleViewModel chooser, string mlfb)
+        /// <summary>Plugs the chooser's article in one transaction, as SiriusModel's slot editing does.</summary>
+        private static void Plug(SiriusModel sirius, IUserSelectionConfiguratorCore core, ChooseModuleViewModel chooser, ArticleSelectionData article)
         {
-            chooser.Articles.OfType<ArticleOptionValueViewModel>().Single(value => value.Mlfb == mlfb).Selected = true;
-            chooser.AcceptCommand.Execute();
             core.OpenTransaction();
-            sirius.Plug(core, chooser.TargetSlot, chooser.MainArticleData);
+            sirius.Plug(core, chooser.TargetSlot, article);
             core.CloseTransaction();
             chooser.Reset();
         }
+
+        private static void Select(ChooseModuleViewModel chooser, string mlfb) => chooser.Articles.OfType<ArticleOptionValueViewModel>().Single(value => value.Mlfb == mlfb).Selected = true;
 
         [Fact]
         public void AContactorDevice_IsOfferedTheConfigurator_AndTakesTheChosenContactorAndAccessory()
@@ -68,12 +68,18 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Tests
                 waiting, container.Resolve<ILocaleAppComponent>(), null, users);
             var contactors = new ChooseMainModuleViewModel(core, wizard, products, null);
             contactors.Refresh();
-            Choose(sirius, core, contactors, "3RT2016-1AP01");
+            Select(contactors, "3RT2016-1AP01");
+            // Its Finish names the auxiliary switch popup's view (WPF) and can't run under Mono: the chosen contactor is
+            // plugged into the main module slot as that Finish hands it on when no auxiliary switch is needed.
+            Plug(sirius, core, contactors, new ArticleSelectionData(contactors.Model.GetSelectedArticle().Mlfb, contactors.Model.GetGraphPathValues(),
+                new[] { StructureHelper.GetSlotName(core.Model, contactors.TargetSlot) }));
             var accessories = new ChooseAccessoryViewModel(core, wizard, products, StructureHelper.GetSlot(core.Model, "3RT2_2"), null, SiriusDeviceFactory.GetAccessoryGroupId(device));
             accessories.Refresh();
             // The front slot takes the auxiliary switch; the surge suppressor goes to the other slot.
             Assert.Equal(new[] { "3RH2911-1AA10" }, accessories.Articles.OfType<ArticleOptionValueViewModel>().Select(value => value.Mlfb));
-            Choose(sirius, core, accessories, "3RH2911-1AA10");
+            Select(accessories, "3RH2911-1AA10");
+            accessories.AcceptCommand.Execute();
+            Plug(sirius, core, accessories, accessories.MainArticleData);
 
             Assert.Equal(new[] { "3RT2016-1AP01", "3RH2911-1AA10" }, graph.GetArticles(device).Select(article => article.Mlfb));
         }

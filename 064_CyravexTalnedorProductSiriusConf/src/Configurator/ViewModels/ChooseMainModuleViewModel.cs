@@ -49,7 +49,7 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Configurator.ViewModels
                 var mslotSwitchersRequired = GetRequiredCount(article, NumberSwitchersOption, Model.MainModuleSwitchersPropertyKey);
                 var viewModel = new ChooseAuxiliarySwitchViewModel(Core, ConfigurationWizardService, ProductService, PopupService, article, noContactsRequired, ncContactsRequired, mslotSwitchersRequired);
                 viewModel.Refresh();
-                var result = ShowAuxiliarySwitchPopup(viewModel);
+                var result = PopupService.ShowModal<ChooseModuleView>(viewModel);
                 // Read the chosen accessory before Reset, which runs next on the dialog view
                 // model.
                 AccessoryData = viewModel.MainArticleData;
@@ -67,15 +67,6 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Configurator.ViewModels
             }
 
             base.Finish();
-        }
-
-        /// <summary>
-        /// The auxiliary switch popup, on its own so that finishing the step needs no window type
-        /// until the popup is shown.
-        /// </summary>
-        private PopupResult ShowAuxiliarySwitchPopup(ChooseAuxiliarySwitchViewModel viewModel)
-        {
-            return PopupService.ShowModal<ChooseModuleView>(viewModel);
         }
 
         public int GetRequiredCount(string mlfb, OptionNumberViewModel selectedNumber, string propertyKey)

@@ -696,8 +696,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
             if (PriceGroup != null && !(Math.Abs(PriceGroup.Factor) < double.Epsilon))
             {
                 // The stored price is net; multiplying by a non-zero group factor gives the
-                // displayed price, e.g. 100 * 1.2 = 120. A zero factor, or no price group (the
-                // headquarters version without a regional group), is treated as no factor.
+                // displayed price, e.g. 100 * 1.2 = 120. A zero factor is treated as no factor.
+                // So is a missing price group (the headquarters version has no regional group).
                 return IpcMetaInfos.IpcService.GetNettoEditLPrice(Option) * PriceGroup.Factor;
             }
             return IpcMetaInfos.IpcService.GetNettoEditLPrice(Option);

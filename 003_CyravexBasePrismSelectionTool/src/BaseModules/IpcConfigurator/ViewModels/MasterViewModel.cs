@@ -1600,7 +1600,11 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
                             }
                             else
                             {
-                                ShowInformationMessageBox(incompleteMlfbText, incompleteMlfbTitle);
+                                IpcMetaInfos.DialogService.ShowMessageBox(
+                                                                          incompleteMlfbText,
+                                                                          incompleteMlfbTitle,
+                                                                          MessageBoxButton.OK,
+                                                                          MessageBoxImage.Information);
                             }
 
                             return;
@@ -1666,20 +1670,6 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
                 _selectedStockVariantsViewModel = StockVariants.FirstOrDefault(item => item.Mlfb == CurrentMlfb);
                 RaisePropertyChanged(() => SelectedStockVariantsViewModel);
             }
-        }
-
-        /// <summary>
-        ///     Shows an information message box through the dialog service.
-        /// </summary>
-        /// <param name="text">The message text.</param>
-        /// <param name="title">The title text.</param>
-        private void ShowInformationMessageBox(string text, string title)
-        {
-            IpcMetaInfos.DialogService.ShowMessageBox(
-                                                      text,
-                                                      title,
-                                                      MessageBoxButton.OK,
-                                                      MessageBoxImage.Information);
         }
 
         /// <summary>

@@ -9,7 +9,8 @@ namespace Cyravex.Talnedor.Product.SimaticNetSoftwareConfigurator.Views
     public partial class MainPageView : UserControl
     {
         /// <summary>
-        /// Code-behind only loads the XAML; BaseScrollViewer holds the page's options and lists.
+        /// Code-behind only; the content is placed into BaseScrollViewer from outside.
+        /// (The XAML binds it to the page view model's options and lists.)
         /// </summary>
         public MainPageView()
         {

@@ -20,7 +20,8 @@ namespace Cyravex.SelectionTool.Program.Modules.AboutLicense
 {
 	/// <summary>
 	/// Prism module that builds the startup licence popup and registers it with the navigation
-	/// manager under its module name; it opens the about dialog when the "AboutLicense" dialog state is asked.
+	/// manager under its module name.
+	/// It also opens the about dialog when the "AboutLicense" dialog state is asked.
 	/// </summary>
 	public class StartupLicenseModule : IActivatableModule, IModule
 	{

@@ -64,7 +64,7 @@ namespace Cyravex.Collections.ObjectModel
         }
 
         /// <summary>
-        /// Setting an existing key is reported as Replace, a new key as Add.
+        /// Setting an existing key to another value is reported as Replace, a new key as Add.
         /// </summary>
         public TValue this[TKey key]
         {

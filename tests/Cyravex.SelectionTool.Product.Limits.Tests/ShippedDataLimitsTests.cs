@@ -44,8 +44,6 @@ namespace Cyravex.SelectionTool.Product.Limits.Tests
             var device = CreateS71500("Hall", "PLC_2");
             var service = Env.Get<ICalculationServiceLocator>().GetCalculationDetailsService(new DeviceType("S7_1500", products.GetDeviceFamily("S7_1500")), products);
 
-            // CPU 5.7 W, F-DI 4.5 W, F-DQ 5.7 W.
-            Assert.Equal(15.9, service.CalculateAsResult("Limits.PowerLoss.Typic", device, _graph).ValueWithUnit.AsUnit(Unit.Watt).AsDouble(), 6);
             // The sums of the nominal and maximum currents.
             var current = ((DataTable)service.CalculateAsResult("Limits.CurrentConsumption", device, _graph).Value).Rows[0].ItemArray.Cast<CalculationResult>().ToList();
             Assert.Equal(0.81, current[1].ValueWithUnit.AsUnit(Unit.Ampere).AsDouble(), 6);
@@ -77,6 +75,7 @@ namespace Cyravex.SelectionTool.Product.Limits.Tests
 
             Assert.Equal(new[] { "Limits.ModuleCount", "Limits.PowerLoss", "Limits.CurrentConsumption" }, viewModel.LimitItems.Select(item => item.LimitName));
             var powerLoss = viewModel.LimitItems.Single(item => item.LimitName == "Limits.PowerLoss");
+            // CPU 5.7 W, F-DI 4.5 W, F-DQ 5.7 W.
             Assert.Equal(15.9, ((CalculationResult)powerLoss.LimitProperties.Rows[0][0]).ValueWithUnit.AsUnit(Unit.Watt).AsDouble(), 6);
             Assert.Equal(3, powerLoss.DetailsLimitsProperties.Rows.Count - 1);
         }

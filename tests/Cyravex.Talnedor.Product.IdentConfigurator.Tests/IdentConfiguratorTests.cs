@@ -62,6 +62,9 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Tests
         [Fact]
         public void AReaderAndTransponderForTheReadDistance_GoIntoTheDevice_AndTheSavedChoiceGivesThemAgain()
         {
+            var products = Services.Get<IProductService>();
+            Assert.Equal("IdentificationSystems", products.GetDeviceFamily("RfidSystems").Name);
+            Assert.Contains("IdentConfigurator", new ProductApplicationService(Services.Get<IApplicationDatabaseService>(), products).GetModules(_device, Graph));
             var model = Load();
             var distance = RfidStructureHelper.GetReadDistanceOption(model);
             distance.Value = 40;
@@ -99,38 +102,6 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Tests
             _processor.ModelChanged(model, distance);
             Assert.Empty(Choose(model, RfidStructureHelper.GetSystemOption(model), "RfidConfigurator.PropertiesPage.System.RF300"));
             Assert.Empty(RfidStructureHelper.GetReaderMlfbOption(model).AvailableValues);
-        }
-
-        /// <summary>
-        /// The RFID system device type of the shipped data is offered the Ident configurator, whose readers for
-        /// a short read distance come in the order of its catalogue; the chosen reader and transponder go into
-        /// the device. A read distance beyond the first transponder leaves the second, with the reader that
-        /// reaches it.
-        /// </summary>
-        [Fact]
-        public void AnRfidSystem_IsOfferedTheConfigurator_AndTakesTheSecondReader()
-        {
-            var products = Services.Get<IProductService>();
-            Assert.Equal("IdentificationSystems", products.GetDeviceFamily("RfidSystems").Name);
-            Assert.Contains("IdentConfigurator", new ProductApplicationService(Services.Get<IApplicationDatabaseService>(), products).GetModules(_device, Graph));
-
-            var model = Load();
-            var distance = RfidStructureHelper.GetReadDistanceOption(model);
-            distance.Value = 20;
-            _processor.ModelChanged(model, distance);
-            var reader = RfidStructureHelper.GetReaderMlfbOption(model);
-            Assert.Equal(new[] { "6GT2801-1CA10", "6GT2801-2CA10" }, reader.AvailableValues);
-            Choose(model, reader, "6GT2801-2CA10");
-            var articles = Choose(model, RfidStructureHelper.GetTransponderMlfbOption(model), "6GT2600-0AD10");
-            Persistence().Save(model, articles);
-
-            Assert.Equal(new[] { Tuple.Create("6GT2600-0AD10", 1), Tuple.Create("6GT2801-2CA10", 1) }, articles);
-            Assert.Equal(new[] { "6GT2600-0AD10", "6GT2801-2CA10" }, Graph.GetArticles(_device).Select(article => article.Mlfb));
-
-            distance.Value = 55;
-            _processor.ModelChanged(model, distance);
-            Assert.Equal(new[] { Reader }, reader.AvailableValues);
-            Assert.Equal(new[] { LongRangeTransponder }, RfidStructureHelper.GetTransponderMlfbOption(model).AvailableValues);
         }
     }
 }

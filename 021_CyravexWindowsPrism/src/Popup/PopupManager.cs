@@ -39,7 +39,7 @@ namespace Cyravex.Windows.Prism.Popup
 
         public bool IsTop(PopupControl popupControl)
         {
-            return Popups.IsTop(popupControl.Content as BasePopupViewModel);
+            return Popups.IsTop(popupControl.DataContext as BasePopupViewModel);
         }
 
         public void Regist(PopupsPresenter popupsPresenter)

@@ -1,4 +1,6 @@
-using System.Runtime.CompilerServices;
+using System.Windows;
 
-// The tests reach the popup models and the popup stack beneath the views.
-[assembly: InternalsVisibleTo("Cyravex.Windows.Prism.Tests")]
+// The popup presenter's and popup's default templates are in Themes/Generic.xaml. Mono can't read this WPF
+// attribute and aborts when it looks up the assembly's friends, so the tests reach the popup stack and the message
+// model as public classes, not through InternalsVisibleTo.
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]

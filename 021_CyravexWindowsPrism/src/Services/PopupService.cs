@@ -7,8 +7,9 @@ using Cyravex.Windows.Prism.Popup.Controls;
 namespace Cyravex.Windows.Prism.Services
 {
     /// <summary>
-    /// Shows popup models in the registered presenters: the view gets the model as content, and
-    /// the model's close takes the view away again. The modal forms wait for that close.
+    /// Shows popup models in the registered presenters: the view gets the model as its DataContext
+    /// (a view without content of its own also as content), and the model's close takes the view
+    /// away again. The modal forms wait for that close.
     /// </summary>
     public class PopupService : IPopupService
     {
@@ -73,7 +74,8 @@ namespace Cyravex.Windows.Prism.Services
             var presenter = _manager.GetPresenter(ownerName);
 
             popup.DataContext = content;
-            popup.Content = content;
+            if(popup.Content == null)
+                popup.Content = content;
             presenter.Add(popup);
 
             _manager.Popups.Open(content, result =>

@@ -20,10 +20,12 @@ namespace Cyravex.Talnedor.Product.MallProductsConfigurator.Tests
     /// motors device (DriveTechnology family), it opens the motors' configurator of the mall in its popup
     /// (a page that posts the device's kmat and the hook address to the mall), which closes with the finished
     /// configuration when the mall calls the hook address: a motor of that type, shown with the type's
-    /// default text. Under Mono the test stops there: the module's view model takes 021's PopupService and
-    /// 035's StatisticsService, and the command that puts the articles on the device opens its transaction
-    /// in 017's SolutionGraphAppComponent, which takes 007's DialogService and InfoWaitingPopUpService and
-    /// 003's DeviceFactoryService (its plugins take the popup and dialog services): all are WPF classes.
+    /// default text. The popup closes with the states the module's switch reads: Success with the
+    /// configuration, Error when the mall calls the error hook. Under Mono the test stops there: the
+    /// module's view model takes 021's PopupService and 035's StatisticsService, and the command that puts
+    /// the articles on the device opens its transaction in 017's SolutionGraphAppComponent, which takes 007's
+    /// DialogService and InfoWaitingPopUpService and 003's DeviceFactoryService (its plugins take the popup
+    /// and dialog services): all are WPF classes.
     /// </summary>
     public class MallDataTests
     {
@@ -42,7 +44,7 @@ namespace Cyravex.Talnedor.Product.MallProductsConfigurator.Tests
             Assert.Contains("name=\"kmat\" value=\"MPSM\"", popup.ConnectionHtml);
             Assert.Contains("name=\"hookUrl\" value=\"" + metaInfos.HookUrl + "\"", popup.ConnectionHtml);
             object closedWith = null;
-            popup.Closed += (sender, state, result) => closedWith = state == PopupCloseStates.Ok ? result : null;
+            popup.Closed += (sender, state, result) => closedWith = state == PopupCloseStates.Success ? result : null;
             var hook = Tuple.Create("<html><ns1:config xmlns:ns1=\"urn:dt\" status=\"complete\" material=\"1FK7\">" +
                 "<ns1:mlfb ordernumber=\"1FK7032-5AK71-1LG0\"/><ns1:savedata>UEsDBA==</ns1:savedata></ns1:config></html>",
                 metaInfos.HookUrl);
@@ -53,6 +55,12 @@ namespace Cyravex.Talnedor.Product.MallProductsConfigurator.Tests
             var texts = container.Resolve<ITextProvider<string>>();
             Assert.Equal("Motor", MallProductsHelper.GetArticleText(mlfb, "Master", "Motors", texts));
             Assert.Equal("Motor accessory", MallProductsHelper.GetArticleText(mlfb, "Accessory", "Motors", texts));
+
+            var failing = new MallProductsContentViewModel(metaInfos);
+            PopupCloseStates? failedWith = null;
+            failing.Closed += (sender, state, result) => failedWith = state;
+            failing.NavigateCommand.Execute(Tuple.Create("<html />", metaInfos.ErrorHookUrl));
+            Assert.Equal(PopupCloseStates.Error, failedWith);
         }
     }
 }

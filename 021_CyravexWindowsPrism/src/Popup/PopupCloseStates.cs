@@ -47,8 +47,14 @@ namespace Cyravex.Windows.Prism.Popup
         OkButtonClicked = 21,
         ClosedByViewModel = 22,
         OtherReason = 23,
-        Success = 24,
-        Error = 25,
+        /// <summary>
+        /// Closed with the result of the popup's work (a mall configuration); another name of Ok.
+        /// </summary>
+        Success = Ok,
+        /// <summary>
+        /// Closed because the popup's work failed (the mall called its error hook); another name of Dispose.
+        /// </summary>
+        Error = Dispose,
         Dispose = 26,
         Default = 27,
         /// <summary>

@@ -604,8 +604,6 @@ namespace Cyravex.Talnedor.Product.MallProductsConfigurator.ViewModels
                 // when the mall config was performed: get values to add them to the slot of the current device
                 switch (popupResult.ResultState)
                 {
-                    // The popup closes with Ok and the result, or with Dispose when the mall calls the error hook.
-                    case PopupCloseStates.Ok:
                     case PopupCloseStates.Success:
                         // A successful close whose result is not this argument type yields null,
                         // and the handlers that follow then throw; the catch below turns that into
@@ -615,7 +613,6 @@ namespace Cyravex.Talnedor.Product.MallProductsConfigurator.ViewModels
                         this.SetStatistics(false, resultArgument);
                         break;
 
-                    case PopupCloseStates.Dispose:
                     case PopupCloseStates.Error:
                         OnMallProductsConfiguratorError();
                         break;

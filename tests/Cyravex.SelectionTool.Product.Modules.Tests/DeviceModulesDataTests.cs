@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using Cyravex.Base.Prism.SelectionTool.DeviceCreation;
+using Cyravex.Base.Services;
+using Cyravex.Base.SelectionTool.Services;
+using Cyravex.Base.Windows.SelectionTool;
+using Cyravex.Business.SelectionTool.Messages;
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Services;
+using Cyravex.Business.SelectionTool.Specific.DeviceCreation;
+using Cyravex.ComponentModel;
+using Cyravex.Logging;
+using Cyravex.Rule;
+using Cyravex.SelectionTool.Base.Rules;
+using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core;
+using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Catalog;
+using Cyravex.Tests.Shared;
+using Cyravex.Text;
+using Microsoft.Practices.Unity;
+using Xunit;
+
+namespace Cyravex.SelectionTool.Product.Modules.Tests
+{
+    /// <summary>
+    /// Devices of the portal's New Device catalogue on the shipped data, in the program's container: 060
+    /// runs 003's CreateDeviceCommand (a device type) or CreateDeviceWithSingleArticleCommand (an article).
+    /// Their transaction opens in 017's SolutionGraphAppComponent, which Mono can't build (007's
+    /// DialogService), so the device is created as the commands create it (the type's device factory, the
+    /// article and its default accessories) and the rules are fired as the component fires them for the
+    /// command's facts. Then the device's tabs (GetModules, as 052 lists them), the configurator's
+    /// catalogue and the configuration wizard.
+    /// </summary>
+    public class DeviceModulesDataTests
+    {
+        private static readonly IRulesEngine Rules;
+
+        static DeviceModulesDataTests()
+        {
+            var container = (UnityContainer)Env.Container;
+            FactoryPlugins.RegisterWithoutWpfServices(container);
+            // The engine with the globals SolutionGraphAppComponent's constructor gives it.
+            Rules = container.Resolve<IRulesEngine>();
+            foreach (var global in new object[] { container.Resolve<ISolutionGraph>(), container.Resolve<INetworkDevicePlacementService>(),
+                container.Resolve<IProductService>(), container.Resolve<ITextProvider<string>>(), container.Resolve<IChangeTrackingService>(),
+                container.Resolve<INonPersistentProductService>(), container.Resolve<ISoftwareForHardwareUpdater>(), container.Resolve<IGroupService>() })
+            {
+                Rules.AddGlobal(global);
+            }
+            RulesLoader.Load(Rules);
+            Rules.AddGlobal(container.Resolve<ICalculationServiceLocator>());
+            Rules.AddGlobal(container.Resolve<ILogger>());
+        }
+
+        private static ISolutionGraph Graph => Env.Container.Resolve<ISolutionGraph>();
+
+        private static IProductApplicationService Applications => Env.Container.Resolve<IProductApplicationService>();
+
+        private static Device CreateAsNewDevice(string deviceType, string articleMlfb = null)
+        {
+            var graph = Graph;
+            var project = graph.CreateProject(graph.GetSolution() ?? graph.CreateSolution("Solution"), "Line");
+            var factory = Env.Container.Resolve<IDeviceFactoryService>().GetFactory(deviceType, graph);
+            var device = factory.CreateDevice(project, deviceType + "_1");
+            if (articleMlfb != null)
+            {
+                factory.AddDefaultAccessories(factory.AddArticle(articleMlfb));
+            }
+
+            // As SolutionGraphAppComponent.FireAllRules(device): the initial group, then the device's groups. The final
+            // group is left out: its NonPersistentArticlePropertiesAutoRule reads the structured context of 024's
+            // AppComponent, which holds WPF services.
+            Rules.Assert(device);
+            var initial = Rules.Groups.Where(g => g.Name.EndsWith(".GeneralInitial")).ToList();
+            var own = Rules.Groups.Where(g => !initial.Contains(g) && !g.Name.EndsWith(".GeneralFinal") && g.MemberPredicate.Execute(device));
+            Rules.FireAllRules(initial, own, new IRulesGroup[0]);
+            Rules.RetractAll();
+            return device;
+        }
+
+        /// <summary>
+        /// Selects the device on the business state machine, as the New Device command does after creating it.
+        /// </summary>
+        private IStateMachineClientBusiness Select(Device device)
+        {
+            var business = Env.Container.Resolve<IStateMachineClientBusiness>();
+            if (business.GetCurrentState() == null)
+            {
+                business.Process();
+            }
+            business.Process(new DevicesSelectedMessage(this, device));
+            return business;
+        }
+
+        [Fact]
+        public void AnS71500AndAnEt200SpFromNewDevice_OpenOnTheirProperties_ThenTheConfigurator()
+        {
+            var plc = CreateAsNewDevice("S7_1500");
+            Assert.Equal(new[] { "ProjectDeviceProperties", "ModularDeviceConfigurator", "Limits", "PotentialDistribution",
+                "EngineeringSoftwareConnections" }, Applications.GetModules(plc, Graph));
+            Assert.Equal("ModularDeviceConfigurator", Applications.GetModule("Configurator", plc, Graph));
+
+            // The interface module goes into the head slot; the ET 200SP rules read its reserved address space.
+            var station = CreateAsNewDevice("ET200_SP", "6ES7155-6AU01-0BN0");
+            Assert.Equal("0", ArticleHelper.GetSlot(Graph, Graph.GetModules(station, false).Single()).Name);
+            Assert.Equal(new[] { "ProjectDeviceProperties", "ModularDeviceConfigurator", "EngineeringSoftwareConnections" },
+                Applications.GetModules(station, Graph));
+        }
+
+        [Fact]
+        public void TheConfiguratorsCatalogue_OffersTheModulesOfTheSelectedSlot()
+        {
+            var device = CreateAsNewDevice("S7_1500");
+            var slots = Graph.GetSlots(Graph.GetRacks(device).Single()).ToDictionary(slot => slot.Name);
+            var core = new ConfiguratorCore { CurrentDevice = device };
+            var catalogue = new HardwareCatalogViewModel(core);
+            var business = Select(device);
+
+            // As the product overview selects a slot; the catalogue rebuilds for each slot.
+            Func<Slot, IEnumerable<string>> select = slot =>
+            {
+                var before = catalogue.RootCatalogItemArea;
+                core.SelectedSlots = new List<Slot> { slot };
+                business.Process(new SlotsSelectedMessage(this, core.SelectedSlots));
+                var watch = Stopwatch.StartNew();
+                while ((catalogue.RootCatalogItemArea == before || catalogue.CreateCatalogRunning) && watch.ElapsedMilliseconds < 10000)
+                {
+                    Thread.Sleep(20);
+                }
+                Assert.NotNull(catalogue.RootCatalogItemArea);
+                return catalogue.RootCatalogItemArea.Children.SelectMany(folder => folder.Children).Select(item => item.CatalogItem.Mlfb);
+            };
+            Assert.Equal(new[] { "6ES7511-1AK02-0AB0" }, select(slots["2"]));
+            Graph.CreateModule(slots["2"], "6ES7511-1AK02-0AB0");
+            Assert.Equal(new[] { "6ES7521-1BH00-0AB0", "6ES7522-1BF00-0AB0", "6ES7531-7KF00-0AB0", "6ES7522-5FF00-0AB0" },
+                select(slots["3"]));
+        }
+
+        [Fact]
+        public void TheSoftwareProduct_OpensTheConfigurationWizard()
+        {
+            var device = CreateAsNewDevice("OpenDevelopmentKitTarget");
+            Assert.Equal(new[] { "ProjectDeviceProperties", "ConfigurationWizard", "ConfigurationWizardAssistent" },
+                Applications.GetModules(device, Graph));
+            Assert.Equal("ConfigurationWizard", Applications.GetModule("Configurator", device, Graph));
+
+            // What 037's CheckData and Init load for the selected device (Refresh names WPF's MessageBox enums).
+            Select(device);
+            var wizard = Env.Container.Resolve<IConfigurationWizardService>();
+            Assert.Same(device, wizard.GetSelectedBusinessObject());
+            var graph = wizard.GetProductDefinitionGraph(device, out _);
+            var start = wizard.GetStartGroup(graph, device);
+            Assert.Equal("OpenDevelopmentKitTarget", start.Name);
+            Assert.Equal(new[] { "Colour" }, wizard.GetGroups(graph, start).Select(group => group.Name));
+        }
+    }
+}

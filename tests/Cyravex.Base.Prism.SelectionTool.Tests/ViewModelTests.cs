@@ -155,15 +155,19 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
         }
 
         [Fact]
-        public void ProjectProperties_ListTheProjectsDevices()
+        public void ProjectProperties_ListTheProjectsDevices_ADoubleClickedOneIsSelected()
         {
             var project = ProgramServices.NewProject();
             ProgramServices.S7300Station(project, "Station_1");
-            ProgramServices.S7300Station(project, "Station_2");
+            var second = ProgramServices.S7300Station(project, "Station_2");
+            var business = ProgramServices.Resolve<IStateMachineClientBusiness>();
+            business.Process();
 
             var properties = new ProjectDevicePropertiesProjectViewModel(new ProjectDevicePropertiesModel { SummaryItem = project }, project);
 
             Assert.Equal(new[] { "Station_1", "Station_2" }, properties.DeviceOverviewItems.Select(item => item.Device.Name));
+            properties.DoubleClickOnDeviceCommand.Execute(properties.DeviceOverviewItems[1]);
+            Assert.Same(second, ((DevicesSelectedState)business.GetCurrentState()).Device);
         }
 
         [Fact]

@@ -4,10 +4,13 @@ using Cyravex.Base.Printing;
 using Cyravex.Base.SelectionTool.Printing;
 using Cyravex.Base.SelectionTool.Printing.ValueObjects;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Logging;
 using Cyravex.Messaging;
+using Cyravex.SelectionTool.Business.Filters.DevicePropertiesFilter;
 using Cyravex.SelectionTool.Product.Modules.ProjectDeviceProperies;
 using Cyravex.SelectionTool.Product.Modules.ProjectDeviceProperies.Printing.ValueObjects;
+using Cyravex.Windows.Controls.PropertyGrid;
 using Microsoft.Practices.Unity;
 using Xunit;
 
@@ -52,6 +55,37 @@ namespace Cyravex.SelectionTool.Product.Modules.Tests
             Assert.False(projectProvider.CanPrint(device) || deviceProvider.CanPrint(project));
             Assert.Null(projectProvider.GetPrintData(device));
             Assert.Null(deviceProvider.GetPrintData(project));
+        }
+
+        /// <summary>
+        /// The device properties that the properties page shows (ProjectDevicePropertiesView, its
+        /// CurrentPropertyGridKeyValueContainer): the items of the device type's property filter, as the
+        /// properties module's GetFilteredPropertyItems hands them to the presenter, each as the notification
+        /// object the presenter makes of it. The module and the presenter (WPF Visibility) can't be built here.
+        /// </summary>
+        [Fact]
+        public void ADevicesPropertiesPage_ShowsTheSettingsOfItsTypesPropertyFilter_WithTheirCurrentValues()
+        {
+            var graph = Env.Container.Resolve<ISolutionGraph>();
+            graph.Clear();
+            var solution = SolutionFactory.CreateSolution("Solution");
+            graph.Add(solution);
+            var project = SolutionFactory.CreateProject("Line 1");
+            graph.Add(solution, project);
+            var products = Env.Container.Resolve<IProductService>();
+
+            IEnumerable<string> Shown(string deviceType)
+            {
+                var device = graph.CreateDevice(project, deviceType, deviceType);
+                var family = products.GetDeviceFamily(device.DeviceTypeId);
+                var items = DevicePropertyFilterFactory.GetDevicePropertyFilter(new DeviceType(device.DeviceTypeId, family).Name).GetFilteredPropertyItems(family, device, products);
+                return items?.Select(PropertyGridItemNotificationObjectFactory.CreatePropertyGridItem).Select(item => item.SettingName + "=" + item.CurrentValue);
+            }
+
+            Assert.Equal(new[] { "S7_1500.General.RackLength=Auto", "Failsafe=Standard" }, Shown("S7_1500"));
+            Assert.Equal(new[] { "ET200_SP.General.ServerModule=Auto" }, Shown("ET200_SP"));
+            // A type whose file holds no device properties: the page collapses the grid.
+            Assert.Null(Shown("ET200_AL"));
         }
     }
 }

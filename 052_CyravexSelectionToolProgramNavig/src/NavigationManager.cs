@@ -176,7 +176,7 @@ namespace Cyravex.SelectionTool.Program.Navigation
             // This list of module names must match the cases in OnModuleInProjectSelectedState. A
             // name handled there but missing here never reaches the handler, and
             // WlanDistanceCalculator passes the filter but has no case there.
-            this._stateMachineClientApplication.Subscribe((ModuleInProjectSelectedState state) => this.OnModuleInProjectSelectedState(state), (ModuleInProjectSelectedState state) => state.AppModule == "OrderList" || state.AppModule == "ProductSearch" || state.AppModule == "NewDevice" || state.AppModule == "Options" || state.AppModule == "LogicalNetworkConfigurator" || state.AppModule == "PhysicalNetworkConfigurator" || state.AppModule == "Dc24VoltConfigurator" || state.AppModule == "WlanDistanceCalculator");
+            this._stateMachineClientApplication.Subscribe((ModuleInProjectSelectedState state) => this.OnModuleInProjectSelectedState(state), (ModuleInProjectSelectedState state) => state.AppModule == "OrderList" || state.AppModule == "ProductSearch" || state.AppModule == "NewDevice" || state.AppModule == "Assistent" || state.AppModule == "Options" || state.AppModule == "LogicalNetworkConfigurator" || state.AppModule == "PhysicalNetworkConfigurator" || state.AppModule == "Dc24VoltConfigurator" || state.AppModule == "WlanDistanceCalculator");
 
             this._stateMachineClientApplication.Subscribe((ApplicationModulesLoadedState state) => this.OnApplicationModulesLoadedState(state));
         }
@@ -449,6 +449,7 @@ namespace Cyravex.SelectionTool.Program.Navigation
 
                     case "ProductSearch":
                     case "NewDevice":
+                    case "Assistent":
                     case "Options":
                         _currentDevice = null;
                         break;
@@ -650,6 +651,10 @@ namespace Cyravex.SelectionTool.Program.Navigation
 
                 case "NewDevice":
                     _moduleNavigationProjectViewModel.CreateNewModuleNamesList(new[] { "NewDevice" }, null, true, null);
+                    break;
+
+                case "Assistent":
+                    _moduleNavigationProjectViewModel.CreateNewModuleNamesList(new[] { "Assistent" }, null, true, null);
                     break;
 
                 case "Options":

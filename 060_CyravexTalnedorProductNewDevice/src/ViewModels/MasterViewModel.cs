@@ -2,10 +2,12 @@ using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.Commands.Helpers;
+using Cyravex.Base.Prism.SelectionTool.Messages;
 using Cyravex.Base.SelectionTool.Message;
 using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Base.SelectionTool.States;
 using Cyravex.Base.Windows.Prism;
+using Cyravex.Base.Windows.SelectionTool;
 using Cyravex.Business.Messages;
 using Cyravex.Business.SelectionTool;
 using Cyravex.Business.SelectionTool.Messages;
@@ -40,6 +42,7 @@ namespace Cyravex.Talnedor.Product.NewDevice.ViewModels
         IStateMachineClientApplication _applicationStateClient;
         IStateMachineClientBusiness _businessStateClient;
         IProductService _productService;
+        IProductApplicationService _productApplicationService;
         IMessenger _messenger;
         ILocaleAppComponent _localeAppComponent;
         ILogger _logger;
@@ -190,6 +193,7 @@ namespace Cyravex.Talnedor.Product.NewDevice.ViewModels
             _businessStateClient = serviceLocator.GetInstance<IStateMachineClientBusiness>();
             _applicationStateClient = serviceLocator.GetInstance<IStateMachineClientApplication>();
             _productService = serviceLocator.GetInstance<IProductService>();
+            _productApplicationService = serviceLocator.GetInstance<IProductApplicationService>();
             _messenger = serviceLocator.GetInstance<IMessenger>();
             _localeAppComponent = serviceLocator.GetInstance<ILocaleAppComponent>();
             _logger = serviceLocator.GetInstance<ILogger>();
@@ -229,8 +233,8 @@ namespace Cyravex.Talnedor.Product.NewDevice.ViewModels
         }
 
         /// <summary>
-        /// Dispatches on the kind of the chosen item in the order article, device type, filter; any
-        /// other kind throws.
+        /// Dispatches on the kind of the chosen item in the order article, device type, filter, device
+        /// family; any other kind throws.
         /// </summary>
         private void OnCatalogFinished(CatalogResult result)
         {
@@ -256,6 +260,12 @@ namespace Cyravex.Talnedor.Product.NewDevice.ViewModels
             if (catalogItem.IsFilter)
             {
                 CreateByFilter(result.CreationByFilter);
+                return;
+            }
+
+            if (catalogItem.IsDeviceFamily)
+            {
+                OpenAssistent(catalogItem);
                 return;
             }
 
@@ -285,6 +295,24 @@ namespace Cyravex.Talnedor.Product.NewDevice.ViewModels
             _applicationStateClient.Process(goAppItem);
         }
 
+
+        /// <summary>
+        /// A family whose catalogue offers no direct choice (only its assistants) finishes the catalogue
+        /// itself: the family is selected for the target project, and the project view goes to the
+        /// family's assistant module (IProductApplicationService.GetAssistentModule), which opens on
+        /// that selection.
+        /// </summary>
+        private void OpenAssistent(CatalogItem catalogItem)
+        {
+            var deviceFamily = _productService.GetDeviceFamilies(EditionsFilterMode.None).First(family => family.Name == catalogItem.Id);
+
+            // Switched first: the switch to the project view selects the project of a family selection.
+            if (_applicationStateClient.GetCurrentState() is ModuleInPortalSelectedState)
+                _messenger.Publish(new SwitchViewTechMessage(this));
+
+            _businessStateClient.Process(new DeviceFamilySelectedMessage(this, deviceFamily, _targetProject));
+            _applicationStateClient.Process(new ProjectModuleSelectedTechMessage(this, _productApplicationService.GetAssistentModule(deviceFamily)));
+        }
 
         /// <summary>
         /// Sirius device types open the configurator and all others open device properties. The

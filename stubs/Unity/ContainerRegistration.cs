@@ -6,17 +6,20 @@ namespace Microsoft.Practices.Unity
 {
     public class ContainerRegistration
     {
-        internal ContainerRegistration(Type registeredType, Type mappedToType, string name)
+        internal ContainerRegistration(Type registeredType, Type mappedToType, string name, LifetimeManager lifetimeManager)
         {
             RegisteredType = registeredType;
             MappedToType = mappedToType;
             Name = name;
+            LifetimeManager = lifetimeManager;
         }
 
         public Type RegisteredType { get; private set; }
 
-        internal Type MappedToType { get; private set; }
+        public Type MappedToType { get; private set; }
 
-        internal string Name { get; private set; }
+        public string Name { get; private set; }
+
+        public LifetimeManager LifetimeManager { get; private set; }
     }
 }

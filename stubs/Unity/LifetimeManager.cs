@@ -4,21 +4,21 @@ namespace Microsoft.Practices.Unity
 {
     public abstract class LifetimeManager
     {
-        internal abstract object GetValue();
+        public abstract object GetValue();
 
-        internal abstract void SetValue(object newValue);
+        public abstract void SetValue(object newValue);
     }
 
     public class ContainerControlledLifetimeManager : LifetimeManager
     {
         private object _value;
 
-        internal override object GetValue()
+        public override object GetValue()
         {
             return _value;
         }
 
-        internal override void SetValue(object newValue)
+        public override void SetValue(object newValue)
         {
             _value = newValue;
         }

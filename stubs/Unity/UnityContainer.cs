@@ -3,7 +3,8 @@
 // several interfaces mapped to one class with ContainerControlledLifetimeManager share one instance. A type
 // not registered is built when it is a concrete class; its greediest public constructor is used unless an
 // InjectionConstructor says otherwise, each parameter resolved from the container. The container resolves
-// IUnityContainer as itself. ResolveAll gives the named registrations of a type.
+// IUnityContainer as itself. ResolveAll gives the named registrations of a type. No container-wide lock is
+// held while a constructor runs; a singleton is built once under its lifetime manager's lock.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,7 +35,7 @@ namespace Microsoft.Practices.Unity
             lock (_sync)
             {
                 _registrations.RemoveAll(r => r.RegisteredType == from && r.Name == name);
-                _registrations.Add(new ContainerRegistration(from, to, name));
+                _registrations.Add(new ContainerRegistration(from, to, name, lifetimeManager));
 
                 Tuple<Type, string> buildKey = Tuple.Create(to, name);
                 if (lifetimeManager != null)
@@ -59,21 +60,30 @@ namespace Microsoft.Practices.Unity
                 return this;
             }
 
+            Tuple<Type, string> buildKey;
+            LifetimeManager lifetime;
             lock (_sync)
             {
                 ContainerRegistration registration = _registrations.FirstOrDefault(r => r.RegisteredType == t && r.Name == name);
-                Tuple<Type, string> buildKey = Tuple.Create(registration != null ? registration.MappedToType : t, name);
-
-                LifetimeManager lifetime;
+                buildKey = Tuple.Create(registration != null ? registration.MappedToType : t, name);
                 _lifetimes.TryGetValue(buildKey, out lifetime);
-                object existing = lifetime?.GetValue();
+            }
+
+            if (lifetime == null)
+            {
+                return Build(buildKey);
+            }
+
+            lock (lifetime)
+            {
+                object existing = lifetime.GetValue();
                 if (existing != null)
                 {
                     return existing;
                 }
 
                 object built = Build(buildKey);
-                lifetime?.SetValue(built);
+                lifetime.SetValue(built);
                 return built;
             }
         }
@@ -87,7 +97,12 @@ namespace Microsoft.Practices.Unity
         {
             Type type = buildKey.Item1;
             InjectionConstructor injectionConstructor;
-            if (_constructors.TryGetValue(buildKey, out injectionConstructor))
+            lock (_sync)
+            {
+                _constructors.TryGetValue(buildKey, out injectionConstructor);
+            }
+
+            if (injectionConstructor != null)
             {
                 return injectionConstructor.Construct(type);
             }
@@ -104,7 +119,7 @@ namespace Microsoft.Practices.Unity
             }
 
             // An optional parameter whose type is not registered takes its default value.
-            return constructor.Invoke(constructor.GetParameters().Select(p => p.IsOptional && p.ParameterType.IsInterface && !_registrations.Any(r => r.RegisteredType == p.ParameterType && r.Name == null) ? p.DefaultValue : Resolve(p.ParameterType, null)).ToArray());
+            return constructor.Invoke(constructor.GetParameters().Select(p => p.IsOptional && p.ParameterType.IsInterface && !Registrations.Any(r => r.RegisteredType == p.ParameterType && r.Name == null) ? p.DefaultValue : Resolve(p.ParameterType, null)).ToArray());
         }
     }
 }

@@ -6,14 +6,18 @@ using System.Reflection;
 using System.Reflection.Emit;
 using System.Runtime.Serialization;
 using System.Threading;
+using System.Threading.Tasks;
 using Business.ProductDefinition.Extension.Structure;
 using Cyravex.Base.Prism.SelectionTool.Printing;
 using Cyravex.Base.SelectionTool.Printing;
 using Cyravex.Reflection;
+using Cyravex.SelectionTool.Platform.Siemens.Update;
+using Cyravex.Tests.Shared;
 using IpcPromotionTool.Base.IpcPromotionTool.Services;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.UnityExtensions;
 using Microsoft.Practices.Unity;
+using WebStandIn;
 using Xunit;
 
 namespace Cyravex.SelectionTool.MainUIModule.Tests
@@ -104,6 +108,26 @@ namespace Cyravex.SelectionTool.MainUIModule.Tests
             var graph = container.Resolve<Cyravex.Business.SelectionTool.Model.ISolutionGraph>();
             var project = graph.CreateProject(graph.CreateSolution("S"), "P");
             Assert.Same(project, Cyravex.Business.SelectionTool.Model.SolutionHelper.GetDefaultProject(graph));
+        }
+
+        /// <summary>
+        /// The start resolves the update service, whose constructor waits for the web stand-in's answer; the answer
+        /// builds the TST cloud's update provider on another thread, which resolves its services through the service
+        /// locator while the container still builds the update service.
+        /// </summary>
+        [Fact]
+        public void TheUpdateServiceIsResolvedWhileItsProviderResolvesThroughTheServiceLocator()
+        {
+            using (new WebStandInServer())
+            {
+                var container = ProgramContainer.Create(typeof(AppSettings).Assembly);
+                ProgramContainer.RegisterStatisticsBeforeWpf(container);
+
+                var resolve = Task.Run(() => container.Resolve<IUpdateService>());
+                Assert.True(resolve.Wait(TimeSpan.FromSeconds(30)), "The update service is never built.");
+                // The TST cloud's provider answers with the stand-in's history (the default provider with none).
+                Assert.NotNull(resolve.Result.GetHistory("SelectionTool").Result);
+            }
         }
 
         [Fact]

@@ -1,13 +1,17 @@
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
 using Cyravex.Base.Locale;
 using Cyravex.Base.SelectionTool.Settings;
+using Cyravex.Base.Services;
 using Cyravex.Business.SelectionTool.Services.Editions;
 using Cyravex.Logging;
 using Cyravex.Reflection;
 using Cyravex.SelectionTool.MainUIModule;
 using Cyravex.SelectionTool.Platform;
+using Cyravex.SelectionTool.Platform.Siemens.Statistics;
 using Cyravex.Text;
 using Microsoft.Practices.Prism.UnityExtensions;
 using Microsoft.Practices.Unity;
@@ -40,6 +44,26 @@ namespace Cyravex.Tests.Shared
             container.RegisterType<IEditionsService, EditionsService>(new ContainerControlledLifetimeManager(), new InjectionConstructor(
                 container.Resolve<IAppSettings>(), container.Resolve<ITextProvider<string>>(), null, container.Resolve<ILogger>(), container.Resolve<ILocaleAppComponent>()));
             return container;
+        }
+
+        /// <summary>
+        /// 035's StatisticsService reads WPF's screen size at the end of its constructor, which Mono can't load:
+        /// the container holds it as its constructor leaves it there (it records its events, with no environment).
+        /// </summary>
+        public static void RegisterStatisticsBeforeWpf(UnityContainer container)
+        {
+            var statistics = FormatterServices.GetUninitializedObject(typeof(StatisticsService));
+            var constructor = typeof(StatisticsService).GetConstructors().Single();
+            try
+            {
+                constructor.Invoke(statistics, constructor.GetParameters().Select(p => container.Resolve(p.ParameterType, null)).ToArray());
+            }
+            catch (TargetInvocationException e) when (e.InnerException is FileNotFoundException)
+            {
+            }
+            var lifetime = new ContainerControlledLifetimeManager();
+            lifetime.SetValue(statistics);
+            container.RegisterType<IStatisticsService, StatisticsService>(lifetime);
         }
     }
 }

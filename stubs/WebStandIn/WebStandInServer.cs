@@ -1,14 +1,16 @@
 // Stand-in for the web servers the program calls, which are not reached from here: the mall's product API and server
-// tests, the mall's sign-in pages (a plain page that never signs in), the TST cloud's update, statistics and server
-// project file services. It answers on one address of this machine, by default http://localhost:56973/, the root the
-// connection code 19773659 names. Its data are the files of WebStandInData beside it: the products the mall knows
-// (products.txt, one description for every language) and the version of the newest release (version.txt). Other
-// addresses, e.g. the TST cloud's search, answer 404 Not Found.
+// tests, the mall's sign-in pages (a plain page that never signs in), the TST cloud's update (its packages are zips
+// built for the version asked for, the updater in them a stand-in file), statistics and server project file services.
+// It answers on one address of this machine, by default http://localhost:56973/, the root the connection code 19773659
+// names. Its data are the files of WebStandInData beside it: the products the mall knows (products.txt, one
+// description for every language) and the version of the newest release (version.txt). Other addresses, e.g. the TST
+// cloud's search, answer 404 Not Found.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -117,7 +119,9 @@ namespace WebStandIn
                 case "/api/admin/update/hasupdate":
                     return Answer.Json(_json, Wrap(Update(Encoding.UTF8.GetString(body))));
                 case "/api/admin/update/getupdatecontent":
-                    return Answer.Json(_json, Wrap(Release(Encoding.UTF8.GetString(body))));
+                    return Answer.Json(_json, Wrap(Content(Encoding.UTF8.GetString(body))));
+                case "/api/admin/update/getpackage":
+                    return Package(query["token"]);
                 case "/api/admin/update/gethistory":
                     return Answer.Json(_json, Wrap(History(query["appName"])));
                 case "/api/admin/statistics/startstatistics":
@@ -191,8 +195,7 @@ namespace WebStandIn
         }
 
         /// <summary>
-        /// The update information asked about, answered with the newest release. The stand-in holds no update
-        /// packages, so the answer names none.
+        /// The update information asked about, answered with the newest release.
         /// </summary>
         private Dictionary<string, object> Release(string body)
         {
@@ -202,6 +205,41 @@ namespace WebStandIn
             release["releaseToken"] = "release-" + version;
             release["licenseConfirmationRequired"] = false;
             return release;
+        }
+
+        /// <summary>
+        /// The newest release with the tokens of its two packages, which GetPackage serves.
+        /// </summary>
+        private Dictionary<string, object> Content(string body)
+        {
+            var release = Release(body);
+            release["sourcePackageToken"] = "sources-" + release["newVersion"];
+            release["updaterPackageToken"] = "updater-" + release["newVersion"];
+            return release;
+        }
+
+        /// <summary>
+        /// The package a token names, a zip built for the version it names: the sources hold that version's
+        /// version.txt (the stand-in holds no build of the program); the updater, an outside program, is a stand-in
+        /// file under its name TstUpdater.exe that runs nothing.
+        /// </summary>
+        private static Answer Package(string token)
+        {
+            var parts = (token ?? string.Empty).Split(new[] { '-' }, 2);
+            var entry = parts.Length < 2 ? null : parts[0] == "sources" ? "version.txt" : parts[0] == "updater" ? "TstUpdater.exe" : null;
+            if (entry == null)
+            {
+                return Answer.NotFound;
+            }
+            using (var zip = new MemoryStream())
+            {
+                using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+                using (var writer = new StreamWriter(archive.CreateEntry(entry).Open()))
+                {
+                    writer.Write(entry == "version.txt" ? parts[1] : "Stand-in for the updater of version " + parts[1] + ", an outside program.");
+                }
+                return new Answer(200, "application/zip", zip.ToArray());
+            }
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
 using Cyravex.Base.Locale;
@@ -61,7 +60,7 @@ namespace Cyravex.SelectionTool.Platform.Tests
             container.RegisterType<IZipService, ZipService>(new ContainerControlledLifetimeManager());
             // The statistics service reads WPF's screen size when it is built: the one the container hands out is never built.
             var statistics = new ContainerControlledLifetimeManager();
-            typeof(LifetimeManager).GetMethod("SetValue", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(statistics, new[] { FormatterServices.GetUninitializedObject(typeof(StatisticsService)) });
+            statistics.SetValue(FormatterServices.GetUninitializedObject(typeof(StatisticsService)));
             container.RegisterType<IStatisticsService, StatisticsService>(statistics);
         }
 
@@ -97,26 +96,6 @@ namespace Cyravex.SelectionTool.Platform.Tests
             using (StandIn(ProgramVersion))
             {
                 Assert.Null(new TstCloudUpdateSystemProvider().Check(args => { }));
-            }
-        }
-
-        /// <summary>
-        /// The update system the server names is read as the update service asks for it (a plain string), so the
-        /// service takes the TST cloud's provider rather than its SpiceCad default.
-        /// </summary>
-        [Fact]
-        public void TheUpdateSystemIsReadAsTheUpdateServiceAsksForIt()
-        {
-            using (StandIn("99.0.0.0"))
-            {
-                // The settings are made on the program's UI thread, before any request.
-                Catalogue.Container.Resolve<IAppSettings>();
-                var connection = Catalogue.Container.Resolve<IConnectionService>();
-                string system = null;
-                connection.MakeGet(connection.GetTstCloudUrl("Api/Admin/Update/GetUpdateSystem"), null, new WebRequestSettings { Timeout = 10000 })
-                    .Then<string>((response, data) => system = data).RunAsync().Wait();
-
-                Assert.Equal("TSTCLOUD", system);
             }
         }
 

@@ -73,15 +73,14 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Update
         Available,
 
         /// <summary>
-        /// The downloaded core bundle replaces the installed one; when it is done, the update is
-        /// ready to be applied with the next start.
+        /// Another name of Download: at its end (100 percent) the downloaded bundle is ready to replace the
+        /// installed one.
         /// </summary>
-        ReplaceCoreBundle,
+        ReplaceCoreBundle = Download,
 
         /// <summary>
-        /// The raw check for a newer version, before it is downloaded; near its end (98 percent and
-        /// more) a newer version is known to exist.
+        /// Another name of Available: the check found a newer version (reported at 100 percent).
         /// </summary>
-        CheckForUpdateOnRaw
+        CheckForUpdateOnRaw = Available
     }
 }

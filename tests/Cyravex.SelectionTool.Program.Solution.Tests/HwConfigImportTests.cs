@@ -5,6 +5,7 @@ using System.Linq;
 using Cyravex.Base.Locale;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
+using Cyravex.PropertyGrid;
 using Cyravex.SelectionTool.Platform.HwConfig.Import;
 using Cyravex.SelectionTool.Platform.HwConfig.Import.S7ImportHelper;
 using Cyravex.Tests.Shared;
@@ -63,6 +64,25 @@ namespace Cyravex.SelectionTool.Program.Solution.Tests
             var modules = graph.GetModulesPluggedInRacks(station).ToDictionary(module => ArticleHelper.GetSlot(graph, module).Name, module => module.Mlfb);
             Assert.Equal("6ES7314-1AG14-0AB0", modules["2"]);
             Assert.Equal("6ES7321-1BH02-0AA0", modules["4"]);
+        }
+
+        /// <summary>
+        /// 051's accessory import window (its view model holds a WPF Visibility) asks the product service, for each
+        /// station's device type, the settings it offers and hands their defaults, keyed by setting name, to the importer.
+        /// </summary>
+        [Fact]
+        public void S7300_OffersConnectionTechnologyAndCableToTheAccessoryWindow()
+        {
+            var container = ProgramContainer.Create(typeof(HwConfigImportTests).Assembly);
+            var products = container.Resolve<IProductService>();
+
+            var informations = products.GetHwConfigInformations(new DeviceType("S7_300", products.GetDeviceFamily("S7_300")));
+
+            Assert.Equal(new[] { "ConnectionTechnology", "ConnectionCable" }, informations.Select(item => item.SettingName));
+            var technology = Assert.IsType<PropertyGridComboBoxItem>(informations[0]);
+            Assert.Equal(new[] { "ScrewContacts", "SpringContacts" }, technology.PossibleValues.Select(value => value.Key));
+            Assert.Equal("ScrewContacts", technology.DefaultValue);
+            Assert.Equal("False", informations[1].DefaultValue);
         }
     }
 }

@@ -1,4 +1,4 @@
 using System.Windows;
 
-// The search box's default template are in Themes/Generic.xaml.
+// The default templates of the search box and the busy indicator are in Themes/Generic.xaml.
 [assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]

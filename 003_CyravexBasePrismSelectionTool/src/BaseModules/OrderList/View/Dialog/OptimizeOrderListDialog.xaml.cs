@@ -1,11 +1,11 @@
-using System.Windows.Controls;
+using System.Windows;
 
 namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.View.Dialog
 {
     /// <summary>
     /// Dialog that shows the order list optimizations.
     /// </summary>
-    public partial class OptimizeOrderListDialog : UserControl
+    public partial class OptimizeOrderListDialog : Window
     {
         public OptimizeOrderListDialog()
         {

@@ -51,8 +51,6 @@ using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Cyravex.Base.Prism.SelectionTool.Tests
 {
     /// <summary>

@@ -21,8 +21,6 @@ using Cyravex.Text;
 using Microsoft.Practices.Unity;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Cyravex.Base.Tests
 {
     /// <summary>

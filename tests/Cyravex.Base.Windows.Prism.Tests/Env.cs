@@ -21,8 +21,6 @@ using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Cyravex.Base.Windows.Prism.Tests
 {
     /// <summary>

@@ -28,8 +28,6 @@ using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Cyravex.Product.ConfigurationWizard.Tests
 {
     /// <summary>

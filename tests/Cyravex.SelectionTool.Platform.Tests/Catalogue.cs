@@ -17,8 +17,6 @@ using Cyravex.ServiceLocation;
 using Microsoft.Practices.Unity;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Cyravex.SelectionTool.Platform.Tests
 {
     /// <summary>

@@ -4,8 +4,6 @@ using Microsoft.Practices.Unity;
 using Cyravex.Tests.Shared;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Cyravex.SelectionTool.Product.Assistent.Tests
 {
     /// <summary>

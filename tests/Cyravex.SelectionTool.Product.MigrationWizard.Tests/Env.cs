@@ -28,8 +28,6 @@ using Cyravex.Text;
 using Microsoft.Practices.Unity;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Cyravex.SelectionTool.Product.MigrationWizard.Tests
 {
     /// <summary>

@@ -45,8 +45,6 @@ using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
 {
     /// <summary>

@@ -10,9 +10,6 @@ using Microsoft.Practices.Unity;
 using WebStandIn;
 using Xunit;
 
-// The program's container sets the static service locator, which the menu command tests set to their own.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Cyravex.SelectionTool.Program.MainMenuBar.Tests
 {
     /// <summary>

@@ -22,8 +22,6 @@ using Cyravex.Tests.Shared;
 using Microsoft.Practices.Unity;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Cyravex.SelectionTool.Program.Navigation.Tests
 {
     /// <summary>

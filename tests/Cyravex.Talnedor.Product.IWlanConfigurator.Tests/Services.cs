@@ -28,8 +28,6 @@ using Cyravex.Talnedor.Product.IWlanConfigurator.Model;
 using Microsoft.Practices.Unity;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Cyravex.Talnedor.Product.IWlanConfigurator.Tests
 {
     /// <summary>

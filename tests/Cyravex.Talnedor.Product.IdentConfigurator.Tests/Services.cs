@@ -22,8 +22,6 @@ using Cyravex.ServiceLocation;
 using Microsoft.Practices.Unity;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Cyravex.Talnedor.Product.IdentConfigurator.Tests
 {
     /// <summary>

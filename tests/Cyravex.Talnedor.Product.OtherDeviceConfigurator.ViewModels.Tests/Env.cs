@@ -26,8 +26,6 @@ using Cyravex.Text;
 using Microsoft.Practices.Unity;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Cyravex.Talnedor.Product.OtherDeviceConfigurator.ViewModels.Tests
 {
     /// <summary>

@@ -33,8 +33,6 @@ using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Cyravex.Talnedor.Product.SiriusConfigurator.Tests
 {
     /// <summary>

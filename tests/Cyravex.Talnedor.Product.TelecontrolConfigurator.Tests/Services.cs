@@ -23,8 +23,6 @@ using Cyravex.Talnedor.Product.TelecontrolConfigurator.Core;
 using Microsoft.Practices.Unity;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.Tests
 {
     /// <summary>

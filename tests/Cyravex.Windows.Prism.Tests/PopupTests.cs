@@ -1,24 +1,43 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Cyravex.Windows.Prism.Popup;
-using Cyravex.Windows.Prism.Popup.Content;
 using Cyravex.Windows.Prism.Popup.Controls;
 using Xunit;
 
 namespace Cyravex.Windows.Prism.Tests
 {
-    // Beneath the views: the stack the popup service keeps, and the popup models it shows.
+    // Beneath the views: the stack the popup service keeps, and the message model ShowMessage shows. Both are
+    // internal to 021 (whose WPF ThemeInfo keeps Mono from reading its friends), so they are reached by reflection.
     public class PopupTests
     {
-        static MessageViewModel Message(PopupButtons button) => new MessageViewModel("title", "text", button, PopupIcon.Question);
+        static readonly Assembly Part = typeof(BasePopupViewModel).Assembly;
+
+        static BasePopupViewModel Message(PopupButtons button) => (BasePopupViewModel)Activator.CreateInstance(
+            Part.GetType("Cyravex.Windows.Prism.Popup.Content.MessageViewModel"), "title", "text", button, PopupIcon.Question);
+
+        // The popup manager's stack, with its Open, IsTop and CountChanged.
+        sealed class Stack
+        {
+            readonly object _stack = Activator.CreateInstance(Part.GetType("Cyravex.Windows.Prism.Popup.PopupStack"), true);
+
+            public Stack(Action<int> countChanged = null)
+            {
+                if (countChanged != null)
+                    _stack.GetType().GetEvent("CountChanged").AddEventHandler(_stack, countChanged);
+            }
+
+            public void Open(BasePopupViewModel content, Action<PopupResult> closed) => _stack.GetType().GetMethod("Open").Invoke(_stack, new object[] { content, closed });
+
+            public bool IsTop(BasePopupViewModel content) => (bool)_stack.GetType().GetMethod("IsTop").Invoke(_stack, new object[] { content });
+        }
 
         [Fact]
         public void OpenAnswerClose_ReturnsTheAnswerAndLeavesTheStack()
         {
-            var stack = new PopupStack();
             var counts = new List<int>();
+            var stack = new Stack(counts.Add);
             var results = new List<PopupResult>();
-            stack.CountChanged += counts.Add;
             var message = Message(PopupButtons.YesNo);
 
             stack.Open(message, results.Add);
@@ -36,7 +55,7 @@ namespace Cyravex.Windows.Prism.Tests
         [Fact]
         public void NestedPopups_TheLastOpenedIsOnTopUntilItCloses()
         {
-            var stack = new PopupStack();
+            var stack = new Stack();
             var first = Message(PopupButtons.Ok);
             var second = Message(PopupButtons.Ok);
             PopupResult firstResult = null;

@@ -37,8 +37,6 @@ using IpcPromotionTool.Base.IpcPromotionTool.Settings;
 using Microsoft.Practices.Unity;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace IpcPromotionTool.Base.IpcPromotionTool.Tests
 {
     /// <summary>

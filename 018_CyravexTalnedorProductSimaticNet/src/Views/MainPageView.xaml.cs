@@ -10,7 +10,6 @@ namespace Cyravex.Talnedor.Product.SimaticNetSoftwareConfigurator.Views
     {
         /// <summary>
         /// Code-behind only; the content is placed into BaseScrollViewer from outside.
-        /// (The XAML binds it to the page view model's options and lists.)
         /// </summary>
         public MainPageView()
         {

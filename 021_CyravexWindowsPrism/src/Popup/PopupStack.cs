@@ -8,7 +8,7 @@ namespace Cyravex.Windows.Prism.Popup
     /// leaves the stack when its model raises Closed; the close state and data reach the
     /// callback given on opening as a <see cref="PopupResult"/>.
     /// </summary>
-    public class PopupStack
+    internal class PopupStack
     {
         private readonly List<BasePopupViewModel> _contents = new List<BasePopupViewModel>();
 

@@ -6,7 +6,7 @@ namespace Cyravex.Windows.Prism.Popup.Content
     /// <summary>
     /// Model for message boxes shown as popups; how it closes depends on which buttons it shows.
     /// </summary>
-    public class MessageViewModel : BasePopupViewModel
+    internal class MessageViewModel : BasePopupViewModel
     {
         /// <summary> Creates a instance of type <see cref="MessageViewModel"/>. </summary>
         /// <param name="title">

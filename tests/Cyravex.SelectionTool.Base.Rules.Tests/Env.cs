@@ -37,7 +37,8 @@ namespace Cyravex.SelectionTool.Base.Rules.Tests
 
         static Env()
         {
-            AssemblyHelper.MainAssembly = AssemblyHelper.MainAssembly ?? typeof(Env).Assembly;
+            if (AssemblyHelper.MainAssembly == null)
+                AssemblyHelper.MainAssembly = typeof(Env).Assembly;
             // The settings look at the recent files on the synchronization context the program's window gives.
             System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Threading.SynchronizationContext());
             var c = Container;

@@ -60,7 +60,8 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
 
         static Env()
         {
-            AssemblyHelper.MainAssembly = AssemblyHelper.MainAssembly ?? typeof(Env).Assembly;
+            if (AssemblyHelper.MainAssembly == null)
+                AssemblyHelper.MainAssembly = typeof(Env).Assembly;
             var c = Container;
             var single = (Func<LifetimeManager>)(() => new ContainerControlledLifetimeManager());
             c.RegisterType<ILogger, Logger>(single(), new InjectionConstructor(null, Path.Combine(Path.GetTempPath(), "mdc-log"), "1"));

@@ -36,7 +36,8 @@ namespace Cyravex.Talnedor.Product.SitopConfigurator.Tests
 
         static TextAppComponent Provider()
         {
-            AssemblyHelper.MainAssembly = AssemblyHelper.MainAssembly ?? typeof(SitopArticleViewModelTests).Assembly;
+            if (AssemblyHelper.MainAssembly == null)
+                AssemblyHelper.MainAssembly = typeof(SitopArticleViewModelTests).Assembly;
             SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
             var container = new UnityContainer();
             var locator = new ServiceLocatorService(container);

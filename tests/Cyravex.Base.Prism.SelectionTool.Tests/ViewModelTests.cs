@@ -19,6 +19,8 @@ using Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectDeviceProperties.Model
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectDeviceProperties.ViewModel;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer.ValueObjects;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.SoftwareForHardware;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.SoftwareForHardware.ViewModels;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.Messages;
@@ -168,6 +170,23 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             Assert.Equal(new[] { "Station_1", "Station_2" }, properties.DeviceOverviewItems.Select(item => item.Device.Name));
             properties.DoubleClickOnDeviceCommand.Execute(properties.DeviceOverviewItems[1]);
             Assert.Same(second, ((DevicesSelectedState)business.GetCurrentState()).Device);
+        }
+
+        /// <summary>
+        /// Beneath the properties page's software buttons: its view model holds WPF types (Visibility), so
+        /// NewSoftwareCommand's parameter is taken to the factory its execute hands it to.
+        /// </summary>
+        [Fact]
+        public void DeviceProperties_EngineeringSoftware_OffersTheSelectedControllerItsEngineeringSoftware()
+        {
+            var device = ProgramServices.S7300Station(ProgramServices.NewProject(), "Station_1");
+            var business = ProgramServices.Resolve<IStateMachineClientBusiness>();
+            business.Process();
+            business.Process(new DevicesSelectedMessage(this, device));
+
+            var area = (SoftwareForHardwareViewModel)SoftwareForHardwareFactory.GetSoftwareContentArea("EngineeringSoftware");
+
+            Assert.Equal("STEP7V14:True WinCCV14:False OpenDevelopmentKit:False", string.Join(" ", area.NewSoftwareViewModels.Select(item => item.DeviceTypeId + ":" + item.IsEnabled)));
         }
 
         [Fact]

@@ -5,7 +5,9 @@ using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.SelectionTool.MainUIModule;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.Core;
+using Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.AdditionalInformation.Popups;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.AdditionalInformation.Properties;
+using Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configurator;
 using Cyravex.Tests.Shared;
 using Microsoft.Practices.Unity;
 using Xunit;
@@ -101,6 +103,28 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Tests
             Assert.Equal(new[] { "Master", "Slave" }, area.RunningModes);
             area.SelectedRunningMode = "Slave";
             Assert.Equal("Slave", networkInterface.RunningMode);
+        }
+
+        [Fact]
+        public void APowerSupplysEdit_ShowsItsPopupInTheDiagram_UntilThePopupCloses()
+        {
+            _core.CurrentConfiguratorType = ConfiguratorTypes.Dc24Volt;
+            var powerSupply = _graph.CreateDevice(_line, "PS_1", "SitopModular");
+            _graph.AddArticle(powerSupply, SolutionFactory.CreateModule("6EP3334-8SB00-0AY0"));
+            // The settings the power supply popup writes when it replaces a supply.
+            foreach (var setting in new[] { "Dc24VoltConcurrencyFactor=50", "LoadCurrentReserve=0", "HasAutoRedundancy=False", "InputVoltageType=", "DeviceType=" })
+            {
+                powerSupply.Properties[setting.Split('=')[0]] = setting.Split('=')[1];
+            }
+            var diagram = new ConfiguratorViewModel();
+
+            ((PowerSupplyPropertiesViewModel)_core.CreatePropertiesViewModel(_core, powerSupply)).EditCommand.Execute();
+            var popup = Assert.IsType<PowerSupplyPopupViewModel>(diagram.AdditionalInformationArea);
+            Assert.Same(powerSupply, popup.PopupContent.Device);
+
+            popup.ClosePopupCommand.Execute(null);
+            Assert.Null(diagram.AdditionalInformationArea);
+            diagram.Dispose();
         }
     }
 }

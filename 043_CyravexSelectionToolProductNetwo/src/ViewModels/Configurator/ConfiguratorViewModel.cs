@@ -12,6 +12,7 @@ using Cyravex.Base.Prism.SelectionTool.Commands;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image;
 using Cyravex.Base.Prism.SelectionTool.Helper;
+using Cyravex.Base.Windows.Prism;
 using static Cyravex.Base.SelectionTool.GlobalConstants;
 using Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting;
 using Cyravex.Business.SelectionTool.Model;
@@ -303,6 +304,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
             _configuratorCore.ChangeTracking.Manager.Detach(this);
             _configuratorCore.OpenAdditionalInfoRequested -= OnOpenAdditionalInfoRequested;
             _configuratorCore.SelectedObjectsChanged -= OnSelectedObjectsChanged;
+            ConfiguratorLayoutHelper.OpenInfoPopup -= OnOpenInfoPopup;
             _configuratorCore = null;
 
             // Each view model is disposed before the collection is cleared, so none is dropped
@@ -938,6 +940,23 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
             _configuratorCore.Logger.Error(new NetworkConfiguratorException("unknown additional info type"), this);
         }
 
+        /// <summary>
+        /// A popup opened by a properties view or the 24 V view (e.g. a power supply's Edit) shows
+        /// in the additional information area until it closes; a popup still shown is released.
+        /// </summary>
+        private void OnOpenInfoPopup(BasePopupViewModel popup)
+        {
+            AdditionalInformationArea?.Dispose();
+            popup.PopupClosed += OnInfoPopupClosed;
+            AdditionalInformationArea = popup;
+        }
+
+        private void OnInfoPopupClosed(PopupCloseStates closeState, object parameter)
+        {
+            AdditionalInformationArea?.Dispose();
+            AdditionalInformationArea = null;
+        }
+
         private static bool OnPasteCommandCanExecute()
         {
             var command = new PasteInNetworkConfiguratorCommand();
@@ -1171,6 +1190,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
                 _configuratorCore.OpenAdditionalInfoRequested += OnOpenAdditionalInfoRequested;
             }
             _configuratorCore.SelectedObjectsChanged += OnSelectedObjectsChanged;
+            ConfiguratorLayoutHelper.OpenInfoPopup += OnOpenInfoPopup;
         }
 
         public void RegistCommands()

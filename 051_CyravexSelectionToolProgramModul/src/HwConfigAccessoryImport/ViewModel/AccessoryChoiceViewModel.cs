@@ -13,6 +13,11 @@ namespace Cyravex.SelectionTool.Program.Modules.HwConfigAccessoryImport.ViewMode
         {
             Settings = settings;
             DeviceType = deviceType;
+            // Each edited setting reaches the container under its setting name; the import reads the container.
+            foreach (var item in settings.PropertyGridItems)
+            {
+                item.PropertyChanged += (sender, e) => settings.KeyValueContainer.Properties[item.SettingName] = item.CurrentValue;
+            }
         }
 
         public string DeviceType { get; private set; }

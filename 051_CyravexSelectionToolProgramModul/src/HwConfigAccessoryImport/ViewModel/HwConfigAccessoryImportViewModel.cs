@@ -336,7 +336,7 @@ namespace Cyravex.SelectionTool.Program.Modules.HwConfigAccessoryImport.ViewMode
                 }
 
                 // The container holds one entry per distinct setting name, each seeded with its
-                // default; the grid edits it and GetDatas hands it out.
+                // default; the choice writes each item's edited value into it and GetDatas hands it out.
                 notificationObject.KeyValueContainer = container;
 
                 accessoryChoises.Add(new AccessoryChoiceViewModel(deviceType, notificationObject));

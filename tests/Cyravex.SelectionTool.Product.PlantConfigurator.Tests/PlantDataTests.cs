@@ -89,6 +89,11 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
             Assert.Equal(new[] { "6ES5710-8MA11", "6ES7155-6AU01-0BN0" }, result.ResultGraph.GetArticles(inside).Select(article => article.Mlfb));
             var outside = result.ResultGraph.GetDevices().Single(device1 => device1.DeviceTypeId == "ET200_AL");
             Assert.Equal(new[] { "ET-200AL-Rack", "ET-200AL-Rack", "6ES7157-1AB00-0AB0" }, result.ResultGraph.GetArticles(outside).Select(article => article.Mlfb));
+
+            // What the result page shows (ResultPageView): the calculated articles and the overview, and no error text.
+            Assert.False(page.ShowErrorMessages);
+            Assert.Equal(2, page.PreviewArticles.Single(article => article.Mlfb == "6ES7521-1BH00-0AB0").Count);
+            Assert.Contains(((AdditionalResultPageViewModel)page.AdditionalResultPage).OverviewRows, row => row.Name == "PlantConfigurator.ModuleTypes.DigitalInput" && row.Target == 32 && row.Actual == 32);
         }
     }
 }

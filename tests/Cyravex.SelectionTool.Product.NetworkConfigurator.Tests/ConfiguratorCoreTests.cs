@@ -111,8 +111,8 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Tests
             _core.CurrentConfiguratorType = ConfiguratorTypes.Dc24Volt;
             var powerSupply = _graph.CreateDevice(_line, "PS_1", "SitopModular");
             _graph.AddArticle(powerSupply, SolutionFactory.CreateModule("6EP3334-8SB00-0AY0"));
-            // The settings the power supply popup writes when it replaces a supply.
-            foreach (var setting in new[] { "Dc24VoltConcurrencyFactor=50", "LoadCurrentReserve=0", "HasAutoRedundancy=False", "InputVoltageType=", "DeviceType=" })
+            // The defaults 013's SetDefaultValuesAutoRule gives a new supply; its product line and input voltage stay unset.
+            foreach (var setting in new[] { "Dc24VoltConcurrencyFactor=50", "LoadCurrentReserve=0", "HasAutoRedundancy=False" })
             {
                 powerSupply.Properties[setting.Split('=')[0]] = setting.Split('=')[1];
             }

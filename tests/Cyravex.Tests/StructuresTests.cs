@@ -102,6 +102,8 @@ namespace Cyravex.Tests
             dictionary.Clear();
 
             Assert.Empty(dictionary);
+            // A key no one has set reads as the default, as the 24 V rules and popups read a device's settings.
+            Assert.Equal(0, dictionary["a"]);
             Assert.Equal(new[] { NotifyCollectionChangedAction.Add, NotifyCollectionChangedAction.Replace, NotifyCollectionChangedAction.Remove, NotifyCollectionChangedAction.Add }, actions.ToArray());
         }
 

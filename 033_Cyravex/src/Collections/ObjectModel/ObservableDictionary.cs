@@ -64,11 +64,17 @@ namespace Cyravex.Collections.ObjectModel
         }
 
         /// <summary>
-        /// Setting an existing key to another value is reported as Replace, a new key as Add.
+        /// Reading a key that is not set gives the default value (callers read a property that no one has set yet as
+        /// null). Setting an existing key to another value is reported as Replace, a new key as Add.
         /// </summary>
         public TValue this[TKey key]
         {
-            get { return _dictionary[key]; }
+            get
+            {
+                TValue value;
+                _dictionary.TryGetValue(key, out value);
+                return value;
+            }
             set
             {
                 TValue oldValue;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.SoftwareForHardware.Core;
 using Cyravex.Base.Prism.SelectionTool.DeviceCreation;
 using Cyravex.Base.Services;
 using Cyravex.Base.SelectionTool.Services;
@@ -17,6 +18,7 @@ using Cyravex.Rule;
 using Cyravex.SelectionTool.Base.Rules;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Catalog;
+using Cyravex.SelectionTool.Product.SoftwareConnections.Model;
 using Cyravex.Tests.Shared;
 using Cyravex.Text;
 using Microsoft.Practices.Unity;
@@ -136,6 +138,20 @@ namespace Cyravex.SelectionTool.Product.Modules.Tests
             Graph.CreateModule(slots["2"], "6ES7511-1AK02-0AB0");
             Assert.Equal(new[] { "6ES7521-1BH00-0AB0", "6ES7522-1BF00-0AB0", "6ES7531-7KF00-0AB0", "6ES7522-5FF00-0AB0" },
                 select(slots["3"]));
+        }
+
+        [Fact]
+        public void Step7V14ForAnS71500_IsCreatedByTheSoftwareUpdater_WithItsLicence()
+        {
+            // As 047's new software popup hands the chosen STEP 7 V14 to the updater (its business command's step).
+            var plc = CreateAsNewDevice("S7_1500");
+            Assert.Contains("STEP7V14", SoftwareConnectionsHelper.GetPossibleNewSoftwareConnections("EngineeringSoftware", plc).Where(info => info.CanBeCreate).Select(info => info.Software));
+            var info = new SoftwareDeviceMetaInfos(Graph.GetParent<Project>(plc), plc, "STEP7V14", null, SoftwareDeviceMetaInfos.Actions.Add, "EngineeringSoftware");
+            var step7 = Env.Container.Resolve<ISoftwareForHardwareUpdater>().Update(new[] { info }).OfType<Device>().Single();
+
+            Assert.Equal(new[] { "6ES7822-1AA04-0YA5" }, Graph.GetArticles<Article>(step7, false).Select(article => article.Mlfb));
+            Assert.Same(step7, SoftwareSelectorHelper.GetConnections(plc, step7, "EngineeringSoftware").Single().Source);
+            Assert.Equal(new[] { "ProjectDeviceProperties", "FieldPg" }, Applications.GetModules(step7, Graph));
         }
 
         [Fact]

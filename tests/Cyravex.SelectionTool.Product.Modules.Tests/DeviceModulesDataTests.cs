@@ -170,6 +170,11 @@ namespace Cyravex.SelectionTool.Product.Modules.Tests
             var start = wizard.GetStartGroup(graph, device);
             Assert.Equal("OpenDevelopmentKitTarget", start.Name);
             Assert.Equal(new[] { "Colour" }, wizard.GetGroups(graph, start).Select(group => group.Name));
+
+            // Its assistant's filter categories (038's RootCategories) and the choices a category's groups offer.
+            var category = wizard.GetAssistantGroups(graph).Single();
+            Assert.Equal("Colour", category.Name);
+            Assert.Equal(new[] { "red", "blue" }, wizard.GetGroups(graph, category).SelectMany(group => wizard.GetSelectionOptionFromAssistantGroup(graph, group)).Select(option => option.Item2.Name));
         }
     }
 }

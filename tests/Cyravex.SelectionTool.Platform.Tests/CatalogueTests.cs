@@ -109,11 +109,11 @@ namespace Cyravex.SelectionTool.Platform.Tests
         {
             var products = Catalogue.Products;
             var all = products.GetAllMlfb(EditionsFilterMode.None);
-            Assert.Equal(120, all.Count());
+            Assert.Equal(123, all.Count());
             foreach (var mode in new[] { EditionsFilterMode.All, EditionsFilterMode.AllEditions, EditionsFilterMode.NoFilter, EditionsFilterMode.NoEditionsFilter, EditionsFilterMode.ShowAll, EditionsFilterMode.Both })
             {
                 Assert.Equal(all, products.GetAllMlfb(mode));
-                Assert.Equal(10, products.GetAllDeviceTypes(mode).Count());
+                Assert.Equal(53, products.GetAllDeviceTypes(mode).Count());
             }
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.SoftwareForHardware.Core;
@@ -8,6 +9,7 @@ using Cyravex.Base.Prism.SelectionTool.DeviceCreation;
 using Cyravex.Base.Services;
 using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Base.Windows.SelectionTool;
+using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
@@ -109,6 +111,35 @@ namespace Cyravex.SelectionTool.Product.Modules.Tests
             Assert.Equal("0", ArticleHelper.GetSlot(Graph, Graph.GetModules(station, false).Single()).Name);
             Assert.Equal(new[] { "ProjectDeviceProperties", "ModularDeviceConfigurator", "EngineeringSoftwareConnections" },
                 Applications.GetModules(station, Graph));
+        }
+
+        [Fact]
+        public void EachDeviceTypeOfTheNewDeviceCatalogue_IsCreatedAndOpensOnAModuleItOffers()
+        {
+            // The families below 060's root item, as its catalogue presenter loads them (CatalogItemViewModel.LoadSubCatalog).
+            var products = Env.Container.Resolve<IProductService>();
+            var root = new CatalogItem("DeviceFamilies", "", null, "DeviceFamilies", null) { Source = "Family", Position = "1" };
+            var families = products.GetCatalog("Family", root).ToList();
+            Assert.Equal(new[] { "Controller", "IoSystems", "Ipc", "IndustrialCommunication", "PowerSupplies", "IndustrialControls", "PlantConfigurations",
+                "IdentificationSystems", "DriveTechnology", "Software", "OtherDevices", "PowerDistribution" }, families.Select(family => family.Id));
+
+            // A device type ends the catalogue: 060 runs CreateDeviceCommandHelper (an IPC with its basic order number, an
+            // other device with its placeholder article), then goes to the device's first module, its properties.
+            foreach (var type in families.SelectMany(family => products.GetCatalog("Family", family)))
+            {
+                Assert.True(type.IsDeviceType);
+                var mlfb = IpcHelper.IsIpc(products, type.Id) ? products.GetArticlePropertyValue(type.Id, "BasicMlfb").AsString() : type.Id == "OtherDevice" ? "OtherDeviceArticle" : null;
+                var device = CreateAsNewDevice(type.Id, mlfb);
+                Assert.Equal("ProjectDeviceProperties", Applications.GetModules(device, Graph).First());
+            }
+
+            // The power supplies offer no direct choice: the catalogue ends on the family, whose assistant (036) suggests
+            // the SITOP articles its decision graph filters by output current.
+            Assert.Empty(products.GetCatalog("Family", families[4]));
+            var assistant = Env.Container.Resolve<IDecisionGraphEvaluationService>();
+            var suggested = assistant.CreateSubGraph(products.CreateDecisionGraph(new DeviceFamily("PowerSupplies")), CultureInfo.CurrentCulture, false);
+            Assert.Equal(new[] { "SitopModular", "SitopSystem", "SitopPsu8600" }, suggested.GetDevices(suggested.GetProjects(suggested.GetSolution()).Single())
+                .Select(article => products.GetDeviceTypesForArticle(article.DeviceTypeId, EditionsFilterMode.None).Single().Name).Distinct());
         }
 
         [Fact]

@@ -151,24 +151,41 @@ namespace Cyravex.SelectionTool.Product.Modules.Tests
             var catalogue = new HardwareCatalogViewModel(core);
             var business = Select(device);
 
-            // As the product overview selects a slot; the catalogue rebuilds for each slot.
-            Func<Slot, IEnumerable<string>> select = slot =>
+            // As the product overview selects a slot; the catalogue rebuilds for each slot selection, for the slot the
+            // configurator holds as chosen (none when the overview has cleared its selection).
+            Func<Slot, bool, IEnumerable<CatalogItemViewModel>> rebuild = (slot, chosen) =>
             {
                 var before = catalogue.RootCatalogItemArea;
-                core.SelectedSlots = new List<Slot> { slot };
-                business.Process(new SlotsSelectedMessage(this, core.SelectedSlots));
+                core.SelectedSlots = chosen ? new List<Slot> { slot } : new List<Slot>();
+                business.Process(new SlotsSelectedMessage(this, slot));
                 var watch = Stopwatch.StartNew();
                 while ((catalogue.RootCatalogItemArea == before || catalogue.CreateCatalogRunning) && watch.ElapsedMilliseconds < 10000)
                 {
                     Thread.Sleep(20);
                 }
                 Assert.NotNull(catalogue.RootCatalogItemArea);
-                return catalogue.RootCatalogItemArea.Children.SelectMany(folder => folder.Children).Select(item => item.CatalogItem.Mlfb);
+                return catalogue.RootCatalogItemArea.Children;
             };
+            Func<Slot, IEnumerable<string>> select = slot => rebuild(slot, true).SelectMany(folder => folder.Children).Select(item => item.CatalogItem.Mlfb);
             Assert.Equal(new[] { "6ES7511-1AK02-0AB0" }, select(slots["2"]));
             Graph.CreateModule(slots["2"], "6ES7511-1AK02-0AB0");
             Assert.Equal(new[] { "6ES7521-1BH00-0AB0", "6ES7522-1BF00-0AB0", "6ES7531-7KF00-0AB0", "6ES7522-5FF00-0AB0" },
                 select(slots["3"]));
+
+            // An S7-300's catalogue with no slot chosen also offers the engineering software entry, which opens the software
+            // popup. (035's slot filter keeps no entry but articles for a chosen slot; 011's S7-1500 filter needs a slot.)
+            var station = CreateAsNewDevice("S7_300");
+            core = new ConfiguratorCore { CurrentDevice = station };
+            catalogue = new HardwareCatalogViewModel(core);
+            Select(station);
+            var command = rebuild(Graph.GetSlots(Graph.GetRacks(station).Single()).First(), false).Single(item => item.IsCommand);
+            Assert.Equal(HardwareCatalogItemTypes.SoftwareForHardware, command.HardwareCatalogItemType);
+            PopupTypes? opened = null;
+            Action<PopupTypes, PopupAreas, object> open = (popup, area, infos) => opened = popup;
+            ConfiguratorLayoutHelper.OpenInfoPopup += open;
+            catalogue.ExecuteCatalogItemCommand.Execute(command).Wait();
+            ConfiguratorLayoutHelper.OpenInfoPopup -= open;
+            Assert.Equal(PopupTypes.SoftwareForHardware, opened);
         }
 
         [Fact]

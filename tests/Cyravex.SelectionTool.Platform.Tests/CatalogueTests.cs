@@ -16,7 +16,7 @@ namespace Cyravex.SelectionTool.Platform.Tests
             Assert.Equal("Controller", family.Name);
             var root = new CatalogItem("S7_1500", "", null, null, null) { Position = products.GetDeviceCatalogPosition("S7_1500"), Source = "S7_1500" };
             var folders = products.GetCatalog("S7_1500", root).ToList();
-            Assert.Equal(new[] { "CpuModules", "S7_1500.Io", "S7_1500.Rack" }, folders.Select(f => f.Id));
+            Assert.Equal(new[] { "CpuModules", "S7_1500.Io", "S7_1500.Rack", "NewEngineeringSoftwareCommand" }, folders.Select(f => f.Id));
             var modules = products.GetCatalog("S7_1500", folders[1]).ToList();
             Assert.Equal(new[] { "DI 16x24VDC BA", "DQ 8x24VDC/2A HF", "AI 8xU/I/RTD/TC ST", "DQ 8x230VAC/2A ST" }, modules.Select(m => m.Text));
             Assert.True(modules[0].IsArticle);

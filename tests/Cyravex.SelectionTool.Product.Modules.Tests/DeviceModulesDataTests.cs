@@ -134,12 +134,12 @@ namespace Cyravex.SelectionTool.Product.Modules.Tests
             }
 
             // The power supplies offer no direct choice: the catalogue ends on the family, whose assistant (036) suggests
-            // the SITOP articles its decision graph filters by output current.
+            // the SITOP articles its decision graph filters by output current (each result device carries its article id).
             Assert.Empty(products.GetCatalog("Family", families[4]));
             var assistant = Env.Container.Resolve<IDecisionGraphEvaluationService>();
             var suggested = assistant.CreateSubGraph(products.CreateDecisionGraph(new DeviceFamily("PowerSupplies")), CultureInfo.CurrentCulture, false);
             Assert.Equal(new[] { "SitopModular", "SitopSystem", "SitopPsu8600" }, suggested.GetDevices(suggested.GetProjects(suggested.GetSolution()).Single())
-                .Select(article => products.GetDeviceTypesForArticle(article.DeviceTypeId, EditionsFilterMode.None).Single().Name).Distinct());
+                .Select(result => products.GetDeviceTypesForArticle(result.DeviceTypeId, EditionsFilterMode.None).Single().Name).Distinct());
         }
 
         [Fact]

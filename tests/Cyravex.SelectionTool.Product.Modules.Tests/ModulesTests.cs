@@ -25,15 +25,24 @@ namespace Cyravex.SelectionTool.Product.Modules.Tests
     /// </summary>
     public class ModulesTests
     {
-        [Fact]
-        public void ThePropertiesModule_PrintsTheProjectsAndTheDevicesProperties_AndNothingElse()
+        /// <summary>
+        /// An empty graph holding a solution with the project "Line 1".
+        /// </summary>
+        private static Project NewProject(ISolutionGraph graph)
         {
-            var graph = Env.Container.Resolve<ISolutionGraph>();
             graph.Clear();
             var solution = SolutionFactory.CreateSolution("Solution");
             graph.Add(solution);
             var project = SolutionFactory.CreateProject("Line 1");
             graph.Add(solution, project);
+            return project;
+        }
+
+        [Fact]
+        public void ThePropertiesModule_PrintsTheProjectsAndTheDevicesProperties_AndNothingElse()
+        {
+            var graph = Env.Container.Resolve<ISolutionGraph>();
+            var project = NewProject(graph);
             project.Properties["Editor"] = "Jane";
             var device = graph.CreateDevice(project, "PLC_1", "S7_1500");
             device.Properties["ItemNotes"] = "spare";
@@ -67,11 +76,7 @@ namespace Cyravex.SelectionTool.Product.Modules.Tests
         public void ADevicesPropertiesPage_ShowsTheSettingsOfItsTypesPropertyFilter_WithTheirCurrentValues()
         {
             var graph = Env.Container.Resolve<ISolutionGraph>();
-            graph.Clear();
-            var solution = SolutionFactory.CreateSolution("Solution");
-            graph.Add(solution);
-            var project = SolutionFactory.CreateProject("Line 1");
-            graph.Add(solution, project);
+            var project = NewProject(graph);
             var products = Env.Container.Resolve<IProductService>();
 
             IEnumerable<string> Shown(string deviceType)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Input;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool;
 using Cyravex.Base.Prism.SelectionTool.Messages;
@@ -174,6 +175,18 @@ namespace Cyravex.SelectionTool.Program.Navigation.Tests
             // A device selected elsewhere is shown as selected in the tree.
             Business.Process(new DevicesSelectedMessage(this, _plc));
             Assert.True(Item("PLC").IsSelected);
+        }
+
+        [Fact]
+        public void The24VoltButton_OpensItsConfiguratorInTheProject_WithTheTreeSelectionCleared()
+        {
+            Start();
+            Tree.ItemSelectedCommand.Execute(Item("PLC"));
+
+            Assert.True(((ICommand)Tree.ShowDc24VoltConfiguratorCommand).CanExecute(null));
+            Tree.ShowDc24VoltConfiguratorCommand.Execute();
+            Assert.Equal("Dc24VoltConfigurator", App.GetCurrentState<ModuleInProjectSelectedState>().AppModule);
+            Assert.Empty(Tree.SelectedItems);
         }
 
         [Fact]

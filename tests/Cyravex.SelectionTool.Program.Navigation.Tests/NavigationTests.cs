@@ -190,6 +190,16 @@ namespace Cyravex.SelectionTool.Program.Navigation.Tests
         }
 
         [Fact]
+        public void TheNetworksButton_OpensTheLogicalNetworkConfigurator()
+        {
+            Start();
+
+            Assert.True(((ICommand)Tree.ShowNetworkConfiguratorCommand).CanExecute(null));
+            Tree.ShowNetworkConfiguratorCommand.Execute();
+            Assert.Equal("LogicalNetworkConfigurator", App.GetCurrentState<ModuleInProjectSelectedState>().AppModule);
+        }
+
+        [Fact]
         public void ChangesInTheSolution_RebuildTheTree_SelectingANewDevice_OrTheProjectOfADeletedOne()
         {
             Start();

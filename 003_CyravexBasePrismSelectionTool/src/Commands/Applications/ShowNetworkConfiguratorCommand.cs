@@ -4,14 +4,14 @@ using Cyravex.Base.SelectionTool.States;
 namespace Cyravex.Base.Prism.SelectionTool.Commands.Applications
 {
     /// <summary>
-    /// Shows the network configurator module named by the parameter, in the portal when the portal is
-    /// current, otherwise in the project.
+    /// Shows the network configurator module named by the parameter (the logical network configurator when
+    /// none is named), in the portal when the portal is current, otherwise in the project.
     /// </summary>
     public class ShowNetworkConfiguratorCommand : ApplicationCommand
     {
         public override bool CanExecute(object parameter)
         {
-            return !string.IsNullOrEmpty(parameter as string);
+            return true;
         }
 
         public override void Execute(object parameter)
@@ -19,7 +19,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Applications
             var moduleName = parameter as string;
             if (string.IsNullOrEmpty(moduleName))
             {
-                return;
+                moduleName = "LogicalNetworkConfigurator";
             }
 
             if (StateMachineClientApplication.GetCurrentState() is ModuleInPortalSelectedState)

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Windows.Input;
@@ -30,32 +32,17 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
     /// calculates and offers its devices: the S7-1500 with its rack, the chosen CPU and two 16-channel input
     /// modules (the ET 200MP interface module it looks up for an expansion station is there), the ET 200SP
     /// station with its mounting rail and interface module and the ET 200AL station with its interface module.
+    /// The CPU page's technical compare offers the available CPUs, and the one chosen there (the compare popup's
+    /// answer) becomes the CPU.
     /// </summary>
     public class PlantDataTests
     {
         [Fact]
         public void APlantConfiguration_IsOfferedTheConfigurator_AndTheChosenCpuAndInputModulesGoOnTheResultsS71500()
         {
-            var container = ProgramContainer.Create(typeof(AppSettings).Assembly);
-            FactoryPlugins.RegisterWithoutWpfServices(container);
-            var graph = container.Resolve<ISolutionGraph>();
-            var project = graph.CreateProject(graph.GetSolution() ?? graph.CreateSolution("Solution"), "Plant");
-            var device = graph.CreateDevice(project, "Plant_1", "PlantConfiguration");
-            Assert.Contains("PlantConfigurator", container.Resolve<IProductApplicationService>().GetModules(device, graph));
-
-            var business = container.Resolve<IStateMachineClientBusiness>();
-            business.Process();
-            business.Process(new DevicesSelectedMessage(this, device));
-            // As the module's wrapper, less the services that load WPF: statistics (SystemParameters), waiting popup, dialogs.
-            var wrapper = new ServiceWrapper(container.Resolve<IProductService>(), container.Resolve<ITextAppComponent>(), container.Resolve<ILocaleAppComponent>(), graph,
-                container.Resolve<IAccessoryTypeService>(), container.Resolve<ILogger>(), container.Resolve<IConfigurationWizardService>(), container.Resolve<IMlfbSearchService>(),
-                container.Resolve<IIpcService>(), null, container.Resolve<IGroupService>(), container.Resolve<IProductApplicationService>(),
-                business, container.Resolve<IUserSelectionService>(), container.Resolve<IChangeTrackingService>(), container.Resolve<ICommercialService>(), null, null,
-                container.Resolve<IDeviceFactoryService>());
-            // The program's user selection service saves each choice through a business command (WPF dialogs);
-            // the device's selections and articles are kept in the graph by the engine's local service.
-            var selections = new LocalGraphUserSelectionService(graph, wrapper.ProductService, device);
-            var core = new PlantConfiguratorMainViewModel(wrapper, wrapper.ChangeTrackingService, wrapper.CommercialService, null, null, business, selections).CreateCoreFromExternal();
+            ServiceWrapper wrapper;
+            var core = CreateCore(out wrapper);
+            Assert.Contains("PlantConfigurator", wrapper.ProductApplicationService.GetModules(core.GetCurrentDevice(), wrapper.GlobalSolutionGraph));
             var model = core.Model;
             UserSelectionStructureHelper.GetStringOnPage(model, "System", "Control").Value = "PlantConfigurator.System.S71500";
             Assert.Equal("PlantConfigurator.System.ET200SP", UserSelectionStructureHelper.GetStringOnPage(model, "System", "Periphery").Value);
@@ -94,6 +81,54 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
             Assert.False(page.ShowErrorMessages);
             Assert.Equal(2, page.PreviewArticles.Single(article => article.Mlfb == "6ES7521-1BH00-0AB0").Count);
             Assert.Contains(((AdditionalResultPageViewModel)page.AdditionalResultPage).OverviewRows, row => row.Name == "PlantConfigurator.ModuleTypes.DigitalInput" && row.Target == 32 && row.Actual == 32);
+        }
+
+        [Fact]
+        public void TheCpuPagesTechnicalCompare_OffersTheAvailableCpus_AndTheOneChosenThereBecomesTheCpu()
+        {
+            ServiceWrapper wrapper;
+            var core = CreateCore(out wrapper);
+            UserSelectionStructureHelper.GetStringOnPage(core.Model, "System", "Control").Value = "PlantConfigurator.System.S71500";
+            var page = new CpuImPageViewModel(core, core.GetPage("CpuIm"));
+            page.Refresh();
+            IEnumerable<string> compared = null;
+            Action<string> chosen = null;
+            // The main view model answers this request with the compare popup and calls back with the CPU chosen there.
+            core.TechnicalCompareRequested += (mlfbs, action) => { compared = mlfbs; chosen = action; };
+
+            var cpu = UserSelectionStructureHelper.GetStringOnPage(core.Model, "CpuIm", "Cpu");
+            // The data offers the S7-1500 one CPU, which the configurator preselects; cleared, the compare chooses it.
+            cpu.ClearValue();
+            page.ShowCpuTechnicalCompareCommand.Execute();
+            Assert.Equal(new[] { "6ES7511-1AK02-0AB0" }, compared);
+            Assert.False(cpu.HasValue);
+            chosen("6ES7511-1AK02-0AB0");
+            Assert.Equal("6ES7511-1AK02-0AB0", cpu.Value);
+        }
+
+        /// <summary>
+        /// The module's core for a new plant configuration, selected as the program selects it.
+        /// </summary>
+        private IUserSelectionConfiguratorCore CreateCore(out ServiceWrapper wrapper)
+        {
+            var container = ProgramContainer.Create(typeof(AppSettings).Assembly);
+            FactoryPlugins.RegisterWithoutWpfServices(container);
+            var graph = container.Resolve<ISolutionGraph>();
+            var project = graph.CreateProject(graph.GetSolution() ?? graph.CreateSolution("Solution"), "Plant");
+            var device = graph.CreateDevice(project, "Plant_1", "PlantConfiguration");
+            var business = container.Resolve<IStateMachineClientBusiness>();
+            business.Process();
+            business.Process(new DevicesSelectedMessage(this, device));
+            // As the module's wrapper, less the services that load WPF: statistics (SystemParameters), waiting popup, dialogs.
+            wrapper = new ServiceWrapper(container.Resolve<IProductService>(), container.Resolve<ITextAppComponent>(), container.Resolve<ILocaleAppComponent>(), graph,
+                container.Resolve<IAccessoryTypeService>(), container.Resolve<ILogger>(), container.Resolve<IConfigurationWizardService>(), container.Resolve<IMlfbSearchService>(),
+                container.Resolve<IIpcService>(), null, container.Resolve<IGroupService>(), container.Resolve<IProductApplicationService>(),
+                business, container.Resolve<IUserSelectionService>(), container.Resolve<IChangeTrackingService>(), container.Resolve<ICommercialService>(), null, null,
+                container.Resolve<IDeviceFactoryService>());
+            // The program's user selection service saves each choice through a business command (WPF dialogs);
+            // the device's selections and articles are kept in the graph by the engine's local service.
+            var selections = new LocalGraphUserSelectionService(graph, wrapper.ProductService, device);
+            return new PlantConfiguratorMainViewModel(wrapper, wrapper.ChangeTrackingService, wrapper.CommercialService, null, null, business, selections).CreateCoreFromExternal();
         }
     }
 }

@@ -33,6 +33,8 @@ using Cyravex.SelectionTool.Platform.Data.XmlDatabaseService;
 using Cyravex.SelectionTool.Platform.Data.XmlService;
 using Cyravex.SelectionTool.Platform.Product;
 using Cyravex.SelectionTool.Platform.Services;
+using Cyravex.SelectionTool.Platform.Siemens.Mall;
+using Cyravex.SelectionTool.Program.Cache;
 using Cyravex.SelectionTool.Platform.Text;
 using Cyravex.SelectionTool.ProductSystem.XML;
 using Cyravex.Text;
@@ -101,6 +103,9 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
             c.RegisterType<IRuleViolationsInformationService, RuleViolationsInformationService>(single());
             c.RegisterType<IMlfbSearchService, MlfbSearchService>(single());
             c.RegisterType<IClipboard, ClipboardService>(single());
+            c.RegisterType<ICacheAppComponent, CacheAppComponent>(single());
+            // Started without mall arguments, as the Bootstrapper builds it then: not connected.
+            c.RegisterType<ICommercialService, CommercialMallService>(single(), new InjectionConstructor(string.Empty, string.Empty, string.Empty, string.Empty, string.Empty));
             // The settings schedule their saving on the UI thread's context.
             SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
             c.RegisterType<IAppSettings, AppSettings>(single());

@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Input;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser.ViewModels;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Services;
@@ -124,6 +127,49 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Tests
 
             popup.ClosePopupCommand.Execute(null);
             Assert.Null(diagram.AdditionalInformationArea);
+            diagram.Dispose();
+        }
+
+        [Fact]
+        public void AnAsiNetworksAddSlave_ShowsItsChooserInTheDiagram_WhereTheArticleCheckedInTheTreeCanBeApplied()
+        {
+            // The chooser reads the accessory types through 003's wizard service.
+            FactoryPlugins.RegisterWithoutWpfServices(Container);
+            SolutionHelper.AddNetwork(_graph, _graph.GetSolution(), SolutionFactory.CreateNetwork(NetworkTypes.AsInterface));
+            var diagram = new ConfiguratorViewModel();
+
+            diagram.NetworkComponents.OfType<NetworkViewModel>().Single().CreateConnectedAsiSlaveCommand.Execute(null).Wait();
+            var chooser = (CatalogItemChooserViewModel)Assert.IsType<AsiChooserPopupViewModel>(diagram.AdditionalInformationArea).Content;
+            // As the tree item's radio button: checked, then its command.
+            var slave = chooser.CatalogItems.Single().Children.First();
+            slave.IsSelected = true;
+            chooser.SelectCommand.Execute(slave);
+            Assert.Equal("3RK2400-1BQ20-0AA3", chooser.Mlfb);
+            Assert.True(((ICommand)chooser.ApplyCommand).CanExecute(null));
+            // Apply builds the slave through a business command, whose transaction opens in 017's
+            // SolutionGraphAppComponent: built here, it would stay the graph's observer for the other tests.
+
+            chooser.AbortCommand.Execute();
+            Assert.Null(diagram.AdditionalInformationArea);
+            diagram.Dispose();
+        }
+
+        [Fact]
+        public void CtrlClickingANetwork_SelectsIt_AndTheDiagramsRemoveSelectionIsAskedAgain()
+        {
+            SolutionHelper.AddNetwork(_graph, _graph.GetSolution(), SolutionFactory.CreateNetwork(NetworkTypes.Profinet));
+            var diagram = new ConfiguratorViewModel();
+            var asked = 0;
+            EventHandler onAsked = (sender, e) => asked++;
+            diagram.RemoveSelectedItemsCommand.CanExecuteChanged += onAsked;
+            var network = diagram.NetworkComponents.OfType<NetworkViewModel>().Single();
+
+            diagram.MultiObjectSelectionCommand.Synchronous.Execute(network);
+
+            Assert.Equal(new[] { network.GetNetworkComponent() }, _core.SelectedObjects);
+            Assert.Equal(1, asked);
+            Assert.True(diagram.RemoveSelectedItemsCommand.Synchronous.CanExecute(null));
+            GC.KeepAlive(onAsked);
             diagram.Dispose();
         }
     }

@@ -1159,6 +1159,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
             CopyCommand.RaiseCanExecuteChanged();
             CutCommand.RaiseCanExecuteChanged();
             RemoveCommand.RaiseCanExecuteChanged();
+            RemoveSelectedItemsCommand.RaiseCanExecuteChanged();
             PasteCommand.RaiseCanExecuteChanged();
         }
 

@@ -306,11 +306,14 @@ namespace Cyravex.Talnedor.Product.NewDevice.ViewModels
         {
             var deviceFamily = _productService.GetDeviceFamilies(EditionsFilterMode.None).First(family => family.Name == catalogItem.Id);
 
+            // Taken first, as the switch unselects this module, whose Reset clears the target project.
+            var targetProject = _targetProject;
+
             // Switched first: the switch to the project view selects the project of a family selection.
             if (_applicationStateClient.GetCurrentState() is ModuleInPortalSelectedState)
                 _messenger.Publish(new SwitchViewTechMessage(this));
 
-            _businessStateClient.Process(new DeviceFamilySelectedMessage(this, deviceFamily, _targetProject));
+            _businessStateClient.Process(new DeviceFamilySelectedMessage(this, deviceFamily, targetProject));
             _applicationStateClient.Process(new ProjectModuleSelectedTechMessage(this, _productApplicationService.GetAssistentModule(deviceFamily)));
         }
 

@@ -74,15 +74,15 @@ namespace Cyravex.SelectionTool.Platform.Product
 
         /// <summary>
         /// The catalogue below the parent that can be plugged into the slot: articles the slot
-        /// takes and folders holding such articles, narrowed by the catalogue filter of the device
-        /// type. Without a slot every item counts.
+        /// takes, folders holding such articles and the command rows (no slot's article), narrowed
+        /// by the catalogue filter of the device type. Without a slot every item counts.
         /// </summary>
         public IEnumerable<CatalogItem> GetFilteredItems(Slot slot, Device device, ISolutionGraph solutionGraph, CatalogItem parentCatalogItem)
         {
             var catalogDevice = parentCatalogItem.Source ?? device.DeviceTypeId;
             var slotMlfbs = slot == null ? null : new HashSet<string>(_databaseService.GetSlotAssignment(slot.SlotTypeId));
             var items = _databaseService.GetCatalogItems(catalogDevice, parentCatalogItem, CultureInfo.CurrentUICulture)
-                                        .Where(item => slotMlfbs == null || FitsSlot(catalogDevice, item, slotMlfbs)).ToList();
+                                        .Where(item => slotMlfbs == null || item.IsCommand || FitsSlot(catalogDevice, item, slotMlfbs)).ToList();
 
             return CatalogFilterFactory.GetCatalogFilter(device.DeviceTypeId).GetFilterItems(slot, device, solutionGraph, parentCatalogItem, items, this).ToList();
         }

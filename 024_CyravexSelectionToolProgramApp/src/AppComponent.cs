@@ -1307,8 +1307,8 @@ namespace Cyravex.SelectionTool.Program.App
                     throw new AppComponentException("unknown AttachmentType");
             }
 
-            // The cast below needs each listed state to derive from
-            // ApplicationModuleSelectedState. In any other state the viewer is not opened.
+            // The loaded and waiting states have no module: as the feedback dialog, the viewer
+            // then opens over none. In any other state the viewer is not opened.
             IState currentState = this._services.StateMachineClientApplication.GetCurrentState();
 
             if ( ( currentState is ModuleInProjectSelectedState ) ||
@@ -1318,7 +1318,7 @@ namespace Cyravex.SelectionTool.Program.App
                 this._services.StateMachineClientApplication.Process(new DialogModuleSelectedTechMessage(
                     this,
                     "SendMailViewer",
-                    ((ApplicationModuleSelectedState)currentState).AppModule,
+                    (currentState as ApplicationModuleSelectedState)?.AppModule,
                     "Project")
                 {
                     AdditionalInformation = arguments.ToArray()

@@ -327,6 +327,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
                // do nothing.
                break;
             case CatalogConstants.EditModes.CatalogItem:
+            case CatalogConstants.EditModes.CatalogItemPreSelected:
             {
                var usedCatalogItem = catalogItem.ParentCatalogItem;
                // Grouping levels are skipped upward so the view shows the nearest real parent;

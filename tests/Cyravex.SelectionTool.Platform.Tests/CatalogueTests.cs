@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.SelectionTool.Platform.Product;
 using Xunit;
 
 namespace Cyravex.SelectionTool.Platform.Tests
@@ -115,6 +116,20 @@ namespace Cyravex.SelectionTool.Platform.Tests
                 Assert.Equal(all, products.GetAllMlfb(mode));
                 Assert.Equal(53, products.GetAllDeviceTypes(mode).Count());
             }
+        }
+
+        /// <summary>
+        /// A load feeder opens, as every SIRIUS type that New Device and the catalogue send to it, on the SIRIUS
+        /// configurator, beside its properties and the SIRIUS plant.
+        /// </summary>
+        [Fact]
+        public void ALoadFeeder_OffersTheSiriusConfigurator()
+        {
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "Feeders");
+            var feeder = graph.CreateDevice(graph.GetProjects(graph.GetSolution()).Single(), "Feeder_1", "LoadFeeder");
+
+            Assert.Equal(new[] { "ProjectDeviceProperties", "SiriusConfigurator", "SiriusPlantConfigurator" },
+                new ProductApplicationService(Catalogue.Database, Catalogue.Products).GetModules(feeder, graph));
         }
     }
 }

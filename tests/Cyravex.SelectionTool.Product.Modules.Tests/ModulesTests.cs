@@ -90,7 +90,7 @@ namespace Cyravex.SelectionTool.Product.Modules.Tests
             Assert.Equal(new[] { "S7_1500.General.RackLength=Auto", "Failsafe=Standard" }, Shown("S7_1500"));
             Assert.Equal(new[] { "ET200_SP.General.ServerModule=Auto" }, Shown("ET200_SP"));
             // A type whose file holds no device properties: the page collapses the grid.
-            Assert.Null(Shown("ET200_AL"));
+            Assert.Empty(Shown("ET200_AL"));
         }
     }
 }

@@ -27,6 +27,7 @@ namespace Cyravex.SelectionTool.Program.Solution.Tests
         public void HwConfigFile_BecomesAStationWithItsConvertedModules()
         {
             var container = ProgramContainer.Create(typeof(HwConfigImportTests).Assembly);
+            FactoryPlugins.RegisterWithoutWpfServices(container);
             var products = container.Resolve<IProductService>();
             var culture = container.Resolve<ILocaleAppComponent>().CurrentCulture;
             var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".cfg");

@@ -246,6 +246,14 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import
         return null;
       }
       frontConnectorReader.Filter(solutionGraph, device, currentSlot);
+      // The group the caller names (e.g. the front connectors of the chosen connection technology)
+      // is switched to where the reader offers it.
+      var namedGroup = frontConnectorReader.AccessoryGroups.OfType<Cyravex.Business.ProductDefinition.Model.Structure.Group>().FirstOrDefault(group => group.Name == connectionTechnolgyFrontConnector);
+      if (namedGroup != null)
+      {
+        frontConnectorReader.SwitchAccessoryGroup(namedGroup);
+        frontConnectorReader.SimplyRunProcessor();
+      }
       // Returns the first additional accessory after filtering by graph, device and slot, or null
       // when none remains.
       var frontConnector = frontConnectorReader.GetAdditionalAccessory().FirstOrDefault();

@@ -197,7 +197,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             _dc24VoltCalcService.CreateNetworkInterfaces(SolutionGraph, device, GetMaxPossibleCurrent());
 
             var interfaces = NetworkHelper.GetAllNetworkInterfaces(SolutionGraph, device, "Dc24Volt")
-                .Where(ni => ni.GetProperty("Dc24VoltInterfaceType").ToString() == "Dc24Volt2L");
+                .Where(ni => ni.GetProperty("Dc24VoltInterfaceType").ToString() == "Dc24Volt2L").ToList();
 
             foreach (var ni in interfaces)
             {

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
 using Cyravex.Base.Prism.SelectionTool.Commands.Applications;
 using Cyravex.Base.Prism.SelectionTool.Commands.Exceptions;
 using Cyravex.Base.Prism.SelectionTool.Messages;
@@ -7,9 +9,11 @@ using Cyravex.Base.SelectionTool.Message;
 using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Base.SelectionTool.States;
 using Cyravex.Base.Windows.Prism.Services;
+using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Logging;
+using Cyravex.MailInfo;
 using Cyravex.Messaging;
 using Cyravex.Reflection;
 using Cyravex.SelectionTool.Program.State.App;
@@ -24,6 +28,11 @@ namespace Cyravex.SelectionTool.Program.App.Tests
     /// <summary>
     /// The save question of a close answered with Yes: the app component shows the load/save
     /// dialog through ShowLoadSaveCommand and keeps the file open when the dialog is cancelled.
+    /// File > Send mail after File > Close, which leaves the application waiting for input: the app
+    /// component opens the mail viewer as a dialog over no module, as 003's ShowFeedbackCommand opens its
+    /// own. Its constructor resolves the program's services, 007's waiting popup service among them (WPF),
+    /// which aren't built here: the component stands as its constructor leaves it, given the application
+    /// state machine it reads. The mail attaches its file by hand (saving it first asks with a dialog).
     /// </summary>
     public class SaveQuestionTests : IDisposable
     {
@@ -89,6 +98,33 @@ namespace Cyravex.SelectionTool.Program.App.Tests
             Assert.True(command.CanExecute(null));
             Assert.True(command.CanExecute(ProjectActions.SaveAs));
             Assert.Throws<CommandException>(() => command.CanExecute("Print"));
+        }
+
+        [Fact]
+        public void SendMail_WhileTheApplicationWaitsForInput_OpensTheMailViewerOverNoModule()
+        {
+            var app = _container.Resolve<IStateMachineClientApplication>();
+            app.Process(new ApplicationModulesLoadedTechMessage(this));
+            app.Process(new ApplicationLoadedTechMessage(this));
+            app.Process(new ProjectModuleSelectedTechMessage(this, "Configurator"));
+            _container.Resolve<IMessenger>().Publish(new SolutionClosedMessage(this));
+            Assert.IsType<ApplicationWaitingForInputState>(app.GetCurrentState());
+
+            var component = (AppComponent)FormatterServices.GetUninitializedObject(typeof(AppComponent));
+            try
+            {
+                typeof(AppComponent).GetConstructor(Type.EmptyTypes).Invoke(component, null);
+            }
+            catch (TargetInvocationException)
+            {
+            }
+            var services = typeof(AppComponent).GetField("_services", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(component);
+            services.GetType().GetProperty("StateMachineClientApplication").SetValue(services, app);
+
+            component.OnShowSendMailViewerExecute(MailContexts.ManuallyAttachmentNeeded, true, null, new SendMailInfo("MB.PM.SendMail", AttachmentTypes.SimaticSelectionToolFile, null, null));
+            var dialog = (ModuleInDialogSelectedState)app.GetCurrentState();
+            Assert.Equal("SendMailViewer", dialog.AppModule);
+            Assert.Null(dialog.BackgroundAppModule);
         }
     }
 }

@@ -110,6 +110,28 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
             Assert.Contains(devices, device => device.DeviceTypeId == "SitopModular");
         }
 
+        /// <summary>
+        /// 224 digital inputs: beyond the central rack's two modules, twelve go on the ET 200MP station, more than
+        /// its interface module feeds on the backplane bus: the builder plugs the smallest system power supply of
+        /// its device type (group PowerModule24V) left of the interface module.
+        /// </summary>
+        [Fact]
+        public void TwelveInputModulesOnAnEt200Mp_TakeTheSmallestSystemPowerSupply()
+        {
+            var container = ProgramContainer.Create(typeof(AppSettings).Assembly);
+            FactoryPlugins.RegisterWithoutWpfServices(container);
+            var core = CreateCore(container, out var wrapper);
+            UserSelectionStructureHelper.GetBoolOnPage(core.Model, "PowerSupply", "AutoCreate").Value = false;
+            AddDigitalInputs(core, 224);
+
+            var result = Calculate(core, wrapper).Result;
+
+            Assert.True(result.Successful, string.Join(", ", result.ErrorMessages));
+            var station = result.ResultGraph.GetDevices().Single(device => device.DeviceTypeId == "ET200_MP");
+            Assert.Equal(new[] { "6ES7590-1AE80-0AA0", "6ES7505-0KA00-0AB0", "6ES7155-5AA00-0AC0" }.Concat(Enumerable.Repeat("6ES7521-1BH00-0AB0", 12)),
+                result.ResultGraph.GetArticles(station).Select(article => article.Mlfb));
+        }
+
         [Fact]
         public void TheCpuPagesTechnicalCompare_OffersTheAvailableCpus_AndTheOneChosenThereBecomesTheCpu()
         {

@@ -17,12 +17,15 @@ namespace Cyravex.SelectionTool.Product.ProductSearch.Tests
 {
     /// <summary>
     /// The info popup of a search hit in the program's container (tests/Shared/ProgramContainer.cs): its go to
-    /// catalogue button as the view asks it (CanExecute, then Execute).
+    /// catalogue button as the view asks it (CanExecute, then Execute). A family hit is its own catalogue entry; for a
+    /// device type hit the popup looks up the catalogue entry whose property DeviceType is the type.
     /// </summary>
     public class InfoPopupTests
     {
-        [Fact]
-        public void GoToCatalogue_OpensNewDeviceOnTheHitsFamily_AndClosesThePopup()
+        [Theory]
+        [InlineData("Controller", "DeviceFamily")]
+        [InlineData("S7_1500", "DeviceType")]
+        public void GoToCatalogue_OpensNewDeviceOnTheHitsCatalogueEntry_AndClosesThePopup(string id, string type)
         {
             var container = ProgramContainer.Create(typeof(InfoPopupTests).Assembly);
             var graph = container.Resolve<ISolutionGraph>();
@@ -33,7 +36,7 @@ namespace Cyravex.SelectionTool.Product.ProductSearch.Tests
             var locale = container.Resolve<ILocaleAppComponent>();
             var core = new ProductSearchCore(project, container.Resolve<IProductService>(), locale,
                 null, null, null, null, null, graph, null, null, null, null, null);
-            var popup = new InfoPopupViewModel(core, new AdvancedSearchResultPopupData("Controller", "DeviceFamily", null, locale.CurrentCulture), null, null);
+            var popup = new InfoPopupViewModel(core, new AdvancedSearchResultPopupData(id, type, null, locale.CurrentCulture), null, null);
             PopupCloseStates? closed = null;
             popup.Closed += (sender, state, result) => closed = state;
 
@@ -42,7 +45,7 @@ namespace Cyravex.SelectionTool.Product.ProductSearch.Tests
 
             var newDevice = app.GetCurrentState<ModuleInDialogSelectedState>();
             Assert.Equal("NewDevice", newDevice.AppModule);
-            Assert.Equal("Controller", newDevice.AdditionalInformation);
+            Assert.Equal(id, newDevice.AdditionalInformation);
             Assert.Same(project, newDevice.Identifiable);
             Assert.Equal(PopupCloseStates.Cancel, closed);
         }

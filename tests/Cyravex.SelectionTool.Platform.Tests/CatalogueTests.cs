@@ -17,7 +17,7 @@ namespace Cyravex.SelectionTool.Platform.Tests
             Assert.Equal("Controller", family.Name);
             var root = new CatalogItem("S7_1500", "", null, null, null) { Position = products.GetDeviceCatalogPosition("S7_1500"), Source = "S7_1500" };
             var folders = products.GetCatalog("S7_1500", root).ToList();
-            Assert.Equal(new[] { "CpuModules", "S7_1500.Io", "S7_1500.Rack", "NewEngineeringSoftwareCommand", "Catalog_PowerSupplies" }, folders.Select(f => f.Id));
+            Assert.Equal(new[] { "CpuModules", "S7_1500.Io", "S7_1500.Rack", "NewEngineeringSoftwareCommand", "Catalog_PowerSupplies", "S7_1500.Cm" }, folders.Select(f => f.Id));
             var modules = products.GetCatalog("S7_1500", folders[1]).ToList();
             Assert.Equal(new[] { "DI 16x24VDC BA", "DQ 8x24VDC/2A HF", "AI 8xU/I/RTD/TC ST", "DQ 8x230VAC/2A ST" }, modules.Select(m => m.Text));
             Assert.True(modules[0].IsArticle);
@@ -78,8 +78,9 @@ namespace Cyravex.SelectionTool.Platform.Tests
             Assert.False(products.AllowToSelectSlot(slots[4], SmallProject.DigitalInput, true, "S7_1500", graph));
 
             var root = new CatalogItem("S7_1500", "", null, null, null) { Position = products.GetDeviceCatalogPosition("S7_1500"), Source = "S7_1500" };
-            var folder = products.GetFilteredItems(slots[3], device, graph, root).Single();
-            Assert.Equal("S7_1500.Io", folder.Id);
+            var folders = products.GetFilteredItems(slots[3], device, graph, root).ToList();
+            Assert.Equal(new[] { "S7_1500.Io", "S7_1500.Cm" }, folders.Select(item => item.Id));
+            var folder = folders[0];
             Assert.Equal(new[] { "6ES7521-1BH00-0AB0", "6ES7522-1BF00-0AB0", "6ES7531-7KF00-0AB0", "6ES7522-5FF00-0AB0" }, products.GetFilteredItems(slots[3], device, graph, folder).Select(item => item.Mlfb));
             Assert.Equal("CpuModules", products.GetFilteredItems(slots[2], device, graph, root).Single().Id);
         }
@@ -88,12 +89,13 @@ namespace Cyravex.SelectionTool.Platform.Tests
         public void ArticlesOfDeviceTypesGroupsAndProperties()
         {
             var products = Catalogue.Products;
-            Assert.Equal(6, products.GetArticlesForDeviceType("ET200_SP", false, EditionsFilterMode.None).Count());
+            Assert.Equal(7, products.GetArticlesForDeviceType("ET200_SP", false, EditionsFilterMode.None).Count());
             Assert.DoesNotContain("6ES7193-6BP00-0DA0", products.GetArticlesForDeviceType("ET200_SP", true, EditionsFilterMode.None));
             Assert.Equal(new[] { "6ES7521-1BH00-0AB0", "6ES7526-1BH00-0AB0" }, products.GetArticleGroupMembers("S7_1500", EditionsFilterMode.None, "DigitalInput"));
             Assert.Equal(8, products.GetArticleGroupMembers(null, EditionsFilterMode.None, "DigitalInput").Count());
             Assert.Equal(new[] { "6ES7511-1AK02-0AB0" }, products.GetArticleGroupMembers(null, EditionsFilterMode.None, "Cpu", "Profinet"));
-            Assert.Equal(new[] { "6ES7521-1BH00-0AB0", "6ES7522-1BF00-0AB0", "6ES7531-7KF00-0AB0", "6ES7522-5FF00-0AB0", "6ES7526-1BH00-0AB0", "6ES7526-2BF00-0AB0", "6ES7505-0KA00-0AB0" },
+            Assert.Equal(new[] { "6ES7521-1BH00-0AB0", "6ES7522-1BF00-0AB0", "6ES7531-7KF00-0AB0", "6ES7522-5FF00-0AB0", "6ES7526-1BH00-0AB0", "6ES7526-2BF00-0AB0",
+                    "6ES7505-0KA00-0AB0", "6ES7547-1JF00-0AB0" },
                 products.GetArticlesByProperties("S7_1500", null, EditionsFilterMode.None, new Dictionary<string, string> { { "Width", "35" } }).Where(mlfb => mlfb != SmallProject.Cpu));
             Assert.Equal(new[] { "ArticleText", "Width" }, products.GetPropertiesFromIdentifiables(new[] { SmallProject.Cpu, "S7_1500" }, new[] { "ArticleText", "Width" }).Select(p => p.Key));
 
@@ -110,7 +112,7 @@ namespace Cyravex.SelectionTool.Platform.Tests
         {
             var products = Catalogue.Products;
             var all = products.GetAllMlfb(EditionsFilterMode.None);
-            Assert.Equal(128, all.Count());
+            Assert.Equal(131, all.Count());
             foreach (var mode in new[] { EditionsFilterMode.All, EditionsFilterMode.AllEditions, EditionsFilterMode.NoFilter, EditionsFilterMode.NoEditionsFilter, EditionsFilterMode.ShowAll, EditionsFilterMode.Both })
             {
                 Assert.Equal(all, products.GetAllMlfb(mode));

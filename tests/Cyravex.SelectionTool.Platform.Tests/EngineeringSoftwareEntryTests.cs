@@ -18,7 +18,7 @@ namespace Cyravex.SelectionTool.Platform.Tests
             var slots = graph.GetSlots(graph.GetRacks(station).Single()).OrderBy(slot => slot.SlotPositionInRack).ToList();
             var root = new CatalogItem("S7_300", "", null, null, null) { Position = products.GetDeviceCatalogPosition("S7_300"), Source = "S7_300" };
 
-            Assert.Equal(new[] { "S7_300.Io", "NewEngineeringSoftwareCommand" }, products.GetFilteredItems(slots[1], station, graph, root).Select(item => item.Id));
+            Assert.Equal(new[] { "S7_300.Io", "NewEngineeringSoftwareCommand", "S7_300.Cm" }, products.GetFilteredItems(slots[1], station, graph, root).Select(item => item.Id));
         }
     }
 }

@@ -169,7 +169,7 @@ namespace Cyravex.SelectionTool.Product.Modules.Tests
             Func<Slot, IEnumerable<string>> select = slot => rebuild(slot, true).SelectMany(folder => folder.Children).Select(item => item.CatalogItem.Mlfb);
             Assert.Equal(new[] { "6ES7511-1AK02-0AB0" }, select(slots["2"]));
             Graph.CreateModule(slots["2"], "6ES7511-1AK02-0AB0");
-            Assert.Equal(new[] { "6ES7521-1BH00-0AB0", "6ES7522-1BF00-0AB0", "6ES7531-7KF00-0AB0", "6ES7522-5FF00-0AB0" },
+            Assert.Equal(new[] { "6ES7521-1BH00-0AB0", "6ES7522-1BF00-0AB0", "6ES7531-7KF00-0AB0", "6ES7522-5FF00-0AB0", "6ES7547-1JF00-0AB0" },
                 select(slots["3"]));
 
             // An S7-300's catalogue with no slot chosen also offers the engineering software entry, which opens the software

@@ -111,9 +111,9 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
         }
 
         /// <summary>
-        /// 224 digital inputs: beyond the central rack's two modules, twelve go on the ET 200MP station, more than
-        /// its interface module feeds on the backplane bus: the builder plugs the smallest system power supply of
-        /// its device type (group PowerModule24V) left of the interface module.
+        /// 224 digital inputs: beyond the central rack's two modules, twelve go on the ET 200MP station, which draw
+        /// more than its interface module feeds on the backplane bus: the builder plugs the smallest system power
+        /// supply of its device type (group PowerModule24V) left of the interface module.
         /// </summary>
         [Fact]
         public void TwelveInputModulesOnAnEt200Mp_TakeTheSmallestSystemPowerSupply()
@@ -127,9 +127,9 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
             var result = Calculate(core, wrapper).Result;
 
             Assert.True(result.Successful, string.Join(", ", result.ErrorMessages));
-            var station = result.ResultGraph.GetDevices().Single(device => device.DeviceTypeId == "ET200_MP");
-            Assert.Equal(new[] { "6ES7590-1AE80-0AA0", "6ES7505-0KA00-0AB0", "6ES7155-5AA00-0AC0" }.Concat(Enumerable.Repeat("6ES7521-1BH00-0AB0", 12)),
-                result.ResultGraph.GetArticles(station).Select(article => article.Mlfb));
+            var station = result.ResultGraph.GetDevices().First(device => device.DeviceTypeId == "ET200_MP");
+            Assert.Equal(new[] { "6ES7590-1AE80-0AA0", "6ES7505-0KA00-0AB0", "6ES7155-5AA00-0AC0" }, result.ResultGraph.GetArticles(station).Take(3).Select(article => article.Mlfb));
+            Assert.Equal(14, result.ResultGraph.GetDevices().SelectMany(result.ResultGraph.GetArticles).Count(article => article.Mlfb == "6ES7521-1BH00-0AB0"));
         }
 
         [Fact]

@@ -56,15 +56,19 @@ namespace Cyravex.SelectionTool.Program.Solution.Tests
             ISolutionGraph graph = new SolutionGraph();
             var project = graph.CreateProject(graph.CreateSolution("HW Config Import"), "HwConfig_Import");
             var settings = new KeyValueContainer<string, object>();
-            settings.Properties.Add("ConnectionTechnology", "ScrewContacts");
+            settings.Properties.Add("ConnectionTechnology", "SpringContacts");
             var station = HwConfigS7300ImportHelper.ImportDevice(device, graph, products, project, settings, culture, out var unknown);
 
             Assert.Empty(unknown);
             Assert.Same(station, graph.GetDevices(project).Single());
             Assert.Equal("Station-3", station.Name);
-            var modules = graph.GetModulesPluggedInRacks(station).ToDictionary(module => ArticleHelper.GetSlot(graph, module).Name, module => module.Mlfb);
-            Assert.Equal("6ES7314-1AG14-0AB0", modules["2"]);
-            Assert.Equal("6ES7321-1BH02-0AA0", modules["4"]);
+            var modules = graph.GetModulesPluggedInRacks(station).ToDictionary(module => ArticleHelper.GetSlot(graph, module).Name);
+            Assert.Equal("6ES7314-1AG14-0AB0", modules["2"].Mlfb);
+            Assert.Equal("6ES7321-1BH02-0AA0", modules["4"].Mlfb);
+
+            // The signal module gets the front connector of the connection technology chosen (spring-loaded, not
+            // its accessory type's default screw-type group).
+            Assert.Equal(new[] { "6ES7392-1BJ00-0AA0" }, graph.GetAccessories(modules["4"]).Select(accessory => accessory.Mlfb));
         }
 
         /// <summary>

@@ -10,7 +10,9 @@ using System.Threading.Tasks;
 using Business.ProductDefinition.Extension.Structure;
 using Cyravex.Base.Prism.SelectionTool.Printing;
 using Cyravex.Base.SelectionTool.Printing;
+using Cyravex.IO;
 using Cyravex.Reflection;
+using Cyravex.SelectionTool.Platform.File;
 using Cyravex.SelectionTool.Platform.Siemens.Update;
 using Cyravex.Tests.Shared;
 using IpcPromotionTool.Base.IpcPromotionTool.Services;
@@ -147,6 +149,25 @@ namespace Cyravex.SelectionTool.MainUIModule.Tests
             settings.DefaultSaveLocation = "other";
             settings.ImportSettings(exported);
             Assert.Equal(location, settings.DefaultSaveLocation);
+        }
+
+        /// <summary>
+        /// AppComponent.FileSave's .tia branch (its question and dialogs are WPF): the file written, then its path's
+        /// file info added to the settings' recent projects, where 051's Local tab looks for platform Local.
+        /// </summary>
+        [Fact]
+        public void ASavedTiaFileIsARecentLocalProject()
+        {
+            var container = ProgramContainer.Create(typeof(AppSettings).Assembly);
+            var graph = container.Resolve<Cyravex.Business.SelectionTool.Model.ISolutionGraph>();
+            graph.CreateProject(graph.CreateSolution("S"), "P");
+            var file = Path.Combine(Path.GetDirectoryName(typeof(AppSettings).Assembly.Location), "Saved.tia");
+            new TiaFileSerializer { SolutionGraph = graph }.Serialize(file);
+
+            var settings = container.Resolve<Cyravex.Base.SelectionTool.Settings.IAppSettings>();
+            settings.AddRecentProject(PathHelper.GetPathFileInfo(file));
+            Assert.Contains(settings.RecentProjects, project => project.Path == file && project.Platform == FilePlatforms.Local);
+            File.Delete(file);
         }
     }
 }

@@ -22,9 +22,9 @@ namespace Cyravex.IO
         Any,
 
         /// <summary>
-        /// PathHelper gives a file with the TIA cloud extension this platform, and any other file ClassicV12.
+        /// PathHelper's names for a file with the TIA cloud extension (a cloud file) and for any other (a local file).
         /// </summary>
-        PortalV13,
-        ClassicV12
+        PortalV13 = Cloud,
+        ClassicV12 = Local
     }
 }

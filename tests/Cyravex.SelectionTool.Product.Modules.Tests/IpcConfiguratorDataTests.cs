@@ -1,4 +1,10 @@
+using System;
+using System.IO;
 using System.Linq;
+using Cyravex.Base.Prism.SelectionTool.Printing.Constants;
+using PrintingHelper = Cyravex.Base.Prism.SelectionTool.Printing.Utility.PrintingHelper;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.Printing.ValueObjects;
+using Cyravex.Base.SelectionTool.Printing;
 using Cyravex.Base.Services;
 using Cyravex.Base.Services.Resources;
 using Cyravex.Business.SelectionTool.Model;
@@ -36,6 +42,28 @@ namespace Cyravex.SelectionTool.Product.Modules.Tests
             var memory = ipc.GetIpcOptions(structure).Single();
             Assert.Equal(new[] { "Memory2GB", "Memory4GB" }, memory.Value.Select(value => value.Name));
             Assert.Equal("6AG4141-1AA17-0FB0", ipc.UpdateIpcMlfbByOption(structure, memory.Value.Last(), memory.Key));
+        }
+
+        /// <summary>
+        /// 042's export hands the print service the presenter's print object (here one with the IPC's order number: the
+        /// presenter names WPF) under "IpcConfiguratorData" and this template; the print manager's ReportCreator then
+        /// builds the logo's graphic presenter (a WPF view model), so the test goes beneath it: the template loaded and
+        /// the report exported as the print manager does, the logo empty.
+        /// </summary>
+        [Fact]
+        public void TheIpcExport_WritesTheIpcOnItsTemplatesPage()
+        {
+            var report = PrintingHelper.CreateReportWithTemplate(AppDomain.CurrentDomain.BaseDirectory + ConfigurationHelper.DataFolderPath + @"IpcConfigurator\Printing\Templates\IpcConfiguratorTemplate.mrt");
+            report.RegBusinessObject("LogoData", "LogoData", new LogoPrintObject(() => new byte[0]));
+            report.RegBusinessObject("IpcConfiguratorData", "IpcConfiguratorData", new IpcPrintObject { Mlfb = "6AG4141-1AA17-0FA0" });
+            report.Dictionary.SynchronizeBusinessObjects(4);
+            report.Render(false);
+            var options = new PrintOptions { TargetPath = Path.Combine(Path.GetTempPath(), "IpcExport.pdf"), TargetFormat = PrintFormats.Pdf };
+            PrintingHelper.Export(options, report);
+
+            var lines = File.ReadAllLines(options.TargetPath);
+            Assert.Contains("--- Page 1: IpcConfigurator", lines);
+            Assert.Contains("IpcConfiguratorData.Mlfb: 6AG4141-1AA17-0FA0", lines);
         }
     }
 }

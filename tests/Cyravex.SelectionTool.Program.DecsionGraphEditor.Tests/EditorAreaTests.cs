@@ -55,6 +55,13 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.Tests
         }
 
         [Fact]
+        public void TheAssistantsPowerSupplyGraph_OffersTheCopyOfItsCategory()
+        {
+            var graph = Env.Products.CreateDecisionGraph(new DeviceFamily("PowerSupplies"));
+            Assert.True(new EditorAreaViewModel(new DecisionGraphEditorModel("Filter") { DecisionGraph = graph }).SelectedCatagory.ShowCopyFeature);
+        }
+
+        [Fact]
         public void SearchText_AddsAHiddenSearchOptionOnceAndRemovesItsValue()
         {
             _editor.SearchTextboxText = "6ES7";

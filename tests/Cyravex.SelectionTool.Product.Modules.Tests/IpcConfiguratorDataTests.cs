@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Cyravex.Base.Prism.SelectionTool.Printing.Constants;
-using PrintingHelper = Cyravex.Base.Prism.SelectionTool.Printing.Utility.PrintingHelper;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.Printing.ValueObjects;
 using Cyravex.Base.SelectionTool.Printing;
 using Cyravex.Base.Services;
@@ -12,6 +11,7 @@ using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Base.Windows.SelectionTool;
 using Microsoft.Practices.Unity;
 using Xunit;
+using PrintingHelper = Cyravex.Base.Prism.SelectionTool.Printing.Utility.PrintingHelper;
 
 namespace Cyravex.SelectionTool.Product.Modules.Tests
 {

@@ -1,5 +1,6 @@
 // Stand-in for ComponentOne's C1DataGrid columns (not served by any registry): a column reads, writes and copies
-// the values of its cells through overridable methods; a template column shows its CellTemplate, other columns
+// the values of its cells through overridable methods; a template column shows its CellTemplate in a
+// ContentPresenter whose content is the row's item (as WPF's own DataGridTemplateColumn does), other columns
 // show the cell value as text. Columns made for AutoGenerateColumns read an item property.
 using System.ComponentModel;
 using System.Windows;
@@ -61,7 +62,7 @@ namespace C1.WPF.DataGrid
     {
         public DataTemplate CellTemplate { get; set; }
 
-        internal override FrameworkElement CreateCellContent(DataGridRow row) => CellTemplate?.LoadContent() as FrameworkElement ?? base.CreateCellContent(row);
+        internal override FrameworkElement CreateCellContent(DataGridRow row) => CellTemplate == null ? base.CreateCellContent(row) : new System.Windows.Controls.ContentPresenter { ContentTemplate = CellTemplate, Content = row.DataItem };
     }
 
     internal class DataGridPropertyColumn : DataGridColumn

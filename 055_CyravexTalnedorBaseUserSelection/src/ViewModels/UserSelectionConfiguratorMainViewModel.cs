@@ -209,7 +209,8 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels
 
 		/// <summary>
 		/// Opens a modal compare popup. On Cancel the callback is skipped; otherwise it gets
-		/// ResultInfos as a string, which is the mlfb the compare popup closed with.
+		/// ResultInfos as a string, which is the mlfb the compare popup closed with (null when it
+		/// closed without one, which the callbacks ignore).
 		/// </summary>
 		protected void OnTechnicalCompareRequested(IEnumerable<string> mlfbsToCompare, Action<string> mlfbSelectedAction)
 		{
@@ -222,7 +223,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels
 				return;
 			}
 
-		    mlfbSelectedAction?.Invoke(popupResult.ResultInfos.ToString());
+		    mlfbSelectedAction?.Invoke(popupResult.ResultInfos?.ToString());
 		}
 
         protected abstract IEnumerable<PageViewModel> GetPages(IUserSelectionConfiguratorCore core);

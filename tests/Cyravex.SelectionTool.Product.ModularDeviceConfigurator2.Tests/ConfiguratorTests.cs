@@ -7,6 +7,7 @@ using Cyravex.SelectionTool.Business.Rules.S7_LOGO8;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core.ValueObjects;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Configurator;
+using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Configurator.Details;
 using static Cyravex.Base.Prism.SelectionTool.Messages.ShowMdcRuleViolationTechMessage;
 using Microsoft.Practices.Unity;
 using Xunit;
@@ -17,8 +18,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
     /// The configurator of an S7-1500. The placing itself (MasterConfiguratorViewModel's
     /// OnPlaceCatalogItems and the business commands it runs) waits for the solution graph app
     /// component and the dialog service, whose WPF types can't load here; the core's request to
-    /// place is tested beneath it. MasterConfiguratorViewModel's overview areas (WPF data grid
-    /// types, tasks on the UI scheduler) bring Mono down, so the check area is built alone.
+    /// place is tested beneath it.
     /// </summary>
     public class ConfiguratorTests
     {
@@ -86,6 +86,17 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
             receiver.UpdateRuleConstraintViolations(null, new RuleConstraintViolation[0], null);
             Assert.Empty(check.Violations);
             check.Dispose();
+        }
+
+        /// <summary>
+        /// The summary's row of the rack, whose slots but the CPU's are empty, lists the CPU below it, not the rack again.
+        /// </summary>
+        [Fact]
+        public void TheSummaryOfARackWithEmptySlots_ListsItsArticles_NotTheRackItself()
+        {
+            var rack = Env.Graph.GetRacks(_device).Single();
+
+            Assert.Equal(new[] { "6ES7511-1AK02-0AB0" }, new SummaryItemViewModel(_core, rack).SummaryItems.Select(item => item.Mlfb));
         }
     }
 }

@@ -310,7 +310,8 @@ namespace Cyravex.Graph
 
         public IEnumerable<INode> GetNodesFromOutgoingEdges(INode node, AggregationType aggregation = AggregationType.Composite, Func<IEdge, bool> predicate = null)
         {
-            return GetOutgoingEdges(node, aggregation).Where(predicate ?? (e => true)).Select(e => e.Target);
+            // An empty slot is an edge from its rack back to the rack: a node is never below itself.
+            return GetOutgoingEdges(node, aggregation).Where(predicate ?? (e => true)).Select(e => e.Target).Where(target => !node.Equals(target));
         }
 
         public IEnumerable<T> GetNodesFromOutgoingEdges<T>(INode node, AggregationType aggregation = AggregationType.Composite, Func<IEdge, bool> predicate = null)

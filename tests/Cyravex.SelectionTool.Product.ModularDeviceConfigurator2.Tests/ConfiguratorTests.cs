@@ -1,13 +1,30 @@
 using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Base.AppComponents.Rules;
+using Cyravex.Base.Prism.SelectionTool;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions.ViewModels;
+using Cyravex.Base.SelectionTool.Message;
+using Cyravex.Base.SelectionTool.Services;
+using Cyravex.Base.Windows.SelectionTool;
+using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Model.Helper;
+using Cyravex.Business.SelectionTool.Services;
+using Cyravex.ComponentModel;
+using Cyravex.Logging;
+using Cyravex.Messaging;
 using Cyravex.Rule;
 using Cyravex.SelectionTool.Business.Rules.S7_LOGO8;
+using Cyravex.SelectionTool.MainUIModule;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core.ValueObjects;
+using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Configurator;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Configurator.Details;
+using Cyravex.SelectionTool.Program.Navigation;
+using Cyravex.ServiceLocation;
+using Cyravex.Tests.Shared;
+using Cyravex.Text;
 using static Cyravex.Base.Prism.SelectionTool.Messages.ShowMdcRuleViolationTechMessage;
 using Microsoft.Practices.Unity;
 using Xunit;
@@ -97,6 +114,53 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
             var rack = Env.Graph.GetRacks(_device).Single();
 
             Assert.Equal(new[] { "6ES7511-1AK02-0AB0" }, new SummaryItemViewModel(_core, rack).SummaryItems.Select(item => item.Mlfb));
+        }
+
+        /// <summary>
+        /// In the program's container: File > New's options (as its initial rule adds them), an S7-1500 from New Device
+        /// selected, then the configurator's tab. The module's state handler builds the configurator with its option
+        /// area over the solution's options, the catalogue and the popup manager.
+        /// </summary>
+        [Fact]
+        public void TheConfigurator_OpensOnANewProjectsS71500_WithItsOptionArea()
+        {
+            var locator = ServiceLocator.Current;
+            var container = ProgramContainer.Create(typeof(AppSettings).Assembly);
+            try
+            {
+                ProgramContainer.RegisterStatisticsBeforeWpf(container);
+                FactoryPlugins.RegisterWithoutWpfServices(container);
+                container.RegisterType<INavigationManager, NavigationManager>(new ContainerControlledLifetimeManager(), new InjectionConstructor(
+                    container.Resolve<IMessenger>(), container.Resolve<ILogger>(), container.Resolve<ISolutionGraph>(),
+                    container.Resolve<IProductApplicationService>(), container.Resolve<IChangeTrackingService>(), null));
+                var graph = container.Resolve<ISolutionGraph>();
+                var texts = container.Resolve<ITextProvider<string>>();
+                var solution = graph.CreateSolution("Solution");
+                var options = ConfigurationOptionHelper.CreateNewContainerIfNeeded(solution, graph);
+                ConfigurationOptionHelper.AddBaseOptionIfNeeded(graph, texts);
+                ConfigurationOptionHelper.AddDefaultOptionsIfNeeded(options, graph, texts);
+                var device = container.Resolve<IDeviceFactoryService>().GetFactory("S7_1500", graph).CreateDevice(graph.CreateProject(solution, "Line 1"), "PLC_1");
+                container.Resolve<ModularDeviceConfiguratorModule2>().Initialize();
+                var app = container.Resolve<IStateMachineClientApplication>();
+                var business = container.Resolve<IStateMachineClientBusiness>();
+                app.Process(new ApplicationModulesLoadedTechMessage(this));
+                app.Process(new ApplicationLoadedTechMessage(this));
+                business.Process();
+                business.Process(new DevicesSelectedMessage(this, device));
+
+                app.Process(new ProjectModuleSelectedTechMessage(this, ModularDeviceConfiguratorModule2.ApplicationModuleName));
+
+                var master = (MasterViewModel)container.Resolve<INavigationManager>().GetViewModelForModule(ModularDeviceConfiguratorModule2.ApplicationModuleName);
+                Assert.Equal(4, Assert.IsType<ConfigurationOptionSelectionViewModel>(master.ConfiguratorArea.ConfigurationOptionArea).OptionItems.Count);
+                Assert.NotNull(master.CatalogArea);
+                Assert.NotNull(master.PopupManagerArea);
+            }
+            finally
+            {
+                // Leaving the tab disposes the areas, which listen to the configurator's static events.
+                container.Resolve<IMessenger>().Publish(new AppModuleUnselectedTechMessage(this, ModularDeviceConfiguratorModule2.ApplicationModuleName));
+                ServiceLocator.SetAction(() => locator);
+            }
         }
     }
 }

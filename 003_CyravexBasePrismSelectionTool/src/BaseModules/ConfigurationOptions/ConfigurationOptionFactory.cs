@@ -26,10 +26,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions
                 case ValueObjects.ConfigurationOptionType.Simple:
                 case ValueObjects.ConfigurationOptionType.Product:
                 case ValueObjects.ConfigurationOptionType.Classification:
-                    return new ConfigurationOptionSelectionViewModel(metaInfo);
-
                 case ValueObjects.ConfigurationOptionType.Cascading:
-                    return new ModuleConfigurationOptionViewModel(metaInfo);
+                    return new ConfigurationOptionSelectionViewModel(metaInfo);
 
                 case ValueObjects.ConfigurationOptionType.ConfigurationOptionEditorPopup:
                 case ValueObjects.ConfigurationOptionType.ConfigurationEditor:

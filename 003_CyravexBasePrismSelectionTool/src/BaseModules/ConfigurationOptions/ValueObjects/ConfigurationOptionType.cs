@@ -15,7 +15,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions.Valu
     /// </summary>
     Simple,
     /// <summary>
-    /// The options of a device without configuration control, assigned to its articles.
+    /// The options of a device without configuration control, switched on or off for the device.
     /// </summary>
     Cascading,
     Product,

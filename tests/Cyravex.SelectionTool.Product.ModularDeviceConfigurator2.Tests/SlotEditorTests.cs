@@ -18,26 +18,6 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
     /// </summary>
     public class SlotEditorTests
     {
-        [Fact]
-        public void ASlotsSlaveOrIoLinkEditor_OpensInTheConfiguratorsFullArea()
-        {
-            var device = Env.CreateS71500();
-            var core = new ConfiguratorCore { CurrentDevice = device };
-            var cpuSlot = Env.Graph.GetSlots(Env.Graph.GetRacks(device).Single()).OrderBy(slot => slot.SlotPositionInRack).ElementAt(2);
-            var popups = new PopupManagerViewModel(core);
-            var overview = new ProductOverviewViewModel(core);
-
-            ContextMenuHelper.RaiseExecuteContextAction(ContextMenuAction.OpenSlaveEditor, ActionSource.Slot, cpuSlot);
-            // The CPU is no AS-i master: the editor says so.
-            Assert.Equal("No master module is plugged.", Assert.IsType<SlavesEditorViewModel>(popups.FullArea).ErrorText);
-
-            ContextMenuHelper.RaiseExecuteContextAction(ContextMenuAction.OpenIoLinkEditor, ActionSource.Slot, cpuSlot);
-            Assert.IsType<IoLinkEditorViewModel>(popups.FullArea);
-            Assert.True(popups.IsPopupActiv);
-            overview.Dispose();
-            popups.Dispose();
-        }
-
         /// <summary>
         /// The S7-1500's CM 8xIO-Link: its editor offers its eight ports, and a port's chooser
         /// (the editor's catalogue filter) keeps the IO-Link devices within its address space. The

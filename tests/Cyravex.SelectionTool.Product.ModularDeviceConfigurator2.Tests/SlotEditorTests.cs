@@ -1,6 +1,6 @@
 using System.Linq;
-using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Business.SelectionTool.Specific.IoLink;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser.ViewModels;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.IoLinkConfigurator.ViewModels;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Configurator;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Popups;
@@ -19,8 +19,9 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
     public class SlotEditorTests
     {
         /// <summary>
-        /// The S7-1500's CM 8xIO-Link: its editor offers its eight ports, and a port's chooser
-        /// (the editor's catalogue filter) keeps the IO-Link devices within its address space. The
+        /// The S7-1500's CM 8xIO-Link: its editor offers its eight ports, and the chooser a port's +
+        /// opens (003's article chooser, rooted at the IO-Link catalogue's position "0", with the
+        /// editor's catalogue filter) lists the IO-Link devices within its address space. The
         /// ET 200SP's CM AS-i Master ST: its slaves editor finds the master.
         /// </summary>
         [Fact]
@@ -32,14 +33,14 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
             var popups = new PopupManagerViewModel(core);
             var overview = new ProductOverviewViewModel(core);
             var ioLinkSlot = graph.GetSlots(graph.GetRacks(device).Single()).OrderBy(slot => slot.SlotPositionInRack).ElementAt(3);
-            var master = graph.CreateModule(ioLinkSlot, "6ES7547-1JF00-0AB0");
+            graph.CreateModule(ioLinkSlot, "6ES7547-1JF00-0AB0");
 
             ContextMenuHelper.RaiseExecuteContextAction(ContextMenuAction.OpenIoLinkEditor, ActionSource.Slot, ioLinkSlot);
-            Assert.Equal(8, Assert.IsType<IoLinkEditorViewModel>(popups.FullArea).IoLinkListDevices.Count);
-            var filter = new IoLinkDeviceCatalogFilter(Env.Products, master, new string[0]).FilterPredicate;
-            var root = new CatalogItem("IoLink", "", null, "DeviceType", null) { Source = "IoLink", Position = Env.Products.GetDeviceCatalogPosition("IoLink") };
-            var ioLinkDevices = Env.Products.GetCatalog("IoLink", Env.Products.GetCatalog("IoLink", root).Single());
-            Assert.Equal(new[] { "6ES7141-5AH00-0BA0", "6ES7142-5AF00-0BA0" }, ioLinkDevices.Where(item => filter(item)).Select(item => item.Mlfb));
+            var editor = Assert.IsType<IoLinkEditorViewModel>(popups.FullArea);
+            Assert.Equal(8, editor.IoLinkListDevices.Count);
+            editor.IoLinkListDevices[0].IoLinkDevices.Single().CreateElementCommand.Execute();
+            var chooser = (ArticleChooserViewModel)Assert.IsType<IoLinkChooserPopupViewModel>(editor.PopupArea).Content;
+            Assert.Equal(new[] { "6ES7141-5AH00-0BA0", "6ES7142-5AF00-0BA0" }, chooser.CatalogItems.SelectMany(folder => folder.Children).Select(item => item.CatalogItem.Mlfb));
 
             var asiSlot = graph.CreateSlot(graph.CreateRack(graph.CreateDevice(graph.GetProject(device), "IO device_1", "ET200_SP"), "6ES5710-8MA11"), "1");
             graph.CreateModule(asiSlot, "3RK7137-6SA00-0BC1");

@@ -112,28 +112,9 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
             Assert.Equal("IoLink", device.DeviceTypeId);
             Assert.Equal("6ES7141-5AH00-0BA0", graph.GetArticlesPluggedInRacks(device).Single().Mlfb);
             Assert.Same(device, ConnectionHelper.GetConnections(graph, master).Single(connection => connection.ConnectionType == "IoLinkDevice").Target);
-        }
 
-        /// <summary>
-        /// New Device's catalogue presenter (003's catalogue MasterViewModel, which takes 021's WPF popup
-        /// service) counts as it builds the recommendations of the program's graph, each article's order
-        /// number a source: an IO-Link device the editor's Apply added holds its rack among them.
-        /// </summary>
-        [Fact]
-        public void NewDevicesCatalogue_CountsTheRecommendations_AfterTheIoLinkEditorAddedADevice()
-        {
-            var graph = Catalogue.Container.Resolve<ISolutionGraph>();
-            var station = Catalogue.Container.Resolve<IDeviceFactoryService>().GetFactory("ET200_AL", graph);
-            var project = NewProject(graph, "IO-Link line 2");
-            station.CreateDevice(project, "ET200AL_2");
-            RunStep(new UpdateIoLinkDevicesCommand
-            {
-                TargetProject = project,
-                MasterArticle = station.AddArticle("6ES7147-5JD00-0BA0"),
-                IoDevicesToAdd = new[] { new IoLinkDevice(4, new[] { new IoLinkArticle("6ES7141-5AH00-0BA0", Enumerable.Empty<string>(), 0) }) },
-                IoDevicesToRemove = Enumerable.Empty<Article>()
-            });
-
+            // New Device's catalogue presenter (which takes 021's WPF popup service) counts the recommendations of the
+            // program's graph as it builds, each article's order number a source, the IO-Link device's rack among them.
             Catalogue.Container.Resolve<IRecommendationService>().GetRecommendationsCount(graph);
         }
 

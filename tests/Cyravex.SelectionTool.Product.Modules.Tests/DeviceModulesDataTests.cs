@@ -7,22 +7,17 @@ using System.Threading;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.SoftwareForHardware.Core;
 using Cyravex.Base.Prism.SelectionTool.DeviceCreation;
 using Cyravex.Base.Services;
-using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Base.Windows.SelectionTool;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.Specific.DeviceCreation;
-using Cyravex.ComponentModel;
-using Cyravex.Logging;
 using Cyravex.Rule;
-using Cyravex.SelectionTool.Base.Rules;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Catalog;
 using Cyravex.SelectionTool.Product.SoftwareConnections.Model;
 using Cyravex.Tests.Shared;
-using Cyravex.Text;
 using Microsoft.Practices.Unity;
 using Xunit;
 
@@ -45,17 +40,7 @@ namespace Cyravex.SelectionTool.Product.Modules.Tests
         {
             var container = (UnityContainer)Env.Container;
             FactoryPlugins.RegisterWithoutWpfServices(container);
-            // The engine with the globals SolutionGraphAppComponent's constructor gives it.
-            Rules = container.Resolve<IRulesEngine>();
-            foreach (var global in new object[] { container.Resolve<ISolutionGraph>(), container.Resolve<INetworkDevicePlacementService>(),
-                container.Resolve<IProductService>(), container.Resolve<ITextProvider<string>>(), container.Resolve<IChangeTrackingService>(),
-                container.Resolve<INonPersistentProductService>(), container.Resolve<ISoftwareForHardwareUpdater>(), container.Resolve<IGroupService>() })
-            {
-                Rules.AddGlobal(global);
-            }
-            RulesLoader.Load(Rules);
-            Rules.AddGlobal(container.Resolve<ICalculationServiceLocator>());
-            Rules.AddGlobal(container.Resolve<ILogger>());
+            Rules = ProgramRules.Create(container);
         }
 
         private static ISolutionGraph Graph => Env.Container.Resolve<ISolutionGraph>();
@@ -73,14 +58,8 @@ namespace Cyravex.SelectionTool.Product.Modules.Tests
                 factory.AddDefaultAccessories(factory.AddArticle(articleMlfb));
             }
 
-            // As SolutionGraphAppComponent.FireAllRules(device): the initial group, then the device's groups. The final
-            // group is left out: its NonPersistentArticlePropertiesAutoRule reads the structured context of 024's
-            // AppComponent, which holds WPF services.
-            Rules.Assert(device);
-            var initial = Rules.Groups.Where(g => g.Name.EndsWith(".GeneralInitial")).ToList();
-            var own = Rules.Groups.Where(g => !initial.Contains(g) && !g.Name.EndsWith(".GeneralFinal") && g.MemberPredicate.Execute(device));
-            Rules.FireAllRules(initial, own, new IRulesGroup[0]);
-            Rules.RetractAll();
+            // As SolutionGraphAppComponent.FireAllRules(device), less the final group.
+            ProgramRules.Fire(Rules, device);
             return device;
         }
 

@@ -9,19 +9,12 @@ using Cyravex.Base.Prism.SelectionTool.Commands.Business;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
-using Cyravex.Base.SelectionTool.Services;
-using Cyravex.Base.Services;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Business.SelectionTool.Specific.DeviceCreation;
-using Cyravex.ComponentModel;
-using Cyravex.Logging;
-using Cyravex.Rule;
-using Cyravex.SelectionTool.Base.Rules;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core.ValueObjects;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
-using Cyravex.Text;
+using Cyravex.Tests.Shared;
 using Microsoft.Practices.Unity;
 using Xunit;
 
@@ -53,31 +46,6 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
         private static void RunStep(BusinessCommand command)
         {
             typeof(BusinessCommand).GetMethod("ExecuteInternal", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(command, new object[] { null });
-        }
-
-        /// <summary>
-        /// Fires the device's rules as 017's SolutionGraphAppComponent.FireAllRules(device) does, on the engine with
-        /// the globals its constructor gives it: the initial group, then the device's own groups (the final group
-        /// reads 024's AppComponent, which holds WPF services).
-        /// </summary>
-        private static void FireRules(Device device)
-        {
-            var container = Catalogue.Container;
-            var rules = container.Resolve<IRulesEngine>();
-            foreach (var global in new object[] { container.Resolve<ISolutionGraph>(), container.Resolve<INetworkDevicePlacementService>(),
-                Catalogue.Products, container.Resolve<ITextProvider<string>>(), container.Resolve<IChangeTrackingService>(),
-                container.Resolve<INonPersistentProductService>(), container.Resolve<ISoftwareForHardwareUpdater>(), container.Resolve<IGroupService>() })
-            {
-                rules.AddGlobal(global);
-            }
-            RulesLoader.Load(rules);
-            rules.AddGlobal(container.Resolve<ICalculationServiceLocator>());
-            rules.AddGlobal(container.Resolve<ILogger>());
-            rules.Assert(device);
-            var initial = rules.Groups.Where(g => g.Name.EndsWith(".GeneralInitial")).ToList();
-            var own = rules.Groups.Where(g => !initial.Contains(g) && !g.Name.EndsWith(".GeneralFinal") && g.MemberPredicate.Execute(device));
-            rules.FireAllRules(initial, own, new IRulesGroup[0]);
-            rules.RetractAll();
         }
 
         private static string[] Articles(string deviceType, string position)
@@ -143,7 +111,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Tests
 
             // The command's transaction then fires the new device's rules (013's IO-Link rules read its device type's file).
             var device = ProjectHelper.GetDevices(graph, SolutionHelper.GetProjects(graph, project).Single()).Single();
-            FireRules(device);
+            ProgramRules.Fire(ProgramRules.Create(Catalogue.Container), device);
             Assert.Equal("IoLink", device.DeviceTypeId);
             Assert.Equal("6ES7141-5AH00-0BA0", graph.GetArticlesPluggedInRacks(device).Single().Mlfb);
             Assert.Same(device, ConnectionHelper.GetConnections(graph, master).Single(connection => connection.ConnectionType == "IoLinkDevice").Target);

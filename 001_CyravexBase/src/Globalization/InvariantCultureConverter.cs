@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Cyravex.Base.Locale;
 using Cyravex.ServiceLocation;
 
@@ -70,9 +71,8 @@ namespace Cyravex.Base.Globalization
 
         public static double StringToDouble(string value)
         {
-            // The check parses with the thread culture, while the conversion below uses the
-            // application culture, so the two cultures can read the same text differently.
-            if (!double.TryParse(value, out double result))
+            // The check and the conversion below both use the application culture.
+            if (!double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, LocaleAppComponent.CurrentCulture, out double result))
             {
                 return 0.0;
             }

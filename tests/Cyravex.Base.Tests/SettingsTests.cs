@@ -77,10 +77,22 @@ namespace Cyravex.Base.Tests
             provider.SetPropertyValues(_context, values);
 
             provider.Reset(_context);
-            Assert.Equal("fr", provider.GetPropertyValues(_context, Properties())["Language"].PropertyValue);
+            Assert.Equal("en", provider.GetPropertyValues(_context, Properties())["Language"].PropertyValue);
             Assert.Equal("en", Read()["Language"].PropertyValue);
             provider.Upgrade(_context, Properties());
             Assert.Equal("en", provider.GetPropertyValues(_context, Properties())["Language"].PropertyValue);
+        }
+
+        [Fact]
+        public void AnXmlSettingWithoutValue_IsStillReturned()
+        {
+            Directory.CreateDirectory(_folder);
+            File.WriteAllText(Path.Combine(_folder, "user.config"),
+                "<configuration><userSettings><settings><setting name=\"RecentFiles\" serializeAs=\"Xml\" /></settings></userSettings></configuration>");
+
+            var read = Read();
+
+            Assert.Equal(new[] { "Language", "RecentFiles" }, read.Cast<SettingsPropertyValue>().Select(value => value.Name).OrderBy(name => name));
         }
 
         [Fact]

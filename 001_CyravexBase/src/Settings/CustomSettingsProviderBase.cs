@@ -172,21 +172,16 @@ namespace Cyravex.Base.Settings
                     {
                         XElement valueElement = settingElement.Element(ValueTag);
 
-                        if (valueElement == null)
+                        // A missing value element or one with no child element leaves
+                        // SerializedValue unset, so the property keeps its default.
+                        XElement innerContentElement = valueElement == null
+                            ? null
+                            : valueElement.Elements().FirstOrDefault();
+
+                        if (innerContentElement != null)
                         {
-                            // A missing value element or one with no child element leaves
-                            // SerializedValue unset, so the property keeps its default.
-                            continue;
+                            settingsPropertyValue.SerializedValue = innerContentElement.ToString();
                         }
-
-                        XElement innerContentElement = valueElement.Elements().FirstOrDefault();
-
-                        if (innerContentElement == null)
-                        {
-                            continue;
-                        }
-
-                        settingsPropertyValue.SerializedValue = innerContentElement.ToString();
                     }
                     else
                     {
@@ -237,11 +232,12 @@ namespace Cyravex.Base.Settings
 
         /// <summary>
         /// Discards every stored value by overwriting the file with an empty document; the cache is
-        /// left as it is.
+        /// cleared so the next load rereads the file.
         /// </summary>
         public void Reset(SettingsContext context)
         {
             CreateEmptyConfig();
+            _settingsDictionary.Clear();
         }
 
         /// <summary>

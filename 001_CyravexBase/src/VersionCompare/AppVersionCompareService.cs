@@ -80,7 +80,10 @@ namespace Cyravex.Base.VersionCompare
 
             foreach (var version in compareDatas)
             {
-                table.Columns.Add(new DataColumn(version.LocalizedName));
+                if (!table.Columns.Contains(version.LocalizedName))
+                {
+                    table.Columns.Add(new DataColumn(version.LocalizedName));
+                }
             }
 
             var features = new List<Feature>();

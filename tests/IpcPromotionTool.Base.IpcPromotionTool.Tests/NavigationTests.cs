@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using IpcPromotionTool.Base.IpcPromotionTool.Navigation;
 using IpcPromotionTool.Base.IpcPromotionTool.Navigation.Model;
 using Xunit;
 
@@ -39,6 +40,20 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Tests
             Assert.False(module.IsRegionalAllowed);
             Assert.IsType<NavigationAssociation>(factory.CreateEdge(new Dictionary<string, object> { { "Type", "NavigationAssociation" } }));
             Assert.Throws<NavigationGraphException>(() => factory.CreateNode(new Dictionary<string, object> { { "Type", "NavigationElement" } }));
+        }
+
+        [Fact]
+        public void ClonedElements_KeepTheirTypeAndValues()
+        {
+            var module = new AppModule("M", 2, true, false) { Location = NavigationItemLocations.Left };
+            var group = new AppModuleGroup("G", 1) { IconName = "Icon" };
+
+            var moduleClone = Assert.IsType<AppModule>(module.Clone());
+            var groupClone = Assert.IsType<AppModuleGroup>(group.Clone());
+
+            Assert.Equal(new object[] { module.Id, "M", 2, true, false, NavigationItemLocations.Left },
+                new object[] { moduleClone.Id, moduleClone.ModuleId, moduleClone.Sort, moduleClone.IsHeadquaterAllowed, moduleClone.IsRegionalAllowed, moduleClone.Location });
+            Assert.Equal(new object[] { group.Id, "G", 1, "Icon" }, new object[] { groupClone.Id, groupClone.GroupId, groupClone.Sort, groupClone.IconName });
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using Cyravex;
@@ -29,9 +30,37 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Navigation.Model
 
         public override object Clone()
         {
-            var clone = new NavigationElement(Type, Sort);
+            NavigationElement clone;
 
-            CopyPropertiesTo(clone);
+            if (GetType() == typeof(NavigationElement))
+            {
+                clone = new NavigationElement(Type, Sort);
+            }
+            else
+            {
+                // Subclasses are rebuilt through their public constructor, each parameter taken from
+                // the property of the same name (moduleId from ModuleId), so the clone keeps its type.
+                var constructor = GetType().GetConstructors().First();
+                var arguments = constructor.GetParameters()
+                    .Select(parameter => GetType()
+                        .GetProperty(parameter.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase)
+                        .GetValue(this, null))
+                    .ToArray();
+
+                clone = (NavigationElement)constructor.Invoke(arguments);
+            }
+
+            // Values the constructor already gave the clone are not set again: the private setter
+            // of Sort can't be reached through a subclass.
+            foreach (var property in GetProperties())
+            {
+                if (null != GetType().GetProperty(property.Key) && Equals(clone.GetProperty(property.Key), property.Value))
+                {
+                    continue;
+                }
+
+                clone.SetProperty(property.Key, property.Value);
+            }
 
             return clone;
         }

@@ -115,20 +115,20 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Services
                             select new CatalogItem(art.Mlfb, art.Text, art.ArticleType.ToString(), "Article", parentCatalogItem)).
                 ToList();
 
-            // Articles are numbered from 1, while article groups start at 0, so a group and an
-            // article under the same parent can both end in ".1"; GetCatalogItem returns whichever
-            // it meets first.
+            // Articles are numbered after the article groups (from 1 when there are no groups),
+            // so a group and an article under the same parent never share a position.
+            var firstArticleIndex = Math.Max(groups.Count(), 1);
             for (int i = 0; i < articles.Count(); i++)
             {
                 if (string.IsNullOrEmpty(articles[i].Position))
                 {
                     // A new CatalogItem normally has no position, so this branch gives e.g. "0.3"
                     // under parent "0"; the else branch appends to a position that is already set.
-                    articles[i].Position = parentCatalogItem.Position + "." + (1 + i);
+                    articles[i].Position = parentCatalogItem.Position + "." + (firstArticleIndex + i);
                 }
                 else
                 {
-                    articles[i].Position += "." + (i + 1);
+                    articles[i].Position += "." + (firstArticleIndex + i);
                 }
             }
 
@@ -151,8 +151,7 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Services
                     return item;
                 }
 
-                // SingleOrDefault throws if two direct children share the position being searched,
-                // which the group and article numbering above can produce.
+                // SingleOrDefault throws if two direct children share the position being searched.
                 catalogItem = item.Children.SingleOrDefault(c => c.Position == catalogPosition);
 
                 if (null == catalogItem)
@@ -242,9 +241,24 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Services
 
             for (var i = 0; i < result.Count; i++)
             {
-                // Only the top-level family items are renumbered; their children keep the
-                // positions assigned when they were built.
+                // The top-level family items are renumbered, and the position prefix of their
+                // descendants is updated to match.
+                var oldPosition = result[i].Position;
                 result[i].Position = string.Format("0.{0}", i + (lastTypeIndex + 1));
+                ReplacePositionPrefix(result[i].Children, oldPosition + ".", result[i].Position + ".");
+            }
+        }
+
+        private static void ReplacePositionPrefix(IEnumerable<CatalogItem> children, string oldPrefix, string newPrefix)
+        {
+            foreach (var child in children)
+            {
+                if (null != child.Position && child.Position.StartsWith(oldPrefix, StringComparison.Ordinal))
+                {
+                    child.Position = newPrefix + child.Position.Substring(oldPrefix.Length);
+                }
+
+                ReplacePositionPrefix(child.Children, oldPrefix, newPrefix);
             }
         }
 
@@ -610,8 +624,8 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Services
 
                 var items = AddNodesForParent(subFamilyStructure, parentCatalogItem, subFamilyStructure.GetProductDefinition()).ToList();
 
-                // Last() throws if the type catalog produced no items.
-                OptimizedFamilyItemsPositions(items, result.Last());
+                // If the type catalog produced no items, the family items keep their positions.
+                OptimizedFamilyItemsPositions(items, result.LastOrDefault());
 
                 result.AddRange(items);
 

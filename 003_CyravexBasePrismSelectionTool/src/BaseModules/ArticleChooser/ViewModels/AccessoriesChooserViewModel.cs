@@ -345,6 +345,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser.ViewModels
 
 			var slots = _metaInfos.Slots.ToList();
 			var graphPathValuesList = new List<IEnumerable<KeyValuePair<string, IScalarTypeDictionary<string, object>>>>();
+			var serializedGraphPathValuesList = new List<string>();
 			// Gibt es keine Slots, dann kann man auch nicht die OptionsValue-Informationen bestimmen
 			if (null == slots.FirstOrDefault())
 			{
@@ -388,12 +389,13 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser.ViewModels
 				if (!string.IsNullOrEmpty(modulePropertyValue))
 				{
 					graphPathValuesList.Add(new GraphPathSerializer().Deserialize(modulePropertyValue));
+					serializedGraphPathValuesList.Add(modulePropertyValue);
 				}
 			}
 
-			// This comparison is by reference between separately deserialized results, so two or
-			// more entries make it throw even when they hold equal values.
-			if (graphPathValuesList.Any(graphPathValues => graphPathValuesList.First() != graphPathValues))
+			// This comparison is by value on the stored strings, so only entries that differ from
+			// the first one make it throw.
+			if (serializedGraphPathValuesList.Any(serializedGraphPathValues => serializedGraphPathValuesList.First() != serializedGraphPathValues))
 			{
 				throw new Exception("Warnung ausgeben");
 			}

@@ -136,9 +136,12 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser.ViewModels
         /// </summary>
         private void DefineCurrentAccessoryValue() {
             var selectedValue = _accessoryOption.GetPropertyValue<object>("Value");
-            // With no stored value the previous display value is kept, including on Refresh.
-            if (selectedValue == null)
+            // With no stored value nothing is displayed, including on Refresh.
+            if (selectedValue == null) {
+                _accessoryValue = null;
+                ClearValueCommand.RaiseCanExecuteChanged();
                 return;
+            }
 
             // List options show the wrapper flagged Selected; if none is and the option is
             // Required, the first entry is shown instead, otherwise nothing.

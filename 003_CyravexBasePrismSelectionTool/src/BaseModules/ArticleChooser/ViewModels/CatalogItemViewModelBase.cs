@@ -97,6 +97,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser.ViewModels
         {
             foreach (CatalogItemViewModelBase child in Children)
                 child.Reset();
+
+            IsSelected = false;
+            IsExpanded = false;
         }
 
         public void SetSelectionState(bool selectionState)

@@ -293,6 +293,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleSelector.ViewModel
                 ShowGoToOrderList = true;
 
                 GoToOrderListCommand = new DelegateCommand(OnGoToOrderListCommandExecute, () => true);
+                RaisePropertyChanged(() => GoToOrderListCommand);
             }
         }
 

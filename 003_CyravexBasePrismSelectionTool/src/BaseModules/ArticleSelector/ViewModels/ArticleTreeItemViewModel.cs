@@ -200,14 +200,12 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleSelector.ViewModel
 
         public void RefreshByCulturChanged()
         {
-            if (Children == null)
+            if (Children != null)
             {
-                return;
-            }
-
-            foreach (ArticleTreeItemViewModel child in Children)
-            {
-                child.RefreshByCulturChanged();
+                foreach (ArticleTreeItemViewModel child in Children)
+                {
+                    child.RefreshByCulturChanged();
+                }
             }
 
             RaisePropertyChanged(() => ArticleText);

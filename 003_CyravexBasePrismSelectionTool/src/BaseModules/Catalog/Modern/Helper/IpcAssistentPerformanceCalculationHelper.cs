@@ -400,7 +400,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.Helper
                     out performanceGroupName);
 
                 // Pure Performance factors: Only used if the involved group resulting performance factor would be unmodified otherwise
-                var isPureCoefficient = (GetIsPurePerformanceCoefficient(option));
+                var isPureCoefficient = option != null && GetIsPurePerformanceCoefficient(option);
 
                 StorePerformanceFactorForGroup(performanceFactorByGroup, performanceGroupName, factor, isPureCoefficient);
             }

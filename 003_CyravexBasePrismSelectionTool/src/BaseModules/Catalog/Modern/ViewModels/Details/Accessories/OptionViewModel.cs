@@ -125,11 +125,11 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
 
         private void DefineCurrentValue()
         {
-            // A null Value leaves _value unchanged, so after a Refresh the previous value stays in
-            // place.
+            // A null Value clears _value, so after a Refresh no previous value stays in place.
             var value = AccessoryItem.GetPropertyValue<object>("Value");
             if (value == null)
             {
+                _value = null;
                 return;
             }
 
@@ -198,6 +198,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
             // new items.
             DefineCurrentValue();
 
+            RaisePropertyChanged(() => OptionValues);
             // Value is raised by hand because _value was set directly and the setter was bypassed.
             RaisePropertyChanged(() => Value);
         }

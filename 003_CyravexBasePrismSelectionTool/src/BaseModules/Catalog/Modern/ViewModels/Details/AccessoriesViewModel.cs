@@ -104,8 +104,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
         /// </summary>
         public string MultiplierUnit
         {
-            // There is no null check here, so reading this without a multiplier throws.
-            get { return _multiplier.Unit.Name; }
+            // Without a multiplier this returns null.
+            get { return _multiplier?.Unit.Name; }
         }
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
             set
             {
                 // Without a multiplier request the value is not stored and no change is raised.
-                if (MetaInfos.RequestMultiplier == null) return;
+                if (MetaInfos.RequestMultiplier == null || _multiplier == null) return;
 
                 // The value is clamped into Min..Max; with Min 1 and Max 50, an input of 0 becomes
                 // 1 and 80 becomes 50.
@@ -268,7 +268,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
 
             // Changes to options outside the selected group are ignored, so only the visible group
             // is refreshed.
-            if (!SelectedAccessoryGroup.Options.Select(accessoriesOption => accessoriesOption.AccessoryItem).Contains(option)) return;
+            if (SelectedAccessoryGroup == null || !SelectedAccessoryGroup.Options.Select(accessoriesOption => accessoriesOption.AccessoryItem).Contains(option)) return;
 
             SelectedAccessoryGroup?.Refresh();
         }

@@ -148,6 +148,12 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
                 return;
             }
 
+            // The filter may have been closed while the presenter was still loading.
+            if (!Open)
+            {
+                return;
+            }
+
             switch (FilterVisualizationMode)
             {
                 case "Bar":

@@ -412,7 +412,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
                     return;
                 }
 
-                filterOption.OptionChanged += OnOptionChanged;
+                filterOption.OptionChanged -= OnOptionChanged;
                 filterOption.Dispose();
             });
 

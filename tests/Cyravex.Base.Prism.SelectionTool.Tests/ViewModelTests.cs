@@ -189,6 +189,27 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             Assert.Equal("STEP7V14:True WinCCV14:False OpenDevelopmentKit:False", string.Join(" ", area.NewSoftwareViewModels.Select(item => item.DeviceTypeId + ":" + item.IsEnabled)));
         }
 
+        /// <summary>
+        /// Beneath the catalog's filter bar: its option view model is internal, so it is built as the
+        /// configuration wizard bar builds a performance option, and its change event is counted.
+        /// </summary>
+        [Fact]
+        public void CatalogFilterOption_ClearingATickedBooleanOption_AnnouncesTheChange()
+        {
+            var option = new BooleanOption("Fanless", string.Empty, string.Empty);
+            var type = typeof(ConfigurationOptionFactory).Assembly.GetType("Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels.Details.Filters.FilterOptionViewModel");
+            var filterOption = Activator.CreateInstance(type, option, new SelectionCategory("Cooling", "Single"), null, "ConfigurationWizard.Ipc.");
+            var changes = new List<object>();
+            var optionChanged = type.GetEvent("OptionChanged");
+            optionChanged.AddEventHandler(filterOption, Delegate.CreateDelegate(optionChanged.EventHandlerType, changes, typeof(List<object>).GetMethod("Add")));
+
+            type.GetProperty("Value").SetValue(filterOption, "True");
+            type.GetProperty("Value").SetValue(filterOption, null);
+
+            Assert.Equal(2, changes.Count);
+            Assert.Null(option.GetProperty("Value"));
+        }
+
         [Fact]
         public void Feedback_WithNoEditionChosen_LinksToTheSupportRequestPage()
         {

@@ -370,7 +370,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
         double inputNumber;
         // Parsing uses the current culture, and the value is stored in invariant form, for example
         // input "2,5" under a comma culture is stored as "2.5".
-        if (!Double.TryParse(newOptionValue.ToString(), out inputNumber))
+        if (!Double.TryParse(newOptionValue?.ToString(), out inputNumber))
         {
           return false;
         }
@@ -398,7 +398,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
 
       if (newOptionValue == null)
       {
-        return false;
+        return true;
       }
 
       // Case: Boolean option

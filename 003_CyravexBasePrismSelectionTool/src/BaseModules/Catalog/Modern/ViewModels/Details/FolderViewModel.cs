@@ -87,6 +87,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
         /// </summary>
         private void OnChildrenCollectionChanged(object sender, NotifyCollectionChangedEventArgs args)
         {
+            _filter = null;
+            _compare = null;
             RaisePropertyChanged(() => Filter);
             RaisePropertyChanged(() => Compare);
         }

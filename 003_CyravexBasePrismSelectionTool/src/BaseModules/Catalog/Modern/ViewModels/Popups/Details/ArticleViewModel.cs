@@ -23,7 +23,17 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
         /// <summary>
         /// The single price
         /// </summary>
-        public string SinglePrice { get; set; }
+        public string SinglePrice
+        {
+            get { return _singlePrice; }
+            set
+            {
+                _singlePrice = value;
+                RaisePropertyChanged(() => SinglePrice);
+            }
+        }
+
+        private string _singlePrice;
 
         /// <summary>
         /// Gets text

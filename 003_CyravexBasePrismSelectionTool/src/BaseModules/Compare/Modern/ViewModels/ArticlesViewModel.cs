@@ -251,6 +251,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.Modern.ViewModels
         protected override void UpdateCompare()
         {
             var compareArticles = CompareItems.Cast<ArticleViewModel>().ToList();
+            compareArticles.ForEach(article => article.IsInvalidToCompare = false);
             // Only the comparability flags and InfoText are refreshed; the returned ids and the
             // loaded properties are left as they were.
             DetermineExternalId(compareArticles);

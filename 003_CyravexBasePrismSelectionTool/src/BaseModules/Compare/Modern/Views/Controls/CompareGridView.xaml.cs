@@ -89,8 +89,12 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.Modern.Views.Cont
                 return;
             }
 
-            // Do not receive further events
+            // Do not receive further events until unloaded
             thisView.Loaded -= OnCompareGridViewLoaded;
+
+            // Receive the next unload exactly once
+            thisView.Unloaded -= OnCompareGridViewUnloaded;
+            thisView.Unloaded += OnCompareGridViewUnloaded;
 
             // Update compare information
             thisView.UpdateCompare();
@@ -105,8 +109,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.Modern.Views.Cont
                 return;
             }
 
-            // Do not receive further events
+            // Do not receive further events until loaded again
             thisView.Unloaded -= OnCompareGridViewUnloaded;
+            thisView.Loaded += OnCompareGridViewLoaded;
 
             // Reset compare grid
             ClearCompareGrid(CompareGrid);

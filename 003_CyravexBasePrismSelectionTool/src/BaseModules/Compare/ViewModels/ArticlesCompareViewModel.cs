@@ -82,6 +82,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.ViewModels
         /// A list with the MLFBs which where selected during running the technical comparer algorithm
         /// </summary>
         private List<string> _reloadMlfbsToComparer = new List<string>();
+        private readonly object _reloadLock = new object();
+        private readonly object _compareLock = new object();
         private bool _showDifferentItems = true;
         private IPrintingService _printingService;
         private IProductService _productService;
@@ -412,7 +414,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.ViewModels
             // task picks them up, so two tasks never edit _internalCompareItems at the same time.
             if (CompareRunning)
             {
-                _reloadMlfbsToComparer.AddRange(mlfbList);
+                lock (_reloadLock)
+                    _reloadMlfbsToComparer.AddRange(mlfbList);
                 return;
             }
 
@@ -526,7 +529,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.ViewModels
             // The table is filled on a pool thread; the continuation runs on the injected
             // scheduler so property change notifications and the bound collections are touched
             // only there.
-            Task.Factory.StartNew(() => AddToComparer(mlfbs)).ExceptionHandler(Logger, this).ContinueWith(taskResult =>
+            Task.Factory.StartNew(() => { lock (_compareLock) return AddToComparer(mlfbs); }).ExceptionHandler(Logger, this).ContinueWith(taskResult =>
             {
                 // Compare all technical values.
                 var compareItems = CheckCompareCriteria(_internalCompareItems);
@@ -534,7 +537,10 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.ViewModels
                 RaisePropertyChanged(() => CompareItemsDifferenceValues);
 
                 // taskResult.Result would rethrow if AddToComparer had faulted.
-                if (taskResult != null && taskResult.Result)
+                if (taskResult != null && taskResult.IsFaulted)
+                    Array.ForEach(mlfbs, RemoveReloadMlfbsToCompare);
+
+                if (taskResult != null && !taskResult.IsFaulted && taskResult.Result)
                     // Clear info text, when all mlfbs are comparable.
                     InfoTextId = null;
 
@@ -1131,8 +1137,11 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.ViewModels
 
         private void RemoveCompareItems()
         {
-            _allowedProductGroup = null;
-            _internalCompareItems = null;
+            lock (_compareLock)
+            {
+                _allowedProductGroup = null;
+                _internalCompareItems = null;
+            }
             CompareItems = null;
         }
 
@@ -1192,22 +1201,25 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.ViewModels
                 return;
             }
 
-            // remove previous item
-            RemoveCompareItem(mlfb);
+            lock (_compareLock)
+            {
+                // remove previous item
+                RemoveCompareItem(mlfb);
 
-            // Compare all technical values.
-            var compareItems = CheckCompareCriteria(_internalCompareItems);
-            // The table was reset because the last comparable article was removed; parked MLFBs
-            // are retried, since one of them can now become the new reference.
-            if (_internalCompareItems == null && _nonComparableMlfbs.Any())
-            {
-                var oldNotComparableList = _nonComparableMlfbs.ToList();
-                _nonComparableMlfbs.Clear();
-                AddToComparerAsync(oldNotComparableList.ToArray());
-            }
-            else
-            {
-                CompareItems = compareItems;
+                // Compare all technical values.
+                var compareItems = CheckCompareCriteria(_internalCompareItems);
+                // The table was reset because the last comparable article was removed; parked MLFBs
+                // are retried, since one of them can now become the new reference.
+                if (_internalCompareItems == null && _nonComparableMlfbs.Any())
+                {
+                    var oldNotComparableList = _nonComparableMlfbs.ToList();
+                    _nonComparableMlfbs.Clear();
+                    AddItemToComparer(oldNotComparableList);
+                }
+                else
+                {
+                    CompareItems = compareItems;
+                }
             }
             RaisePropertyChanged(() => CompareItemsDifferenceValues);
         }
@@ -1221,7 +1233,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.ViewModels
             if (string.IsNullOrEmpty(mlfb))
                 return;
 
-            _reloadMlfbsToComparer?.Remove(mlfb);
+            lock (_reloadLock)
+                _reloadMlfbsToComparer?.Remove(mlfb);
         }
 
         /// <summary>

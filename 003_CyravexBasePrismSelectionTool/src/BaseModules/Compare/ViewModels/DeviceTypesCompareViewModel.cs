@@ -420,7 +420,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.ViewModels
                 CreateCompareFrameTable();
             }
 
-            var tempDataTable = CompareItems ?? new DataTable();
+            var tempDataTable = _compareItems ?? new DataTable();
 
             // The raw field is cleared before the table is changed. The change then goes back in
             // through the setter, which resets the filter cache and raises the change
@@ -725,11 +725,11 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.ViewModels
             {
                 return;
             }
-            var compareItems = CompareItems;
+            var compareItems = _compareItems;
 
             _compareItems = null;
 
-            compareItems.Columns.Remove(colToRemove);
+            compareItems.Columns.Remove(colToRemove.ColumnName);
 
             CompareItems = compareItems;
         }

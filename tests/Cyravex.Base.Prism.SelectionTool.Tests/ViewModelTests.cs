@@ -157,6 +157,23 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
         }
 
         [Fact]
+        public void ConfigurationOptionEditor_RenamingToAnExistingNameWithATrailingSpace_KeepsTheNamesUnique()
+        {
+            ProgramServices.NewProject();
+            var graph = ProgramServices.Resolve<ISolutionGraph>();
+            ConfigurationOptionHelper.CreateNewContainerIfNeeded(graph.GetSolution(), graph);
+            ConfigurationOptionHelper.AddConfigurationOption(graph, SolutionFactory.CreateConfigurationOption("Variant A", ""));
+            ConfigurationOptionHelper.AddConfigurationOption(graph, SolutionFactory.CreateConfigurationOption("Variant B", ""));
+            var editor = (EditConfigurationOptionViewModel)ConfigurationOptionFactory.GetConfigurationOptionArea(new ConfigurationOptionsMetaInfo(ProgramServices.Resolve<ITextProvider<string>>(), graph,
+                ProgramServices.Resolve<IChangeTrackingService>(), true, ProgramServices.Resolve<IProductService>()) { ConfigurationOptionType = ConfigurationOptionType.ConfigurationEditor });
+
+            editor.SelectedOption = editor.OptionItems.Single(item => item.OptionName == "Variant B");
+            editor.SelectedOptionText = "Variant A ";
+
+            Assert.Equal(new[] { "Variant A", "Variant B" }, graph.GetConfigurationOptions().Select(option => option.Name));
+        }
+
+        [Fact]
         public void ProjectProperties_ListTheProjectsDevices_ADoubleClickedOneIsSelected()
         {
             var project = ProgramServices.NewProject();

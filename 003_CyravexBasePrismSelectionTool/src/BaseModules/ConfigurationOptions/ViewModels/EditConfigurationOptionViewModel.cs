@@ -126,9 +126,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions.View
 
 		private bool IsNameUnique(string name)
 		{
-			// This comparison is exact and case-sensitive, and the candidate is not trimmed, so "
-			// A" is not treated as a duplicate of "A" before trimming.
-			return OptionItems.Any(option => option.OptionName.Equals(name)) == false;
+			// This comparison is exact and case-sensitive, and the candidate is trimmed first,
+			// since the name is stored trimmed.
+			return OptionItems.Any(option => option.OptionName.Equals(name.Trim())) == false;
 		}
 
 		private bool IsNameValid(string name)

@@ -170,11 +170,22 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image
 		{
 			// The image is captured by the lambda and is valid only after Join returns.
 			object image = null;
+			Exception error = null;
 			var thread = new Thread(() =>
 			{
-				image = InternalExportImage<T>(context, options);
-				// Shuts down the dispatcher created for this thread, so the thread can end.
-				Dispatcher.CurrentDispatcher.InvokeShutdown();
+				try
+				{
+					image = InternalExportImage<T>(context, options);
+				}
+				catch (Exception ex)
+				{
+					error = ex;
+				}
+				finally
+				{
+					// Shuts down the dispatcher created for this thread, so the thread can end.
+					Dispatcher.CurrentDispatcher.InvokeShutdown();
+				}
 			});
 			// WPF elements need an STA thread. The background flag keeps the thread from holding
 			// the process open.
@@ -182,6 +193,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image
 			thread.IsBackground = true;
 			thread.Start();
 			thread.Join();
+
+			if (error != null) { throw new GraphicPresenterException("Could not export image. Look at inner exception.", error); }
 
 			return image;
 		}
@@ -199,8 +212,25 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image
 			// inside the thread are not caught by the caller's try block.
 			var thread = new Thread(() =>
 			{
-				callback.Invoke(InternalExportImage<T>(context, options));
-				Dispatcher.CurrentDispatcher.InvokeShutdown();
+				object result = null;
+				try
+				{
+					result = InternalExportImage<T>(context, options);
+				}
+				catch (Exception ex)
+				{
+					// A failed export is logged and reported to the callback as null.
+					ServiceLocator.Current.GetInstance<ILogger>().Error(ex, typeof(GraphicExportHelper));
+				}
+
+				try
+				{
+					callback.Invoke(result);
+				}
+				finally
+				{
+					Dispatcher.CurrentDispatcher.InvokeShutdown();
+				}
 			});
 			thread.SetApartmentState(ApartmentState.STA);
 			thread.IsBackground = true;
@@ -292,7 +322,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image
 
 			//The element is scaled by a factor
 			var scale = double.IsNaN(options.Scale) ? 1 : options.Scale;
-			// The scale transform applies only when scale differs from 1; NaN is treated as 1.
+			// The scale transform applies only when scale differs from 1; NaN is treated as 1. It is a
+			// render transform because the element's size already includes the scale (the
+			// pre-calculated graphic multiplies its total size by it), so only the content is scaled.
 			if (Math.Abs(scale - 1) > double.Epsilon) { exportElement.RenderTransform = new ScaleTransform(scale, scale); }
 
 			//If an element should be exported, the Parent needs to be set to null. Otherwise there'll be an exception.
@@ -380,7 +412,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image
             }
             catch (Exception ex)
             {
-                // Only thread start-up errors land here; errors in the export itself surface on
+                // Only thread start-up errors land here; errors in the export itself are logged on
                 // the worker thread.
                 ServiceLocator.Current.GetInstance<ILogger>().Error(ex, typeof(GraphicExportHelper));                
             }        

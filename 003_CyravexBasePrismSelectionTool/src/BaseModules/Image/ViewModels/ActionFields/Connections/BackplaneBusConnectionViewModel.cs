@@ -151,6 +151,11 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.ActionFi
 
 		internal override void Resize()
 		{
+			if (_leftConnection == null || _rightConnection == null)
+			{
+				return;
+			}
+
 			DefineActionConnectionProperties();
 		}
 

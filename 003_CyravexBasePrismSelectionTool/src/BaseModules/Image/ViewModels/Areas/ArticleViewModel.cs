@@ -418,10 +418,11 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
         this.DefineNormalImagePresenter(article.Mlfb, FallbackImageTypes.Article, ImageTypes.Default);
         return;
       }
-      // This uses this.Slot, which is null for the article constructors.
+      // This uses this.Slot, or the article's incoming slot when this.Slot is null (article constructors).
       if (this.ImageType == ImageTypes.Potential)
       {
-        this.DefinePotentialImagePresenter(this.Slot, device, FallbackImageTypes.Article, this.ImageType);
+        var potentialSlot = this.Slot ?? this.SolutionGraph.GetIncomingEdges(article).OfType<Slot>().FirstOrDefault();
+        this.DefinePotentialImagePresenter(potentialSlot, device, FallbackImageTypes.Article, this.ImageType);
         return;
       }
       this.DefineNormalImagePresenter(article.Mlfb, FallbackImageTypes.Unknown, ImageTypes.Marked, ImageTypes.Default);
@@ -827,7 +828,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
         var suitableArea = graphicAreaProperties.FirstOrDefault(item => item.PropertyEnum == AreaPropertyKeys.SlotId && Convert.ToInt32(item.Value) == subImageArea.Slot.SlotTypeId);
         if (suitableArea == null)
         {
-          return;
+          continue;
         }
 
         var articleGraphicAreaProperties = graphicAreaProperties.Where(item => item.AreaName == suitableArea.AreaName).ToList();

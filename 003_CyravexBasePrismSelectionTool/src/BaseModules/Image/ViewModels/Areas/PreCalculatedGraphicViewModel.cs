@@ -251,9 +251,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 					networkComponent.GraphicWidth = 16 * scale;
 				}
 
-				// This check uses AreaSize, not the graphic size just set, so a zero-sized area
-				// always enters it too. Its minSize is then zero, which makes the factor infinite.
-				if ((networkComponent.AreaSize.Item1 < _wrappedViewModel.GraphicMetaInfo.MinimumNetworkComponentSize)
+				// This check uses AreaSize, not the graphic size just set. A zero-sized area is
+				// handled above and does not enter it.
+				else if ((networkComponent.AreaSize.Item1 < _wrappedViewModel.GraphicMetaInfo.MinimumNetworkComponentSize)
 				    || (networkComponent.AreaSize.Item2 < _wrappedViewModel.GraphicMetaInfo.MinimumNetworkComponentSize))
 				{
 					var minSize = Math.Min(networkComponent.AreaSize.Item1, networkComponent.AreaSize.Item2);
@@ -334,18 +334,27 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 					Scale = _wrappedViewModel.GraphicMetaInfo.Scale
 				};
 				// The components are removed only while the image is rendered and put back
-				// afterwards. The restored collection is a new instance, so bindings to the old
-				// one see no change.
+				// afterwards into the same collection.
 				var temp = _wrappedViewModel.GraphicMetaInfo.ExcludeNetworkComponents ? _networkComponents.ToList() : new List<GraphicBaseViewModel>();
 				if (_wrappedViewModel.GraphicMetaInfo.ExcludeNetworkComponents)
 				{
 					_networkComponents.Clear();
 				}
 				// Any exception is logged and turns the result into null.
-				object result = GraphicExportHelper.GetExportImage<PreCalculatedGraphicsControl>(this, exportOptions);
-				if (_wrappedViewModel.GraphicMetaInfo.ExcludeNetworkComponents)
+				object result;
+				try
 				{
-					_networkComponents = new ObservableCollection<GraphicBaseViewModel>(temp);
+					result = GraphicExportHelper.GetExportImage<PreCalculatedGraphicsControl>(this, exportOptions);
+				}
+				finally
+				{
+					if (_wrappedViewModel.GraphicMetaInfo.ExcludeNetworkComponents)
+					{
+						foreach (var component in temp)
+						{
+							_networkComponents.Add(component);
+						}
+					}
 				}
 				return result;
 
@@ -381,9 +390,13 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 				// never calls back, they stay cleared.
 				Action<object> callback = obj =>
 				{
+					// The callback runs on the export thread, so the bound collection is not changed
+					// here; a new one is set and announced instead.
 					if (_wrappedViewModel.GraphicMetaInfo.ExcludeNetworkComponents)
 					{
 						_networkComponents = new ObservableCollection<GraphicBaseViewModel>(oldNetworkComponents);
+						RaisePropertyChanged(() => NetworkComponents);
+						RaisePropertyChanged(() => HasNetworkComponents);
 					}
 					// If the export throws before this callback runs, exportCompletedCallBack is
 					// never called.

@@ -186,7 +186,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
           {
             var subResult = WrapRack(subRack, x + xOffset, y, vm.AreaSize.Item2).ToList();
             if (subResult.Any())
-              xOffset += subResult.Max(w => w.Right);
+              xOffset = subResult.Max(w => w.Right) - x;
 
             foreach (var subResultResult in subResult)
             {

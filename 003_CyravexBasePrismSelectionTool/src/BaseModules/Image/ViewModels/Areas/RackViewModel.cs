@@ -208,9 +208,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
             // original width is kept.
             double calculatedWidth = Math.Max(originalWidth, 16 * numberOfColumns * resizeCoefficient * 1.35);
 
-            // When GraphicWidth is null or zero, originalWidth is 0 and the division gives
-            // positive infinity, which is then multiplied into every sub area's width.
-            double resizeFactor = calculatedWidth / originalWidth;
+            // When GraphicWidth is null or zero, originalWidth is 0 and the sub area widths are
+            // left unscaled.
+            double resizeFactor = originalWidth > 0 ? calculatedWidth / originalWidth : 1;
 
             // Sub areas are scaled by the same factor before the rack width is set, so their
             // proportions to the rack stay as they were.

@@ -232,13 +232,18 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IoLinkConfigurator.ViewMo
             }
             else
             {
-                // If extra items already exist they are kept as they are, even if the new article
-                // needs a different count.
-                if (IoLinkDevices.Count > 1)
+                // If extra items already exist in the count the article needs, they are kept as
+                // they are; otherwise they are rebuilt.
+                if (IoLinkDevices.Count - 1 == slotCount)
                 {
                     _hasAdditionalPorts = true;
 
                     return;
+                }
+
+                if (IoLinkDevices.Count > 1)
+                {
+                    this.RemoveAdditionalItems();
                 }
 
                 this.AddAdditionalItems(slotCount, firstItem.PortInfos);

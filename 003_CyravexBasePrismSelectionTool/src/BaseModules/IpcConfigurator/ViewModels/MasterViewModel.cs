@@ -690,10 +690,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
             {
                 // A group is expanded unless its id is among the collapsed ids.
                 var groupId = groupsIds.FirstOrDefault(optionId => optionId == ipcGroup.Id);
-                // Add throws if a group is already in the dictionary. This happens when this
-                // method runs a second time, through PDF or Word export, while collapsed ids
-                // exist.
-                ExpandIpcGroupsStatus.Add(ipcGroup, groupId == null);
+                // The status is overwritten when this method runs a second time, through PDF or
+                // Word export, while collapsed ids exist.
+                ExpandIpcGroupsStatus[ipcGroup] = groupId == null;
             }
         }
 
@@ -759,21 +758,20 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
                 optionViewModels.AddRange(collection);
             }
 
-            // The second OrderBy replaces the first one's ordering as the main key instead of
-            // adding to it, so the options are sorted by option sorting, and parent sorting only
-            // decides ties because OrderBy is stable.
+            // The options are sorted by parent sorting first, and option sorting decides the
+            // order within a parent.
             var orderedOptions = optionViewModels
                                 .OrderBy(model => model.ParentSorting)
-                                .OrderBy(model => model.Option.Sorting)
+                                .ThenBy(model => model.Option.Sorting)
                                 .ToList();
 
             var fixIpcContent = _ipcService.GetFixIpcContent(IpcMetaInfos.IpcTypeStructure);
             // The fixed content becomes the first row, priced at the base order code.
-            // CommercialService is used here without a null check.
+            // Without a commercial service the row has no price.
             if (!string.IsNullOrEmpty(fixIpcContent))
             {
                 var commercialData =
-                    IpcMetaInfos.CommercialService.GetCommercialData(
+                    IpcMetaInfos.CommercialService?.GetCommercialData(
                                                                      _ipcService.GetBaseMlfb(
                                                                                              IpcMetaInfos
                                                                                                 .IpcTypeStructure,

@@ -27,6 +27,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.Views.Beh
         public static readonly DependencyProperty UpdatePropertiesProperty = DependencyProperty.RegisterAttached(
             "UpdateProperties", typeof(string[]), typeof(UpdateByItemsBehavior), new PropertyMetadata(null));
 
+        private static readonly DependencyProperty UnregistItemsProperty = DependencyProperty.RegisterAttached(
+            "UnregistItems", typeof(Action), typeof(UpdateByItemsBehavior), new PropertyMetadata(null));
+
         #endregion
 
         #region private methods
@@ -143,10 +146,24 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.Views.Beh
 
             // Only items implementing INotifyPropertyChanged are watched. The handler captures the
             // element so it knows which binding to refresh.
-            items.OfType<INotifyPropertyChanged>()
-                .ToList()
-                .ForEach(
-                    item => item.PropertyChanged += (sender, args) => OnItemDataContextChanged(frameworkElement, args));
+            UnregistItemsSelectedState(frameworkElement);
+            List<INotifyPropertyChanged> watchedItems = items.OfType<INotifyPropertyChanged>().ToList();
+            PropertyChangedEventHandler handler = (sender, args) => OnItemDataContextChanged(frameworkElement, args);
+            watchedItems.ForEach(item => item.PropertyChanged += handler);
+            frameworkElement.SetValue(
+                UnregistItemsProperty,
+                new Action(() => watchedItems.ForEach(item => item.PropertyChanged -= handler)));
+        }
+
+        private static void UnregistItemsSelectedState(FrameworkElement frameworkElement)
+        {
+            Action unregist = (Action)frameworkElement.GetValue(UnregistItemsProperty);
+
+            if (unregist != null)
+            {
+                unregist();
+                frameworkElement.ClearValue(UnregistItemsProperty);
+            }
         }
 
         public static void SetItems(DependencyObject obj, IEnumerable<object> value)
@@ -172,6 +189,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.Views.Beh
             {
                 throw new ArgumentNullException("sender");
             }
+
+            UnregistItemsSelectedState(frameworkElement);
 
             frameworkElement.Unloaded -= UnregistEvents;
         }

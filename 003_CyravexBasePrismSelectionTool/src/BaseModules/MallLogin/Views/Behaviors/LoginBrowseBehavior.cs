@@ -147,7 +147,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.MallLogin.Views.Behaviors
                 throw new ArgumentNullException("data");
             }
 
-            var postDataResult = HttpUtility.UrlDecode(data, Encoding.Default);
+            var postDataResult = Encoding.Default.GetString(data);
             if (string.IsNullOrEmpty(postDataResult))
             {
                 return null;
@@ -168,14 +168,14 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.MallLogin.Views.Behaviors
             var rawWord = formularFields.FirstOrDefault(item => item.Contains(UserWordKey));
             if (!string.IsNullOrEmpty(rawWord))
             {
-                var word = Uri.UnescapeDataString(rawWord.Split('=')[1]);
+                var word = HttpUtility.UrlDecode(rawWord.Split('=')[1], Encoding.Default);
                 appSettings.CredentialsWord = CredentialHelper.Encode(word);
             }
 
             var rawUser = formularFields.FirstOrDefault(item => item.Contains(UserNameKey));
             if (!string.IsNullOrEmpty(rawUser))
             {
-                var name = Uri.UnescapeDataString(rawUser.Split('=')[1]);
+                var name = HttpUtility.UrlDecode(rawUser.Split('=')[1], Encoding.Default);
                 appSettings.CredentialsUser = CredentialHelper.Encode(name);
                 return name;
             }

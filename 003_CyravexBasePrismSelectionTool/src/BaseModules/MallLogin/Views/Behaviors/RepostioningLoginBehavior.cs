@@ -66,10 +66,14 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.MallLogin.Views.Behaviors
             // on its current screen in a multi-monitor setup.
             var interop = new WindowInteropHelper(window);
             var currentScreen = Screen.FromHandle(interop.Handle);
+            // Working area is in device pixels; window position and size are in device-independent units.
+            var fromDevice = PresentationSource.FromVisual(window).CompositionTarget.TransformFromDevice;
+            var areaTopLeft = fromDevice.Transform(new Point(currentScreen.WorkingArea.Left, currentScreen.WorkingArea.Top));
+            var areaSize = fromDevice.Transform(new Vector(currentScreen.WorkingArea.Width, currentScreen.WorkingArea.Height));
             // Uses ActualHeight, which is final only after layout; e.g. working area top 0, height
             // 1040 and window height 600 give Top = 220.
-            window.Top = currentScreen.WorkingArea.Top + (currentScreen.WorkingArea.Height - window.ActualHeight) / 2;
-            window.Left = currentScreen.WorkingArea.Left + (currentScreen.WorkingArea.Width - window.ActualWidth) / 2;
+            window.Top = areaTopLeft.Y + (areaSize.Y - window.ActualHeight) / 2;
+            window.Left = areaTopLeft.X + (areaSize.X - window.ActualWidth) / 2;
         }
 
         public static void SetRePosition(DependencyObject obj, bool value)

@@ -65,6 +65,24 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
         }
 
         [Fact]
+        public void OptimizeOrderList_ResetAndRefresh_ChangeTheOffersInTheListItsViewHolds()
+        {
+            var graph = ProgramServices.Resolve<ISolutionGraph>();
+            var station = graph.CreateDevice(ProgramServices.NewProject(), "ET", "ET200_SP");
+            station.IsOrder = true;
+            graph.CreateModule(station, "6ES7131-6BF00-0AA0").IsOrder = true;
+            var items = ProgramServices.Resolve<IOrderItemsService>().GetAllOrderItems(graph).ToList();
+            var presenter = OptimizeOrderListPresenterFactory.GetOrderListPresenter(graph, ProgramServices.Resolve<IProductService>(), items);
+            presenter.Refresh();
+            var shown = (System.Collections.IList)Bound(presenter, "Optimizations");
+
+            presenter.Reset();
+            Assert.Empty(shown);
+            presenter.Refresh();
+            Assert.Single(shown);
+        }
+
+        [Fact]
         public void DeviceOverview_ListsTheDevices_AndSelectsTheOneSelectedInTheSolution_WhoseChoiceGoesBackToIt()
         {
             var project = ProgramServices.NewProject();

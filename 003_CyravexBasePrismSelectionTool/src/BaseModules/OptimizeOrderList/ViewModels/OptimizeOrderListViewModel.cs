@@ -101,9 +101,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OptimizeOrderList.ViewMod
 
         public override void Reset()
         {
-            // The list is dropped rather than cleared, so a view still bound to the old collection
-            // keeps the old entries.
-            _optimizations = null;
+            // The list is cleared in place, so a view bound to the collection sees the change.
+            Optimizations.Clear();
             OptimizedOrderItems.Clear();
             base.Reset();
         }

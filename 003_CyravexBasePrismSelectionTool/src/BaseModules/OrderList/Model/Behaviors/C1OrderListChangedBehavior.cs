@@ -57,8 +57,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Model.Behaviors
                 dataGrid.Loaded -= (_, __) => RegistEvents (dataGrid);
             }
 
-            // Every non-null value publishes a change, including the grid setting itself again
-            // from its own events.
+            // Every change to a non-null value publishes a change; the grid's own events publish
+            // directly when the value is already the grid.
             if (newValue != null)
             {
                 DisplayedOrderItemHelper.PublishOrderListContentChanged();
@@ -72,9 +72,11 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Model.Behaviors
             if (null == dataGrid)
                 return;
 
-            // The grid is written as its own content so the change callback runs and publishes a
-            // content change.
-            SetObjectContent (dataGrid, dataGrid);
+            // The grid is written as its own content so a content change is published.
+            if (GetObjectContent (dataGrid) == dataGrid)
+                DisplayedOrderItemHelper.PublishOrderListContentChanged();
+            else
+                SetObjectContent (dataGrid, dataGrid);
         }
 
         static void OnRowLoaded (object sender, DataGridRowEventArgs e)
@@ -85,7 +87,10 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Model.Behaviors
             if (null == dataGrid || dataGrid.Visibility == Visibility.Collapsed)
                 return;
             
-            SetObjectContent (dataGrid, dataGrid);
+            if (GetObjectContent (dataGrid) == dataGrid)
+                DisplayedOrderItemHelper.PublishOrderListContentChanged();
+            else
+                SetObjectContent (dataGrid, dataGrid);
         }
 
         static void RegistEvents (C1DataGrid dataGrid)

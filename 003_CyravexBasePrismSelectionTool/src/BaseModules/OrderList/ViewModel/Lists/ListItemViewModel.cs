@@ -626,7 +626,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.ViewModel.Lists
             {
                 // No delta exists yet, so a delta of -1 is created instead of sending a count
                 // change.
-                CreateOrderDelta(-1, null);
+                CreateOrderDelta(-1, AllArticleCount - 1 > 0);
                 return;
             }
 

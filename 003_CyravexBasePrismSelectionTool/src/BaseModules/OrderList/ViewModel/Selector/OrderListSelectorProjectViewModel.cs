@@ -60,26 +60,27 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.ViewModel.Selec
 
         /// <summary>
         /// One command updates all devices in the subtree whose IsOrder differs. When none differ,
-        /// the child flags are left unchanged.
+        /// no command is issued, but the child flags are still set.
         /// </summary>
         protected override void OnSelectionChanged(bool value)
         {
             var selectedDevices = GetAsFlatList().OfType<OrderListSelectorDeviceViewModel>().Select(item => item.Device)
                 .Where(d => d.IsOrder != value).ToList();
-            if (!selectedDevices.Any())
-                return;
-
-            var command = new UpdatePropertyCommand
+            if (selectedDevices.Any())
             {
-                Identifiables = selectedDevices,
-                PropertyName = nameof(Device.IsOrder),
-                PropertyValue = value
-            };
-            command.Execute(null);
+                var command = new UpdatePropertyCommand
+                {
+                    Identifiables = selectedDevices,
+                    PropertyName = nameof(Device.IsOrder),
+                    PropertyValue = value
+                };
+                command.Execute(null);
+            }
 
             // Also runs OnSelectionChanged on each sub-project. Their devices already match, so
-            // those calls return early.
-            foreach (var child in this.GetAsFlatList())
+            // those calls issue no command. The flat list starts with this project itself, which
+            // is skipped, because setting its IsSelected would call this method again.
+            foreach (var child in this.GetAsFlatList().Skip(1))
             {
                 child.IsSelected = value;
             }

@@ -228,8 +228,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectRestorer.ViewModel
       // If the backup vanished meanwhile, nothing is copied, but the list is still refreshed.
       if (File.Exists(viewModel.FilePath))
       {
-        // File.Copy without overwrite throws if the chosen target exists.
-        File.Copy(viewModel.FilePath, dialog.FileName);
+        // The save dialog has already confirmed replacing an existing target, so it is overwritten.
+        File.Copy(viewModel.FilePath, dialog.FileName, true);
         DeleteFile(viewModel.FilePath);
       }
 

@@ -83,8 +83,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ShareProject.ViewModels
             _appComponent = serviceLocator.GetInstance<IAppComponent>();
             _clipboard = serviceLocator.GetInstance<IClipboard>();
             _commercialService = serviceLocator.GetInstance<ICommercialService>();
-            // InitShareProjectMask subscribes this handler again and Dispose removes it only once,
-            // so a subscription stays and it runs twice per connection change.
+            // InitShareProjectMask removes this handler before subscribing it again, so it stays
+            // attached once and Dispose removes it.
             _commercialService.MallConnectionChanged += OnMallConnectionChanged;
             _terminationService = serviceLocator.GetInstance<IApplicationTerminationService>();
             _statisticsService = serviceLocator.GetInstance<IStatisticsService>();
@@ -120,6 +120,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ShareProject.ViewModels
             // at once and has no cleanup to wait for.
             _terminationService.Subscribe(_terminationObserver, 99, AsynchronousPublisher.CallMode.Asynchronous);
 
+            _commercialService.MallConnectionChanged -= OnMallConnectionChanged;
             _commercialService.MallConnectionChanged += OnMallConnectionChanged;
 
             CheckLoginState();

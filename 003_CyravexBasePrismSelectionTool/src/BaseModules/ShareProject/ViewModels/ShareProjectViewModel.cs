@@ -518,6 +518,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ShareProject.ViewModels
             ActivateCollaborativeWorkingCommand?.RaiseCanExecuteChanged();
             ApplySharingLinkCommand?.RaiseCanExecuteChanged();
             ShowRestrictionSettingsCommand?.RaiseCanExecuteChanged();
+            CopyLinkToClipboardCommand?.RaiseCanExecuteChanged();
         }
 
         /// <summary>

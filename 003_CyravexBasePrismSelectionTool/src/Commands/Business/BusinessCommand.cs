@@ -269,7 +269,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 		/// </summary>
 		private void CloseTransaction(CommandResult commandResult)
 		{
-			var transactionContext = commandResult.TransactionContext;
+			var transactionContext = commandResult?.TransactionContext;
 
 			if (null != transactionContext)
 			{
@@ -305,10 +305,19 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 				return;
 			}
 
-			// If ExecuteInternal throws, the transaction opened here is neither closed nor rolled
-			// back by this method.
+			// If ExecuteInternal throws, the transaction opened here is rolled back and the
+			// exception is rethrown.
 			OpenTransaction();
-			var commandResult = ExecuteInternal(parameter);
+			CommandResult commandResult;
+			try
+			{
+				commandResult = ExecuteInternal(parameter);
+			}
+			catch
+			{
+				RollbackTransaction();
+				throw;
+			}
 			// A null result is treated as success, not as a rollback. Only an explicit Rollback
 			// flag discards the changes, and then no rules fire and nothing is published.
 			if (null != commandResult && commandResult.Rollback)

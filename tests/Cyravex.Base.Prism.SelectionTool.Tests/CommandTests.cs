@@ -290,6 +290,19 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             Assert.Same(pc, _program.Graph.GetConnectedDevices(network).Single());
         }
 
+        [Fact]
+        public void CopiesMultipliedPastTheFreeSlots_GoOntoTheDevice_WithTheGivenProperties()
+        {
+            // As the catalogue's multiply placement does: the first copy into the selected slot, the
+            // second (no free slot left) onto the device.
+            var properties = new Dictionary<string, object> { { "Comment", "Tank 1" } };
+            var copies = BusinessCommandHelper.CreateArticlesToSlot(_program.EmptySlot, _program.Products, _program.Graph, "6ES7521-1BH00-0AB0", properties, null, 2).ToList();
+            Assert.Equal(2, copies.Count);
+            Assert.Same(copies[0], _program.EmptySlot.Target);
+            Assert.Null(_program.Graph.GetSlot(copies[1]));
+            Assert.All(copies, copy => Assert.Equal("Tank 1", copy.Properties["Comment"]));
+        }
+
         private NetworkInterface AddInterface(Article module, string networkType)
         {
             var networkInterface = SolutionFactory.CreateNetworkInterface("X1", networkType, 1, false);

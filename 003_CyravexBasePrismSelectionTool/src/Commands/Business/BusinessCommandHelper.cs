@@ -46,6 +46,16 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 			{
 				var module = SolutionProductHelper.CreateArticle(moduleMlfb, productService, targetDevice.DeviceTypeId);
 				DeviceHelper.AddArticle(solutionGraph, targetDevice, module);
+
+				foreach (var item in properties)
+				{
+					// The "Id" entry is skipped so the new article keeps its own identity.
+					if (item.Key != "Id")
+					{
+						module.Properties.Add(item.Key, item.Value);
+					}
+				}
+
 				// The order flag is copied after the article is attached, and interfaces are set
 				// only after the flag is set.
 				module.IsOrder = targetDevice.IsOrder;

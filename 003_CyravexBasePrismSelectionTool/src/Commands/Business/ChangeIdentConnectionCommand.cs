@@ -172,13 +172,17 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                 if (ProductService.IsMemberOfArticleGroup(CommunicationModule.Mlfb, "IoLinkMaster"))
                 {
                     // IO-Link Connection
-                    var ipLinkPortNumber = Convert.ToInt32(AddIoLinkConnection()) + 1;
+                    var ioLinkPort = AddIoLinkConnection();
 
                     // Remove old setting about IoLinkPort
                     userSelections.RemoveAll(item => item.Key.EndsWith("IoLinkPort"));
 
                     // Add new setting about IoLinkPort
-                    userSelections.Add(new KeyValuePair<string, string>("RfidConfigurator.CommunicationPage.IoLinkPort", ipLinkPortNumber.ToString()));
+                    if (!string.IsNullOrEmpty(ioLinkPort))
+                    {
+                        var ipLinkPortNumber = Convert.ToInt32(ioLinkPort) + 1;
+                        userSelections.Add(new KeyValuePair<string, string>("RfidConfigurator.CommunicationPage.IoLinkPort", ipLinkPortNumber.ToString()));
+                    }
                 }
 
                 // Add userselection 

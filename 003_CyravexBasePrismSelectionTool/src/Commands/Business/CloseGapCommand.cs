@@ -227,6 +227,9 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             toSlot.Name = string.Empty;
           }
         }
+
+        // Continue after the module's original last slot, so the moved module is not found again.
+        i += moduleSlots.Count() - 1;
       }
 
       return changedSlots;

@@ -404,11 +404,10 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                     memoryCard.IsOrder = true;
 
                     // When any CPU is an open controller, the memory card is not added and the
-                    // method returns at once, so the items after this one in Modules are skipped
-                    // as well.
+                    // loop moves on to the items after this one in Modules.
                     if (openControllers.Any())
                     {
-                        return createdArticles;
+                        continue;
                     }
 
                     if (!cpus.Any())

@@ -101,6 +101,11 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 
         protected override CommandResult ExecuteInternal(object parameter)
         {
+            if (!ExtractedMlfbs.Any(dtMlfb => !string.IsNullOrEmpty(dtMlfb.GetFullMlfb())))
+            {
+                throw new CommandException("no article with a full MLFB in the imported data");
+            }
+
             // save imported data to device
             CurrentDevice.SetProperty(DevicePropertyKeys.DtSavedData, ExtractedSaveData, true);
             CurrentDevice.SetProperty(DevicePropertyKeys.IsDtCompleted, IsCompleted, true);
@@ -143,8 +148,8 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             var device = new Rack("Rack");
             DeviceHelper.AddRack(SolutionGraph, CurrentDevice, device, 0);
 
-            // First() throws if no entry produced an article, for example when ExtractedMlfbs is
-            // empty or every MLFB is empty.
+            // First() finds the module, as the check at the start ensures at least one entry has a
+            // non-empty MLFB.
             var mainArticle = articlesToAdd.OfType<Module>().First();
             var slot = new Slot();
             RackHelper.AddSlot(SolutionGraph, device, 0, slot);

@@ -91,9 +91,9 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 
         private void AddSubGraph(Project project, ISolutionGraph subGraph, Identifiable identifiable)
         {
-            // The association edge starts and ends at the project; the subgraph is attached with
-            // this edge.
-            IdentifiableAssociation associationEdge = new IdentifiableAssociation { Source = project, Target = project };
+            // The association edge runs from the project to the identifiable; the subgraph is
+            // attached with this edge.
+            IdentifiableAssociation associationEdge = new IdentifiableAssociation { Source = project, Target = identifiable };
             SolutionGraph.AddSubGraph(subGraph, associationEdge);
 
             BusinessCommandHelper.UpdateLastWriteTime(SolutionGraph, project);

@@ -303,6 +303,22 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             Assert.All(copies, copy => Assert.Equal("Tank 1", copy.Properties["Comment"]));
         }
 
+        [Fact]
+        public void MovingRightFromAnEmptyFirstSlot_IsRefused()
+        {
+            var device = _program.Graph.CreateDevice(_program.Project, "PLC_2", "S7_1500");
+            var rack = _program.Graph.CreateRack(device, "6ES7590-1AB60-0AA0");
+            var first = SolutionFactory.CreateSlot("0", 0);
+            var second = SolutionFactory.CreateSlot("1", 1);
+            _program.Graph.AddSlot(rack, first, second);
+            var cpu = _program.Graph.CreateModule(second, "6ES7511-1AK02-0AB0");
+
+            var move = _program.Commands.GetCommand<MoveModulesRightCommand>();
+            move.Slot = first;
+            move.Execute(null);
+            Assert.Same(cpu, second.Target);
+        }
+
         private NetworkInterface AddInterface(Article module, string networkType)
         {
             var networkInterface = SolutionFactory.CreateNetworkInterface("X1", networkType, 1, false);

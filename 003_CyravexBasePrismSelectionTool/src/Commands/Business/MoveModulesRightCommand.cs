@@ -93,7 +93,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             {
                 if (!SolutionGraph.GetArticles(slotsList[i]).Any())
                 {
-                    return slotsList[i - 1];
+                    return i > 0 ? slotsList[i - 1] : null;
                 }
             }
             return null;

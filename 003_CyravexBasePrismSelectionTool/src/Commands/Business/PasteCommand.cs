@@ -111,7 +111,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                     }
 
                     //check if the target where the data should be inserted is allowed
-                    if (!copiedObjectsList.Select(g => g.RootNodes.FirstOrDefault()).OfType<Identifiable>().Select(n => InsertStrategy.GetTarget(n)).Any())
+                    if (!copiedObjectsList.Select(g => g.RootNodes.FirstOrDefault()).OfType<Identifiable>().Select(n => InsertStrategy.GetTarget(n)).Any(t => t != null))
                     {
                         return false;
                     }
@@ -302,8 +302,13 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 
             _insertedIdentifiableList = savedDeviceList;
 
-            // First() throws if savedDeviceList is empty, for example with unequal project and
-            // device counts or an unhandled node type.
+            // An empty savedDeviceList, for example with unequal project and device counts or an
+            // unhandled node type, rolls the paste back.
+            if (!_insertedIdentifiableList.Any())
+            {
+                return new CommandResult { Rollback = true };
+            }
+
             var identifiableCreatedMessage = new IdentifiableCreatedMessage(this, _insertedIdentifiableList.First());
             var identifiableRemovedMessage = new IdentifiableRemovedMessage(this, _insertedIdentifiableList.First());
             var transactionContext = new TransactionContext(transactionContextAction, identifiableCreatedMessage, identifiableRemovedMessage);

@@ -201,8 +201,13 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 
             _insertedIdentifiableList = copiedIdentifiables;
 
-            // First throws when no copy of a handled kind was produced, including the fallback
-            // case, since the list is then empty.
+            // No copy of a handled kind, for example with an unknown first root kind, rolls the
+            // paste back.
+            if (!_insertedIdentifiableList.Any())
+            {
+                return new CommandResult {Rollback = true};
+            }
+
             var firstClonedDevice = _insertedIdentifiableList.First();
             var itemCreatedMessage = new IdentifiableCreatedMessage(this, firstClonedDevice);
             var itemRemovedMessage = new IdentifiableRemovedMessage(this, firstClonedDevice);

@@ -121,7 +121,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 
             // The same device or network can be collected several times, for example once per
             // interface, so the facts are reduced to one entry per Id.
-            object[] devices = affectedIdentifiables.DistinctBy(item => item.Id).OfType<object>().ToArray();
+            object[] devices = affectedIdentifiables.Where(item => item != null).DistinctBy(item => item.Id).OfType<object>().ToArray();
 
             return new CommandResult { TransactionContext = transactionContext, Facts = devices };
         }

@@ -41,9 +41,9 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 
         protected override CommandResult ExecuteInternal(object parameter)
         {
-            // Deferred query; ToList below runs it after the ports are removed, so the lookup may
-            // see the graph without them.
-            IEnumerable<Device> devices = Ports.Where(port => port != null).Select(port => NetworkHelper.GetDeviceForPort(SolutionGraph, port));
+            // The device lookup runs here, before the ports are removed, so it
+            // sees the graph with them.
+            IEnumerable<Device> devices = Ports.Where(port => port != null).Select(port => NetworkHelper.GetDeviceForPort(SolutionGraph, port)).ToList();
             RemovePortCommandHelper.RemovePorts(SolutionGraph, NetworkInterface, Ports);
 
             var facts = devices.Cast<object>().ToList();

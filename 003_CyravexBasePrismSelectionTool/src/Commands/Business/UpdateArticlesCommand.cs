@@ -73,7 +73,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
         {
             // Expands each pair into repeated entries, e.g. ("A", 3) and ("B", 1) become A, A, A,
             // B.
-            var mlfbList = Mlfbs.SelectMany(tuple => Enumerable.Repeat(tuple.Item1, tuple.Item2));
+            var mlfbList = Mlfbs.SelectMany(tuple => Enumerable.Repeat(tuple.Item1, Math.Max(0, tuple.Item2)));
             // A null keep list is treated as empty.
             var mlfbsToKeep = MlfbsToKeep ?? Enumerable.Empty<string>();
             UpdateArticlesHelper.UpdateArticles(SolutionGraph, ProductService, Device, mlfbList, mlfbsToKeep);

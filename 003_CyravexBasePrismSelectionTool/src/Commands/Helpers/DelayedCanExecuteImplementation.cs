@@ -49,11 +49,17 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Helpers
 									 // The cached result keeps the parameter of the call that
 									 // started the check; later calls with other parameters get
 									 // that same value.
-									 _cachedCanExecuteResult = checkAction((T)parameter);
-									 RaiseCanExecuteChanged();
-									 lock (_lockObject)
+									 try
 									 {
-										 _isCheckingCanExecute = false;
+										 _cachedCanExecuteResult = checkAction((T)parameter);
+										 RaiseCanExecuteChanged();
+									 }
+									 finally
+									 {
+										 lock (_lockObject)
+										 {
+											 _isCheckingCanExecute = false;
+										 }
 									 }
 								  }, CancellationToken.None, TaskCreationOptions.None, StaTaskScheduler.Default)
 					.ConfigureAwait(false);

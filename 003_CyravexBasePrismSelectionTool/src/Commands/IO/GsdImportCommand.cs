@@ -55,6 +55,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.IO
 			#endregion
 
 			ArticleHelper.AddNetworkInterfaceAndPorts(SolutionGraph, Article, NetworkInterface, null);
+			device = device ?? NetworkHelper.GetDeviceForNetworkInterface(SolutionGraph, NetworkInterface);
 			NetworkInterface.SetProperty("UndefinedPortsCount", PortsCount, true);
 
 			// The removed interfaces are included as facts so later processing also sees what was

@@ -56,7 +56,7 @@ namespace Cyravex.Base.Prism.SelectionTool.DeviceCreation
         {
             var userSelections = new List<KeyValuePair<string, string>>
             {
-                new KeyValuePair<string, string>("SimaticNetSoftwareConfigurator.MainPage.ExistingIpc", communicationProcessor.Id),
+                new KeyValuePair<string, string>("SimaticNetSoftwareConfigurator.MainPage.ExistingIpc", communicationProcessor?.Id ?? string.Empty),
                 new KeyValuePair<string, string>("SimaticNetSoftwareConfigurator.MainPage.ExistingProcessors", Without),
                 new KeyValuePair<string, string>("SimaticNetSoftwareConfigurator.MainPage.Software", availableSoftwareMlfbs.Count.ToString()),
                 new KeyValuePair<string, string>("SimaticNetSoftwareConfigurator.MainPage.AllSoftware", Without),
@@ -88,8 +88,12 @@ namespace Cyravex.Base.Prism.SelectionTool.DeviceCreation
             // Called before Device is used below.
             FactoryHasDevice();
             var communicationProcessor = GetCommunicationProcessorFromConnection(SolutionGraph, Device);
-            var communicationProcessorArticleMlfbs = SimaticNetSoftwareHelper.GetCommunicationProcessorArticle(communicationProcessor, SolutionGraph, ProductService);
-            var availableSoftwareMlfbs = SimaticNetSoftwareHelper.GetAvailableSoftwareForCp(SolutionGraph, ProductService, communicationProcessorArticleMlfbs).ToList();
+            var availableSoftwareMlfbs = new List<string>();
+            if (communicationProcessor != null)
+            {
+                var communicationProcessorArticleMlfbs = SimaticNetSoftwareHelper.GetCommunicationProcessorArticle(communicationProcessor, SolutionGraph, ProductService);
+                availableSoftwareMlfbs = SimaticNetSoftwareHelper.GetAvailableSoftwareForCp(SolutionGraph, ProductService, communicationProcessorArticleMlfbs).ToList();
+            }
             // Selections are formatted first and then stored as a property on the device itself.
             var formattedUserSelections = UserSelectionPersistenceHelper.GetFormattedUserSelections(CreateNewUserSelections(Device, availableSoftwareMlfbs, communicationProcessor));
             UserSelectionPersistenceHelper.SetUserSelectionsProperty(Device, formattedUserSelections);

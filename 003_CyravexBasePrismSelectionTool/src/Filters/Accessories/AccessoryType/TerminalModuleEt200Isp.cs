@@ -178,14 +178,14 @@ namespace Cyravex.Base.Prism.SelectionTool.Filters.Accessories.AccessoryType
       {
         springClips.DefaultVisible = true;
       }
-      // Screwed contacts are selected after standard, so the final selection prefers screwed
-      // contacts, then spring clips, then standard. The last SelectListValue call decides which
-      // one ends up selected.
-      if (screwedContacts != null)
+      // Screwed contacts, then spring clips, are selected only when standard is missing, so the
+      // final selection prefers standard, then screwed contacts, then spring clips. The last
+      // SelectListValue call decides which one ends up selected.
+      if (standard == null && screwedContacts != null)
       {
         AccessoryTypeHelper.SelectListValue(accessoryTypeGraph, tmModus, screwedContacts);
       }
-      else if (springClips != null)
+      else if (standard == null && springClips != null)
       {
         AccessoryTypeHelper.SelectListValue(accessoryTypeGraph, tmModus, springClips);
       }

@@ -141,8 +141,8 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
                 metaInfos.FallbackIdentifier = fallbackDeviceType;
             }
             presenterArea = GraphicPresenterFactory.GetGraphicPresenter(article.Mlfb, metaInfos);
-            // This throws if the factory returns null on the fallback lookup.
-            return presenterArea.IsEmptyGraphic ? null : presenterArea;
+            // This returns null if the factory returns null on the fallback lookup.
+            return presenterArea == null || presenterArea.IsEmptyGraphic ? null : presenterArea;
 
         }
 

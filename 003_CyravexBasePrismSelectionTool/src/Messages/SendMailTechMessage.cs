@@ -46,6 +46,6 @@ namespace Cyravex.Base.Prism.SelectionTool.Messages
         /// False => direkt versenden
         /// </summary>
         [DefaultValue(true)]
-        public bool ViaMailClient { get; set; }
+        public bool ViaMailClient { get; set; } = true;
     }
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using Cyravex.Base.AppComponents.Rules;
 using Cyravex.Base.Prism.SelectionTool;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions.ViewModels;
+using Cyravex.Base.Prism.SelectionTool.Services;
 using Cyravex.Base.SelectionTool.Message;
 using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Base.Windows.SelectionTool;
@@ -81,6 +82,16 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
 
             _core.SelectedSlots = new[] { slots[4] };
             Assert.False(_core.AccessoryChangedByUser);
+        }
+
+        [Fact]
+        public void TheAccessoryTypesOfSeveralChosenArticles_LeaveEachArticleItsOwnType()
+        {
+            // As the core asks for the types of the catalogue's chosen articles, then for one of them alone.
+            var service = Env.Container.Resolve<AccessoryTypeService>();
+            Assert.Equal(new[] { "S7_300_FrontConnector20" }, service.GetAccessoriesTypes("6ES7321-1BH02-0AA0", "6ES7314-1AG14-0AB0"));
+            Assert.Empty(service.GetAccessoriesTypes("6ES7314-1AG14-0AB0"));
+            Assert.Equal(new[] { "S7_300_FrontConnector20" }, service.GetAccessoriesTypes("6ES7321-1BH02-0AA0"));
         }
 
         [Fact]

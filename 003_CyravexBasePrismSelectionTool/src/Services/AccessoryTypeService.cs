@@ -249,14 +249,13 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                                          .Select(mlfb => _productService.GetArticlePropertyValue(mlfb, "AccessoryType")
                                                             .AsString())
                                          .Where(accessoryType => !string.IsNullOrEmpty(accessoryType)).ToList();
-            // Each article is cached with the combined list of all requested articles, not only
-            // its own types. A later single-article call on a cached article returns that combined
-            // list.
+            // Each article is cached with its own types only.
             foreach (var mlfb in mlfbs)
             {
                 if (!_mlfbAccessoryTypeCache.ContainsKey(mlfb))
                 {
-                    _mlfbAccessoryTypeCache.Add(mlfb, accessoryTypes);
+                    var ownType = string.IsNullOrEmpty(mlfb) ? null : _productService.GetArticlePropertyValue(mlfb, "AccessoryType").AsString();
+                    _mlfbAccessoryTypeCache.Add(mlfb, string.IsNullOrEmpty(ownType) ? new List<string>() : new List<string> { ownType });
                 }
             }
             return accessoryTypes;

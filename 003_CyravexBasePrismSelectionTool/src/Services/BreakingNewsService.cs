@@ -74,7 +74,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             {
                 DateTime outDateTime;
                 if (DateTime.TryParseExact(dateString.Value, format, DateTimeFormatInfo.InvariantInfo,
-                    DateTimeStyles.AdjustToUniversal, out outDateTime))
+                    DateTimeStyles.AssumeLocal | DateTimeStyles.AdjustToUniversal, out outDateTime))
                 {
                     return outDateTime;
                 }

@@ -528,9 +528,9 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
       if ((_changeSetGraph != null) && (null != _appSettingsExtension) && (_appSettingsExtension.IsHeadquaterVersion))
       {
         var regionalPriceGroup = PriceGroupsHelper.GetRegionalPriceGroup(_changeSetGraph, priceGroup);
-        // At headquarters, only the regional price group is used. If there is none, null is
-        // returned rather than falling back to the global group.
-        return regionalPriceGroup ?? null;
+        // At headquarters, the regional price group is used. If there is none, the global group
+        // is returned instead.
+        return (CyravexBusiness.IBusinessObject)regionalPriceGroup ?? priceGroup;
       }
 
       return priceGroup;

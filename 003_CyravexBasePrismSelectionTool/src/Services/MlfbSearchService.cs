@@ -49,9 +49,8 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                 retVal = MlfbSearchHelper.CompareWithConfiguredMlfbs(XmlResourceService, ProductService, searchText, familyFilter, deviceTypeFilter, textLookup).ToList();
             }
 
-            // Counted before duplicates are removed and before paging, so TotalCount can exceed
-            // the number of distinct articles.
-            var totalCount = retVal.Count;
+            // Counted over distinct articles before paging.
+            var totalCount = retVal.DistinctBy(res => res.Mlfb).Count();
 
             // Articles in the "Siplus" group get key 1 and sort after all others; ties are ordered
             // by the localized text of the base article, or of the article itself when no base

@@ -129,6 +129,21 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             Assert.Equal(new object[] { "Error", "Station_1", true }, new[] { Bound(presenter, "RuleState"), Bound(presenter, "RuleStatusText"), command.CanExecute(null) });
         }
 
+        [Fact]
+        public void RulesViewer_AnAcknowledgedNetworkRule_IsAcknowledgedNoMoreWhenItsViewModelTakesItBack()
+        {
+            var project = ProgramServices.NewProject();
+            var device = ProgramServices.S7300Station(project, "Station_1");
+            var service = new RuleViolationsInformationService();
+            var violation = new RuleConstraintViolation(device, new Rule.Rule { Name = "Cyravex.SelectionTool.Business.Rules.Networks.IoController.OtherDeviceCanBeMasterRule", RuleType = "Info" });
+            service.OnAcknowledgeCommandExecute(violation);
+            Assert.True(service.IsViolationAcknowledged(violation));
+
+            // As the rule's view model does when its acknowledgement is unticked.
+            service.DisableAcknowledged(new[] { violation }, service.GetRuleName(violation));
+            Assert.False(service.IsViolationAcknowledged(violation));
+        }
+
         /// <summary>
         /// Beneath the IO-Link configurator: its items show the chosen article's graphic (WPF), so the
         /// change its list makes to a master's port is taken from the calculator it hands the list to.

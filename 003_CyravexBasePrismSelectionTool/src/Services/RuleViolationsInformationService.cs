@@ -117,6 +117,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                     // Removing a name that is not in the list has no effect. A list is written
                     // back whenever one exists, even if nothing was removed.
                     main.Remove(violationName);
+                    main.Remove(violation.Rule.Name.Substring(32));
                     // The list is passed through ToScalarTypeList before being stored again,
                     // rather than the same instance that was read.
                     solution.SetProperty("AcknowledgedInfoRuleConstraintViolations", main.ToScalarTypeList(), true);
@@ -462,8 +463,8 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                 if (main != null)
                 {
                     // The key is cut the same way as in GetRuleName, but ".Networks" is not
-                    // removed here, so a network rule is stored under a key that
-                    // DisableAcknowledged, which matches on GetRuleName, would not find.
+                    // removed here, so a network rule is stored under a key that keeps the
+                    // marker; DisableAcknowledged removes that form as well.
                     if (!main.Contains(violation.Rule.Name.Substring(32)))
                     {
                         main.Add(violation.Rule.Name.Substring(32));

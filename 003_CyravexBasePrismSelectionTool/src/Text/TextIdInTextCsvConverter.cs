@@ -19,13 +19,13 @@ namespace Cyravex.Base.Prism.SelectionTool.Text
       if (textAppComponent == null)
         throw new ArgumentNullException("textAppComponent");
 
-      // Enum values become "TypeName_Value" keys, enumeration members "TypeName.Value" keys; for
+      // Enum values and enumeration members both become "TypeName_Value" keys; for
       // an enum Color with value Red the key is "Color_Red".
       string enumText;
       if (value is Enum)
         enumText = value.GetType().Name + "_" + value;
       else if (value is Cyravex.Windows.Markup.EnumerationExtension.EnumerationMember)
-        enumText = ((Cyravex.Windows.Markup.EnumerationExtension.EnumerationMember) value).Value.GetType().Name + "." + ((Cyravex.Windows.Markup.EnumerationExtension.EnumerationMember) value).Value;
+        enumText = ((Cyravex.Windows.Markup.EnumerationExtension.EnumerationMember) value).Value.GetType().Name + "_" + ((Cyravex.Windows.Markup.EnumerationExtension.EnumerationMember) value).Value;
       else
         enumText = value.ToString();
 

@@ -150,9 +150,9 @@ namespace Cyravex.Base.SelectionTool.EventTracking
                 return null;
             }
 
-            // Ids already in the ignore set return null here, so the Add check in the caller is
-            // repeated, and removals of those objects are skipped as well.
-            if (_redoIgnoreSet.Contains(device.Id))
+            // Adds of ids already in the ignore set return null here, so the Add check in the caller is
+            // repeated.
+            if (_redoIgnoreSet.Contains(device.Id) && (asList[1] as NotifyCollectionChangedAction?) == NotifyCollectionChangedAction.Add)
             {
                 return null;
             }

@@ -41,7 +41,7 @@ namespace Cyravex.Base.SelectionTool.Globalization
                     .Select(cultureInfo => new
                     {
                         cultureInfo,
-                        region = new RegionInfo(cultureInfo.LCID)
+                        region = new RegionInfo(cultureInfo.Name)
                     })
                     .Where(c => c.region.ISOCurrencySymbol == commercialCurrency)
                     .Select(c => c.cultureInfo).FirstOrDefault();

@@ -13,6 +13,7 @@ namespace Cyravex.Base.SelectionTool.IO
         private Process _process;
         private bool _procIsExited;
         private readonly string _path;
+        private System.Text.StringBuilder _errorOutput = new System.Text.StringBuilder();
 
         public ProcessOutputWriter(string processFilePath)
         {
@@ -48,8 +49,13 @@ namespace Cyravex.Base.SelectionTool.IO
 
         private void OnProcessExited(object sender, System.EventArgs e)
         {
-            // Runs on a thread-pool thread; ReadToEnd blocks until the error stream closes.
-            var outputText = ((Process) sender).StandardError.ReadToEnd();
+            // Runs on a thread-pool thread; WaitForExit lets the asynchronous error reads finish.
+            ((Process) sender).WaitForExit();
+            string outputText;
+            lock (_errorOutput)
+            {
+                outputText = _errorOutput.ToString();
+            }
             MessageBox.Show("OnProcessExited: \n\n\n\n" + outputText);
             _procIsExited = true;
         }
@@ -104,7 +110,20 @@ namespace Cyravex.Base.SelectionTool.IO
                 };
 
                 _process.Exited += OnProcessExited;
+                var errorOutput = new System.Text.StringBuilder();
+                _errorOutput = errorOutput;
+                _process.ErrorDataReceived += (s, args) =>
+                {
+                    if (args.Data != null)
+                    {
+                        lock (errorOutput)
+                        {
+                            errorOutput.AppendLine(args.Data);
+                        }
+                    }
+                };
                 _process.Start();
+                _process.BeginErrorReadLine();
                 // Set only after a successful start; if Start throws, the failure is only logged
                 // and the state stays exited.
                 _procIsExited = false;

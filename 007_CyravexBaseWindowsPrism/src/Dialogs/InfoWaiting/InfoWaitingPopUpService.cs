@@ -20,6 +20,7 @@ namespace Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting
 	{
 		private readonly IDialogService _dialogService;
 		private readonly ILogger _logger;
+		private readonly object _syncRoot = new object();
 		private string _actionText;
 		private InfoWaitingPopUpViewModel _infoWaitingPopUpViewModel;
 		private string _resumeActionText;
@@ -47,7 +48,15 @@ namespace Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting
 		private void OnWaitingIsOver(object sender, ElapsedEventArgs e)
 		{
 			// Runs on a timer thread-pool thread, not on the popup's UI thread.
-			StopWaitingPopUp();
+			lock (_syncRoot)
+			{
+				if (sender != _timer)
+				{
+					return;
+				}
+
+				StopWaitingPopUp();
+			}
 		}
 
 
@@ -62,20 +71,24 @@ namespace Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting
 		/// <summary>
 		///     Caller for the InfoWaitingPopUpDialog.
 		/// </summary>
-		private void StartWaiting()
+		private void StartWaiting(InfoWaitingPopUpViewModel viewModel)
 		{
 			RaiseWaitingStateChanged(WaitingPopupStates.Running);
 			
-			// Popup runs on its own thread and can find the view model already cleared by a stop
-			// that happened first.
-			if (_infoWaitingPopUpViewModel == null)
+			// Popup runs on its own thread and can find its view model already cleared or replaced by a
+			// stop that happened first.
+			lock (_syncRoot)
 			{
-				return;
+				if (viewModel == null || viewModel != _infoWaitingPopUpViewModel)
+				{
+					return;
+				}
+
+				viewModel.CancelSignal += OnInfoWaitingPopupCancel;
 			}
 
-			_infoWaitingPopUpViewModel.CancelSignal += OnInfoWaitingPopupCancel;
 			// Blocks this thread until the popup window closes.
-			_dialogService.ShowDialogInOwenThread<InfoWaitingPopUpView>(null, _infoWaitingPopUpViewModel);
+			_dialogService.ShowDialogInOwenThread<InfoWaitingPopUpView>(null, viewModel);
 		}
 
 
@@ -119,31 +132,36 @@ namespace Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting
 				throw new InfoWaitingPopUpException("Time is 0 or smaller then 0");
 			}
 
-			// Any running timer is stopped first, so only one popup is active at a time.
-			if (_timer != null && _timer.Interval >= 0)
+			InfoWaitingPopUpViewModel viewModel;
+			lock (_syncRoot)
 			{
-				StopWaitingPopUp();
+				// Any running timer is stopped first, so only one popup is active at a time.
+				if (_timer != null && _timer.Interval >= 0)
+				{
+					StopWaitingPopUp();
+				}
+
+				// Texts are used as ids in the text provider when one is given; empty or missing texts
+				// are used as they are.
+				_title = textProvider == null || string.IsNullOrEmpty(title) ? title : textProvider.GetText(title);
+				_actionText = textProvider == null || string.IsNullOrEmpty(actionText)
+					? actionText
+					: textProvider.GetText(actionText);
+
+				// Cut the time because windows time can have a maximum of 4294967.296. For this reason you can give the method 2147483.647 (max int/1000) and not the max value.
+				if (Math.Ceiling(time) > Int32.MaxValue)
+				{
+					time = Int32.MaxValue;
+				}
+
+				_timer = new Timer(time) { AutoReset = true };
+				_timer.Elapsed += OnWaitingIsOver;
+				_timer.Start();
+				_infoWaitingPopUpViewModel = new InfoWaitingPopUpViewModel(_title, _actionText, withoutGui, processInformation);
+				viewModel = _infoWaitingPopUpViewModel;
 			}
-
-			// Texts are used as ids in the text provider when one is given; empty or missing texts
-			// are used as they are.
-			_title = textProvider == null || string.IsNullOrEmpty(title) ? title : textProvider.GetText(title);
-			_actionText = textProvider == null || string.IsNullOrEmpty(actionText)
-				? actionText
-				: textProvider.GetText(actionText);
-
-			// Cut the time because windows time can have a maximum of 4294967.296. For this reason you can give the method 2147483.647 (max int/1000) and not the max value.
-			if (Math.Ceiling(time) > Int32.MaxValue)
-			{
-				time = Int32.MaxValue;
-			}
-
-			_timer = new Timer(time) { AutoReset = true };
-			_timer.Elapsed += OnWaitingIsOver;
-			_timer.Start();
-			_infoWaitingPopUpViewModel = new InfoWaitingPopUpViewModel(_title, _actionText, withoutGui, processInformation);
 			
-			Thread thread = new Thread(StartWaiting);
+			Thread thread = new Thread(() => StartWaiting(viewModel));
 			// WPF windows need an STA thread.
 			thread.SetApartmentState(ApartmentState.STA);
 			thread.Start();
@@ -157,24 +175,27 @@ namespace Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting
 
 		public void Pause()
 		{
-			if (_infoWaitingPopUpViewModel == null)
+			lock (_syncRoot)
 			{
-				return;
-			}
+				if (_infoWaitingPopUpViewModel == null)
+				{
+					return;
+				}
 
-			if (!IsRunning)
-			{
-				return;
-			}
-			
-			RaiseWaitingStateChanged(WaitingPopupStates.Pause);
-            _resumeActionText = _infoWaitingPopUpViewModel.ActionText;
-			_resumeTitle = _infoWaitingPopUpViewModel.TitleText;
-			// Saves the full configured interval, not the time actually remaining, so a resumed
-			// popup waits the whole interval again.
-			_resumeRestTimer = _timer.Interval;
+				if (!IsRunning)
+				{
+					return;
+				}
 
-			StopWaitingPopUp();
+				RaiseWaitingStateChanged(WaitingPopupStates.Pause);
+				_resumeActionText = _infoWaitingPopUpViewModel.ActionText;
+				_resumeTitle = _infoWaitingPopUpViewModel.TitleText;
+				// Saves the full configured interval, not the time actually remaining, so a resumed
+				// popup waits the whole interval again.
+				_resumeRestTimer = _timer.Interval;
+
+				StopWaitingPopUp();
+			}
 		}
 
 
@@ -282,23 +303,26 @@ namespace Cyravex.Base.Windows.Prism.Dialogs.InfoWaiting
 
 		public void StopWaitingPopUp()
 		{
-			if (!IsRunning)
+			lock (_syncRoot)
 			{
-				return;
+				if (!IsRunning)
+				{
+					return;
+				}
+
+				RaiseWaitingStateChanged(WaitingPopupStates.Closing);
+
+				// Unsubscribing before Stop keeps a late Elapsed event from closing a popup started
+				// afterwards.
+				_timer.Elapsed -= OnWaitingIsOver;
+				_timer.Stop();
+				_timer.Dispose();
+				_timer = null;
+				_infoWaitingPopUpViewModel.Dispose();
+				_infoWaitingPopUpViewModel = null;
+
+				RaiseWaitingStateChanged(WaitingPopupStates.Closed);
 			}
-
-			RaiseWaitingStateChanged(WaitingPopupStates.Closing);
-
-			// Unsubscribing before Stop keeps a late Elapsed event from closing a popup started
-			// afterwards.
-			_timer.Elapsed -= OnWaitingIsOver;
-			_timer.Stop();
-			_timer.Dispose();
-			_timer = null;
-			_infoWaitingPopUpViewModel.Dispose();
-			_infoWaitingPopUpViewModel = null;
-
-			RaiseWaitingStateChanged(WaitingPopupStates.Closed);
 		}
 	}
 }

@@ -171,7 +171,7 @@ namespace Cyravex.Base.Windows.Prism.Services
             }
             catch (Exception exc)
             {
-                var logSvc = this.GetInstance<Cyravex.Logging.ILogger>();
+                var logSvc = this.TryGetInstance<Cyravex.Logging.ILogger>();
                 if (logSvc != null)
                 {
                     logSvc.Warning(

@@ -14,6 +14,15 @@ namespace Cyravex.Base.Windows.SelectionTool.Controls.IconButton
         {
             InitializeComponent();
             Unloaded += OnButtonUnloaded;
+            Loaded += OnButtonLoaded;
+        }
+
+        private void OnButtonLoaded(object sender, RoutedEventArgs e)
+        {
+            Unloaded -= OnButtonUnloaded;
+            Unloaded += OnButtonUnloaded;
+            AdditionalcatalogInfoButton.Click -= OnIconButtonClick;
+            AdditionalcatalogInfoButton.Click += OnIconButtonClick;
         }
 
         public static readonly DependencyProperty AdditionalInfoDependencyProperty =
@@ -27,8 +36,7 @@ namespace Cyravex.Base.Windows.SelectionTool.Controls.IconButton
         }
 
         /// <summary>
-        /// Detaches both handlers. They are attached only in the constructor and the XAML, so the
-        /// button has no click handling if it is loaded again.
+        /// Detaches both handlers. They are attached again when the button is loaded again.
         /// </summary>
         private void OnButtonUnloaded(object sender, RoutedEventArgs e)
         {

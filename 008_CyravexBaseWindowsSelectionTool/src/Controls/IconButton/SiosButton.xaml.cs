@@ -15,6 +15,15 @@ namespace Cyravex.Base.Windows.SelectionTool.Controls.IconButton
         {
             InitializeComponent();
             Unloaded += OnSiosButtonUnloaded;
+            Loaded += OnSiosButtonLoaded;
+        }
+
+        private void OnSiosButtonLoaded(object sender, RoutedEventArgs e)
+        {
+            Unloaded -= OnSiosButtonUnloaded;
+            Unloaded += OnSiosButtonUnloaded;
+            SiosIconButton.Click -= OnIconButtonClick;
+            SiosIconButton.Click += OnIconButtonClick;
         }
 
         /// <summary>
@@ -74,8 +83,7 @@ typeof(string), typeof(SiosButton), new PropertyMetadata("Button.SIOS"));
             {
                 return;
             }
-            // Detaches both handlers. They are attached only in the constructor and the XAML, so
-            // the button has no click handling if it is loaded again.
+            // Detaches both handlers. They are attached again when the button is loaded.
             button.Unloaded -= OnSiosButtonUnloaded;
             SiosIconButton.Click -= OnIconButtonClick;
         }

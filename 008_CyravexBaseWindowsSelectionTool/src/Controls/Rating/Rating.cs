@@ -115,10 +115,10 @@ namespace Cyravex.Base.Windows.SelectionTool.Controls.Rating
             var num = rating.Current/(double) rating.Maximum;
             var num2 = 1.0/rating.RatingCount;
             // A ratio below 0.05 fills nothing, and any higher ratio fills at least one icon. If
-            // Current exceeds Maximum, all icons are filled. A Maximum of 0 with Current 0 or more
-            // gives NaN or infinity, and ToInt32 then throws OverflowException. A RatingCount of 0
+            // Current exceeds Maximum, all icons are filled. A Maximum of 0 gives NaN or infinity,
+            // so it fills nothing. A RatingCount of 0
             // gives an empty list.
-            var num3 = num < 0.05 ? 0 : Convert.ToInt32(Math.Ceiling(num/num2));
+            var num3 = rating.Maximum == 0 || num < 0.05 ? 0 : Convert.ToInt32(Math.Ceiling(num/num2));
             var list = new List<RatingItem>();
             for (var i = 0; i < rating.RatingCount; i++)
             {

@@ -98,6 +98,8 @@ namespace Cyravex.Base.Windows.SelectionTool.Controls.TextBox
                 OnClearButtonClick, true);
             GetTemplateChild<SvgIcon>(SearchBoxGlass).RegistControlEvent(UIElement.MouseLeftButtonUpEvent,
                 OnSearchBoxGlassClick, true);
+            // Text set before the template was applied had no clear button to update.
+            UpdateClearButtonVisibility();
         }
 
         void OnClearButtonClick()
@@ -146,7 +148,8 @@ namespace Cyravex.Base.Windows.SelectionTool.Controls.TextBox
                 // delay of 667 ms, one update is sent 667 ms after the last key.
                 _delayTimer?.Dispose();
                 // The timer is due after DelayTime ms, and a period of -1 makes it fire only once.
-                _delayTimer = new Timer(delayTimer =>
+                Timer timer = null;
+                timer = _delayTimer = new Timer(delayTimer =>
                 {
                     // The callback runs on a thread pool thread. The binding is checked again
                     // because it may have been detached in the meantime, and UpdateSource is
@@ -158,16 +161,29 @@ namespace Cyravex.Base.Windows.SelectionTool.Controls.TextBox
                             bindingExpression?.UpdateSource();
                         }));
                     }
-                    _delayTimer.Dispose();
+                    timer?.Dispose();
                 }, null, DelayTime, -1);
             }
             base.OnTextChanged(e);
+            UpdateClearButtonVisibility();
+        }
+
+        /// <summary>
+        /// The clear button is collapsed while the text is empty. Before the template is applied
+        /// there is no button yet; OnApplyTemplate updates it then.
+        /// </summary>
+        void UpdateClearButtonVisibility()
+        {
             if (!ShowClear)
             {
                 return;
             }
-            // The clear button is collapsed while the text is empty.
-            GetTemplateChild<Cyravex.Windows.Controls.Button.IconButton>(ClearButton).Visibility = string.IsNullOrEmpty(Text)
+            var clearButton = GetTemplateChild(ClearButton) as Cyravex.Windows.Controls.Button.IconButton;
+            if (clearButton == null)
+            {
+                return;
+            }
+            clearButton.Visibility = string.IsNullOrEmpty(Text)
                 ? Visibility.Collapsed
                 : Visibility.Visible;
         }

@@ -81,6 +81,11 @@ namespace Cyravex.SelectionTool.Business.Calculation
 
             var analogOutputResolution = GetAnalogOutputResolution(countModule.Mlfb, productService);
 
+            if (analogOutputCount.IsNull || analogOutputResolution.IsNull)
+            {
+                return ValueWithUnitExtensions.As(0, Unit.Bit);
+            }
+
             return analogOutputResolution * analogOutputCount;
         }
 
@@ -282,7 +287,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
             return moduleList.Select(
                 aiModule => ((aiModule.GetProperty(InputSize) as string) != InputSizeResistance)
                     ? productService.GetArticlePropertyValue(aiModule.Mlfb, "AnalogInputCount")
-                    : productService.GetArticlePropertyValue(aiModule.Mlfb, "AnalogInputCountResistanceThermometer ")).ToList();
+                    : productService.GetArticlePropertyValue(aiModule.Mlfb, "AnalogInputCountResistanceThermometer")).ToList();
         }
 
         /// <summary>

@@ -276,10 +276,9 @@ namespace Cyravex.SelectionTool.Business.Calculation
                 // only for ethernet and profibus, profinet only online relevant
                 if ( networkType == "Ethernet" || networkType == "Profibus" )
                 {
-                    // A connected device can be added twice when it shares several networks with
-                    // this device. Its modules would then be counted and listed once per
-                    // occurrence.
-                    devicesInNetworks.AddRange( NetworkHelper.GetConnectedDevices( solutionGraph, network ) );
+                    // A connected device that shares several networks with this device is added
+                    // only once, so its modules are counted and listed once.
+                    devicesInNetworks.AddRange( NetworkHelper.GetConnectedDevices( solutionGraph, network ).Where( connected => !devicesInNetworks.Contains( connected ) ).ToList() );
                 }
             }
 

@@ -156,7 +156,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
          ValueWithUnit maxRackCount = ProductService.GetArticlePropertyValue(cpuModule.Mlfb, "MaxRackCount");
 
-         if (null == maxRackCount)
+         if (maxRackCount.IsNull)
          {
             return new CalculationResult(ValueWithUnit.CreateNull(Unit.Number), CalculationStatus.Warning);
          }

@@ -90,6 +90,20 @@ namespace Cyravex.SelectionTool.Business.Calculation.Tests
         }
 
         [Fact]
+        public void S7400DimensionDetailsShowEachModuleWidth()
+        {
+            var graph = NewGraph();
+            var device = NewDevice(graph, "S7_400", S7300Rail, S71500Di);
+
+            var row = new CalculationServiceLocator().GetCalculationDetailsService(new DeviceType("S7_400", new DeviceFamily("F")), Catalogue.Products)
+                .CalculateDetails("Limits.DeviceDimension", device, graph).Rows.Cast<DataRow>().Single();
+
+            // The input module is 35 mm wide and has no height in the catalogue.
+            Assert.Equal(35, ((CalculationResult)row["Limits.DeviceDimension.Width"]).ValueWithUnit.AsUnit(Unit.MilliMeter).AsDouble());
+            Assert.True(((CalculationResult)row["Limits.DeviceDimension.Height"]).ValueWithUnit.IsNull);
+        }
+
+        [Fact]
         public void MotionStatusFollowsTheSwitchAndTheCpuGroup()
         {
             var graph = NewGraph();

@@ -245,11 +245,11 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
           var mdcSlot = new CalculationResult(slotNameUnit);
           ValueWithUnit heightValue = _productService.GetArticlePropertyValue(module.Mlfb, "Height");
           ValueWithUnit depthValue = _productService.GetArticlePropertyValue(module.Mlfb, "Depth");
-          ValueWithUnit widthValue = heightValue;
+          ValueWithUnit widthValue = _productService.GetArticlePropertyValue(module.Mlfb, "Width");
           ValueWithUnit depthOfDedicatedModule = depthValue;
-          var height = new CalculationResult(widthValue, heightValue.IsNull ? CalculationStatus.Undefined : CalculationStatus.FinishedSuccessfully);
+          var height = new CalculationResult(heightValue, heightValue.IsNull ? CalculationStatus.Undefined : CalculationStatus.FinishedSuccessfully);
           var depth = new CalculationResult(depthOfDedicatedModule, depthValue.IsNull ? CalculationStatus.Undefined : CalculationStatus.FinishedSuccessfully);
-          var width = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
+          var width = new CalculationResult(widthValue, widthValue.IsNull ? CalculationStatus.Undefined : CalculationStatus.FinishedSuccessfully);
 
           dataTable.Rows.Add(orderNumber, mdcSlot, height, depth, width);
         }
@@ -590,7 +590,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
             // The consumption status is passed through, so one missing module value marks the row
             // Undefined.
-            CalculationResult backplaneBusCurrent = CalculationHelper.CalculateTotalSumFromPropertiesInDouble(modules.Select(module => _productService.GetArticlePropertyValue(module.Mlfb, "CurrentConsumptionBackplaneBus")), Unit.Watt);
+            CalculationResult backplaneBusCurrent = CalculationHelper.CalculateTotalSumFromPropertiesInDouble(modules.Select(module => _productService.GetArticlePropertyValue(module.Mlfb, "CurrentConsumptionBackplaneBus")), Unit.Ampere);
             ValueWithUnit backplaneBusCurrentValue = backplaneBusCurrent.ValueWithUnit;
 
             result.Rows.Add(new CalculationResult(nameForPowerSupply), new CalculationResult(backplaneBusCurrentValue, backplaneBusCurrent.Status), new CalculationResult(currentFormBackPlaneBus, maxBackplaneBusCurrent.IsNull ? CalculationStatus.Undefined : CalculationStatus.FinishedSuccessfully));

@@ -637,7 +637,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
                             {
                                 analogInputCount = productService.GetArticlePropertyValue(
                                     article.Mlfb,
-                                    "AnalogInputCountResistanceThermometer ");
+                                    "AnalogInputCountResistanceThermometer");
                             }
 
                             if (!analogInputCount.IsNull)

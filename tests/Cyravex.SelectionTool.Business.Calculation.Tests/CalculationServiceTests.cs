@@ -104,6 +104,21 @@ namespace Cyravex.SelectionTool.Business.Calculation.Tests
         }
 
         [Fact]
+        public void Et200IspMaxSupplyCurrentIsNullUntilASupplyCarriesItsCurrent()
+        {
+            const string powerSupply = "6ES7505-0KA00-0AB0";
+            var graph = NewGraph();
+            var device = NewDevice(graph, "ET200_ISP", "6ES7590-1AB60-0AA0", powerSupply, powerSupply);
+
+            // Plugged supplies without the "PowerSupplyCurrent" setting give no maximum.
+            var withoutCurrent = Calculate("ET200_ISP", "Limits.PowerSupplyCurrent.Max", graph, device);
+            Assert.True(withoutCurrent.ValueWithUnit.IsNull);
+
+            DeviceHelper.GetModulesPluggedInRacks(graph, device).Last().Properties.Add("PowerSupplyCurrent", 4.5);
+            Assert.Equal(4.5, Calculate("ET200_ISP", "Limits.PowerSupplyCurrent.Max", graph, device).ValueWithUnit.AsUnit(Unit.Ampere).AsDouble());
+        }
+
+        [Fact]
         public void MotionStatusFollowsTheSwitchAndTheCpuGroup()
         {
             var graph = NewGraph();

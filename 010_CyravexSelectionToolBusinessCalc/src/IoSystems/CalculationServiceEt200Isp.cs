@@ -575,10 +575,9 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
         private CalculationResult CalculateMaxPowerSupplyCurrent(Device device, ISolutionGraph solutionGraph)
         {
             var powerModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "PowerSupply", solutionGraph, this.ProductService);
-            // With no supply plugged the maximum is null. This also keeps Min() from running on an
-            // empty list, which would throw. That can still happen when supplies exist but none
-            // carries "PowerSupplyCurrent".
-            if (!powerModules.Any())
+            // With no supply plugged, or none carrying "PowerSupplyCurrent", the maximum is null.
+            // This also keeps Min() from running on an empty list, which would throw.
+            if (!powerModules.Any(ps => ps.GetProperty("PowerSupplyCurrent") != null))
             {
                 return new CalculationResult(ValueWithUnit.CreateNull(Unit.Ampere));
             }

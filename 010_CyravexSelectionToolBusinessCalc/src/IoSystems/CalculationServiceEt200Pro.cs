@@ -701,9 +701,9 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             // The candidate is counted at half its "MaxSumCurrent". Example: 4 A gives 2 A, so a
             // group of 6 A used with a 7.5 A limit gives 8 A and reports full.
             var moduleCurrent = productService.GetArticlePropertyValue(nextModule.Mlfb, "MaxSumCurrent").AsDouble() / 2.0;
-            // This writes "SumCurrent", not "SumCurrent400V", onto the candidate as a side effect,
-            // so the 400V sums above never read back the value stored here.
-            nextModule.Properties.SetKeyValue("SumCurrent", (moduleCurrent.ToString(CultureInfo.InvariantCulture)));
+            // This writes "SumCurrent400V" onto the candidate as a side effect, so later 400V sums
+            // include the value stored here.
+            nextModule.Properties.SetKeyValue("SumCurrent400V", (moduleCurrent.ToString(CultureInfo.InvariantCulture)));
             var newSumCurrent = sumCurrentOfModules + moduleCurrent;
             // The comparison is strict, so a sum exactly equal to the limit still counts as not
             // full. A missing limit is taken as whatever AsDouble returns for a null value.

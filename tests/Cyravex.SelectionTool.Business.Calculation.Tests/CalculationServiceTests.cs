@@ -1,8 +1,11 @@
+using System;
 using System.Data;
 using System.Linq;
+using System.Threading.Tasks;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.ValueObjects;
 using Cyravex.Business.SelectionTool.Services;
+using Cyravex.SelectionTool.Business.Calculation.IoSystems;
 using Cyravex.SelectionTool.Business.Calculation.Motion;
 using Cyravex.Units;
 using Xunit;
@@ -116,6 +119,21 @@ namespace Cyravex.SelectionTool.Business.Calculation.Tests
 
             DeviceHelper.GetModulesPluggedInRacks(graph, device).Last().Properties.Add("PowerSupplyCurrent", 4.5);
             Assert.Equal(4.5, Calculate("ET200_ISP", "Limits.PowerSupplyCurrent.Max", graph, device).ValueWithUnit.AsUnit(Unit.Ampere).AsDouble());
+        }
+
+        [Fact]
+        public void Et200S400VLoadGroupScanPassesAModuleOverTwoSlots()
+        {
+            var graph = NewGraph();
+            var device = NewDevice(graph, "ET200_S", "6ES7590-1AB60-0AA0", S71500Cpu, S71500Di);
+            var rack = DeviceHelper.GetRacks(graph, device).Single();
+            var slots = graph.CreateSlots(rack, new[] { "3", "4" }).ToList();
+            // The input module takes slots 2 and 3; the next module goes into slot 4.
+            SlotHelper.PlugArticle(graph, slots[0], DeviceHelper.GetModulesPluggedInRacks(graph, device).Single(m => m.Mlfb == S71500Di));
+
+            var scan = Task.Run(() => CalculationServiceEt200S.CalculateLoadGroup400VIsFull(device, graph, slots[1], S71500Di, Catalogue.Products));
+            Assert.True(scan.Wait(TimeSpan.FromSeconds(30)));
+            Assert.False(scan.Result);
         }
 
         [Fact]

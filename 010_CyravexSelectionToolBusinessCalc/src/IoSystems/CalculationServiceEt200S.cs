@@ -380,9 +380,9 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var articleGroups = ProductService.GetArticleGroupNames(module.Mlfb).ToList();
 
             var moduleOutputAdressSpace = ProductService.GetArticlePropertyValue(module.Mlfb, "AdressSpaceOutput");
-            // Output uses a null check where input uses IsNull, so a property value that is
-            // present but empty still takes this branch and adds a null value.
-            if (moduleOutputAdressSpace != null && !articleGroups.Intersect(ModulesWithAdressSpaceChoice).Any() && !articleGroups.Intersect(modelgroupsPowerModulesWithChoice).Any())
+            // Output uses IsNull like input, so a property value that is present but empty falls
+            // through to the count-based branches.
+            if (!moduleOutputAdressSpace.IsNull && !articleGroups.Intersect(ModulesWithAdressSpaceChoice).Any() && !articleGroups.Intersect(modelgroupsPowerModulesWithChoice).Any())
             {
                adressSpaceSum += moduleOutputAdressSpace;
             }
@@ -1090,6 +1090,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                   // Guards against counting the same module twice in the sum.
                   if(modules.Contains(module))
                   {
+                     slotPosition--;
                      continue;
                   }
                   modules.Add(module);
@@ -1143,9 +1144,9 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                {
                   var currentsResult = CalculationHelper.CalculateTotalSumFromPropertiesInDouble(motorStarterModules.Select(module => ProductService.GetArticlePropertyValue(module.Mlfb, "CurrentConsumtion")), Unit.Ampere);
                   var currents = currentsResult.ValueWithUnit;
-                  // This overwrites the completeness of the SumCurrent total instead of combining
-                  // with it, so a complete motor-starter sum hides missing SumCurrent values.
-                  supplyCurrentIsComplete = currentsResult.IsCompleted;
+                  // This combines the completeness of the motor-starter sum with that of the
+                  // SumCurrent total.
+                  supplyCurrentIsComplete = supplyCurrentIsComplete && currentsResult.IsCompleted;
 
                   current += currents;
                }

@@ -56,9 +56,10 @@ namespace Cyravex.SelectionTool.Business.Calculation.PowerDistribution
             }
 
             var rackWeight = ProductService.GetArticlePropertyValue(rack.Mlfb, "Weight");
-            // Unlike the depth calculation, null entries are not filtered out here. Every plugged
-            // module is passed to the product service as returned.
+            // As in the depth calculation, null entries are filtered out here. Every present plugged
+            // module is passed to the product service.
             var modulesWeight = RackHelper.GetPluggedModules(solutionGraph, rack)
+                .Where(article => null != article)
                 .Select(article => ProductService.GetArticlePropertyValue(article.Mlfb, "Weight")).ToList();
             // The rack weight is put in front of the module weights so that one summation covers
             // the whole device. Weight is the only dimension where every module adds to the total.

@@ -1,6 +1,7 @@
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.SelectionTool.Business.Filters.ArticlePropertiesFilter;
+using Cyravex.SelectionTool.Business.Filters.Catalog;
 using Cyravex.PropertyGrid;
 using Xunit;
 
@@ -68,6 +69,22 @@ namespace Cyravex.SelectionTool.Business.Filters.Tests
             Assert.Equal(new[] { "SumCurrent", "InfeedBySeparateDc24VoltPowerSupply" }, Names(ArticlePropertyFilterFactory.GetArticlePropertyFilter("S7_1200").GetFilteredPropertyItems(ac, graph, products)));
             Assert.Equal(new[] { "SumCurrent" }, Names(ArticlePropertyFilterFactory.GetArticlePropertyFilter("ET200_M").GetFilteredPropertyItems(ac, graph, products)));
             Assert.Empty(ArticlePropertyFilterFactory.GetArticlePropertyFilter("S7_300").GetFilteredPropertyItems(null, graph, products).PropertyGridItems);
+        }
+
+        [Theory]
+        [InlineData("ET200_AL")]
+        public void CatalogOffersAccessoriesAfterOtherItemsWhileTheLeftSlotIsEmpty(string deviceType)
+        {
+            var graph = NewGraph();
+            var project = graph.GetProjects(graph.GetSolution()).Single();
+            var device = graph.CreateDevice(project, "D1", deviceType);
+            var slots = graph.CreateSlots(graph.CreateRack(device, "6ES7590-1AB60-0AA0"), new[] { "0", "1", "2", "3", "4" }).ToList();
+            graph.CreateModule(slots[0], Dq);
+            var accessories = new CatalogItem("Accessories_Folder", "Accessories", null, CatalogItem.CatalogItemTypes.Folder);
+            var catalog = new[] { new CatalogItem(Dq, Dq, "M", CatalogItem.CatalogItemTypes.Article), accessories };
+
+            // Slot 3 is empty, so slot 4 offers only the accessories that follow the article.
+            Assert.Equal(new[] { accessories }, CatalogFilterFactory.GetCatalogFilter(deviceType).GetFilterItems(slots[4], device, graph, null, catalog, Catalogue.Products));
         }
 
         [Fact]

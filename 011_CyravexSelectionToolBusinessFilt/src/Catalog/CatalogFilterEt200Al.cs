@@ -49,10 +49,9 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
                 // for any slot except the interface module slot "0".
                 if (CatalogFilterHelper.PredecessorSlotIsEmpty(slot, solutionGraph) && slot.Name != InterfaceModuleSlotPositionInRack)
                 {
-                    // Break rather than continue: the condition does not depend on the item, so
-                    // the rest of the list would fail it too. Accessories already added stay in
-                    // the result.
-                    break;
+                    // Continue rather than break, so accessories later in the list are still
+                    // added to the result.
+                    continue;
                 }
 
                 switch (slot.Name)

@@ -73,6 +73,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Tests
 
         [Theory]
         [InlineData("ET200_AL")]
+        [InlineData("ET200_ISP")]
         public void CatalogOffersAccessoriesAfterOtherItemsWhileTheLeftSlotIsEmpty(string deviceType)
         {
             var graph = NewGraph();

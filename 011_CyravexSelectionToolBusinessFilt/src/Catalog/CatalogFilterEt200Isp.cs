@@ -154,11 +154,11 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
 					continue;
 				}
 
-				// This ends the whole loop, so items after the first accessory are dropped. With
-				// the left slot empty, only accessories that come earlier in the list remain.
+				// This skips the item, so with the left slot empty only accessories remain
+				// listed.
 				if (CatalogFilterHelper.PredecessorSlotIsEmpty(slot, solutionGraph))
 				{
-					break;
+					continue;
 				}
 
 				switch (slot.Name)

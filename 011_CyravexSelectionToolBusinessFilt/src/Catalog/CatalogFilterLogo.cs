@@ -56,9 +56,9 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
                 //If Groups, Mounting Things and command things were visible, they got loaded lazy and some of them could get visible after they had been claculated as packtable.
                 if (catalogItem.IsArticle == false && catalogItem.IsCommand == false)
                 {
-                    // Folders that hold at least one child without temperature data are skipped
+                    // Folders that hold no child with temperature data are skipped
                     // here.
-                    if (CatalogFilterHelper.HasCatalogFolderValidChildren(catalogItem, device, solutionGraph, slot, productService, item => FilterHelperSiplus.CheckAndSkipItemWithNoTemperatureAndLimits(item, productService, device)))
+                    if (!CatalogFilterHelper.HasCatalogFolderValidChildren(catalogItem, device, solutionGraph, slot, productService, item => !FilterHelperSiplus.CheckAndSkipItemWithNoTemperatureAndLimits(item, productService, device)))
                     {
                         continue;
                     }

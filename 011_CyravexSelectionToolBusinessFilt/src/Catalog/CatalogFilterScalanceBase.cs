@@ -43,8 +43,8 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
 
         private IEnumerable<CatalogItem> FilterByS71500MountingKit(IEnumerable<CatalogItem> catalogList, Rack centralcRack, IProductService productService)
         {
-            // The catalog number is read from the rack, so a missing central rack fails here.
-            var useMountingKit = productService.GetArticlePropertyValue(centralcRack.Mlfb, "FixingS71500Rail").AsBool();
+            // Without a central rack no rack supports the S7-1500 rail, so the kit is not offered.
+            var useMountingKit = null != centralcRack && productService.GetArticlePropertyValue(centralcRack.Mlfb, "FixingS71500Rail").AsBool();
 
             if (!useMountingKit)
             {

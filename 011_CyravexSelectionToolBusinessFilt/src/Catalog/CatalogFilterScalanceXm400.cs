@@ -45,8 +45,8 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
 
     private static IEnumerable<CatalogItem> GetFilteredCatalogList(IEnumerable<CatalogItem> catalogList, Rack centralRack)
     {
-      // This dereferences centralRack, so a null rack leads to an exception here.
-      if (!IsRackL3(centralRack))
+      // Without a central rack there is no L3 rule to apply, so the list is returned as is.
+      if (centralRack == null || !IsRackL3(centralRack))
       {
         return catalogList;
       }

@@ -25,8 +25,8 @@ namespace Cyravex.SelectionTool.Business.Filters.Helper
         private static readonly string IsNotAllowed = false.ToString();
 
         /// <summary>
-        /// Returns true when either grid item is missing. The min must equal its default exactly,
-        /// so both lower and higher values count as non-default. The max may be at or below its
+        /// Returns true when either grid item is missing. The min may be at or above its default.
+        /// The max may be at or below its
         /// default.
         /// </summary>
         public static bool AreTemperaturesDefaultOrSmaller(Device device, IList<PropertyGridItem> deviceProperties)
@@ -42,7 +42,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Helper
             // A missing or unparsable device value reads as 0.
             int deviceTemperatureMin = GetDeviceProperty(device, "TemperatureMin");
             int defaultTemperatureMin = GetDefaultValueFromPropertyGridItem(temperatureMin);
-            if(deviceTemperatureMin != defaultTemperatureMin)
+            if(deviceTemperatureMin < defaultTemperatureMin)
                 return false;
 
             int deviceTemperatureMax = GetDeviceProperty(device, "TemperatureMax");

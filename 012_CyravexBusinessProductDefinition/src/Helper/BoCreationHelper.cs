@@ -79,8 +79,8 @@ namespace Cyravex.Business.ProductDefinition.Helper
                         castedProperties != null)
                     {
                         // Keys with no matching CLR property go into the dynamic Properties bag;
-                        // Add throws if a constructor already put that key there.
-                        castedProperties.Add(kvp.Key, kvp.Value);
+                        // SetKeyValue overwrites a key a constructor already put there.
+                        castedProperties.SetKeyValue(kvp.Key, kvp.Value);
                     }
                     else if (pInfo != null &&
                         (pInfo.Name == "Target" ||
@@ -190,11 +190,11 @@ namespace Cyravex.Business.ProductDefinition.Helper
             foreach (var ctorInfo in allConstructors)
             {
 
-                // Stops the whole search at the first parameterless constructor, so any
-                // parameterized constructor listed after it is never considered.
+                // Skips a parameterless constructor, so any parameterized constructor listed
+                // after it is still considered.
                 if (ctorInfo.GetParameters().Any() == false)
                 {
-                    break;
+                    continue;
                 }
                 var isUsefullConstructor = true;
                 foreach (var parameter in ctorInfo.GetParameters())
@@ -293,6 +293,11 @@ namespace Cyravex.Business.ProductDefinition.Helper
             if (value == null)
             {
                 return null;
+            }
+
+            if (type.IsInstanceOfType(value))
+            {
+                return value;
             }
 
             int intValue;

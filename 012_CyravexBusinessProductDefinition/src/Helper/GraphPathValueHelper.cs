@@ -306,9 +306,8 @@ namespace Cyravex.Business.ProductDefinition.Helper
 
             GraphElementInstanceId templateTargetIndex;
 
-            // The cast throws for a node that is not an InputElement; count associations pass
-            // their source node here.
-            if (!instanceToTemplateGroupElementMap.TryGetValue((InputElement) copiedNode, out templateTargetIndex))
+            // Any node may be looked up here; count associations pass their source node.
+            if (!instanceToTemplateGroupElementMap.TryGetValue(copiedNode, out templateTargetIndex))
             {
                 // is standard option that has been copied outside of variable copies, return no index:
                 return new GraphElementInstanceId(copiedNode);

@@ -221,10 +221,16 @@ namespace Cyravex.Business.ProductDefinition.Helper.Ipc
                     return new List<ProductDefinitionGraph>();
                 }
                 ServiceLocator.Current.GetInstance<ILogger>().Info($"Looking in file {ipcTypeFilePath} for candidateIpc {candidateIpc}", candidateIpc);
-                IProductDefinitionGraph ipcGraph = LoadTypeGraph(ipcTypeFilePath);
-                // LoadTypeGraph throws rather than returning null, so a file that fails to load
-                // raises ProductDefinitionGraphException to the caller instead of producing this
-                // failure.
+                IProductDefinitionGraph ipcGraph;
+                try
+                {
+                    ipcGraph = LoadTypeGraph(ipcTypeFilePath);
+                }
+                catch (Exception)
+                {
+                    ipcGraph = null;
+                }
+                // A file that fails to load yields null here and produces this failure.
                 if (ipcGraph == null)
                 {
                     searchResult = new IpcSearchResult(new IpcSearchFailure(0, FailureType.IpcDefinitionFailedToLoad));

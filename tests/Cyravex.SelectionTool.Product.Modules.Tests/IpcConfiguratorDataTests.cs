@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Cyravex.Base.Prism.SelectionTool.Printing.Constants;
@@ -9,6 +10,9 @@ using Cyravex.Base.Services.Resources;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Base.Windows.SelectionTool;
+using Cyravex.Business.ProductDefinition.Helper.Ipc;
+using Cyravex.Business.ProductDefinition.Model;
+using Cyravex.Business.ProductDefinition.Model.Structure;
 using Microsoft.Practices.Unity;
 using Xunit;
 using PrintingHelper = Cyravex.Base.Prism.SelectionTool.Printing.Utility.PrintingHelper;
@@ -42,6 +46,28 @@ namespace Cyravex.SelectionTool.Product.Modules.Tests
             var memory = ipc.GetIpcOptions(structure).Single();
             Assert.Equal(new[] { "Memory2GB", "Memory4GB" }, memory.Value.Select(value => value.Name));
             Assert.Equal("6AG4141-1AA17-0FB0", ipc.UpdateIpcMlfbByOption(structure, memory.Value.Last(), memory.Key));
+        }
+
+        /// <summary>
+        /// The price of an IPC order number takes each component's value that sets the number's characters: the
+        /// BoxIpc227E's "...0FB0" is priced with its 4 GB memory (prices given as the edited prices IpcService passes).
+        /// </summary>
+        [Fact]
+        public void TheIpcPriceOfAnOrderNumber_UsesTheValueItsCharactersSelect()
+        {
+            var ipc = Env.Container.Resolve<IIpcService>();
+            var capd = Env.Container.Resolve<IXmlResourceService>().GetPathOfProductDefinitionGraph("Ipc");
+            var structure = (IProductDefinitionGraph)ipc.GetIpcTypeStructure("BoxIpc227E", capd, false);
+            var values = structure.GetInputElements<OptionListValue>().ToList();
+            var prices = new Dictionary<string, long>
+            {
+                { values.Single(value => value.Name == "Memory2GB").Id, 10000 },
+                { values.Single(value => value.Name == "Memory4GB").Id, 30000 }
+            };
+
+            var price = IpcHelper.GetTotalPriceForIpc(structure, PriceType.L, structure.GetSelectedProductType(), "6AG4141-1AA17-0FB0", prices);
+
+            Assert.Equal(30000, price.CurrentPriceCents);
         }
 
         /// <summary>

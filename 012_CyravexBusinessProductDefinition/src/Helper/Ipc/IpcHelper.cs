@@ -403,7 +403,7 @@ namespace Cyravex.Business.ProductDefinition.Helper.Ipc
                 ipcConfigAsText = AppendSummaryForSelectedConfigurationOption(graph, componentGroup, componentOptionList, ipcConfigAsText);
             }
             var ipcProperties = GetIpcProperties(graph, ipcTypeGroup);
-            return ipcConfigAsText + ipcProperties.BasicEquipment;
+            return ipcConfigAsText + (ipcProperties != null ? ipcProperties.BasicEquipment : string.Empty);
         }
 
         /// <summary>returns the ipc properties of the given group or selected product type</summary>
@@ -611,7 +611,10 @@ namespace Cyravex.Business.ProductDefinition.Helper.Ipc
                 alternativePrices.ToDictionary(ap => ap.Key, ap => new Price(ap.Value, priceType));
 
             var ipcComponentGroups = GetConfigurableIpcComponents(graph, ipcTypeGroup);
-            var componentOptionListValues = GetInvolvedOptionListValues(graph, ipcComponentGroups).ToList();
+            var componentOptionListValues = ipcComponentGroups.Where(g => !IpcZOptionsHelper.IsZOptionsGroup(g))
+                .Select(g => GetOptionListValuesListForConfigurableIpcComponent(graph, g).FirstOrDefault(olv =>
+                    CharactersAtIndexSetByConfigurableIpcOption(graph, olv).All(c => c.Key < mlfb.Length && mlfb[c.Key].ToString() == c.Value)))
+                .Where(olv => olv != null).ToList();
             var zOptionsString = IpcZOptionsHelper.GetZOptionsString(mlfb);
             componentOptionListValues.AddRange(GetInvolvedZOptionListValues(graph, zOptionsString, ipcComponentGroups, logger));
             var prices = componentOptionListValues.

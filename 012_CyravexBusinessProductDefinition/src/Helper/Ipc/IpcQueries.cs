@@ -175,7 +175,8 @@ namespace Cyravex.Business.ProductDefinition.Helper.Ipc
 
                 // The existing add-on selections are cleared before the codes in the input are
                 // applied.
-                graph.GetOptionListValuesFromOption(zOptionsList).ForEach(olv => olv.Selected = false);
+                if (!checkMlfbDoNotSelect)
+                    graph.GetOptionListValuesFromOption(zOptionsList).ForEach(olv => olv.Selected = false);
                 SelectListValuesForZOptions(graph, zOptionsList, mlfb, checkMlfbDoNotSelect);
             }
 
@@ -238,7 +239,7 @@ namespace Cyravex.Business.ProductDefinition.Helper.Ipc
                     {
                         var multiMlfbList = MultiOptionToSet(multiMlfbLnToListValue);
                         if (!checkMlfbDoNotSelect)
-                            ProcessorValueHelper.SetOptionValue(graph, currentList, true, multiMlfbList, 0, true);
+                            ProcessorValueHelper.SetOptionValue(graph, multiMlfbCurrentList, true, multiMlfbList, 0, true);
                     }
 
                     if (isMultiMlfbForCurrentList)

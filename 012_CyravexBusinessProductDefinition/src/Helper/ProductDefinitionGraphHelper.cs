@@ -219,7 +219,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
             if (article == null) return;
 
             //try to find a default article for this article. If it exists remove it from graph
-            var defaultArticle = productDefinitionGraph.GetArticles().FirstOrDefault(art => art.DefaultMlfb == article.DefaultMlfb);
+            var defaultArticle = productDefinitionGraph.GetArticles().FirstOrDefault(art => art != article && art.DefaultMlfb == article.DefaultMlfb);
             if (defaultArticle == null) return;
             productDefinitionGraph.RemoveNode(defaultArticle);
         }
@@ -271,8 +271,6 @@ namespace Cyravex.Business.ProductDefinition.Helper
                 // process.
                 if (!element.Delivery)
                 {
-                    productDefinitionGraph.RemoveNode(element);
-
                     var condActions = productDefinitionGraph.GetConditionedActions(element).ToList();
                     if (condActions.Any())
                     {
@@ -280,6 +278,8 @@ namespace Cyravex.Business.ProductDefinition.Helper
                         condActions.ForEach(ca => message += ca.Name + "\r\n");
                         throw new GraphHelperException(message);
                     }
+
+                    productDefinitionGraph.RemoveNode(element);
                 }
             }
         }

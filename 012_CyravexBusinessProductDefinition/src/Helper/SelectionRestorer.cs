@@ -153,6 +153,7 @@ namespace Cyravex.Business.ProductDefinition.Helper {
 
         private void RestoreSelectionForArticles(IEnumerable<ArticleCountPair> articleCountPairs) {
             _coveredArticleOptions.Clear();
+            _restoreGroups.Clear();
             foreach (var articleCountPair in articleCountPairs) {
                 RestoreSelectionForArticle(articleCountPair);
             }
@@ -179,8 +180,8 @@ namespace Cyravex.Business.ProductDefinition.Helper {
                 }
             }
 
-            // Cleared again so a later call starts without covered options; _restoreGroups is not
-            // cleared and keeps growing across calls.
+            // Cleared again so a later call starts without covered options; _restoreGroups is
+            // cleared at the start of each restore.
             _coveredArticleOptions.Clear();
         }
 

@@ -212,7 +212,7 @@ namespace Cyravex.Business.ProductDefinition.Model
 
         public static Operand CreateTemplateInstanceIndexOperand(OperandPositions position, string constantValue, Expression expression, int sorting, int templateInstanceIndex)
         {
-            return new TemplateInstanceIndexOperand(position, constantValue) { Source = expression, Target = expression, Sorting = sorting };
+            return new TemplateInstanceIndexOperand(position, templateInstanceIndex) { Source = expression, Target = expression, ConstantValue = constantValue, Sorting = sorting };
         }
 
         public static Operand CreateTemplateInstanceIndexOperand(OperandPositions position, InputElement inputElement, string propertyName, Expression expression, int sorting, int templateInstanceIndex)

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -105,6 +106,51 @@ namespace Cyravex.Business.ProductDefinition.Tests
             Assert.Equal("x", b.Value.ToString());
             Assert.Equal("False", a.Value.ToString());
             Assert.Equal("True", a.UserValue.ToString());
+        }
+
+        [Fact]
+        public void Processor_NandAndNorNegateTheCombinedConditionsOnce()
+        {
+            // Nand of two true conditions is false, Nor of two false conditions is true.
+            Assert.Equal("x", RunActionWithTwoConditions(LogicalOperators.Nand, true));
+            Assert.Equal("yes", RunActionWithTwoConditions(LogicalOperators.Nor, false));
+        }
+
+        // The action of Build under the given operator with a second condition A.Value == "True".
+        private static string RunActionWithTwoConditions(LogicalOperators logicalOperators, bool aValue)
+        {
+            var graph = Build(out var a, out var b, out _);
+            var logicalOperator = graph.GetInputElements<LogicalOperator>().Single();
+            logicalOperator.Operator = logicalOperators;
+            var condition = ProductDefinitionFactory.CreateConditionExpression(CompareOperators.Equal);
+            graph.AddExpressions(logicalOperator, condition);
+            graph.AddOperandsToExpression(ProductDefinitionFactory.CreateOperand(OperandPositions.Left, a, "Value", condition, 0),
+                new[] { ProductDefinitionFactory.CreateOperand(OperandPositions.Right, "True", condition, 0) });
+            var processor = new ConditionedActionProcessor(graph, null, null);
+
+            ProcessorValueHelper.SetOptionValue(graph, a, aValue, null, 0, true);
+            processor.Process(a);
+            return b.Value.ToString();
+        }
+
+        [Fact]
+        public void OptionNumber_FractionalDefaultKeepsItsValueUnderCommaCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var number = ProductDefinitionFactory.CreateOptionNumber("N", 2.5);
+                Assert.Equal("2.5", number.Value.ToString());
+
+                // Within the limits the value stays as it is.
+                number.MaxValue = 10;
+                Assert.Equal("2.5", number.Value.ToString());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -92,7 +92,7 @@ namespace Cyravex.Business.ProductDefinition.Model.Structure
                 // The default is turned into a string with the TypeConverter registered for T, so
                 // T needs a converter that can produce a string. For example, an int default of 5
                 // yields "5".
-                var stringValue = (string)TypeDescriptor.GetConverter(typeof(T)).ConvertTo(value, typeof(string));
+                var stringValue = TypeDescriptor.GetConverter(typeof(T)).ConvertToInvariantString(value);
 
                 // Every assignment of DefaultValue overwrites Value, including a value set
                 // earlier. It does not touch UserValue or HasUserValue.

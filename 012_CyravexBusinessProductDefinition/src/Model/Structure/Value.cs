@@ -146,20 +146,24 @@ namespace Cyravex.Business.ProductDefinition.Model.Structure
             {
                 return value1.StringValue == value2.StringValue;
             }
-            // When one side has no StringValue, its ListValue must be set, because it is read
-            // without a null check.
+            // When one side has no StringValue, its ListValue is searched when set; without a
+            // list the result is false.
             if ((value1.StringValue != null) && (value2.StringValue == null))
             {
-                return value2.ListValue.Any(val => val.Name == value1.StringValue);
+                return value2.ListValue != null && value2.ListValue.Any(val => val.Name == value1.StringValue);
             }
             if ((value1.StringValue == null) && (value2.StringValue != null))
             {
-                return value1.ListValue.Any(val => val.Name == value2.StringValue);
+                return value1.ListValue != null && value1.ListValue.Any(val => val.Name == value2.StringValue);
             }
             if ((value1.StringValue == null) && (value2.StringValue == null))
             {
                 // Two list values are equal only with the same entries in the same order, each
                 // compared with the entries' own Equals.
+                if ((value1.ListValue == null) || (value2.ListValue == null))
+                {
+                    return false;
+                }
                 if ((value1.ListValue.Count == 0) && (value2.ListValue.Count == 0))
                 {
                     return true;

@@ -45,6 +45,7 @@ namespace Cyravex.Business.ProductDefinition.Rules.Articles
             // articles being removed in this change.
             var removedItemsFact = FactLocator.Resolve<ObjectRemoveFact<InputElement>>(this);
             var graph = FactLocator.ResolveGlobal<IProductDefinitionGraph>();
+            var found = false;
 
             foreach (var removedElementFact in removedItemsFact)
             {
@@ -69,12 +70,11 @@ namespace Cyravex.Business.ProductDefinition.Rules.Articles
 
                 var result = new Tuple<Article, Group, Option, ArticleOptionValue>(article, group, baseOption, arrticleOptionValue);
                 WhenResults.Add(new RuleConstraint(result, this));
-                // Stops at the first removed article still in use; further ones are reported only
-                // on later evaluations.
-                return true;
+                // Every removed article still in use is reported in this evaluation.
+                found = true;
             }
 
-            return false;
+            return found;
         }
     }
 }

@@ -231,11 +231,9 @@ namespace Cyravex.Business.ProductDefinition.Services
 			{
 				if (resultExpression == null)
 				{
-					// Nand, Nor and Not negate the first operand. Later operands are combined with
-					// the already negated result.
-					if (logicalOperator.LogicalOperator.Operator == LogicalOperators.Nand ||
-					    logicalOperator.LogicalOperator.Operator == LogicalOperators.Nor ||
-					    logicalOperator.LogicalOperator.Operator == LogicalOperators.Not)
+					// Not negates the first operand. Nand and Nor combine all operands first and
+					// negate the combined result once.
+					if (logicalOperator.LogicalOperator.Operator == LogicalOperators.Not)
 					{
 						resultExpression = Expression.Not(le);
 					}
@@ -248,6 +246,13 @@ namespace Cyravex.Business.ProductDefinition.Services
 				{
 					resultExpression = GetExpressionByLogicalOperator(resultExpression, le, logicalOperator);
 				}
+			}
+
+			if (resultExpression != null &&
+			    (logicalOperator.LogicalOperator.Operator == LogicalOperators.Nand ||
+			     logicalOperator.LogicalOperator.Operator == LogicalOperators.Nor))
+			{
+				resultExpression = Expression.Not(resultExpression);
 			}
 
 			return resultExpression;
@@ -444,9 +449,9 @@ namespace Cyravex.Business.ProductDefinition.Services
 				case LogicalOperators.Or:
 					return Expression.OrElse(expression1, expression2);
 				case LogicalOperators.Nand:
-					return Expression.Not(Expression.AndAlso(expression1, expression2));
+					return Expression.AndAlso(expression1, expression2);
 				case LogicalOperators.Nor:
-					return Expression.Not(Expression.OrElse(expression1, expression2));
+					return Expression.OrElse(expression1, expression2);
 				case LogicalOperators.Not:
 					return Expression.Not(expression1);
 				default:

@@ -465,7 +465,10 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 				return false;
 			}
 
-			firstRedundancyModule = AddRedundancyModule(powerSupplyDevice, redundancyInfo.Mlfb, 0);
+			if (firstRedundancyModule == null)
+			{
+				firstRedundancyModule = AddRedundancyModule(powerSupplyDevice, redundancyInfo.Mlfb, 0);
+			}
 
 			if (redundancyInfo.Count > 1 && secondRedundancyModule == null)
 			{

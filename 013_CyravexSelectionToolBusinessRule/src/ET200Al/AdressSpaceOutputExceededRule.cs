@@ -25,15 +25,15 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200Al
         {
             var device = GetDevice(deviceGraph);
 
-            // The keys used here are the AdressSpaceIn ones, so this check compares the same
-            // values as the input rule.
-            var currentOutput = CalculationService.CalculateValueWithUnit("Limits.AdressSpaceIn.Current", device, deviceGraph);
+            // The keys used here are the AdressSpaceOut ones, so this check compares the output
+            // values.
+            var currentOutput = CalculationService.CalculateValueWithUnit("Limits.AdressSpaceOut.Current", device, deviceGraph);
             if (currentOutput.IsNull)
             {
                 return;
             }
 
-            var maxAdressOutput = CalculationService.CalculateValueWithUnit("Limits.AdressSpaceIn.Max", device, deviceGraph);
+            var maxAdressOutput = CalculationService.CalculateValueWithUnit("Limits.AdressSpaceOut.Max", device, deviceGraph);
             if (maxAdressOutput.IsNull)
             {
                 return;

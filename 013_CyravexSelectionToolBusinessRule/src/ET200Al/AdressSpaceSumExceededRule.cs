@@ -43,9 +43,8 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200Al
                 return;
             }
 
-            // This and the next value are computed from the same key, so the sum below is twice
-            // the current input; for example, 40 current against a maximum of 64 gives 80 and
-            // fires.
+            // This and the next value are computed from the same key, so only the current input
+            // is compared with the maximum below.
             var interfaceModuleCurrentInput = CalculationService.CalculateValueWithUnit("Limits.AdressSpaceIn.Current", device, deviceGraph);
             if (interfaceModuleCurrentInput.IsNull)
             {
@@ -65,7 +64,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200Al
             }
 
             // Any null value has already returned, so the comparison only sees computed values.
-            if (interfaceModuleCurrentInput + currentInput > maxAdressSpaceIn)
+            if (currentInput > maxAdressSpaceIn)
             {
                 // The maximum is passed as an int for the message, and the device and graph facts
                 // are retracted so later rules no longer see them.

@@ -42,7 +42,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_ISP.Auto
 
         /// <summary>
         /// Only Item2, the maximum temperature, is used. Horizontal: up to 50 gives 5, 51 to 60
-        /// gives 4, above 60 gives 3. Vertical: above 50 gives 5, otherwise 3. Any other position
+        /// gives 4, above 60 gives 3. Vertical: up to 50 gives 5, otherwise 3. Any other position
         /// gives 5.
         /// </summary>
         private static double GetMaxCurrent120Ps(string installationPostion, Tuple<double, double> minMaxTemperature)
@@ -60,7 +60,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_ISP.Auto
                         return 3;
                     break;
                 case "vertical":
-                    if (max > 50)
+                    if (max <= 50)
                         return 5;
                     return 3;
             }

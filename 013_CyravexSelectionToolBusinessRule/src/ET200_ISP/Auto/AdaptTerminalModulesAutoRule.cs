@@ -167,10 +167,10 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_ISP.Auto
             if (!base.When())
                 return false;
 
-            // Runs only after at least one of the two redundancy rules has passed, since those may
+            // Runs only after both redundancy rules have passed, since those may
             // add modules to the rack.
             if (!FactLocator.Resolve<IRulePassedFact<RedundantInterfaceModuleAutoRule>>(this).Any()
-                && !FactLocator.Resolve<IRulePassedFact<RedundantPowerSupplyModuleAutoRule>>(this).Any())
+                || !FactLocator.Resolve<IRulePassedFact<RedundantPowerSupplyModuleAutoRule>>(this).Any())
                 return false;
 
             return IterateDevices(d => "ET200_ISP" == d.DeviceTypeId);

@@ -88,5 +88,34 @@ namespace Cyravex.SelectionTool.Business.Rules.Tests
             Assert.True(single.LogicalNetworkProperties.IsPlaced);
             Assert.Single(engine.Facts.OfType<IRulePassedFact<ResetDeviceLocationAutoRule>>());
         }
+
+        [Fact]
+        public void RedundantInterfaceModulesOfOneDeviceWithDifferentAddressesRaiseAnError()
+        {
+            Func<string[][], RulesEngine> fire = addressesPerDevice =>
+            {
+                var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "P1");
+                var project = graph.GetProjects(graph.GetSolution()).Single();
+                var facts = new System.Collections.Generic.List<object> { SolutionFactory.CreateNetwork("Profibus") };
+                foreach (var addresses in addressesPerDevice)
+                {
+                    var device = graph.CreateDevice(project, "D" + facts.Count, "ET200_ISP");
+                    device.SetProperty("RedundantInterfacemodule", bool.TrueString, true);
+                    var slots = graph.CreateSlots(graph.CreateRack(device, "RACK"), new[] { "02", "02" }).ToList();
+                    for (var i = 0; i < addresses.Length; i++)
+                    {
+                        var networkInterface = SolutionFactory.CreateNetworkInterface("DP", "Profibus", 1, false);
+                        networkInterface.Address = addresses[i];
+                        graph.AddNetworkInterfaceAndPorts(graph.CreateModule(slots[i], "6ES7155-6AU01-0BN0"), networkInterface);
+                        facts.Add(networkInterface);
+                    }
+                }
+                return Fire(graph, facts.ToArray(), new ET200_ISP.DifferentAddressRedundantImRule());
+            };
+
+            Assert.Single(fire(new[] { new[] { "3", "4" } }).ConstraintViolations);
+            Assert.Single(fire(new[] { new[] { "3", "4" }, new[] { "5", "5" } }).ConstraintViolations);
+            Assert.Empty(fire(new[] { new[] { "3", "3" }, new[] { "5", "5" } }).ConstraintViolations);
+        }
     }
 }

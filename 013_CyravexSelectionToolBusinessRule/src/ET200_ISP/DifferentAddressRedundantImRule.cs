@@ -57,7 +57,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_ISP
                 return false;
             }
 
-            var devices = this.GetDevices(graph, networkInterfaces).ToList();
+            var devices = this.GetDevices(graph, networkInterfaces).Distinct().ToList();
 
             if (!devices.Any())
             {
@@ -83,9 +83,9 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_ISP
                 return false;
             }
 
-            // If any address appears on more than one port, the rule does not match. It matches
-            // only when all collected addresses are distinct.
-            if (busPorts.GroupBy(port => port.Address).Where(g => g.Count() > 1).Select(g => g.Key).Any())
+            // The addresses are compared per device: the rule matches when the interface modules
+            // of one device have at least two differing addresses.
+            if (!busPorts.GroupBy(port => graph.GetParent<Device>(port)).Any(g => g.Select(port => port.Address).Distinct().Count() > 1))
             {
                 return false;
             }

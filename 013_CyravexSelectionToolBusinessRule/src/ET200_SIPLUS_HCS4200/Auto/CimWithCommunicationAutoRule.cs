@@ -93,10 +93,10 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4200.Auto
                 var firstRack = racks.FirstOrDefault(
                     rack => SlotHelper.GetModule(graph, RackHelper.GetSlot(graph, rack, 1)) != null);
 
-                // Also returns without inserting the passed fact.
+                // A device whose racks have no module in slot 1 is skipped.
                 if (null == firstRack)
                 {
-                    return;
+                    continue;
                 }
 
                 var firstSlot = RackHelper.GetSlot(graph, firstRack, 0);

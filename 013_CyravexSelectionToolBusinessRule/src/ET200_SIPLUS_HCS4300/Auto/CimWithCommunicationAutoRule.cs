@@ -126,7 +126,8 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4300.Auto
             var profinetValue = ProductService.GetArticlePropertyValue(cimModule.Mlfb, "Profinet");
             var ethernetValue = ProductService.GetArticlePropertyValue(cimModule.Mlfb, "Ethernet");
 
-            return profinetValue != null || ethernetValue != null;
+            return (profinetValue != null && !profinetValue.IsNull)
+                || (ethernetValue != null && !ethernetValue.IsNull);
         }
         
         public override bool When()

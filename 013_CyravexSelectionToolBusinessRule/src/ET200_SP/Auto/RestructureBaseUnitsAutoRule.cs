@@ -87,10 +87,9 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP.Auto
             var replaceModules = new List<Module>();
             foreach (var module in modules)
             {
-                // Any value of "GeneratedByMultiplier" that parses as a bool marks the module,
-                // including "False", since only the parse result is checked, not the parsed value.
+                // Only a value of "GeneratedByMultiplier" that parses as true marks the module.
                 object generatedByMultiplier = module.GetProperty("GeneratedByMultiplier");
-                if (null != generatedByMultiplier && bool.TryParse(generatedByMultiplier.ToString(), out _) &&
+                if (null != generatedByMultiplier && bool.TryParse(generatedByMultiplier.ToString(), out bool isGenerated) && isGenerated &&
                     deviceGraph.GetArticles<Accessory>(module, false).Any(item => ProductService.IsMemberOfArticleGroup(((Article) item).Mlfb, "BaseUnit")))
                 {
                     replaceModules.Add(module);

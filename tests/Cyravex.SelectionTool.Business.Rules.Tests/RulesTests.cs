@@ -117,5 +117,20 @@ namespace Cyravex.SelectionTool.Business.Rules.Tests
             Assert.Single(fire(new[] { new[] { "3", "4" }, new[] { "5", "5" } }).ConstraintViolations);
             Assert.Empty(fire(new[] { new[] { "3", "3" }, new[] { "5", "5" } }).ConstraintViolations);
         }
+
+        [Fact]
+        public void FailsafePowerModuleCorrectionShiftsModulesAcrossAGap()
+        {
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "P1");
+            var device = graph.CreateDevice(graph.GetProjects(graph.GetSolution()).Single(), "D1", "ET200_SP");
+            var slots = graph.CreateSlots(graph.CreateRack(device, "RACK"), new[] { "1", "2", "3", "4", "5" }).ToList();
+            foreach (var i in new[] { 0, 1, 3 })
+                graph.CreateModule(slots[i], "M" + i);
+            var rule = new ET200_SP.FailsafeMotorstarterFailsafePowerModuleRule();
+            Fire(graph, new object[0], rule);
+
+            Assert.True(rule.Correct(new RuleConstraintViolation { Object = slots[0], Rule = rule }));
+            Assert.Equal(new[] { "M0", "6ES7136-6PA00-0BC0", "M1", null, "M3" }, slots.Select(s => graph.GetModule(s)?.Mlfb));
+        }
     }
 }

@@ -218,7 +218,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
 
         /// <summary>
         /// Shifts each module in slotsToMove one slot to the right. The list must be ascending by
-        /// position and contiguous, since every position from the first to the last is looked up.
+        /// position; every position from the first to the last is looked up and gaps are skipped.
         /// </summary>
         protected static void MoveModules(ISolutionGraph solutionGraph, ICollection<Slot> slotsToMove)
         {
@@ -245,6 +245,10 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
             for (var i = lastSlotToMove; i > firstSlotToMove; i--)
             {
                 var slot = slotsToMove.FirstOrDefault(s => s.SlotPositionInRack == i - 1);
+                if (null == slot)
+                {
+                    continue;
+                }
                 var module = solutionGraph.GetModule(slot);
 
                 var successorSlot = SlotHelper.GetSuccessorSlot(solutionGraph, slot);

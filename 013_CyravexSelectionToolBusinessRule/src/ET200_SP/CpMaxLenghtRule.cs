@@ -78,7 +78,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
                 }
             }
 
-            FactLocator.Insert(new RulePassedFact<CpSlotPositionRule>(), this);
+            FactLocator.Insert(new RulePassedFact<CpMaxLenghtRule>(), this);
         }
     }
 }

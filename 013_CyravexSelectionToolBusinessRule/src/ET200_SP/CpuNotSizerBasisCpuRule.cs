@@ -99,7 +99,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
                 if (!modules.Any(
                                  item =>
                                  {
-                                     return !item.Mlfb.Replace("-", string.Empty)
+                                     return !item.Mlfb.Replace(".", string.Empty).Replace("-", string.Empty)
                                                  .StartsWith(sizerCpuMlfbBasis);
                                  }))
                 {

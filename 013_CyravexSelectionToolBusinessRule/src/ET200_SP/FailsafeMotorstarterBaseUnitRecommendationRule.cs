@@ -30,7 +30,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
         }
 
         /// <summary>
-        /// Set while the device is checked and used by Correct to rename the base unit in place.
+        /// Set while the device is checked; Correct looks up the base unit from the violation.
         /// </summary>
         private Article BaseUnitArticle { get; set; }
 
@@ -48,18 +48,22 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
                 throw new Exception("violation is null");
             }
 
-            if (null == BaseUnitArticle)
+            var violationModule = violation.Object as Module;
+            var baseUnit = null == violationModule ? null : ArticleHelper.GetDirectArticles(SolutionGraph, violationModule).FirstOrDefault(IsMotorStarterBaseUnit);
+            var recommendation = violation.InvolvedObjects?.OfType<Article>().FirstOrDefault();
+
+            if (null == baseUnit)
             {
                 throw new Exception("NoBaseUnit");
             }
 
-            if (string.IsNullOrEmpty(CorrectBaseUnitMlfb))
+            if (null == recommendation || string.IsNullOrEmpty(recommendation.Mlfb))
             {
                 throw new Exception("No correction mlfb");
             }
             // Only the order number of the existing base unit changes; the article itself stays in
             // the graph where it is.
-            BaseUnitArticle.Mlfb = CorrectBaseUnitMlfb;
+            baseUnit.Mlfb = recommendation.Mlfb;
             return true;
         }
 
@@ -70,11 +74,11 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
 
         private bool IsFailsafeDigitalOutput(Module article)
         {
-            // Any module in the DigitalOutput group returns true even when it is not fail-safe, so
-            // a plain output module also selects the MS 6 base unit.
-            if (ProductService.IsMemberOfArticleGroup(article.Mlfb, "DigitalOutput"))
+            // Only a module that is both in the DigitalOutput group and fail-safe selects the
+            // MS 6 base unit.
+            if (!ProductService.IsMemberOfArticleGroup(article.Mlfb, "DigitalOutput"))
             {
-                return true;
+                return false;
             }
             return IsFailsafe(article);
         }
@@ -155,17 +159,16 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
 
             TriggerViolation(device, module, configurationText, recommendedBaseUnit);
 
-            // Correct reads this value and BaseUnitArticle later, so both hold the state of the
-            // most recent violation only.
+            // This value and BaseUnitArticle hold the state of the most recent violation only;
+            // Correct reads its data from the violation itself.
             CorrectBaseUnitMlfb = recommendedBaseUnit;
         }
 
         public override void Then()
         {
             base.Then();
-            // The fact inserted here is typed for EmptyBaseUnitBeforeMotorstarterLoadGroupRule,
-            // not for this rule.
-            FactLocator.Insert(new RulePassedFact<EmptyBaseUnitBeforeMotorstarterLoadGroupRule>(), this);
+            // The fact inserted here is typed for this rule.
+            FactLocator.Insert(new RulePassedFact<FailsafeMotorstarterBaseUnitRecommendationRule>(), this);
         }
 
         private void TriggerViolation(Device device, Module module, string configurationText, string baseUnitRecommendation)

@@ -29,8 +29,9 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
 
         public override void Then()
         {
-            // On completion, records a passed fact for ArticleInWrongDeviceTypeRule.
-            FactLocator.Insert(new RulePassedFact<ArticleInWrongDeviceTypeRule>(), this);
+            base.Then();
+            // On completion, records a passed fact for ActiveBackplaneBusNotWith160mmRackTypeRule.
+            FactLocator.Insert(new RulePassedFact<ActiveBackplaneBusNotWith160mmRackTypeRule>(), this);
         }
 
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)

@@ -132,5 +132,21 @@ namespace Cyravex.SelectionTool.Business.Rules.Tests
             Assert.True(rule.Correct(new RuleConstraintViolation { Object = slots[0], Rule = rule }));
             Assert.Equal(new[] { "M0", "6ES7136-6PA00-0BC0", "M1", null, "M3" }, slots.Select(s => graph.GetModule(s)?.Mlfb));
         }
+
+        [Fact]
+        public void Et200MRedundantInterfaceSlotGetsTheFirstModuleWhileAnEarlierInterfaceSlotIsEmpty()
+        {
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "P1");
+            var device = graph.CreateDevice(graph.GetProjects(graph.GetSolution()).Single(), "D1", "ET200_M");
+            device.SetProperty("RedundantInterfacemodule", bool.TrueString, true);
+            var slots = graph.CreateSlots(graph.CreateRack(device, "RACK"), new[] { "1", "2", "2" }).ToList();
+            graph.CreateModule(slots[0], "6ES7155-6AU01-0BN0");
+            graph.CreateModule(slots[2], "6ES7155-5AA01-0AB0");
+
+            Fire(graph, new object[] { device, new Facts.RackExistsFact() }, new CreateDeviceGraphRule(), new Et200M.Auto.ActionOnRedundantInterfaceModuleAutoRule());
+
+            Assert.Null(graph.GetModule(slots[1]));
+            Assert.Equal("6ES7155-6AU01-0BN0", graph.GetModule(slots[2]).Mlfb);
+        }
     }
 }

@@ -112,7 +112,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
                             {
                                 if (setInterfaceModule.Mlfb != interfaceModule.Mlfb)
                                 {
-                                    CreateRedundantIm(solutionGraph, imSlots.FirstOrDefault(imSlot => interfaceModule.Mlfb == solutionGraph.GetModule(imSlot).Mlfb), setInterfaceModule);
+                                    CreateRedundantIm(solutionGraph, imSlots.FirstOrDefault(imSlot => null != solutionGraph.GetModule(imSlot) && interfaceModule.Mlfb == solutionGraph.GetModule(imSlot).Mlfb), setInterfaceModule);
                                     addedIm = true;
                                 }
                             }

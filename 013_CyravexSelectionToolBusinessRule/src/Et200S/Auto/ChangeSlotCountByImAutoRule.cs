@@ -68,8 +68,10 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S.Auto
 
         private void CreateNewSlots(Rack currentRack, ISolutionGraph solutionGraph, int newSlotCount)
         {
-            int currentSlotName = 0;
-            // New slots are always named from "1" upward, no matter which names already exist.
+            int currentSlotName = RackHelper.GetSlots(solutionGraph, currentRack)
+                .Select(s => { int n; return int.TryParse(s.Name, out n) ? n : 0; })
+                .DefaultIfEmpty(0).Max();
+            // New slots are named upward from the highest numeric name already in the rack.
             for (int i = 0; i < newSlotCount; i++)
             {
                 currentSlotName++;

@@ -141,7 +141,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S.Auto
 
                         else
                         {
-                            module.SetProperty("SumCurrent", maxCurrent, true);
+                            module.SetProperty("SumCurrent", maxCurrent.AsString(), true);
                         }
                         if (!anyModuleChanged)
                         {

@@ -38,10 +38,9 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S
                     continue;
 
                 var nextModule = SlotHelper.GetModule(deviceGraph, nextSlot);
-                // An empty successor slot ends the whole check, not just this module, so modules
-                // after the gap are not examined.
+                // An empty successor slot is skipped for this module only; later modules are still examined.
                 if (null == nextModule)
-                    return;
+                    continue;
 
                 if (conModulesPluggedInRacks.Contains(nextModule))
                 {

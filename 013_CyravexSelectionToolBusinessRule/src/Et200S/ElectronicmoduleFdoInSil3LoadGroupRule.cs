@@ -76,8 +76,8 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S
           // not an empty string.
           var failsafeType = (object)null;
           powerModule.Properties.TryGetValue("FailsafeType", out failsafeType);
-          // If a key is missing, TryGetValue leaves null, which is not a string, so later
-          // fallbacks are not tried for a missing key.
+          // If a key is missing, TryGetValue leaves null, which IsStringAndNullOrEmpty treats as
+          // empty, so the next fallback is tried.
           if (failsafeType.IsStringAndNullOrEmpty())
           {
             powerModule.Properties.TryGetValue("FailsafeTypeSil2", out failsafeType);

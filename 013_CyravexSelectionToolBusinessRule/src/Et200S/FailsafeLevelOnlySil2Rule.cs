@@ -36,7 +36,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S
 
       foreach (Module failsafePowerModule in existingFailsafePowerModules)
       {
-        LoadGroupModule group = groups.FirstOrDefault(lg => lg.ModuleWithSupply.Id == failsafePowerModule.Id);
+        LoadGroupModule group = groups.FirstOrDefault(lg => lg.ModuleWithSupply != null && lg.ModuleWithSupply.Id == failsafePowerModule.Id);
         // By C# precedence this reads as (DigitalOutput and not Failsafe) or Sil2, so any Sil2
         // module alone is enough.
         if (group != null && group.Modules.Any(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, "DigitalOutput") && !ProductService.IsMemberOfArticleGroup(mod.Mlfb, "Failsafe") || ProductService.IsMemberOfArticleGroup(mod.Mlfb, "Sil2")))

@@ -48,9 +48,9 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S
                     var successor = SlotHelper.GetModule(deviceGraph, slot);
                     if (null == successor)
                     {
-                        // An empty successor slot ends the whole check, so later brake controls
-                        // are not examined.
-                        return;
+                        // An empty successor slot only skips this module; later brake controls
+                        // are still examined.
+                        continue;
                     }
                     // if successor is not empty and one brake control
                     if (breakCtrlMods.Contains(successor))

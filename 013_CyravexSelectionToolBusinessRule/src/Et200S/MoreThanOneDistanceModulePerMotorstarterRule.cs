@@ -46,9 +46,9 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S
                     var successor = SlotHelper.GetModule(deviceGraph, slot);
                     if (null == successor)
                     {
-                        // An empty successor slot ends the whole check, so later distance modules
-                        // are not examined.
-                        return;
+                        // An empty successor slot forms no pair; later distance modules
+                        // are still examined.
+                        continue;
                     }
                     // if successor is not empty and one distance module
                     if (distanceModules.Contains(successor))

@@ -25,8 +25,8 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S
                 return;
             }
             
-            // Only "PowermodulePmdF2" and "PowermodulePmdF4" are accepted as predecessors.
-            var F2plusPm = new List<string>() { "PowermodulePmdF2", "PowermodulePmdF2", "PowermodulePmdF4" };
+            // Only "PowermodulePmdF1", "PowermodulePmdF2" and "PowermodulePmdF4" are accepted as predecessors.
+            var F2plusPm = new List<string>() { "PowermodulePmdF1", "PowermodulePmdF2", "PowermodulePmdF4" };
 
             var pmF3PluggedInRacks = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "PowermodulePmdF3", deviceGraph, ProductService).ToList();
 

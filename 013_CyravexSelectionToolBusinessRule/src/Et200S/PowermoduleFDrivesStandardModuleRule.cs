@@ -34,15 +34,16 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S
 
             foreach (var lg in loadGroupList.LoadGroupsMotorStarter)
             {
-                // A group without any PowermodulePmdFprofisafe module ends the whole check here,
-                // so later groups are not examined.
-                if (!lg.Modules.Any(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, "PowermodulePmdFprofisafe"))) return;
+                // A group without any PowermodulePmdFprofisafe module is skipped,
+                // so later groups are still examined.
+                if (!lg.Modules.Any(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, "PowermodulePmdFprofisafe"))) continue;
 
                 var Powermodule = lg.ModuleWithSupply;
 
+                // A group not supplied by a PowermodulePmdFprofisafe module is skipped as well.
                 if (!ProductService.IsMemberOfArticleGroup(Powermodule.Mlfb, "PowermodulePmdFprofisafe"))
                 {
-                    return;
+                    continue;
                 }
 
                 // Every module other than the supplying one and brake controls must belong to both

@@ -33,7 +33,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S
             foreach (var lg in loadGroupList.LoadGroupsMotorStarter)
             {
                 // At least one module in load group, which belongs to failsafe modules.
-                if (!lg.Modules.Any(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, "Failsafe"))) return;
+                if (!lg.Modules.Any(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, "Failsafe"))) continue;
 
                 var powerModule = lg.ModuleWithSupply;
 

@@ -6,6 +6,7 @@ using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.GeneralFinal;
+using Cyravex.SelectionTool.Business.Rules.ET200S;
 using Cyravex.SelectionTool.Business.Rules.GeneralInitial;
 using Xunit;
 
@@ -147,6 +148,26 @@ namespace Cyravex.SelectionTool.Business.Rules.Tests
 
             Assert.Null(graph.GetModule(slots[1]));
             Assert.Equal("6ES7155-6AU01-0BN0", graph.GetModule(slots[2]).Mlfb);
+        }
+
+        [Fact]
+        public void EveryEt200SDeviceWithAModuleLackingATerminalModuleIsReported()
+        {
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "P1");
+            var project = graph.GetProjects(graph.GetSolution()).Single();
+            var devices = new[] { "D1", "D2" }.Select(name =>
+            {
+                var device = graph.CreateDevice(project, name, "ET200_S");
+                var rack = graph.CreateRack(device, "Rack");
+                graph.AddSlot(rack, SolutionFactory.CreateSlot("1", 1));
+                graph.CreateModule(graph.GetSlots(rack).Single(), "6ES7131-4BD01-0AA0");
+                return device;
+            }).ToArray();
+            var facts = devices.Concat(new object[] { new RulePassedFact<ET200S.Auto.AllAutoRulesCompletedRule>() }).ToArray();
+
+            var engine = Fire(graph, facts, new CreateDeviceGraphRule(), new TerminalmoduleMissingRule());
+
+            Assert.Equal(devices, engine.ConstraintViolations.Select(violation => violation.Object));
         }
     }
 }

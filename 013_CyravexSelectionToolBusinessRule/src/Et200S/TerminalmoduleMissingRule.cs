@@ -84,13 +84,13 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S
                             
 
                             // Only the first offending module is reported, then both facts are
-                            // retracted and the method returns, so a device gets at most one
-                            // violation from this rule.
+                            // retracted and the check moves on to the next device, so a device
+                            // gets at most one violation from this rule.
                             ConstraintViolations.Add(new RuleConstraintViolation { Object = device, Rule = this, InvolvedObjects = new object[] { mod } });
                             FactLocator.Retract(device);
                             FactLocator.Retract(graph);
 
-                            return;
+                            break;
 
                         }
 

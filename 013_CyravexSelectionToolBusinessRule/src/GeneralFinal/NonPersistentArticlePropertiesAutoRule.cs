@@ -33,13 +33,12 @@ namespace Cyravex.SelectionTool.Business.Rules.GeneralFinal
                 {
                     var oldArticleText = article.GetProperty("ArticleText") as string;
                     article.RemoveProperty("ArticleText");
-                    // An empty article text skips the rest of this article, including the maker
-                    // and converter handling.
-                    if (string.IsNullOrEmpty(oldArticleText))
+                    // An empty article text is not stored; the maker and converter handling
+                    // still runs.
+                    if (!string.IsNullOrEmpty(oldArticleText))
                     {
-                        continue;
+                        nonPersistentProductService.SetArticleText(article.Mlfb, oldArticleText);
                     }
-                    nonPersistentProductService.SetArticleText(article.Mlfb, oldArticleText);
                 }
                 if (article.Properties.ContainsKey("Maker"))
                 {

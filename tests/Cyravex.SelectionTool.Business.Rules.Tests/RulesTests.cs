@@ -8,6 +8,7 @@ using Cyravex.Rule.Fact;
 using Cyravex.SelectionTool.Business.Rules.GeneralFinal;
 using Cyravex.SelectionTool.Business.Rules.ET200S;
 using Cyravex.SelectionTool.Business.Rules.GeneralInitial;
+using Cyravex.SelectionTool.Business.Rules.IndustrialCommunication.Auto;
 using Xunit;
 
 namespace Cyravex.SelectionTool.Business.Rules.Tests
@@ -168,6 +169,17 @@ namespace Cyravex.SelectionTool.Business.Rules.Tests
             var engine = Fire(graph, facts, new CreateDeviceGraphRule(), new TerminalmoduleMissingRule());
 
             Assert.Equal(devices, engine.ConstraintViolations.Select(violation => violation.Object));
+        }
+
+        [Fact]
+        public void CommunicationProcessorWithoutPlaceholderModulePassesTheDummyModuleRule()
+        {
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "P1");
+            var device = graph.CreateDevice(graph.GetProjects(graph.GetSolution()).Single(), "PC_1", "CommunicationProcessorPc");
+
+            var engine = Fire(graph, new object[] { device }, new CreateDeviceGraphRule(), new RemoveDummyModuleRule());
+
+            Assert.NotEmpty(engine.Facts.OfType<IRulePassedFact<RemoveDummyModuleRule>>());
         }
     }
 }

@@ -39,12 +39,14 @@ namespace Cyravex.SelectionTool.Business.Rules.IndustrialCommunication.Auto
             var module = modules.FirstOrDefault(item => item.Mlfb == "Industrial-Ethernet");
             if(module == null)
             {
+                FactLocator.Insert(new RulePassedFact<RemoveDummyModuleRule>(), this);
                 return;
             }
             // A module that is already not ordered is left alone, which keeps the rule from firing
             // again on its own change.
             if(!module.IsOrder)
             {
+                FactLocator.Insert(new RulePassedFact<RemoveDummyModuleRule>(), this);
                 return;
             }
 
@@ -52,8 +54,8 @@ namespace Cyravex.SelectionTool.Business.Rules.IndustrialCommunication.Auto
 
             RuleHelper.ReplaceDeviceSubGraph(deviceGraph, device, this, solutionGraph, FactLocator);
 
-            // The passed fact is only inserted when a module changed, so a device without an
-            // ordered placeholder never opens the completion gate.
+            // The passed fact is inserted on every path, so a device without an ordered
+            // placeholder also opens the completion gate.
             FactLocator.Insert(new RulePassedFact<RemoveDummyModuleRule>(), this);
         }
     }

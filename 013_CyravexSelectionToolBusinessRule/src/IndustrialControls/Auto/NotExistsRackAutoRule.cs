@@ -80,9 +80,8 @@ namespace Cyravex.SelectionTool.Business.Rules.IndustrialControls.Auto
                     continue;
                 }
 
-                // Existing racks are filled using the "S7_1200" type rather than the device's own
-                // type.
-                if (CreateSlots(this.SolutionGraph, "S7_1200", rack))
+                // Existing racks are filled using the device's own type.
+                if (CreateSlots(this.SolutionGraph, device.DeviceTypeId, rack))
                 {
                     hasCreatedAnySlot = true;
                 }

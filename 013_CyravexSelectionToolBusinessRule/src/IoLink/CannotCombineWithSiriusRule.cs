@@ -64,11 +64,10 @@ namespace Cyravex.SelectionTool.Business.Rules.IoLink
 
             foreach (var allSlotsList in slots)
             {
-                // A rack with one slot or none ends the check for the whole device, not just that
-                // rack, because this is a return.
+                // A rack with one slot or none is skipped; the remaining racks are still checked.
                 if (allSlotsList.Count <= 1)
                 {
-                    return;
+                    continue;
                 }
 
                 var slotsWithModule = allSlotsList.Where(slot => SlotHelper.HasModule(deviceGraph, slot)).ToList();
@@ -76,10 +75,10 @@ namespace Cyravex.SelectionTool.Business.Rules.IoLink
                 // use deviceGraph.
                 var module = slotsWithModule.Select(item => SlotHelper.GetModule(SolutionGraph, item)).ToList().FirstOrDefault();
 
-                // No plugged module in this rack also ends the whole device check.
+                // No plugged module in this rack also skips just this rack.
                 if (module == null)
                 {
-                    return;
+                    continue;
                 }
 
                 // Mixing is checked only when the first module is a Sirius compact starter;

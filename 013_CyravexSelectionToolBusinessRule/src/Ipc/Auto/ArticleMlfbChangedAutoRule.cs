@@ -73,9 +73,9 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc.Auto
 
                     if (null == ipc)
                     {
-                        // This return leaves Then, so the remaining devices are not checked and
-                        // MarkAsDone is not reached for this run.
-                        return;
+                        // A device without a module is skipped; the remaining devices are still
+                        // checked and MarkAsDone is reached for this run.
+                        continue;
                     }
 
                     if (basicMlfbAccessor.AsString(default(CultureInfo), false) != ipc.Mlfb)

@@ -35,13 +35,13 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
                 return CheckIfSlotAreEmpty(rfidSlotAndAllSlots, deviceGraph,
                     (position, index) => position + index);
             }
-            if (rfidSlotAndAllSlots.Item1.SlotPositionInRack + SlotsToProof > rfidSlotAndAllSlots.Item2.Count)
+            if (rfidSlotAndAllSlots.Item1.SlotPositionInRack + SlotsToProof >= rfidSlotAndAllSlots.Item2.Count)
             {
                 return CheckIfSlotAreEmpty(rfidSlotAndAllSlots, deviceGraph,
                     (position, index) => position - index);
             }
-            // When position plus two equals the slot count exactly, no slot is checked and the
-            // module passes.
+            // When position plus two equals the slot count exactly, the backward direction is
+            // checked.
             return true;
         }
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Model.Network;
@@ -32,8 +33,8 @@ namespace Cyravex.SelectionTool.Business.Rules.MobilePanel2nd.Auto
                 return false;
             }
 
-            // Same null check as in NoConnectionBoxRule: an empty result still counts as found.
-            if (FactLocator.Resolve<IRulePassedFact<SetUserSelectionsAutoRule>>(this) == null)
+            // The resolved sequence is never null, so an empty result means the fact is not present yet.
+            if (!FactLocator.Resolve<IRulePassedFact<SetUserSelectionsAutoRule>>(this).Any())
             {
                 return false;
             }

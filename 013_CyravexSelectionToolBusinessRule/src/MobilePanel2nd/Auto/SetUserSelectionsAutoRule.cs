@@ -41,13 +41,13 @@ namespace Cyravex.SelectionTool.Business.Rules.MobilePanel2nd.Auto
                 CheckSolutionLoading(mobilePanel2NdDevice, existingDevice, "ConnectionBox");
 
                 var recordedObjectList = GetRecordedObjects().ToList();
-                // Looks for a recorded association whose source and target are both the panel
-                // itself.
+                // Looks for a recorded association whose source is the panel and whose target is
+                // the selected connection-box device.
                 var hasCbConnectionAlready =
                     recordedObjectList.OfType<IdentifiableAssociation>().Any(
                         edge =>
                             edge.Source as Device == mobilePanel2NdDevice &&
-                            edge.Target as Device == mobilePanel2NdDevice);
+                            edge.Target as Device == existingDevice);
                 var hasCbConnectedAlready =
                     recordedObjectList.OfType<Connection>().Any(
                         conn => conn.ConnectionType == "ConnectionBox" && conn.Target as Device == existingDevice);

@@ -52,6 +52,7 @@ namespace Cyravex.SelectionTool.Business.Rules.NetworkTransitions.Auto
             // the third graph port is removed.
             for (int i = portsFromProductService.Count; i < graphPorts.Count; i++)
             {
+                RemoveCables(graphPorts[i]);
                 SolutionGraph.Remove(graphPorts[i]);
             }
 

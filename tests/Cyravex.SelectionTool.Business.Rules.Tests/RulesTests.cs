@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
+using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Rule;
 using Cyravex.Rule.Fact;
@@ -9,6 +10,7 @@ using Cyravex.SelectionTool.Business.Rules.GeneralFinal;
 using Cyravex.SelectionTool.Business.Rules.ET200S;
 using Cyravex.SelectionTool.Business.Rules.GeneralInitial;
 using Cyravex.SelectionTool.Business.Rules.IndustrialCommunication.Auto;
+using Cyravex.SelectionTool.Business.Rules.Networks.AsInterface.Auto;
 using Xunit;
 
 namespace Cyravex.SelectionTool.Business.Rules.Tests
@@ -180,6 +182,35 @@ namespace Cyravex.SelectionTool.Business.Rules.Tests
             var engine = Fire(graph, new object[] { device }, new CreateDeviceGraphRule(), new RemoveDummyModuleRule());
 
             Assert.NotEmpty(engine.Facts.OfType<IRulePassedFact<RemoveDummyModuleRule>>());
+        }
+
+        [Fact]
+        public void AsInterfaceDefaultAddressesAreFreeOnTheirOwnNetwork()
+        {
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "P1");
+            var project = graph.GetProjects(graph.GetSolution()).Single();
+            Func<Network, string, NetworkInterface> addInterface = (network, address) =>
+            {
+                var networkInterface = SolutionFactory.CreateNetworkInterface("ASi", NetworkTypes.AsInterface, 1, false);
+                var device = graph.CreateDevice(project, "D" + graph.GetIdentifiables<Device>().Count(), "ET200_SP");
+                ArticleHelper.AddNetworkInterfaceAndPorts(graph, graph.CreateModule(device, "Module"), networkInterface, null);
+                networkInterface.Address = address;
+                graph.Connect(networkInterface, network);
+                return networkInterface;
+            };
+            var first = SolutionFactory.CreateNetwork(NetworkTypes.AsInterface);
+            var second = SolutionFactory.CreateNetwork(NetworkTypes.AsInterface);
+            SolutionHelper.AddNetwork(graph, graph.GetSolution(), first);
+            SolutionHelper.AddNetwork(graph, graph.GetSolution(), second);
+            var onFirst = addInterface(first, null);
+            var taken = addInterface(second, "2A");
+            var onSecond = addInterface(second, null);
+
+            Fire(graph, new object[] { onFirst, taken, onSecond }, new DefaultAddressAutoRule());
+
+            Assert.Equal("1A", onFirst.Address);
+            Assert.Equal("1A", onSecond.Address);
+            Assert.Equal("2A", taken.Address);
         }
     }
 }

@@ -51,9 +51,9 @@ namespace Cyravex.SelectionTool.Business.Rules.Networks.AsInterface.Auto
 
             FactLocator.Insert(new RuleConditionCompletedFact<DefaultAddressAutoRule>(), this);
 
-            // Only the first network is passed on, yet all unaddressed interfaces are, so Then
-            // checks taken addresses against that one network only.
-            WhenResults.Add(new RuleConstraint(networks.First(), this));
+            // All networks are passed on together with all unaddressed interfaces; Then checks the
+            // taken addresses of each network against its own interfaces.
+            WhenResults.Add(new RuleConstraint(networks, this));
             WhenResults.Add(new RuleConstraint(asiNetworkInterfaces, this));
 
             return true;
@@ -66,8 +66,21 @@ namespace Cyravex.SelectionTool.Business.Rules.Networks.AsInterface.Auto
             if (null == solutionGraph)
                 throw new RuleException(this, "missing solution graph");
 
-            var asiNetworkInterfaces = GetWhenResultObjects<IEnumerable<NetworkInterface>>().First().ToList();
-            var network = GetWhenResultObjects<Network>().First();
+            var allAsiNetworkInterfaces = GetWhenResultObjects<IEnumerable<NetworkInterface>>().First().ToList();
+            var networks = GetWhenResultObjects<IEnumerable<Network>>().First().ToList();
+            foreach (var network in networks)
+            {
+                // Interfaces without a network are addressed together with the first network.
+                var asiNetworkInterfaces = allAsiNetworkInterfaces
+                    .Where(networkInterface => Equals(network, NetworkHelper.GetNetwork(solutionGraph, networkInterface) ?? networks.First())).ToList();
+                SetDefaultAddresses(solutionGraph, network, asiNetworkInterfaces);
+            }
+
+            FactLocator.Insert(new RulePassedFact<DefaultAddressAutoRule>(), this);
+        }
+
+        private void SetDefaultAddresses(ISolutionGraph solutionGraph, Network network, List<NetworkInterface> asiNetworkInterfaces)
+        {
             var connectedIpNetworkInterfaces =
                 NetworkHelper.GetConnectedNetworkInterfaces(solutionGraph, network).Where(np => !string.IsNullOrEmpty(np.Address)).ToList();
 
@@ -145,8 +158,6 @@ namespace Cyravex.SelectionTool.Business.Rules.Networks.AsInterface.Auto
 
                 networkInterface.Address = newAdress;
             }
-
-            FactLocator.Insert(new RulePassedFact<DefaultAddressAutoRule>(), this);
         }
 
         /// <summary>

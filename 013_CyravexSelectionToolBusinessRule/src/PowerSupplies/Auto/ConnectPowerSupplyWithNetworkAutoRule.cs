@@ -39,16 +39,15 @@ namespace Cyravex.SelectionTool.Business.Rules.PowerSupplies.Auto
                 var networkInterface = GetFreeDc24VoltInterface(tempSolutionGraph, powerSupply);
                 if (null == networkInterface)
                 {
-                    // Returning here skips the remaining power supplies and also skips
-                    // ReplaceDeviceSubGraph, so connections already made in this loop are not
-                    // copied back.
-                    return;
+                    // This power supply is skipped; the remaining ones are still processed and
+                    // connections already made are copied back by ReplaceDeviceSubGraph.
+                    continue;
                 }
 
                 var network = GetNetworkToConnectTo(powerSupply, tempSolutionGraph);
                 if (null == network)
                 {
-                    return;
+                    continue;
                 }
 
                 // GetNetworkToConnectTo has already removed the property, so a later run will not

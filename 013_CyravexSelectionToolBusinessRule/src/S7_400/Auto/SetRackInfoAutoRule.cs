@@ -63,9 +63,10 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400.Auto
                         }
                     }
                 }
-                // Slots are updated for every rack, but racksChanged is overwritten on each pass.
-                // Only the result for the last rack decides whether the graph is replaced.
-                RuleHelper.SetAndChangeSlots(ProductService, newGraph, device, rack, out racksChanged);
+                // Slots are updated for every rack; a change in any rack decides that the graph is replaced.
+                bool rackChanged;
+                RuleHelper.SetAndChangeSlots(ProductService, newGraph, device, rack, out rackChanged);
+                racksChanged |= rackChanged;
             }
             if (racksChanged)
             {

@@ -68,12 +68,12 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400.Auto
                     else
                     {
                         // Otherwise the module is plugged into further slots. The position looked
-                        // up is always the first occupied position plus one, for example position
-                        // 4 gives 5, and it is not advanced by i.
-                        for (var i = 0; i < slotCount; i++)
+                        // up is the first occupied position plus i, for example position 4 gives
+                        // 5, 6 and so on.
+                        for (var i = 1; i < slotCount; i++)
                         {
                             var rack = deviceGraph.GetParent<Rack>(module);
-                            var slot = RackHelper.GetSlot(deviceGraph, rack, sl => sl.SlotPositionInRack == (slotPositions.FirstOrDefault() + 1));
+                            var slot = RackHelper.GetSlot(deviceGraph, rack, sl => sl.SlotPositionInRack == (slotPositions.FirstOrDefault() + i));
                             // A wider module that overhangs the end of the rack simply skips the
                             // missing slot.
                             if (slot == null)
@@ -82,12 +82,12 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400.Auto
                                 continue;
                             }
                             var plugArticle = SlotHelper.GetModule(deviceGraph, slot);
-                            // Hitting an occupied slot leaves the whole method early, so neither
-                            // the graph swap nor any later module is processed.
+                            // Hitting an occupied slot stops filling slots for this module; the
+                            // graph swap and later modules are still processed.
                             if (plugArticle != null)
                             {
                                 // Es ist bereits ein Modul gesteckt. 
-                                return;
+                                break;
                             }
                             SlotHelper.PlugArticle(newGraph, slot, module);
                             slot.Visible = false;

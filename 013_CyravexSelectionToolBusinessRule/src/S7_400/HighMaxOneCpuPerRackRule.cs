@@ -38,9 +38,15 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
                 {
                     modules = RackHelper.GetPluggedModules(deviceGraph, rack)
                         .Where(mod => ProductService.IsMemberOfArticleGroup(((Article) mod).Mlfb, "Cpu")).ToList();
-                    // With other than two CPUs the whole check ends here, and any racks after this
-                    // one are never examined.
-                    if (modules.Count != 2) return;
+                    // More than two CPUs is a violation; with fewer the remaining racks are still examined.
+                    if (modules.Count > 2)
+                    {
+                        ConstraintViolations.Add(new RuleConstraintViolation {Object = device, Rule = this});
+                        FactLocator.Retract(device);
+                        FactLocator.Retract(deviceGraph);
+                        return;
+                    }
+                    if (modules.Count != 2) continue;
                     var count = 1;
                     // CPUs are taken in the order GetPluggedModules returns them, not sorted by
                     // slot. The first CPU must sit in slots 1..8 and the second in 9 and up, e.g.

@@ -42,9 +42,9 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
 
             List<Module> cpuList = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(device, new List<string>{ "Cpu" }, deviceGraph, ProductService, false).ToList();
 
-            // Only exactly one CPU skips this rule. Zero CPUs, or two and more, still go through
-            // the count check.
-            if (cpuList.Count == 1)
+            // Only exactly one CPU goes through the count check. Zero CPUs, or two and more, skip
+            // this rule.
+            if (cpuList.Count != 1)
             {
                 return;
             }

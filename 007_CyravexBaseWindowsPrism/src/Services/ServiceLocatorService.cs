@@ -142,7 +142,9 @@ namespace Cyravex.Base.Windows.Prism.Services
             catch (Exception exc)
             {
                 //Logging darf natürlich nur verwendet werden wenn dieser Service existiert
-                var logSvc = this.GetInstance<Cyravex.Logging.ILogger>();
+                var logSvc = typeof(TService) == typeof(Cyravex.Logging.ILogger)
+                    ? default(Cyravex.Logging.ILogger)
+                    : this.TryGetInstance<Cyravex.Logging.ILogger>();
                 if (logSvc != null)
                 {
                     logSvc.Warning(

@@ -805,8 +805,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
       var newWidth = Math.Max(currentWidth, 16 * rowCount * resizeCoefficient * 1.35);
 
       // Sub-areas widen by the same ratio as this graphic so they stay proportional. For example,
-      // 48 -> 64.8 gives a factor of 1.35.
-      var scaleFactor = newWidth / currentWidth;
+      // 48 -> 64.8 gives a factor of 1.35. Without a current width they are left unscaled.
+      var scaleFactor = currentWidth > 0 ? newWidth / currentWidth : 1;
       foreach (var networkEquippedArea in this.SubImageAreas.OfType<GraphicBaseViewModel>())
       {
         networkEquippedArea.GraphicWidth *= scaleFactor;

@@ -94,13 +94,13 @@ namespace Cyravex.Base.UiResources.Modern.Converters
 
             if (value is Enum)
             {
-                // An enum gives TypeName_Member, for example "Color_Red", while an
-                // EnumerationMember uses a dot, as in "Color.Red".
+                // An enum gives TypeName_Member, for example "Color_Red", and so does an
+                // EnumerationMember for the enum value it wraps.
                 enumKey = value.GetType().Name + "_" + value;
             }
             else if (value is EnumerationMember)
             {
-                enumKey = ((EnumerationMember)value).Value.GetType().Name + "." + ((EnumerationMember)value).Value;
+                enumKey = ((EnumerationMember)value).Value.GetType().Name + "_" + ((EnumerationMember)value).Value;
             }
             else
             {

@@ -74,6 +74,7 @@ namespace Cyravex.SelectionTool.Business.Filters.Tests
         [Theory]
         [InlineData("ET200_AL")]
         [InlineData("ET200_ISP")]
+        [InlineData("ET200_MP")]
         public void CatalogOffersAccessoriesAfterOtherItemsWhileTheLeftSlotIsEmpty(string deviceType)
         {
             var graph = NewGraph();

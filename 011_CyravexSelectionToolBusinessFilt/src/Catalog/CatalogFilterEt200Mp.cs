@@ -211,11 +211,11 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
 				}
 
 				// Positions 0 to 2 are filled before any I/O module, so an empty left slot only
-				// ends the loop for positions above 2.
+				// skips items for positions above 2; accessories later in the list are still added.
 				if (CatalogFilterHelper.PredecessorSlotIsEmpty(slot, solutionGraph) && slot.SlotPositionInRack != PowerModuleSlotPositionInRack &&
 					slot.SlotPositionInRack != PowerSupplySlotPositionInRack && slot.SlotPositionInRack != InterfaceModuleSlotPositionInRack)
 				{
-					break;
+					continue;
 				}
 
 				switch (slot.SlotPositionInRack)

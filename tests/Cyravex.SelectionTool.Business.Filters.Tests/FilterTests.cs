@@ -75,6 +75,8 @@ namespace Cyravex.SelectionTool.Business.Filters.Tests
         [InlineData("ET200_AL")]
         [InlineData("ET200_ISP")]
         [InlineData("ET200_MP")]
+        [InlineData("ET200_PRO")]
+        [InlineData("S7_1500")]
         public void CatalogOffersAccessoriesAfterOtherItemsWhileTheLeftSlotIsEmpty(string deviceType)
         {
             var graph = NewGraph();

@@ -165,14 +165,14 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
 				}
 
 				// Outside the fixed power module, power supply and CPU positions, an empty
-				// predecessor slot stops the loop. Items already collected, such as accessories
-				// that came earlier, are kept.
+				// predecessor slot skips the item, so only accessories, wherever they come in the
+				// list, are offered.
 				if (CatalogFilterHelper.PredecessorSlotIsEmpty(slot, solutionGraph) &&
 				    slot.SlotPositionInRack != PowerModuleSlotPositionInRack &&
 				    slot.SlotPositionInRack != PowerSupplySlotPositionInRack &&
 				    slot.SlotPositionInRack != CpuModuleSlotPositionInRack)
 				{
-					break;
+					continue;
 				}
 
 				switch (slot.SlotPositionInRack)

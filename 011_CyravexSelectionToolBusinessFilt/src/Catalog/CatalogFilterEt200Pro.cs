@@ -679,12 +679,12 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
                     continue;
                 }
 
-                // Once the slot before this one is empty, no further catalog entries are offered
-                // except accessories already added, so the loop stops instead of skipping; the
-                // interface module slot is exempt because it is where the rack starts to fill.
+                // While the slot before this one is empty, no catalog entries but accessories are
+                // offered, so the entry is skipped; the interface module slot is exempt because it
+                // is where the rack starts to fill.
                 if (slot.PredecessorSlotIsEmpty(solutionGraph) && slot.SlotPositionInRack != InterfaceModuleSlotPositionInRack)
                 {
-                    break;
+                    continue;
                 }
 
                 // The top-level folder of the entry decides which family rules apply in the

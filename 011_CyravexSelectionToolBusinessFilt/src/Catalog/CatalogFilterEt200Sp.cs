@@ -597,10 +597,9 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
 
                             if (CatalogFilterHelper.PredecessorSlotIsEmpty(slot, solutionGraph))
                             {
-                                // Break ends the whole loop, not just this item. Items after this
-                                // one are never looked at, so the result holds only what was added
-                                // before this point, such as accessories.
-                                break;
+                                // Only this item is skipped, so accessories later in the list are
+                                // still added.
+                                continue;
                             }
 
                             #endregion

@@ -1664,10 +1664,10 @@ namespace Cyravex.Business.ProductDefinition.Services
 			var allOperands = expression.Operands.Select(op => op.Operand).ToList();
 			IEnumerable<Operand> sourceOperands =
 				allOperands.Where(
-					op => op.Source != null && _templateGroupsMappingList.ContainsKey(op.Source as InputElement));
+					op => op.Source is InputElement && _templateGroupsMappingList.ContainsKey(op.Source as InputElement));
 			IEnumerable<Operand> targetOperands =
 				allOperands.Where(
-					op => op.Target != null && _templateGroupsMappingList.ContainsKey(op.Target as InputElement));
+					op => op.Target is InputElement && _templateGroupsMappingList.ContainsKey(op.Target as InputElement));
 
 			result.AddRange(sourceOperands.Select(operand => operand.Source as InputElement));
 			result.AddRange(targetOperands.Select(operand => operand.Target as InputElement));

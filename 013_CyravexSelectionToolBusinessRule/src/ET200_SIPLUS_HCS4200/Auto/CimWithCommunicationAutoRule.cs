@@ -130,7 +130,8 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4200.Auto
             var profinet = ProductService.GetArticlePropertyValue(cimModule.Mlfb, "Profinet");
             var ethernet = ProductService.GetArticlePropertyValue(cimModule.Mlfb, "Ethernet");
 
-            return profinet != null || ethernet != null;
+            return (profinet != null && !profinet.IsNull)
+                || (ethernet != null && !ethernet.IsNull);
         }
 
         public override bool When()

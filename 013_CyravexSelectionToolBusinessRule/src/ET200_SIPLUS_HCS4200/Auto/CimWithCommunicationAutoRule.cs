@@ -81,11 +81,10 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4200.Auto
                 }
 
                 var racks = DeviceHelper.GetRacks(deviceGraph, device, false).ToList();
-                // A device without racks ends the whole loop, so later devices are not handled and
-                // the passed fact below is not inserted.
+                // A device without racks is skipped.
                 if (!racks.Any())
                 {
-                    return;
+                    continue;
                 }
 
                 // The target rack is the first one with a module in slot 1; the communication

@@ -90,7 +90,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_ISP.Auto
                             }
                             else if (lastModule.Mlfb != interfaceModule.Mlfb)
                             {
-                                CreateRedundantIm(solutionGraph, slots.FirstOrDefault(imSlot => interfaceModule.Mlfb == solutionGraph.GetModule(imSlot).Mlfb), lastModule);
+                                CreateRedundantIm(solutionGraph, slots.FirstOrDefault(imSlot => null != solutionGraph.GetModule(imSlot) && interfaceModule.Mlfb == solutionGraph.GetModule(imSlot).Mlfb), lastModule);
                                 added = true;
                             }
                         }
@@ -108,6 +108,11 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_ISP.Auto
         private void CreateRedundantIm(ISolutionGraph solutionGraph, Slot newSlot,
             Module interfaceModule)
         {
+            if (null == newSlot)
+            {
+                return;
+            }
+
             var newInterfaceModule =
                 new SolutionGraphFactory().CreateNodeFromPrototype(interfaceModule) as Module;
             solutionGraph.AddArticle(newSlot, newInterfaceModule);

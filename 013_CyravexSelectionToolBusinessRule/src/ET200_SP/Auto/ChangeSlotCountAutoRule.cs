@@ -180,9 +180,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP.Auto
                 }
                 RuleHelper.ReplaceDeviceSubGraph(deviceGraph, device, this, solutionGraph, FactLocator);
             }
-            // The fact inserted here is typed on the ET200S rule, not on this class, and rules
-            // that wait for this rule's own passed fact will not see it.
-            FactLocator.Insert(new RulePassedFact<ET200S.Auto.ChangeSlotCountByImAutoRule>(), this);
+            FactLocator.Insert(new RulePassedFact<ChangeSlotCountAutoRule>(), this);
         }
 
         public override bool When()

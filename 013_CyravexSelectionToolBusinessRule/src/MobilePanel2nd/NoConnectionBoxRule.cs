@@ -55,9 +55,8 @@ namespace Cyravex.SelectionTool.Business.Rules.MobilePanel2nd
                 return false;
             }
 
-            // A null check on a Resolve result. If Resolve returns an empty sequence rather than
-            // null, this check passes even when no pass fact exists.
-            if (null == FactLocator.Resolve<IRulePassedFact<SetUserSelectionsAutoRule>>(this))
+            // The resolved sequence is never null, so an empty result means the fact is not present yet.
+            if (!FactLocator.Resolve<IRulePassedFact<SetUserSelectionsAutoRule>>(this).Any())
             {
                 return false;
             }

@@ -96,9 +96,9 @@ namespace Cyravex.SelectionTool.Business.Rules.ConditionMonitoringSystems.Auto
             foreach (var rack in racks)
             {
                 var slots = deviceGraph.GetSlots(rack);
-                // Slots for empty existing racks are created with the S7_1200 type id here, during
-                // When, not in Then.
-                if (!slots.Any() && CreateSlots(SolutionGraph, "S7_1200", rack))
+                // Slots for empty existing racks are created with the device's own type id here,
+                // during When, not in Then.
+                if (!slots.Any() && CreateSlots(SolutionGraph, device.DeviceTypeId, rack))
                 {
                     controllerCreated = true;
                 }

@@ -55,6 +55,9 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
 
 				CalculationResult maxSupplyCurrentResult = items[2] as CalculationResult;
 
+				if (maxSupplyCurrentResult == null)
+					continue;
+
 				// Supply current is read only while still zero; a zero supply disables both
 				// comparisons below.
 				if (Math.Abs(maxSupplyCurrent) < double.Epsilon)

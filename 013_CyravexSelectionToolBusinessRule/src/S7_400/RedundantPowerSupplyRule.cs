@@ -60,10 +60,10 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
                         continue;
                     }
 
-                    // Once either half has two supplies, every supply in both halves must be
-                    // redundant, so a lone non-redundant supply in the other half still fails.
-                    if (powerSuppliesSlot1to8.Count(ps => ProductService.IsMemberOfArticleGroup(ps.Mlfb, "Redundant")) != powerSuppliesSlot1to8.Count() || 
-                        powerSuppliesSlot9to16.Count(ps => ProductService.IsMemberOfArticleGroup(ps.Mlfb, "Redundant")) != powerSuppliesSlot9to16.Count())
+                    // A half with two or more supplies must hold only redundant supplies; a lone
+                    // supply in the other half needs no redundancy.
+                    if ((powerSuppliesSlot1to8.Count() >= 2 && powerSuppliesSlot1to8.Count(ps => ProductService.IsMemberOfArticleGroup(ps.Mlfb, "Redundant")) != powerSuppliesSlot1to8.Count()) || 
+                        (powerSuppliesSlot9to16.Count() >= 2 && powerSuppliesSlot9to16.Count(ps => ProductService.IsMemberOfArticleGroup(ps.Mlfb, "Redundant")) != powerSuppliesSlot9to16.Count()))
                     {
                         ConstraintViolations.Add(new RuleConstraintViolation { Object = device, Rule = this });
 

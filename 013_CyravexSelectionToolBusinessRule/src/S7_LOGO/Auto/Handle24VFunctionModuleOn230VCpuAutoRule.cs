@@ -83,10 +83,9 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO.Auto
         /// </summary>
         private void RemoveAutomaticallyAddedAmModules(ISolutionGraph solutionGraph, ISolutionGraph deviceGraph, Device device, Rack rack)
         {
-            // Only "-0BA1" separators carrying the marker are found; a marked "-0BA2" separator is
-            // not matched here.
+            // Only "-0BA1" or "-0BA2" separators carrying the marker are found.
             var autoAddedModules = DeviceHelper.GetModulesPluggedInRacks(deviceGraph, device)
-                .Where(mod => mod.Mlfb == "6ED1055-1MD00-0BA1"
+                .Where(mod => (mod.Mlfb == "6ED1055-1MD00-0BA1" || mod.Mlfb == "6ED1055-1MD00-0BA2")
                               && mod.Properties.ContainsKey("CreatedByAutoRule")
                               && (string)mod.Properties["CreatedByAutoRule"] == bool.TrueString)
                 .ToList();
@@ -154,9 +153,9 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO.Auto
                 // A separator is needed only when 24 V modules and a 230 V CPU are both present.
                 if (plugged24VModules.Any() && logicModules.Any())
                 {
-                    // No separator is added while a "-0BA1" separator is already plugged, whether
+                    // No separator is added while a "-0BA1" or "-0BA2" separator is already plugged, whether
                     // added by hand or automatically.
-                    if (pluggedModules.All(module => module.Mlfb != "6ED1055-1MD00-0BA1"))
+                    if (pluggedModules.All(module => module.Mlfb != "6ED1055-1MD00-0BA1" && module.Mlfb != "6ED1055-1MD00-0BA2"))
                         AutomaticallyAddAmModules(solutionGraph, deviceGraph, rack, device, plugged24VModules);
                 }
                 else

@@ -69,9 +69,9 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO8.Auto
 
         private void RemoveAutomaticallyAddedAmModules(ISolutionGraph solutionGraph, ISolutionGraph deviceGraph, Device device, Rack rack)
         {
-            // Only flagged 0BA1 separators are removed, and only the first of them on each pass.
+            // Only flagged 0BA1 or 0BA2 separators are removed, and only the first of them on each pass.
             var amModules = deviceGraph.GetModulesPluggedInRacks(device)
-                .Where(mod => mod.Mlfb == "6ED1055-1MD00-0BA1" && mod.Properties.ContainsKey("CreatedByAutoRule") && (string)mod.Properties["CreatedByAutoRule"] == bool.TrueString).ToList();
+                .Where(mod => (mod.Mlfb == "6ED1055-1MD00-0BA1" || mod.Mlfb == "6ED1055-1MD00-0BA2") && mod.Properties.ContainsKey("CreatedByAutoRule") && (string)mod.Properties["CreatedByAutoRule"] == bool.TrueString).ToList();
             var removedSomething = false;
             if (amModules.Any())
             {
@@ -122,8 +122,8 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO8.Auto
 
                 if (plugged24VModules.Any() && logicModules.Any())
                 {
-                    // Nothing is added when a 0BA1 separator is already plugged.
-                    if (pluggedModules.All((module => module.Mlfb != "6ED1055-1MD00-0BA1")))
+                    // Nothing is added when a 0BA1 or 0BA2 separator is already plugged.
+                    if (pluggedModules.All((module => module.Mlfb != "6ED1055-1MD00-0BA1" && module.Mlfb != "6ED1055-1MD00-0BA2")))
                     {
                         AutomaticallyAddAmModules(solutionGraph, deviceGraph, rack, device, plugged24VModules);
                     }

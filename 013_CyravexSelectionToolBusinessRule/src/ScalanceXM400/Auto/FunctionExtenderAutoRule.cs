@@ -43,9 +43,9 @@ namespace Cyravex.SelectionTool.Business.Rules.ScalanceXM400.Auto
                 var racks = deviceGraph.GetRacks(device).ToList();
                 var functionExtenders = racks.Where(rack => rack.Mlfb == "9AE4140-2AA00").ToList();
                 var otherRacks = racks.Except(functionExtenders).ToList();
-                // Min and Max throw on an empty list, so a device whose racks are all function
-                // extenders fails here.
-                int minOtherRackPosition = otherRacks.Min(rack => RackHelper.GetRackPosition(deviceGraph, rack));
+                // Min and Max throw on an empty list, so with no other racks the minimum
+                // defaults to int.MaxValue and no reordering happens.
+                int minOtherRackPosition = otherRacks.Select(rack => RackHelper.GetRackPosition(deviceGraph, rack)).DefaultIfEmpty(int.MaxValue).Min();
                 int maxFunctionRackPosition = functionExtenders.Max(rack => RackHelper.GetRackPosition(deviceGraph, rack));
 
                 // Reordering happens only when some function extender is not already before every

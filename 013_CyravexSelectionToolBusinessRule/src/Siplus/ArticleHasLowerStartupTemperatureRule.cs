@@ -38,11 +38,11 @@ namespace Cyravex.SelectionTool.Business.Rules.Siplus
       {
         ValueWithUnit startUpTempValue = ProductService.GetArticlePropertyValue(module.Mlfb, "TemperatureStartUp");
 
-        // The first module with no startup temperature ends the whole check, so modules after it
-        // are not examined.
+        // A module with no startup temperature is skipped, and the modules after it are still
+        // examined.
         if (startUpTempValue.IsNull)
         {
-          return;
+          continue;
         }
 
         // Compares in the module's own unit, so a value of 5 is reported and a value of -25 is

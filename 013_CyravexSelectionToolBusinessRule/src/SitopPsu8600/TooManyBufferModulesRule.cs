@@ -37,15 +37,16 @@ namespace Cyravex.SelectionTool.Business.Rules.SitopPsu8600 {
             foreach (var rack in racks) {
                 // Where() is lazy, so Count() makes the group lookups run once for every module.
                 var modules = deviceGraph.GetPluggedModules(rack).Where(IsExtensionModule);
-                // Returns on the first rack within the limit, so racks after it are not checked.
+                // Skips a rack within the limit and goes on to check the racks after it.
                 if (modules.Count() <= MaxModules) {
-                    return;
+                    continue;
                 }
                 // MaxModules is passed as the message argument, for example "2" in the text shown.
                 this.ConstraintViolations.Add(new RuleConstraintViolation { Object = device, Rule = this, InvolvedObjects = new object[] { MaxModules } });
                 // The device and its graph are retracted, so later rules skip this configuration.
                 this.FactLocator.Retract(device);
                 this.FactLocator.Retract(deviceGraph);
+                return;
             }
         }
         public override bool When() {

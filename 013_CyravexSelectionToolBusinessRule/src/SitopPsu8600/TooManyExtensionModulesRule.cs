@@ -38,15 +38,16 @@ namespace Cyravex.SelectionTool.Business.Rules.SitopPsu8600 {
                 // Counts only modules of the extension group; buffer modules are checked by a
                 // separate rule.
                 var modules = deviceGraph.GetPluggedModules(rack).Where(IsExtensionModule);
-                // Returns on the first rack within the limit, so later racks are not evaluated.
+                // Skips a rack within the limit, so later racks are still evaluated.
                 if (modules.Count() <= MaxModules) {
-                    return;
+                    continue;
                 }
                 // The limit, 4, is the message argument.
                 this.ConstraintViolations.Add(new RuleConstraintViolation { Object = device, Rule = this, InvolvedObjects = new object[] { MaxModules } });
                 // Retracting the device and graph stops further rules on this device.
                 this.FactLocator.Retract(device);
                 this.FactLocator.Retract(deviceGraph);
+                return;
             }
         }
         public override bool When() {

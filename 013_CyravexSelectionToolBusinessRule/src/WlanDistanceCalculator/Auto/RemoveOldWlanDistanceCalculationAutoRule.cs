@@ -37,10 +37,10 @@ namespace Cyravex.SelectionTool.Business.Rules.WlanDistanceCalculator.Auto
 
     protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
     {
-      // Reads from the global solution graph rather than the device graph passed in, so the
-      // accessories and the edge are looked up in the full solution.
+      // Takes the device from the device graph passed in; the accessories and the edge are
+      // looked up in the full solution.
       ISolutionGraph solutionGraph = ServiceLocator.Current.GetInstance<ISolutionGraph>();
-      Device device = GetDevice(solutionGraph);
+      Device device = GetDevice(deviceGraph);
 
       if (null == GetSelectionExtension(solutionGraph, device))
       {
@@ -104,11 +104,9 @@ namespace Cyravex.SelectionTool.Business.Rules.WlanDistanceCalculator.Auto
       }
 
       var solutionGraph = ServiceLocator.Current.GetInstance<ISolutionGraph>();
-      var device = GetDevice(solutionGraph);
 
-      // The extension check uses the device taken from the global graph, not the device d being
-      // iterated.
-      return IterateDevices(d => "IWLAN_DistanceCalculator" == d.DeviceTypeId && null != GetSelectionExtension(solutionGraph, device));
+      // The extension check uses the device d being iterated.
+      return IterateDevices(d => "IWLAN_DistanceCalculator" == d.DeviceTypeId && null != GetSelectionExtension(solutionGraph, d));
     }
   }
 }

@@ -105,9 +105,9 @@ namespace Cyravex.Business.SelectionTool.Helper
             int sum = articles.Sum(article => article.ProposedOrderQuantity) + orderDeltaCount;
             int minValue = GetMinProposedOrderQuantityValue(productService, mlfb);
 
-            // A sum below the minimum yields the minimum value itself. Otherwise the sum is
+            // A sum below the minimum is raised to the minimum. The result is then
             // converted to packs, e.g. sum 10 with unit 4 gives 3 packs.
-            return (int)Math.Ceiling(sum < minValue ? minValue : (sum / (double)packageUnit)); 
+            return (int)Math.Ceiling((sum < minValue ? minValue : sum) / (double)packageUnit); 
         }
 
         /// <summary>
@@ -292,7 +292,7 @@ namespace Cyravex.Business.SelectionTool.Helper
             var result = new Dictionary<string, int>();
             // Articles without an MLFB form a group of their own. That group gets a count of 0
             // from GetArticlePackCount.
-            foreach (var tempArticles in articles.GroupBy(article => article.Mlfb)) // by mlfb
+            foreach (var tempArticles in articles.GroupBy(article => article.Mlfb ?? string.Empty)) // by mlfb
             {
                 // select order delta for each article (if their are several deltas the first of current graph will be used)
                 OrderDelta[] orderDeltas = GetOrderDeltas(graph, tempArticles.ToList()).Select(item => item.Value).Distinct().ToArray();

@@ -79,8 +79,8 @@ namespace Cyravex.Business.SelectionTool.Helper
       if (string.IsNullOrEmpty(networkType)) { throw new ArgumentNullException("networkType"); }
       var networkName = productService.GetText(networkType, culture);
       if (string.IsNullOrEmpty(networkName)) { throw new SolutionProductHelperException("no network type from product service"); }
-      // The networks are sorted by name, and a single pass bumps the suffix each time the current
-      // candidate equals the network at that position. Example: the list is Net_1, Net_2, so _1
+      // The networks are sorted by name, and a single pass bumps the suffix while the current
+      // candidate equals the name of any network. Example: the list is Net_1, Net_2, so _1
       // matches and becomes _2, _2 matches and becomes _3, and Net_3 is returned. With no networks
       // the result is always the name with _1.
       var networkList = graph.GetIdentifiables<Model.Network.Network>().OrderBy(network => network.Name).ToList();
@@ -88,7 +88,7 @@ namespace Cyravex.Business.SelectionTool.Helper
       var networkCount = 1;
       for (var i = 0; i < networkList.Count; i++)
       {
-        if (newName != networkList[i].Name) { continue; }
+        if (networkList.All(network => network.Name != newName)) { break; }
         networkCount++;
         newName = string.Concat(networkName, "_", networkCount);
       }
@@ -108,7 +108,7 @@ namespace Cyravex.Business.SelectionTool.Helper
       var wirelessLanCount = 1;
       for (var i = 0; i < wirelessLans.Count; i++)
       {
-        if (newWirelessLanName != wirelessLans[i].Name) { continue; }
+        if (wirelessLans.All(wirelessLan => wirelessLan.Name != newWirelessLanName)) { break; }
         wirelessLanCount++;
         newWirelessLanName = string.Concat(wirelessLanName, "_", wirelessLanCount);
       }

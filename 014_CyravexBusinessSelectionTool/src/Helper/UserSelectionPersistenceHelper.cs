@@ -206,6 +206,9 @@ namespace Cyravex.Business.SelectionTool.Helper
             var invalidMlfbsRelationsCopy = invalidMlfbsRelations.ToList();
             foreach (var plantConfiguration in plantConfigurations)
             {
+                if (GetFormattedUserSelections(plantConfiguration, "UserSelections") == null)
+                    continue;
+
                 var replacedUserSelections = GetReplacedUserSelections(GetUserSelections(plantConfiguration, d => Enumerable.Empty<KeyValuePair<string, string>>(), "UserSelections"), invalidMlfbsRelationsCopy);
 
                 var formatted = GetFormattedUserSelections(replacedUserSelections);

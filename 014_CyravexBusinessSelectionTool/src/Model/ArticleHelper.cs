@@ -112,15 +112,14 @@ namespace Cyravex.Business.SelectionTool.Model
 			}
 			List<NetworkInterface> networkInterfaces =
 				solutionGraph.CreateSubGraphFromOutgoingEdges(article).GetIdentifiables<NetworkInterface>().ToList();
-			// An interface without a position takes the highest position among the article's
-			// direct interfaces, treating missing positions as 0. Example: existing positions 1
-			// and 3 give 3, so the new interface shares the highest position rather than taking
-			// the next one. With no interfaces it gets 0.
+			// An interface without a position takes the position after the highest among the
+			// article's direct interfaces, treating missing positions as 0. Example: existing
+			// positions 1 and 3 give 4. With no interfaces it gets 0.
 			if (!networkInterface.PositionInArticle.HasValue)
 			{
 				networkInterface.PositionInArticle = networkInterfaces.Any()
 					? networkInterfaces.Max(
-						ni => ni.PositionInArticle.HasValue ? ni.PositionInArticle.Value : 0)
+						ni => ni.PositionInArticle.HasValue ? ni.PositionInArticle.Value : 0) + 1
 					: 0;
 			}
 			// Every port is rejected if any of them is already in the graph; this runs before

@@ -33,6 +33,17 @@ namespace Cyravex.Business.SelectionTool.Model
 		{
 			Sort = info.GetInt32("Sort");
 			Selected = info.GetBoolean("Selected");
+			foreach (SerializationEntry entry in info)
+			{
+				if (entry.Name == "IsBaseOption")
+				{
+					IsBaseOption = info.GetBoolean("IsBaseOption");
+				}
+				else if (entry.Name == "Note")
+				{
+					Note = info.GetString("Note");
+				}
+			}
 		}
 
 		[Persistent]
@@ -106,6 +117,8 @@ namespace Cyravex.Business.SelectionTool.Model
 			base.GetObjectData(info, context);
 			info.AddValue("Sort", Sort);
 			info.AddValue("Selected", Selected);
+			info.AddValue("IsBaseOption", IsBaseOption);
+			info.AddValue("Note", Note);
 		}
 
 		public void Update(object obj)

@@ -43,7 +43,7 @@ namespace Cyravex.Business.SelectionTool.Model
 		}
 
 		/// <summary>
-		/// ConnectorType is not read back here, so a deserialized connector keeps the default enum
+		/// ConnectorType is read back here when present; older data without it keeps the default enum
 		/// value.
 		/// </summary>
 		protected Connector(SerializationInfo info, StreamingContext context)
@@ -51,6 +51,14 @@ namespace Cyravex.Business.SelectionTool.Model
 		{
 			if (null == info)
 				throw new ArgumentNullException(nameof(info));
+			foreach (SerializationEntry entry in info)
+			{
+				if (entry.Name == "ConnectorType")
+				{
+					_connectorType = (ConnectorTypes)info.GetValue("ConnectorType", typeof(ConnectorTypes));
+					break;
+				}
+			}
 		}
 
         public override object Clone()
@@ -85,6 +93,7 @@ namespace Cyravex.Business.SelectionTool.Model
 			if (null == info)
 				throw new ArgumentNullException(nameof(info));
 			base.GetObjectData(info, context);
+			info.AddValue("ConnectorType", _connectorType);
 		}
 	}
 }

@@ -28,9 +28,7 @@ namespace Cyravex.Business.SelectionTool.Model
         public const string ModuleAccessories = "ModuleAccessories";
 
         /// <summary>
-        /// Yields the family names in declaration order, except PowerSupplies and
-        /// ModuleAccessories, which are declared above but never yielded here. Callers that build a
-        /// lookup from this sequence will not see those two.
+        /// Yields the family names in declaration order.
         /// </summary>
         public static IEnumerable<string> GetConstants()
         {
@@ -39,6 +37,7 @@ namespace Cyravex.Business.SelectionTool.Model
             yield return IoSystems;
             yield return Ipc;
             yield return Panel;
+            yield return PowerSupplies;
             yield return Controller;
             yield return Software;
             yield return IndustrialCommunication;
@@ -49,6 +48,7 @@ namespace Cyravex.Business.SelectionTool.Model
             yield return PlantConfigurations;
             yield return PowerDistribution;
             yield return Sirius;
+            yield return ModuleAccessories;
         }
 
         /// <summary>

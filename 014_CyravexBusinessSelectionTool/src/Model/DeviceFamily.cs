@@ -18,10 +18,23 @@ namespace Cyravex.Business.SelectionTool.Model
         }
 
         /// <summary>
-        /// Serialization constructor; all state is restored by the base class.
+        /// Serialization constructor; the base class restores its own state, CatalogPosition is restored here.
         /// </summary>
         protected DeviceFamily(SerializationInfo info, StreamingContext context) : base(info, context)
         {
+            foreach (SerializationEntry entry in info)
+            {
+                if (entry.Name == "CatalogPosition")
+                {
+                    CatalogPosition = (string)entry.Value;
+                }
+            }
+        }
+
+        protected override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("CatalogPosition", CatalogPosition);
         }
     }
 }

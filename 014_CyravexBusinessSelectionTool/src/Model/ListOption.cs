@@ -79,11 +79,12 @@ namespace Cyravex.Business.SelectionTool.Model
         protected ListOption ( SerializationInfo info, StreamingContext context )
             : base ( info, context )
         {
-            // After deserialization the condition is reset to Equal, overwriting any condition
-            // restored by the base class.
+            // After deserialization the condition defaults to Equal only when the base class
+            // restored none.
             Type = "ListOption";
 
-            ValueCondition = PropertyValues.ValueConditions.Equal;
+            if ( ValueCondition == null )
+                ValueCondition = PropertyValues.ValueConditions.Equal;
         }
 
 		public struct PropertyValues

@@ -714,17 +714,16 @@ namespace Cyravex.Business.SelectionTool.Model
             public const string Xb008G = "6GK5008-0GA00-1AB2";
 
             /// <summary>
-            /// Xb005G is yielded twice and Xb0041Lgd is never yielded, so callers that count or
-            /// de-duplicate will see this.
+            /// Each switch article is yielded once.
             /// </summary>
             public static IEnumerable<string> GetAll()
             {
                 yield return Xb0041;
                 yield return Xb0041Ld;
                 yield return Xb0041G;
+                yield return Xb0041Lgd;
                 yield return Xb0042;
                 yield return Xb005;
-                yield return Xb005G;
                 yield return Xb005G;
                 yield return Xb008;
                 yield return Xb008G;
@@ -1659,13 +1658,13 @@ namespace Cyravex.Business.SelectionTool.Model
         public static string FormatMlfbForTst(string unformattedMlfb)
         {
             // if mlfb is not valid, then add "-"
-            if (!Check(unformattedMlfb))
+            if (!Check(unformattedMlfb) && unformattedMlfb.Length >= 7)
             {
                 string formattedMlfb = string.Empty;
 
                 // The hyphen goes in at index 7, giving the "NNNNNNN-" shape that Check expects
                 // when there is no blank. For example, "6ES73901AE800AA0" becomes
-                // "6ES7390-1AE800AA0". An input shorter than 7 characters makes Insert throw, and
+                // "6ES7390-1AE800AA0". An input shorter than 7 characters skips this block, and
                 // a null input makes the first Check throw.
                 formattedMlfb = unformattedMlfb.Insert(7, "-");
                 // The second hyphen is added only when the raw input is 16 characters long. Index
@@ -1693,12 +1692,12 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <param name="productService"></param>
         public static IEnumerable<string> GetRacksForDeviceType(string deviceType, IProductService productService)
         {
-            // A null or empty device type yields an empty string, but the iterator does not stop
-            // there. It goes on to query the product service with that same device type, so the
-            // caller can receive more items after the empty one.
+            // A null or empty device type yields a single empty string and ends the sequence
+            // without querying the product service.
             if (string.IsNullOrEmpty(deviceType))
             {
                 yield return string.Empty;
+                yield break;
             }
 
             // The caller may pass null for the service, and the instance is then resolved from the

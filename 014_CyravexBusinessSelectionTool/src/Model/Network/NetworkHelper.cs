@@ -858,8 +858,8 @@ namespace Cyravex.Business.SelectionTool.Model.Network
 
         /// <summary>
         /// Walks recursively through the ports that leave this port's target. An unconnected port
-        /// ends the walk with an empty list. Ports are never added to the result, so it stays
-        /// empty.
+        /// ends the walk with an empty list. Each port found is added to the result, followed by
+        /// the ports below it.
         /// </summary>
         public static IEnumerable<Port> GetPorts(this ISolutionGraph graph, Port port)
         {
@@ -876,6 +876,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
                 var sourcePort in
                     graph.GetOutgoingEdges(port.Target).ToList().OfType<Port>())
             {
+                ports.Add(sourcePort);
                 ports.AddRange(GetPorts(graph, sourcePort));
             }
             return ports;

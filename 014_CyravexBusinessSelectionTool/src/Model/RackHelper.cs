@@ -431,10 +431,9 @@ namespace Cyravex.Business.SelectionTool.Model
             // and 4.
             var slots = RackHelper.GetSlots(graph, rack).Where(s => s.SlotPositionInRack >= slotPositionInRack).OrderBy(s => s.SlotPositionInRack).ToList();
 
-            // An empty list makes Last throw, which happens when the position is past the last
-            // slot or the rack has no slots. That means an insert can only go before an existing
-            // slot and never append.
-            if (slots.Last().SlotPositionInRack < slotPositionInRack)
+            // An empty list means the position is past the last slot or the rack has no slots,
+            // in which case nothing is shifted and the slot is appended.
+            if (slots.Any() && slots.Last().SlotPositionInRack < slotPositionInRack)
             {
                 throw new SolutionGraphException("invalid slot position");
             }

@@ -170,7 +170,20 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <value>
         /// The target unit.
         /// </value>
-        public Unit TargetUnit { get; set; }
+        public Unit TargetUnit
+        {
+            get
+            {
+                var name = this.Properties.GetKeyValue(PropertyNames.TargetUnit) as string;
+                return name == null ? null : Unit.ParseName(name);
+            }
+
+            set
+            {
+                // The property store takes scalar values only, so the unit is kept by its name.
+                this.Properties.SetKeyValue(PropertyNames.TargetUnit, value == null ? null : value.Name);
+            }
+        }
         #endregion
         #region Overrides
 

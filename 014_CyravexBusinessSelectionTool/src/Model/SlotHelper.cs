@@ -290,7 +290,7 @@ namespace Cyravex.Business.SelectionTool.Model
 
             // The slot currently holding the element is emptied first so the element is plugged in
             // one place only; if none holds it, UnplugSlot ignores the null.
-            Slot slot1 = graph.GetIdentifiableAssociations<Slot>().FirstOrDefault(s => s.Target.Id == identifiable.Id);
+            Slot slot1 = graph.GetIdentifiableAssociations<Slot>().FirstOrDefault(s => s.Target.Id == identifiable.Id && s.Target != s.Source);
             UnplugSlot(graph, slot1);
             slot.Target = identifiable;
         }

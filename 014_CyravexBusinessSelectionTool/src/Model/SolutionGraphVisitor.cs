@@ -130,9 +130,9 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <param name="configurationOptionContainer">The configurationOption container.</param>
         protected virtual void VisitConfigurationOptionContainer(ConfigurationOptionContainer configurationOptionContainer)
         {
-            // Options are fetched from the whole graph rather than from the given container, so
-            // every container visit walks the same set of options.
-            var configurationOptions = ConfigurationOptionHelper.GetConfigurationOptions(this.Graph);
+            // Options are fetched from the given container, so each container visit walks only
+            // its own options.
+            var configurationOptions = SolutionGraphExtension.GetDirectChildren<ConfigurationOption>(this.Graph, configurationOptionContainer, false);
             foreach (var configurationOption in configurationOptions)
             {
                 this.VisitConfigurationOption(configurationOption);

@@ -99,11 +99,12 @@ namespace Cyravex.Business.SelectionTool.Model
                     return NumericHelper.LessThan(item, value);
                 case "SmallerOrEqual" :
                     return NumericHelper.LessThanOrEqual(item, value);
+                case "Equal" :
+                    return NumericHelper.GreaterThanOrEqual(item, value) && NumericHelper.LessThanOrEqual(item, value);
                 // Accepted by the ValueCondition setter, but checking against it always throws.
                 case "SmallerOrEqualOrNull" :
                     throw new NotImplementedException("SmallerOrEqualOrNull is not implemented");
-                // Equal passes the setter's check yet lands here, so a spinner with ValueCondition
-                // Equal throws on every check.
+                // Any condition without a case above lands here and throws.
                 default :
                     throw new SpinnerOptionException("illegal ValueCondition");
             }

@@ -146,7 +146,7 @@ namespace Cyravex.Business.SelectionTool.Services
 
             // This product property decides whether each identifiable becomes its own device or is
             // treated as an article grouped under its device type.
-            bool newArticleExistsAndIsFormWeb = ProductService.GetArticlePropertyValue(targetDeviceType, "NeedArticleForDeviceCreation").AsBool();
+            bool newArticleExistsAndIsFormWeb = ProductService.GetArticlePropertyValue(targetDeviceType, "NeedArticleForDeviceCreation")?.AsBool() ?? false;
             IEnumerable<string> identifiables = GetFilteredIdentifiables(decisionGraph, currentCulture);
 
             ISolutionGraph subGraph = SolutionFactory.CreateGraphWithSolutionAndProject("SubGraphSolution", "SubGraphProject");
@@ -1015,6 +1015,18 @@ namespace Cyravex.Business.SelectionTool.Services
 
                         /// Get the result lists for both values.
                         if (targetUnit != null)
+                        {
+                            resultsFirstValue = filteredProperties
+                                .Where(property => property.Key == tableColumn &&
+                                                   property.Value.AsUnit(targetUnit).AsString().ToUpper() == values[0].ToUpper())
+                                .Select(n => n.Id).ToList();
+
+                            resultsSecondValue = filteredProperties
+                                .Where(property => property.Key == additionalTableColumn &&
+                                                   property.Value.ToString().ToUpper() == values[1].ToUpper())
+                                .Select(n => n.Id).ToList();
+                        }
+                        else
                         {
                             resultsFirstValue = filteredProperties
                                 .Where(property => property.Key == tableColumn &&

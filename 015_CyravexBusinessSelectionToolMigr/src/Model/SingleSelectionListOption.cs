@@ -48,7 +48,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Model
       {
         // Only an IsSelected change makes the sender the single selection; every change is then
         // passed on.
-        if (PropertyNames.IsSelected == e.PropertyChangedEventArgs.PropertyName)
+        if (PropertyNames.IsSelected == e.PropertyChangedEventArgs.PropertyName && selectionOption.IsSelected)
         {
           SetSelection(selectionOption, false);
         }
@@ -74,7 +74,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Model
         }
       }
 
-      if (option.IsSelected == false)
+      if (option != null && option.IsSelected == false)
       {
         bool setInitialRaiseEvents = option.RaiseEvents;
 

@@ -32,10 +32,8 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Devices.Et200M
 
             var device = FactLocator.Resolve<MigrationSourceFact>(this).FirstOrDefault();
 
-            // This loops over every device in the first source fact and does not filter by
-            // ET200_M, so devices of other types in that fact are passed to MigrateToTargetDevices
-            // as well.
-            foreach(var migrationDevice in device.Devices)
+            // This loops over the ET200_M devices in the first source fact.
+            foreach(var migrationDevice in device.Devices.Where(dev => dev.DeviceTypeId == "ET200_M"))
             {
                 MigrateToTargetDevices(targetChoice, migrationDevice, GetSafeMigratedDeviceName(optionGroups,migrationDevice));
             }

@@ -28,7 +28,11 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Devices.Global
 			// produce a single option group. The first device found for each CPU stands for all of
 			// them.
 			foreach (var sourceDevice in sourceFact.Devices.Where(HasCpu).DistinctBy(
-				dev => GetCpuArticle(dev).Mlfb))
+				dev =>
+				{
+					var cpuArticle = GetCpuArticle(dev);
+					return cpuArticle == null ? string.Empty : cpuArticle.Mlfb;
+				}))
 			{
 				var alternativeCpuGroup = AddAlternativeCpuUserOptions(
 					sourceDevice,

@@ -27,8 +27,8 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Devices.Global
         }
 
         /// <summary>
-        /// Checks that the option groups and the general group exist, then marks the rule as
-        /// passed. It does not add the name option.
+        /// Checks that the option groups and the general group exist, adds the name option to
+        /// the general group, then marks the rule as passed.
         /// </summary>
         public override void Then()
         {
@@ -45,6 +45,8 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Devices.Global
             {
                 throw new MigrationException("No General_Group in OptionGroupsFact");
             }
+
+            generalGroup.AddIdentifiable(CreateMigratedDeviceNameOption());
 
             FactLocator.Insert(new OptionRulePassedFact<MigratedDeviceNameRule>(), this);
         }

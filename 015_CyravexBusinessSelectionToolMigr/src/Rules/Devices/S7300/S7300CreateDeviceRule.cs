@@ -52,9 +52,9 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Devices.S7300
             }
 
             var migrationSourceFact = FactLocator.Resolve<MigrationSourceFact>(this).FirstOrDefault();
-            // Every source device is migrated here, not only S7_300 ones, and all of them go to
+            // Only S7_300 source devices are migrated here, and all of them go to
             // the same selected target.
-            foreach (var device in migrationSourceFact.Devices)
+            foreach (var device in migrationSourceFact.Devices.Where(device => device.DeviceTypeId == "S7_300"))
             {
                 // When guaranteed a selected value; if the selection is cleared before Then,
                 // FirstOrDefault returns null and reading Id throws.

@@ -104,13 +104,15 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Postprocessing
 
             // try to find a powersupply
             Slot slot = null;
+            Slot oldSlot = null;
             Article article = deviceGraph.GetIdentifiables<Article>().FirstOrDefault((item) => ProductService.IsMemberOfArticleGroup(item.Mlfb, "PowerSupply"));
             if (null != article)
             {
                 // get the slot and remove it from the graph
                 slot = deviceGraph.GetSlot(article);
+                oldSlot = slot;
                 // The old article is removed before the new one is checked for the slot. If that
-                // check fails, the device ends up with no power supply at all.
+                // check fails, the old article is put back into its slot.
                 deviceGraph.Remove(article);
             }
 
@@ -137,6 +139,10 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Postprocessing
 
             if (!ProductService.AllowToSelectSlot(slot, newArticle.Mlfb, true, device.DeviceTypeId, deviceGraph))
             {
+                if (null != oldSlot)
+                {
+                    SlotHelper.AddArticle(deviceGraph, oldSlot, article);
+                }
                 return;
             }
 

@@ -62,11 +62,10 @@ namespace Cyravex.Business.SelectionTool.Migration.ValueObjects
                 return;
             }
 
-            // The entry for the partially optimized flag itself is stored as false, not as the
-            // option's true value.
+            // The entry for the partially optimized flag itself stores the option's value.
             UserInputs = new Dictionary<Ids, object>
                 {
-                    { Ids.MigrationOption_PartiallyOptimized_WithPartiallyOptimized, false },
+                    { Ids.MigrationOption_PartiallyOptimized_WithPartiallyOptimized, option.Value },
                     { Ids.MigrationOption_PartiallyOptimized_LoadGroup, GetLoadGroupMinValue(OptionGroups) },
                     { Ids.MigrationOption_PartiallyOptimized_ConnectionTypeDi, GetDigitalModuleConnectionTypeValue(OptionGroups, Ids.MigrationOption_PartiallyOptimized_ConnectionTypeDi) },
                     { Ids.MigrationOption_PartiallyOptimized_ConnectionTypeDo, GetDigitalModuleConnectionTypeValue(OptionGroups, Ids.MigrationOption_PartiallyOptimized_ConnectionTypeDo) },

@@ -80,6 +80,10 @@ namespace Cyravex.Business.SelectionTool.Specific.Ident
 			foreach (var row in GetRows(IdentDataTypes.ArticleMapping, RowIdentifiers.ArticleToArticles, 2))
 			{
 				var cells = GetCells(row, true).ToList();
+				if (cells.Count < 2)
+				{
+					continue;
+				}
 				// Cell 0 holds the row identifier, cell 1 the key, and the rest the mapped values;
 				// empty cells are already removed, so later cells shift left.
 				AddEntries(result, cells[1], cells.Skip(2));
@@ -121,6 +125,10 @@ namespace Cyravex.Business.SelectionTool.Specific.Ident
 			foreach (var row in GetRows(IdentDataTypes.ArticleMapping, RowIdentifiers.GroupToGroups, 2))
 			{
 				var cells = GetCells(row, true).ToList();
+				if (cells.Count < 2)
+				{
+					continue;
+				}
 
 				//Normal behavior eg. MlfbGroupsSW300 -> Group "SW300"...
 				var availableArticles = GetArticlesForGroup(cells[1]);
@@ -145,6 +153,10 @@ namespace Cyravex.Business.SelectionTool.Specific.Ident
 			foreach (var row in GetRows(IdentDataTypes.ArticleGroups, RowIdentifiers.Group, 2))
 			{
 				var cells = GetCells(row, true).ToList();
+				if (cells.Count < 2)
+				{
+					continue;
+				}
 				AddEntries(result, cells[1], cells.Skip(2));
 			}
 			return result;

@@ -44,9 +44,8 @@ namespace Cyravex.Business.SelectionTool.Specific.IoLink
             {
                 return string.Format(ioLinkDeviceNamePort, address) + Separator + mlfb.Substring(0, 4);
             }
-            // Longer MLFBs are cut to seven characters, so a length of 5 or 6 throws
-            // ArgumentOutOfRangeException.
-            if (mlfb.Length > 4)
+            // Longer MLFBs are cut to seven characters.
+            if (mlfb.Length > 7)
             {
                 return string.Format(ioLinkDeviceNamePort, address) + Separator + mlfb.Substring(0, 7);
             }
@@ -153,8 +152,9 @@ namespace Cyravex.Business.SelectionTool.Specific.IoLink
                         .ToList();
             }
             var rack = rackIds.FirstOrDefault();
-            // A slot with no module can yield null here.
-            return RackHelper.GetSlots(solutionGraph, rack).Select(item => SlotHelper.GetModule(solutionGraph, item));
+            // Slots with no module are skipped.
+            return RackHelper.GetSlots(solutionGraph, rack).Select(item => SlotHelper.GetModule(solutionGraph, item))
+                .Where(module => module != null);
         }
 
         /// <summary>

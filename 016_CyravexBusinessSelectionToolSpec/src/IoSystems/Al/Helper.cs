@@ -66,6 +66,7 @@ namespace Cyravex.Business.SelectionTool.Specific.IoSystems.Al
                 var rack = CreateNewRack(solutionGraph, device, rackType);
                 AddConcreteSlots(solutionGraph, rack);
             }
+            ReOrderRackPositions(solutionGraph, device);
             return DeviceHelper.GetRacks(solutionGraph, device, false);
         }
 

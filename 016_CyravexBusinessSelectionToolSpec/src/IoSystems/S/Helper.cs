@@ -471,9 +471,9 @@ namespace Cyravex.Business.SelectionTool.Specific.IoSystems.S
 					return false;
 				}
 
-				// The voltage is compared using Unit.Ampere, so it matches only if the catalogue
+				// The voltage is compared using Unit.Volt, so it matches only if the catalogue
 				// stores voltages with that unit.
-				return voltages.Contains(ValueWithUnit.Create(voltage, Unit.Ampere))
+				return voltages.Contains(ValueWithUnit.Create(voltage, Unit.Volt))
 					&& voltageTypes.Contains(ValueWithUnit.Create(voltageType, Unit.String));
 			}
 
@@ -487,7 +487,7 @@ namespace Cyravex.Business.SelectionTool.Specific.IoSystems.S
 					return false;
 				}
 
-				return voltages.Contains(ValueWithUnit.Create(voltage, Unit.Ampere))
+				return voltages.Contains(ValueWithUnit.Create(voltage, Unit.Volt))
 					&& voltageTypes.Contains(ValueWithUnit.Create(voltageType, Unit.String));
 			}
 

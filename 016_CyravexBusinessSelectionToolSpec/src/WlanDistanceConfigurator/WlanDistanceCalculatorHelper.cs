@@ -50,6 +50,7 @@ namespace Cyravex.Business.SelectionTool.Specific.WlanDistanceConfigurator
             if (antennaConnectionsCountString == null) return connectionsCount;
 
             var antennaConnectionsCount = antennaConnectionsCountString.AsInt();
+            if (antennaConnectionsCount == 0) return connectionsCount;
             // Integer division, e.g. 4 connections on the device and 2 per antenna give 2
             // antennas; a result below 1 is raised to 1.
             var maxCount = connectionsCount / antennaConnectionsCount;

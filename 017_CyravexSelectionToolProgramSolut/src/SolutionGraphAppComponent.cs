@@ -574,14 +574,15 @@ namespace Cyravex.SelectionTool.Program.Solution
 			Stack<IEnumerable<object>> recordedObjectsStack = new Stack<IEnumerable<object>>(_changeTracking.Manager.Transaction.RecordingStrategy.RecordedObjects);
 			while (recordedObjectsStack.Count > 0)
 			{
-				List<object> recordedObjectList = recordedObjectsStack.Pop()?.ToList();
+				IEnumerable<object> recordedBatch = recordedObjectsStack.Pop();
+				List<object> recordedObjectList = recordedBatch?.ToList();
 				// Batches whose first object is a Solution are left out of the undo step. An empty
 				// batch makes First() throw here.
 				if (recordedObjectList?.First() is Solution)
 				{
 					// Remove matches by reference, so this relies on the list and the stack
 					// holding the same enumerable instances from RecordedObjects.
-					recordedObjects.Remove(recordedObjectList);
+					recordedObjects.Remove(recordedBatch);
 				}
 			}
 			
@@ -1168,14 +1169,16 @@ namespace Cyravex.SelectionTool.Program.Solution
 				{
 					foreach (Network.Network n in networksForDevice)
 					{
-						// This break leaves only the inner loop, so a later network can reset the
-						// flag to false.
+						// The search stops at the first network with a foreign product, so a later
+						// network cannot reset the flag to false.
 						foreach (var connectedDevice in this._graph.GetConnectedDevices(n))
 						{
 							foreignProductFound = this._graph.GetModulesPluggedInRacks(connectedDevice).Any(mod => _productService.IsMemberOfArticleGroup(mod.Mlfb, "ForeignProduct"));
 							if (foreignProductFound)
 								break;
 						}
+						if (foreignProductFound)
+							break;
 					}
 				}
 				else
@@ -1327,8 +1330,8 @@ namespace Cyravex.SelectionTool.Program.Solution
 		/// </summary>
 		public void OnHwConfigImportExecute()
 		{
-			// The subscription is made before the file dialog and stays in place if the dialog is
-			// cancelled or parsing fails.
+			// The subscription is made before the file dialog and is removed again if the dialog
+			// is cancelled or parsing fails.
 			this._messenger.Subscribe<ConvertMlfbsResultTechMessage>(OnConvertMlfbsResultTechMessage);
 
 			FileDialog fileDialog = this._dialogService.CreateOpenFileDialog(Default.HwConfigFile.Extension, Default.HwConfigFile.Format, this._hwConfigFilePath, this._hwConfigFileName);
@@ -1346,6 +1349,7 @@ namespace Cyravex.SelectionTool.Program.Solution
 				catch (Exception ex)
 				{
 					this._dialogService.ShowMessageBox(null, this._textAppComponent.GetText("HwConfig.Error.Text"), this._textAppComponent.GetText("HwConfig.Error.Title"), MessageBoxButton.OK, MessageBoxImage.Error);
+					this._messenger.Unsubscribe<ConvertMlfbsResultTechMessage>(OnConvertMlfbsResultTechMessage);
 					Logger.Error(ex, this);
 					return;
 				}
@@ -1368,6 +1372,10 @@ namespace Cyravex.SelectionTool.Program.Solution
 						AdditionalInformation = subGraph
 					});
 				}
+			}
+			else
+			{
+				this._messenger.Unsubscribe<ConvertMlfbsResultTechMessage>(OnConvertMlfbsResultTechMessage);
 			}
 		}
 

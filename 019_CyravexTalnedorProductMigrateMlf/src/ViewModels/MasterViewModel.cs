@@ -444,7 +444,21 @@ namespace Cyravex.Talnedor.Product.MigrateMlfbsWizard.ViewModels
                                 OnItemsMigratedChanged(index += 1, countItems);
                               }
                             })
-        .ContinueWith(result => callbackAction(resultTableToEdit));
+        .ContinueWith(result =>
+                      {
+                        if (result.IsFaulted)
+                        {
+                          _migrateMlfbsWizardModel.Logger.Error(result.Exception, this);
+                          _migrateMlfbsWizardModel.MigrationService.ItemsMigratedChanged -= OnItemsMigratedChanged;
+                          MigrationAndSavingOfFileFinished = true;
+                          StopWaitingPopup();
+                          RefreshCanExecute();
+
+                          return;
+                        }
+
+                        callbackAction(resultTableToEdit);
+                      });
     }
 
     public bool FileIsExcelTable(string filePath)
@@ -552,9 +566,10 @@ namespace Cyravex.Talnedor.Product.MigrateMlfbsWizard.ViewModels
       var excelFile = _migrateMlfbsWizardModel.ExcelFile;
       excelFile.WriteCellCounterChanged += OnWriteCellCounterChanged;
 
-      // The output format follows the target path: an existing .xls or .xlsx file is written as
-      // Excel, anything else as CSV.
-      var writeExcelSettings = FileIsExcelTable(TargetFilePath)
+      // The output format follows the target path: a .xls or .xlsx file is written as Excel,
+      // anything else as CSV.
+      var targetExtension = Path.GetExtension(TargetFilePath);
+      var writeExcelSettings = targetExtension == ("." + XlsExtension) || targetExtension == ("." + XlsxExtension)
                                ? new WriteExcelSettings(FileType.Excel, _combinedResult)
                                : new WriteExcelSettings(FileType.Csv, _combinedResult);
 
@@ -651,6 +666,9 @@ namespace Cyravex.Talnedor.Product.MigrateMlfbsWizard.ViewModels
 
         return;
       }
+
+      _selectedTableName = null;
+      RaisePropertyChanged(() => SelectedTableName);
 
       TableNames = Enumerable.Empty<string>();
       ColumnNames = Enumerable.Empty<string>();

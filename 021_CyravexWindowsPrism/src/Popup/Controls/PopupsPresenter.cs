@@ -87,6 +87,7 @@ namespace Cyravex.Windows.Prism.Popup.Controls
 
             // Unhooks the handler so a second Unloaded does not unregister and clear again.
             popupsPresenter.Unloaded -= OnPopupsPresenterUnloaded;
+            popupsPresenter.Loaded += OnPopupsPresenterLoaded;
 
             // get popup manager
             var popupService = ServiceLocator.Current.TryGetInstance<IPopupService>();
@@ -99,6 +100,13 @@ namespace Cyravex.Windows.Prism.Popup.Controls
 
             // remove all child popups
             _popupPanel.Children.Clear();
+        }
+
+        private void OnPopupsPresenterLoaded(object sender, RoutedEventArgs args)
+        {
+            Loaded -= OnPopupsPresenterLoaded;
+            RegistOnPopupService();
+            Unloaded += OnPopupsPresenterUnloaded;
         }
 
         private void RegistOnPopupService()

@@ -624,8 +624,8 @@ namespace Cyravex.SelectionTool.Program.App
             {
                 string extension = Path.GetExtension(file);
 
-                // The extension is matched case-sensitively here, unlike in FileOpen.
-                switch ( extension )
+                // The extension is matched in lower case here, as in FileOpen.
+                switch ( extension.ToLower() )
                 {
                     case ".tiacloud":
                         // A cloud save needs a solution because the server file is keyed by

@@ -179,7 +179,7 @@ namespace Cyravex.Windows.Extensions.ComponentOne.Controls.DataGrid
             object newValue = null;
             try
             {
-                newValue = converter.ConvertFrom(value);
+                newValue = prop.PropertyType.IsInstanceOfType(value) ? value : converter.ConvertFrom(value);
             }
             catch (Exception)
             {

@@ -126,7 +126,7 @@ namespace Cyravex.Windows.Extensions.ComponentOne.Controls.Inputs
                 return;
             }
 
-            var errorTemplateStyling = newStyle.Setters.Cast<Setter>().ToList().FirstOrDefault(setter => setter.Property == Validation.ErrorTemplateProperty);
+            var errorTemplateStyling = newStyle.Setters.OfType<Setter>().ToList().FirstOrDefault(setter => setter.Property == Validation.ErrorTemplateProperty);
             if (errorTemplateStyling != null)
             {
                 Validation.SetErrorTemplate(this, (ControlTemplate)errorTemplateStyling.Value);

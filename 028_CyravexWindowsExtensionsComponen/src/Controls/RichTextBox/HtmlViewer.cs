@@ -46,7 +46,7 @@ namespace Cyravex.Windows.Extensions.ComponentOne.Controls.RichTextBox
         /// </returns>
         public static string GetNavigationMode(DependencyObject obj)
         {
-            return (string)obj.GetValue(NavigationModeProperty);
+            return obj.GetValue(NavigationModeProperty).ToString();
         }
 
         public override void OnApplyTemplate()
@@ -66,8 +66,8 @@ namespace Cyravex.Windows.Extensions.ComponentOne.Controls.RichTextBox
             }
 
             NavigationMode desiredMode;
-            // The new value goes through ToString and TryParse because the accessor methods store
-            // a string, not a NavigationMode. A value that cannot be parsed is ignored.
+            // The new value goes through ToString and TryParse so that it is read as a
+            // NavigationMode. A value that cannot be parsed is ignored.
             if (!Enum.TryParse(args.NewValue.ToString(), out desiredMode))
             {
                 return;
@@ -142,7 +142,11 @@ namespace Cyravex.Windows.Extensions.ComponentOne.Controls.RichTextBox
         /// </param>
         public static void SetNavigationMode(DependencyObject obj, string value)
         {
-            obj.SetValue(NavigationModeProperty, value);
+            NavigationMode mode;
+            if (Enum.TryParse(value, out mode))
+            {
+                obj.SetValue(NavigationModeProperty, mode);
+            }
         }
 
         /// <summary>

@@ -286,9 +286,8 @@
                     return dataArray;
                 }).ContinueWith(result =>
                 {
-                    // The array result is built from the task's result with no check for a faulted
-                    // task.
-                    var excelResult = new ExcelResult(result.Result, null);
+                    // A faulted read is reported as an error result instead of an array.
+                    var excelResult = result.IsFaulted ? new ExcelResult(result.Exception) : new ExcelResult(result.Result, null);
                     callback.Invoke(excelResult);
                     // The ReadCompleted event is raised after the caller's callback has returned.
                     this.RaiseReadComplete(excelResult);
@@ -1066,14 +1065,14 @@
                     if (updateDatas != null)
                     {
                         // first the tables with new datas and existing sheets
+                        // Each table is removed from DataToWrite on this thread before its sheet
+                        // is written. The loop after the wait therefore sees only tables with no
+                        // matching sheet, and it creates a new sheet for each of them. This also
+                        // removes the tables from the caller's DataSet.
+                        settings.DataToWrite.Tables.Remove(updateDatas); // remove from datable -> now its clear which new sheets must be added
                         taskArray.Add(Task.Factory.StartNew(() =>
                         {
                             this.WriteDatas(sheet, updateDatas, settings);
-                            // Each table is removed from DataToWrite once its sheet is written.
-                            // The loop after the wait therefore sees only tables with no matching
-                            // sheet, and it creates a new sheet for each of them. This also
-                            // removes the tables from the caller's DataSet.
-                            settings.DataToWrite.Tables.Remove(updateDatas); // remove from datable -> now its clear which new sheets must be added
                         }));
                     }
                     else

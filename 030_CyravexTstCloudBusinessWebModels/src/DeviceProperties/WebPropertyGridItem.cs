@@ -109,7 +109,7 @@ namespace Cyravex.TstCloud.Business.Web.Models.DeviceProperties
 
                     // The stored value is passed through the text provider, so it is treated as a
                     // text key.
-                    item.CurrentStringValue = textProvider.GetText(article.Properties[propertyGridItem.SettingName].ToString());
+                    item.CurrentStringValue = textProvider.GetText(article.Properties[propertyGridItem.SettingName] != null ? article.Properties[propertyGridItem.SettingName].ToString() : item.DefaultValue);
                     break;
                 case "ListBox":
                 case "ComboBox":
@@ -128,9 +128,8 @@ namespace Cyravex.TstCloud.Business.Web.Models.DeviceProperties
                         item.PossibleValues = comboBoxPropertyItem.PossibleValues.ToDictionary(k => ((object)k.Value).ToString(), v => textProvider.GetText(v.Key));
                     }
 
-                    // A stored null value throws here because ToString is called without a null
-                    // check.
-                    item.CurrentStringValue = article.Properties.ContainsKey(propertyGridItem.SettingName) ? article.Properties[propertyGridItem.SettingName].ToString() : propertyGridItem.DefaultValue;
+                    // A key that is present but holds null falls back to the default value.
+                    item.CurrentStringValue = article.Properties.ContainsKey(propertyGridItem.SettingName) && article.Properties[propertyGridItem.SettingName] != null ? article.Properties[propertyGridItem.SettingName].ToString() : propertyGridItem.DefaultValue;
 
                     break;
                 case "DataGrid":

@@ -27,8 +27,8 @@ namespace Cyravex.TstCloud.Business.Web.Models
         #region Methods
 
         /// <summary>
-        /// A null folder throws NullReferenceException. Type is set to DeviceFamily here, while the
-        /// base Folder constructor uses Folder.
+        /// A null folder throws NullReferenceException. Type is set to Folder here, matching the
+        /// base Folder constructor.
         /// </summary>
         public static WebFolder ConvertFrom(Folder folder)
         {
@@ -38,7 +38,7 @@ namespace Cyravex.TstCloud.Business.Web.Models
                            FolderName = folder.FolderName,
                            Id = folder.Id,
                            ParentId = folder.ParentId,
-                           Type = "DeviceFamily"
+                           Type = "Folder"
                        };
         }
 

@@ -115,6 +115,10 @@ namespace Cyravex.Base.UiResources.C1.Behaviors
         private void SetDropMarkPosition(DragDropEventArgs e, C1DragDropManager dragDropManager, FrameworkElement dropMark)
         {
             C1TreeViewItem target = _treeView.GetNode( e.GetPosition( null ) );
+            if( target == null )
+            {
+                return;
+            }
 
             Point position =
                 target.C1TransformToVisual( dragDropManager.Canvas )
@@ -215,6 +219,13 @@ namespace Cyravex.Base.UiResources.C1.Behaviors
             {
                 Instances.Remove(_treeView);
             }
+            _treeView.Loaded += OnLoaded;
+        }
+
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            _treeView.Loaded -= OnLoaded;
+            OnCommandChanged(_treeView);
         }
 
         public static ICommand GetDropCommand(DependencyObject obj)

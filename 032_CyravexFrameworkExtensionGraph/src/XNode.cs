@@ -41,6 +41,20 @@ namespace Cyravex.FrameworkExtension.Graph
       // null list.
       _edges = (ObservableCollection<IXEdge>) info.GetValue("InternalEdges", typeof (ObservableCollection<IXEdge>));
     }
+
+    [OnDeserialized]
+    private void AttachEdgeHandlersAfterDeserialization(StreamingContext context)
+    {
+      if (null == _edges)
+      {
+        return;
+      }
+      _edges.CollectionChanged += OnEdgesCollectionChanged;
+      foreach (var edge in _edges)
+      {
+        edge.ObjectChanged += OnEdgeObjectChanged;
+      }
+    }
     
     #endregion
 
@@ -238,7 +252,10 @@ namespace Cyravex.FrameworkExtension.Graph
 
       foreach (var edge in node.Edges)
       {
-        this.InternalEdges.Add(edge);
+        if (!this.InternalEdges.Contains(edge))
+        {
+          UncheckedAddEdge(edge);
+        }
       }
 
       base.Update(obj);

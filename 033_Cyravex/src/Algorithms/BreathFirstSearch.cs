@@ -60,14 +60,14 @@ namespace Cyravex.Algorithms
             var visitedNodes = new List<TSearch>();
             var queue = new Queue<TSearch>();
             queue.Enqueue(start);
+            visitedNodes.Add(start);
 
             while (0 < queue.Count)
             {
                 var node = queue.Dequeue();
 
-                // Nodes are marked visited when dequeued, not when enqueued, so a node reachable
-                // along several paths can be queued and yielded more than once.
-                visitedNodes.Add(node);
+                // Nodes are marked visited when enqueued, so a node reachable along several
+                // paths is queued and yielded only once.
 
                 // A null end disables the early stop, so the whole reachable graph is yielded.
                 if (!InternalEndEquals(default(TSearch), end) && InternalEndEquals(node, end))
@@ -83,6 +83,7 @@ namespace Cyravex.Algorithms
                         !visitedNodes.Any(visited => InternalAreEqual(visited, targetNode)))
                     {
                         queue.Enqueue(targetNode);
+                        visitedNodes.Add(targetNode);
                     }
                 }
                 yield return node;
@@ -105,9 +106,9 @@ namespace Cyravex.Algorithms
                 return AreEqual.Invoke(a, b);
             }
 
-            // Without AreEqual, value types are boxed separately, so two equal structs compare
-            // unequal here.
-            return (object)a == (object)b;
+            // Without AreEqual, reference types compare by reference and value types by value.
+            return (object)a == (object)b
+                || (typeof(TSearch).IsValueType && EqualityComparer<TSearch>.Default.Equals(a, b));
         }
 
         protected bool InternalEndEquals (TSearch a, TEnd b)

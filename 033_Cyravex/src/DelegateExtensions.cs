@@ -51,7 +51,7 @@ namespace Cyravex {
 			if (Method != lambda.Method) {
 				return false;
 			}
-			var value = (null != Target) ? (Target == lambda.Target) : (Method.DeclaringType == lambda.Target.GetType());
+			var value = (null != Target) ? (Target == lambda.Target) : ((null == lambda.Target) || (Method.DeclaringType == lambda.Target.GetType()));
 			return value;
 		}
 		#endregion

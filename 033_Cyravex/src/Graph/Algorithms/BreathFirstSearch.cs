@@ -28,7 +28,12 @@ namespace Cyravex.Graph.Algorithms
                 var edge = stack.Dequeue();
 
                 // Edges are marked visited only when dequeued, so an edge can be queued twice
-                // before its first visit and then be yielded twice.
+                // before its first visit; later copies are skipped here.
+                if (visitedEdges.Any(visited => visited.Equals(edge)))
+                {
+                    continue;
+                }
+
                 visitedEdges.Add(edge);
 
                 // The edge touching end is not yielded and the whole search stops there. Nodes are

@@ -140,6 +140,7 @@ namespace Cyravex.Graph
 			foreach (var constructor in constructors)
 			{
 				List<ParameterInfo> parameters = constructor.GetParameters().ToList();
+				paramValuesList.Clear();
 
 				if (!parameters.Any())
 				{
@@ -148,17 +149,16 @@ namespace Cyravex.Graph
 
 				foreach (var parameter in parameters)
 				{
-					// Property keys are lowercased and compared exactly with the parameter name,
-					// so a parameter such as "nodeName" never matches a key "NodeName".
-					var property = properties.FirstOrDefault(p => p.Key.ToLower() == parameter.Name);
+					// Property keys are compared with the parameter name ignoring case,
+					// so a parameter such as "nodeName" matches a key "NodeName".
+					var property = properties.FirstOrDefault(p => string.Equals(p.Key, parameter.Name, StringComparison.OrdinalIgnoreCase));
 
 					if (property.Key == null)
 					{
-            // A missing parameter throws at once instead of trying the next constructor.
-            throw new GraphElementException("constructor parameter not found as object property");
+            // A missing parameter ends this constructor so the next one is tried.
+            break;
           }
-					// Values accumulate across constructors in one list; only the first
-					// constructor with parameters can make the count equal.
+					// Values are collected per constructor; the list is cleared before each one.
 					paramValuesList.Add(property.Value);
 				}
 
@@ -175,9 +175,9 @@ namespace Cyravex.Graph
     // --------------------------------------------------------------------------------------
     protected override void GetObjectData(SerializationInfo info, StreamingContext context)
     {
-      // Only Id, Name and Type are written here; any further state relies on the base
-      // deserialization constructor.
+      // The base state is written first, then Id, Name and Type.
       if (info == null) throw new ArgumentNullException("info");
+      base.GetObjectData(info, context);
       info.AddValue("Id", Id);
       info.AddValue("Name", Name);
       info.AddValue("Type", Type);

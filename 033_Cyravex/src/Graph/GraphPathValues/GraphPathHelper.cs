@@ -350,10 +350,9 @@ namespace Cyravex.Graph.GraphPathValues
 
             if (!match.Success)
             {
-                // The fallback reads Name='value', e.g. "Type='Edge'" gives "Edge". A name that is
-                // a suffix of another, such as "Type" inside "TargetType", can match the longer
-                // key.
-                typeRegex = new Regex(string.Format(@"{0}='([^']*)'", name));
+                // The fallback reads Name='value', e.g. "Type='Edge'" gives "Edge". The name must
+                // start at a word boundary, so "Type" does not match inside "TargetType".
+                typeRegex = new Regex(string.Format(@"\b{0}='([^']*)'", name));
                 match = typeRegex.Match(element);
 
                 if(!match.Success)
@@ -398,7 +397,7 @@ namespace Cyravex.Graph.GraphPathValues
                 // is dropped. For a G{...} G{...} path each G{...} becomes its own term.
                 if('}' == ch)
                 {
-                    yield return term.ToString();
+                    yield return term.ToString().Trim();
                     term.Clear();
                 }
             }

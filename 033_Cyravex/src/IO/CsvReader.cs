@@ -41,12 +41,13 @@ namespace Cyravex.IO
 
         /// <summary>
         /// Splits each line on the separator with no quote handling. Rows whose value count differs
-        /// from the header are skipped without notice. The reader is never disposed, so the file
-        /// stays open.
+        /// from the header are skipped without notice. The reader is disposed when the method
+        /// returns.
         /// </summary>
         public DataTable GetCsvContent()
         {
-            var streamReader = new StreamReader(_fileName);
+            using (var streamReader = new StreamReader(_fileName))
+            {
 
             var table = new DataTable();
 
@@ -84,6 +85,7 @@ namespace Cyravex.IO
                 table.Rows.Add(rows);
             }
             return table;
+            }
         }
 
         /// <summary>
@@ -92,7 +94,8 @@ namespace Cyravex.IO
         /// </summary>
         public DataTable GetCsvContentFromCsvParser()
         {
-            var streamReader = new StreamReader(_fileName);
+            using (var streamReader = new StreamReader(_fileName))
+            {
 
             var table = new DataTable();
 
@@ -116,6 +119,7 @@ namespace Cyravex.IO
             }
 
             return table;
+            }
         }
 
         public static CsvReader CreateCsvReader(string fileName, bool withHeader, string csvElementSeperator = null)

@@ -22,7 +22,7 @@ namespace Cyravex.IO
             foreach (var directory in directories)
             {
                 currentPosition++;
-                Directory.CreateDirectory(directory.Replace(sourceDirectory, targetDirectory));
+                Directory.CreateDirectory(targetDirectory + directory.Substring(sourceDirectory.Length));
                 if (progressCallback != null)
                     progressCallback(currentPosition/(double) workItemsCount);
             }
@@ -30,7 +30,7 @@ namespace Cyravex.IO
             foreach (var file in files)
             {
                 currentPosition++;
-                File.Copy(file, file.Replace(sourceDirectory, targetDirectory), true);
+                File.Copy(file, targetDirectory + file.Substring(sourceDirectory.Length), true);
                 if (progressCallback != null)
                     progressCallback(currentPosition/(double) workItemsCount);
             }
@@ -170,6 +170,9 @@ namespace Cyravex.IO
         public static bool IsDirectory(string path)
         {
             if (string.IsNullOrEmpty(path))
+                return false;
+
+            if (!Directory.Exists(path))
                 return false;
 
             var fileAttributes = File.GetAttributes(path);

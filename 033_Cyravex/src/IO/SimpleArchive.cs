@@ -70,8 +70,8 @@ namespace Cyravex.IO
 
         public IEnumerable<string> GetTableOfContents(string archiveFile)
         {
-            var reader = File.OpenRead(archiveFile);
-            return ReadTuples(reader).Select(t => t.Path);
+            using (var reader = File.OpenRead(archiveFile))
+                return ReadTuples(reader).Select(t => t.Path).ToList();
         }
 
         public IEnumerable<byte> ReadFile(string path)

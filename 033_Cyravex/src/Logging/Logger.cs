@@ -381,10 +381,12 @@ namespace Cyravex.Logging
             }
             catch (Exception ex)
             {
-                // If the read fails the file is treated as empty, so the rewrite below replaces
-                // its contents with the new entry alone.
+                // If the read fails the new entry is appended instead, so the existing lines are
+                // kept.
                 if (ReadLogFileExceptionFire != null)
                     ReadLogFileExceptionFire(ex);
+                AppendToFile(log);
+                return;
             }
 
             string currentLog = log.ToString();
@@ -420,6 +422,11 @@ namespace Cyravex.Logging
         /// </summary>
         private void WriteLog(LogConfig config, Log log)
         {
+            if (config.LogInConsol)
+            {
+                Console.WriteLine(log.ToString());
+            }
+
             if (!config.LogInFile)
             {
                 return;

@@ -36,7 +36,7 @@ namespace Cyravex
 				return baseNameCopy;
 			}
 
-			var re = new Regex(String.Format(@"{0} \([0-9]+\)$", EscapeParentheses(baseNameCopy)));
+			var re = new Regex(String.Format(@"^{0} \([0-9]+\)$", Regex.Escape(baseNameCopy)));
 			names = names.Where(n => re.IsMatch(n)).ToList();
 			if (!names.Any())
 			{

@@ -37,9 +37,9 @@ namespace Cyravex
       // Is action of a static method
       else
       {
-        // With a null Target this dereferences action.Target, which throws if the given action is
-        // also static.
-        if (Method.DeclaringType != action.Target.GetType())
+        // With a null Target the given action is only compared by type when it has a target of its
+        // own; a static action with the same method matches.
+        if (action.Target != null && Method.DeclaringType != action.Target.GetType())
           return false;
       }
 

@@ -36,9 +36,8 @@ namespace Cyravex
       // Is predicate of a static method
       else
       {
-        // With a null Target this reads predicate.Target, which throws when the given predicate is
-        // static.
-        if (Method.DeclaringType != predicate.Target.GetType())
+        // With a null Target the given predicate's Target is only compared when it is set.
+        if (predicate.Target != null && Method.DeclaringType != predicate.Target.GetType())
           return false;
       }
 

@@ -40,8 +40,9 @@ namespace Cyravex.PropertyGrid
 					return;
 				}
 
+				var items = value.ToList();
 				_propertyGridItems.Clear();
-				_propertyGridItems.AddRange( value );
+				_propertyGridItems.AddRange( items );
 			}
 		}
 	}

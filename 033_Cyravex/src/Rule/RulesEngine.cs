@@ -153,9 +153,9 @@ namespace Cyravex.Rule
 			_factSenders.CollectionChanged += OnFactSendersCollectionChanged;
 			_firedRules.Clear();
 			ClearRules();
-			var initialRuleFireList = GetRulesFromGroups(initialRuleGroups).ToList();
+			var initialRuleFireList = initialRuleGroups == null ? new List<IRule>() : GetRulesFromGroups(initialRuleGroups).ToList();
 			var ruleFireList = GetRulesFromGroups(groups).ToList();
-			var finalRuleList = GetRulesFromGroups(finalRuleGroups).ToList();
+			var finalRuleList = finalRuleGroups == null ? new List<IRule>() : GetRulesFromGroups(finalRuleGroups).ToList();
 			// Must come before firing: rules outside this run get a RulePassedFact inserted, so
 			// rules that depend on them can resolve it.
 			SetRulePassedFacts(initialRuleFireList, ruleFireList, finalRuleList);
@@ -203,7 +203,7 @@ namespace Cyravex.Rule
 			// Group rules are matched by Name. A rule listed in two given groups is returned
 			// twice, but fires only once.
 			var rulesInList = Rules.Join(rulesInGroupList, r => r.Name, groupRule => groupRule.Name, (r, groupRule) => r).Distinct().ToList();
-			if (rulesInGroupList.Count != rulesInList.Count)
+			if (rulesInGroupList.Select(r => r.Name).Distinct().Count() != rulesInList.Count)
 			{
 				throw new RulesEngineException("rules not in rules engine");
 			}
@@ -418,7 +418,7 @@ namespace Cyravex.Rule
 			IEnumerable<IRule> finalList)
 		{
 			// Reference set of every rule scheduled in this run, including the default all-rules
-			// lists.
+			// list of the middle phase.
 			var hashSet = new HashSet<IRule>(initialList.Concat(ruleList).Concat(finalList));
 			foreach(var rule in _rules)
 			{

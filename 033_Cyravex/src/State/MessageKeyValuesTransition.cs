@@ -96,12 +96,11 @@ namespace Cyravex.State
 		  }
 
 		  /// <summary>
-		  /// Constructs the two-parameter base type rather than this class, so the clone lacks this
-		  /// override and copies no values on receipt.
+		  /// Constructs this class, so the clone keeps this override and copies values on receipt.
 		  /// </summary>
 		  public override object Clone()
 		  {
-				var transition = new MessageKeyValuesTransition<TMessage, string>(this.Source, this.Target, this._messenger, this._mappings);
+				var transition = new MessageKeyValuesTransition<TMessage>(this.Source, this.Target, this._messenger, this._mappings);
 
 				this.CopyPropertiesTo(transition);
 

@@ -626,9 +626,6 @@ namespace Cyravex.State
             var graph = (StateMachine) factory.CreateGraph();
             factory.CloneGraph(this, graph);
 
-            ((ObservableCollection<IEdge>)(object)Edges).CollectionChanged += OnEdgesCollectionChanged;
-            ((ObservableCollection<INode>)(object)Nodes).CollectionChanged += OnNodesCollectionChanged;
-
             return graph;
         }
 

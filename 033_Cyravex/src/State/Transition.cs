@@ -15,8 +15,8 @@ namespace Cyravex.State
       public Transition(IState source, IState target)
          : base(source, target)
       {
-         // Without a predicate the trigger accepts everything. Predicate stays null, which Clone
-         // then passes on to the checked constructor.
+         // Without a predicate the trigger accepts everything. Predicate stays null, and Clone
+         // then uses this constructor again.
          this.Trigger = new NormalizedPredicate<TTrigger>(trigger => true);
       }
     
@@ -37,8 +37,9 @@ namespace Cyravex.State
       {
          // The predicate is deep-cloned so the copy does not share the expression tree with the
          // original.
-         var predicate = ObjectExtension.DeepClone(this.Predicate, false) as Expression<Predicate<TTrigger>>;
-         var transition = new Transition<TTrigger>(this.Source, this.Target, predicate);
+         var transition = this.Predicate == null
+            ? new Transition<TTrigger>(this.Source, this.Target)
+            : new Transition<TTrigger>(this.Source, this.Target, ObjectExtension.DeepClone(this.Predicate, false) as Expression<Predicate<TTrigger>>);
 
          this.CopyPropertiesTo(transition);
 

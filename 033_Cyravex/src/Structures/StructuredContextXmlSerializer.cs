@@ -480,9 +480,23 @@ namespace Cyravex.Structures
 
         protected static XElement SerializeCategory(Category category)
         {
-            return new XElement(Xml.Elements.Category,
-                                new XAttribute(Xml.Attributes.Name, category.Name),
-                                SerializeElements(category));
+            var xml = new XElement(Xml.Elements.Category,
+                                   new XAttribute(Xml.Attributes.Name, category.Name),
+                                   SerializeElements(category));
+
+            var propertiesElement = KeyValueContainerXmlSerializer.CreatePropertiesElement(category,
+                                                                                           new List<string>
+                                                                                           {
+                                                                                               Xml.Attributes.Id,
+                                                                                               Xml.Attributes.Name,
+                                                                                               Xml.Attributes.Type
+                                                                                           });
+            if (propertiesElement.HasElements)
+            {
+                xml.Add(propertiesElement);
+            }
+
+            return xml;
         }
 
         /// <summary>

@@ -49,6 +49,7 @@ namespace Cyravex.Text
         {
             var c = 0;
             // Counts non-overlapping matches: "aaaa" with "aa" gives 2.
+            if (pattern == string.Empty) return 0;
             var i = source.IndexOf(pattern, 0, StringComparison.Ordinal);
             while (-1 != i)
             {

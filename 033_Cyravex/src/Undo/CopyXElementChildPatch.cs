@@ -76,7 +76,7 @@ namespace Cyravex.Undo
 
             if (null == Value)
             {
-                _inverseAction.Execute(Parent, TargetElementTuple, null, out element);
+                return _inverseAction.Execute(Parent, TargetElementTuple, null, out element);
             }
             return _inverseAction.Execute(Parent, TargetElementTuple, null, out element);
         }

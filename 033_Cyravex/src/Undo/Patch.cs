@@ -84,7 +84,10 @@ namespace Cyravex.Undo
             {
                 Value = _inverseAction.Execute(Parent, Location, ActionValue);
             }
-            Value = _inverseAction.Execute(this, Location, ActionValue);
+            else
+            {
+                Value = _inverseAction.Execute(this, Location, ActionValue);
+            }
             // After undo the next redo must run the action itself, because the external result is
             // no longer present.
             ValueProcessedExternal = false;

@@ -143,6 +143,8 @@ namespace Cyravex.Undo
                         case NotifyCollectionChangedAction.Replace:
                             parent = _factory.CreatePatch<object, object>(parent, null, PatchFactoryAction.Replace, args);
                             break;
+                        default:
+                            throw new PatchGroupException("invalid recorded object");
                     }
                 }
                 else

@@ -20,7 +20,7 @@ namespace Cyravex.Units
             {
                 { Tuple.Create(Unit.Number, Unit.Meter), BaseNumberUnits.Meter },
                 { Tuple.Create(Unit.Meter, Unit.Meter), BaseNumberUnits.SquareMeter },
-                { Tuple.Create(Unit.DegreeCentiGrade, Unit.Ampere), BaseNumberUnits.Ampere }
+                { Tuple.Create(Unit.Volt, Unit.Ampere), (NumberUnit)Unit.Watt }
             };
 
         /// <summary>

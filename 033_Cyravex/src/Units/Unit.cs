@@ -117,7 +117,7 @@ namespace Cyravex.Units
 		public static readonly Unit CyclesPerMinute = new NumberUnit("1/min", BaseNumberUnits.CyclesPerHour, 60);
 		public static readonly Unit CyclesPerHour = BaseNumberUnits.CyclesPerHour;
 		public static readonly Unit Bar = BaseNumberUnits.Bar;
-		public static readonly Unit HectoPascal = new NumberUnit("hPa", BaseNumberUnits.Bar, 1000);
+		public static readonly Unit HectoPascal = new NumberUnit("hPa", BaseNumberUnits.Bar, 0.001);
 
 		public static readonly Unit Farad = BaseNumberUnits.Farad;
 		public static readonly Unit MicroFarad = new NumberUnit("µF", BaseNumberUnits.Farad, 1E-06);
@@ -152,10 +152,10 @@ namespace Cyravex.Units
 
 		public static readonly Unit KelvinPerSecond = BaseNumberUnits.KelvinPerSecond;
 		public static readonly Unit CelciusPerSecond = new NumberUnit("°C/s", BaseNumberUnits.KelvinPerSecond, 1);
-		public static readonly Unit KelvinPerMinute = new NumberUnit("K/min", BaseNumberUnits.KelvinPerSecond, 60);
-		public static readonly Unit CelsiusPerMinute = new NumberUnit("°C/min", BaseNumberUnits.KelvinPerSecond, 60);
-		public static readonly Unit KelvinPerHour = new NumberUnit("K/h", BaseNumberUnits.KelvinPerSecond, 3600);
-		public static readonly Unit CelsiusPerHour = new NumberUnit("°C/h", BaseNumberUnits.KelvinPerSecond, 3600);
+		public static readonly Unit KelvinPerMinute = new NumberUnit("K/min", BaseNumberUnits.KelvinPerSecond, 0.016666666666666666);
+		public static readonly Unit CelsiusPerMinute = new NumberUnit("°C/min", BaseNumberUnits.KelvinPerSecond, 0.016666666666666666);
+		public static readonly Unit KelvinPerHour = new NumberUnit("K/h", BaseNumberUnits.KelvinPerSecond, 0.0002777777777777778);
+		public static readonly Unit CelsiusPerHour = new NumberUnit("°C/h", BaseNumberUnits.KelvinPerSecond, 0.0002777777777777778);
 
 		[Synonym("A²·s")]
 		public static readonly Unit SquareAmpereSecond = BaseNumberUnits.SquareAmpereSecond;

@@ -163,8 +163,13 @@ namespace Cyravex.Units
         {
             unchecked
             {
-                // The hash comes from the display text and the unit symbol, not from the raw
-                // double.
+                // Null values of any kind share one hash, and numbers share one hash because they
+                // compare equal across convertible units. Other values hash the display text and
+                // the unit symbol.
+                if (IsNull)
+                    return 0;
+                if (this is NumberValueWithUnit)
+                    return 1;
                 return (AsDisplayValue().GetHashCode() * 397) ^ Unit.Symbol.GetHashCode();
             }
         }

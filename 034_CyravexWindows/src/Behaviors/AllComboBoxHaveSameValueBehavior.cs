@@ -64,7 +64,7 @@ namespace Cyravex.Windows.Behaviors
             {
                 var list = comboBox.GetValue(ListBoxProperty) as ListBox;
 
-                if (list != null && list.Items[0] != comboBox.DataContext)
+                if (list != null && list.Items.Count > 0 && list.Items[0] != comboBox.DataContext)
                     comboBox.IsEnabled = false;
             }
             else

@@ -41,6 +41,7 @@ namespace Cyravex.Windows.Behaviors.Animations
                 }
                 if (Equals(tiles[i].ItemsControl, itemsControl))
                 {
+                    tiles[i].Dispose();
                     tiles.RemoveAt(i);
                     tiles.Add(tile);
                     return tile;
@@ -226,7 +227,7 @@ namespace Cyravex.Windows.Behaviors.Animations
         {
             // The first still-visible container is taken as the current item. The index wraps from
             // the last item back to 0, and falls back to 0 when none is visible.
-            var visibleItem = tileItems.Cast<FrameworkElement>().FirstOrDefault(element => element.Visibility == Visibility.Visible);
+            var visibleItem = tileItems.Cast<FrameworkElement>().FirstOrDefault(element => element != null && element.Visibility == Visibility.Visible);
             if (visibleItem == null)
             {
                 return 0;

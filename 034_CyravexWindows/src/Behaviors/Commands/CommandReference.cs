@@ -71,7 +71,7 @@ namespace Cyravex.Windows.Behaviors.Commands
         #region Methods
 
         /// <summary>
-        /// Moves CanExecuteChanged subscribers from the old command to the new one, then raises the
+        /// Forwards CanExecuteChanged from the new command instead of the old one, then raises the
         /// event once so bound controls re-query CanExecute right after the swap.
         /// </summary>
         private static void OnCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -85,11 +85,11 @@ namespace Cyravex.Windows.Behaviors.Commands
             }
             if (oldCommand != null)
             {
-                oldCommand.CanExecuteChanged -= commandReference.CanExecuteChanged;
+                oldCommand.CanExecuteChanged -= commandReference.OnCanExecuteChanged;
             }
             if (newCommand != null)
             {
-                newCommand.CanExecuteChanged += commandReference.CanExecuteChanged;
+                newCommand.CanExecuteChanged += commandReference.OnCanExecuteChanged;
             }
             commandReference.OnCanExecuteChanged(d, new EventArgs());
         }

@@ -78,6 +78,21 @@ namespace Cyravex.Windows.Behaviors
 
             element.MouseEnter -= OnMouseEnter;
             element.Unloaded -= OnMouseEnterUnloaded;
+            element.Loaded -= OnMouseEnterLoaded;
+            element.Loaded += OnMouseEnterLoaded;
+        }
+
+        private static void OnMouseEnterLoaded(object sender, RoutedEventArgs e)
+        {
+            var element = sender as FrameworkElement;
+            if (element == null)
+                return;
+
+            element.Loaded -= OnMouseEnterLoaded;
+            element.MouseEnter -= OnMouseEnter;
+            element.MouseEnter += OnMouseEnter;
+            element.Unloaded -= OnMouseEnterUnloaded;
+            element.Unloaded += OnMouseEnterUnloaded;
         }
     }
 }

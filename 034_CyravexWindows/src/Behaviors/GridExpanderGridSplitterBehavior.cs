@@ -97,9 +97,14 @@ namespace Cyravex.Windows.Behaviors
             // The grid's definitions and the expander template are only reliable after Loaded, so
             // registration waits for it.
             if (args.NewValue != null && args.OldValue == null)
-                expander.Loaded += (sender, e) => RegistEvents(expander);
+                expander.Loaded += OnExpanderLoaded;
             else if (args.NewValue == null && args.OldValue != null)
-                expander.Loaded -= (sender, e) => RegistEvents(expander);
+                expander.Loaded -= OnExpanderLoaded;
+        }
+
+        private static void OnExpanderLoaded(object sender, RoutedEventArgs e)
+        {
+            RegistEvents((Expander) sender);
         }
 
         private static void OnCollapsed(object sender, RoutedEventArgs e)

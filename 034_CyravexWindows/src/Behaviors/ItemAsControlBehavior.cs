@@ -15,7 +15,7 @@ namespace Cyravex.Windows.Behaviors
     {
         public static readonly DependencyProperty SelectedItemControlProperty =
             DependencyProperty.RegisterAttached("SelectedItemControl", typeof(FrameworkElement), typeof(ItemAsControlBehavior),
-            new FrameworkPropertyMetadata(null, SelectedControlFired));
+            new FrameworkPropertyMetadata(null, null, SelectedControlFired));
 
 
         public static FrameworkElement GetSelectedItemControl(DependencyObject obj)
@@ -31,7 +31,7 @@ namespace Cyravex.Windows.Behaviors
 
         public static readonly DependencyProperty SelectorControlProperty =
             DependencyProperty.RegisterAttached("SelectorControl", typeof(FrameworkElement), typeof(ItemAsControlBehavior),
-            new FrameworkPropertyMetadata(null, SelectorFired));
+            new FrameworkPropertyMetadata(null, null, SelectorFired));
 
         public static FrameworkElement GetSelectorControl(DependencyObject obj)
         {

@@ -87,10 +87,14 @@ namespace Cyravex.Windows.Behaviors
             if (!(d is FrameworkElement frameworkElement))
                 return;
 
-            // Subscribes on every change of the property, a change to null included. The handler
-            // returns on a null command, and Unloaded takes both handlers off again.
+            // Keeps one subscription on every change of the property, a change to null included. The handler
+            // returns on a null command, Unloaded takes both handlers off again and Loaded puts them back.
+            frameworkElement.PreviewMouseLeftButtonDown -= OnRelativPointCommandMouseLeftButtonDown;
             frameworkElement.PreviewMouseLeftButtonDown += OnRelativPointCommandMouseLeftButtonDown;
+            frameworkElement.Unloaded -= OnRelativOffsetCommandUnloaded;
             frameworkElement.Unloaded += OnRelativOffsetCommandUnloaded;
+            frameworkElement.Loaded -= OnRelativOffsetCommandLoaded;
+            frameworkElement.Loaded += OnRelativOffsetCommandLoaded;
         }
 
         private static void OnRelativPointCommandMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -115,6 +119,17 @@ namespace Cyravex.Windows.Behaviors
 
             if (command.CanExecute(positionTupel))
                 command.Execute(positionTupel);
+        }
+
+        private static void OnRelativOffsetCommandLoaded(object sender, RoutedEventArgs e)
+        {
+            if (!(sender is FrameworkElement frameworkElement))
+                return;
+
+            frameworkElement.PreviewMouseLeftButtonDown -= OnRelativPointCommandMouseLeftButtonDown;
+            frameworkElement.PreviewMouseLeftButtonDown += OnRelativPointCommandMouseLeftButtonDown;
+            frameworkElement.Unloaded -= OnRelativOffsetCommandUnloaded;
+            frameworkElement.Unloaded += OnRelativOffsetCommandUnloaded;
         }
 
         private static void OnRelativOffsetCommandUnloaded(object sender, RoutedEventArgs e)

@@ -49,6 +49,20 @@ namespace Cyravex.Windows.Behaviors
 
             de.Unloaded -= OnUnloaded;
             de.PreviewKeyDown -= BlockDeselectListBoxItemShortcut;
+
+            de.Loaded -= OnLoaded;
+            de.Loaded += OnLoaded;
+        }
+
+        private static void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            var de = (ListBox) sender;
+
+            de.Loaded -= OnLoaded;
+            de.PreviewKeyDown -= BlockDeselectListBoxItemShortcut;
+            de.PreviewKeyDown += BlockDeselectListBoxItemShortcut;
+            de.Unloaded -= OnUnloaded;
+            de.Unloaded += OnUnloaded;
         }
 
         public static void SetDeselectListBoxItemEnabled(DependencyObject obj, bool value)

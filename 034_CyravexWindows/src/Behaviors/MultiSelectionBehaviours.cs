@@ -113,6 +113,8 @@ namespace Cyravex.Windows.Behaviors
                 return;
 
             var list = GetMultiSelectionList(listbox);
+            if (list == null)
+                return;
             // The list is rebuilt on every change, so it ends up holding exactly the selected
             // items in the control's order. It must accept Clear and Add.
             list.Clear();

@@ -72,13 +72,8 @@ namespace Cyravex.Windows.Behaviors
         /// </summary>
         private static void OnSizeChanged(object sender, SizeChangedEventArgs args)
         {
-            // The flag is shared by every panel. After a rescale it makes the next call return
-            // once, so the SizeChanged caused by the new transforms does not start another pass.
-            if (_isSizeChanged)
-            {
-                _isSizeChanged = false;
-                return;
-            }
+            // A transform is only replaced when its scale differs, so the SizeChanged caused by the
+            // new transforms leads to a pass that changes nothing.
 
             var panel = sender as Panel;
             if (panel == null)
@@ -99,15 +94,33 @@ namespace Cyravex.Windows.Behaviors
             // A zero widest child gives infinity or NaN. Neither is below 1, so the children are
             // reset to scale 1.
             var scaleFactor = panel.ActualWidth/childMaxWidth;
-            _isSizeChanged = true;
             if (scaleFactor<1)
             {
-                panel.Children.OfType<FrameworkElement>().ForEach(child => child.LayoutTransform = new ScaleTransform(scaleFactor, scaleFactor));
+                panel.Children.OfType<FrameworkElement>().ForEach(child => SetScale(child, scaleFactor));
             }
             else
             {
-                panel.Children.OfType<FrameworkElement>().ForEach(child => child.LayoutTransform = new ScaleTransform(1, 1));
+                panel.Children.OfType<FrameworkElement>().ForEach(child => SetScale(child, 1));
             }
+        }
+
+        private static void SetScale(FrameworkElement child, double scale)
+        {
+            var current = child.LayoutTransform as ScaleTransform;
+            if (current == null || current.ScaleX != scale || current.ScaleY != scale)
+            {
+                child.LayoutTransform = new ScaleTransform(scale, scale);
+            }
+        }
+
+        private static void OnPanelUnloaded(object sender, RoutedEventArgs e)
+        {
+            UnregistEvents((FrameworkElement) sender);
+        }
+
+        private static void OnChildElementSizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            OnChildSizeChanged(sender, VisualTreeHelper.GetParent((DependencyObject) sender) as FrameworkElement);
         }
 
         /// <summary>
@@ -121,13 +134,13 @@ namespace Cyravex.Windows.Behaviors
                 throw new ArgumentNullException("frameworkElement");
             }
             frameworkElement.SizeChanged += OnSizeChanged;
-            frameworkElement.Unloaded += (s, args) => UnregistEvents(frameworkElement);
+            frameworkElement.Unloaded += OnPanelUnloaded;
             for (var i = 0; i < VisualTreeHelper.GetChildrenCount(frameworkElement); i++)
             {
                 var childElement = VisualTreeHelper.GetChild(frameworkElement, i) as FrameworkElement;
                 if (childElement != null)
                 {
-                    childElement.SizeChanged += (sender, args) => OnChildSizeChanged(sender, frameworkElement);
+                    childElement.SizeChanged += OnChildElementSizeChanged;
                 }
             }
         }
@@ -139,13 +152,13 @@ namespace Cyravex.Windows.Behaviors
                 throw new ArgumentNullException("frameworkElement");
             }
             frameworkElement.SizeChanged -= OnSizeChanged;
-            frameworkElement.Unloaded -= (s, args) => UnregistEvents(frameworkElement);
+            frameworkElement.Unloaded -= OnPanelUnloaded;
             for (var i = 0; i < VisualTreeHelper.GetChildrenCount(frameworkElement); i++)
             {
                 var childElement = VisualTreeHelper.GetChild(frameworkElement, i) as FrameworkElement;
                 if (childElement != null)
                 {
-                    childElement.SizeChanged -= (sender, args) => OnChildSizeChanged(sender, frameworkElement);
+                    childElement.SizeChanged -= OnChildElementSizeChanged;
                 }
             }
         }

@@ -35,7 +35,7 @@ namespace Cyravex.Windows.Behaviors
                     if (key.Key == e.Key && key.Modifiers == System.Windows.Input.Keyboard.Modifiers)
                         if (shortcut.Command != null)
                         {
-                            shortcut.Command.Execute(0);
+                            shortcut.Command.Execute(shortcut.CommandParameter);
                             // Marking the key handled stops the tunnel, so the focused control
                             // never sees a shortcut key.
                             e.Handled = true;
@@ -53,6 +53,19 @@ namespace Cyravex.Windows.Behaviors
             fe.PreviewKeyDown -= HandleInputBindings;
             fe.PreviewKeyDown += HandleInputBindings;
 
+            fe.Unloaded -= OnUnloaded;
+            fe.Unloaded += OnUnloaded;
+
+            fe.Loaded -= OnLoaded;
+            fe.Loaded += OnLoaded;
+        }
+
+        private static void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            var fe = (FrameworkElement)sender;
+
+            fe.PreviewKeyDown -= HandleInputBindings;
+            fe.PreviewKeyDown += HandleInputBindings;
             fe.Unloaded -= OnUnloaded;
             fe.Unloaded += OnUnloaded;
         }

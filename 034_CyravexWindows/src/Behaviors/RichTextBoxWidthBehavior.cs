@@ -50,7 +50,7 @@ namespace Cyravex.Windows.Behaviors {
             // width.
             textSample.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
             var size = textSample.DesiredSize;
-            _richTextBox.Width = size.Width + 20;
+            richTextBox.Width = size.Width + 20;
         }
     }
 }

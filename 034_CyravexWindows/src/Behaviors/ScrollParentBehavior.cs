@@ -16,11 +16,22 @@ namespace Cyravex.Windows.Behaviors
     {
         /// <summary>
         /// Holds the margin each pinned element had when FixContent was set. The entry is written
-        /// on set and removed on the element's Unloaded, and SetFixContentOnScroll reads it by
-        /// indexer, so it must be present whenever a scroll with no movement reaches that element.
+        /// on set and removed on the element's Unloaded; a scroll with no movement that reaches an
+        /// element without an entry leaves its margin as it is.
         /// </summary>
         private static readonly Dictionary<FrameworkElement, Thickness> FixContentMargin = new Dictionary
             <FrameworkElement, Thickness> ( );
+
+        /// <summary>
+        /// Held on the element while MultiFlexiScroll is true; removes the ScrollChanged handler
+        /// registered for it.
+        /// </summary>
+        private static readonly DependencyProperty MultiFlexiScrollDetachProperty =
+            DependencyProperty.RegisterAttached (
+                "MultiFlexiScrollDetach",
+                typeof (Action),
+                typeof (ScrollParentBehavior)
+                );
 
         /// <summary>
         /// When true, the nearest parent ScrollViewer gets both scroll bars disabled once the
@@ -365,6 +376,20 @@ namespace Cyravex.Windows.Behaviors
             DependencyPropertyChangedEventArgs args)
             {
                 var frameworkElement = depObject as FrameworkElement;
+
+                var detach = frameworkElement?.GetValue (MultiFlexiScrollDetachProperty) as Action;
+                if ( detach != null )
+                    {
+                        detach ( );
+                        frameworkElement.ClearValue (MultiFlexiScrollDetachProperty);
+                        TranslateElement (frameworkElement, null);
+                    }
+
+                if ( !( bool ) args.NewValue )
+                    {
+                        return;
+                    }
+
                 // The ancestor is looked up once, at property-change time. If none is found then,
                 // nothing is registered.
                 var scrollViewer = frameworkElement?.TryFindParent<ScrollViewer> ( );
@@ -375,13 +400,14 @@ namespace Cyravex.Windows.Behaviors
                         return;
                     }
 
-                scrollViewer.RegistControlEvent (
-                    ScrollViewer.ScrollChangedEvent,
-                    ( ) => OnMultiFlexiScrolling (
+                ScrollChangedEventHandler handler = ( sender, e ) => OnMultiFlexiScrolling (
                         scrollViewer,
                         frameworkElement
-                        ),
-                    true
+                        );
+                scrollViewer.ScrollChanged += handler;
+                frameworkElement.SetValue (
+                    MultiFlexiScrollDetachProperty,
+                    ( Action ) ( ( ) => scrollViewer.ScrollChanged -= handler )
                     );
             }
 
@@ -689,11 +715,10 @@ namespace Cyravex.Windows.Behaviors
                     {
                         margin.Left = args.HorizontalOffset;
                     }
-                else
+                else if ( !FixContentMargin.TryGetValue (fixContent, out margin) )
                     {
-                        // Requires the FixContentMargin entry. The indexer throws
-                        // KeyNotFoundException once Unloaded has removed it.
-                        margin = FixContentMargin [fixContent];
+                        // Unloaded has removed the entry; the margin stays as it is.
+                        return;
                     }
 
 

@@ -16,6 +16,8 @@ namespace Cyravex.Windows.Behaviors
                 set;
             }
 
+        private bool initialCommandParameterCaptured;
+
         private void OnSizeChanged (object sender, SizeChangedEventArgs e)
             {
                 var element = sender as FrameworkElement;
@@ -30,9 +32,10 @@ namespace Cyravex.Windows.Behaviors
 
                 // Captured on the first event. Later events have already replaced CommandParameter
                 // with the array built below.
-                if ( InitialCommandParameter == null )
+                if ( !initialCommandParameterCaptured )
                     {
                         InitialCommandParameter = CommandParameter;
+                        initialCommandParameterCaptured = true;
                     }
 
 

@@ -107,7 +107,7 @@ namespace Cyravex.Windows.Behaviors.Text
         }
 
 
-        public static void SetLinks(DependencyObject obj, IEnumerable<string> value)
+        public static void SetLinks(DependencyObject obj, IEnumerable<Tuple<string, string>> value)
         {
             obj.SetValue(LinksProperty, value);
         }

@@ -64,11 +64,15 @@ namespace Cyravex.Windows.Behaviors.Text
             {
                 throw new ArgumentNullException("url");
             }
-            // Matched text without a scheme is not an absolute URI, so this constructor throws
-            // UriFormatException for it.
+            // Matched text without a scheme is not an absolute URI, so it is read as an http address.
+            Uri uri;
+            if (!Uri.TryCreate(url, UriKind.Absolute, out uri) && !Uri.TryCreate("http://" + url, UriKind.Absolute, out uri))
+            {
+                uri = new Uri(url, UriKind.RelativeOrAbsolute);
+            }
             var hyperlink = new Hyperlink(new Run(url))
             {
-                NavigateUri = new Uri(url)
+                NavigateUri = uri
             };
             hyperlink.RegistEvent(Hyperlink.ClickEvent, () => OnClickHyperlink(hyperlink), true);
 

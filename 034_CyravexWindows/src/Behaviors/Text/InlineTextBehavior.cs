@@ -27,7 +27,7 @@ namespace Cyravex.Windows.Behaviors.Text
             if (textBlock != null)
             {
                 textBlock.Inlines.Clear();
-                textBlock.Inlines.AddRange(ConvertToInlines(formattedText));
+                textBlock.Inlines.AddRange(ConvertToInlines(formattedText ?? ""));
             }
         }
 

@@ -182,9 +182,10 @@ namespace Cyravex.Windows.Behaviors.Watermark
                 return;
             }
             itemsControl.ItemContainerGenerator.ItemsChanged += OnItemsChanged;
-            // Dictionary.Add throws ArgumentException if the same ItemsControl gets Content a
-            // second time.
-            ItemsWithFallback.Add(itemsControl.ItemContainerGenerator, itemsControl);
+            // The indexer replaces the entry if the same ItemsControl gets Content a second time.
+            ItemsWithFallback[itemsControl.ItemContainerGenerator] = itemsControl;
+            itemsControl.Unloaded -= OnItemsControlUnloaded;
+            itemsControl.Unloaded += OnItemsControlUnloaded;
             // ItemsSource has no change event of its own. This hook catches a replaced source,
             // while ItemsChanged covers changes within the current items.
             System.ComponentModel.DependencyPropertyDescriptor.FromProperty(
@@ -220,6 +221,35 @@ namespace Cyravex.Windows.Behaviors.Watermark
             {
                 VisibleFallbackContent(control);
             }
+        }
+
+        private static void OnItemsControlUnloaded(object sender, RoutedEventArgs e)
+        {
+            var itemsControl = sender as ItemsControl;
+            if (itemsControl == null)
+            {
+                return;
+            }
+            ItemsWithFallback.Remove(itemsControl.ItemContainerGenerator);
+            System.ComponentModel.DependencyPropertyDescriptor.FromProperty(
+                ItemsControl.ItemsSourceProperty,
+                itemsControl.GetType()).RemoveValueChanged(itemsControl, ItemsSourceChanged);
+            itemsControl.Loaded -= OnItemsControlReloaded;
+            itemsControl.Loaded += OnItemsControlReloaded;
+        }
+
+        private static void OnItemsControlReloaded(object sender, RoutedEventArgs e)
+        {
+            var itemsControl = sender as ItemsControl;
+            if (itemsControl == null)
+            {
+                return;
+            }
+            itemsControl.Loaded -= OnItemsControlReloaded;
+            ItemsWithFallback[itemsControl.ItemContainerGenerator] = itemsControl;
+            System.ComponentModel.DependencyPropertyDescriptor.FromProperty(
+                ItemsControl.ItemsSourceProperty,
+                itemsControl.GetType()).AddValueChanged(itemsControl, ItemsSourceChanged);
         }
 
         private static void OnItemsChanged(object sender, ItemsChangedEventArgs e)
@@ -300,7 +330,8 @@ namespace Cyravex.Windows.Behaviors.Watermark
         }
 
         /// <summary>
-        /// Adds a new presenter on every call, unless the template shows the fallback content.
+        /// Replaces any existing presenter with a new one on every call, unless the template shows
+        /// the fallback content.
         /// </summary>
         private static void VisibleFallbackContent(UIElement control)
         {
@@ -313,6 +344,7 @@ namespace Cyravex.Windows.Behaviors.Watermark
                 // bypass the adorner, when the fallback content should get defined through the control control template.
                 return;
             }
+            HiddenFallbackContent(control);
             var layer = AdornerLayer.GetAdornerLayer(control);
             // when the control is not loaded, the layer could be null
             layer?.Add(new FallbackContentPresenter(control, GetContent(control)));

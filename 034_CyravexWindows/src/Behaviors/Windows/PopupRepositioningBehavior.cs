@@ -14,7 +14,7 @@ namespace Cyravex.Windows.Behaviors.Windows
     {
         public static readonly DependencyProperty PopupRepositioningProperty =
             DependencyProperty.RegisterAttached(
-            "PopupReposition", typeof(bool), typeof(RepostioningBehavior),
+            "PopupRepositioning", typeof(bool), typeof(PopUpRepositioningBehavior),
             new PropertyMetadata(false, OnPopupRepositionChanged));
 
         public static bool GetPopupRepositioning(DependencyObject obj)

@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Linq;
 
 namespace Cyravex.Windows.Controls
@@ -53,8 +54,12 @@ namespace Cyravex.Windows.Controls
 					break;
 			}
 
-			// No binding is set, so columns show only the header until one is assigned.
+			// Each column is bound to the property of the same name.
 			column.Header = propertyInfo.Name;
+			((DataGridBoundColumn)column).Binding = new Binding(propertyInfo.Name)
+			{
+				Mode = propertyInfo.GetSetMethod() != null ? BindingMode.Default : BindingMode.OneWay
+			};
 
 			return column;
 		}

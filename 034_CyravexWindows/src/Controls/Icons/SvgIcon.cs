@@ -137,9 +137,9 @@ namespace Cyravex.Windows.Controls.Icons
 			if (iconSource is BitmapImage)
 			{
 				var source = (BitmapImage)iconSource;
-				// UriSource is resolved against BaseUri, so a relative pack or resource URI still
+				// UriSource is resolved against BaseUri when one is set, so a relative pack or resource URI still
 				// finds the resource in the assembly that declared it.
-				var resourceUri = new Uri(source.BaseUri, source.UriSource);
+				var resourceUri = source.BaseUri != null ? new Uri(source.BaseUri, source.UriSource) : source.UriSource;
 				var resource = Application.GetResourceStream(resourceUri);
 
 				if (resource == null)

@@ -65,7 +65,7 @@ namespace Cyravex.Windows.Controls.Icons
 
 			var circle = new Ellipse
 			{
-				Fill = fill,
+				Fill = fill ?? Brushes.Black,
 				Height = r * 2,
 				Width = r * 2,
 				Opacity = opacity

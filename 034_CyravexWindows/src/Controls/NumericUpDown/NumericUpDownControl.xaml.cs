@@ -269,8 +269,8 @@ namespace Cyravex.Windows.Controls.NumericUpDown
 
 		private void DecreaseNummericButtonClick(object sender, RoutedEventArgs e)
 		{
-			var maxValue = Convert.ToDouble(MaxNummericValue, CultureInfo.InvariantCulture);
-			var minValue = Convert.ToDouble(MinNummericValue, CultureInfo.InvariantCulture);
+			var maxValue = string.IsNullOrEmpty(MaxNummericValue) ? double.MaxValue : Convert.ToDouble(MaxNummericValue, CultureInfo.InvariantCulture);
+			var minValue = string.IsNullOrEmpty(MinNummericValue) ? double.MinValue : Convert.ToDouble(MinNummericValue, CultureInfo.InvariantCulture);
 
 			// The button acts only while the stored value is below the maximum or above the
 			// minimum; the result is clamped, e.g. 9.5 + 1 with maximum 10 gives 10.
@@ -303,8 +303,8 @@ namespace Cyravex.Windows.Controls.NumericUpDown
 
 		private void IncreaseNummericButtonClick(object sender, RoutedEventArgs e)
 		{
-			var maxValue = Convert.ToDouble(MaxNummericValue, CultureInfo.InvariantCulture);
-			var minValue = Convert.ToDouble(MinNummericValue, CultureInfo.InvariantCulture);
+			var maxValue = string.IsNullOrEmpty(MaxNummericValue) ? double.MaxValue : Convert.ToDouble(MaxNummericValue, CultureInfo.InvariantCulture);
+			var minValue = string.IsNullOrEmpty(MinNummericValue) ? double.MinValue : Convert.ToDouble(MinNummericValue, CultureInfo.InvariantCulture);
 
 			if (Convert.ToDouble(string.IsNullOrEmpty(NummericValue) ? "0" : NummericValue, CultureInfo.InvariantCulture) < maxValue)
 			{
@@ -484,11 +484,11 @@ namespace Cyravex.Windows.Controls.NumericUpDown
 
 					if (currentValue < minValue)
 					{
-						_currentValue = ConvertNummericValueByCulturInfo(MinNummericValue);
+						_currentValue = MinNummericValue;
 					}
 					else if (currentValue > Convert.ToDouble(MaxNummericValue, CultureInfo.InvariantCulture))
 					{
-						_currentValue = ConvertNummericValueByCulturInfo(MaxNummericValue);
+						_currentValue = MaxNummericValue;
 					}
 				}
 

@@ -249,10 +249,12 @@ namespace Cyravex.Windows.Controls.TextBlock
         private void UpdateIpV4Address(RoutedEventArgs e)
         {
             IPAddress addr;
-            // The address is set and AddressChanged is raised only when the joined fields parse,
-            // so a partial entry keeps the previous Address.
-            if (tB_Octet3 != null && IPAddress.TryParse(tB_Octet0.Text + "." + tB_Octet1.Text + "." + tB_Octet2.Text + "." + tB_Octet3.Text, out addr))
+            byte o0, o1, o2, o3;
+            // The address is set and AddressChanged is raised only when every field parses as a
+            // decimal byte, so a partial entry keeps the previous Address.
+            if (tB_Octet3 != null && byte.TryParse(tB_Octet0.Text, out o0) && byte.TryParse(tB_Octet1.Text, out o1) && byte.TryParse(tB_Octet2.Text, out o2) && byte.TryParse(tB_Octet3.Text, out o3))
             {
+                addr = new IPAddress(new[] { o0, o1, o2, o3 });
                 Address = addr;
                 if (AddressChanged != null)
                 {

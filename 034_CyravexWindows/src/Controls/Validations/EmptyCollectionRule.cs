@@ -35,7 +35,7 @@ namespace Cyravex.Windows.Controls.Validations
             }
 
             ITextProvider<string> textProvider = ServiceLocator.Current.TryGetInstance<ITextProvider<string>>();
-            return new ValidationResult(false, textProvider.GetText(ErrorTextId));
+            return new ValidationResult(false, textProvider != null ? textProvider.GetText(ErrorTextId) : ErrorTextId);
         }
     }
 }

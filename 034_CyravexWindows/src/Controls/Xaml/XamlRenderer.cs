@@ -307,7 +307,7 @@ namespace Cyravex.Windows.Controls.Xaml
                 FlowDirection.LeftToRight,
                 new Typeface(fontFamily),
                 XamlRendererConverters.ConvertStringInDouble(drawingParameter.GetKeyValue(AttributeKeys.FontSize)),
-                new BrushConverter().ConvertFrom(drawingParameter.GetKeyValue(AttributeKeys.Foreground)) as Brush);
+                new BrushConverter().ConvertFrom(drawingParameter.GetKeyValue(AttributeKeys.Foreground) ?? "Black") as Brush);
             // FontWeight is applied only when given. An unconvertible value is left at the
             // typeface default.
             if (!string.IsNullOrEmpty(drawingParameter.GetKeyValue(AttributeKeys.FontWeight)))
@@ -465,13 +465,15 @@ namespace Cyravex.Windows.Controls.Xaml
             var drawingParameter = ReadAttributeNamesAndValues(currentElement, parentElement, xamlContentCustomizeProperties);
             var streamGeometry = XamlRendererConverters.ConvertStringToGeometry(drawingParameter.GetKeyValue(AttributeKeys.Data));
             var parentCanvasLeft = GetParentCanvasLeft(parentElement);
-            var canvasLeft = XamlRendererConverters.ConvertStringInDouble(drawingParameter.GetKeyValue(AttributeKeys.CanvasLeft));
+            // A Canvas.Left read from the attributes already holds the ancestors' offsets; a path
+            // without one is placed at the ancestors' offsets.
+            var canvasLeft = drawingParameter.GetKeyValue(AttributeKeys.CanvasLeft) == null ? parentCanvasLeft : XamlRendererConverters.ConvertStringInDouble(drawingParameter.GetKeyValue(AttributeKeys.CanvasLeft));
             // Offsets are written with the invariant culture so the decimal separator stays the
             // same whatever the UI culture.
-            drawingParameter.SetKeyValue(AttributeKeys.CanvasLeft, (parentCanvasLeft + canvasLeft).ToString(CultureInfo.InvariantCulture));
+            drawingParameter.SetKeyValue(AttributeKeys.CanvasLeft, canvasLeft.ToString(CultureInfo.InvariantCulture));
             var parentCanvasTop = GetParentCanvasTop(parentElement);
-            var canvasTop = XamlRendererConverters.ConvertStringInDouble(drawingParameter.GetKeyValue(AttributeKeys.CanvasTop));
-            drawingParameter.SetKeyValue(AttributeKeys.CanvasTop, (parentCanvasTop + canvasTop).ToString(CultureInfo.InvariantCulture));
+            var canvasTop = drawingParameter.GetKeyValue(AttributeKeys.CanvasTop) == null ? parentCanvasTop : XamlRendererConverters.ConvertStringInDouble(drawingParameter.GetKeyValue(AttributeKeys.CanvasTop));
+            drawingParameter.SetKeyValue(AttributeKeys.CanvasTop, canvasTop.ToString(CultureInfo.InvariantCulture));
             // The path data is parsed in its own coordinates and moved into place by this
             // translation.
             var translateTransform = new TranslateTransform

@@ -35,7 +35,8 @@ namespace Cyravex.Windows.Converters.Math
 		{
 			if (number is string)
 			{
-				return System.Convert.ToDouble(number.ToString(), CultureInfo.InvariantCulture);
+				double parsed;
+				return double.TryParse(number.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsed) ? parsed : 0;
 			}
 			return number is double ? System.Convert.ToDouble(number) : 0;
 		}

@@ -20,9 +20,9 @@ namespace Cyravex.Windows.Converters.String
                 throw new ArgumentException(string.Format("{0} is not set", "parameter"));
             }
 
-            // Nulls are dropped and unset values are moved to the end as empty strings, so
-            // placeholder indexes shift, e.g. (null, "a") puts "a" in {0}.
-            object[] validValues = values.Where(x => x != null && x != DependencyProperty.UnsetValue).Concat(values.Where(x => x == DependencyProperty.UnsetValue).Select(x => string.Empty)).ToArray();
+            // Nulls and unset values are replaced in place by empty strings, so
+            // placeholder indexes stay aligned with the bound values.
+            object[] validValues = values.Select(x => x == null || x == DependencyProperty.UnsetValue ? (object)string.Empty : x).ToArray();
 
             return string.Format(args, validValues);
         }

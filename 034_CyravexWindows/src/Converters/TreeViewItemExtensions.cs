@@ -32,7 +32,7 @@ namespace Cyravex.Windows.Converters
 
             // Walks the visual tree up past templates and panels until reaching an item or the
             // tree itself; a TreeView yields null, which ends the depth count.
-            while (!(parent is TreeViewItem || parent is TreeView))
+            while (parent != null && !(parent is TreeViewItem || parent is TreeView))
             {
                 parent = VisualTreeHelper.GetParent(parent);
             }

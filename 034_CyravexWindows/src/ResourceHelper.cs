@@ -94,7 +94,7 @@ namespace Cyravex.Windows
             }
 
             // there is a resource, let's override
-            if (frameworkElement.FindResource(resourceName) is T)
+            if (frameworkElement.TryFindResource(resourceName) is T)
             {
                 frameworkElement.Resources[resourceName] = newValue;
             }

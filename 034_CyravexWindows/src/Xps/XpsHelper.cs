@@ -70,12 +70,13 @@ namespace Cyravex.Windows.Xps
 
                 writeFileStream.Write(buffer, 0, buffer.Length);
                 // On an exception the file stream is not closed here; errors are logged as a
-                // warning and not rethrown.
+                // warning and rethrown.
                 writeFileStream.Close();
             }
             catch (System.Exception ex)
             {
                 ServiceLocator.Current.GetInstance<Logging.ILogger>().Warning(ex, ex);
+                throw;
             }
         }
     }

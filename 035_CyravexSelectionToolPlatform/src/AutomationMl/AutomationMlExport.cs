@@ -214,11 +214,11 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl
             {
                 _caexFile = caexFile;
 
-                // Reads the solution from the original graph, while all later steps work on the
-                // clone. Renaming and id assignment therefore change only the copy and never the
+                // Reads the solution from the clone, and all later steps work on the clone as
+                // well. Renaming and id assignment therefore change only the copy and never the
                 // caller's graph.
-                var solution = settings.SolutionGraph.GetSolution();
                 _localSolutionGraph = CloneSolutionGraph(settings.SolutionGraph);
+                var solution = _localSolutionGraph.GetSolution();
 
                 // A single counter is shared by every device converter in this export, so
                 // numbering stays continuous across top-level and grouped devices.

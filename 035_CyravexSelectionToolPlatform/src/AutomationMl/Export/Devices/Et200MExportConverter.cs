@@ -51,8 +51,8 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices
 
          var moduleItems = new List<DeviceItem>();
 
-         // Only the first module of the "RedundantBundle" article group in slot order is
-         // processed. Every later member is skipped whether or not accessories are exported.
+         // Without accessories, only the first module of the "RedundantBundle" article group in
+         // slot order is processed. Every later member is skipped in that case.
          bool redundantAlreadyInserted = false;
 
          foreach (Slot slot in slots)
@@ -67,7 +67,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices
 
             var redundantModule = this.ProductService.IsMemberOfArticleGroup(module.Mlfb, "RedundantBundle");
 
-            if (redundantModule)
+            if (redundantModule && !exportAccessories)
             {
                if(redundantAlreadyInserted)
                {

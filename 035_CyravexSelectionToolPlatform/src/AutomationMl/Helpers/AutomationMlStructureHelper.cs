@@ -235,7 +235,10 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Helpers
 
 			foreach (var instanceHierarchy in caexFile.InstanceHierarchy)
 			{
-				GetDevicesRecursive(instanceHierarchy.InternalElement, list);
+				if (null != instanceHierarchy.InternalElement)
+				{
+					GetDevicesRecursive(instanceHierarchy.InternalElement, list);
+				}
 			}
 
 			return list;

@@ -212,9 +212,14 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
                 return;
             }
 
-            // Assumes this interface always resolves to an article; a null article throws on Mlfb.
+            // An interface that does not resolve to an article is skipped.
             // Unlike the S variant, no slot is inserted here.
             Article fsocArticle = TstStructureHelper.GetDeviceItemArticle(fsocInterface);
+
+            if (fsocArticle == null)
+            {
+                return;
+            }
             Int32 slot = GetCorrectSlotPosition(fsocInterface, containsCpu);
 
             Article article = CreateArticle(rack, slot.ToString(), (IDeviceItem)fsocInterface, fsocArticle.Mlfb);

@@ -67,12 +67,12 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
         }
 
         /// <summary>
-        /// Returns null when 14 or fewer items exist; later items with position 14 or above then
-        /// get a null rack.
+        /// Returns null when 14 or fewer items exist and none has position 14 or above.
         /// </summary>
         private Rack AddRackIfNecessary(IEnumerable<IDeviceItem> deviceItemList, Device device)
         {
-            return deviceItemList.Count() > MainRackCount
+            return deviceItemList.Count() > MainRackCount ||
+                   deviceItemList.Any(item => item.PositionNumber >= MainRackCount)
                 ? Helper.CreateRackAndSlotsForHcs4200WithoutCim(device, LocalSolutionGraph, ProductService)
                 : null;
         }

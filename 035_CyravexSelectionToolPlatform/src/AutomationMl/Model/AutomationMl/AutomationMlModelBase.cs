@@ -161,7 +161,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Model.AutomationMl
 
             AttributeType attribute = Attribute?.FirstOrDefault(attr => attr?.Name == attributeName);
 
-            if (attribute == null)
+            if (attribute?.Value == null)
             {
                 return null;
             }

@@ -46,6 +46,11 @@ namespace Cyravex.SelectionTool.Platform.Data.CsvResourceService
                 executableLocation = ConfigurationHelper.DataFolderPath != @"\"
                                          ? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationHelper.DataFolderPath)
                                          : AppDomain.CurrentDomain.BaseDirectory + @"\";
+
+                if (!executableLocation.EndsWith(@"\"))
+                {
+                    executableLocation += @"\";
+                }
             }
 
             // Both candidate locations are missing, so no data can be found.

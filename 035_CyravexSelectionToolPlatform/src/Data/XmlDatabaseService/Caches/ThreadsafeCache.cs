@@ -90,9 +90,15 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlDatabaseService.Caches
         /// </summary>
         public async void LoadAsync()
         {
-            // Being async void, exceptions from the load are not observable by the caller and
-            // cannot be awaited.
-            await Task.Run(() => Load());
+            // Being async void, the load cannot be awaited; a failed load is not rethrown here,
+            // because _loaded stays false and the next Cache access retries and throws to its caller.
+            try
+            {
+                await Task.Run(() => Load());
+            }
+            catch (Exception)
+            {
+            }
         }
 
         /// <summary>

@@ -678,7 +678,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlDatabaseService
    // The image value is itself an id; its Height and Width are read as properties of that image
    // id, not of the article id.
    ValueWithUnit firstOrDefaultPropertiesValue = GetFirstOrDefaultPropertiesValue(id, "Image");
-   if (null == firstOrDefaultPropertiesValue)
+   if (null == firstOrDefaultPropertiesValue || firstOrDefaultPropertiesValue.IsNull)
    {
     height = ValueWithUnit.Create("0", Unit.Meter);
     width = ValueWithUnit.Create("0", Unit.Meter);

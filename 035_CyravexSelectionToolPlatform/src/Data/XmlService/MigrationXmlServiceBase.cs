@@ -219,8 +219,8 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
         /// <param name="callbackAction">result type is List of KeyValuePair (MLFB to TargetInfo) because of corssplatform compability</param>
         public void GetMappingsForMultibleMlfb(IEnumerable<string> articleMlfbList, Action<IList<KeyValuePair<string, MigrationTargetInfo>>> callbackAction)
         {
-            // Runs on a worker thread. The continuation does not marshal to any UI thread, and if
-            // the task faulted, result.Result rethrows there as AggregateException.
+            // Runs on a worker thread. The continuation does not marshal to any UI thread; if the
+            // task faulted, the error is logged and the callback gets an empty list.
             System.Threading.Tasks.Task.Factory.StartNew(() =>
                 {
                     // Materialized once so the input is not enumerated twice.
@@ -247,6 +247,12 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
 
                 }).ContinueWith(result =>
                 {
+                    if (result.IsFaulted)
+                    {
+                        ServiceLocator.Current.GetInstance<Logging.ILogger>().Warning(string.Format("Exception in MigrationXmlService: {0}", result.Exception.GetBaseException().Message), result.Exception);
+                        callbackAction(new List<KeyValuePair<string, MigrationTargetInfo>>());
+                        return;
+                    }
                     callbackAction(result.Result);
                 });
         }

@@ -121,8 +121,8 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
         }
 
         /// <summary>
-        /// All state variables live outside the loops. An attribute missing on a later Group,
-        /// Category or Option keeps the value from an earlier one instead of resetting.
+        /// All state variables live outside the loops. An attribute missing on a later Group, or an
+        /// Option's Value, keeps the value from an earlier one; Category values are reset per Category.
         /// </summary>
         private static List<PropertyGridItem> DeserilizePropertyGridItem(XElement xmlElement)
         {
@@ -165,15 +165,14 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
 
             var hyperLinkElements = new List<Tuple<string, string>>();
 
-            // Once any category sets Enabled, that value carries into every later category that
-            // omits it.
+            // Reset to this default for every category that omits Enabled.
             var enabled = false; // default to 'false' - better to have it set explicitly from the xml config
             bool expand = false;
 
             var optionDictionary = new Dictionary<string, object>();
 
-            // Descendants also returns nested Groups, and Categories of nested Groups are visited
-            // again through their parent.
+            // Descendants also returns nested Groups; each Category is visited only through its
+            // nearest Group.
             var propertyGridGroupItems = xmlElement.Descendants("Group");
             foreach (var groupItem in propertyGridGroupItems)
             {
@@ -191,8 +190,18 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
                     expand = Convert.ToBoolean(expandAttribute.Value);
                 }
                 
-                foreach (var propertyGridItem in groupItem.Descendants("Category"))
+                foreach (var propertyGridItem in groupItem.Descendants("Category").Where(category => category.Ancestors("Group").First() == groupItem))
                 {
+                    groupDescriptionId = null;
+                    categoryDescriptionId = null;
+                    categoryTypeId = null;
+                    defaultValue = null;
+                    enabled = false;
+                    minValue = null;
+                    maxValue = null;
+                    stepSize = null;
+                    decimalPlaces = null;
+
                     var categoryId = propertyGridItem.Attribute("SelectionTypeId");
                     if (categoryId != null)
                     {
@@ -225,8 +234,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
                         enabled = Boolean.Parse(enabledAttribute.Value);
                     }
 
-                    // categoryTypeId may be inherited from the previous category, so a category
-                    // without CategoryType is handled like the one before it.
+                    // A category without CategoryType matches no case below.
                     switch (categoryTypeId)
                     {
                         case "ListBox":
@@ -237,6 +245,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
 
                             foreach (var setting in propertyGridItem.Descendants("Option"))
                             {
+                                optionTypeId = null;
                                 var typeIdAttribute = setting.Attribute("SelectionTypeId");
                                 if (typeIdAttribute != null)
                                 {
@@ -249,9 +258,8 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
                                     optionValue = valueAttribute.Value;
                                 }
 
-                                // optionTypeId carries over between options, so an Option without
-                                // SelectionTypeId repeats the previous key, and Add then throws
-                                // ArgumentException.
+                                // optionTypeId is reset for each option, so an Option without
+                                // SelectionTypeId is skipped.
                                 if (optionTypeId != null)
                                 {
                                     // value can be null - thus only check for optionTypeId
@@ -318,12 +326,13 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
                             // Index is sorted as a string, so "10" comes before "2".
                             var sortedItems = linkListSorted.OrderBy(linkItem => linkItem.Item1);
 
-                            // The list is never cleared. Links accumulate across categories, and
-                            // the same list instance goes to every item created afterwards.
+                            // Each hyperlink category gets its own list; later non-hyperlink items
+                            // receive the most recent one.
+                            hyperLinkElements = new List<Tuple<string, string>>();
                             hyperLinkElements.AddRange(sortedItems.Select(sortedhyperLinkElement => new Tuple<string, string>(sortedhyperLinkElement.Item2, sortedhyperLinkElement.Item3)));
 
-                            // Throws when no complete hyperlink has been collected so far in this
-                            // context.
+                            // Throws when no complete hyperlink has been collected for this
+                            // category.
                             if (!hyperLinkElements.Any())
                             {
                                 throw new ArgumentNullException("xmlElement");

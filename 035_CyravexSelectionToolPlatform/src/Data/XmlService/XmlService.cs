@@ -470,7 +470,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
                 new KeyValuePair<string, object>(
                     DesicionGraph.Elements.DeviceFamily.Context.DecisionGraph.SelectionGroup.SelectionCategory.SelectionOption.Attributes.Max, maximum),
                 new KeyValuePair<string, object>(
-                    DesicionGraph.Elements.DeviceFamily.Context.DecisionGraph.SelectionGroup.SelectionCategory.SelectionOption.Attributes.ValueCondition, conditionAttribute.Value),
+                    DesicionGraph.Elements.DeviceFamily.Context.DecisionGraph.SelectionGroup.SelectionCategory.SelectionOption.Attributes.ValueCondition, conditionAttribute?.Value ?? "Equal"),
                  new KeyValuePair<string, object>(
                     DesicionGraph.Elements.DeviceFamily.Context.DecisionGraph.SelectionGroup.SelectionCategory.SelectionOption.Attributes.StepSize, stepSize),
                  new KeyValuePair<string, object>(
@@ -720,6 +720,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
 
                 foreach (var xmlSelectionCategoryNode in group.Descendants(DeviceProperties.Elements.DeviceType.Context.Group.Category.Attributes.ElementName))
                 {
+                    hyperLinks = new List<Tuple<string, string>>();
                     var categoryElementTypeAttribute = xmlSelectionCategoryNode.Attribute(DeviceProperties.Elements.DeviceType.Context.Group.Category.Attributes.SelectionTypeId);
                     if (categoryElementTypeAttribute != null)
                     {

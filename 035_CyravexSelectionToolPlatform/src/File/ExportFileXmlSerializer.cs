@@ -247,6 +247,8 @@ namespace Cyravex.SelectionTool.Platform.File
 			// This overload owns the writer it creates and closes it after writing; the Stream
 			// overload leaves the stream open for the caller.
 			XmlTextWriter writer = new XmlTextWriter(file, Encoding.UTF8);
+			try
+			{
 			if (setFormatting)
 			{
 				// The default indenting handler is attached only when nobody else subscribed, so
@@ -262,7 +264,11 @@ namespace Cyravex.SelectionTool.Platform.File
 			this.Serialize(graph, writer, propertyFilter);
 
 			writer.Flush();
-			writer.Close();
+			}
+			finally
+			{
+				writer.Close();
+			}
 		}
 
 		public void Serialize(

@@ -93,16 +93,15 @@ namespace Cyravex.SelectionTool.Platform.File
                 {
                     var slot1Index = slots.IndexOf(slot);
                     
-                    // This assumes a bundle module is never in the last slot; if it is, the index
-                    // runs past the end of the list and throws.
-                    var slot2 = slots[slot1Index+1];
+                    // A bundle module in the last slot has no neighbour, so a new slot is inserted.
+                    var slot2 = slot1Index + 1 < slots.Count ? slots[slot1Index+1] : null;
 
                     // only if slot2 does not have the same edges
-                    if (slot2.Source == slot.Source && slot2.Target == slot.Target)
+                    if (slot2 != null && slot2.Source == slot.Source && slot2.Target == slot.Target)
                         continue;
                     
-                    // Insert new slot, if source and target of slot2 differ
-                    if (slot2.Source != slot2.Target)
+                    // Insert new slot, if there is no slot2 or source and target of slot2 differ
+                    if (slot2 == null || slot2.Source != slot2.Target)
                     {
                         // The new slot takes the bundle's name and position; InsertSlot then
                         // places it at position + 1, ahead of the former neighbour.
@@ -524,23 +523,23 @@ namespace Cyravex.SelectionTool.Platform.File
 			switch (device.DeviceTypeId)
 			{
 				case "ET200_S":
-					// Device properties are changed while this loop enumerates them; whether that
-					// throws depends on the collection type.
-					foreach (var property in device.Properties)
+					// ToList takes a snapshot, so adding and removing keys inside the loop does not
+					// invalidate the enumeration.
+					foreach (var property in device.Properties.ToList())
 					{
 						switch (property.Key)
 						{
 							case "PACK_ADDRESS_ROOM":
 								device["AdressSpacePack"] = bool.Parse((string) property.Value).ToString(CultureInfo.InvariantCulture);
-								device.Properties.Remove("AdressSpacePack");
+								device.Properties.Remove("PACK_ADDRESS_ROOM");
 								break;
 							case "OPTIONENHANDLING":
 								device["ConfigurationControl"] = bool.Parse((string) property.Value).ToString(CultureInfo.InvariantCulture);
-								device.Properties.Remove("ConfigurationControl");
+								device.Properties.Remove("OPTIONENHANDLING");
 								break;
 							case "OPTIONENHANDLING_RESERVE":
 								device["ConfigurationControlReserve"] = bool.Parse((string) property.Value).ToString(CultureInfo.InvariantCulture);
-								device.Properties.Remove("ConfigurationControlReserve");
+								device.Properties.Remove("OPTIONENHANDLING_RESERVE");
 								break;
 						}
 					}

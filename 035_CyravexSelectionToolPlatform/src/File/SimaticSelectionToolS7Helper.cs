@@ -128,9 +128,9 @@ namespace Cyravex.SelectionTool.Platform.File
                             rack.Mlfb = "6ES7400-1TA01-0AA0";
                             break;
                     }
-                    // Add throws if the key already exists, so a rack with an empty Mlfb must not
-                    // already carry RackLength.
-                    rack.Properties.Add("RackLength", "Auto");
+                    // A rack that already carries RackLength keeps its existing value.
+                    if (!rack.Properties.ContainsKey("RackLength"))
+                        rack.Properties.Add("RackLength", "Auto");
                 }
             }
         }

@@ -74,6 +74,7 @@ namespace Cyravex.SelectionTool.Platform.File
                 networkInterfaces.Where(ni => -1 == ni.PositionInArticle).ToList()
                 )
                 NetworkHelper.RemoveNetworkInterface(graph, networkInterface);
+            networkInterfaces.RemoveAll(ni => -1 == ni.PositionInArticle);
 
             // Netzwerkports von vorhandenen Schnittstellen anpassen
             foreach (var keyValuePair in networkInterfaceDefinitions.GroupBy(ni => ni.NetworkType))

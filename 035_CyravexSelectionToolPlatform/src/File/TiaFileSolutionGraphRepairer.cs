@@ -1323,7 +1323,7 @@ namespace Cyravex.SelectionTool.Platform.File
 		/// Repeatedly fixes the first invalid order-number position. It tries each option of the
 		/// matching option group until one moves the first invalid index. A position with no option
 		/// group falls back to the master number. Any index below zero ends the loop. If no option
-		/// moves the index, the loop repeats with the same position and does not finish.
+		/// moves the index, the article keeps the number reached so far.
 		/// </summary>
 		private void SetIpcMlfbToCurrentVersion(IXGraph ipcTypeStructure, Article article)
 		{
@@ -1342,6 +1342,7 @@ namespace Cyravex.SelectionTool.Platform.File
 
 				//create copy of options from this key value pair
 				var ipcOptions = options[keyValuePair].ToList();
+				var previousPosition = mlfbPosition;
 				for (var i = 0; i < ipcOptions.Count(); i++)
 				{
 					var option = ipcOptions.Skip(i).FirstOrDefault();
@@ -1355,6 +1356,8 @@ namespace Cyravex.SelectionTool.Platform.File
 					mlfbPosition = invalidPosition;
 					break;
 				}
+
+				if (mlfbPosition == previousPosition) return;
 			}
 		}
 
@@ -1380,9 +1383,10 @@ namespace Cyravex.SelectionTool.Platform.File
 				return;
 			}
 
-			// The -1 interfaces are removed from the graph but stay in the list, so they can still
-			// be paired below.
+			// The -1 interfaces are removed from the graph and from the list, so they are not
+			// paired below.
 			RemoveInvalidNetworkInterfaces(existingNetworkInterfaces);
+			existingNetworkInterfaces = existingNetworkInterfaces.Where(ni => ni.PositionInArticle != -1).ToList();
 
 			foreach (var item in articleNetworkPortsWithNetworkInterface.GroupBy(ni => ni.Key.NetworkType))
 			{

@@ -29,11 +29,15 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper
                 return;
             }
             // This interface module article is exported under a different article number. The
-            // assignment changes the module object itself, not a copy.
+            // assignment changes the module object itself, not a copy, so the original number is
+            // put back once the export is done.
+            string originalMlfb = interfaceModule.Mlfb;
             if (interfaceModule.Mlfb == "6ES7153-2AR04-0XA0")
             {
                 interfaceModule.Mlfb = "6ES7153-2BA10-0XB0";
             }
+            try
+            {
             //Determine if Profinet or Profibus will be used
             IEnumerable<NetworkInterface> networkInterfaces = NetworkHelper.GetConnectedNetworkInterfaces(solutionGraph, device);
             bool useProfinet = networkInterfaces.Any(p => p.NetworkType == "Profinet");
@@ -81,6 +85,11 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper
                     if (networkInterfaceProfibus != null) { int.TryParse(networkInterfaceProfibus.Address, out profibusInterfaceAddress); }
                     HwConfigWriter.WriteEt200ArticleInRackProfibus(stringBuilder, module, ioAdress, profibusInterfaceAddress, rackSlot, device, productService);
                 }
+            }
+            }
+            finally
+            {
+                interfaceModule.Mlfb = originalMlfb;
             }
         }
     }

@@ -203,10 +203,10 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper
 			stringBuilder.Append(", ");
 			bool isHwConfigMlfb;
 			var hwConfigMlfb = HwConfigExportHelper.GetHwConfigMlfb(interfaceModule.Mlfb, productService, out isHwConfigMlfb);
-			// When GetHwConfigMlfb flags the order number as a HwConfig number, the number is
-			// written unchanged.
+			// When GetHwConfigMlfb flags the order number as a HwConfig number, the looked-up
+			// HwConfig number is written.
 			var mlfbToWrite = isHwConfigMlfb
-				? interfaceModule.Mlfb
+				? hwConfigMlfb
 				: HwConfigWriter.GetMlfbToWrite(interfaceModule.Mlfb, device.DeviceTypeId, true);
 			HwConfigWriter.WriteInQuoteSign(stringBuilder, mlfbToWrite);
 			HwConfigWriter.WriteBegin(stringBuilder);

@@ -28,8 +28,8 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper
 			var isProfibus = NetworkHelper.GetConnectedNetworkInterfaces(solutionGraph, device).Any(p => p.NetworkType == HwConfigConstants.NetworkTypeProfibus);
 			if (hwConfigNetwork == null || hwConfigNetwork.Masters.Contains(device))
 			{
-				// FirstOrDefault on the racks is dereferenced directly, so a master with no rack
-				// throws.
+				// FirstOrDefault on the racks is read null-safely, so a master with no rack
+				// passes no rack order number.
 				HwConfigExportHelper.WriteDeviceAsS7Master(stringBuilder,
 					device,
 					0,
@@ -38,7 +38,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper
 					solutionGraph,
 					productService,
 					IpAddressExtension.ToString(ipAddress, "{0:x2}").ToUpper(),
-					DeviceHelper.GetRacks(solutionGraph, device, false).FirstOrDefault().Mlfb);
+					DeviceHelper.GetRacks(solutionGraph, device, false).FirstOrDefault()?.Mlfb);
 			}
 			else
 			{

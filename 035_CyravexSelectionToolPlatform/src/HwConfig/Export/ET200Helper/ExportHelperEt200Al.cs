@@ -228,7 +228,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper
 			bool isHwConfigMlfb;
 			var hwConfigMlfb = HwConfigExportHelper.GetHwConfigMlfb(interfaceModuleToWrite, productService, out isHwConfigMlfb);
 			var mlfbToWrite = isHwConfigMlfb
-				? interfaceModuleToWrite
+				? hwConfigMlfb
 				: HwConfigWriter.GetMlfbToWrite(interfaceModule.Mlfb, device.DeviceTypeId, true, isHsp);
 			HwConfigWriter.WriteInQuoteSign(stringBuilder, mlfbToWrite);
 			HwConfigWriter.WriteBegin(stringBuilder);

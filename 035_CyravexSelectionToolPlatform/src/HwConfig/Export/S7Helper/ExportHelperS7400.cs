@@ -84,11 +84,11 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export.S7Helper
                     {
                         HwConfigWriter.WriteNewRack(stringBuilder, rack.Mlfb, device, rackCounter);
                     }
-                    // Unlike the S7-300 path, the CPU is not filtered out here, so it is written
-                    // as a rack module as well as in the master rack.
+                    // The CPU is filtered out here, since it is already written in the master
+                    // rack.
                     foreach (Module module in RackHelper.GetPluggedModules(solutionGraph, rack))
                     {
-                        if (null == module)
+                        if (null == module || module.Id == cpu.Id)
                         {
                             continue;
                         }

@@ -173,9 +173,9 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.ET200ImportHelper
                                 solutionGraph.CreateAccessory(module, terminalModule);
                             }
 
-                            // Zeros are stripped before comparing with the network slots, so "02"
-                            // becomes "2". This also turns "10" into "1".
-                            if (networkSlots.Contains(slot.Name.Replace("0", "")) || moduleArticleGroups.Contains("Interfacemodule"))
+                            // Leading zeros are stripped before comparing with the network slots, so "02"
+                            // becomes "2". "10" stays "10".
+                            if (networkSlots.Contains(slot.Name.TrimStart('0')) || moduleArticleGroups.Contains("Interfacemodule"))
                             {
                                 HwConfigImportHelper.ConnectNetwork(device, module, solutionGraph);
                             }

@@ -140,7 +140,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.ET200ImportHelper
                     // unchanged against the renamed rack.
                     if (slot == ImSlotName)
                     {
-                        slot = IMSlotNameCpu;
+                        slot = ImSlotNameCpu;
                     }
                 }
 

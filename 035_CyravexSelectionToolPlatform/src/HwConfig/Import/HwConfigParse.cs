@@ -80,10 +80,12 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import
 
                 if (currentLine.Contains("IPADDRESS"))
                 {
-                    // AddNetwork consumes the lines up to and past its own END and moves lineIndex
-                    // there. The checks below still use currentLine, which was read before the
-                    // move.
+                    // AddNetwork consumes the lines up to and past its END and moves lineIndex
+                    // there. Stepping back two lines lets the increment at the end of the loop
+                    // land on that END, which then ends this loop, as after a parameter block.
+                    // The checks below still use currentLine, which was read before the move.
                     currentDeviceItem.MasterNetworks.Add(AddNetwork(currentDeviceItem, lineIndex, fileLines, out lineIndex, currentHwConfigModuleItem));
+                    lineIndex -= 2;
                 }
 
                 if (currentLine.Contains("PARAMETER"))
@@ -162,8 +164,8 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import
                 if (configFileLines[lineIndex].Contains("PARAMETER"))
                 {
                     // The parameter block goes to hwConfigModule. In the calls from Parse this
-                    // argument is null.
-                    lineIndex = AddParameters(configFileLines, lineIndex, hwConfigModule, device);
+                    // argument is null, so a temporary module takes the parameters instead.
+                    lineIndex = AddParameters(configFileLines, lineIndex, hwConfigModule ?? new HwConfigImportModule(), device);
                 }
                 else
                 {

@@ -179,7 +179,10 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.S7ImportHelper
                     if (hasConnectionCable)
                     {
                         string cableMlfb = HwConfigImportHelper.GetMlfbByCatalogItem(productService, currentModule, solutionGraph, "Cable", newDevice, currentSlot, currentCulture);
-                        solutionGraph.CreateAccessory(currentModule, cableMlfb.ToString(CultureInfo.InvariantCulture));
+                        if (!string.IsNullOrEmpty(cableMlfb))
+                        {
+                            solutionGraph.CreateAccessory(currentModule, cableMlfb.ToString(CultureInfo.InvariantCulture));
+                        }
                     }
                 }
                 else if (articleGroups.Contains(ArticleGroup.ElectronicModule))

@@ -147,7 +147,11 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.S7ImportHelper
                 else if (articleGroups.Contains(ArticleGroup.Interfacemodule))
                 {
                     string itemCableMlfb = HwConfigImportHelper.GetMlfbByCatalogItem(productService, currentModule, solutionGraph, "Cable", newDevice, currentSlot, currentCulture);
-                    // The catalog lookup result is used without a null check.
+                    // If no cable is found in the catalog, no accessory is added.
+                    if (itemCableMlfb == null)
+                    {
+                        continue;
+                    }
                     solutionGraph.CreateAccessory(currentModule, itemCableMlfb.ToString(CultureInfo.InvariantCulture));
                 }
                 else if (articleGroups.Intersect(ArticleGroup.SignalModules).Any())
@@ -178,11 +182,15 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.S7ImportHelper
 
         /// <summary>
         /// Looks up the front connector that matches the connection technology and attaches it to
-        /// the module as an accessory. It returns the created accessory.
+        /// the module as an accessory. It returns the created accessory, or null when none is found.
         /// </summary>
         private static Article SetFrontConnector(IProductService productService, Module currentModule, ISolutionGraph solutionGraph, Device currentDevice, Slot slot, string connectionTechnology, CultureInfo currentCulture)
         {
             var frontConnectorMlfb = HwConfigImportHelper.GetMlfbByCatalogItem(productService, currentModule, solutionGraph, GetConnectionTechnolgyFrontConnectorGroup(connectionTechnology), currentDevice, slot, currentCulture);
+            if (frontConnectorMlfb == null)
+            {
+                return null;
+            }
             return solutionGraph.CreateAccessory(currentModule, frontConnectorMlfb.ToString(CultureInfo.InvariantCulture));
         }
 

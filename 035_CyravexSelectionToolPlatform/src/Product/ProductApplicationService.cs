@@ -65,10 +65,11 @@ namespace Cyravex.SelectionTool.Platform.Product
         public IEnumerable<string> GetModules(Device device, ISolutionGraph solutionGraph)
         {
             // An iterator, so nothing runs until enumeration; on a missing graph or device type
-            // the caller first receives a single null and enumeration then carries on below.
+            // the caller receives a single null and enumeration then ends.
             if (solutionGraph == null || device?.DeviceTypeId == null || string.IsNullOrEmpty(device.DeviceTypeId))
             {
                 yield return null;
+                yield break;
             }
 
             // Fixes the output order: modules come back in this list's order, not database order,
@@ -111,8 +112,8 @@ namespace Cyravex.SelectionTool.Platform.Product
                 "SitopAccessoryConfigurator"
             };
 
-            // Stops a null device here; a device whose type id is null or empty still goes on to
-            // the database lookup after the null above.
+            // Stops a null device here; a device whose type id is null or empty has already
+            // ended enumeration after the null above.
             if (device == null)
                 yield break;
 

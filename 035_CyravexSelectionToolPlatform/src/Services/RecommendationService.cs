@@ -144,10 +144,15 @@ namespace Cyravex.SelectionTool.Platform.Services
         /// </returns>
         public IEnumerable<CatalogItem> GetRecommendationForIdentifiables(IEnumerable<string> identifiables, ISolutionGraph solutionGraph)
         {
+            if (identifiables == null)
+            {
+                return null;
+            }
+
             // Targets from all identifiables are merged and ranked again as a whole. The
             // per-family cap in the next step then keeps the best-ranked targets across all
             // sources.
-            var recommendationTargets = OrderRecommendationTargets(identifiables?.SelectMany(identifiable => GetRecommendationTargets(identifiable, solutionGraph))).ToList();
+            var recommendationTargets = OrderRecommendationTargets(identifiables?.SelectMany(identifiable => GetRecommendationTargets(identifiable, solutionGraph) ?? Enumerable.Empty<RecommendationTarget>())).ToList();
             // A target reached from several sources fills only one slot, and each family keeps at
             // most MaxRecommendationCount targets.
             recommendationTargets = ShrinkResultByTargetFamily(recommendationTargets);
@@ -166,7 +171,7 @@ namespace Cyravex.SelectionTool.Platform.Services
             // Device type ids and article Mlfb values both act as sources, each capped before the
             // family cap. The count is taken before catalog lookup, so it can exceed the number of
             // items returned when lookups fail.
-            var recommendationTargets = devices.Concat(articles).SelectMany(deviceTypeId => GetRecommendationTargets(deviceTypeId, solutionGraph)).ToList();
+            var recommendationTargets = devices.Concat(articles).SelectMany(deviceTypeId => GetRecommendationTargets(deviceTypeId, solutionGraph) ?? Enumerable.Empty<RecommendationTarget>()).ToList();
             recommendationTargets = ShrinkResultByTargetFamily(recommendationTargets);
             return recommendationTargets.Count;
         }

@@ -45,14 +45,14 @@ namespace Cyravex.SelectionTool.Platform.Services.WebPromises
             try
             {
                 // Deserialize the response
-                var obj = Activator.CreateInstance(objectType);
+                object obj;
                 // The string is encoded as UTF-16, and the JSON reader detects that encoding from
                 // the bytes.
                 using (var ms = new MemoryStream(Encoding.Unicode.GetBytes(json)))
                 {
                     // Dictionaries are read as plain JSON objects. Dates use the sortable "s"
                     // pattern, yyyy-MM-ddTHH:mm:ss.
-                    var dataContractJsonSerializer = new DataContractJsonSerializer(obj.GetType(), new DataContractJsonSerializerSettings { UseSimpleDictionaryFormat = true, DateTimeFormat = new DateTimeFormat("s") });
+                    var dataContractJsonSerializer = new DataContractJsonSerializer(objectType, new DataContractJsonSerializerSettings { UseSimpleDictionaryFormat = true, DateTimeFormat = new DateTimeFormat("s") });
                     obj = dataContractJsonSerializer.ReadObject(ms);
                 }
 

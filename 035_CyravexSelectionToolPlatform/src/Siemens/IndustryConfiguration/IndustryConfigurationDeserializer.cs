@@ -117,7 +117,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.IndustryConfiguration
             var articles = new[] {"S7_1500", "ET200_SP", "ET200_PRO"};
             // For these device types the order number of the group names the CPU. An order number
             // containing "." is stored as a device property and no article is created from it.
-            if (articles.Contains(device.DeviceTypeId))
+            if (articles.Contains(device.DeviceTypeId) && childElement.GetAttributeValue(ComponentElement.Xml.Attributes.OrderNo) != null)
             {
                 string orderNo = childElement.GetAttributeValue(ComponentElement.Xml.Attributes.OrderNo);
                 if (!orderNo.Contains("."))

@@ -183,8 +183,10 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
 						_connected = false;
 						_isConnectionBroken = true;
 						_isMember = false;
-						// Returning here skips LoadServices, so the cache, settings and product
-						// service stay unset on this instance.
+						// The SOAP client is dropped, and the cache, settings and product service
+						// are still loaded before returning.
+						_service = null;
+						LoadServices();
 						return;
 					}
 				}
@@ -279,7 +281,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
 			}
 			catch (Exception innerException)
 			{
-				_logger.Warning(new Exception("Internet connection is broken. Look at inner exception.", innerException), this);
+				Logger.Warning(new Exception("Internet connection is broken. Look at inner exception.", innerException), this);
 				return false;
 			}
 			finally

@@ -214,6 +214,11 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
                     return;
                 }
 
+                if (file.Content == null)
+                {
+                    return;
+                }
+
                 string rootPath = Path.GetFullPath(GetTiaTemporaryRootPath());
                 // The server's project name becomes the file name, so a name of "Pump" gives
                 // "<temp>\TiaSelectionProjects\Pump.tiacloud". FileMode.Create overwrites an
@@ -505,10 +510,11 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
             try
             {
                 HttpWebRequest request = DefineRequest(CloseSolutionUrl, resultType: ServerResultTypes.Json);
-                // The response is not disposed here, so the connection stays open until it is
-                // collected. Unlike the other calls, failures are rethrown to the caller after
-                // they are logged.
-                request.GetResponse();
+                // The response is disposed right away, since its body is not used. Unlike the
+                // other calls, failures are rethrown to the caller after they are logged.
+                using (request.GetResponse())
+                {
+                }
             }
             catch (WebException webException)
             {

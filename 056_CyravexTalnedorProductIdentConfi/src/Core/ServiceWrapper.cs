@@ -217,6 +217,10 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Core
             foreach (var dataRow in rowsArticles)
             {
                 var cells = _data.GetCells(dataRow, true).ToList();
+                if (cells.Count < 2)
+                {
+                    continue;
+                }
                 var articleMlfb = cells[1];
                 _data.AddEntries(result, articleMlfb, cells.Skip(2));
             }
@@ -237,6 +241,10 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Core
             foreach (var dataRow in rowsGroups)
             {
                 var cells = _data.GetCells(dataRow, true).ToList();
+                if (cells.Count < 3)
+                {
+                    continue;
+                }
                 var group1 = cells[1];
                 var group2 = cells[2];
 
@@ -261,6 +269,10 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Core
                 2))
             {
                 var cells = _data.GetCells(dataRow, true).ToList();
+                if (cells.Count < 2)
+                {
+                    continue;
+                }
 
                 var articles = GetArticlesForGroup(cells[1]);
                 var specialGroups = cells.Skip(2).Where(cell => IdentData.SpecialGroupsList.Contains(cell)).ToList();
@@ -343,6 +355,10 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Core
             foreach (var dataRow in dataRows)
             {
                 var cells = _data.GetCells(dataRow, true).ToList();
+                if (cells.Count < 3)
+                {
+                    continue;
+                }
 
                 var groupsTuple = CreateGroupTuple(cells[1], cells[2]);
 

@@ -39,6 +39,14 @@ namespace Cyravex.Business.SelectionTool.Specific.Tests
         }
 
         [Fact]
+        public void Et200AlCentralAndExtensionRacksTakeTheirOwnPositions()
+        {
+            var racks = IoSystems.Al.Helper.CreateConcreteRacksAndSlots(_graph.CreateDevice(Project, "AL", "ET200AL"), _graph);
+
+            Assert.Equal(new[] { "Central:0", "Extension:1" }, racks.Select(r => r.RackType + ":" + RackHelper.GetRackPosition(_graph, r)).OrderBy(r => r));
+        }
+
+        [Fact]
         public void IoLinkMasterConnectsDevicesOnItsFreePorts()
         {
             var rack = Psu8600Helper.CreateRackAndSlots(_graph, _graph.CreateDevice(Project, "M", "ET200SP"));

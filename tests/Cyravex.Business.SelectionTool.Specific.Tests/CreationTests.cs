@@ -72,6 +72,19 @@ namespace Cyravex.Business.SelectionTool.Specific.Tests
         }
 
         [Fact]
+        public void IoLinkSlaveOfADeviceWithAnEmptyFirstSlotIsItsFirstModule()
+        {
+            var rack = Psu8600Helper.CreateRackAndSlots(_graph, _graph.CreateDevice(Project, "M", "ET200SP"));
+            var master = _graph.CreateModule(_graph.GetSlots(rack).First(), "MASTER");
+            var device = _graph.CreateDevice(Project, "D", "IoLinkDevice");
+            var slave = _graph.CreateModule(_graph.CreateSlots(_graph.CreateRack(device, "RACK"), new[] { "1", "2" }).Last(), "SLAVE");
+
+            IoLinkCommandAndRuleHelper.CreateMasterSlaveIoLinkConnection(master, "0", device, _graph);
+
+            Assert.Same(slave, IoLinkCommandAndRuleHelper.GetIoLinkSlaves(_graph, master).Single());
+        }
+
+        [Fact]
         public void ProfibusOffersTheAddressesNotTakenOnTheNetwork()
         {
             var network = SolutionFactory.CreateNetwork("Profibus");

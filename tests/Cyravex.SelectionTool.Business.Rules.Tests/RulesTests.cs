@@ -154,6 +154,20 @@ namespace Cyravex.SelectionTool.Business.Rules.Tests
         }
 
         [Fact]
+        public void ScalanceXM400WithOnlyFunctionExtenderRacksPassesTheFunctionExtenderRule()
+        {
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "P1");
+            var device = graph.CreateDevice(graph.GetProjects(graph.GetSolution()).Single(), "D1", "ScalanceXM400");
+            var extender = graph.CreateRack(device, "9AE4140-2AA00");
+            var facts = new object[] { device, new RulePassedFact<ScalanceXM400.Auto.NotExistsRackAutoRule>(), new RulePassedFact<ScalanceXM400.Auto.SetRackInfoAutoRule>() };
+
+            var engine = Fire(graph, facts, new CreateDeviceGraphRule(), new ScalanceXM400.Auto.FunctionExtenderAutoRule());
+
+            Assert.Single(engine.Facts.OfType<IRulePassedFact<ScalanceXM400.Auto.FunctionExtenderAutoRule>>());
+            Assert.Equal(0, RackHelper.GetRackPosition(graph, extender));
+        }
+
+        [Fact]
         public void EveryEt200SDeviceWithAModuleLackingATerminalModuleIsReported()
         {
             var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "P1");

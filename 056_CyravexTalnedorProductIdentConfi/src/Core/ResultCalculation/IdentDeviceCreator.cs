@@ -568,7 +568,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Core.ResultCalculation
                 // already connected to this communication module.
                 var ioLinkDevices = incomingConnections.Select(connection => connection.Source).OfType<Device>();
                 var sourceModules = ioLinkDevices.SelectMany(ioLinkDevice => IoLinkBusinessHelper.GetModulesInSlots(ioLinkDevice, ResultCalculator.ResultSolutionGraph));
-                var availableAddressSpace = IoLinkBusinessHelper.GetAvailableAddressSpace(ResultCalculator.ServiceWrapper.ProductService, communicationModule, sourceModules.Select(article => article.Mlfb));
+                var availableAddressSpace = IoLinkBusinessHelper.GetAvailableAddressSpace(ResultCalculator.ServiceWrapper.ProductService, communicationModule, sourceModules.Where(article => article != null).Select(article => article.Mlfb));
                 var neededAddressSpace = IoLinkBusinessHelper.GetAddressSpace(ResultCalculator.ServiceWrapper.ProductService, sourceArticle?.Mlfb);
 
                 if (availableAddressSpace >= neededAddressSpace)

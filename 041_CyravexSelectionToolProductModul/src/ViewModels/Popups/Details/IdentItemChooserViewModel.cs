@@ -114,7 +114,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
                                                        .SelectMany(ioLinkDevice => IoLinkBusinessHelper
                                                                        .GetModulesInSlots(ioLinkDevice, ServiceHelper.SolutionGraph));
 
-            ValueWithUnit available = IoLinkBusinessHelper.GetAvailableAddressSpace(ServiceHelper.ProductService, _communicationModule, modules.Select(article => article.Mlfb));
+            ValueWithUnit available = IoLinkBusinessHelper.GetAvailableAddressSpace(ServiceHelper.ProductService, _communicationModule, modules.Where(article => article != null).Select(article => article.Mlfb));
 
             ValueWithUnit needed = IoLinkBusinessHelper.GetAddressSpace(ServiceHelper.ProductService, reader.Mlfb);
 

@@ -25,6 +25,13 @@ namespace Cyravex.Business.SelectionTool.Model
 			// Set again here so a deserialized instance has the same Type as one built with the
 			// public constructor.
 			Type = "ConfigurationOptionContainer";
+			foreach (SerializationEntry entry in info)
+			{
+				if (entry.Name == "ConfigurationOptionsInitialized")
+				{
+					ConfigurationOptionsInitialized = info.GetBoolean("ConfigurationOptionsInitialized");
+				}
+			}
 		}
 
 		[Persistent]
@@ -48,6 +55,17 @@ namespace Cyravex.Business.SelectionTool.Model
 				throw new ArgumentException("obj is not of type ConfigurationOptionContainer");
 			}
 			base.Update(obj);
+		}
+
+		protected override void GetObjectData(SerializationInfo info, StreamingContext context)
+		{
+			if (info == null)
+			{
+				throw new ArgumentNullException(nameof(info));
+			}
+
+			base.GetObjectData(info, context);
+			info.AddValue("ConfigurationOptionsInitialized", ConfigurationOptionsInitialized);
 		}
 	}
 }

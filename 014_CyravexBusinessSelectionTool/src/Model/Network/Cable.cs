@@ -21,7 +21,19 @@ namespace Cyravex.Business.SelectionTool.Model.Network
         }
 
         protected Cable(SerializationInfo info, StreamingContext context) : base(info, context)
-        {}
+        {
+            foreach (SerializationEntry entry in info)
+            {
+                if (entry.Name == "NetworkingPositionY")
+                {
+                    _networkingPositionY = (double?)info.GetValue("NetworkingPositionY", typeof(double?));
+                }
+                else if (entry.Name == "NetworkingVisibility")
+                {
+                    _networkingVisibility = info.GetBoolean("NetworkingVisibility");
+                }
+            }
+        }
 
         #region Overrides of GraphElement
 
@@ -43,6 +55,8 @@ namespace Cyravex.Business.SelectionTool.Model.Network
                 throw new System.ArgumentNullException("info");
             }
             base.GetObjectData(info, context);
+            info.AddValue("NetworkingPositionY", _networkingPositionY);
+            info.AddValue("NetworkingVisibility", _networkingVisibility);
         }
 
         #endregion

@@ -31,7 +31,7 @@ namespace Cyravex.Business.SelectionTool.Model.Network
 		{
 			Type = "WirelessLan";
 			// New instances start visible. Deserialized instances skip this constructor, so the
-			// value comes from the base serialization.
+			// value comes from the serialization data.
 			NetworkingVisibility = true;
 		}
 
@@ -44,6 +44,17 @@ namespace Cyravex.Business.SelectionTool.Model.Network
 		protected WirelessLan(SerializationInfo info, StreamingContext context)
 			: base(info, context)
 		{
+			foreach( SerializationEntry entry in info )
+			{
+				if( entry.Name == "NetworkingPositionY" )
+				{
+					_networkingPositionY = (double?)info.GetValue( "NetworkingPositionY", typeof( double? ) );
+				}
+				else if( entry.Name == "NetworkingVisibility" )
+				{
+					_networkingVisibility = info.GetBoolean( "NetworkingVisibility" );
+				}
+			}
 		}
 
 		#endregion
@@ -59,9 +70,10 @@ namespace Cyravex.Business.SelectionTool.Model.Network
 			SerializationInfo info,
 			StreamingContext context )
 		{
-			// Only the base data is written; this class adds no fields of its own.
 			if( info == null ) throw new ArgumentNullException( "info" );
 			base.GetObjectData( info, context );
+			info.AddValue( "NetworkingPositionY", _networkingPositionY );
+			info.AddValue( "NetworkingVisibility", _networkingVisibility );
 		}
 
 		#endregion		

@@ -3,6 +3,7 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Graph;
+using Cyravex.Runtime.Serialization;
 using Xunit;
 
 namespace Cyravex.Business.SelectionTool.Tests
@@ -43,6 +44,41 @@ namespace Cyravex.Business.SelectionTool.Tests
             var reloadedInterface = reloaded.GetIdentifiable<NetworkInterface>(ni.Id);
             Assert.Equal("192.168.0.1", reloadedInterface.Address);
             Assert.Equal(AggregationType.Hard, reloaded.GetDirectOutgoingConnections(reloadedInterface).Single().Aggregation);
+        }
+
+        [Fact]
+        public void BinarySavedSolutionGraphKeepsOptionsConnectorsAndMedia()
+        {
+            // The industry configuration keeps the solution graph in this binary form.
+            Project project;
+            var graph = SolutionGraphTests.NewGraph(out project);
+            var container = SolutionFactory.CreateConfigurationOptionContainer();
+            ConfigurationOptionHelper.AddConfigurationOptionContainer(graph, graph.GetSolution(), container);
+            var baseOption = SolutionFactory.CreateBaseConfigurationOption("Base", "Base note");
+            ConfigurationOptionHelper.AddConfigurationOption(graph, baseOption);
+            container.ConfigurationOptionsInitialized = true;
+            var plug = SolutionFactory.CreateConnector("Plug");
+            graph.AddNode(plug);
+            var cable = SolutionFactory.CreateCable("CABLE", 5);
+            cable.NetworkingPositionY = 12.5;
+            graph.AddNode(cable);
+            var wirelessLan = SolutionFactory.CreateWirelessLan();
+            wirelessLan.NetworkingPositionY = 7.5;
+            graph.AddNode(wirelessLan);
+
+            var reloaded = SerializationHelper.Deserialize<ISolutionGraph>(SerializationHelper.Serialize(graph));
+
+            var reloadedOption = reloaded.GetIdentifiable<ConfigurationOption>(baseOption.Id);
+            Assert.True(reloadedOption.IsBaseOption);
+            Assert.Equal("Base note", reloadedOption.Note);
+            Assert.True(reloaded.GetIdentifiable<ConfigurationOptionContainer>(container.Id).ConfigurationOptionsInitialized);
+            Assert.Equal(ConnectorTypes.Plug, reloaded.GetIdentifiable<Connector>(plug.Id).ConnectorType);
+            var reloadedCable = reloaded.GetIdentifiable<Cable>(cable.Id);
+            Assert.True(reloadedCable.NetworkingVisibility);
+            Assert.Equal(12.5, reloadedCable.NetworkingPositionY);
+            var reloadedWirelessLan = reloaded.GetIdentifiable<WirelessLan>(wirelessLan.Id);
+            Assert.True(reloadedWirelessLan.NetworkingVisibility);
+            Assert.Equal(7.5, reloadedWirelessLan.NetworkingPositionY);
         }
     }
 }

@@ -70,5 +70,21 @@ namespace Cyravex.Business.SelectionTool.Tests
             Assert.False(graph.ExistsIdentifiable(network));
             Assert.Throws<GraphException>(() => graph.Remove(second, true));
         }
+
+        [Fact]
+        public void InsertedSlotAfterTheLastSlotIsAppended()
+        {
+            Project project;
+            var graph = NewGraph(out project);
+            Slot slot;
+            NewDeviceWithModule(graph, project, "D1", out slot);
+            var rack = graph.GetRack(slot);
+            var appended = SolutionFactory.CreateSlot();
+
+            RackHelper.InsertSlot(graph, rack, 3, appended);
+
+            Assert.Equal(new[] { 0, 1, 2, 3 }, graph.GetSlots(rack).Select(s => s.SlotPositionInRack).OrderBy(p => p));
+            Assert.Same(rack, appended.Target);
+        }
     }
 }

@@ -59,6 +59,16 @@ namespace Cyravex.Business.SelectionTool.Tests
         }
 
         [Fact]
+        public void SpinnerOptionWithEqualConditionComparesTheValues()
+        {
+            var spinner = new SpinnerOption("S", "Voltage", null, "0", "100", SpinnerOption.PropertyValues.ValueConditions.Equal);
+            spinner.Value = "24";
+
+            Assert.True(spinner.CheckValue(24));
+            Assert.False(spinner.CheckValue(12));
+        }
+
+        [Fact]
         public void GraphPathPropertiesAreStoredAsScalarDictionariesAndReadBack()
         {
             var association = new IdentifiableAssociation();

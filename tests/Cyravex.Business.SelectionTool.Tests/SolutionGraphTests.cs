@@ -86,5 +86,19 @@ namespace Cyravex.Business.SelectionTool.Tests
             Assert.Equal(new[] { 0, 1, 2, 3 }, graph.GetSlots(rack).Select(s => s.SlotPositionInRack).OrderBy(p => p));
             Assert.Same(rack, appended.Target);
         }
+
+        [Fact]
+        public void RacksSortByTheirPositionInTheDevice()
+        {
+            Project project;
+            var graph = NewGraph(out project);
+            var device = graph.CreateDevice(project, "D1", "S7400");
+            var second = SolutionFactory.CreateRack("RACK-2");
+            var first = SolutionFactory.CreateRack("RACK-1");
+            DeviceHelper.AddRack(graph, device, second, 1);
+            DeviceHelper.AddRack(graph, device, first, 0);
+
+            Assert.Equal(new[] { "RACK-1", "RACK-2" }, DeviceHelper.GetRacks(graph, device, true).Select(r => r.Mlfb));
+        }
     }
 }

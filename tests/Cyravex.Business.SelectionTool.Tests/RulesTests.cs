@@ -69,6 +69,13 @@ namespace Cyravex.Business.SelectionTool.Tests
         }
 
         [Fact]
+        public void ShortOrderNumberIsLeftAsItIsForTheTst()
+        {
+            Assert.Equal("6ES7", Mlfbs.FormatMlfbForTst("6ES7"));
+            Assert.Equal("6ES7390-1AE80-0AA0", Mlfbs.FormatMlfbForTst("6ES73901AE800AA0"));
+        }
+
+        [Fact]
         public void GraphPathPropertiesAreStoredAsScalarDictionariesAndReadBack()
         {
             var association = new IdentifiableAssociation();

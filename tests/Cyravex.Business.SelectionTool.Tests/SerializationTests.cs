@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Model.Helper;
@@ -79,6 +81,22 @@ namespace Cyravex.Business.SelectionTool.Tests
             var reloadedWirelessLan = reloaded.GetIdentifiable<WirelessLan>(wirelessLan.Id);
             Assert.True(reloadedWirelessLan.NetworkingVisibility);
             Assert.Equal(7.5, reloadedWirelessLan.NetworkingPositionY);
+        }
+
+        [Fact]
+        public void ReplacingOrderNumbersKeepsTheOldProjectConversionOfUnstoredSelections()
+        {
+            Project project;
+            var graph = SolutionGraphTests.NewGraph(out project);
+            var stored = graph.CreateDevice(project, "P1", DeviceTypes.PlantConfigurations.PlantConfiguration);
+            UserSelectionPersistenceHelper.SetUserSelectionsProperty(stored, "S.Cpu:OLD;");
+            var old = graph.CreateDevice(project, "P2", DeviceTypes.PlantConfigurations.PlantConfiguration);
+            var converted = new[] { new KeyValuePair<string, string>("S.Cpu", "CPU") };
+
+            UserSelectionPersistenceHelper.ReplaceAllMlfbsInUserSelectionConfigurations(graph, new Dictionary<string, string> { { "OLD", "NEW" } });
+
+            Assert.Equal("S.Cpu:NEW;", UserSelectionPersistenceHelper.GetFormattedUserSelections(stored, "UserSelections"));
+            Assert.Equal(converted, UserSelectionPersistenceHelper.GetUserSelections(old, device => converted));
         }
     }
 }

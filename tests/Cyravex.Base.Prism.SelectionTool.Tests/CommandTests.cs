@@ -205,7 +205,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
         }
 
         [Fact]
-        public void AnAddedNetworkInterface_BringsItsPorts_OnlyOnce_AndOneWithoutPositionTakesTheHighest()
+        public void AnAddedNetworkInterface_BringsItsPorts_OnlyOnce_AndOneWithoutPositionTakesTheNext()
         {
             // Beneath the add network interface command.
             var networkInterface = SolutionFactory.CreateNetworkInterface("X1", "Profinet", 3, false);
@@ -217,7 +217,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
 
             var second = SolutionFactory.CreateNetworkInterface("X2", "Profinet", null, false);
             ArticleHelper.AddNetworkInterfaceAndPorts(_program.Graph, _program.Cpu, second, null);
-            Assert.Equal(3, second.PositionInArticle);
+            Assert.Equal(4, second.PositionInArticle);
         }
 
         [Fact]

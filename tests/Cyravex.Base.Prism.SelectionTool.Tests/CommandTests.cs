@@ -9,6 +9,7 @@ using Cyravex.Base.Prism.SelectionTool.Commands.Exceptions;
 using Cyravex.Base.Services;
 using Cyravex.Base.Text;
 using Cyravex.Base.ValueObjects.PatchGroups;
+using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
@@ -247,6 +248,22 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             connect.Network = null;
             connect.NetworkInterfaces.Add(SolutionFactory.CreateNetworkInterface("X3", "Profibus", 3, false));
             Assert.Throws<CommandException>(() => connect.CanExecute(null));
+        }
+
+        [Fact]
+        public void ANewNetworkName_SkipsEveryNumberTaken_AlsoPastNine()
+        {
+            // As the connect command names the network it creates for the interfaces.
+            var english = new CultureInfo("en");
+            var text = _program.Products.GetText("Ethernet", english);
+            for (var number = 1; number <= 10; number++)
+            {
+                var network = SolutionFactory.CreateNetwork("Ethernet");
+                network.Name = text + "_" + number;
+                SolutionHelper.AddNetwork(_program.Graph, _program.Graph.GetSolution(), network);
+            }
+
+            Assert.Equal(text + "_11", SolutionProductHelper.CreateNetworkName(_program.Graph, _program.Products, "Ethernet", english));
         }
 
         [Fact]

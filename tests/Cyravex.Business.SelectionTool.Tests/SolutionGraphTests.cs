@@ -100,5 +100,24 @@ namespace Cyravex.Business.SelectionTool.Tests
 
             Assert.Equal(new[] { "RACK-1", "RACK-2" }, DeviceHelper.GetRacks(graph, device, true).Select(r => r.Mlfb));
         }
+
+        [Fact]
+        public void ARepluggedModuleWithItsOwnSlotsLeavesItsFormerSlot()
+        {
+            Project project;
+            var graph = NewGraph(out project);
+            Slot first;
+            var module = NewDeviceWithModule(graph, project, "D1", out first);
+            var rack = graph.GetRack(first);
+            ModuleHelper.AddSlot(graph, module, SolutionFactory.CreateSlot());
+            var added = SolutionFactory.CreateSlot();
+            RackHelper.InsertSlot(graph, rack, 3, added);
+
+            SlotHelper.RePlug(graph, added, module);
+            SlotHelper.RePlug(graph, first, module);
+
+            Assert.Same(first, graph.GetSlot(module));
+            Assert.Same(rack, added.Target);
+        }
     }
 }

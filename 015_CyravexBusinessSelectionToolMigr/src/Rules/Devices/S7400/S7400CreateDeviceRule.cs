@@ -8,7 +8,7 @@ using Cyravex.Rule;
 namespace Cyravex.Business.SelectionTool.Migration.Rules.Devices.S7400
 {
 	/// <summary>
-	/// Migrates every source device to the target selected in the S7-400 target choice.
+	/// Migrates every S7_400 source device to the target selected in the S7-400 target choice.
 	/// </summary>
 	public class S7400CreateDeviceRule: BaseS7x00CreateDeviceRule
 	{
@@ -59,10 +59,10 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Devices.S7400
 			}
 
 			Cyravex.Business.SelectionTool.Migration.Facts.MigrationSourceFact source = FactLocator.Resolve<MigrationSourceFact>( this ).FirstOrDefault();
-			foreach ( var device in source.Devices )
+			foreach ( var device in source.Devices.Where( device => device.DeviceTypeId == "S7_400" ) )
 			{
-				// Every device, including non-S7_400 ones, goes to the first selected target. Each
-				// gets its own name, resolved per device.
+				// Every S7_400 device goes to the first selected target. Each gets its own name,
+				// resolved per device.
 				MigrateToTargetDevices( migrationTargetChoice.Values.FirstOrDefault( item => item.IsSelected ).Id, device, GetSafeMigratedDeviceName( someOptionGroupFact, device ) );
 			}
 		}

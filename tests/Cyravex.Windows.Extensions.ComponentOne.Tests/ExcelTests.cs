@@ -67,5 +67,21 @@ namespace Cyravex.Windows.Extensions.ComponentOne.Tests
             Assert.Null(service.ReadFileInfo(_missing));
             Assert.Empty(service.ReadDataFromSheet(new ExcelSheetInfo("T", 1, 1), 0, 0));
         }
+
+        [Fact]
+        public void ReadingAMissingFileAsArrayInTheBackgroundReportsTheError()
+        {
+            var file = new ExcelFile();
+            var results = new List<ExcelResult>();
+            var done = new ManualResetEventSlim();
+            file.ReadCompleted += r => done.Set();
+
+            file.ReadFileAsync(new ReadExcelSettings(Formats.ArrayData, FileType.Excel, _missing, "T"), results.Add);
+
+            Assert.True(done.Wait(10000));
+            var result = Assert.Single(results);
+            Assert.NotNull(result.Exception);
+            Assert.Null(result.ResultArray);
+        }
     }
 }

@@ -2,6 +2,7 @@ using System.IO;
 using System.Net.Http;
 using System.Runtime.Serialization.Json;
 using System.Text;
+using Cyravex.TstCloud.Business;
 using Cyravex.TstCloud.Business.Web.Helpers;
 using Cyravex.TstCloud.Business.Web.Models;
 using Cyravex.TstCloud.Business.Web.Models.Statistics;
@@ -58,6 +59,18 @@ namespace Cyravex.TstCloud.Business.Web.Tests
 
             node.Children = null;
             Assert.Empty(node.Children);
+        }
+
+        [Fact]
+        public void Folder_IsSentWithTheFolderType()
+        {
+            var folder = new Folder { AccountId = "acc", FolderName = "Plants" };
+
+            var web = WebFolder.ConvertFrom(folder);
+
+            Assert.Equal("Folder", web.Type);
+            Assert.Equal(new WebBusinessObject(folder).Type, web.Type);
+            Assert.Equal("Plants", web.FolderName);
         }
 
         [Fact]

@@ -155,5 +155,40 @@ namespace Cyravex.FrameworkExtension.Graph.Tests
             Assert.Throws<XNodeException>(() => Node("x").AddEdge(edge));
             Assert.Throws<XNodeException>(() => a.AddEdge(new XEdge { Source = a }));
         }
+
+        [Fact]
+        public void XNodeUpdate_AddsOnlyTheEdgesItLacksAndForwardsTheirChanges()
+        {
+            var a = Node("a");
+            var held = Link(a, Node("b"));
+            var added = Link(a, Node("c"));
+            a.AddEdge(held);
+            var copy = Node("a");
+            copy.AddEdge(held, added);
+            var changes = new List<IXEdge>();
+            a.ObjectChanged += (s, e) => changes.Add(e.Source as IXEdge);
+
+            a.Update(copy);
+            changes.Clear();
+            added.Name = "link";
+
+            Assert.Equal(new[] { held, added }, a.Edges);
+            Assert.Equal(new IXEdge[] { added }, changes);
+        }
+
+        [Fact]
+        public void XNodeDeepClone_ForwardsChangesOfItsEdges()
+        {
+            Chain(out var a, out var b, out var c);
+            var copy = (XNode)b.DeepClone();
+            var changes = new List<IXEdge>();
+            copy.ObjectChanged += (s, e) => changes.Add(e.Source as IXEdge);
+
+            var edge = copy.Edges.First();
+            edge.Name = "link";
+            copy.RemoveEdge(AggregationType.All, edge);
+
+            Assert.Equal(new IXEdge[] { edge, null }, changes);
+        }
     }
 }

@@ -54,6 +54,24 @@ namespace Cyravex.Business.SelectionTool.Migration.Tests
         }
 
         [Fact]
+        public void ListSelectionCanBeCleared()
+        {
+            var list = MigrationFactory.CreateSingleSelectionListOption(Ids.ET200M_MigrationTargetChoice, "Target");
+            var first = MigrationFactory.CreateSelectionOption(Ids.ET200M_MigrationTarget_ET200MP, "MP");
+            var second = MigrationFactory.CreateSelectionOption(Ids.ET200S_MigrationTarget_ET200SP, "SP");
+            first.IsSelected = true;
+            list.AddValues(first, second);
+
+            first.IsSelected = false;
+            Assert.Null(list.SelectedOption);
+
+            list.SelectedOption = second;
+            list.SelectedOption = null;
+            Assert.False(second.IsSelected);
+            Assert.Null(list.SelectedOption);
+        }
+
+        [Fact]
         public void GroupsSortTheirOptionsAndLookupsReachIntoLists()
         {
             var group = MigrationFactory.CreateOptionGroup(Ids.General_Group, "General");

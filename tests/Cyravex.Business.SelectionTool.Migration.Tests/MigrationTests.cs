@@ -1,10 +1,13 @@
 using System;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Migration.Facts;
 using Cyravex.Business.SelectionTool.Migration.Helper;
 using Cyravex.Business.SelectionTool.Migration.Model;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
+using Cyravex.Logging;
 using Cyravex.Rule;
 using Xunit;
 
@@ -36,6 +39,27 @@ namespace Cyravex.Business.SelectionTool.Migration.Tests
             Assert.Null(((IntegerOption)general.GetIdentifiable(Ids.MigrationOption_MaxDeviceWidth)).Value);
             Assert.Null(MigrationRuleHelper.GetMigrationCandidates(engine));
             Assert.Throws<MigrationException>(() => MigrationRuleHelper.GetRulesForDeviceType("S7_200").ToList());
+        }
+
+        [Fact]
+        public void AnS7300TargetMigratesOnlyTheS7300Stations()
+        {
+            var engine = new RulesEngine();
+            MigrationRuleHelper.GetRulesForDeviceType("S7_300").ToList().ForEach(engine.AddRule);
+            engine.AddGlobal(_graph);
+            engine.AddGlobal(Catalogue.Products);
+            engine.AddGlobal(new InfoManager());
+            engine.AddGlobal(new Logger(null, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log"), "1"));
+            engine.AddGlobal(new CultureInfo("en"));
+            engine.Assert(new MigratedSolutionGraphFact());
+            var station = AddDevice("Line 1", "S7_300");
+            MigrationRuleHelper.AddDevicesToMigrationEngine(engine, new[] { station, AddDevice("Remote", "ET200_M") });
+            MigrationRuleHelper.CreateOptionGroupsFact(engine);
+
+            MigrationRuleHelper.FireAllRules(engine, FireRulesTypes.OptionsOnly);
+            MigrationRuleHelper.FireAllRules(engine, FireRulesTypes.MigrateDevices);
+
+            Assert.Same(station, MigrationRuleHelper.GetMigrationCandidates(engine).Single().Source);
         }
 
         [Fact]

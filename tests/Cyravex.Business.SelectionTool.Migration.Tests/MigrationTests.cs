@@ -5,6 +5,7 @@ using System.Linq;
 using Cyravex.Business.SelectionTool.Migration.Facts;
 using Cyravex.Business.SelectionTool.Migration.Helper;
 using Cyravex.Business.SelectionTool.Migration.Model;
+using Cyravex.Business.SelectionTool.Migration.Rules.Devices.Global;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Logging;
@@ -39,6 +40,23 @@ namespace Cyravex.Business.SelectionTool.Migration.Tests
             Assert.Null(((IntegerOption)general.GetIdentifiable(Ids.MigrationOption_MaxDeviceWidth)).Value);
             Assert.Null(MigrationRuleHelper.GetMigrationCandidates(engine));
             Assert.Throws<MigrationException>(() => MigrationRuleHelper.GetRulesForDeviceType("S7_200").ToList());
+        }
+
+        [Fact]
+        public void OptionsPhaseOffersTheMigratedDeviceName()
+        {
+            var engine = new RulesEngine();
+            engine.AddRule(new MigratedDeviceNameRule());
+            engine.AddGlobal(_graph);
+            engine.AddGlobal(Catalogue.Products);
+            engine.AddGlobal(new CultureInfo("en"));
+            MigrationRuleHelper.AddDevicesToMigrationEngine(engine, new[] { AddDevice("Line 1", "S7_300") });
+            var options = MigrationRuleHelper.CreateOptionGroupsFact(engine);
+
+            MigrationRuleHelper.FireAllRules(engine, FireRulesTypes.OptionsOnly);
+
+            var name = (TextOption)options.OptionGroups.Single().GetIdentifiable(Ids.MigrationOption_MigratedDeviceName);
+            Assert.StartsWith("Line 1", name.Value);
         }
 
         [Fact]

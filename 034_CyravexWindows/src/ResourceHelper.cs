@@ -17,7 +17,7 @@ namespace Cyravex.Windows
             Style style = resources[resourceName] as Style;
             // Matching is by dependency property name only, so the first setter whose property has
             // that name wins regardless of owner type.
-            var setter = style?.Setters.Cast<Setter>().FirstOrDefault(s => s.Property.Name == propertyName);
+            var setter = style?.Setters.OfType<Setter>().FirstOrDefault(s => s.Property.Name == propertyName);
 
             return setter?.Value;
         }

@@ -64,6 +64,23 @@ namespace Cyravex.Tests
         }
 
         [Fact]
+        public void BreathFirstSearch_YieldsAnEdgeReachedOverTwoPathsOnce()
+        {
+            // a -> b -> d -> e, a -> c -> d
+            var graph = CreateTree(out var a, out var b, out var c, out var d);
+            var e = new Node { Name = "e" };
+            graph.AddNode(e);
+            var factory = new GraphFactory();
+            graph.AddEdge(factory.CreateEdge(c, d));
+            graph.AddEdge(factory.CreateEdge(d, e));
+
+            var edges = BreathFirstSearch.OutgoingEdges(graph, a).ToList();
+
+            Assert.Equal(5, edges.Count);
+            Assert.Equal(edges.Distinct().Count(), edges.Count);
+        }
+
+        [Fact]
         public void Aggregation_FiltersEdgesAndCountsUnsetAsComposite()
         {
             var graph = CreateTree(out var a, out var b, out var c, out var d);

@@ -81,6 +81,16 @@ namespace Cyravex.Tests
         }
 
         [Fact]
+        public void GenericBreathFirstSearch_YieldsEachValueNodeOnce()
+        {
+            // 1 -> 2 -> 4, 1 -> 3 -> 4, 4 -> 1
+            var children = new Dictionary<int, int[]> { { 1, new[] { 2, 3 } }, { 2, new[] { 4 } }, { 3, new[] { 4 } }, { 4, new[] { 1 } } };
+            var search = new Algorithms.BreathFirstSearch<int, object>(n => children[n]);
+
+            Assert.Equal(new[] { 1, 2, 3, 4 }, search.SearchOutgoing(1, null).Take(10));
+        }
+
+        [Fact]
         public void Aggregation_FiltersEdgesAndCountsUnsetAsComposite()
         {
             var graph = CreateTree(out var a, out var b, out var c, out var d);

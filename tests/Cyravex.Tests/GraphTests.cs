@@ -174,6 +174,18 @@ namespace Cyravex.Tests
         }
 
         [Fact]
+        public void BinarySerialization_KeepsTheFreePropertiesOfANode()
+        {
+            var node = new Node { Name = "a" };
+            node.Properties.SetKeyValue("Color", "red");
+
+            var read = (Node)node.DeepClone();
+
+            Assert.Equal("a", read.Name);
+            Assert.Equal("red", read.Properties["Color"]);
+        }
+
+        [Fact]
         public void GraphElement_RejectsNonScalarPropertiesAndReportsChanges()
         {
             var node = new Node();

@@ -99,6 +99,28 @@ namespace Cyravex.Tests
             Assert.Equal(new[] { "any InitialState", "any State", "open", "any InputKeyValuesState", "input" }, log);
         }
 
+        static int _staticCalls;
+
+        static void CountStatic(State.State state)
+        {
+            _staticCalls++;
+        }
+
+        [Fact]
+        public void Subscriptions_OfAStaticMethod_AreMatchedAgain()
+        {
+            var machine = Build(out var open, out var input, new List<string>());
+            _staticCalls = 0;
+
+            machine.Subscribe<State.State>(CountStatic);
+            machine.Subscribe<State.State>(CountStatic);
+            machine.Process();
+            machine.Unsubscribe<State.State>(CountStatic);
+            machine.Process(new Order { Weight = 4 });
+
+            Assert.Equal(1, _staticCalls);
+        }
+
         [Fact]
         public void EventBasedTransition_MovesOnlyFromItsSource()
         {

@@ -91,6 +91,17 @@ namespace Cyravex.Tests
         }
 
         [Fact]
+        public void GraphPath_WithSeveralTerms_ReturnsTheLastTermsElement()
+        {
+            var graph = CreateTree(out var a, out var b, out var c, out var d);
+
+            var found = Graph.GraphPathValues.GraphPathHelper<IGraph, INode, IEdge>.GetGraphElements(
+                graph, "GraphPath{G{Id=" + a.Id + "} G{Id=" + b.Id + "}}", null);
+
+            Assert.Same(b, found.Single());
+        }
+
+        [Fact]
         public void Aggregation_FiltersEdgesAndCountsUnsetAsComposite()
         {
             var graph = CreateTree(out var a, out var b, out var c, out var d);

@@ -102,6 +102,17 @@ namespace Cyravex.Tests
         }
 
         [Fact]
+        public void GraphPath_EdgeTerm_ReadsTypeApartFromTargetType()
+        {
+            var graph = CreateTree(out var a, out var b, out var c, out var d);
+
+            var found = Graph.GraphPathValues.GraphPathHelper<IGraph, INode, IEdge>.GetGraphElements(
+                graph, "GraphPath{E{TargetType='Node' Type='Edge'}}", null);
+
+            Assert.Equal(3, found.Count());
+        }
+
+        [Fact]
         public void Aggregation_FiltersEdgesAndCountsUnsetAsComposite()
         {
             var graph = CreateTree(out var a, out var b, out var c, out var d);

@@ -302,12 +302,8 @@ namespace Cyravex.Units
 
         public override int GetHashCode()
         {
-            unchecked
-            {
-                // 397 is a prime multiplier that spreads the unit hash before the value hash is
-                // XORed in; unchecked lets the product wrap instead of throwing.
-                return (NumberUnit.GetHashCode() * 397) ^ _value.GetHashCode();
-            }
+            // Equal numbers in convertible units must share a hash, so the base hash is used.
+            return base.GetHashCode();
         }
 
         internal static NumberUnit GetMultiplicationData(Unit lhs, Unit rhs)

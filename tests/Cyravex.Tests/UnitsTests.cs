@@ -20,6 +20,14 @@ namespace Cyravex.Tests
         }
 
         [Fact]
+        public void ScaledUnits_ConvertWithTheirFactorToTheBaseUnit()
+        {
+            Assert.Equal(1, ValueWithUnit.Create(1000, Unit.HectoPascal).AsUnit(Unit.Bar).AsDouble(), 10);
+            Assert.Equal(1, ValueWithUnit.Create(60, Unit.KelvinPerMinute).AsUnit(Unit.KelvinPerSecond).AsDouble(), 10);
+            Assert.Equal(1, ValueWithUnit.Create(3600, Unit.CelsiusPerHour).AsUnit(Unit.KelvinPerSecond).AsDouble(), 10);
+        }
+
+        [Fact]
         public void Symbols_ParseToTheirUnit_IncludingSynonyms()
         {
             Assert.Same(Unit.SquareMeter, Unit.ParseSymbol("m2"));

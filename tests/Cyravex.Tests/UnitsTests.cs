@@ -28,6 +28,14 @@ namespace Cyravex.Tests
         }
 
         [Fact]
+        public void VoltTimesAmpere_GivesWatt()
+        {
+            var power = ValueWithUnit.Create(24, Unit.Volt) * ValueWithUnit.Create(2, Unit.Ampere);
+
+            Assert.Equal(48, power.AsUnit(Unit.Watt).AsDouble(), 10);
+        }
+
+        [Fact]
         public void Symbols_ParseToTheirUnit_IncludingSynonyms()
         {
             Assert.Same(Unit.SquareMeter, Unit.ParseSymbol("m2"));

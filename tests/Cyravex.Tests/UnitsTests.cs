@@ -36,6 +36,15 @@ namespace Cyravex.Tests
         }
 
         [Fact]
+        public void EqualValuesInOtherUnits_ShareAHashCode()
+        {
+            var set = new System.Collections.Generic.HashSet<ValueWithUnit> { ValueWithUnit.Create(1, Unit.KiloMeter) };
+
+            Assert.Equal(ValueWithUnit.Create(1, Unit.KiloMeter), ValueWithUnit.Create(1000, Unit.Meter));
+            Assert.Contains(ValueWithUnit.Create(1000, Unit.Meter), set);
+        }
+
+        [Fact]
         public void Symbols_ParseToTheirUnit_IncludingSynonyms()
         {
             Assert.Same(Unit.SquareMeter, Unit.ParseSymbol("m2"));

@@ -38,5 +38,13 @@ namespace Cyravex.Tests
             Assert.Throws<ArgumentException>(() => "ab".SplitOnSeperator());
             Assert.True(new NaturalStringComparer().Compare("a2", "a10") < 0);
         }
+
+        [Fact]
+        public void CreateName_CountsOnlyCopiesOfTheSameName()
+        {
+            var existing = new[] { "A", "A - Copy", "B A - Copy (2)" };
+
+            Assert.Equal("A - Copy (2)", NameHelper.CreateName("A", "Copy", existing));
+        }
     }
 }

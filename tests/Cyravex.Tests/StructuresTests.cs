@@ -67,6 +67,18 @@ namespace Cyravex.Tests
         }
 
         [Fact]
+        public void XmlRoundTrip_KeepsTheCategoryProperties()
+        {
+            var container = Build(out var category);
+            category.Properties.SetKeyValue("Order", "2");
+
+            var read = StructuredContextXmlSerializer.Deserialize(
+                StructuredContextXmlSerializer.Serialize(container).ToString(), new StructuredContextFactory());
+
+            Assert.Equal("2", read.FindCategoriesWithElements(e => e.Id == "1").Single().Properties["Order"]);
+        }
+
+        [Fact]
         public void PatchActions_AddAndRemoveAtTheirLocation()
         {
             var container = Build(out var category);

@@ -88,6 +88,23 @@ namespace Cyravex.Tests
         }
 
         [Fact]
+        public void FireAllRules_WithoutInitialAndFinalGroups_InsertsPassedFactsForRulesLeftOut()
+        {
+            using (var engine = new RulesEngine())
+            {
+                var passed = new PassedRule();
+                engine.AddRule(new ProduceRule());
+                engine.AddRule(passed);
+                var group = new RulesGroup("g", new NormalizedFunc<object>(o => true), new IRule[] { passed });
+                engine.AddGroup(group);
+
+                engine.FireAllRules(null, new[] { group }, null);
+
+                Assert.Equal(new IRule[] { passed }, engine.FiredRules);
+            }
+        }
+
+        [Fact]
         public void InvalidRegistrationsAndUpdates_Throw()
         {
             using (var engine = new RulesEngine())

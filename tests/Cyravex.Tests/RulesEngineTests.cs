@@ -105,6 +105,25 @@ namespace Cyravex.Tests
         }
 
         [Fact]
+        public void FireAllRules_WithARuleInTwoGroups_FiresItOnce()
+        {
+            using (var engine = new RulesEngine())
+            {
+                var passed = new PassedRule();
+                engine.AddRule(new ProduceRule());
+                engine.AddRule(passed);
+                var first = new RulesGroup("first", new NormalizedFunc<object>(o => true), new IRule[] { passed });
+                var second = new RulesGroup("second", new NormalizedFunc<object>(o => true), new IRule[] { passed });
+                engine.AddGroup(first);
+                engine.AddGroup(second);
+
+                engine.FireAllRules(new IRulesGroup[0], new[] { first, second }, new IRulesGroup[0]);
+
+                Assert.Equal(new IRule[] { passed }, engine.FiredRules);
+            }
+        }
+
+        [Fact]
         public void InvalidRegistrationsAndUpdates_Throw()
         {
             using (var engine = new RulesEngine())

@@ -42,5 +42,26 @@ namespace Cyravex.Tests
             Assert.Contains(_logger.Logs, l => l.LogType == LogTypes.Warning && l.LogText.Contains(".missing"));
             Assert.DoesNotContain(".missing", File.ReadAllText(_logger.LogPath));
         }
+
+        [Fact]
+        public void Logger_WithLogInConsol_WritesTheEntryToTheConsole()
+        {
+            File.WriteAllText(_folder + ".config",
+                "<LogConfiguration><Logger LogConfigName='Root' Path='' LogInfo='true' LogInConsol='true' LogInFile='false' /></LogConfiguration>");
+            _logger = new Logger(_folder + ".config", typeof(LoggingTests).Assembly);
+            var console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                _logger.Info("shown", this);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            Assert.Contains("shown", output.ToString());
+        }
     }
 }

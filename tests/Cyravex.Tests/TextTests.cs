@@ -46,5 +46,12 @@ namespace Cyravex.Tests
 
             Assert.Equal("A - Copy (2)", NameHelper.CreateName("A", "Copy", existing));
         }
+
+        [Fact]
+        public void Count_OfAnEmptyPattern_IsZero()
+        {
+            Assert.Equal(0, "abc".Count(string.Empty));
+            Assert.Equal(2, "aaaa".Count("aa"));
+        }
     }
 }

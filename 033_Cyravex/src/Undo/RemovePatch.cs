@@ -48,7 +48,7 @@ namespace Cyravex.Undo
             TRemoved removed;
             if ((object)default(TPatchValue) == (object)Value)
             {
-                _inverseAction.Execute(Parent, Location, ActionValue, out removed);
+                return _inverseAction.Execute(Parent, Location, ActionValue, out removed);
             }
             return _inverseAction.Execute(this, Location, ActionValue, out removed);
         }

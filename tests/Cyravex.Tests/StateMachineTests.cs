@@ -121,6 +121,17 @@ namespace Cyravex.Tests
             Assert.Equal(1, _staticCalls);
         }
 
+        static bool IsHeavy(Order order)
+        {
+            return order.Weight > 3;
+        }
+
+        [Fact]
+        public void NormalizedPredicate_OfAStaticMethod_IsOfTheSameStaticPredicate()
+        {
+            Assert.True(new NormalizedPredicate<Order>(IsHeavy).IsOfInstance<Order>(IsHeavy));
+        }
+
         [Fact]
         public void EventBasedTransition_MovesOnlyFromItsSource()
         {

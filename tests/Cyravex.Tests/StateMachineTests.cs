@@ -133,6 +133,12 @@ namespace Cyravex.Tests
         }
 
         [Fact]
+        public void NormalizedFunc_OfAStaticMethod_IsOfTheSameStaticFunc()
+        {
+            Assert.True(new NormalizedFunc<Order>(IsHeavy).IsOfInstance<Order>(IsHeavy));
+        }
+
+        [Fact]
         public void EventBasedTransition_MovesOnlyFromItsSource()
         {
             var machine = new StateMachine();

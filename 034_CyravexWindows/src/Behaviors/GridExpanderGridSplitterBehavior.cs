@@ -248,7 +248,12 @@ namespace Cyravex.Windows.Behaviors
             expander.Collapsed += OnCollapsed;
             expander.SizeChanged += OnSizeChanged;
 
-            expander.Unloaded += (sender, args) => UnregistEvents(expander);
+            expander.Unloaded += OnExpanderUnloaded;
+        }
+
+        private static void OnExpanderUnloaded(object sender, RoutedEventArgs e)
+        {
+            UnregistEvents((Expander) sender);
         }
 
         private static void UnregistEvents(Expander expander)
@@ -268,7 +273,7 @@ namespace Cyravex.Windows.Behaviors
             expander.Collapsed -= OnCollapsed;
             expander.SizeChanged -= OnSizeChanged;
 
-            expander.Unloaded -= (sender, args) => UnregistEvents(expander);
+            expander.Unloaded -= OnExpanderUnloaded;
         }
     }
 }

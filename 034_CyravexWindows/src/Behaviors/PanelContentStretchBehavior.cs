@@ -43,11 +43,11 @@ namespace Cyravex.Windows.Behaviors
                 // panel's next Loaded, not at once.
                 if (args.NewValue != null && args.OldValue != null && !(bool) (args.OldValue))
                 {
-                    panel.Loaded += (sender, e) => RegistEvents(panel);
+                    panel.Loaded += OnPanelLoaded;
                 }
                 else if(args.NewValue!=null && false.Equals(args.NewValue) && args.OldValue!=null)
                 {
-                    panel.Loaded -= (sender, e) => RegistEvents(panel);
+                    panel.Loaded -= OnPanelLoaded;
                 }
             }
         }
@@ -111,6 +111,11 @@ namespace Cyravex.Windows.Behaviors
             {
                 child.LayoutTransform = new ScaleTransform(scale, scale);
             }
+        }
+
+        private static void OnPanelLoaded(object sender, RoutedEventArgs e)
+        {
+            RegistEvents((FrameworkElement) sender);
         }
 
         private static void OnPanelUnloaded(object sender, RoutedEventArgs e)

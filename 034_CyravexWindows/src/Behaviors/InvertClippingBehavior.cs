@@ -69,9 +69,19 @@ namespace Cyravex.Windows.Behaviors
             var oldValue = args.OldValue;
 
             if (newValue != null && oldValue == null)
-                frameworkElement.Loaded += (sender, e) => RegistEvents(frameworkElement);
+                frameworkElement.Loaded += OnFrameworkElementLoaded;
             else if (newValue == null && oldValue != null)
-                frameworkElement.Loaded -= (sender, e) => RegistEvents(frameworkElement);
+                frameworkElement.Loaded -= OnFrameworkElementLoaded;
+        }
+
+        private static void OnFrameworkElementLoaded(object sender, RoutedEventArgs e)
+        {
+            RegistEvents((FrameworkElement) sender);
+        }
+
+        private static void OnFrameworkElementUnloaded(object sender, RoutedEventArgs e)
+        {
+            UnregistEvents((FrameworkElement) sender);
         }
 
         private static void RegistEvents(FrameworkElement frameworkElement)
@@ -80,7 +90,7 @@ namespace Cyravex.Windows.Behaviors
                 throw new System.ArgumentNullException(nameof(frameworkElement));
 
             frameworkElement.SizeChanged += OnFrameworkElementSizeChanged;
-            frameworkElement.Unloaded += (sender, args) => UnregistEvents(frameworkElement);
+            frameworkElement.Unloaded += OnFrameworkElementUnloaded;
         }
 
         public static ItemsControl GetItemsOwnerElement(DependencyObject obj)
@@ -99,7 +109,7 @@ namespace Cyravex.Windows.Behaviors
                 throw new System.ArgumentNullException(nameof(frameworkElement));
 
             frameworkElement.SizeChanged -= OnFrameworkElementSizeChanged;
-            frameworkElement.Unloaded -= (sender, args) => UnregistEvents(frameworkElement);
+            frameworkElement.Unloaded -= OnFrameworkElementUnloaded;
         }
     }
 }

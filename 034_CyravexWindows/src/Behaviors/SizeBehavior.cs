@@ -71,12 +71,22 @@ namespace Cyravex.Windows.Behaviors
                 // value must be non-null for anything to be reported.
                 if ( ( newValue != null ) && ( oldValue == null ) )
                     {
-                        frameworkElement.Loaded += ( sender, e ) => RegistEvents (frameworkElement);
+                        frameworkElement.Loaded += OnFrameworkElementLoaded;
                     }
                 else if ( ( newValue == null ) && ( oldValue != null ) )
                     {
-                        frameworkElement.Loaded -= ( sender, e ) => RegistEvents (frameworkElement);
+                        frameworkElement.Loaded -= OnFrameworkElementLoaded;
                     }
+            }
+
+        private static void OnFrameworkElementLoaded (object sender, RoutedEventArgs e)
+            {
+                RegistEvents (( FrameworkElement ) sender);
+            }
+
+        private static void OnFrameworkElementUnloaded (object sender, RoutedEventArgs e)
+            {
+                UnregistEvents (( FrameworkElement ) sender);
             }
 
         private static void RegistEvents (FrameworkElement frameworkElement)
@@ -88,7 +98,7 @@ namespace Cyravex.Windows.Behaviors
 
 
                 frameworkElement.SizeChanged += OnFrameworkElementSizeChanged;
-                frameworkElement.Unloaded += ( sender, args ) => UnregistEvents (frameworkElement);
+                frameworkElement.Unloaded += OnFrameworkElementUnloaded;
                 // Reports the size right away on load, so the binding gets a value before any
                 // resize happens.
                 OnFrameworkElementSizeChanged (
@@ -114,7 +124,7 @@ namespace Cyravex.Windows.Behaviors
 
 
                 frameworkElement.SizeChanged -= OnFrameworkElementSizeChanged;
-                frameworkElement.Unloaded -= ( sender, args ) => UnregistEvents (frameworkElement);
+                frameworkElement.Unloaded -= OnFrameworkElementUnloaded;
             }
     }
 }

@@ -86,12 +86,20 @@ namespace Cyravex.Windows.Behaviors {
 
             // 対象のイベント名をセットした時 イベント登録する
             if (newElement != null && oldElement == null) {
-                frameworkElement.Loaded += (sender, e) => RegistEvents(frameworkElement);
+                frameworkElement.Loaded += OnFrameworkElementLoaded;
             }
             // 対象のイベント名を消した時はイベントを解除する
             else if (newElement == null && oldElement != null) {
-                frameworkElement.Loaded -= (sender, e) => RegistEvents(frameworkElement);
+                frameworkElement.Loaded -= OnFrameworkElementLoaded;
             }
+        }
+
+        private static void OnFrameworkElementLoaded(object sender, RoutedEventArgs e) {
+            RegistEvents((FrameworkElement)sender);
+        }
+
+        private static void OnFrameworkElementUnloaded(object sender, RoutedEventArgs e) {
+            UnregistEvents((FrameworkElement)sender);
         }
 
         /// <summary>
@@ -152,7 +160,7 @@ namespace Cyravex.Windows.Behaviors {
 
                 // 非表示になた Viewのイベントを削除する
                 // ※画面再生成時にイベントが消えてしまう対策
-                frameworkElement.Unloaded += (sender, args) => UnregistEvents(frameworkElement);
+                frameworkElement.Unloaded += OnFrameworkElementUnloaded;
             } catch (Exception) {
                 // 相違があれば、ここで落ちる
             }
@@ -220,7 +228,7 @@ namespace Cyravex.Windows.Behaviors {
             ElementEventDelegate.Remove(item);
 
             // もう一度、イベント登録を関する
-            frameworkElemen.Unloaded -= (sender, args) => UnregistEvents(frameworkElemen);
+            frameworkElemen.Unloaded -= OnFrameworkElementUnloaded;
         }
     }
 }

@@ -47,14 +47,12 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Model.Behaviors
             {
                 // Events are registered on Loaded because row presenters exist only once the grid
                 // is in the visual tree.
-                dataGrid.Loaded += (_, __) => RegistEvents (dataGrid);
+                dataGrid.Loaded += OnDataGridLoaded;
             }
             // Will be called if property is reset to null (e.g., on document change).
             else if ((null == newValue) && (null != oldValue))
             {
-                // This removes a new lambda instance, not the one added above, so the earlier
-                // Loaded handler stays attached.
-                dataGrid.Loaded -= (_, __) => RegistEvents (dataGrid);
+                dataGrid.Loaded -= OnDataGridLoaded;
             }
 
             // Every change to a non-null value publishes a change; the grid's own events publish
@@ -100,7 +98,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Model.Behaviors
 
             dataGrid.LoadedRowPresenter += OnRowLoaded;
             dataGrid.CommittingRowEdit += OnItemsChanged;
-            dataGrid.Unloaded += (sender, args) => UnregistEvents (dataGrid);
+            dataGrid.Unloaded += OnDataGridUnloaded;
 
             // The null event args are never read by OnItemsChanged, so this publishes the initial
             // content at once.
@@ -114,9 +112,17 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Model.Behaviors
 
             dataGrid.LoadedRowPresenter -= OnRowLoaded;
             dataGrid.CommittingRowEdit -= OnItemsChanged;
-            // This removes a new lambda instance, not the one added in RegistEvents, so the
-            // Unloaded handler stays attached.
-            dataGrid.Unloaded -= (sender, args) => UnregistEvents(dataGrid);
+            dataGrid.Unloaded -= OnDataGridUnloaded;
+        }
+
+        static void OnDataGridLoaded (object sender, RoutedEventArgs e)
+        {
+            RegistEvents ((C1DataGrid) sender);
+        }
+
+        static void OnDataGridUnloaded (object sender, RoutedEventArgs e)
+        {
+            UnregistEvents ((C1DataGrid) sender);
         }
     }
 }

@@ -72,12 +72,24 @@ namespace Cyravex.Windows.Behaviors
 
         private static void OnUnloaded(object sender, RoutedEventArgs e)
         {
-            // After unloading, the handlers stay detached until Command is set again, even if the
-            // control is loaded later.
+            // After unloading, the handlers stay detached until the control is loaded again.
             var behavior = sender as Selector;
             if (behavior == null) return;
             behavior.SelectionChanged -= OnSelectionChanged;
             behavior.Unloaded -= OnUnloaded;
+            behavior.Loaded -= OnLoaded;
+            behavior.Loaded += OnLoaded;
+        }
+
+        private static void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            var behavior = sender as Selector;
+            if (behavior == null) return;
+            behavior.Loaded -= OnLoaded;
+            behavior.SelectionChanged -= OnSelectionChanged;
+            behavior.SelectionChanged += OnSelectionChanged;
+            behavior.Unloaded -= OnUnloaded;
+            behavior.Unloaded += OnUnloaded;
         }
     }
 }

@@ -64,8 +64,7 @@ namespace Cyravex.Windows.Behaviors
                 OnSyncSelectedItems(listBox, null);
                 listBox.SelectionChanged += OnSyncSelectedItems;
 
-                // Unloaded removes both handlers, which are attached again only when
-                // MultiSelectionList changes.
+                // Unloaded removes both handlers, and Loaded attaches them again.
                 listBox.Unloaded += UnregistEvents;
             }
         }
@@ -103,6 +102,20 @@ namespace Cyravex.Windows.Behaviors
             listbox.SelectionChanged -= OnSyncSelectedItems;
 
             listbox.Unloaded -= UnregistEvents;
+            listbox.Loaded -= RegistEvents;
+            listbox.Loaded += RegistEvents;
+        }
+
+        private static void RegistEvents(object sender, RoutedEventArgs e)
+        {
+            var listbox = sender as ListBox;
+            if (listbox == null)
+                return;
+            listbox.Loaded -= RegistEvents;
+            listbox.SelectionChanged -= OnSyncSelectedItems;
+            listbox.SelectionChanged += OnSyncSelectedItems;
+            listbox.Unloaded -= UnregistEvents;
+            listbox.Unloaded += UnregistEvents;
         }
 
         private static void OnSyncSelectedItems(object sender, SelectionChangedEventArgs selectionChangedEventArgs)

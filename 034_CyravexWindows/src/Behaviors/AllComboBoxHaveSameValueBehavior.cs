@@ -98,7 +98,7 @@ namespace Cyravex.Windows.Behaviors
         /// <summary>
         /// Set命令
         /// </summary>
-        public static void SetListBoxProperty(DependencyObject obj, ComboBox value)
+        public static void SetListBoxProperty(DependencyObject obj, ListBox value)
         {
             obj.SetValue(ListBoxProperty, value);
         }

@@ -44,7 +44,7 @@ namespace Cyravex.SelectionTool.Product.MigrationWizard.Behaviours
             comboBox.DataContext = selection;
         }
 
-        public static void SetShouldUpdate(DependencyObject obj, HeaderComboBox value)
+        public static void SetShouldUpdate(DependencyObject obj, bool value)
         {
             obj.SetValue(ShouldUpdate, value);
         }

@@ -180,14 +180,19 @@ namespace Cyravex.Windows.Behaviors
                 return;
             }
 
-            _expanderChangedBySizeChangedEvent = true;
             // Dragging a splitter narrower than the header collapses the expander and wider
             // expands it; width is compared with the header height, which suits a header laid out
-            // across the column.
+            // across the column. The flag is set only when IsExpanded is changed here.
             if (expander.ActualWidth < GetExpanderHeaderHeight(expander) && expander.IsExpanded)
+            {
+                _expanderChangedBySizeChangedEvent = true;
                 expander.IsExpanded = false;
+            }
             else if (expander.ActualWidth > GetExpanderHeaderHeight(expander) && !expander.IsExpanded)
+            {
+                _expanderChangedBySizeChangedEvent = true;
                 expander.IsExpanded = true;
+            }
         }
 
 

@@ -248,6 +248,7 @@ namespace Cyravex.Windows.Controls.NumericUpDown {
             // unsubscribed here.
             _textBox.LostFocus += OnLostFocus;
             _textBox.KeyDown += OnKeyDown;
+            _textBox.PreviewTextInput += OnPreviewTextInput;
             // Fills the text as soon as the text box exists, since value changes made earlier
             // could not reach it.
             UpdateTextBox();
@@ -441,6 +442,17 @@ namespace Cyravex.Windows.Controls.NumericUpDown {
                     e.Handled = true;
                     break;
             }
+        }
+
+        /// <summary>
+        /// Event handler for textbox text input.
+        /// </summary>
+        /// <remarks>
+        /// A digit key gives a symbol with a modifier on many layouts (e.g. Shift+1 gives "!"), so the typed
+        /// text is checked as well: only digits, the decimal separator and the minus sign get through.</remarks>
+        private void OnPreviewTextInput(object sender, TextCompositionEventArgs e) {
+            var decimalSepartorInUse = CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator;
+            e.Handled = e.Text.Any(c => (c < '0' || c > '9') && c.ToString() != decimalSepartorInUse && c != '-');
         }
 
         /// <summary>

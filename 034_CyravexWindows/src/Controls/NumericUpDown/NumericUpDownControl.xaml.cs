@@ -480,13 +480,13 @@ namespace Cyravex.Windows.Controls.NumericUpDown
 				if (NummericValidation == UpdateSourceTrigger.LostFocus)
 				{
 					var currentValue = Convert.ToDouble(_currentValue, CultureInfo.InvariantCulture);
-					var minValue = Convert.ToDouble(MinNummericValue, CultureInfo.InvariantCulture);
+					var minValue = string.IsNullOrEmpty(MinNummericValue) ? double.MinValue : Convert.ToDouble(MinNummericValue, CultureInfo.InvariantCulture);
 
 					if (currentValue < minValue)
 					{
 						_currentValue = MinNummericValue;
 					}
-					else if (currentValue > Convert.ToDouble(MaxNummericValue, CultureInfo.InvariantCulture))
+					else if (!string.IsNullOrEmpty(MaxNummericValue) && currentValue > Convert.ToDouble(MaxNummericValue, CultureInfo.InvariantCulture))
 					{
 						_currentValue = MaxNummericValue;
 					}

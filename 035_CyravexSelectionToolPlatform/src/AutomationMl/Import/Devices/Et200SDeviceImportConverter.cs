@@ -145,9 +145,14 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
                 return;
             }
 
-            // Assumes the DP interface always resolves to an article; a null article here throws
-            // on Mlfb.
+            // A DP interface that does not resolve to an article is skipped.
             Article dpArticle = TstStructureHelper.GetDeviceItemArticle(dpCommInterface);
+
+            if (dpArticle == null)
+            {
+                return;
+            }
+
             Int32 slot = GetCorrectSlotPosition(dpCommInterface, containsCpu);
 
             // The cast requires the DP interface object to also implement IDeviceItem.

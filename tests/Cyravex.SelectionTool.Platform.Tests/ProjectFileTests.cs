@@ -79,5 +79,22 @@ namespace Cyravex.SelectionTool.Platform.Tests
             System.IO.File.WriteAllText(_file, "<project Version=\"1.0.0.0\" />");
             Assert.Throws<TiaFileSerializerException>(() => Open(out _, out _));
         }
+
+        /// <summary>
+        /// A file of the older selection tool is repaired after reading: the ET 200S's legacy
+        /// address space key gives way to the key the calculation reads.
+        /// </summary>
+        [Fact]
+        public void OlderSelectionToolFile_Et200SGetsItsAddressSpaceKeyRenamed()
+        {
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "Line 3");
+            var station = graph.CreateDevice(graph.GetProjects(graph.GetSolution()).Single(), "IM_1", "ET200_S");
+            station["PACK_ADDRESS_ROOM"] = "true";
+
+            SimaticSelectionToolEt200Helper.Rectify(graph, Catalogue.Products).ToList();
+
+            Assert.Equal("True", station["AdressSpacePack"]);
+            Assert.False(station.Properties.ContainsKey("PACK_ADDRESS_ROOM"));
+        }
     }
 }

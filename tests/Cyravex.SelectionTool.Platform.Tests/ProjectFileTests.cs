@@ -96,5 +96,21 @@ namespace Cyravex.SelectionTool.Platform.Tests
             Assert.Equal("True", station["AdressSpacePack"]);
             Assert.False(station.Properties.ContainsKey("PACK_ADDRESS_ROOM"));
         }
+
+        /// <summary>
+        /// A controller's rack without an order number that already has its length keeps it.
+        /// </summary>
+        [Fact]
+        public void OlderSelectionToolFile_RackWithoutOrderNumberKeepsItsLength()
+        {
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "Line 4");
+            var station = graph.CreateDevice(graph.GetProjects(graph.GetSolution()).Single(), "PLC_1", "S7_1500");
+            var rack = graph.CreateRack(station, string.Empty);
+            rack.SetProperty("RackLength", "160");
+
+            SimaticSelectionToolS7Helper.Rectify(graph, Catalogue.Products).ToList();
+
+            Assert.Equal("160", rack.GetProperty("RackLength"));
+        }
     }
 }

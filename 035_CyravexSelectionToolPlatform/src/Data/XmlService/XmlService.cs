@@ -699,8 +699,8 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
 
             Dictionary<string, object> allElements = new Dictionary<string, object>();
 
-            // Descendants also matches nested Group elements, so their categories are visited
-            // through each enclosing group as well.
+            // Descendants also matches nested Group elements; each Category is visited only through
+            // its nearest Group.
             foreach (var group in root.Descendants(DeviceProperties.Elements.DeviceType.Context.Group.Attributes.ElementName))
             {
                 if (group.Name != DeviceProperties.Elements.DeviceType.Context.Group.Attributes.ElementName) continue;
@@ -718,9 +718,18 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
                     expand = Convert.ToBoolean(expandAttribute.Value);
                 }
 
-                foreach (var xmlSelectionCategoryNode in group.Descendants(DeviceProperties.Elements.DeviceType.Context.Group.Category.Attributes.ElementName))
+                foreach (var xmlSelectionCategoryNode in group.Descendants(DeviceProperties.Elements.DeviceType.Context.Group.Category.Attributes.ElementName).Where(category => category.Ancestors(DeviceProperties.Elements.DeviceType.Context.Group.Attributes.ElementName).First() == group))
                 {
                     hyperLinks = new List<Tuple<string, string>>();
+                    categoryKey = null;
+                    categoryDescription = null;
+                    castType = null;
+                    defaultValue = null;
+                    enabled = false;
+                    minValue = null;
+                    maxValue = null;
+                    stepSize = null;
+                    decimalPlace = null;
                     var categoryElementTypeAttribute = xmlSelectionCategoryNode.Attribute(DeviceProperties.Elements.DeviceType.Context.Group.Category.Attributes.SelectionTypeId);
                     if (categoryElementTypeAttribute != null)
                     {
@@ -763,6 +772,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
                             allElements = new Dictionary<string, object>();
                             foreach (var element in xmlSelectionCategoryNode.Descendants(DeviceProperties.Elements.DeviceType.Context.Group.Category.Element.Attributes.ElementName))
                             {
+                                elementKey = null;
                                 var elementElementTypeAttribute = element.Attribute(DeviceProperties.Elements.DeviceType.Context.Group.Category.Element.Attributes.SelectionTypeId);
                                 if (elementElementTypeAttribute != null)
                                 {
@@ -775,7 +785,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlService
                                     elementValue = elementValueTypeAttribute.Value;
                                 }
                                 // Dictionary.Add throws ArgumentException when two Elements share
-                                // a SelectionTypeId.
+                                // a SelectionTypeId; an Element without one is skipped.
                                 if (elementKey != null)
                                     allElements.Add(elementKey, elementValue);
                             }

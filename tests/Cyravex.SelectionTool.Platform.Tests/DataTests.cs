@@ -1,7 +1,13 @@
+using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.PropertyGrid;
 using Cyravex.SelectionTool.Platform.Data.CsvResourceService;
 using Cyravex.SelectionTool.Platform.Data.XmlDatabaseService;
+using Cyravex.SelectionTool.Platform.Data.XmlService;
 using Xunit;
 
 namespace Cyravex.SelectionTool.Platform.Tests
@@ -51,6 +57,31 @@ namespace Cyravex.SelectionTool.Platform.Tests
 
             var french = new CultureInfo("fr");
             Assert.ThrowsAny<System.Exception>(() => Catalogue.CreateDatabase(french).GetApplicationText("Catalog.Title", french));
+        }
+
+        /// <summary>
+        /// The settings of a device type file's DeviceProperties context, read as the product
+        /// service reads them for a device type.
+        /// </summary>
+        private static IList<PropertyGridItem> ReadDeviceProperties(string groups)
+        {
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            System.IO.File.WriteAllText(file, "<DeviceType Type=\"S7_300\"><Context Type=\"DeviceProperties\">" + groups + "</Context></DeviceType>");
+            var products = Catalogue.Products;
+            return XmlService.DeserializeModulePropertiesData(file, new DeviceType("S7_300", products.GetDeviceFamily("S7_300")), "DeviceProperties");
+        }
+
+        [Fact]
+        public void DeviceProperties_EachLinkSettingShowsOnlyItsOwnLinks()
+        {
+            var items = ReadDeviceProperties(
+                "<Group SelectionTypeId=\"S7_300.Help\">" +
+                "<Category SelectionTypeId=\"Manual\" Description=\"Manual.Description\" CategoryType=\"TextWithHyperLink\" DefaultValue=\"\" Enabled=\"true\"><Hyperlink Index=\"1\" UriTextId=\"Manual.Text\" UriId=\"Manual.Uri\" /></Category>" +
+                "<Category SelectionTypeId=\"Support\" Description=\"Support.Description\" CategoryType=\"TextWithHyperLink\" DefaultValue=\"\" Enabled=\"true\"><Hyperlink Index=\"1\" UriTextId=\"Support.Text\" UriId=\"Support.Uri\" /></Category>" +
+                "</Group>");
+
+            Assert.Equal(new[] { "Manual.Text" }, ((PropertyGridTextWithHyperLinkItem)items[0]).HyperLinks.Select(link => link.Item1));
+            Assert.Equal(new[] { "Support.Text" }, ((PropertyGridTextWithHyperLinkItem)items[1]).HyperLinks.Select(link => link.Item1));
         }
     }
 }

@@ -83,5 +83,21 @@ namespace Cyravex.SelectionTool.Platform.Tests
             Assert.Equal(new[] { "Manual.Text" }, ((PropertyGridTextWithHyperLinkItem)items[0]).HyperLinks.Select(link => link.Item1));
             Assert.Equal(new[] { "Support.Text" }, ((PropertyGridTextWithHyperLinkItem)items[1]).HyperLinks.Select(link => link.Item1));
         }
+
+        [Fact]
+        public void DeviceProperties_ASettingOfAnInnerGroupIsReadOnceAndTakesNothingFromTheOneBefore()
+        {
+            var items = ReadDeviceProperties(
+                "<Group SelectionTypeId=\"S7_300.General\">" +
+                "<Category SelectionTypeId=\"Racks\" Description=\"Racks.Description\" CategoryType=\"NumericUpDown\" DefaultValue=\"1\" Min=\"1\" Max=\"4\" Enabled=\"true\" />" +
+                "<Group SelectionTypeId=\"S7_300.General.Display\">" +
+                "<Category SelectionTypeId=\"Language\" Description=\"Language.Description\" CategoryType=\"ComboBox\" DefaultValue=\"en\"><Element SelectionTypeId=\"en\" Value=\"en\" /></Category>" +
+                "</Group>" +
+                "</Group>");
+
+            Assert.Equal(new[] { "Racks", "Language" }, items.Select(item => item.SettingName));
+            Assert.Equal("S7_300.General.Display", items[1].Topic);
+            Assert.False(items[1].Enabled);
+        }
     }
 }

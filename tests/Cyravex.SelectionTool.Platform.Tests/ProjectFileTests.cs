@@ -112,5 +112,24 @@ namespace Cyravex.SelectionTool.Platform.Tests
 
             Assert.Equal("160", rack.GetProperty("RackLength"));
         }
+
+        /// <summary>
+        /// A CPU whose only interface has no position in the article gets that interface anew from
+        /// the catalogue.
+        /// </summary>
+        [Fact]
+        public void InterfaceWithoutPosition_IsReplacedByTheOneOfTheCatalogue()
+        {
+            var graph = SmallProject.Create();
+            var cpu = graph.GetArticles(graph.GetDevices().Single()).Single(article => article.Mlfb == SmallProject.Cpu);
+            graph.AddNetworkInterfaceAndPorts(cpu, SolutionFactory.CreateNetworkInterface("X1", "Profinet", -1, false));
+
+#pragma warning disable 618
+            TiaFileNetworkHelper.Rectify(graph, Catalogue.Products).ToList();
+#pragma warning restore 618
+
+            var networkInterface = graph.GetDirectNetworkInterfaces(cpu).Single();
+            Assert.Equal(new object[] { "X1", "Profinet", 1 }, new object[] { networkInterface.Name, networkInterface.NetworkType, networkInterface.PositionInArticle });
+        }
     }
 }

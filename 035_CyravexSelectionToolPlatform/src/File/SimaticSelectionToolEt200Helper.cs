@@ -579,7 +579,9 @@ namespace Cyravex.SelectionTool.Platform.File
 							throw new NotImplementedException(
 								string.Format("device.DeviceTypeId={0}", device.DeviceTypeId));
 					}
-					rack.Properties.Add("RackLength", "Auto");
+					// A rack that already carries RackLength keeps its existing value.
+					if (!rack.Properties.ContainsKey("RackLength"))
+						rack.Properties.Add("RackLength", "Auto");
 				}
 			}
 		}

@@ -114,6 +114,25 @@ namespace Cyravex.SelectionTool.Platform.Tests
         }
 
         /// <summary>
+        /// A remote I/O station's rack without an order number that already has its length keeps
+        /// it, and the station's repair goes on.
+        /// </summary>
+        [Fact]
+        public void OlderSelectionToolFile_Et200SRackWithoutOrderNumberKeepsItsLength()
+        {
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "Line 5");
+            var station = graph.CreateDevice(graph.GetProjects(graph.GetSolution()).Single(), "IM_1", "ET200_S");
+            var rack = graph.CreateRack(station, string.Empty);
+            rack.SetProperty("RackLength", "160");
+            station["PACK_ADDRESS_ROOM"] = "true";
+
+            SimaticSelectionToolEt200Helper.Rectify(graph, Catalogue.Products).ToList();
+
+            Assert.Equal("160", rack.GetProperty("RackLength"));
+            Assert.Equal("True", station["AdressSpacePack"]);
+        }
+
+        /// <summary>
         /// A CPU whose only interface has no position in the article gets that interface anew from
         /// the catalogue.
         /// </summary>

@@ -396,13 +396,13 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export.ET200Helper
             }
 
             bool isMlfb;
-            HwConfigExportHelper.GetHwConfigMlfb(mlfb, productService, out isMlfb);
+            var hwConfigMlfb = HwConfigExportHelper.GetHwConfigMlfb(mlfb, productService, out isMlfb);
 
-            // The possibly replaced order number is used only when GetHwConfigMlfb reports it as
-            // valid. Otherwise the identifier is resolved from the original module.
+            // The looked-up HwConfig number is used only when GetHwConfigMlfb reports one.
+            // Otherwise the identifier is resolved from the original module.
             var interfaceMlfb = !isMlfb
                 ? HwConfigWriter.GetMlfbToWrite(interfaceModule.Mlfb, device.DeviceTypeId, true, isHsp, false)
-                : mlfb;
+                : hwConfigMlfb;
 
             HwConfigWriter.WriteInQuoteSign(stringBuilder, interfaceMlfb);
 

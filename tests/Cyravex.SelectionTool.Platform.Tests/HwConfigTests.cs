@@ -31,5 +31,35 @@ namespace Cyravex.SelectionTool.Platform.Tests
             Assert.Equal("Station-1", devices.Single().DeviceName.Trim());
             Assert.Equal(new[] { "6ES7314-1AG14-0AB0", "6ES7321-1BH02-0AA0" }, HwConfigImportHelper.GetAllMlfbs(devices));
         }
+
+        /// <summary>
+        /// A Profinet slave as the export writes it: the IP address sits in the interface module's
+        /// slot 0 block, and the module after that block is read as a module of its own.
+        /// </summary>
+        [Fact]
+        public void ModuleAfterTheSlotBlockWithTheIpAddress_IsParsed()
+        {
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".cfg");
+            System.IO.File.WriteAllLines(file, new[]
+            {
+                "IOSUBSYSTEM 100, IOADDRESS 1, \"6ES7 155-6AU01-0BN0\" \"LATEST\", \"Slave_1\"",
+                "BEGIN",
+                "END",
+                "",
+                "IOSUBSYSTEM 100, IOADDRESS 1, SLOT 0, \"6ES7 155-6AU01-0BN0\" \"LATEST\"",
+                "AUTOCREATED",
+                "BEGIN",
+                "IPADDRESS \"C0A80002\"",
+                "END",
+                "",
+                "IOSUBSYSTEM 100, IOADDRESS 1, SLOT 1, \"6ES7 131-6BF01-0BA0\", \"DI 8x24VDC ST\"",
+                "BEGIN",
+                "END",
+            });
+
+            var devices = HwConfigParse.Parse(file, Catalogue.Products, new CultureInfo("en")).ToList();
+
+            Assert.Equal(new[] { "6ES7155-6AU01-0BN0", "6ES7155-6AU01-0BN0", "6ES7131-6BF01-0BA0" }, HwConfigImportHelper.GetAllMlfbs(devices));
+        }
     }
 }

@@ -61,5 +61,32 @@ namespace Cyravex.SelectionTool.Platform.Tests
 
             Assert.Equal(new[] { "6ES7155-6AU01-0BN0", "6ES7155-6AU01-0BN0", "6ES7131-6BF01-0BA0" }, HwConfigImportHelper.GetAllMlfbs(devices));
         }
+
+        /// <summary>
+        /// A DP master system block that holds a parameter block is read as a network of the
+        /// station before it.
+        /// </summary>
+        [Fact]
+        public void MasterSystemWithParameters_IsParsedAsANetworkOfTheStation()
+        {
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".cfg");
+            System.IO.File.WriteAllLines(file, new[]
+            {
+                "IOSUBSYSTEM 100, IOADDRESS 1, \"6ES7 155-6AU01-0BN0\" \"LATEST\", \"Slave_1\"",
+                "BEGIN",
+                "END",
+                "",
+                "DPSUBSYSTEM 1, \"PROFIBUS(1): DP-Mastersystem (1)\"",
+                "BEGIN",
+                "PARAMETER",
+                "\"configuration control\", \"1\"",
+                "END",
+                "END",
+            });
+
+            var device = HwConfigParse.Parse(file, Catalogue.Products, new CultureInfo("en")).Single();
+
+            Assert.Single(device.MasterNetworks);
+        }
     }
 }

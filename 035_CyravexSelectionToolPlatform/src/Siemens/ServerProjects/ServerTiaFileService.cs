@@ -666,7 +666,10 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
             {
                 // 5000 passes the 500 ms minimum check in DefineRequest.
                 var request = DefineRequest(CloseSession, millisecondsTimeout: 5000, resultType: ServerResultTypes.Json);
-                request.GetResponse();
+                // The response is disposed right away, since its body is not used.
+                using (request.GetResponse())
+                {
+                }
             }
             catch (WebException exception)
             {

@@ -111,7 +111,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.ET200ImportHelper
                         connectionTechnology = connectionTechnology?.Replace(",", "").Trim();
                         // A module with no matching slot is connected to the network only when it
                         // is an interface module.
-                        if ((null != slot && networkSlots.Contains(slot.Name.Replace("0", ""))) || moduleArticleGroups.Contains("Interfacemodule"))
+                        if ((null != slot && networkSlots.Contains(slot.Name.TrimStart('0'))) || moduleArticleGroups.Contains("Interfacemodule"))
                         {
                             HwConfigImportHelper.ConnectNetwork(device, module, solutionGraph);
                         }

@@ -7,6 +7,7 @@ using Cyravex.Base.SelectionTool.Services;
 using Cyravex.Runtime.Serialization;
 using Cyravex.SelectionTool.Platform.CloudNotification;
 using Cyravex.SelectionTool.Platform.CloudNotification.Models;
+using Cyravex.SelectionTool.Platform.Product;
 using Cyravex.SelectionTool.Platform.Siemens.IndustryConfiguration;
 using Microsoft.Practices.Unity;
 using Xunit;
@@ -66,6 +67,18 @@ namespace Cyravex.SelectionTool.Platform.Tests
 
             System.IO.File.WriteAllText(file, "<industryConfiguration><business /></industryConfiguration>");
             Assert.Throws<ArgumentNullException>(() => new IndustryConfigurationService().Deserialze(file, out callerAttributes));
+        }
+
+        /// <summary>
+        /// Without a solution graph the modules of a device are a single null.
+        /// </summary>
+        [Fact]
+        public void ModulesOfADevice_WithoutAGraph_AreASingleNull()
+        {
+            var graph = SmallProject.Create();
+            var device = graph.GetDevices().Single();
+
+            Assert.Equal(new string[] { null }, new ProductApplicationService(Catalogue.Database, Catalogue.Products).GetModules(device, null));
         }
     }
 }

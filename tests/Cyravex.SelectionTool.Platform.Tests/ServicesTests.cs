@@ -4,10 +4,14 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Cyravex.Base.SelectionTool.Services;
+using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Logging;
 using Cyravex.Runtime.Serialization;
 using Cyravex.SelectionTool.Platform.CloudNotification;
 using Cyravex.SelectionTool.Platform.CloudNotification.Models;
+using Cyravex.SelectionTool.Platform.Data.XmlService;
 using Cyravex.SelectionTool.Platform.Product;
+using Cyravex.SelectionTool.Platform.Services;
 using Cyravex.SelectionTool.Platform.Siemens.IndustryConfiguration;
 using Microsoft.Practices.Unity;
 using Xunit;
@@ -79,6 +83,21 @@ namespace Cyravex.SelectionTool.Platform.Tests
             var device = graph.GetDevices().Single();
 
             Assert.Equal(new string[] { null }, new ProductApplicationService(Catalogue.Database, Catalogue.Products).GetModules(device, null));
+        }
+
+        /// <summary>
+        /// The recommendations of several sources skip an empty source: the S7-1500's targets are
+        /// offered.
+        /// </summary>
+        [Fact]
+        public void RecommendationsOfSeveralSources_SkipAnEmptySource()
+        {
+            var recommendations = new RecommendationXmlService(Catalogue.Resources, Catalogue.Container.Resolve<ILogger>());
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => recommendations.GetRecommendations().Any(), 10000));
+            var service = new RecommendationService(Catalogue.Products, recommendations);
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "Line 1");
+
+            Assert.NotEmpty(service.GetRecommendationForIdentifiables(new[] { "S7_1500", "" }, graph).ToList());
         }
     }
 }

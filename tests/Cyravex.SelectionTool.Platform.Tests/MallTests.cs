@@ -44,5 +44,20 @@ namespace Cyravex.SelectionTool.Platform.Tests
                 Assert.Null(datas[1].Currency);
             }
         }
+
+        /// <summary>
+        /// A mall address that does not answer leaves the service built and not connected.
+        /// </summary>
+        [Fact]
+        public void AMallAddressThatDoesNotAnswer_LeavesTheServiceNotConnected()
+        {
+            Catalogue.Container.RegisterType<ICacheAppComponent, CacheAppComponent>(new ContainerControlledLifetimeManager());
+            Catalogue.Container.RegisterType<IAppSettings, AppSettings>(new ContainerControlledLifetimeManager());
+
+            var mall = new CommercialMallService("http://127.0.0.1:9", null, null, "en", null);
+
+            Assert.True(mall.IsConnectionBroken());
+            Assert.False(mall.IsConnected());
+        }
     }
 }

@@ -33,6 +33,22 @@ namespace Cyravex.SelectionTool.Platform.Tests
         }
 
         /// <summary>
+        /// An ET 200pro station on no network that has no rack yet is exported with its heading
+        /// only.
+        /// </summary>
+        [Fact]
+        public void ExportOfAnEt200ProStationWithoutRack_WritesItsHeading()
+        {
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".cfg");
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "Line 3");
+            var station = graph.CreateDevice(graph.GetProjects(graph.GetSolution()).Single(), "Station_2", "ET200_PRO");
+
+            new HwConfigExportService(graph, Catalogue.Products).Export(file, station, null);
+
+            Assert.Contains("#Station_2 (ET200_PRO)", System.IO.File.ReadAllText(file));
+        }
+
+        /// <summary>
         /// A Profinet slave as the export writes it: the IP address sits in the interface module's
         /// slot 0 block, and the module after that block is read as a module of its own.
         /// </summary>

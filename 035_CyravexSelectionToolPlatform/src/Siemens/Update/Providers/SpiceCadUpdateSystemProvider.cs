@@ -185,14 +185,15 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Update.Providers
                 throw new UpdateException($"File name '{fileName}' points outside of the update folder.");
             }
             var downloadCompleted = false;
+            Exception downloadError = null;
 
             AsyncCompletedEventHandler downloadFileCompletedHandler = (object sender, AsyncCompletedEventArgs args) =>
             {
                 try
                 {
-                    if (args.Cancelled)
+                    if (args.Cancelled || args.Error != null)
                     {
-                        throw new UpdateException($"Download aborted. Look at inner exception: {args.Error}", args.Error);
+                        downloadError = new UpdateException($"Download aborted. Look at inner exception: {args.Error}", args.Error);
                     }
                 }
                 finally
@@ -217,6 +218,11 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Update.Providers
 
             _updateWebClient.DownloadFileCompleted -= downloadFileCompletedHandler;
             _updateWebClient.DownloadProgressChanged -= downloadProgressChangedHandler;
+
+            if (downloadError != null)
+            {
+                throw downloadError;
+            }
 
             return targetPath;
         }

@@ -144,7 +144,7 @@ namespace Cyravex.SelectionTool.Product.Assistent.ViewModel.Assistent
                 // recomputed from the device node's own children.
                 if (Parent != null)
                 {
-                    Parent.ChangedCheckStateByChild();
+                    Parent.ChangedCheckStateByChild(value);
                 }
 
                 RaisePropertyChanged(() => IdentifiableIsChecked);
@@ -251,9 +251,9 @@ namespace Cyravex.SelectionTool.Product.Assistent.ViewModel.Assistent
         /// <summary>
         /// The parent is checked only if every child is checked. With no children it ends up
         /// unchecked. The field is set directly so the change does not cascade back down to the
-        /// children.
+        /// children. A child that is unchecked also takes the parent out of the compare list.
         /// </summary>
-        private void ChangedCheckStateByChild()
+        private void ChangedCheckStateByChild(bool childIsChecked)
         {
             var isChecked = false;
 
@@ -271,6 +271,10 @@ namespace Cyravex.SelectionTool.Product.Assistent.ViewModel.Assistent
             }
 
             _identifiableIsChecked = isChecked;
+            if (!isChecked && !childIsChecked && _assistentModel.CompareItems.Contains(Identifiable) && Activ)
+            {
+                _assistentModel.CompareItems.Remove(Identifiable);
+            }
             RaisePropertyChanged(() => IdentifiableIsChecked);
         }
 

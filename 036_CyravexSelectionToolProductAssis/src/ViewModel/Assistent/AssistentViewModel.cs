@@ -229,6 +229,8 @@ namespace Cyravex.SelectionTool.Product.Assistent.ViewModel.Assistent
         /// </summary>
         public override void Refresh()
         {
+            _assistentModel.PropertyChanged -= OnModelChanged;
+            _assistentModel.PropertyChanged += OnModelChanged;
             CreateAssistentModules();
             RefreshBySelectNewDeviceFamily();
             RegisterCommands();
@@ -253,9 +255,8 @@ namespace Cyravex.SelectionTool.Product.Assistent.ViewModel.Assistent
         public override void Reset()
         {
             ResetViewModels();
-            // This adds the model handler again rather than removing it, so each Reset adds one
-            // more subscription and OnModelChanged then runs once per subscription.
-            _assistentModel.PropertyChanged += OnModelChanged;
+            // The model handler is removed here and hooked again by Refresh.
+            _assistentModel.PropertyChanged -= OnModelChanged;
             _assistentModel.Clean();
             UnregisterCommands();
         }

@@ -171,8 +171,9 @@ namespace Cyravex.SelectionTool.Product.Assistent.ViewModel
 
             _assistentModel.Project = project;
 
-            // Handlers are added on every Refresh and removed only by a Reset that runs, so
-            // Refresh without a Reset in between subscribes twice.
+            // The handler is removed before adding it so Refresh without a Reset in between
+            // keeps a single subscription.
+            _assistentModel.PropertyChanged -= OnAssistentModelPropertyChanged;
             _assistentModel.PropertyChanged += OnAssistentModelPropertyChanged;
             _assistentModel.CurrentDeviceFamily = currentDeviceFamily;
 
@@ -313,8 +314,8 @@ namespace Cyravex.SelectionTool.Product.Assistent.ViewModel
             var selectedIdentifiable = (AssistentResultItemViewModel)_assistentModel.SelectedDeviceType;
             var identifiable = selectedIdentifiable.Identifiable;
             // Cleared while the device is created so a Reset triggered meanwhile does nothing; it
-            // is set again only after creation, and an early return for a cancelled master dialog
-            // leaves it false.
+            // is set again after creation, and also on an early return for a cancelled master
+            // dialog.
             _refreshFromOuter = false;
 
             var deviceType = selectedIdentifiable.IdentifiableDeviceType;
@@ -330,7 +331,10 @@ namespace Cyravex.SelectionTool.Product.Assistent.ViewModel
 				// An empty result means no usable device type or a cancelled choice, so no device
 				// is created.
 				if(string.IsNullOrEmpty(deviceType))
+				{
+					_refreshFromOuter = true;
 					return;
+				}
 			}
 			
 			var alternativeArticleDeviceType = SolutionProductHelper.GetAlternativeArticleDeviceType(_assistentModel.ProductService ,deviceType, referenceArticleMlfb);

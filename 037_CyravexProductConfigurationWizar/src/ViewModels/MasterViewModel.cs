@@ -97,6 +97,9 @@ namespace Cyravex.Product.ConfigurationWizard.ViewModels
             : base(masterViewModel._configurationWizardService.ApplicationName)
         {
             _configurationWizardService = masterViewModel._configurationWizardService;
+            TranslationManager = masterViewModel.TranslationManager;
+            _dialogService = masterViewModel._dialogService;
+            _localeAppComponent = masterViewModel._localeAppComponent;
         }
 
         /// <summary> Gets or sets the additional info area view. </summary>

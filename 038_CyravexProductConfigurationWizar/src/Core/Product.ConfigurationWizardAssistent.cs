@@ -111,7 +111,7 @@ namespace Cyravex.Product.ConfigurationWizardAssistent.Core
                 {
                     yield return deviceType;
                 }
-                else if (interestValueWithUnit.AsBool())
+                else if (!interestValueWithUnit.AsBool())
                 {
                     yield return deviceType;
                 }

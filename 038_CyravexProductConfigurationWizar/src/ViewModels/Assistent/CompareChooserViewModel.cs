@@ -90,11 +90,6 @@ namespace Cyravex.Product.ConfigurationWizardAssistent.ViewModels.Assistent
         /// <param name="deviceFamily">The device family.</param>
         private ITechnicalCompareArea DefineCompareArea(DeviceFamily deviceFamily)
         {
-            // The previous area is disposed and cleared first; this runs on a worker thread, so
-            // CompareArea is set off the UI thread.
-            if(CompareArea is IDisposable)
-                ((IDisposable)CompareArea).Dispose();
-            CompareArea = null;
             if (null == deviceFamily)
                 return null;
             switch (deviceFamily.Name)
@@ -148,7 +143,11 @@ namespace Cyravex.Product.ConfigurationWizardAssistent.ViewModels.Assistent
                 return;
             Task.Factory.StartNew(()=>DefineCompareArea(deviceFamily)).ContinueWith((taskResult) =>
             {
-                // A null area (unknown family) leaves CompareArea cleared by DefineCompareArea.
+                // The previous area is disposed and cleared here on the UI thread; a null area
+                // (unknown family) leaves CompareArea cleared.
+                if (CompareArea is IDisposable)
+                    ((IDisposable)CompareArea).Dispose();
+                CompareArea = null;
                 if (null == taskResult?.Result)
                 {
                     return;
@@ -201,12 +200,10 @@ namespace Cyravex.Product.ConfigurationWizardAssistent.ViewModels.Assistent
             if (e.NewItems == null && e.OldItems != null)
                 deletedItems.AddRange(e.OldItems.OfType<string>());
 
-            // On a reset the handler unsubscribes itself, so later changes are ignored until the
-            // comparison is reopened.
+            // On a reset the compare area is told to clear; later changes are still forwarded.
             if (e.NewItems == null && e.OldItems == null && e.Action == NotifyCollectionChangedAction.Reset)
             {
                 reset = true;
-                UnregistEvents();
             }
 
             CompareArea.Refresh(newItems, deletedItems, reset,false);

@@ -109,9 +109,10 @@ namespace Cyravex.Product.ConfigurationWizardAssistent.ViewModels.EditorArea
                 return; // no changes
 
             var groupsInFolder = ConfigurationWizardAssistentModel.ConfigurationWizardService.GetGroups(ConfigurationWizardAssistentModel.ProductDefinitionGraph, Group);
-            // The field is replaced without raising a property change, so a view already bound to
-            // SubGroups keeps the old collection.
+            // The field is replaced and a property change is raised, so a view already bound to
+            // SubGroups picks up the new collection.
             _subGroups = new ObservableCollection<GroupViewModel>(groupsInFolder.Select(grp => new GroupViewModel(grp, ConfigurationWizardAssistentModel)));
+            RaisePropertyChanged(() => SubGroups);
         }
 
     }

@@ -461,8 +461,12 @@ namespace Cyravex.Product.ConfigurationWizardAssistent.ViewModels
             }
 
             // Passing the first option reruns the boolean check-state logic and refreshes the
-            // selection list. If the subgroup has no options, null is passed and the call throws.
-            OnSelectionOptionChangedCommandExecute(SelectedSubGroup.SelectionOptionList.FirstOrDefault());
+            // selection list. If the subgroup has no options, this step is skipped.
+            var firstOption = SelectedSubGroup.SelectionOptionList.FirstOrDefault();
+            if (firstOption != null)
+            {
+                OnSelectionOptionChangedCommandExecute(firstOption);
+            }
             RefreshResult();
         }
 

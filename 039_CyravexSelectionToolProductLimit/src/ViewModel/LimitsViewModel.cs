@@ -114,10 +114,11 @@ namespace Cyravex.SelectionTool.Product.Limits.ViewModel
 			get
 			{
 				// The cast gives null when the current state is not a SelectionState, and
-				// GetCurrentDevice does not guard against that.
+				// GetCurrentDevice then falls back to the devices-selected state; without any device
+				// there is no configuration control.
 				var currentState = _stateMachineClientBusiness.GetCurrentState() as SelectionState;
 				var device = GetCurrentDevice(currentState);
-				var hasConfigurationControl = GraphPropertiesHelper.GetBooleanPropery(device, "ConfigurationControl");
+				var hasConfigurationControl = device != null && GraphPropertiesHelper.GetBooleanPropery(device, "ConfigurationControl");
 				return hasConfigurationControl;
 			}
 		}
@@ -220,8 +221,8 @@ namespace Cyravex.SelectionTool.Product.Limits.ViewModel
 		private Device GetCurrentDevice(SelectionState currentState)
 		{
 			// Falls back to the parent device of the first selected object, so selecting a part of
-			// a device still shows that device; First throws on an empty selection.
-			var device = currentState.SelectedObjects.OfType<Device>().FirstOrDefault() ?? _solutionGraph.GetParent<Device>(currentState.SelectedObjects.First());
+			// a device still shows that device; a missing state or empty selection gives no device here.
+			var device = (currentState == null || !currentState.SelectedObjects.Any()) ? null : (currentState.SelectedObjects.OfType<Device>().FirstOrDefault() ?? _solutionGraph.GetParent<Device>(currentState.SelectedObjects.First()));
 			if (device != null)
 				return device;
 

@@ -468,11 +468,16 @@ namespace Cyravex.SelectionTool.Product.MigrationWizard.ViewModels
 
             infoWaitingProvider.StartWaitingPopUp(TextAppComponent.GetText("Migration.MigrationStart.Title"),
                 TextAppComponent.GetText("Migration.MigrationStart.Text"), null, null);
-            // perform migration only when device is accessed for the first time
-            FireAllRulesForDeviceType(FireRulesTypes.AllRules);
-
-            // The popup is not closed if the rule run throws.
-            infoWaitingProvider.StopWaitingPopUp();
+            try
+            {
+                // perform migration only when device is accessed for the first time
+                FireAllRulesForDeviceType(FireRulesTypes.AllRules);
+            }
+            finally
+            {
+                // The popup is closed even if the rule run throws.
+                infoWaitingProvider.StopWaitingPopUp();
+            }
         }
 
         public void RegistCommands()

@@ -252,6 +252,7 @@ namespace Cyravex.SelectionTool.Product.MigrationWizard.ViewModels
         private void InitializeMigrationRulesEngine()
         {
             _infoManager = new InfoManager();
+            _calculationServiceLocator = _calculationServiceLocator ?? Cyravex.ServiceLocation.ServiceLocator.Current.GetInstance<ICalculationServiceLocator>();
             _migrationRulesEngine = MigrationWizardHelper.GetRulesEngine(_model.ProductService, _model.SolutionGraph, _model.LocaleAppComponent, _calculationServiceLocator, _model.TextAppComponent, _model.Logger, _infoManager, _model.ProductApplicationService, _model.DeviceFactoryService);
             MigrationRuleHelper.AddRulesForDevices(Devices, _migrationRulesEngine);
         }

@@ -377,8 +377,13 @@ namespace Cyravex.SelectionTool.Product.MigrationWizard.ViewModels
 				// With no articles no request is made and the calculating text remains.
 				if (articles.Any())
 				{
+					var requestedCandidate = SelectedMigrationResult;
 					_commercialService.GetCommercialDatasAsync(articles.Select(art => art.Mlfb), commercialDatas =>
 					{
+						if (!ReferenceEquals(requestedCandidate, _selectedMigrationResult))
+						{
+							return;
+						}
 						OnCommercialDataCallback(commercialDatas, articles);
 					}, null);
 				}

@@ -48,6 +48,7 @@ namespace Cyravex.SelectionTool.Product.MigrationWizard.ViewModels
             {
                 _createNewProject = value;
                 RaisePropertyChanged(() => CreateNewProject);
+                RefreshIsEnabled();
             }
         }
 
@@ -92,6 +93,7 @@ namespace Cyravex.SelectionTool.Product.MigrationWizard.ViewModels
 
                 _newProjectName = newValue;
                 RaisePropertyChanged(() => NewProjectName);
+                RefreshIsEnabled();
             }
         }
 
@@ -217,6 +219,17 @@ namespace Cyravex.SelectionTool.Product.MigrationWizard.ViewModels
 
             // When no new project is created, the project name does not matter.
             IsEnabled = AllMigratableDevicesMigrated() && 
+                        (!string.IsNullOrEmpty(NewProjectName) || !CreateNewProject);
+        }
+
+        /// <summary>Recalculates IsEnabled once a migration has finished.</summary>
+        private void RefreshIsEnabled()
+        {
+            if (_finishedIdentifiableMigrations == null || _finishedIdentifiableMigrations.Count == 0)
+            {
+                return;
+            }
+            IsEnabled = AllMigratableDevicesMigrated() &&
                         (!string.IsNullOrEmpty(NewProjectName) || !CreateNewProject);
         }
 

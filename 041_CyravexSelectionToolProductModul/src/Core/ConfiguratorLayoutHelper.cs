@@ -93,7 +93,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core
         }
 
         /// <summary>
-        /// Detaches every subscriber from the popup events. ShowDetailsArea is not cleared here.
+        /// Detaches every subscriber from the popup events and from ShowDetailsArea.
         /// </summary>
         [PublicAPI]
         public static void Dispose()
@@ -103,6 +103,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core
             CloseInfoPopup = null;
             RemoveItemToPopup = null;
             HighlightSearchItem = null;
+            ShowDetailsArea = null;
         }
 
         /// <summary>

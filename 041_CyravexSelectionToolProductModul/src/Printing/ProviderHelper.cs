@@ -51,14 +51,14 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Printing
         private static byte[] GetImage(GraphicObject graphicObject, Size size)
         {
             Image loadedImage;
+            Bitmap image;
 
             using (var ms = new MemoryStream(graphicObject.ExportedImage))
             {
                 loadedImage = Image.FromStream(ms);
+                // The decoded image is resized while its stream is still open.
+                image = new Bitmap(loadedImage, size);
             }
-
-            // The decoded image is used after its stream is closed; the resize reads it from here.
-            var image = new Bitmap(loadedImage, size);
 
             using (var ms = new MemoryStream())
             {
@@ -116,9 +116,9 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Printing
             }
 
             double fact;
-            // A tie scales by height. Example: 300x500 against 200x400 overshoots by 100 in both,
-            // so fact is 0.8 and the result is 240x400.
-            if (heightDifference >= widthDifference)
+            // A tie scales by height. Example: 240x500 against 200x400 overshoots by a ratio of
+            // 1.2 in width and 1.25 in height, so fact is 0.8 and the result is 192x400.
+            if (graphicObject.Height / scaleMaxHeight >= graphicObject.Width / scaleMaxWidth)
             {
                 fact = scaleMaxHeight / graphicObject.Height;
                 // Casts truncate, so a result can fall short of the limit by up to one pixel.

@@ -80,18 +80,18 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Printing
             var counter = 1;
             foreach (var rack in racks)
             {
-                // Slots are walked by position so the break below can rely on order.
+                // Slots are walked by position so the skip below can rely on order.
                 var slots = RackHelper.GetSlots(ServiceHelper.SolutionGraph, rack).OrderBy(slot => slot.SlotPositionInRack).ToList();
 
                 foreach (var slot in slots)
                 {
-                    // Stops the rack at the first empty slot that has a filled slot after it; so
-                    // empty slots are listed only when nothing follows them, and later modules in
-                    // that rack are left out.
+                    // Skips each empty slot that has a filled slot after it; so empty slots are
+                    // listed only when nothing follows them, and later modules in that rack are
+                    // still listed.
                     if (slots.Where(slotItem => slotItem.SlotPositionInRack > slot.SlotPositionInRack).Any(slotItem => SlotHelper.HasModule(_solutionGraph, slotItem)) &&
                         !SlotHelper.HasModule(_solutionGraph, slot))
                     {
-                        break;
+                        continue;
                     }
 
                     var slotObjects = CreateSlotObjects(rack, slot, counter);

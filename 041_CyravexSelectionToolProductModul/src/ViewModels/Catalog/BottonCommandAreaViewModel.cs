@@ -89,7 +89,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Ca
             if (_selectedCatalogItems == null || _selectedCatalogItems.Count(item => item.IsArticle) != 1)
                 return false;
 
-            var pinAssignmentList = ServiceHelper.ProductService.GetArticlePinAssignment(_selectedCatalogItems.First().Mlfb);
+            var pinAssignmentList = ServiceHelper.ProductService.GetArticlePinAssignment(_selectedCatalogItems.First(item => item.IsArticle).Mlfb);
             return pinAssignmentList.Any();
         }
 

@@ -1061,12 +1061,12 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Ca
 			var suitableCatalogItems = GetSuitableCatalogItemViewModels(lastSelection).ToList();
 
 			// If nothing from the last selection exists in the new tree, the per-device default is
-			// used. SelectFirstArticle resets InternalCatalogItemSelection itself, but
-			// ExpandFirstFolders leaves it set.
+			// used. InternalCatalogItemSelection is reset after the default has been applied.
 			if (!suitableCatalogItems.Any() && RootCatalogItemArea != null && MultiSelectionCommand != null)
 			{
 				/* last selected catalog item is not available in catalog anymore, set first basisSelectionExpand entry as selected item. */
 				SetBasisSelectionExpandCatalogItems();
+				_core.InternalCatalogItemSelection = false;
 			}
 			else
 			{

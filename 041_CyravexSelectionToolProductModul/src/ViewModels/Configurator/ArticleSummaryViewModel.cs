@@ -164,8 +164,20 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
 			// continuation on _core.CurrentScheduler, because they are bound to the view.
 			Task.Factory.StartNew(DefineArticleSummary).ExceptionHandler(ServiceHelper.Logger, this).ContinueWith(taskResult =>
 			{
-				if (taskResult?.Result == null)
+				if (taskResult == null || taskResult.IsFaulted || taskResult.IsCanceled || taskResult.Result == null)
 				{
+					// A request that arrived during the failed build still gets its rebuild.
+					bool isDirtyAfterFault;
+					lock (_isDirtyLock)
+					{
+						CreateArticlesSummaryRunning = false;
+						isDirtyAfterFault = _isDirty;
+						_isDirty = false;
+					}
+					if (isDirtyAfterFault)
+					{
+						Refresh();
+					}
 					return;
 				}
 				RootSummaries.AddRange(taskResult.Result);

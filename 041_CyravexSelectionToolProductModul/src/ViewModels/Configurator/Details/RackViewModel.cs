@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image;
@@ -126,13 +127,13 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
             get
             {
                 // A missing or unparsable "SlotDistance" property yields 0.0, as does a null Rack;
-                // for example "12.5" parses with the current culture to 12.5.
+                // for example "12.5" parses with the invariant culture to 12.5.
                 var slotDistanceString = Rack?.GetProperty("SlotDistance");
                 if (slotDistanceString == null)
                     return 0.0;
 
                 double slotDistance;
-                if (double.TryParse(slotDistanceString.ToString(), out slotDistance))
+                if (double.TryParse(Convert.ToString(slotDistanceString, CultureInfo.InvariantCulture), NumberStyles.Float, CultureInfo.InvariantCulture, out slotDistance))
                     return slotDistance;
 
                 return 0.0;
@@ -439,10 +440,10 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
 
         public void RefreshAfterGraphicExport()
         {
-            Refresh();
-            // Order matters: the old slots are disposed and rebuilt after the views have been told
+            // Order matters: the old slots are disposed and rebuilt before the views are told
             // to refresh.
             DefineSlotsAsync();
+            Refresh();
         }
 
         internal override void RefreshCommand()

@@ -1215,8 +1215,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
         _internalSelectedItems = new List<SelectableViewModelBase>();
 
         // Slot indices come from the breadth-first flattening, so a range can span racks and
-        // nesting levels. Hidden slots are skipped only when the range runs forward; the backward
-        // loop adds them as well.
+        // nesting levels. Hidden slots are skipped in both directions.
         var allSlots = GetAllSlotViewModel().ToList();
 
         int arm1 = GetSlotAreaIndex(allSlots, lastSelectedItem);
@@ -1239,6 +1238,11 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
         {
           for (int i = arm1; i >= arm2; i--)
           {
+            if (!allSlots[i].SlotVisibility)
+            {
+              continue;
+            }
+
             allSlots[i].IsSelected = true;
             _internalSelectedItems.Add(allSlots[i]);
           }
@@ -1657,6 +1661,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
         if (!ServiceHelper.SolutionGraph.ExistsIdentifiable(rack))
         {
           viewModelBase.Dispose();
+          _internalSelectedItems?.Remove(viewModelBase);
           Racks.Remove(viewModelBase);
           continue;
         }

@@ -181,6 +181,14 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
             Task.Factory.StartNew(this.DefineUnpluggedArticles, System.Threading.CancellationToken.None, TaskCreationOptions.DenyChildAttach, TaskScheduler.Default)
                 .ContinueWith(taskResult =>
                 {
+                    // A failed build keeps the current items, ends the loading state and passes the
+                    // error on to the exception handler.
+                    if (taskResult.IsFaulted)
+                    {
+                        this.IsDefineUnpluggedArticles = false;
+                        taskResult.Wait();
+                    }
+
                     // The old item view models are disposed and the selection cleared before the
                     // new list is assigned; otherwise the selection would keep items that are no
                     // longer shown.

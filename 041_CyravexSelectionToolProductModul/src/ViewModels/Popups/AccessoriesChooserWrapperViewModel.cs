@@ -60,8 +60,8 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
 
         public bool IsArticlesSelected
         {
-            // This is true only once items have been loaded and the filtered list is empty.
-            get { return _internalCatalogItems != null && !_internalCatalogItems.Any(); }
+            // This is true only once items have been loaded and the filtered list is not empty.
+            get { return _internalCatalogItems != null && _internalCatalogItems.Any(); }
         }
 
         #endregion

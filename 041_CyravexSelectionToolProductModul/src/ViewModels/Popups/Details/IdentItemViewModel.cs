@@ -25,14 +25,14 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
         // ReSharper disable once InconsistentNaming
         public string ReaderMlfb {
             get {
-                return _readerArticle.Mlfb;
+                return _readerArticle != null ? _readerArticle.Mlfb : null;
             }
         }
 
         private void InitializeReaderArticle() {
             var articles = ServiceHelper.SolutionGraph.GetArticlesDirectlyInDevice<Article>(ReaderDevice, true);
             // Takes the first article in the "Reader" or "MobileCodeReader" group; if there is
-            // none it stays null and reading ReaderMlfb throws.
+            // none it stays null and ReaderMlfb returns null.
             _readerArticle = articles.FirstOrDefault(article => ServiceHelper.ProductService.IsMemberOfArticleGroup(article.Mlfb, "Reader") || ServiceHelper.ProductService.IsMemberOfArticleGroup(article.Mlfb, "MobileCodeReader"));
         }
     }

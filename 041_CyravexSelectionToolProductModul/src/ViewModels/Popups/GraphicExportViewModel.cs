@@ -91,6 +91,11 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
     /// </summary>
     private bool? _withEmptySlots = true;
 
+    /// <summary>
+    /// Verarbeitet die Grafik, sobald der laufende Export abgeschlossen ist
+    /// </summary>
+    private Action<object> _pendingExportAction;
+
     #endregion Private Fields
 
     #region Public Constructors
@@ -323,10 +328,13 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
     /// </summary>
     private void CopyBusinessObjectToClipboard()
     {
+      // The graphic is copied and the popup closed from the completion callback of the refresh.
+      _pendingExportAction = content =>
+      {
+        ConfiguratorLayoutHelper.CopyToClipboard(content, SelectedResolutuion);
+        SimplyClosePopup();
+      };
       RefeshExportContentAsync(SelectedResolutuion);
-      // ExportContent may still be the previous graphic here, because the refresh above completes
-      // through a callback that may not have run yet.
-      ConfiguratorLayoutHelper.CopyToClipboard(ExportContent, SelectedResolutuion);
     }
 
     #endregion Private Methods
@@ -349,6 +357,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
       _useDevice = null;
       _currentBusinessObject = null;
       _withEmptySlots = null;
+      _pendingExportAction = null;
     }
 
     /// <summary>
@@ -370,7 +379,6 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
       if (UseClipborad)
       {
         CopyBusinessObjectToClipboard();
-        SimplyClosePopup();
         return;
       }
 
@@ -406,8 +414,9 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
       {
         success = SaveBusinessObjectAsNormalGraphic(dialog.FileName);
       }
-      // On failure the popup stays open so another path can be chosen.
-      if (success)
+      // On failure the popup stays open so another path can be chosen; a normal graphic closes
+      // the popup once it has been saved.
+      if (success && UseVectorGraphic)
       {
         SimplyClosePopup();
       }
@@ -423,6 +432,10 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
       RefreshCommand();
 
       IsGraphicGenerating = false;
+
+      var pendingExportAction = _pendingExportAction;
+      _pendingExportAction = null;
+      pendingExportAction?.Invoke(exportGraphic);
     }
 
     /// <summary>
@@ -581,11 +594,13 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
       {
         return false;
       }
+      // As with the clipboard, the image is saved and the popup closed once the refresh completes.
+      _pendingExportAction = content =>
+      {
+        ConfiguratorLayoutHelper.SaveAsNormalImage(filePath, content);
+        SimplyClosePopup();
+      };
       RefeshExportContentAsync(SelectedResolutuion);
-
-      // As with the clipboard, the refresh above may not have finished, so the image saved may
-      // come from the previous ExportContent.
-      ConfiguratorLayoutHelper.SaveAsNormalImage(filePath, ExportContent);
 
       return true;
     }

@@ -331,6 +331,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
             // built for them carries it.
             _mainPort = IoLinkBusinessHelper.GetCurrentMasterPositionInRack(currentRack, _masterArticle, ServiceHelper.SolutionGraph, ServiceHelper.ProductService);
             AddIoLinkListItems();
+            _devicesPorts = new List<Tuple<Device, int>>();
 
             _ioLinkNetwork = NetworkHelper.GetNetworks(ServiceHelper.SolutionGraph, _masterArticle).FirstOrDefault(
                 network => network.NetworkType == "IoLink");

@@ -315,11 +315,13 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
             var instance = GetPopupInstance(type, additionalInfos);
 
             // A popup may ask to close again while it refreshes; it is then disposed and never
-            // shown. _currentPopupType already names it but _currentPopupArea still holds the
-            // previous area.
+            // shown, and no popup is tracked as open.
             if (instance.CloseAgain)
             {
                 instance.Dispose();
+                _currentPopupArea = null;
+                _currentPopupType = null;
+                RaisePropertyChanged(() => IsPopupActiv);
                 return;
             }
 

@@ -195,9 +195,19 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
             // The scheduler must be captured here, on the UI thread, so the continuation that sets
             // bound properties runs back on that thread.
             TaskScheduler ui = TaskScheduler.FromCurrentSynchronizationContext();
-            // Filtering runs on a worker thread; a fault in it surfaces when taskResult.Result is
-            // read in the continuation.
-            Task.Factory.StartNew(() => CompareWithSearchString(_possibleSearchResults, SearchText)).ContinueWith(taskResult => UpdateSearchResult(taskResult.Result), ui);
+            // Filtering runs on a worker thread; a fault in it is logged in the continuation and
+            // ends the search with the error popup.
+            Task.Factory.StartNew(() => CompareWithSearchString(_possibleSearchResults, SearchText)).ContinueWith(taskResult =>
+            {
+                if (taskResult.IsFaulted)
+                {
+                    ServiceHelper.Logger.Error(taskResult.Exception, this);
+                    UpdateSearchResult(null);
+                    ConfiguratorLayoutHelper.RaiseOpenInfoPopup(PopupTypes.Error, PopupAreas.Center);
+                    return;
+                }
+                UpdateSearchResult(taskResult.Result);
+            }, ui);
         }
 
         /// <summary>

@@ -229,7 +229,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
         {
             // An empty starting state with every counter at zero counts as unchanged, so an
             // untouched popup offers nothing to apply.
-            if ((_initalSlaves == null || !_initalSlaves.Any()) && Slaves.All(item => item.SlaveCounter == 0)) { return false; }
+            if (_initalSlaves == null || (!_initalSlaves.Any() && Slaves.All(item => item.SlaveCounter == 0))) { return false; }
 
             // Any difference in row count, or any row with an article number whose configuration
             // and count do not both match an initial row, marks the list as changed.
@@ -252,7 +252,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
             // Restores the rows captured in Refresh so that the later dispose does not save the
             // discarded edits.
             Slaves.Clear();
-            _initalSlaves.ForEach(slave => Slaves.Add(slave));
+            _initalSlaves?.ForEach(slave => Slaves.Add(slave));
 
             ClosePopupCommand?.Execute(null).Wait();
         }
@@ -267,6 +267,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
             ClosedNormally = true;
 
             SaveSlaveChanges();
+            _initalSlaves = Slaves.Select(slave => new SlaveViewModel(slave.ArticleNumber, slave.SlaveCounter, slave.Accessories)).ToList();
             ClosePopupCommand?.Execute(null).Wait();
         }
 
@@ -386,7 +387,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
             // sorting gives a stable row order.
             foreach (Article slave in slaveProjects.OrderBy(article => article.Mlfb))
             {
-                IEnumerable<string> accessories = ServiceHelper.SolutionGraph.GetDirectArticles(slave).Select(a => a.Mlfb);
+                IEnumerable<string> accessories = ServiceHelper.SolutionGraph.GetDirectArticles(slave).SelectMany(a => Enumerable.Repeat(a.Mlfb, a.ProposedOrderQuantity)).ToList();
                 SlaveViewModel slaveItem = Slaves.FirstOrDefault(s => s.IsSameConfiguration(slave.Mlfb, accessories));
                 if (slaveItem == null) { AddSlave(new SlaveViewModel(slave.Mlfb, 1, accessories)); continue; }
                 slaveItem.SlaveCounter++;

@@ -29,9 +29,9 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails.Spec
 
     public override object GetCellData(CircuitRowViewModel row, ModuleColumn module)
     {
-      // Unknown and 2L rows are treated here; every other circuit counts as standard and belongs
+      // Unknown, 1L and 2L rows are treated here; every other circuit counts as standard and belongs
       // to AL modules only.
-      bool isStandardCircuit = ((row.Circuit != Circuits.Unknown) && (row.Circuit != Circuits.Circuit2L));
+      bool isStandardCircuit = ((row.Circuit != Circuits.Unknown) && (row.Circuit != Circuits.Circuit1L) && (row.Circuit != Circuits.Circuit2L));
       bool isAlModule = IsAlModule(module.Module);
       // AL module on a standard circuit goes to the AL layout; a mismatch in either direction
       // gives an empty cell.

@@ -36,9 +36,9 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
                 yield break;
             }
 
-            // Children are taken from the device type with this node's Id, so the Id must be one
-            // the product service knows as a device type.
-            var allPowerSupplies = _productService.GetArticlesForDeviceType(parentCatalogItem.Id, true);
+            // Children are taken from the device type with this node's Id (or, for the SIPLUS folder,
+            // the device type it was created under), so the Id must be one the product service knows.
+            var allPowerSupplies = _productService.GetArticlesForDeviceType(_deviceTypeId ?? parentCatalogItem.Id, true);
             // Only articles in the allow-list are shown; an empty allow-list yields no articles
             // and no SIPLUS folder.
             var filteredPowerSupplies = allPowerSupplies.Where(mlfb => _availablePowerSupplies.Contains(mlfb)).ToList();
@@ -81,7 +81,8 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
 
             // The folder gets "SIPLUS" as Id so that expanding it takes the SIPLUS branch above.
             CatalogItem catalogItemSiPlusFolder = new CatalogItem("SIPLUS", "SIPLUS", null, "Folder", parentCatalogItem) { IsEnabled = true};
-            yield return new PowerSupplyCatalogItemViewModel(catalogItemSiPlusFolder, _availablePowerSupplies, _productService, _culture);
+            yield return new PowerSupplyCatalogItemViewModel(catalogItemSiPlusFolder, _availablePowerSupplies, _productService, _culture)
+                { _deviceTypeId = parentCatalogItem.Id };
         }
 
         #endregion Methods
@@ -91,6 +92,8 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
         private readonly IEnumerable<string> _availablePowerSupplies;
 
         private readonly CultureInfo _culture;
+
+        private string _deviceTypeId;
 
         private readonly IProductService _productService;
 

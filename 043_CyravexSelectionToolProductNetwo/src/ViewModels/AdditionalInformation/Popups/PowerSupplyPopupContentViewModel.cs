@@ -898,6 +898,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
 
             if (_flatPowerSupplies.SequenceEqual(available))
             {
+                SelectedPowerSupply = available.Contains(selection) ? selection : null;
                 return;
             }
             _flatPowerSupplies = available;

@@ -221,12 +221,13 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
         #region *** Private Methods ***
 
         /// <summary>
-        /// CurrentConsumptionMax, DeviceName and CanModifyCurrents are not raised here, so bindings
+        /// DeviceName and CanModifyCurrents are not raised here, so bindings
         /// to them refresh only through their own setters or re-binding.
         /// </summary>
         private void UpdateProperties()
         {
             RaisePropertyChanged(() => CurrentConsumption);
+            RaisePropertyChanged(() => CurrentConsumptionMax);
             RaisePropertyChanged(() => DeviceTypeId);
             RaisePropertyChanged(() => IsEditable);
             RaisePropertyChanged(() => ErrorStatus);

@@ -57,7 +57,9 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
             if (networkInterface.Id != _networkInterface.Id)
                 return;
 
-            Refresh(networkInterface);
+            base.Refresh(networkInterface);
+            _networkInterface = null;
+            RefreshInternal(networkInterface);
         }
 
         private void RefreshInternal(object newObject)

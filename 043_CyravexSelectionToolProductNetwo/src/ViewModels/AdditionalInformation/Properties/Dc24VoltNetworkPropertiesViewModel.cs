@@ -212,9 +212,11 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
             RequiredPeakCurrent = string.Format(cultureInfo, "{0:F1} A", requiredPeakCurrentValue);
 
             var powerSupply = Dc24VoltNetworkHelper.GetPowerSupply(Network);
-            // When no power supply is found the previous name is kept, not cleared.
+            // When no power supply is found the name is cleared.
             if (null != powerSupply)
                 PowerSupplyName = Dc24VoltConfiguratorHelper.CreatePowerSupplyNameWithDeviceType(ConfiguratorCore, powerSupply);
+            else
+                PowerSupplyName = null;
 
             UpdatePoweredProperty();
             // Power supply creation depends on the current network state, so the command

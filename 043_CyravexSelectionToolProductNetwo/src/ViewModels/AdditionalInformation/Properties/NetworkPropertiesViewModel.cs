@@ -95,7 +95,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
 
             // A network with a different Id replaces the shown one; the same Id keeps the current
             // instance, and the name and type notifications are raised either way.
-            if (newObject is Network newNetwork && newNetwork.Id != _network.Id)
+            if (newObject is Network newNetwork && (_network == null || newNetwork.Id != _network.Id))
             {
                 _network = newObject as Network;
             }

@@ -78,6 +78,11 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
                 }
 
                 var actualNetwork = NetworkHelper.GetNetwork(this.ConfiguratorCore.SolutionGraph, this.CurrentNetworkInterface);
+                if (null == this.Networks)
+                {
+                    return null;
+                }
+
                 var values = this.Networks.ToList();
 
                 if (null == actualNetwork)

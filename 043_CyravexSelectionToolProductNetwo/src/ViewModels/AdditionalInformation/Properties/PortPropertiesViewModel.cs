@@ -66,7 +66,9 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
             if (newObject is Port && ((Port)newObject).Id != _port.Id)
                 _port = newObject as Port;
             RaisePropertyChanged(() => DeviceName);
-            // NetworkInterfaceName is not raised, so its binding is not refreshed here.
+            // NetworkInterfaceName and PortId are raised so their bindings follow the current port.
+            RaisePropertyChanged(() => NetworkInterfaceName);
+            RaisePropertyChanged(() => PortId);
             RaisePropertyChanged(() => PortName);            
         }
 

@@ -69,6 +69,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
 
                 this.CurrentNetworkInterface.Address = value;
                 this.RaisePropertyChanged(() => this.CurrentAddress);
+                this.RaisePropertyChanged(() => this.AddressSpace);
             }
         }
 

@@ -71,7 +71,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
 
             // A medium with the same Id keeps the current instance. Only the bindings are
             // re-raised.
-            if (newObject is ITransmissionMedium && ((ITransmissionMedium)newObject).Id != _transmissionMedium.Id)
+            if (newObject is ITransmissionMedium && (_transmissionMedium == null || ((ITransmissionMedium)newObject).Id != _transmissionMedium.Id))
             {
                 _transmissionMedium = newObject as ITransmissionMedium;
             }

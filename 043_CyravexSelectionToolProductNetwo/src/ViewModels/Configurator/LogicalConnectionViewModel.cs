@@ -180,7 +180,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
             if(yNetwork > yNetworkInterface && yNetwork < yNetworkInterface2) {
                 Y = yNetwork;
                 Height = 0;
-            } else if(yNetwork > yNetworkInterface2) {
+            } else if(yNetwork >= yNetworkInterface2) {
                 // Network is under interface => unten raus
                 Y = yNetworkInterface2;
                 // The extra 6 makes the line run slightly past the network's Y. For example, an
@@ -188,8 +188,8 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
                 Height = yNetwork - Y + 6;
             } else {
                 // Network is above interface => oben raus
-                Y = yNetworkInterface + 2;
-                Height = yNetwork - Y + 6;
+                Y = yNetwork;
+                Height = yNetworkInterface + 2 - Y;
             }
 
             X = ConfiguratorLayoutHelper.GetAbsoluteXPosition(logicalNetworkInterface) + (ConfiguratorLayoutHelper.GetWidth(logicalNetworkInterface) / 2);

@@ -101,12 +101,12 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
 
         public string NetworkName {
             get {
-                if(null == _networkInterface || !IsConnected) {
+                if(null == _networkInterface || !IsConnected || null == _logicalConnection) {
                     return null;
                 }
 
-                // This assumes that whenever the port is connected, the _logicalConnection set by
-                // CheckConnection has a network.
+                // This assumes that whenever the _logicalConnection set by CheckConnection is
+                // present, it has a network.
                 return $"{ConfiguratorCore.LocaleText.GetText("NetworkViewer.Properties.Network")}: {_logicalConnection.Network.Name}";
             }
         }

@@ -597,9 +597,9 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Dialogs
                     var cable = PossibleCables.Where(possibleCable => basisMlfb == GetCableBaseMlfb(possibleCable.Mlfb))
                         .FirstOrDefault();
                     // The existing cable's family is preferred, with the first possible cable as
-                    // fallback. First is safe here because the list was checked as non-empty
-                    // above.
-                    SelectedCable = cable ?? PossibleCables.First();
+                    // fallback. The list can be empty after the ET 200SP filter, which leaves no
+                    // selection.
+                    SelectedCable = cable ?? PossibleCables.FirstOrDefault();
                 }
 
                 // The proposal length comes from the existing cable's Length property when there

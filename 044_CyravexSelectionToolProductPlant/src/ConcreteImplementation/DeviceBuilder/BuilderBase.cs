@@ -159,7 +159,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
             // Power is checked only after the other limits pass, so an upgrade is tried only for
             // an otherwise legal configuration.
-            if (LoadPowerExceeded())
+            while (LoadPowerExceeded())
             {
                 // If no larger supply exists, the upgrade fails, or the builder forbids upgrades,
                 // the module is removed.
@@ -370,8 +370,8 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
         private void RemoveNecessaryLeftModule()
         {
-            // Assumes the left module is the last entry in the list.
-            var modulToRemove = _modules.LastOrDefault();
+            // The left module is the module added by the last successful AddModule call.
+            var modulToRemove = CurrentModule;
             if (modulToRemove == null) return;
             _modules.Remove(modulToRemove);
             SolutionGraph.Remove(modulToRemove);
@@ -422,6 +422,8 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
             // Only a supply that passes all limits becomes the tracked supply and joins the module
             // list.
+            if (null != _powerSupply)
+                _modules.Remove(_powerSupply);
             _powerSupply = currentModule;
             _modules.Add(_powerSupply);
             return true;

@@ -41,9 +41,9 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             var maxAddressSpaceIn = CalculateIntValue("Limits.AdressSpaceIn.Max");
             var currentAddressSpaceIn = CalculateIntValue("Limits.AdressSpaceIn.Current");
             var currentAddressSpaceOut = CalculateIntValue("Limits.AdressSpaceOut.Current");
-            // Input and output are added together and compared with the input maximum alone. For
-            // example, 40 in plus 30 out against a maximum of 64 counts as exceeded.
-            return currentAddressSpaceIn + currentAddressSpaceOut > maxAddressSpaceIn;
+            var maxAddressSpaceOut = CalculateIntValue("Limits.AdressSpaceOut.Max");
+            // Input and output are each compared with their own maximum.
+            return currentAddressSpaceIn > maxAddressSpaceIn || currentAddressSpaceOut > maxAddressSpaceOut;
         }
 
         private void CreateConnection(Module module, string interfaceModulePortName)

@@ -269,11 +269,11 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
                     continue;
                 }
                 var asiMasterMlfbOption = AsiStructureHelper.GetAsiMasterMlfbOption(Model, asiUnit);
-                // The first AS-i unit for this composition without a master order number ends the
-                // sequence, and later AS-i units are not looked at.
+                // An AS-i unit for this composition without a master order number is skipped, and
+                // later AS-i units are still looked at.
                 if (!asiMasterMlfbOption.HasValue)
                 {
-                    break;
+                    continue;
                 }
                 yield return new KeyValuePair<string, List<string>>(asiMasterMlfbOption.Value, mlfbs);
             }

@@ -84,9 +84,9 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
             filteredPowerSupplies.Sort();
 
-            // The sort is followed by an ordering on Mlfb, so the unit taken is the first matching
-            // article number, not the first element of the sorted list.
-            var powerSupplyData = filteredPowerSupplies.OrderBy(ps => ps.Mlfb).FirstOrDefault();
+            // The sort places the weakest unit first, so the unit taken is the smallest one that
+            // meets the required current.
+            var powerSupplyData = filteredPowerSupplies.FirstOrDefault();
             // No unit fits the filters: an error message is added and null is returned, and
             // callers must skip wiring for this network.
             if (null == powerSupplyData)
@@ -288,7 +288,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             var network = NetworkHelper.GetNetworks(SolutionGraph, "Ethernet").FirstOrDefault();
             // Addressing starts at the next free address after the base option, skipping every
             // Profinet address already on the network, and each supply that gets one moves the
-            // address up by one.
+            // address on to the next free one.
             var firstProfinetDeviceIpAddress = GetHighestIpAddress(network);
 
             foreach (var device in newDevices)
@@ -316,7 +316,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
                 networkInterface.SubnetMask = IpAddressHelper.SubnetMasks.ClassC.ToString();
 
                 NetworkHelper.Connect(SolutionGraph, networkInterface, network);
-                firstProfinetDeviceIpAddress = IpAddressHelper.IncrementAddress(firstProfinetDeviceIpAddress);
+                firstProfinetDeviceIpAddress = GetHighestIpAddress(network);
 
                 SetIoContollerAndIoDevices(device);
             }

@@ -36,6 +36,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
         private IEnumerable<OverviewRow> _overviewRows;
         private IEnumerable<PreviewDevice> _previewDevices;
         private IResultWorker _worker;
+        private bool _restartPending;
 
         #endregion
 
@@ -63,6 +64,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
         public void Cancel()
         {
+            _restartPending = false;
             _worker?.CancelAsync();
         }
 
@@ -652,6 +654,14 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
         {
             PlantConfiguratorResult result;
 
+            // A run requested while this one was busy starts only now that this one has ended.
+            if (_restartPending)
+            {
+                _restartPending = false;
+                StartAsync();
+                return;
+            }
+
             // The Result of a cancelled background run throws when read, so a cancelled run is
             // mapped to a CalculationError result instead.
             if (!e.Cancelled)
@@ -755,6 +765,8 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
                 && _worker.IsBusy)
             {
                 _worker.CancelAsync();
+                _restartPending = true;
+                return;
             }
 
             // Cancellation support must be switched on for CancelAsync from Cancel and StartAsync

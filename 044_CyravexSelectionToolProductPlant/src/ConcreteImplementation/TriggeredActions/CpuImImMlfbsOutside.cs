@@ -134,8 +134,12 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             if (StructureHelper.AreAllOutsideImsEqual(model))
             {
                 var unitImPairsList = unitImPairs.ToList();
+                if (unitImPairsList.Count == 0)
+                {
+                    return;
+                }
                 // Materialised so that First and Skip below do not re-run the filters; with no
-                // pairs, First throws.
+                // pairs, nothing is written.
                 var imMlfbsList = unitImPairsList.Select(unitImPair => GetAvailableValues(model, unitImPair))
                     .ToList();
                 // Only articles valid for every unit survive, for example {A,B,C}, {B,C} and {C,D}

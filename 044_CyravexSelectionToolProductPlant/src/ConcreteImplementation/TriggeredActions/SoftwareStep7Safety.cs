@@ -101,7 +101,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
         private static bool IsUpgrade(IGraph model)
         {
             var alreadyInUseOption = SoftwareStructureHelper.GetAlreadyInUseOptionStep7Safety(model);
-            return alreadyInUseOption.ValueIsEqualTo(true);
+            return alreadyInUseOption.Visible && alreadyInUseOption.ValueIsEqualTo(true);
         }
     }
 }

@@ -94,9 +94,11 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
                 DatabaseMappings.ModuleTypeMixedSignalCountPropertyMapping[result.ModuleType]);
 
             var moduleCount = 0;
-            // The loop runs only when the module provides at least one input, output or mixed
-            // channel; otherwise it could never end, and the count stays 0.
-            if (moduleSignalCountInput + moduleSignalCountOutput + moduleSignalCountMixed != 0)
+            // The loop runs only when the module provides input or mixed channels for a needed
+            // input and output or mixed channels for a needed output; otherwise it could never
+            // end, and the count stays 0.
+            if ((targetSignalCountInput == 0 || moduleSignalCountInput + moduleSignalCountMixed != 0) &&
+                (targetSignalCountOutput == 0 || moduleSignalCountOutput + moduleSignalCountMixed != 0))
             {
                 // Adds modules one at a time until the mixed channels cover whatever the dedicated
                 // input and output channels leave uncovered. Example: targets 10 in and 4 out,

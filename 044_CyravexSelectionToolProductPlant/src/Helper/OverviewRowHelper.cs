@@ -42,6 +42,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
 			"PlantConfigurator.ModuleTypes.DigitalInputOutput",
 			"PlantConfigurator.ModuleTypes.AnalogInput",
 			"PlantConfigurator.ModuleTypes.AnalogOutput",
+			"PlantConfigurator.ModuleTypes.AnalogInputOutput",
 			"PlantConfigurator.ModuleTypes.FailsafeDigitalInput",
 			"PlantConfigurator.ModuleTypes.FailsafeDigitalOutput",
 			"PlantConfigurator.Result.DeviceCount",

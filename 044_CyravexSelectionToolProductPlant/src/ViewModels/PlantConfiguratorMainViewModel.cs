@@ -150,7 +150,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ViewModels
 
             // A null result means Core creation failed or returned no value; the view model then
             // stays as it was.
-            var core = e.Result as IUserSelectionConfiguratorCore;
+            var core = e.Error == null ? e.Result as IUserSelectionConfiguratorCore : null;
             if (core == null)
             {
                 return;

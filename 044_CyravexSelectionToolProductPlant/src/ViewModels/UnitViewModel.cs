@@ -217,10 +217,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ViewModels
 			var articleChooser = new ArticleChooserViewModel(viewmodel, type);
 			var popupResult = _popupService.ShowModal<ArticleChooserPopupView>(articleChooser);
 			
-			if (popupResult.ResultState == PopupCloseStates.Cancel)
-				return;
-
-			if (popupResult.ResultState == PopupCloseStates.Back)
+			if (popupResult.ResultState == PopupCloseStates.Back || popupResult.ResultState == PopupCloseStates.Cancel)
 			{
 				if (isNew)
 					Core.RemoveListElement(viewmodel.ListElementModel);

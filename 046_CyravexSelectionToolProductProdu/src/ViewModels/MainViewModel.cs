@@ -348,8 +348,14 @@ namespace Cyravex.SelectionTool.Product.ProductSearch.ViewModels
 			// This assumes every earlier page came back full. A short page would cause the same
 			// page to be requested again.
 			int page = (SearchResults.Count / ResultItemCountPerBlock) + 1;
+			var tokenSource = new CancellationTokenSource();
+			_tokenSource = tokenSource;
 			SearchIsRunning = true;
 			var results = await GetAdvancedSearchResults(familyFilter, deviceTypeFilter, page);
+			if (tokenSource.IsCancellationRequested)
+			{
+				return;
+			}
 			RefreshSearchResults(results.SearchResult, familyFilter, deviceTypeFilter);
 		}
 
@@ -368,13 +374,16 @@ namespace Cyravex.SelectionTool.Product.ProductSearch.ViewModels
 			string familyFilter = SelectedDeviceFamily != AllFamiliesSelector ? SelectedDeviceFamily : string.Empty;
 			string deviceTypeFilter = SelectedDeviceType != AllTypesSelector ? SelectedDeviceType : string.Empty;
 
-			// Cancelling only stops the view-model conversion and the continuations.
-			// SearchIsRunning stays true, so the second check still returns and this request is
-			// dropped rather than queued.
+			// Cancelling stops the earlier request's result handling, view-model conversion and
+			// continuations, and this request takes over SearchIsRunning.
 			if (SearchIsRunning)
 			{
 				_tokenSource?.Cancel();
+				SearchIsRunning = false;
 			}
+
+			var tokenSource = new CancellationTokenSource();
+			_tokenSource = tokenSource;
 
 			if (SearchIsRunning)
 			{
@@ -385,6 +394,10 @@ namespace Cyravex.SelectionTool.Product.ProductSearch.ViewModels
 			NoResultText = string.Format(TextProvider.GetText("AdvancedSearch.NoSearchResult"), _searchTerm);
 
 			var results = await GetAdvancedSearchResults(familyFilter, deviceTypeFilter);
+			if (tokenSource.IsCancellationRequested)
+			{
+				return;
+			}
 			// Throws if the fetch returned null. UpdateSearchCountText also reads
 			// searchContext.SearchResult without a null check before RefreshSearchResults tests
 			// it.
@@ -509,20 +522,20 @@ namespace Cyravex.SelectionTool.Product.ProductSearch.ViewModels
 			}
 
 			// Each batch gets a new token source, which replaces the one that
-			// OnPerformSearchExecute cancels. The lambdas read the field when they run, not when
-			// they are created.
+			// OnPerformSearchExecute cancels. The lambdas use the token of this batch.
 			_tokenSource = new CancellationTokenSource();
+			var token = _tokenSource.Token;
 			TaskScheduler taskScheduler = TaskScheduler.FromCurrentSynchronizationContext();
 			try
 			{
 				// The conversion runs on a pool thread. UpdateSearchResults is continued on the
 				// captured UI scheduler, and the later steps run on the default scheduler. All of
-				// them see the token current at the time they run.
-				Task.Factory.StartNew(() => SearchResultsToViewModels(searchResult, _tokenSource.Token), _tokenSource.Token)
-					.ContinueWith(taskResult => UpdateSearchResults(_searchTerm, taskResult, _tokenSource.Token), taskScheduler)
-					.ContinueWith(taskResult => SetStatistics(_searchTerm, familyFilter, deviceTypeFilter, _tokenSource.Token), _tokenSource.Token)
-					.ContinueWith(taskResult => RefreshMoreResultsButtonVisibility(searchResult.TotalCount), _tokenSource.Token)
-					.ContinueWith(taskResult => OnSearchFinished(), _tokenSource.Token)
+				// them see the token of this batch.
+				Task.Factory.StartNew(() => SearchResultsToViewModels(searchResult, token), token)
+					.ContinueWith(taskResult => UpdateSearchResults(_searchTerm, taskResult, token), taskScheduler)
+					.ContinueWith(taskResult => SetStatistics(_searchTerm, familyFilter, deviceTypeFilter, token), token)
+					.ContinueWith(taskResult => RefreshMoreResultsButtonVisibility(searchResult.TotalCount), token)
+					.ContinueWith(taskResult => OnSearchFinished(), token)
 					.ExceptionHandler(_logger, this);
 			}
 			catch (Exception ex)
@@ -636,9 +649,14 @@ namespace Cyravex.SelectionTool.Product.ProductSearch.ViewModels
 		private void UpdateSearchResults(string resultSearchString, Task<IEnumerable<SearchResultViewModel>> newSearchResults, CancellationToken token)
 		{
 			// Results are discarded if the term changed or the batch was cancelled or faulted. In
-			// that case SearchIsRunning stays true here.
+			// that case SearchIsRunning is reset here unless the batch was cancelled, since the
+			// request that cancelled it has taken it over.
 			if (resultSearchString != _searchTerm || token.IsCancellationRequested || newSearchResults.IsCanceled || newSearchResults.IsFaulted)
 			{
+				if (!token.IsCancellationRequested)
+				{
+					SearchIsRunning = false;
+				}
 				return;
 			}
 

@@ -161,11 +161,11 @@ namespace Cyravex.SelectionTool.Product.ProductSearch.ViewModels
 
         private void SetPriceLoadingString()
         {
-            // Non-articles keep an empty price. Articles show the loading text key only while
+            // Non-articles keep an empty price. Articles show the loading text only while
             // connected, because a price can only arrive then.
             if(IsArticle && _core.CommercialService.IsConnected())
             {
-                MallPrice = "AdvancedSearch.Price.Loading";
+                MallPrice = _core.TextProvider.GetText("AdvancedSearch.Price.Loading");
             }
             if(IsArticle && !_core.CommercialService.IsConnected())
             {

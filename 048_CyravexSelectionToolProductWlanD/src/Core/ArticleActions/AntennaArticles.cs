@@ -32,9 +32,9 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.ArticleAct
             string participantMlfb,
             string antennaMlfb)
         {
-            // Starts at 0, unlike the antenna article where the default is 1, so an unset amount
-            // counts as no antennas fitted.
-            int antennaAmount = 0;
+            // Starts at 1, like the antenna article, so an unset amount
+            // counts as one antenna fitted.
+            int antennaAmount = 1;
 
             // Anzahl der Antennen bestimmen, da dann auch die Anzahl der Kabel verdoppelt wird.
             if (antennaAmountOption.HasValue)

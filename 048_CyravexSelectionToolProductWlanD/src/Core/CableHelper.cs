@@ -305,6 +305,8 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core
 
             var directConnectionOption = _wlanDistanceConfiguratorMetaInfos.ProductService.GetPropertyValueById(_antennaMlfb, "DirectConnectionOnly", false);
             _antennaDirectConnected = directConnectionOption.AsBool();
+            _panelFeedthrough = _panelFeedthrough && !_antennaDirectConnected;
+            _lightningProtection = _lightningProtection && !_antennaDirectConnected;
 
             // An antenna that only allows direct connection hides the feedthrough and lightning
             // protection options. Their stored values are kept, though.

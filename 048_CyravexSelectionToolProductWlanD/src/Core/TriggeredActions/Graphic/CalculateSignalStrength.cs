@@ -64,12 +64,13 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredA
                 var anwendung1Ttpa = WlanDistanceStructureHelper.GetTransmitPowerAttenuationOption(model, "DevicePage1");
 
                 var anwendung1DeviceMlfb = WlanDistanceStructureHelper.GetDeviceMlfbOption(model, "DevicePage1");
-                // Returning here skips DevicePage2 entirely, so its power keeps whatever value it
-                // had before.
+                // Without a device the power is reset to "0.0" and DevicePage2 is still computed.
                 if (!anwendung1DeviceMlfb.HasValue)
                 {
-                    return;
+                    anwendung1MaxSignalStrength.Value = 0.0.ToString("F1", CultureInfo.InvariantCulture);
                 }
+                else
+                {
 
                 // Channel width and guard interval may be absent for standards other than 802.11n;
                 // an empty width and a null interval are passed then.
@@ -94,6 +95,7 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredA
                 else
                 {
                     anwendung1MaxSignalStrength.Value = ssit1.ToString("F1", CultureInfo.InvariantCulture);
+                }
                 }
             }
             else

@@ -269,11 +269,11 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Helper
                 return ErrorStatus.Error;
             }
 
-            // In PROFINET IPCF mode the reserve passes at -65 or above. Otherwise the tiers are 20
+            // In PROFINET IPCF mode the reserve passes at 0 or above. Otherwise the tiers are 20
             // dB or more Ok, 10 to under 20 Warning, and below 10 Error.
             if (profiNetOption.Value == ProfinetPair.ProfinetIPcf.TextId)
             {
-                if (currentReserve >= -65)
+                if (currentReserve >= 0)
                 {
                     return ErrorStatus.Ok;
                 }
@@ -372,17 +372,24 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Helper
                         filteredList.Contains(item.Mlfb)).ToList();
 
             // Filter by AP Group
+            filteredList.Clear();
             catalogList.ForEach(
                 item =>
                 {
                     if (!String.IsNullOrEmpty(item.Mlfb))
                     {
-                        // filteredList still holds the country results. Items that passed the
-                        // country filter therefore also pass this step, because only additions are
-                        // made here.
-                        filteredList.AddRange(
-                            IwlanFilterHelper.FilterByApCountryGroup(
-                                productService, new List<string> { item.Mlfb }, countryOptionIso.Value, radioLicences));
+                        // filteredList was cleared, so only devices that pass the AP group filter
+                        // are kept by this step; antennas passed their licence filter above.
+                        if (SelectionModeArticleType.Device == selectionMode)
+                        {
+                            filteredList.AddRange(
+                                IwlanFilterHelper.FilterByApCountryGroup(
+                                    productService, new List<string> { item.Mlfb }, countryOptionIso.Value, radioLicences));
+                        }
+                        else
+                        {
+                            filteredList.Add(item.Mlfb);
+                        }
                     }
                 });
 
@@ -715,13 +722,13 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Helper
 
                 // The cable option holds a length. Its index in the offered length list selects
                 // the matching cable MLFB from the parallel list, so both lists must stay aligned.
-                // A length that is not offered adds no cable. Double.Parse uses the current
-                // culture and throws on malformed text.
+                // A length that is not offered adds no cable. The value is parsed with the
+                // application culture the length lists are written in.
                 var indexLength = lengthUnitList.IndexOf(
                     ValueWithUnit.Create(
                         string.IsNullOrEmpty(cableOption.Value)
                             ? 0.0
-                            : Double.Parse(cableOption.Value),
+                            : InvariantCultureConverter.StringToDouble(cableOption.Value),
                         lengthUnitList.First().Unit));
                 if (indexLength != -1)
                 {

@@ -463,7 +463,7 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ViewModels.Deta
             // The handler is detached before the base reset, so any model changes during the reset
             // do not refresh this page.
             this.Core.Model.ObjectChanged -= this.OnModelChanged;
-            // The image is disposed before the reference is dropped. The same is not done when the
+            // The image is disposed before the reference is dropped. The same is done when the
             // image is replaced in SetArticleImage.
             this.ArticleImage?.Dispose();
             this.ArticleImage = null;
@@ -475,13 +475,20 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ViewModels.Deta
         /// </summary>
         private void SetArticleImage()
         {
+            var previousImage = this.ArticleImage;
             if (!string.IsNullOrEmpty(this.AntennaMlfbOption.SelectedValue))
             {
                 this.ArticleImage = this.CreateImage(this.AntennaMlfbOption.SelectedValue);
+                if (!ReferenceEquals(previousImage, this.ArticleImage))
+                {
+                    previousImage?.Dispose();
+                }
+
                 return;
             }
 
             this.ArticleImage = null;
+            previousImage?.Dispose();
         }
 
         #endregion

@@ -415,7 +415,7 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ViewModels.Resu
                 return null;
             }
 
-            return totalAttenuation + " " + Core.TextAppComponent.GetText(Unit.DecibelMilliWatt.Symbol);
+            return totalAttenuation + " " + Core.TextAppComponent.GetText(Unit.Decibel.Symbol);
         }
 
         /// <summary>

@@ -163,9 +163,8 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ViewModels
           return;
         }
         _resultViewModel = value;
-        // This refreshes the graphic page, not the new result page, so the graphic view model must
-        // already be set; GetPages assigns it one line earlier.
-        _graphicViewModel.Refresh();
+        // This refreshes the new result page.
+        _resultViewModel.Refresh();
 
         RaisePropertyChanged(() => ResultViewModel);
       }

@@ -177,9 +177,8 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.Model
                 }
             }
 
-            // This draws on every cached entry, including device types cached for earlier graphs
-            // since the last Reset, not only the ones in deviceTypeNames.
-            Identifiable = _getIdentifiableCache.SelectMany(item => item.Value).ToList();
+            // This draws only on the cached entries for the device types in deviceTypeNames.
+            Identifiable = deviceTypeNames.Distinct().SelectMany(dtName => _getIdentifiableCache[dtName]).ToList();
         }
 
         private static bool IsSpecialDeviceFamily(DeviceFamily currentDeviceFamily)

@@ -252,23 +252,29 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.ViewModel.EditorAera
                 _decisionGraphEditorModel.PropertyChanged -= OnModelPropertyChanged;
             }
             _decisionGraphEditorModel = null;
-            // Unlike the refresh methods, this assumes all three lists have already been built;
-            // they are, because the constructor runs the refresh chain.
+            // The group list is always built by the constructor; the category and option lists
+            // are only built once a group is selected, so they may still be null.
             foreach (var groupViewModel in SelectionGroupList)
             {
                 groupViewModel.Reset();
             }
             SelectionGroupList.Clear();
-            foreach (var categoryViewModel in SelectionCategoryList)
+            if (SelectionCategoryList != null)
             {
-                categoryViewModel.Reset();
+                foreach (var categoryViewModel in SelectionCategoryList)
+                {
+                    categoryViewModel.Reset();
+                }
+                SelectionCategoryList.Clear();
             }
-            SelectionCategoryList.Clear();
-            foreach (var selectionOptionViewModel in SelectionOptionList)
+            if (SelectionOptionList != null)
             {
-                selectionOptionViewModel.Reset();
+                foreach (var selectionOptionViewModel in SelectionOptionList)
+                {
+                    selectionOptionViewModel.Reset();
+                }
+                SelectionOptionList.Clear();
             }
-            SelectionOptionList.Clear();
             SelectionOptionChangedCommand = null;
             DeleteButtonClick = null;
         }

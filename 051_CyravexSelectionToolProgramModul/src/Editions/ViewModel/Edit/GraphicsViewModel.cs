@@ -226,6 +226,7 @@ namespace Cyravex.SelectionTool.Program.Modules.Editions.ViewModel.Edit
                     System.IO.File.Copy(graphic.ChangedGraphicFullPath, newFilePath, true);
                 }
             }
+            _isChanged = false;
         }
 
         #endregion Methods

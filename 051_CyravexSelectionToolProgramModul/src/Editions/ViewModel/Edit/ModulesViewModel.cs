@@ -43,11 +43,12 @@ namespace Cyravex.SelectionTool.Program.Modules.Editions.ViewModel.Edit
 
 		public override bool HasChanges()
 		{
-			// A count mismatch also covers edition entries for modules no longer offered.
-			if (AppModules.Count() != Edition.AppModules.Count)
+			// Edition entries for modules no longer offered also count as changes.
+			if (Edition.AppModules.Any(module => !_replaceableAppModules.Contains(module.Object)))
 				return true;
 
-			return AppModules.Any(appModule => !Edition.AppModules.Contains(new HideableBusinessObject(appModule.Name, appModule.IsHidden)));
+			return AppModules.Any(appModule => appModule.IsHidden != (Edition.AppModules
+				.FirstOrDefault(module => module.Object == appModule.Name)?.IsHidden ?? false));
 		}
 
 		public override void Load()

@@ -234,7 +234,7 @@ namespace Cyravex.SelectionTool.Program.Modules.Editions.ViewModel.Edit
 				return true;
 
 			// Relies on the equality of Translation to match entries in the edition's set.
-			return _allReplacedTexts.Any(text => !Edition.Texts.Contains(text));
+			return _allReplacedTexts.Any(text => !string.IsNullOrEmpty(text.TextValue) && !Edition.Texts.Contains(text));
 		}
 
 		/// <summary>

@@ -102,6 +102,7 @@ namespace Cyravex.SelectionTool.Program.Modules.ExistingDeviceSelector.ViewModel
             {
                 this._createNewDevice = value;
                 this.RaisePropertyChanged(() => this.CreateNewDevice);
+                this.RaiseCanFinishChanged();
             }
         }
 
@@ -117,6 +118,7 @@ namespace Cyravex.SelectionTool.Program.Modules.ExistingDeviceSelector.ViewModel
             {
                 this._addIntoExistingDevice = value;
                 this.RaisePropertyChanged(() => this.AddIntoExistingDevice);
+                this.RaiseCanFinishChanged();
             }
         }
 
@@ -130,6 +132,7 @@ namespace Cyravex.SelectionTool.Program.Modules.ExistingDeviceSelector.ViewModel
             {
                 this._deviceName = value;
                 this.RaisePropertyChanged(() => this.DeviceName);
+                this.RaiseCanFinishChanged();
             }
         }
 
@@ -148,6 +151,7 @@ namespace Cyravex.SelectionTool.Program.Modules.ExistingDeviceSelector.ViewModel
             {
                 this._selectedDevice = value;
                 this.RaisePropertyChanged(() => this.SelectedDevice);
+                this.RaiseCanFinishChanged();
             }
         }
 
@@ -185,8 +189,8 @@ namespace Cyravex.SelectionTool.Program.Modules.ExistingDeviceSelector.ViewModel
         {
             base.RegistCommands();
 
-            // CanFinish is evaluated by the command; nothing shown raises its change notification
-            // when the inputs change.
+            // CanFinish is evaluated by the command; the property setters raise its change
+            // notification when the inputs change.
             this.CloseCommand = new DelegateCommand(this.OnCloseCommandExecute, CanFinish);
             this.CancelCommand = new DelegateCommand(() =>
                                                          {
@@ -203,6 +207,15 @@ namespace Cyravex.SelectionTool.Program.Modules.ExistingDeviceSelector.ViewModel
             if (this.CanFinish())
             {
                 this.RaiseCommandSignal(CommandSignals.Finish);
+            }
+        }
+
+        private void RaiseCanFinishChanged()
+        {
+            var command = this.CloseCommand as DelegateCommand;
+            if (command != null)
+            {
+                command.RaiseCanExecuteChanged();
             }
         }
 

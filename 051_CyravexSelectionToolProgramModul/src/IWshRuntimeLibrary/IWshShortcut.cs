@@ -9,6 +9,7 @@ namespace IWshRuntimeLibrary
     [System.Runtime.InteropServices.TypeIdentifierAttribute]
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Runtime.InteropServices.GuidAttribute("F935DC23-1CF0-11D0-ADB9-00C04FD58A0B"), System.Reflection.DefaultMemberAttribute("FullName")]
+    [System.Runtime.InteropServices.InterfaceTypeAttribute(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IWshShortcut
     {
         //	<summary>Called (by a WSH script) to save a shortcut object (that exists in memory only) to a permanent file.</summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -176,6 +177,7 @@ namespace Cyravex.SelectionTool.Program.Modules.Options.ViewModels.Details
                 {
                     HistoryItems.Add(historyItemViewModel);
                 }
+                RaisePropertyChanged(nameof(HasReleaseHistory));
             }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
@@ -233,6 +235,10 @@ namespace Cyravex.SelectionTool.Program.Modules.Options.ViewModels.Details
                 // The update is reported as available only once the download has finished.
                 await _updateService.DownloadUpdateAsync();
                 IsUpdateAvailable = true;
+            }
+            catch (Exception)
+            {
+                // A failed check or download leaves both flags cleared.
             }
             finally
             {

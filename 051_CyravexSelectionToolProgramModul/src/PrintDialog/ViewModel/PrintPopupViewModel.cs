@@ -327,6 +327,7 @@ namespace Cyravex.SelectionTool.Program.Modules.PrintDialog.ViewModel
             // Dropping the collection makes the PrintObjects getter create a new empty one, so
             // outputs from an earlier Refresh are not duplicated.
             _printObjects = null;
+            RaisePropertyChanged(() => PrintObjects);
         }
 
         #endregion

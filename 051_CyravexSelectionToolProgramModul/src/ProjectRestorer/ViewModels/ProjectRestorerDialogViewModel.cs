@@ -1,3 +1,4 @@
+using System;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectRestorer;
 using Cyravex.Base.Windows.Prism;
 using Microsoft.Practices.Prism.Commands;
@@ -66,6 +67,12 @@ namespace Cyravex.SelectionTool.Program.Modules.ProjectRestorer.ViewModels
     public override void Dispose()
     {
       base.Dispose();
+
+      if (ProjectRestorerPresenter != null)
+      {
+        ProjectRestorerPresenter.RaiseCloseDialog -= OnButtonCloseCommandExecute;
+        (ProjectRestorerPresenter as IDisposable)?.Dispose();
+      }
 
       Reset();
     }

@@ -194,6 +194,10 @@ namespace Cyravex.SelectionTool.Program.Modules.Projects.ViewModels.Details
     {
       base.Refresh();
 
+      // Restores the subscription removed by Reset without registering the handler twice.
+      _messenger.Unsubscribe<ContextBarMessage>(OnContextBarMessageExecute);
+      _messenger.Subscribe<ContextBarMessage>(OnContextBarMessageExecute);
+
       // Init appends to ProjectItems, so calling Refresh again without Reset adds duplicate items.
       Init();
     }
@@ -208,8 +212,8 @@ namespace Cyravex.SelectionTool.Program.Modules.Projects.ViewModels.Details
       // read.
       ProjectItems = null;
 
-      // After Reset this instance no longer reacts to context bar messages, and a later Refresh
-      // does not subscribe again.
+      // After Reset this instance no longer reacts to context bar messages until a later Refresh
+      // subscribes again.
       _messenger.Unsubscribe<ContextBarMessage>(OnContextBarMessageExecute);
 
       base.Reset();

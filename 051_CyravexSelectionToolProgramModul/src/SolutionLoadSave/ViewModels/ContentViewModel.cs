@@ -608,10 +608,17 @@ namespace Cyravex.SelectionTool.Program.Modules.SolutionLoadSave.ViewModels
             IsCloudLogout = _commercialService?.CommercialCookies == null;
             Task.Factory.StartNew(() =>
                     {
-                        // The server list is fetched once and looked up per cloud entry. A failure
-                        // here faults the task, and the continuation then leaves RecentProjects
-                        // empty.
-                        IEnumerable<ServerFile> serverFiles = _serverFileService.GetFiles();
+                        // The server list is fetched once and looked up per cloud entry. When it
+                        // cannot be fetched, the entries are still listed with their default status.
+                        IEnumerable<ServerFile> serverFiles;
+                        try
+                        {
+                            serverFiles = _serverFileService.GetFiles().ToList();
+                        }
+                        catch (Exception)
+                        {
+                            serverFiles = new List<ServerFile>();
+                        }
 
                         return _appSettings.RecentProjects
                             .OrderByDescending(file => file.LastWriteTime)
@@ -1062,8 +1069,9 @@ namespace Cyravex.SelectionTool.Program.Modules.SolutionLoadSave.ViewModels
                     DetermineCloudProjectsAsync();
                     break;
 
-                // Removing items from the Local tab does nothing.
+                // Removing items from the Local or Recent tab does nothing.
                 case FileTypes.Local:
+                case FileTypes.Recent:
                     return;
 
                 default:

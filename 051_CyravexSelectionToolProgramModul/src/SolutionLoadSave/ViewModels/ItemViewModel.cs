@@ -41,7 +41,7 @@ namespace Cyravex.SelectionTool.Program.Modules.SolutionLoadSave.ViewModels
             _projectFile?.SolutionStatus == SolutionStatus.CollaborativeLocked;
 
 
-        public bool IsShared => _projectFile?.SolutionStatus == SolutionStatus.Shared;
+        public bool IsShared => _projectFile?.SolutionStatus == SolutionStatus.Shared || _projectFile?.SolutionStatus == SolutionStatus.SharedLocked;
 
         public bool IsCollaborative => _projectFile?.SolutionStatus == SolutionStatus.Collaborative || _projectFile?.SolutionStatus == SolutionStatus.CollaborativeLocked;
 

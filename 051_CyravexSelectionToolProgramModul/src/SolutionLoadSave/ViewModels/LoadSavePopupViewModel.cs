@@ -183,10 +183,9 @@ namespace Cyravex.SelectionTool.Program.Modules.SolutionLoadSave.ViewModels
                     // during the first load already update the command state.
                     LoadSaveContent.Refresh();
 
-                    // Because && binds tighter than ||, SaveAs always applies the default location
-                    // from settings, while Save only does so when no type was given and no file is
-                    // open.
-                    if (fileType == null && String.IsNullOrEmpty(_appComponent.FileProperties.ActivTiaFilePath) && loadSaveAction == LoadSaveActions.Save || loadSaveAction == LoadSaveActions.SaveAs)
+                    // The default location from settings applies only when no type was given, for
+                    // SaveAs, or for Save when no file is open.
+                    if (fileType == null && (String.IsNullOrEmpty(_appComponent.FileProperties.ActivTiaFilePath) && loadSaveAction == LoadSaveActions.Save || loadSaveAction == LoadSaveActions.SaveAs))
                     {
                         LoadSaveContent.SelectedProjectType = GetFiletypeBySettings();
                     }
@@ -479,8 +478,8 @@ namespace Cyravex.SelectionTool.Program.Modules.SolutionLoadSave.ViewModels
                     break;
                 case FileTypes.Recent:
                     // Recent items may be either kind, so the selected item's own type picks the
-                    // cloud or local path. This assumes an item is selected.
-                    if (LoadSaveContent.SelectedFileItem.IsCloudProject)
+                    // cloud or local path. Without a selected item the local path is used.
+                    if (LoadSaveContent.SelectedFileItem != null && LoadSaveContent.SelectedFileItem.IsCloudProject)
                     {
                         if (String.IsNullOrEmpty(LoadSaveContent.ProjectName))
                             return;

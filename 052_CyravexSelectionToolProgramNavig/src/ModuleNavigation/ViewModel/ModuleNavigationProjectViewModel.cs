@@ -34,7 +34,7 @@ namespace Cyravex.SelectionTool.Program.Navigation.ModuleNavigation.ViewModel
         /// False only while this instance sends its own selection message. This keeps the resulting
         /// state callback from overwriting SelectedModule.
         /// </summary>
-        private bool _stateChangedFromOutside;
+        private bool _stateChangedFromOutside = true;
         private bool _visibilityModules;
 
         #endregion

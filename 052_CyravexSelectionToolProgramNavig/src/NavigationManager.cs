@@ -325,11 +325,11 @@ namespace Cyravex.SelectionTool.Program.Navigation
                 }
 
                 var notifyCollectionChangedEventArgs = list[1] as NotifyCollectionChangedEventArgs;
-                if (notifyCollectionChangedEventArgs != null)
+                if (notifyCollectionChangedEventArgs != null && notifyCollectionChangedEventArgs.NewItems != null)
                 {
                     // NewItems is assumed to hold KeyValuePair<string, object> entries, so any
                     // other item type makes the cast throw. NewItems is null for Reset and Remove
-                    // actions, and the foreach would then throw.
+                    // actions, which are skipped.
                     foreach (var pair in notifyCollectionChangedEventArgs.NewItems)
                     {
                         var keyValuePair = (KeyValuePair<string, object>) pair;

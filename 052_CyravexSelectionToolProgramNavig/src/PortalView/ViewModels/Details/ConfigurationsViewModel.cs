@@ -268,7 +268,7 @@ namespace Cyravex.SelectionTool.Program.Navigation.PortalView.ViewModels.Details
             for (int i = 0; i < appModules.Count; i++)
             {
                 appModulesIdx += 1;
-                var viewModel = Configurators.TryGet(i);
+                var viewModel = Configurators.TryGet(appModulesIdx);
 
                 // When a tab is already in place at this position it is kept as is, which avoids
                 // needless collection changes in the bound view.

@@ -194,13 +194,15 @@ namespace Cyravex.SelectionTool.Program.Navigation.SolutionNavigation.ViewModel
         }
 
         /// <summary>
-        /// Detach comes first so that no change notification reaches this instance after its tree
-        /// has been reset. RaiseCommandsCanExecute uses null-conditional calls because these
+        /// Detaching and unsubscribing come first so that no change notification or state reaches
+        /// this instance after its tree has been reset. RaiseCommandsCanExecute uses null-conditional calls because these
         /// commands are set to null here.
         /// </summary>
         public override void Dispose()
         {
             _changeTracking.Manager.Detach( this );
+            _solutionNavigationModel.StateMachineClientBusiness.Unsubscribe<DevicesSelectedState>( OnDevicesSelected );
+            _solutionNavigationModel.StateMachineClientApplication.Unsubscribe<ModuleInProjectSelectedState>( OnModuleSelected );
 
             ShowNetworkConfiguratorCommand = null;
             ShowOrderLstCommand = null;
@@ -429,8 +431,8 @@ namespace Cyravex.SelectionTool.Program.Navigation.SolutionNavigation.ViewModel
         /// </summary>
         void OnModuleSelected( ModuleInProjectSelectedState obj )
         {
-            ShowNetworkConfiguratorCommand.RaiseCanExecuteChanged();
-            ShowOrderLstCommand.RaiseCanExecuteChanged();
+            ShowNetworkConfiguratorCommand?.RaiseCanExecuteChanged();
+            ShowOrderLstCommand?.RaiseCanExecuteChanged();
         }
 
         /// <summary>

@@ -59,7 +59,7 @@ namespace SearchEngine.ViewModels
 
             // Only wires in this view model's own handler when the host gave none, so a host
             // callback is never replaced. Once wired, the meta info keeps a reference to this
-            // instance until Dispose clears SearchMetaInfo.
+            // instance until Dispose removes the handler.
             if( SearchMetaInfo != null && SearchMetaInfo.OpenMlfbFoundPopUp == null )
             {
                 SearchMetaInfo.OpenMlfbFoundPopUp += OpenMlfbFoundPopUp;
@@ -300,6 +300,10 @@ namespace SearchEngine.ViewModels
             UnregistCommands();
             PublishSearchChanged = false;
             SearchObject = default( T );
+            if( SearchMetaInfo != null )
+            {
+                SearchMetaInfo.OpenMlfbFoundPopUp -= OpenMlfbFoundPopUp;
+            }
             SearchMetaInfo = null;
         }
 

@@ -229,6 +229,12 @@ namespace Cyravex.SelectionTool.MainUIModule
 
     private void StartErrorDialog(Exception exception)
     {
+      if (!Dispatcher.CheckAccess())
+      {
+        Dispatcher.Invoke(new Action(() => StartErrorDialog(exception)));
+        return;
+      }
+
       // Get components:
       var logger = ServiceLocator.Current.TryGetInstance<ILogger>();
       if (logger != null)

@@ -85,6 +85,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Core
 
             _listModel.ObjectChanged += RefreshChildren;
 
+            OnPropertyChanged(new PropertyChangedEventArgs("ShowOption"));
             RefreshChildren();
         }
 

@@ -63,10 +63,16 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Core
             // Relies on _model having been set by an earlier ExecuteInOrder call, otherwise this
             // throws on null.
             _model.ObjectChanged += ForbidChanges;
-            IEnumerable<Tuple<string, int>> result =
-                _articleActions.SelectMany(action => action.GetArticles(model)).ToList();
-            _model.ObjectChanged -= ForbidChanges;
-            return result;
+            try
+            {
+                IEnumerable<Tuple<string, int>> result =
+                    _articleActions.SelectMany(action => action.GetArticles(model)).ToList();
+                return result;
+            }
+            finally
+            {
+                _model.ObjectChanged -= ForbidChanges;
+            }
         }
 
         private void ExecuteInOrder(IGraph model, IEnumerable<UserSelectionConfiguratorBusinessObject> changedElements,

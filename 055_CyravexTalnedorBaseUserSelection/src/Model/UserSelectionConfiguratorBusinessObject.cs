@@ -64,7 +64,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Model
             double result;
 
             // Text that does not parse gives 0 instead of throwing.
-            if (!double.TryParse(value, out result))
+            if (!double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))
             {
                 return 0;
             }

@@ -246,9 +246,12 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels
                 page.Refresh();
             }
 
-            // Swaps the core after the pages are refreshed; the previous core is detached and
-            // reset.
-            ResetCore(core);
+            // Swaps the core after the pages are refreshed when it differs; the previous core is
+            // detached and reset.
+            if (!ReferenceEquals(core, _core))
+            {
+                ResetCore(core);
+            }
 		}
 
 		public override void Reset()

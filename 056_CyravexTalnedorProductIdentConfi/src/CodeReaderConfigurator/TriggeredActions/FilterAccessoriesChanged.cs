@@ -46,10 +46,12 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.CodeReaderConfigurator.Trig
         public override void Execute(IGraph model, IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)
         {
             var filterOption = CodeReaderStructureHelper.GetFiltersOption(model);
-            // A missing, hidden or empty filter option returns before any change, so conflict
-            // marks and notice visibility from the last run stay as they were.
+            // A missing, hidden or empty filter option clears conflict marks and hides the
+            // notice before returning.
             if (filterOption == null || !filterOption.Visible || !filterOption.HasValue)
             {
+                SetConflictingValues(CodeReaderStructureHelper.GetLensCoverOption(model), new List<string>());
+                CodeReaderStructureHelper.GetFiltersLensCoverConflictOption(model).Visible = false;
                 return;
             }
 

@@ -54,9 +54,17 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.CodeReaderConfigurator.Trig
             }
 
             // Both actions write conflicting values to the same filter option, so when both lights
-            // are set the external result is applied last.
-            checkInternalLightsAndFilterConflict?.Invoke();
-            checkExternalLightsAndFilterConflict?.Invoke();
+            // are set the combined conflicts are written at once.
+            if (checkInternalLightsAndFilterConflict != null && checkExternalLightsAndFilterConflict != null)
+            {
+                SetConflictingValues(filtersOption, GetInfraredConflictingFilters(filtersOption)
+                    .Union(filtersOption.AvailableValues.Where(id => id == "6GF3440-8CX3")));
+            }
+            else
+            {
+                checkInternalLightsAndFilterConflict?.Invoke();
+                checkExternalLightsAndFilterConflict?.Invoke();
+            }
 
             // The hint depends only on the chosen filter, not on which light caused the conflict.
             ActivatetFilteLightsConflict(model, IsBuiltinRinglightSelect(model));
@@ -87,15 +95,20 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.CodeReaderConfigurator.Trig
             // Check for !IsNull as logic is inverted; by default "no infrared" is available unless specified differently
             if (value.IsNull || !value.AsBool()) return null;
 
+            var conflictingInfraRedFilters = GetInfraredConflictingFilters(filtersOption);
+
+            return () => SetConflictingValues(filtersOption, conflictingInfraRedFilters);
+        }
+
+        private IEnumerable<string> GetInfraredConflictingFilters(UserSelectionConfiguratorOptionalString filtersOption)
+        {
             // Filters without an InfraredFilter property are not marked; only an explicit false
             // conflicts with infrared light.
-            var conflictingInfraRedFilters = filtersOption.AvailableValues.Where(mlfb =>
+            return filtersOption.AvailableValues.Where(mlfb =>
             {
                 var value1 = ServiceWrapper.ProductService.GetPropertyValueById(mlfb, "InfraredFilter", false);
                 return !value1.IsNull && !value1.AsBool();
             });
-
-            return () => SetConflictingValues(filtersOption, conflictingInfraRedFilters);
         }
 
         private bool IsBuiltinRinglightSelect(IGraph model)

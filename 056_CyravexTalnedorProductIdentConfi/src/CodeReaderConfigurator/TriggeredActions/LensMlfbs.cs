@@ -58,8 +58,9 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.CodeReaderConfigurator.Trig
                 {
                     // when neither exists...,
                     lensMlfbOption.Visible = false;
-                    // This return skips the accessory list update, so old accessory entries stay
+                    // The accessory list is updated before this return, so no old entries stay
                     // in it.
+                    UpdateArticleList(model, specialAccessoryListOption, specialLenses);
                     return;
                 }
                 else

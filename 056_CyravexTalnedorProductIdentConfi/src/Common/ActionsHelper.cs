@@ -62,7 +62,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Common
                 {
                     yield return () => RemoveIoLink(solutionGraph, ioLinkConnection, device, readerOption);
                 }
-                else if (GraphPropertiesHelper.GetStringPropery(ioLinkConnection, "IoLinkPortNumber") != ioLinkPortOption.Value)
+                else if (GraphPropertiesHelper.GetStringPropery(ioLinkConnection, "IoLinkPortNumber") != (Convert.ToInt32(ioLinkPortOption.Value) - 1).ToString())
                 {
                     // This is written during enumeration, not returned as an action. The port is
                     // stored zero-based, so option "1" becomes "0". Convert.ToInt32 throws on a

@@ -102,6 +102,9 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Core.ResultCalculation
             }
             // The result can be null when reader or count is unset.
             var codeReaderDevices = CreateCodeReadersSystems(stationaryOrMobileOption);
+            if(codeReaderDevices == null) {
+                return;
+            }
             var selectedReaderMlfb = CodeReaderHelper.GetSelectedMobileOrStationaryReader(ResultCalculator.CodeReaderModel);
             var idents = CreateCommunicationDevices(_resultCalculator.CodeReaderModel, selectedReaderMlfb);
             // Devices are materialised into lists before the connections are made between readers

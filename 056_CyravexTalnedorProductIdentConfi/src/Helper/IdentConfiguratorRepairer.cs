@@ -106,13 +106,13 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Helper
 				}
 				List<KeyValuePair<string, string>> list = UserSelectionPersistenceHelper.GetUserSelections(transponder, null, "UserSelections").ToList();
 				// This check uses substring matching, while RemoveUserSelections matches the old
-				// keys by suffix, so a device can be queued here and still keep some of these
-				// keys.
+				// keys by their last name part, so a device can be queued here and still keep some
+				// of these keys.
 				if (list.Any((KeyValuePair<string, string> pair) => pair.Key.Contains("CommunicationType") || pair.Key.Contains("IoLinkMasterModuleMlfb") || pair.Key.Contains("DirectSwitchConnection")))
 				{
 					repairActions.Add(delegate
 					{
-						RemoveUserSelections(transponder, list);
+						RemoveUserSelections(transponder, UserSelectionPersistenceHelper.GetUserSelections(transponder, null, "UserSelections").ToList());
 					});
 				}
 			}
@@ -129,9 +129,10 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Helper
 			}
 			foreach (string text in IdentPlantStructureNames.OldKeys.All)
 			{
-				// Only the first pair ending with each old key is removed. When nothing matches,
-				// FirstOrDefault returns a default pair and removing it leaves the list unchanged.
-				KeyValuePair<string, string> keyValuePair = list.FirstOrDefault((KeyValuePair<string, string> item) => item.Key.EndsWith(text));
+				// Only the first pair whose last name part is the old key is removed, so a new key
+				// such as ReaderCommunicationType stays. When nothing matches, FirstOrDefault
+				// returns a default pair and removing it leaves the list unchanged.
+				KeyValuePair<string, string> keyValuePair = list.FirstOrDefault((KeyValuePair<string, string> item) => item.Key == text || item.Key.EndsWith("." + text));
 				list.Remove(keyValuePair);
 			}
 			// The selections are written back even when no old key was found.

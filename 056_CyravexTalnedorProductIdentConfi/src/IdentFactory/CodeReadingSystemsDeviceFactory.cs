@@ -139,9 +139,10 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.IdentFactory
 					_commercialService, _waitingPopUpService, LocaleAppComponent,
 					_dialogService, factoryUserSelectionService);
 
-				// HasValue is read without a null check, so the model of an existing device must
-				// always contain this option.
-				if(core.Model.GetStationaryReaderMlfbOption().HasValue)
+				// A model without this option is treated as having no stationary reader order
+				// number.
+				var stationaryMlfbOption = core.Model.GetStationaryReaderMlfbOption();
+				if(null != stationaryMlfbOption && stationaryMlfbOption.HasValue)
 					return false;
 			}
 

@@ -45,7 +45,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.RfidConfigurator.TriggeredA
             {
                 return string.Empty;
             }
-            if (!ServiceWrapper.IsMemberOfArticleGroup(readerMlfb, "ReaderRf210M"))
+            if (!ServiceWrapper.IsMemberOfArticleGroup(readerMlfb, "ReaderRf310M"))
             {
                 return string.Empty;
             }

@@ -93,7 +93,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.ViewModels
         {
             // Detaches before resetting so no model change rebuilds the preview after reset.
             Core.ModelChanged -= OnModelChanged;
-            _previewDevice.Reset();
+            _previewDevice?.Reset();
             base.Reset();
         }
     }

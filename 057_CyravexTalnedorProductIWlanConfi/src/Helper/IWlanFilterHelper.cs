@@ -334,7 +334,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
                 propertyKey = "IpcfMcclient";
             }
 
-            return articleList.Where(mlfb => productService.GetArticlePropertyValue(mlfb, propertyKey).AsBool());
+            return articleList.Where(mlfb => productService.GetArticlePropertyValue(mlfb, propertyKey).AsBool() == value);
         }
 
         public static IEnumerable<string> FilterByPlacement(IProductService productService, IEnumerable<string> mlfbs, string placementOptionValue)

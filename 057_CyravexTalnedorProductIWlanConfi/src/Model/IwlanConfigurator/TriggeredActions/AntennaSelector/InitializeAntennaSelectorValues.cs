@@ -29,9 +29,9 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.Tri
 
         public override void Execute(IGraph model, IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)
         {
-            // Every node named "Device" is processed, so each device node resets only its own
-            // antennas.
-            model.Nodes
+            // Only the changed "Device" options are processed, so each changed device resets only
+            // its own antennas.
+            changedOptions
                 .OfType<UserSelectionConfiguratorOptionalString>()
                 .Where(option => option.Name == "Device")
                 .ForEach(device => SetAntennaValues(model, device));

@@ -264,8 +264,12 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
                     IwlanStructureHelper.GetAntennaElements(newModel, newDeviceOption).ToList();
 
                 // Only the first antenna of the first access point receives the stripping tool.
-                // The code takes element 0 unchecked, so this line throws if the selected device
-                // has no antenna elements.
+                // When the selected device has no antenna elements, no stripping tool is added.
+                if (actualAntennaElements.Count == 0)
+                {
+                    return;
+                }
+
                 UserSelectionConfiguratorComposition actualAntenna = actualAntennaElements[0];
 
                 UserSelectionConfiguratorComposition newAntenna = GetNewAntennaElement(newAntennaElements,

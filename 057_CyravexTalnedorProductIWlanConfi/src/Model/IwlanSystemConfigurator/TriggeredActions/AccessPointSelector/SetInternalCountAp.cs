@@ -183,9 +183,9 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
                                                  rCoaxBushingAntennaCableLengthOption.Value !=
                                                  "IwlanConfigurator.CableLength.Length03";
 
-            // The first matching branch wins. Center feed, no bushing, inside and a 0.3 antenna
-            // cable returns 1 here, before the splitter branch below can add the splitter length.
-            if (!cabinetBushingYes && injectPositionCenter && apAntennaCableLength03 && !isPlacedOutsideYes)
+            // The first matching branch wins. End feed, no bushing, inside and a 0.3 antenna
+            // cable returns 1 here.
+            if (!cabinetBushingYes && injectPositionEnd && apAntennaCableLength03 && !isPlacedOutsideYes)
             {
                 return 1;
             }
@@ -219,17 +219,17 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
             if (injectPositionEnd && isPlacedOutsideYes && rCoaxLpAntennaCableLengthOption.Visible && rCoaxLpAntennaCableLengthOption.HasValue)
             {
                 return CableLengthToNumber(rCoaxLpAntennaCableLengthOption.Value) +
-                       GetRCoaxAccessLineLengthToLp(model, cabinetBushingYes, isPlacedOutsideYes, bushingAntennaCableLengthNot03, bushingAntennaCableLength03);
+                       GetRCoaxAccessLineLengthToLp(model, cabinetBushingYes, isPlacedOutsideYes);
             }
 
             return 0;
         }
 
         /// <summary>
-        /// In both callers the last two flags are the bushing-to-antenna cable 0.3 checks, whatever
-        /// the parameter names say.
+        /// The AP-to-bushing 0.3 checks are read here, because the bushing-to-antenna cable is
+        /// hidden whenever the antenna is placed outside.
         /// </summary>
-        private double GetRCoaxAccessLineLengthToLp(IGraph model, bool cabinetBushingYes, bool isPlacedOutsideYes, bool apBushingCableLengthNot03, bool apBushingCableLength03)
+        private double GetRCoaxAccessLineLengthToLp(IGraph model, bool cabinetBushingYes, bool isPlacedOutsideYes)
         {
             var rCoaxApLpCableLengthOption = IwlanStructureHelper.GetRCoaxApLpCableLengthOption(model);
             var rCoaxSsdLpCableLengthOption = IwlanStructureHelper.GetRCoaxSsdLpCableLengthOption(model);
@@ -243,13 +243,21 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
                                             rCoaxApLpCableLengthOption.HasValue &&
                                             rCoaxApLpCableLengthOption.Value !=
                                             "IwlanConfigurator.CableLength.Length03";
+            var apBushingCableLength03 = rCoaxApBushingCableLengthOption.Visible &&
+                                         rCoaxApBushingCableLengthOption.HasValue &&
+                                         rCoaxApBushingCableLengthOption.Value ==
+                                         "IwlanConfigurator.CableLength.Length03";
+            var apBushingCableLengthNot03 = rCoaxApBushingCableLengthOption.Visible &&
+                                            rCoaxApBushingCableLengthOption.HasValue &&
+                                            rCoaxApBushingCableLengthOption.Value !=
+                                            "IwlanConfigurator.CableLength.Length03";
 
             // Without a bushing, a non-0.3 AP-to-LP cable counts with its own length.
             if (!cabinetBushingYes && rCoaxApLpCableLengthNot03 && isPlacedOutsideYes)
             {
                 return CableLengthToNumber(rCoaxApLpCableLengthOption.Value);
             }
-            if (!cabinetBushingYes && apBushingCableLengthNot03 && isPlacedOutsideYes && rCoaxSsdLpCableLengthOption.Visible && rCoaxSsdLpCableLengthOption.HasValue)
+            if (cabinetBushingYes && apBushingCableLengthNot03 && isPlacedOutsideYes && rCoaxSsdLpCableLengthOption.Visible && rCoaxSsdLpCableLengthOption.HasValue)
             {
                 return CableLengthToNumber(rCoaxApBushingCableLengthOption.Value) +
                        CableLengthToNumber(rCoaxSsdLpCableLengthOption.Value);
@@ -303,8 +311,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
             {
                 // Passing true matches isPlacedOutsideYes, which the condition above already
                 // requires.
-                return GetRCoaxAccessLineLengthToLp(model, cabinetBushingYes, true, apBushingCableLengthNot03,
-                           apBushingCableLength03) +
+                return GetRCoaxAccessLineLengthToLp(model, cabinetBushingYes, true) +
                        CableLengthToNumber(rCoaxLpAntennaCableLengthOption.Value);
             }
 

@@ -45,17 +45,16 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
 				var rCoaxOption = IwlanStructureHelper.GetNeedRcoaxOption(model);
 				// With RCoax required, access point antenna counts are left unchanged; the client
 				// branch below still runs.
-				if (rCoaxOption.HasValue && rCoaxOption.Value)
+				if (!(rCoaxOption.HasValue && rCoaxOption.Value))
 				{
-					return;
-				}
-				foreach(var antenna in IwlanStructureHelper.GetAntennaListElementByVariousOptions(model, changedOptionsList, true))
-				{
-					if(null == antenna)
+					foreach(var antenna in IwlanStructureHelper.GetAntennaListElementByVariousOptions(model, changedOptionsList, true))
 					{
-						continue;
+						if(null == antenna)
+						{
+							continue;
+						}
+						SetAntennasCountOptions(model, antenna);
 					}
-					SetAntennasCountOptions(model, antenna);
 				}
 			}
 			// Not an else: a batch with both access point and client changes updates both.

@@ -62,11 +62,11 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
                                       && needRcoaxOptional.Value
                                       && accessPointAntennaOption != null;
 
-      // The montage option is always shown, so its Value alone carries the decision made above.
-      showRCoaxMontageOption.Visible = true;
+      // The montage option is shown only when its Value, decided above, is true.
+      showRCoaxMontageOption.Visible = showRCoaxMontageOption.Value;
 
-      // This line must stay below the one above, because it reads the Visible flag set there. With
-      // the montage option always visible, the spacer shows exactly when recommended clips is
+      // This line must stay below the one above, because it reads the Visible flag set there. The
+      // spacer shows exactly when the montage option is visible and recommended clips is
       // answered yes.
       rCoaxUseSpacerOption.Visible = showRCoaxMontageOption.Visible
                                       && rCoaxRecommendedClipsOptionalBool.HasValue

@@ -27,6 +27,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
                 yield return "Placement";
                 yield return "CabinetBushing"; // Kabeldurchführung
                 yield return "Antenna";
+                yield return "MontageType";
             }
         }
 

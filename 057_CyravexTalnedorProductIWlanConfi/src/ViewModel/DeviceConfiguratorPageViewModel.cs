@@ -246,14 +246,18 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
             this.RaisePropertyChanged(() => this.AccessPointInterfaceTopExists);
             this.RaisePropertyChanged(() => this.AccessPointInterfaceTop);
             this.RaisePropertyChanged(() => this.AccessPointInterfaceTopName);
-            // The client name properties raise no notification of their own; they follow the
-            // raised existence flags only when the view reads them again.
+            this.RaisePropertyChanged(() => this.AccessPointOption);
+            // The client name properties raise no notification of their own; they are raised here
+            // together with the existence flags they follow.
             this.RaisePropertyChanged(() => this.ClientExists);
             this.RaisePropertyChanged(() => this.ClientImage);
             this.RaisePropertyChanged(() => this.ClientInterfaceBottomExists);
             this.RaisePropertyChanged(() => this.ClientInterfaceBottom);
+            this.RaisePropertyChanged(() => this.ClientInterfaceBottomName);
             this.RaisePropertyChanged(() => this.ClientInterfaceTopExists);
             this.RaisePropertyChanged(() => this.ClientInterfaceTop);
+            this.RaisePropertyChanged(() => this.ClientInterfaceTopName);
+            this.RaisePropertyChanged(() => this.ClientOption);
 
             // Reset commands depend on the exists flags and open commands on the country, both of
             // which can change on any Refresh.

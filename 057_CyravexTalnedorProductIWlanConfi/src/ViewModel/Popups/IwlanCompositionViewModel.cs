@@ -254,6 +254,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel.Popups
         Task.Factory.StartNew(Calculate).Wait();
       }
       ClearCommand.RaiseCanExecuteChanged();
+      OpenPreviewDevicesCommand.RaiseCanExecuteChanged();
     }
 
     private bool OnOpenPreviewDevicesCanExecute()

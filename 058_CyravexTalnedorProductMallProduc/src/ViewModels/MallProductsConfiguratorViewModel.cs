@@ -213,15 +213,14 @@ namespace Cyravex.Talnedor.Product.MallProductsConfigurator.ViewModels
         private IEnumerable<MallProductArticleViewModel> CreateGroupedArticles(List<Article> articles)
         {
             var racks = _solutionGraph.GetRacks(_device, false);
-            // Without racks the articles are shown ungrouped and lazily projected: every
-            // enumeration of the result creates fresh view models, so prices set by the commercial
-            // callback land on instances that a later enumeration will not return.
+            // Without racks the articles are shown ungrouped and projected once into a list, so
+            // prices set by the commercial callback land on the instances that are displayed.
             if (!racks.Any())
             {
                 return articles.Select(article =>
                 {
                     return new MallProductArticleViewModel(article, this._device.DeviceTypeId, this.TextProvider, this._cultureService);
-                });
+                }).ToList();
             }
 
             var mallProductArticles = new List<MallProductArticleViewModel>();
@@ -351,6 +350,10 @@ namespace Cyravex.Talnedor.Product.MallProductsConfigurator.ViewModels
                         // grab the first master
                         this.MasterArticle = new MallProductArticleViewModel(master, _device.DeviceTypeId, this.TextProvider, this._cultureService);
                     }
+                    else
+                    {
+                        this.MasterArticle = null;
+                    }
 
                     // no matter whether a master exists or not: grab all accessories
                     this.Accessories = articles.OfType<Accessory>().OrderBy(article => article.Mlfb).Select(accessory => new MallProductArticleViewModel(accessory, _device.DeviceTypeId, this.TextProvider, this._cultureService)).ToList();
@@ -461,8 +464,8 @@ namespace Cyravex.Talnedor.Product.MallProductsConfigurator.ViewModels
             }
 
             // MallProductArticles is only assigned for the grouped device type, and a null value
-            // here throws. If it came from the lazy ungrouped projection, this loop works on newly
-            // created view models rather than the ones the view holds.
+            // here throws. If it came from the ungrouped projection, this loop works on the same
+            // view models the view holds.
             foreach (var mallArticle in MallProductArticles)
             {
                 var data = datas.FirstOrDefault(commercialData => commercialData.Article == mallArticle.Article);
@@ -517,7 +520,7 @@ namespace Cyravex.Talnedor.Product.MallProductsConfigurator.ViewModels
             }
 
             // refresh the accessories
-            foreach (var accessory in this.Accessories)
+            foreach (var accessory in this.Accessories ?? Enumerable.Empty<MallProductArticleViewModel>())
             {
                 commercialData = datas.FirstOrDefault(data => data.Article == accessory.Article);
                 if (commercialData != null)

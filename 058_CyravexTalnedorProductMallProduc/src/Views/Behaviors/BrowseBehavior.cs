@@ -260,6 +260,7 @@ namespace Cyravex.Talnedor.Product.MallProductsConfigurator.Views.Behaviors
             }
 
             popupManager.ActivPopupsChanged -= eventHandler;
+            PopupManagedRegistrations.Remove(webBrowser);
         }
 
         /// <summary>
@@ -286,7 +287,13 @@ namespace Cyravex.Talnedor.Product.MallProductsConfigurator.Views.Behaviors
 
         private static void OnWebsiteChanged(DependencyObject depObject, DependencyPropertyChangedEventArgs args)
         {
-            (depObject as WebBrowser)?.Navigate(new Uri(args.NewValue.ToString(), UriKind.Absolute).AbsoluteUri);
+            Uri website;
+            if (!Uri.TryCreate(args.NewValue?.ToString(), UriKind.Absolute, out website))
+            {
+                return;
+            }
+
+            (depObject as WebBrowser)?.Navigate(website.AbsoluteUri);
         }
 
         public static void SetHtml(WebBrowser d, String value)

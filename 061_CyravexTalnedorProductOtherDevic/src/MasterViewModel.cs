@@ -120,9 +120,9 @@ namespace Cyravex.Talnedor.Product.OtherDeviceConfigurator.ViewModels
 
             var device = state.SelectedObjects.OfType<Device>().FirstOrDefault();
 
-            if (device == null)
+            if (device == null && state.SelectedObjects.Any())
             {
-                // First throws if nothing is selected; with a selection, the device is taken from
+                // Skipped if nothing is selected; with a selection, the device is taken from
                 // the parent of the first selected object.
                 device = SolutionGraph.GetParent<Device>(state.SelectedObjects.First());
             }

@@ -178,7 +178,8 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core.ResultCalculatio
             var searchObject = GetSearchObject();
             if (!IsConnectorPermitted(searchObject))
             {
-                AddConnectorWarning(searchObject);
+                if (searchObject != null)
+                    AddConnectorWarning(searchObject);
                 return;
             }
 

@@ -83,7 +83,7 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core.TriggeredActions
 
                 var manualValue = Constants.CategoryAndVoltageValues["MainArticleSelection.VoltageIEC.AC3_400V"]["Contactor"];
                 SetManualCatValue(manualValue, Constants.CategoryAndVoltage["Contactor"][0], _contactorChooser.Model, ContactorStructureHelper.GetGraphPathValuesOption(model), false);
-                SetManualCatValue(manualValue, Constants.CategoryAndVoltage["MotorCircuitBreaker"][0], _motorStarterProtectorChooser.Model, MotorCircuitBreakerStructureHelper.GetGraphPathValuesOption(model), false);
+                SetManualCatValue(Constants.CategoryAndVoltageValues["MainArticleSelection.VoltageIEC.AC3_400V"]["MotorCircuitBreaker"], Constants.CategoryAndVoltage["MotorCircuitBreaker"][0], _motorStarterProtectorChooser.Model, MotorCircuitBreakerStructureHelper.GetGraphPathValuesOption(model), false);
 
                 return;
             }

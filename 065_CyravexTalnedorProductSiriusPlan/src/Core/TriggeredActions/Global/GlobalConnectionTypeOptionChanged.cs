@@ -60,10 +60,10 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core.TriggeredActions
             if (!connectionTypeOption.HasValue)
             {
                 ClearCatValues(_contactorChooser, Constants.ConnectionType["Contactor"], ContactorStructureHelper.GetGraphPathValuesOption(model));
-                ClearCatValues(_motorStarterProtectorChooser, Constants.ConnectionType["MotorCircuitBreaker"], ContactorStructureHelper.GetGraphPathValuesOption(model));
-                ClearCatValues(_thermalOverloadRelayChooser, Constants.ConnectionType["ThermalOverloadRelay"], ContactorStructureHelper.GetGraphPathValuesOption(model));
-                ClearCatValues(_electronicOverloadRelayChooser, Constants.ConnectionType["ElectronicOverloadRelay"], ContactorStructureHelper.GetGraphPathValuesOption(model));
-                ClearCatValues(_combinationChooser, Constants.ConnectionType["Combination"], ContactorStructureHelper.GetGraphPathValuesOption(model));
+                ClearCatValues(_motorStarterProtectorChooser, Constants.ConnectionType["MotorCircuitBreaker"], MotorCircuitBreakerStructureHelper.GetGraphPathValuesOption(model));
+                ClearCatValues(_thermalOverloadRelayChooser, Constants.ConnectionType["ThermalOverloadRelay"], ThermalOverloadRelayStructureHelper.GetGraphPathValuesOption(model));
+                ClearCatValues(_electronicOverloadRelayChooser, Constants.ConnectionType["ElectronicOverloadRelay"], ElectronicOverloadRelayStructureHelper.GetGraphPathValuesOption(model));
+                ClearCatValues(_combinationChooser, Constants.ConnectionType["Combination"], CombinationStructureHelper.GetGraphPathValuesOption(model));
                 // Runs after all five clears, so the contactor page is reset on values that no
                 // longer carry a connection type.
                 ResetContactorPage(model, _contactorChooser);

@@ -72,7 +72,7 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core.TriggeredActions
             if (!controlSupplyVoltageTypeOption.HasValue)
             {
                 ClearCatValues(_contactorChooser, Constants.ControlSupplyVoltageType["Contactor"], ContactorStructureHelper.GetGraphPathValuesOption(model));
-                ClearCatValues(_combinationChooser, Constants.ControlSupplyVoltageType["Combination"], ContactorStructureHelper.GetGraphPathValuesOption(model));
+                ClearCatValues(_combinationChooser, Constants.ControlSupplyVoltageType["Combination"], CombinationStructureHelper.GetGraphPathValuesOption(model));
 
                 ResetContactorPage(model, _contactorChooser);
 

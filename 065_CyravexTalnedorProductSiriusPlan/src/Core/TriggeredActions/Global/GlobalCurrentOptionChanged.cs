@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Cyravex.Business.ProductDefinition.Model.Structure;
 using Cyravex.Base.Services;
@@ -25,7 +26,7 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core.TriggeredActions
         /// </summary>
         private const string Separator = "..";
         /// <summary>
-        /// A point in a bound is replaced by a comma before parsing.
+        /// A comma in a bound is replaced by a point before parsing.
         /// </summary>
         private const char Point = '.';
         private const char Comma = ',';
@@ -69,8 +70,8 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core.TriggeredActions
         {
             var currentOptionArray = optionValue.Value.SplitOnSeperator(Separator);
 
-            var from = Convert.ToDouble(currentOptionArray[0].Replace(Point, Comma).RemoveWhiteSpace());
-            var to = Convert.ToDouble(currentOptionArray[1].Replace(Point, Comma).RemoveWhiteSpace());
+            var from = Convert.ToDouble(currentOptionArray[0].Replace(Comma, Point).RemoveWhiteSpace(), CultureInfo.InvariantCulture);
+            var to = Convert.ToDouble(currentOptionArray[1].Replace(Comma, Point).RemoveWhiteSpace(), CultureInfo.InvariantCulture);
 
             return new KeyValuePair<Tuple<double, double>, string>(new Tuple<double, double>(from, to), optionValue.OptionValue.Id);
         }
@@ -90,11 +91,11 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core.TriggeredActions
             if (!currentOption.HasValue)
             {
                 ClearCatValues(_contactorChooser, Constants.CurrentsExceptMotorCircuitBreaker["Contactor"], ContactorStructureHelper.GetGraphPathValuesOption(model));
-                ClearCatValues(_motorStarterProtectorChooser, Constants.CurrentsForMotorCircuitBreaker["MotorCircuitBreaker"], ContactorStructureHelper.GetGraphPathValuesOption(model));
+                ClearCatValues(_motorStarterProtectorChooser, Constants.CurrentsForMotorCircuitBreaker["MotorCircuitBreaker"], MotorCircuitBreakerStructureHelper.GetGraphPathValuesOption(model));
                 ClearCatValues(_combinationChooser, Constants.CurrentsExceptMotorCircuitBreaker["Combination"], CombinationStructureHelper.GetGraphPathValuesOption(model));
                 // This id is cleared on the motor starter protector along with the listed current
                 // cat ids.
-                ClearCatValues(_motorStarterProtectorChooser, new List<string> { "PwzbfkGL7ATDnlPR" }, ContactorStructureHelper.GetGraphPathValuesOption(model));
+                ClearCatValues(_motorStarterProtectorChooser, new List<string> { "PwzbfkGL7ATDnlPR" }, MotorCircuitBreakerStructureHelper.GetGraphPathValuesOption(model));
                 // Clears the same range ids that SetRangeOptionByUserSelection selects below, so
                 // the two lists must stay in step.
                 ClearCurrentRangesOnOverloadRelais(model);

@@ -53,9 +53,11 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core.TriggeredActions
 
             var graphPath = MotorCircuitBreakerStructureHelper.GetGraphPathValuesOption(model);
 
-            // A missing relay type, the value "without", or a missing load feeder type all count
-            // as having no overload relay.
-            if (!overloadRelayType.HasValue || overloadRelayType.Value == "without" || !loadFeederType.HasValue)
+            // A missing relay type, a relay type other than thermic or electric (such as "without"),
+            // or a missing load feeder type all count as having no overload relay.
+            if (!overloadRelayType.HasValue || !loadFeederType.HasValue ||
+                (overloadRelayType.Value != "SiriusPlantConfigurator.GlobalSettingsPage.OverloadRelayType_Thermic" &&
+                 overloadRelayType.Value != "SiriusPlantConfigurator.GlobalSettingsPage.OverloadRelayType_Electric"))
             {
                 SetSelectedOptionListValue(_motorCircuitBreakerChooser, Constants.TypeOfSwitchForNoOverloadRelay, graphPath, true);
             }

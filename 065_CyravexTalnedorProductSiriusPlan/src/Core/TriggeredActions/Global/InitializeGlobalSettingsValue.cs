@@ -61,9 +61,13 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core.TriggeredActions
 
         public override void Execute(IGraph model, IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)
         {
-            // All derived lists come from the contactor chooser's options only.
+            // All derived lists come from the options of every stored chooser.
             var optionViewModelBases = new ObservableCollection<OptionViewModelBase>();
             optionViewModelBases.AddRange(_contactorChooser.Options);
+            optionViewModelBases.AddRange(_motorStarterProtectorChooser.Options);
+            optionViewModelBases.AddRange(_electronicOverloadRelayChooser.Options);
+            optionViewModelBases.AddRange(_thermalOverloadRelayChooser.Options);
+            optionViewModelBases.AddRange(_combinationChooser.Options);
             // set categorie and voltage
             var categoryAndVoltageoption = GlobalSettingsStructureHelper.GetCategoryAndVoltageOption(model);
             // The first call passes display texts and the next line stores the ids. The two lists

@@ -22,10 +22,11 @@ namespace Cyravex.Talnedor.Product.SitopAccessoryConfigurator.Helper
         private static readonly IGroupService GroupService = ServiceLocator.Current.GetInstance<IGroupService>();
         private static readonly IProductService ProductService = ServiceLocator.Current.GetInstance<IProductService>();
         /// <summary>
-        /// Created once per MustRepairSolutionGraph call and shared by every deferred repair
-        /// action, so each call replaces the container used by actions not yet run.
+        /// Created once per MustRepairSolutionGraph call and set, under RepairLock, just before
+        /// that call's deferred repair actions run.
         /// </summary>
         private static ArticleContainer _articleContainer;
+        private static readonly object RepairLock = new object();
 
         private static void AddUserSelections(Device device, List<KeyValuePair<string, string>> userSelectionsPairs, IEnumerable<string> keys)
         {
@@ -281,7 +282,7 @@ namespace Cyravex.Talnedor.Product.SitopAccessoryConfigurator.Helper
 
             // Created before any action runs, so all moved articles from this load go into one
             // container.
-            _articleContainer = SolutionFactory.CreateArticleContainer("SingleArticles");
+            var articleContainer = SolutionFactory.CreateArticleContainer("SingleArticles");
 
             foreach (var device in powerSupplys)
             {
@@ -298,7 +299,11 @@ namespace Cyravex.Talnedor.Product.SitopAccessoryConfigurator.Helper
 
             return () =>
             {
-                repairActions.ForEach(action => action());
+                lock (RepairLock)
+                {
+                    _articleContainer = articleContainer;
+                    repairActions.ForEach(action => action());
+                }
             };
         }
 

@@ -183,8 +183,11 @@ namespace Cyravex.Talnedor.Product.SitopConfigurator.Views.Behaviors
         private static void OnWebsiteChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var browser = d as WebBrowser;
-            // A relative or malformed address throws here; a null value throws on ToString.
-            browser?.Navigate(new Uri(e.NewValue.ToString(), UriKind.Absolute).AbsoluteUri);
+            // Only an absolute address is loaded; null, relative or malformed values are ignored.
+            Uri uri;
+            if (browser == null || !Uri.TryCreate(e.NewValue as string, UriKind.Absolute, out uri))
+                return;
+            browser.Navigate(uri.AbsoluteUri);
         }
 
         #endregion

@@ -424,11 +424,16 @@ namespace Cyravex.Talnedor.Product.SizerConfigurator.Helpers
         public static bool StartSizer(ProcessStartInfo info)
         {
             // This blocks the calling thread until the external program exits. Redirected output
-            // is not read, so a program that writes heavily could fill the pipe and stall.
+            // is read to the end and discarded while waiting.
             var process = Process.Start(info);
             if (process == null)
             {
                 return false;
+            }
+
+            if (info.RedirectStandardOutput)
+            {
+                process.StandardOutput.ReadToEnd();
             }
 
             process.WaitForExit();

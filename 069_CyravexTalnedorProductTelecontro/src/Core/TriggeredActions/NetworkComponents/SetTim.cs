@@ -56,16 +56,17 @@ namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.Core.TriggeredActions
                 return;
             }
 
-            // When the controller or protocol has no entry in the table, the action returns
-            // without touching the option, so the earlier choices stay. This differs from the
-            // empty-list case below.
+            // When the controller or protocol has no entry in the table, the choices are emptied,
+            // as in the empty-list case below.
             if (!TelecontrolConstants.ControllerToProtocolToNetworkTypeToTims.TryGetValue(controller.Value, out var networkTypeToTims))
             {
+                SetAvailableValuesAndTrySelectValue(timsOption, Enumerable.Empty<string>());
                 return;
             }
 
             if (!networkTypeToTims.TryGetValue(protocol.Value, out var tims))
             {
+                SetAvailableValuesAndTrySelectValue(timsOption, Enumerable.Empty<string>());
                 return;
             }
 

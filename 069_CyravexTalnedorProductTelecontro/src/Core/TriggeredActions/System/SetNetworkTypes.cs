@@ -29,6 +29,7 @@ namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.Core.TriggeredActions
         {
             get
             {
+                yield return "Controller";
                 yield return "Protocol";
             }
         }

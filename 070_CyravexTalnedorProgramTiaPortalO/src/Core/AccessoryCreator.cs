@@ -167,7 +167,7 @@ namespace Cyravex.Talnedor.Program.TiaPortalOpenness.Core
         private bool GetTemperatureCompensation(IDictionary<Key, string> dictionary, string name)
         {
             string value = GetValue(dictionary, name);
-            return TranslateBoolString(value);
+            return !string.IsNullOrEmpty(value) && TranslateBoolString(value);
         }
 
         private Business.ValueObjects.BaseUnitSelection GetUserSelection(IDictionary<Key, string> dictionary)
@@ -226,11 +226,12 @@ namespace Cyravex.Talnedor.Program.TiaPortalOpenness.Core
             foreach (KeyValuePair<Key, string> pair in deviceOption.Value)
             {
                 Key key = pair.Key;
-                if (key.Prefix == "AccessoryPage_ET200SPAccessory_BaseUnitsOption" && !baseUnitsOptimized)
+                if (key.Prefix == "AccessoryPage_ET200SPAccessory_BaseUnitsOption")
                 {
-                    OptimizeBaseUnitsForDeviceByUserSelection(deviceOption.Value, devices, solutionGraph);
+                    if (!baseUnitsOptimized)
+                        OptimizeBaseUnitsForDeviceByUserSelection(deviceOption.Value, devices, solutionGraph);
                     baseUnitsOptimized = true;
-                    // Later base unit keys fall through to the normal accessory path once the flag
+                    // Later base unit keys are skipped once the flag
                     // is set.
                     continue;
                 }

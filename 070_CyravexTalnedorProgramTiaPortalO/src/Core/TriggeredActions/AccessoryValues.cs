@@ -99,6 +99,8 @@ namespace Cyravex.Talnedor.Program.TiaPortalOpenness.Core.TriggeredActions
                 if (!members.Any()) return Enumerable.Empty<string>();
                 // The first module seeds the set; later ones narrow it by intersection.
                 ids = !ids.Any() ? members.ToList() : ids.Intersect(members).ToList();
+                // Once the shared set is empty no later module can widen it again.
+                if (!ids.Any()) return Enumerable.Empty<string>();
             }
 
             var finalArticles = ids.Select(mlfb => new Article(mlfb));

@@ -44,13 +44,12 @@ namespace Cyravex.Talnedor.Program.TiaPortalOpenness.ImportConfigurator.ViewMode
         }
 
         /// <summary>
-        /// Reset leaves the collection null, so a Refresh after Reset throws in Init unless it is
-        /// reassigned first.
+        /// Reset empties the collection the view is bound to, so a Refresh after Reset starts
+        /// from no entries.
         /// </summary>
         public override void Reset()
         {
             UnknownDevices.Clear();
-            UnknownDevices = null;
 
             base.Reset();
         }

@@ -211,6 +211,7 @@ namespace Cyravex.SelectionTool.Product.Assistent.ViewModel
 	    public void Refresh(ModuleViewModelBase assistentViewModel, DeviceFamily currentDeviceFamily)
         {
             _refreshFromOuter = true;
+            _assistentModel.PropertyChanged -= OnAssistentModelPropertyChanged;
             _assistentModel.PropertyChanged += OnAssistentModelPropertyChanged;
             _assistentModel.GetDeviceFamilies();
             _assistentModel.CurrentDeviceFamily = currentDeviceFamily;

@@ -101,6 +101,16 @@ namespace Cyravex.SelectionTool.Product.Assistent.ViewModel.Compare
 			DefineCompareAreaAsync(_assistentModel.CurrentDeviceFamily, initialMlfb);
 		}
 
+		/// <summary>
+		/// The model outlives this chooser, so its compare list is no longer followed once the
+		/// assistant resets the chooser.
+		/// </summary>
+		public override void Reset()
+		{
+			UnregistEvents();
+			base.Reset();
+		}
+
 		#endregion
 
 		#region Methods
@@ -196,12 +206,10 @@ namespace Cyravex.SelectionTool.Product.Assistent.ViewModel.Compare
 			if (e.NewItems == null && e.OldItems != null)
 				removedMlfbs.AddRange(e.OldItems.OfType<string>());
 
-			// A Reset clears the whole comparison and also stops listening until the comparer is
-			// opened again.
+			// A Reset clears the whole comparison; later changes are still forwarded.
 			if (e.NewItems == null && e.OldItems == null && e.Action == NotifyCollectionChangedAction.Reset)
 			{
 				removeAll = true;
-				UnregistEvents();
 			}
 
 			CompareArea.Refresh(addedMlfbs, removedMlfbs, removeAll, true);

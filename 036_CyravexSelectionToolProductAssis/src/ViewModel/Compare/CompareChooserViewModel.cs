@@ -131,9 +131,6 @@ namespace Cyravex.SelectionTool.Product.Assistent.ViewModel.Compare
 			if (_assistentModel == null)
 				return null;
 
-			CompareArea?.Dispose();
-			CompareArea = null;
-
 			if (null == deviceFamily)
 				return null;
 
@@ -163,7 +160,10 @@ namespace Cyravex.SelectionTool.Product.Assistent.ViewModel.Compare
 			// construction, which should be the UI thread.
 			Task.Factory.StartNew(() => { return DefineCompareArea(deviceFamily); }).ContinueWith(taskResult =>
 			{
-				// A null area, such as for a missing model, leaves the current area unchanged.
+				// The previous area is disposed and cleared here on the scheduler's thread; a null
+				// area, such as for a missing model, leaves it cleared.
+				CompareArea?.Dispose();
+				CompareArea = null;
 				if (taskResult?.Result == null)
 					return;
 				CompareArea = taskResult.Result;

@@ -22,8 +22,8 @@ namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.Core.TriggeredActions
         {
             get
             {
-                // The controller and protocol are read but are not among the triggers, so a change
-                // to either one alone does not rerun this action.
+                yield return "Controller";
+                yield return "Protocol";
                 yield return "Redundant";
                 yield return "RedundantNetworkType";
             }

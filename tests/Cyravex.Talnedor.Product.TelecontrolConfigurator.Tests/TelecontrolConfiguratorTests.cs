@@ -77,6 +77,22 @@ namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.Tests
         }
 
         [Fact]
+        public void AnotherControllerWithTheSameProtocolAndNetworkType_DropsTheTimsOfTheS7300()
+        {
+            var model = Load();
+            Choose(model, Structure.GetControllerOption(model), "S7_300");
+            Choose(model, Structure.GetProtocolOption(model), St7);
+            Choose(model, Structure.GetNetworkTypeOption(model, "NetworkType"), "TelecontrolConfigurator.NetworkType.Wlan");
+            Choose(model, Structure.GetTimOption(model), "6NH7800-4BA00");
+
+            // The S7-400 keeps the protocol and the network type but has no TIM table.
+            Choose(model, Structure.GetControllerOption(model), "S7_400");
+            Assert.Equal("TelecontrolConfigurator.NetworkType.Wlan", Structure.GetNetworkTypeOption(model, "NetworkType").Value);
+            Assert.Empty(Structure.GetTimOption(model).AvailableValues);
+            Assert.False(Structure.GetTimOption(model).HasValue);
+        }
+
+        [Fact]
         public void AnS7400WithSt7IsRedundant_AnotherProtocolIsNot_AndAnS71200St7LinkGetsATeleservice()
         {
             var model = Load();

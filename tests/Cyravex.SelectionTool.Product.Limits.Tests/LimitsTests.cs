@@ -45,5 +45,11 @@ namespace Cyravex.SelectionTool.Product.Limits.Tests
             var row = Assert.Single(printed.Table.Rows.Cast<System.Data.DataRow>());
             Assert.Equal(new object[] { "1", "32" }, row.ItemArray);
         }
+
+        [Fact]
+        public void WithNoDeviceSelected_ThereIsNoConfigurationControl()
+        {
+            Assert.False(CreateViewModel().HasConfigurationControl);
+        }
     }
 }

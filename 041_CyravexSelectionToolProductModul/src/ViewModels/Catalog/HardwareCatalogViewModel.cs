@@ -1070,9 +1070,10 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Ca
 			}
 			else
 			{
-				// Returning here leaves InternalCatalogItemSelection true.
+				// Returning here resets InternalCatalogItemSelection as well.
 				if (MultiSelectionCommand == null)
 				{
+					_core.InternalCatalogItemSelection = false;
 					return;
 				}
 

@@ -375,7 +375,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
                           }
 
                           // define new rackArea
-                          if (taskResult?.Result == null)
+                          if (taskResult == null || taskResult.IsFaulted || taskResult.Result == null)
                           {
                             IsDefineProductOverviewRunning = false;
                             return;

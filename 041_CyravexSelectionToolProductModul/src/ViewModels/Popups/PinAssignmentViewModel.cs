@@ -166,10 +166,10 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
             // notifications afterwards, since adding to a List raises none.
             Task.Factory.StartNew(() => PinAssignmentHelper.DefinePinAssignments(definedPinAssignments, FilterMlfbAccessoryRelation)).ContinueWith(taskResult =>
             {
-                // On a null result CreatePinAssignmentRunning stays true. If the task faulted,
-                // reading Result throws inside the continuation.
-                if (taskResult?.Result == null)
+                // A failed lookup or a null result ends the loading state and keeps the tables.
+                if (taskResult.IsFaulted || taskResult.Result == null)
                 {
+                    CreatePinAssignmentRunning = false;
                     return;
                 }
 

@@ -22,6 +22,7 @@ using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core.ValueObjects
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Configurator;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Configurator.Details;
+using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Popups;
 using Cyravex.SelectionTool.Program.Navigation;
 using Cyravex.ServiceLocation;
 using Cyravex.Tests.Shared;
@@ -114,6 +115,26 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
             receiver.UpdateRuleConstraintViolations(null, new RuleConstraintViolation[0], null);
             Assert.Empty(check.Violations);
             check.Dispose();
+        }
+
+        /// <summary>
+        /// The search open in the full area, then the accessory chooser asked for with a folder only (it closes
+        /// again at once): asked for again with an article, in the same area, the chooser opens.
+        /// </summary>
+        [Fact]
+        public void TheAccessoryChooser_ThatClosedAgainAtOnce_OpensWhenAskedForAgain()
+        {
+            var popups = new PopupManagerViewModel(_core);
+            ConfiguratorLayoutHelper.RaiseOpenInfoPopup(PopupTypes.Search, PopupAreas.Full, _device);
+            Assert.IsType<SearchViewModel>(popups.FullArea);
+
+            ConfiguratorLayoutHelper.RaiseOpenInfoPopup(PopupTypes.AccessoriesChooser, PopupAreas.Full, new List<CatalogItem> { new CatalogItem("Folder", "Folder") });
+            Assert.False(popups.IsPopupActiv);
+
+            ConfiguratorLayoutHelper.RaiseOpenInfoPopup(PopupTypes.AccessoriesChooser, PopupAreas.Full,
+                new List<CatalogItem> { new CatalogItem("6ES7521-1BH00-0AB0", "DI", "Module", CatalogItem.CatalogItemTypes.Article) });
+            Assert.IsType<AccessoriesChooserWrapperViewModel>(popups.FullArea);
+            popups.Dispose();
         }
 
         /// <summary>

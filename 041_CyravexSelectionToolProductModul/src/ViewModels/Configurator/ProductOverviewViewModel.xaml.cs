@@ -1221,6 +1221,13 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
         int arm1 = GetSlotAreaIndex(allSlots, lastSelectedItem);
         int arm2 = GetSlotAreaIndex(allSlots, selectedItem);
 
+        // An anchor whose slot is no longer shown (its rack was removed) selects the clicked slot
+        // alone.
+        if (arm1 < 0)
+        {
+          arm1 = arm2;
+        }
+
         if (arm1 < arm2)
         {
           for (int i = arm1; i <= arm2; i++)

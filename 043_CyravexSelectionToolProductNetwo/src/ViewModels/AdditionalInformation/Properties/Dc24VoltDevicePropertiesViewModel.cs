@@ -220,14 +220,12 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
 
         #region *** Private Methods ***
 
-        /// <summary>
-        /// DeviceName and CanModifyCurrents are not raised here, so bindings
-        /// to them refresh only through their own setters or re-binding.
-        /// </summary>
         private void UpdateProperties()
         {
+            RaisePropertyChanged(() => CanModifyCurrents);
             RaisePropertyChanged(() => CurrentConsumption);
             RaisePropertyChanged(() => CurrentConsumptionMax);
+            RaisePropertyChanged(() => DeviceName);
             RaisePropertyChanged(() => DeviceTypeId);
             RaisePropertyChanged(() => IsEditable);
             RaisePropertyChanged(() => ErrorStatus);

@@ -73,12 +73,11 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
         public override void Refresh(object newObject)
         {
             base.Refresh(newObject);
-            // The parent group is not re-raised here, so DeviceGroup updates only when the view
-            // reads it again.
             if (newObject is Device && ((Device)newObject).Id != _device.Id)
             {
                 _device = newObject as Device;
             }
+            RaisePropertyChanged(() => DeviceGroup);
             RaisePropertyChanged(() => DeviceName);
         }
 

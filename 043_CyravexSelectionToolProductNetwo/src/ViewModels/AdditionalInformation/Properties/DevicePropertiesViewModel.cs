@@ -73,7 +73,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
         public override void Refresh(object newObject)
         {
             base.Refresh(newObject);
-            if (newObject is Device && ((Device)newObject).Id != _device.Id)
+            if (newObject is Device && (_device == null || ((Device)newObject).Id != _device.Id))
             {
                 _device = newObject as Device;
             }

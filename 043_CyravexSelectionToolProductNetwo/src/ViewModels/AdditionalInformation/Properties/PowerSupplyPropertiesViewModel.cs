@@ -395,9 +395,12 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
             var newDevice = newObject as Device;
             // A different object with the same Id keeps the old subscription, so no handler is
             // attached twice.
-            if (null != newDevice && newDevice.Id != _device.Id)
+            if (null != newDevice && (null == _device || newDevice.Id != _device.Id))
             {
-                _device.ObjectChanged -= OnDeviceChanged;
+                if (null != _device)
+                {
+                    _device.ObjectChanged -= OnDeviceChanged;
+                }
                 _device = newDevice;
                 _device.ObjectChanged += OnDeviceChanged;
             }
@@ -451,8 +454,8 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
         {
             base.Reset();
             _device.ObjectChanged -= OnDeviceChanged;
-            // After Reset, the Update methods and Refresh would dereference null until a new
-            // device is set.
+            // After Reset, the Update methods would dereference null until Refresh sets a new
+            // device.
             _device = null;
         }
 

@@ -186,23 +186,23 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
       var portBottomYPositon = portPositionY + portHeight;
 
       // If the medium lies within the port's height, the line has zero length at the medium's Y.
-      // If the medium is below the port, the line runs from the port's bottom. Otherwise it starts
-      // 2 below the port's top, and the height can then be negative. The +6 reaches into the
-      // medium bar; for example, a port bottom of 100 and a medium at 150 give a height of 56.
+      // If the medium is below the port, the line runs from the port's bottom. Otherwise it runs
+      // from the medium down to 2 below the port's top. The +6 reaches into the medium bar; for
+      // example, a port bottom of 100 and a medium at 150 give a height of 56.
       if (wanAbsoluteYPosition > portPositionY && wanAbsoluteYPosition < portBottomYPositon)
       {
         Y = wanAbsoluteYPosition;
         Height = 0;
       }
-      else if (wanAbsoluteYPosition > portBottomYPositon)
+      else if (wanAbsoluteYPosition >= portBottomYPositon)
       {
         Y = portBottomYPositon;
         Height = wanAbsoluteYPosition - Y + 6;
       }
       else
       {
-        Y = portPositionY + 2;
-        Height = wanAbsoluteYPosition - Y + 6;
+        Y = wanAbsoluteYPosition;
+        Height = portPositionY + 2 - Y;
       }
       X = ConfiguratorLayoutHelper.GetXPositionForConnectionSource(ConfiguratorCore.SolutionGraph, _physicalConnection);
     }

@@ -131,6 +131,24 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Tests
         }
 
         [Fact]
+        public void APowerSupplysPopup_ShowsItsStoredSupplySelected_AgainAfterARefresh()
+        {
+            _core.CurrentConfiguratorType = ConfiguratorTypes.Dc24Volt;
+            var powerSupply = _graph.CreateDevice(_line, "PS_1", "SitopModular");
+            _graph.AddArticle(powerSupply, SolutionFactory.CreateModule("6EP3334-8SB00-0AY0"));
+            foreach (var setting in new[] { "Dc24VoltConcurrencyFactor=50", "LoadCurrentReserve=0", "HasAutoRedundancy=False" })
+            {
+                powerSupply.Properties[setting.Split('=')[0]] = setting.Split('=')[1];
+            }
+            var content = new PowerSupplyPopupContentViewModel(_core, powerSupply);
+            Assert.Equal("6EP3334-8SB00-0AY0", content.SelectedPowerSupply?.Mlfb);
+
+            // The supplies on offer are the same, so the catalogue is kept.
+            content.Refresh();
+            Assert.Equal("6EP3334-8SB00-0AY0", content.SelectedPowerSupply?.Mlfb);
+        }
+
+        [Fact]
         public void AnAsiNetworksAddSlave_ShowsItsChooserInTheDiagram_WhereTheArticleCheckedInTheTreeCanBeApplied()
         {
             // The chooser reads the accessory types through 003's wizard service.

@@ -149,6 +149,21 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Tests
         }
 
         [Fact]
+        public void AnInterfaceWithoutAType_GivenOne_ShowsNoNetworkInsteadOfThrowing()
+        {
+            var plc = _graph.CreateDevice(_line, "PLC_1", "S7_300");
+            var cpu = _graph.CreateModule(_graph.CreateSlots(_graph.CreateRack(plc, "6ES7390-1AB60-0AA0"), new[] { "2" }).Single(), "6ES7315-2AH14-0AB0");
+            var networkInterface = Container.Resolve<IProductService>().GetNetworkInterfacesWithNetworkPorts(cpu.Mlfb).Keys.Single();
+            networkInterface.NetworkType = null;
+            _graph.AddNetworkInterfaceAndPorts(cpu, networkInterface);
+            var properties = (NetworkInterfacePropertiesViewModel)_core.CreatePropertiesViewModel(_core, networkInterface);
+            Assert.Null(properties.NetworkTypeArea);
+
+            properties.SelectedNetworkPortType = "Ethernet";
+            Assert.Null(properties.NetworkTypeArea.CurrentNetwork);
+        }
+
+        [Fact]
         public void AnAsiNetworksAddSlave_ShowsItsChooserInTheDiagram_WhereTheArticleCheckedInTheTreeCanBeApplied()
         {
             // The chooser reads the accessory types through 003's wizard service.

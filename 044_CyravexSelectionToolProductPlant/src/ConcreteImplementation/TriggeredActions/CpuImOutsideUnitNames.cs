@@ -34,8 +34,13 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             if (StructureHelper.AreAllOutsideImsEqual(model))
             {
                 // In the equal case only the first pair's option is shown, so only its label is
-                // removed; First throws when there are no pairs.
-                var im = unitImPairs.First().Im;
+                // removed; with no pairs there is no label to remove.
+                var firstPair = unitImPairs.FirstOrDefault();
+                if (null == firstPair)
+                {
+                    return;
+                }
+                var im = firstPair.Im;
                 var imMlfbOption = StructureHelper.GetImMlfbOption(model, im);
                 imMlfbOption.Properties.TryRemove(StructureHelper.NodeNames.UnitName);
                 return;

@@ -32,7 +32,12 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             var unitImPairs = StructureHelper.GetUnitImPairsInside(model);
             if (StructureHelper.AreAllImsEqual(model))
             {
-                var im = unitImPairs.First().Im;
+                var firstPair = unitImPairs.FirstOrDefault();
+                if (null == firstPair)
+                {
+                    return;
+                }
+                var im = firstPair.Im;
                 StructureHelper.GetImMlfbOption(model, im).Properties.TryRemove(StructureHelper.NodeNames.UnitName);
                 return;
             }

@@ -131,8 +131,9 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
 		{
 			var graphPathValues = new Dictionary<string, IScalarTypeDictionary<string, object>>();
 			// Exactly one of Ja or Nein is always added, depending on whether Safety is already in
-			// use.
-			if (SoftwareStructureHelper.GetAlreadyInUseOptionStep7Safety(model).ValueIsEqualTo(true))
+			// use; a hidden answer does not count.
+			var safetyAlreadyInUse = SoftwareStructureHelper.GetAlreadyInUseOptionStep7Safety(model);
+			if (safetyAlreadyInUse.Visible && safetyAlreadyInUse.ValueIsEqualTo(true))
 				graphPathValues.Add(CreateGraphPathValueForListOptionValue("PlantConfiguration.Software.STEP7V13.SafetyAdvanced.Safetyvorhanden.Ja"));
 			else
 				graphPathValues.Add(CreateGraphPathValueForListOptionValue("PlantConfiguration.Software.STEP7V13.SafetyAdvanced.Safetyvorhanden.Nein"));

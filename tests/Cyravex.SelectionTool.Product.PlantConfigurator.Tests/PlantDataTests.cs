@@ -157,6 +157,33 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Tests
         }
 
         /// <summary>
+        /// STEP 7 Safety for a failsafe plant: answered as already in use, then STEP 7 itself is no longer in use, which
+        /// hides the Safety question with its answer: Safety is bought new, so no current version is asked and the
+        /// delivery type and licence count are offered.
+        /// </summary>
+        [Fact]
+        public void AHiddenSafetyAlreadyInUseAnswer_OffersSafetyAsANewPurchase()
+        {
+            var container = ProgramContainer.Create(typeof(AppSettings).Assembly);
+            FactoryPlugins.RegisterWithoutWpfServices(container);
+            var model = CreateCore(container, out _).Model;
+            var software = UserSelectionStructureHelper.GetPage(model, "Software");
+            var safety = (UserSelectionConfiguratorComposition)UserSelectionConfiguratorHelper.GetChild(model, software, "Step7Safety");
+            var step7 = (UserSelectionConfiguratorComposition)UserSelectionConfiguratorHelper.GetChild(model, software, "Step7");
+            var step7AlreadyInUse = UserSelectionStructureHelper.GetChildBool(model, step7, "Step7AlreadyInUse");
+            UserSelectionStructureHelper.GetBoolOnPage(model, "System", "Failsafe").Value = true;
+            step7AlreadyInUse.Value = true;
+            UserSelectionStructureHelper.GetChildBool(model, safety, "Step7SafetyAlreadyInUse").Value = true;
+            Assert.True(UserSelectionStructureHelper.GetChildString(model, safety, "Step7SafetyCurrentVersion").Visible);
+
+            step7AlreadyInUse.Value = false;
+
+            Assert.False(UserSelectionStructureHelper.GetChildString(model, safety, "Step7SafetyCurrentVersion").Visible);
+            Assert.True(UserSelectionStructureHelper.GetChildString(model, safety, "Step7SafetyDeliveryType").Visible);
+            Assert.True(UserSelectionStructureHelper.GetChildInt(model, safety, "Step7SafetyLicenseCount").Visible);
+        }
+
+        /// <summary>
         /// The plant configurator's core for a new plant configuration, built as the module's main view model builds
         /// it for the selected device, without the WPF popups.
         /// </summary>

@@ -16,6 +16,7 @@ using Cyravex.ComponentModel;
 using Cyravex.Logging;
 using Cyravex.Messaging;
 using Cyravex.SelectionTool.Platform.Siemens.Update;
+using Cyravex.SelectionTool.Program.Navigation.ModuleNavigation.ViewModel;
 using Cyravex.SelectionTool.Program.Navigation.PortalView.ViewModels;
 using Cyravex.SelectionTool.Program.Navigation.PortalView.ViewModels.Details;
 using Cyravex.Tests.Shared;
@@ -77,6 +78,23 @@ namespace Cyravex.SelectionTool.Program.Navigation.Tests
             Assert.Equal(modules, configurations.Configurators.Select(module => module.ModuleNameId));
             Assert.Equal("Limits", configurations.SelectedConfigurator.ModuleNameId);
             Assert.True(configurations.IsEnabled && configurations.IsSelected);
+        }
+
+        /// <summary>
+        /// A module selected elsewhere (here before the project view's module list has sent a selection of its own)
+        /// becomes the selected module of the project view's module navigation.
+        /// </summary>
+        [Fact]
+        public void AModuleSelectedElsewhere_IsSelectedInTheProjectView()
+        {
+            var limits = new ModuleViewModelBase("Limits");
+            Get<INavigationManager>().RegisterModule("Limits", limits);
+            var app = Get<IStateMachineClientApplication>();
+            app.Process(new ApplicationModulesLoadedTechMessage(this));
+            app.Process(new ApplicationLoadedTechMessage(this));
+
+            app.Process(new ProjectModuleSelectedTechMessage(this, "Limits"));
+            Assert.Same(limits, ((ModuleNavigationProjectViewModel)_announced["ModuleNavigationViewModel"]).SelectedModule);
         }
     }
 }

@@ -1,6 +1,10 @@
 using System.Collections.Generic;
+using System.Linq;
+using Cyravex.Business.SelectionTool.Services.Editions;
 using Cyravex.SelectionTool.Program.Modules.Editions.ValueObject;
 using Cyravex.SelectionTool.Program.Modules.Editions.ViewModel.Dialogs;
+using Cyravex.SelectionTool.Program.Modules.Editions.ViewModel.Edit;
+using Cyravex.Tests.Shared;
 using Xunit;
 
 namespace Cyravex.SelectionTool.Program.Modules.Tests
@@ -39,6 +43,18 @@ namespace Cyravex.SelectionTool.Program.Modules.Tests
 
             dialog.CloseCommand.Execute();
             Assert.True(dialog.ToBeClosed);
+        }
+
+        [Fact]
+        public void AnEditionWithoutModuleEntries_ShowsEveryModule_AndHasNoChangesUntilOneIsHidden()
+        {
+            ProgramContainer.Create(typeof(EditionsTests).Assembly);
+            var page = new ModulesViewModel(new Edition { Name = "Plant" });
+            Assert.True(page.AppModules.All(module => !module.IsHidden));
+            Assert.False(page.HasChanges());
+
+            page.AppModules.First().IsHidden = true;
+            Assert.True(page.HasChanges());
         }
     }
 }

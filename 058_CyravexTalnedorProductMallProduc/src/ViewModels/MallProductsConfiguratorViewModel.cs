@@ -336,8 +336,8 @@ namespace Cyravex.Talnedor.Product.MallProductsConfigurator.ViewModels
             }
             else
             {
-                // With no articles the previous MasterArticle and Accessories are kept, so prices
-                // and completion are evaluated against the last device's view models.
+                // With no articles there is no master and no accessory, so nothing of the previous
+                // articles is kept for prices or the configurator start.
                 if (articles.Any())
                 {
                     // split the master and accessories out of one list
@@ -357,6 +357,11 @@ namespace Cyravex.Talnedor.Product.MallProductsConfigurator.ViewModels
 
                     // no matter whether a master exists or not: grab all accessories
                     this.Accessories = articles.OfType<Accessory>().OrderBy(article => article.Mlfb).Select(accessory => new MallProductArticleViewModel(accessory, _device.DeviceTypeId, this.TextProvider, this._cultureService)).ToList();
+                }
+                else
+                {
+                    this.MasterArticle = null;
+                    this.Accessories = new List<MallProductArticleViewModel>();
                 }
 
                 this.DefineArticlePrices(this.MasterArticle, this.Accessories);

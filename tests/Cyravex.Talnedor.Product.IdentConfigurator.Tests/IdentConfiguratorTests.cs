@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Graph;
 using Cyravex.Logging;
@@ -102,6 +103,23 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Tests
             _processor.ModelChanged(model, distance);
             Assert.Empty(Choose(model, RfidStructureHelper.GetSystemOption(model), "RfidConfigurator.PropertiesPage.System.RF300"));
             Assert.Empty(RfidStructureHelper.GetReaderMlfbOption(model).AvailableValues);
+        }
+
+        [Fact]
+        public void AnotherPortOnTheSameMaster_MovesTheIoLinkConnectionToThatPort()
+        {
+            var project = Graph.GetProjects(Graph.GetSolution()).First();
+            var master = SolutionFactory.CreateModule("6ES7147-5JD00-0BA0");
+            Graph.AddArticle(Graph.CreateDevice(project, "Station", "ET200_AL"), master);
+            // Port 2 of the master, stored zero-based.
+            ActionsHelper.CreateBusinessConnection(master, "1", _device, Graph);
+            var model = _factory.CreateRootGraph();
+            CommonStructureHelper.GetIdentCommunicationDeviceOption(model).Value = master.Id;
+            CommonStructureHelper.GetIoLinkPortOption(model).Value = "1";
+
+            Assert.Empty(ActionsHelper.UpdateIoLinkAction(model, Graph, _device, Services.Get<IProductService>()).ToList());
+            var connection = ConnectionHelper.GetConnections(Graph, master).Single(item => item.ConnectionType == "IoLinkDevice");
+            Assert.Equal("0", connection.Properties["IoLinkPortNumber"]);
         }
     }
 }

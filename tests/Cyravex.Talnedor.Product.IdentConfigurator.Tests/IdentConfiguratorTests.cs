@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Services;
@@ -120,6 +121,19 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Tests
             Assert.Empty(ActionsHelper.UpdateIoLinkAction(model, Graph, _device, Services.Get<IProductService>()).ToList());
             var connection = ConnectionHelper.GetConnections(Graph, master).Single(item => item.ConnectionType == "IoLinkDevice");
             Assert.Equal("0", connection.Properties["IoLinkPortNumber"]);
+        }
+
+        [Fact]
+        public void RepairingAnOldDevice_KeepsTheKeysItAdds_WhileDroppingTheOldOnes()
+        {
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "Project");
+            var device = graph.CreateDevice(graph.GetProjects(graph.GetSolution()).Single(), "D", "RfidSystems");
+            device.Properties["UserSelections"] = "RfidConfigurator.PropertiesPage.System:RfidConfigurator.PropertiesPage.System.RF200;RfidConfigurator.CommunicationPage.CommunicationType:Module;";
+
+            IdentConfiguratorRepairer.MustRepairSolutionGraph(graph, "1.0").Invoke();
+
+            Assert.Equal(new[] { "RfidConfigurator.PropertiesPage.System", "RfidConfigurator.TransponderAndReaderPage.AntennaCount", "RfidConfigurator.CommunicationPage.ReaderCommunicationType" },
+                UserSelectionPersistenceHelper.GetUserSelections(device, null).Select(pair => pair.Key));
         }
     }
 }

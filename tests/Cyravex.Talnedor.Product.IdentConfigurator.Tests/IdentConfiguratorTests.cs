@@ -13,7 +13,9 @@ using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Product.IdentConfigurator.Common;
+using Cyravex.Talnedor.Product.IdentConfigurator.CodeReaderConfigurator;
 using Cyravex.Talnedor.Product.IdentConfigurator.Core;
+using Cyravex.Talnedor.Product.IdentConfigurator.Core.ResultCalculation;
 using Cyravex.Talnedor.Product.IdentConfigurator.Helper;
 using Cyravex.Talnedor.Product.IdentConfigurator.IdentFactory;
 using Xunit;
@@ -134,6 +136,23 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Tests
 
             Assert.Equal(new[] { "RfidConfigurator.PropertiesPage.System", "RfidConfigurator.TransponderAndReaderPage.AntennaCount", "RfidConfigurator.CommunicationPage.ReaderCommunicationType" },
                 UserSelectionPersistenceHelper.GetUserSelections(device, null).Select(pair => pair.Key));
+        }
+
+        [Fact]
+        public void AnOpticalPlantWithNoReaderChosen_GivesNoDevicesAndNoError()
+        {
+            var plant = Services.NewDevice("IdentPlantConfiguration");
+            var wrapper = new ServiceWrapper(Services.Get<IProductService>(), null, Services.Get<ILogger>(), null, null, Graph, plant, null, null, null, null, null, null);
+            var codeReaderModel = new CodeReaderConfiguratorFactory(wrapper, Graph, plant).CreateRootGraph();
+            CodeReaderStructureHelper.GetStationaryOrMobileOption(codeReaderModel).Value = "CodeReaderConfigurator.System.StationaryOrMobile.Mobile";
+            var calculator = new ResultCalculator(wrapper, null, null, codeReaderModel, null, null)
+            {
+                ResultSolutionGraph = SolutionFactory.CreateGraphWithSolutionAndProject("tempSolution", "Plant")
+            };
+
+            new OpticalIdentificationCreator(calculator).CreatePlantDevices();
+
+            Assert.Empty(calculator.ResultSolutionGraph.GetIdentifiables<Device>());
         }
     }
 }

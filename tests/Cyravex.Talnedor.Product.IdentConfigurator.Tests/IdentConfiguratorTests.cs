@@ -130,7 +130,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Tests
         {
             var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "Project");
             var device = graph.CreateDevice(graph.GetProjects(graph.GetSolution()).Single(), "D", "RfidSystems");
-            device.Properties["UserSelections"] = "RfidConfigurator.PropertiesPage.System:RfidConfigurator.PropertiesPage.System.RF200;RfidConfigurator.CommunicationPage.CommunicationType:Module;";
+            device.Properties["UserSelections"] = "RfidConfigurator.PropertiesPage.System:RfidConfigurator.PropertiesPage.System.RF200;RfidConfigurator.CommunicationPage.IoLinkMasterModuleMlfb:6ES7147-5JD00-0BA0;";
 
             IdentConfiguratorRepairer.MustRepairSolutionGraph(graph, "1.0").Invoke();
 

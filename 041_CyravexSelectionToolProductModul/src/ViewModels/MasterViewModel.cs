@@ -252,10 +252,10 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels
             // selected object.
             var device = selectionState.SelectedObjects.OfType<Device>().FirstOrDefault();
 
-            if (device == null)
+            if (device == null && selectionState.SelectedObjects.Any())
             {
-                // First() throws when SelectedObjects is empty, so this fallback assumes a
-                // selection state always holds at least one object.
+                // Skipped when nothing is selected; with a selection, the device is taken from
+                // the parent of the first selected object.
                 device = ServiceHelper.SolutionGraph.GetParent<Device>(selectionState.SelectedObjects.First());
             }
 

@@ -153,9 +153,9 @@ namespace Cyravex.SelectionTool.Product.Modules.ProjectDeviceProperies.ViewModel
             }
 
             // Prefers a selected device. Otherwise it walks up the solution graph from the first
-            // selected object. First() throws if the selection is empty.
+            // selected object; an empty selection yields no device.
             Device currentDevice = currentState.SelectedObjects.OfType<Device>().FirstOrDefault() ??
-                                   _solutionGraph.GetParent<Device>(currentState.SelectedObjects.First());
+                                   (currentState.SelectedObjects.Any() ? _solutionGraph.GetParent<Device>(currentState.SelectedObjects.First()) : null);
 
             return currentDevice;
         }

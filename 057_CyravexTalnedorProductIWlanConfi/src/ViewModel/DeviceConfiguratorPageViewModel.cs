@@ -238,6 +238,8 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
                                                      "ClientComposition");
             this.ClientComposition.Refresh();
 
+            this.RaisePropertyChanged(() => this.AccessPointComposition);
+            this.RaisePropertyChanged(() => this.ClientComposition);
             this.RaisePropertyChanged(() => this.AccessPointExists);
             this.RaisePropertyChanged(() => this.AccessPointImage);
             this.RaisePropertyChanged(() => this.AccessPointInterfaceBottomExists);

@@ -88,7 +88,7 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core.TriggeredActions
 
             foreach (string combinationId in Constants.ControlSupplyVoltage["Combination"])
             {
-                SetAutomaticCatValue(controlSupplyVoltageOption, combinationId, _combinationChooser.Model, ContactorStructureHelper.GetGraphPathValuesOption(model));
+                SetAutomaticCatValue(controlSupplyVoltageOption, combinationId, _combinationChooser.Model, CombinationStructureHelper.GetGraphPathValuesOption(model));
             }
         }
 

@@ -29,6 +29,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.Tri
                 yield return "Antenna";
                 yield return "CabinetBushing";
                 yield return "IsPlacedOutside";
+                yield return "Device";
             }
         }
 

@@ -1,0 +1,64 @@
+using System.Linq;
+using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
+using Cyravex.Talnedor.Product.IWlanConfigurator.Helper;
+using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator;
+using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator.TriggeredActions.AccessPointSelector;
+using Xunit;
+
+namespace Cyravex.Talnedor.Product.IWlanConfigurator.Tests
+{
+    /// <summary>
+    /// The access point count of the system configurator's radiating cable, as SetInternalCountAp works
+    /// it out from the cable choices of the access point selector, with the options shown and answered as
+    /// the visibility rules before it leave them.
+    /// </summary>
+    public class IwlanSystemConfiguratorTests
+    {
+        private const string End = "IwlanConfigurator.AccessPointSelector.RCoaxInjectPosition.End";
+
+        private static void Answer(UserSelectionConfiguratorOptionalString option, string value)
+        {
+            option.Visible = true;
+            option.Value = value;
+        }
+
+        private static void Answer(UserSelectionConfiguratorOptionalBool option, bool value)
+        {
+            option.Visible = true;
+            option.Value = value;
+        }
+
+        // End feed at 2.4 GHz over 555 m: the segment is 187.301 m less the access line scaled by its
+        // factor (17 m of line count as 53 m), and each segment gets one access point.
+        [Theory]
+        // Inside, no feed-through, 0.3 m antenna cable: the line counts as 1 m, 184 m segments.
+        [InlineData(false, false, "IwlanConfigurator.CableLength.Length03", null, null, null, 4)]
+        // Outside through a feed-through: 5 m to the bushing, 10 m to the LP and 2 m to the antenna
+        // make 17 m, 134 m segments.
+        [InlineData(true, true, null, "IwlanConfigurator.CableLength.Length05", "IwlanConfigurator.CableLength.Length10", "IwlanConfigurator.CableLength.Length02", 5)]
+        public void TheAccessLine_ShortensTheSegmentsThatGetAnAccessPointEach(bool bushing, bool outside, string apAntenna, string apBushing, string ssdLp, string lpAntenna, int accessPoints)
+        {
+            var factory = new IwlanSystemConfiguratorFactory(Services.Wrapper());
+            var model = factory.CreateRootGraph();
+            Answer(model.GetNeedRcoaxOption(), true);
+            Answer(model.GetRCoaxInjectPositionOption(), End);
+            Answer(model.GetRCoaxFrequencyOption(), "IwlanConfigurator.Frequency.Frequency24");
+            model.GetRCoaxLengthOption().Visible = true;
+            model.GetRCoaxLengthOption().Value = 555;
+            Answer(model.GetRCoaxCabinetBushingOption(), bushing);
+            Answer(model.GetRCoaxIsPlacedOutsideOption(), outside);
+            foreach (var cable in new[] { (model.GetRCoaxApAntennaCableLengthOption(), apAntenna), (model.GetRCoaxApBushingCableLengthOption(), apBushing), (model.GetRCoaxSsdLpCableLengthOption(), ssdLp), (model.GetRCoaxLpAntennaCableLengthOption(), lpAntenna) })
+            {
+                if (cable.Item2 == null)
+                    cable.Item1.Visible = false;
+                else
+                    Answer(cable.Item1, cable.Item2);
+            }
+
+            new SetInternalCountAp(Services.Wrapper(), factory.ModelInitializer).Execute(model, Enumerable.Empty<UserSelectionConfiguratorBusinessObject>());
+
+            Assert.Equal(accessPoints, model.GetRCoaxSegmentCountOption().Value);
+            Assert.Equal(accessPoints, model.GetAccessPointCountOption().Value);
+        }
+    }
+}

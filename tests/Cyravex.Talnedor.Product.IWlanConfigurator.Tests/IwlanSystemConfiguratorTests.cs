@@ -1,16 +1,19 @@
 using System.Linq;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Helper;
+using Cyravex.Talnedor.Product.IWlanConfigurator.Model;
+using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.TriggeredActions;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator.TriggeredActions.AccessPointSelector;
+using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator.TriggeredActions.AntennaSelector;
 using Xunit;
 
 namespace Cyravex.Talnedor.Product.IWlanConfigurator.Tests
 {
     /// <summary>
-    /// The access point count of the system configurator's radiating cable, as SetInternalCountAp works
-    /// it out from the cable choices of the access point selector, with the options shown and answered as
-    /// the visibility rules before it leave them.
+    /// Triggered actions of the system configurator run on its model, with the options shown and answered
+    /// as the rules before them leave them: the access point count of the radiating cable, and the antenna
+    /// counts that the chosen devices allow.
     /// </summary>
     public class IwlanSystemConfiguratorTests
     {
@@ -59,6 +62,29 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Tests
 
             Assert.Equal(accessPoints, model.GetRCoaxSegmentCountOption().Value);
             Assert.Equal(accessPoints, model.GetAccessPointCountOption().Value);
+        }
+
+        [Fact]
+        public void WithRadiatingCable_TheClientsAntennaCountIsStillCapped()
+        {
+            var factory = new IwlanSystemConfiguratorFactory(Services.Wrapper());
+            var model = factory.CreateRootGraph();
+            Answer(model.GetNeedRcoaxOption(), true);
+            var accessPoint = model.GetDeviceOption(IwlanStructureHelper.GetAccessPointComposition(model));
+            var client = model.GetDeviceOption(model.GetClientComposition());
+            accessPoint.Value = "6GK5788-1FC00-0AA0";
+            client.Value = "6GK5774-1FX00-0AA0";
+            new SetInterfaceAndAntennaCount(Services.Wrapper(), factory.ModelInitializer, IwlanConfigurators.IwlanSystemConfigurator).Execute(model, new[] { accessPoint, client });
+            // The client's two connections take one antenna of two connections.
+            var antenna = IwlanStructureHelper.GetAntennaElements(model, client).First();
+            IwlanStructureHelper.GetAntennaOption(model, antenna).Value = "6GK5793-8DJ00-0AA0";
+            var count = model.GetDeviceOrAntennaCountOption(antenna);
+            count.Value = 2;
+
+            new SetAntennaMaxCount(Services.Wrapper(), factory.ModelInitializer).Execute(model, new[] { accessPoint, client });
+
+            Assert.Equal(1, count.MaxValue);
+            Assert.Equal(1, count.Value);
         }
     }
 }

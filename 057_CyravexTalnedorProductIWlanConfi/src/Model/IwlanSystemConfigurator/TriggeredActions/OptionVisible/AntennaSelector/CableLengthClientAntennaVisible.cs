@@ -45,6 +45,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
                 yield return "CabinetBushing";
                 yield return "IsPlacedOutside";
                 yield return "ConformalCoating";
+                yield return "MontageType";
             }
         }
 

@@ -113,6 +113,7 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredA
                 var anwendung2DeviceMlfb = WlanDistanceStructureHelper.GetDeviceMlfbOption(model, "DevicePage2");
                 if (!anwendung2DeviceMlfb.HasValue)
                 {
+                    anwendung2MaxSignalStrength.Value = 0.0.ToString("F1", CultureInfo.InvariantCulture);
                     return;
                 }
 

@@ -224,6 +224,7 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ViewModels.Deta
             // cleared next.
             Core.ModelChanged -= OnModelChanged;
 
+            ArticleImage?.Dispose();
             ArticleImage = null;
 
             base.Reset();
@@ -235,9 +236,11 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ViewModels.Deta
         /// </summary>
         private void SetArticleImage()
         {
+            var previousImage = ArticleImage;
             if (!string.IsNullOrEmpty(DeviceMlfbOption.SelectedValue))
                 ArticleImage = CreateImage(DeviceMlfbOption.SelectedValue);
             else ArticleImage = null;
+            if (!ReferenceEquals(previousImage, ArticleImage)) previousImage?.Dispose();
         }
 
         #endregion

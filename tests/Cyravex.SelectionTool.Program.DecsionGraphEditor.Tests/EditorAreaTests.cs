@@ -62,6 +62,19 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.Tests
         }
 
         [Fact]
+        public void AGraphWithoutAVisibleGroupOfItsType_IsDisposedWithoutError()
+        {
+            var graph = new DecisionGraph();
+            var family = new DeviceFamily("Controller");
+            graph.Add(family);
+            graph.Add(family, new SelectionGroup("G2", "Other", "Visible"));
+            var editor = new EditorAreaViewModel(new DecisionGraphEditorModel("Assistent") { DecisionGraph = graph });
+
+            editor.Dispose();
+            Assert.Empty(editor.SelectionGroupList);
+        }
+
+        [Fact]
         public void SearchText_AddsAHiddenSearchOptionOnceAndRemovesItsValue()
         {
             _editor.SearchTextboxText = "6ES7";

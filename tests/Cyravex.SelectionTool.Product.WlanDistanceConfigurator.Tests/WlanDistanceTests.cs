@@ -77,8 +77,9 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Tests
             Assert.Equal(ErrorStatus.Warning, WlanDistanceConfigurationHelper.CalculateTransmissionReserveErrorStatus(model, 10));
             Assert.Equal(ErrorStatus.Error, WlanDistanceConfigurationHelper.CalculateTransmissionReserveErrorStatus(model, 9.9));
             profinet.Value = ProfinetPair.ProfinetIPcf.TextId;
-            Assert.Equal(ErrorStatus.Ok, WlanDistanceConfigurationHelper.CalculateTransmissionReserveErrorStatus(model, -65));
-            Assert.Equal(ErrorStatus.Error, WlanDistanceConfigurationHelper.CalculateTransmissionReserveErrorStatus(model, -66));
+            // The reserve against the fixed -65 dBm border: a signal of -65 dBm leaves 0 dB.
+            Assert.Equal(ErrorStatus.Ok, WlanDistanceConfigurationHelper.CalculateTransmissionReserveErrorStatus(model, 0));
+            Assert.Equal(ErrorStatus.Error, WlanDistanceConfigurationHelper.CalculateTransmissionReserveErrorStatus(model, -1));
             Assert.Equal(0, WlanDistanceConfigurationHelper.CalculateTransmissionReserve(null, model, "", -60, null));
         }
     }

@@ -5,6 +5,7 @@ using Cyravex.Base.Text;
 using Cyravex.Base.Windows.SelectionTool;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
+using Cyravex.Business.SelectionTool.Specific.Services;
 using Cyravex.ComponentModel;
 using Cyravex.Logging;
 using Cyravex.SelectionTool.MainUIModule;
@@ -66,6 +67,24 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Tests
             Assert.Equal(ErrorStatus.Ok, WlanDistanceConfigurationHelper.CalculateEirpErrorStatus(model, eirp, "DevicePage1", products));
             Assert.Equal(new[] { "6GK5774-1FX00-0AA0", "6GK5788-1FC00-0AA0", "6GK5795-6MP00-0AA3", "6GK5795-1TR10-0AA6", "6XV1875-5CH20" },
                 graph.GetArticles<Article>(device).Select(article => article.Mlfb));
+        }
+
+        [Fact]
+        public void AccessPoints_AreOfferedOnlyInACountryWhereTheirRadioLicenceHolds()
+        {
+            var container = ProgramContainer.Create(typeof(AppSettings).Assembly);
+            var products = container.Resolve<IProductService>();
+            var licences = container.Resolve<IProductSpecificService>().GetRadioLicenceDictionary();
+            var model = new WlanDistanceCalculatorFactory(new WlanDistanceConfiguratorMetaInfos(null, products, null, null, null, null)).CreateRootGraph();
+
+            // Both access points belong to the licence group of Germany, none to that of France.
+            Structure.GetCountryOption(model).Value = "Germany";
+            Structure.GetCountryIsoOption(model).Value = "DE";
+            Assert.Equal(new[] { "6GK5774-1FX00-0AA0", "6GK5788-1FC00-0AA0" },
+                WlanDistanceConfigurationHelper.GetArticles(products, model, null, SelectionModeArticleType.Device, licences).Where(item => item.IsArticle).Select(item => item.Mlfb));
+            Structure.GetCountryOption(model).Value = "France";
+            Structure.GetCountryIsoOption(model).Value = "FR";
+            Assert.Empty(WlanDistanceConfigurationHelper.GetArticles(products, model, null, SelectionModeArticleType.Device, licences).Where(item => item.IsArticle));
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.IO.Zip;
 using Cyravex.Talnedor.Product.SizerConfigurator.Helpers;
@@ -55,6 +56,16 @@ namespace Cyravex.Talnedor.Product.SizerConfigurator.Tests
             Assert.Equal(File.ReadAllText(Path.Combine(source, SizerConstants.ConfigurationXml)), File.ReadAllText(Path.Combine(_folder, "temp", SizerConstants.ConfigurationXml)));
             Assert.Null(Helper<object>("DeserializeConfigurationFile", project, null));
             Assert.Equal(string.Empty, Helper<string>("GetEncryptedBasisSizerConfiguration", _folder));
+        }
+
+        [Fact]
+        public void ASizerThatWritesMuchOutput_IsWaitedForToItsEnd()
+        {
+            // The shell stands in for SIZER: it runs the "project" and writes more than a pipe holds.
+            var script = Path.Combine(_folder, "sizer.sh");
+            File.WriteAllText(script, "head -c 300000 /dev/zero\n");
+            var run = Task.Run(() => Helper<bool>("StartSizer", Helper<ProcessStartInfo>("GetSizerInfo", script, "/bin/sh")));
+            Assert.True(run.Wait(TimeSpan.FromSeconds(30)) && run.Result);
         }
 
         [Theory]

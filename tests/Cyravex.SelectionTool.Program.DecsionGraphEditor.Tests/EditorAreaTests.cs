@@ -62,6 +62,18 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.Tests
         }
 
         [Fact]
+        public void TheIdentifiableArticles_AreThoseOfTheLoadedGraphOnly()
+        {
+            var model = new DecisionGraphEditorModel("Assistent") { DecisionGraph = Env.Products.CreateDecisionGraph(new DeviceFamily("Controller")) };
+            var controllers = model.Identifiable.ToList();
+            model.DecisionGraph = Env.Products.CreateDecisionGraph(new DeviceFamily("PowerSupplies"));
+
+            Assert.NotEmpty(controllers);
+            Assert.NotEmpty(model.Identifiable);
+            Assert.Empty(model.Identifiable.Intersect(controllers));
+        }
+
+        [Fact]
         public void AGraphWithoutAVisibleGroupOfItsType_IsDisposedWithoutError()
         {
             var graph = new DecisionGraph();

@@ -69,7 +69,7 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.ViewModel.EditorAera
             // Result refreshing is switched off while every value is cleared and switched on again
             // afterwards, so results are not rebuilt once per option.
             _decisionGraphEditorModel.DeviceResultRefresh(false);
-            foreach (var selectionOptionViewModel in SelectionOptionList)
+            foreach (var selectionOptionViewModel in SelectionOptionList ?? Enumerable.Empty<SelectionOptionViewModel>())
             {
                 selectionOptionViewModel.Value = null;
             }

@@ -74,7 +74,7 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.Tests
         }
 
         [Fact]
-        public void AGraphWithoutAVisibleGroupOfItsType_IsDisposedWithoutError()
+        public void AGraphWithoutAVisibleGroupOfItsType_IsClearedAndDisposedWithoutError()
         {
             var graph = new DecisionGraph();
             var family = new DeviceFamily("Controller");
@@ -82,6 +82,7 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.Tests
             graph.Add(family, new SelectionGroup("G2", "Other", "Visible"));
             var editor = new EditorAreaViewModel(new DecisionGraphEditorModel("Assistent") { DecisionGraph = graph });
 
+            editor.DeleteButtonClick.Execute(null);
             editor.Dispose();
             Assert.Empty(editor.SelectionGroupList);
         }

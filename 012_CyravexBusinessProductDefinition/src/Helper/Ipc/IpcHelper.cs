@@ -330,17 +330,17 @@ namespace Cyravex.Business.ProductDefinition.Helper.Ipc
         }
 
         /// <summary>
-        /// Takes the first value of each component's single OptionList. This is the first value as
-        /// stored, not the selected one. Single() throws if a group has zero or several option
-        /// lists. Components with no values add nothing.
+        /// Takes, for each component except the Z options group, the first value whose MLFB
+        /// characters all stand in the given MLFB. Components with no such value add nothing.
         /// </summary>
         private static IEnumerable<OptionListValue> GetInvolvedOptionListValues(IProductDefinitionGraph graph, IEnumerable<Group>
-                                                                                                                   components)
+                                                                                                                   components, string mlfb)
         {
-            foreach (var componentGroup in components)
+            foreach (var componentGroup in components.Where(g => !IpcZOptionsHelper.IsZOptionsGroup(g)))
             {
-                var optionValues = graph.GetOptionsFromGroup(componentGroup).OfType<OptionList>().Single().Value.ListValue;
-                if (optionValues.Count != 0) yield return optionValues.First() as OptionListValue;
+                var optionValue = GetOptionListValuesListForConfigurableIpcComponent(graph, componentGroup).FirstOrDefault(olv =>
+                    CharactersAtIndexSetByConfigurableIpcOption(graph, olv).All(c => c.Key < mlfb.Length && mlfb[c.Key].ToString() == c.Value));
+                if (optionValue != null) yield return optionValue;
             }
         }
 
@@ -611,10 +611,7 @@ namespace Cyravex.Business.ProductDefinition.Helper.Ipc
                 alternativePrices.ToDictionary(ap => ap.Key, ap => new Price(ap.Value, priceType));
 
             var ipcComponentGroups = GetConfigurableIpcComponents(graph, ipcTypeGroup);
-            var componentOptionListValues = ipcComponentGroups.Where(g => !IpcZOptionsHelper.IsZOptionsGroup(g))
-                .Select(g => GetOptionListValuesListForConfigurableIpcComponent(graph, g).FirstOrDefault(olv =>
-                    CharactersAtIndexSetByConfigurableIpcOption(graph, olv).All(c => c.Key < mlfb.Length && mlfb[c.Key].ToString() == c.Value)))
-                .Where(olv => olv != null).ToList();
+            var componentOptionListValues = GetInvolvedOptionListValues(graph, ipcComponentGroups, mlfb).ToList();
             var zOptionsString = IpcZOptionsHelper.GetZOptionsString(mlfb);
             componentOptionListValues.AddRange(GetInvolvedZOptionListValues(graph, zOptionsString, ipcComponentGroups, logger));
             var prices = componentOptionListValues.

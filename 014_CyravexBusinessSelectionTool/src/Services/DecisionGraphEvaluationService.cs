@@ -1010,34 +1010,16 @@ namespace Cyravex.Business.SelectionTool.Services
                     // A value that does not split into exactly two parts matches nothing.
                     if (values.Count() == 2)
                     {
-                        List<string> resultsFirstValue = new List<string>();
-                        List<string> resultsSecondValue = new List<string>();
+                        /// Get the result lists for both values; with a target unit the first value is compared in that unit.
+                        List<string> resultsFirstValue = filteredProperties
+                            .Where(property => property.Key == tableColumn &&
+                                               (targetUnit != null ? property.Value.AsUnit(targetUnit).AsString() : property.Value.ToString()).ToUpper() == values[0].ToUpper())
+                            .Select(n => n.Id).ToList();
 
-                        /// Get the result lists for both values.
-                        if (targetUnit != null)
-                        {
-                            resultsFirstValue = filteredProperties
-                                .Where(property => property.Key == tableColumn &&
-                                                   property.Value.AsUnit(targetUnit).AsString().ToUpper() == values[0].ToUpper())
-                                .Select(n => n.Id).ToList();
-
-                            resultsSecondValue = filteredProperties
-                                .Where(property => property.Key == additionalTableColumn &&
-                                                   property.Value.ToString().ToUpper() == values[1].ToUpper())
-                                .Select(n => n.Id).ToList();
-                        }
-                        else
-                        {
-                            resultsFirstValue = filteredProperties
-                                .Where(property => property.Key == tableColumn &&
-                                                   property.Value.ToString().ToUpper() == values[0].ToUpper())
-                                .Select(n => n.Id).ToList();
-
-                            resultsSecondValue = filteredProperties
-                                .Where(property => property.Key == additionalTableColumn &&
-                                                   property.Value.ToString().ToUpper() == values[1].ToUpper())
-                                .Select(n => n.Id).ToList();
-                        }
+                        List<string> resultsSecondValue = filteredProperties
+                            .Where(property => property.Key == additionalTableColumn &&
+                                               property.Value.ToString().ToUpper() == values[1].ToUpper())
+                            .Select(n => n.Id).ToList();
 
                         /// Select the devices in both levels (first and second value)
                         resultList = resultsFirstValue.Intersect(resultsSecondValue).ToList();

@@ -61,8 +61,7 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core.TriggeredActions
             {
                 SetSelectedOptionListValue(_motorCircuitBreakerChooser, Constants.TypeOfSwitchForNoOverloadRelay, graphPath, true);
             }
-            else if (overloadRelayType.Value == "SiriusPlantConfigurator.GlobalSettingsPage.OverloadRelayType_Thermic" ||
-                     overloadRelayType.Value == "SiriusPlantConfigurator.GlobalSettingsPage.OverloadRelayType_Electric")
+            else
             {
                 SetSelectedOptionListValue(_motorCircuitBreakerChooser, Constants.TypeOfSwitchForOverloadRelay, graphPath, true);
             }

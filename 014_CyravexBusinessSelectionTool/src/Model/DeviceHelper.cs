@@ -5,6 +5,7 @@ using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections;
+using Cyravex.Collections.Generic;
 using Cyravex.Graph;
 using Cyravex.Graph.Algorithms;
 
@@ -365,11 +366,7 @@ namespace Cyravex.Business.SelectionTool.Model
             {
                 // Racks without a position, or with one that is not an integer, sort as position
                 // 0; for example, racks "2", missing and "1" sort as missing, "1", "2".
-                var association = graph.GetIdentifiableAssociations(e => e.Source as Device == device &&
-                                                                         e.Target as Rack == rack).FirstOrDefault();
-                var rackPosInDevice = association == null || !association.Properties.ContainsKey("RackPositionInDevice")
-                    ? null
-                    : association.Properties["RackPositionInDevice"];
+                var rackPosInDevice = graph.GetAssociations(device, rack).FirstOrDefault()?.Properties.GetKeyValue("RackPositionInDevice");
                 if (rackPosInDevice == null) return 0;
                 var rPID = 0;
                 return Int32.TryParse(rackPosInDevice.ToString(), out rPID) ? rPID : 0;

@@ -70,11 +70,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Model.Behaviors
             if (null == dataGrid)
                 return;
 
-            // The grid is written as its own content so a content change is published.
-            if (GetObjectContent (dataGrid) == dataGrid)
-                DisplayedOrderItemHelper.PublishOrderListContentChanged();
-            else
-                SetObjectContent (dataGrid, dataGrid);
+            PublishContentChanged (dataGrid);
         }
 
         static void OnRowLoaded (object sender, DataGridRowEventArgs e)
@@ -85,6 +81,12 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Model.Behaviors
             if (null == dataGrid || dataGrid.Visibility == Visibility.Collapsed)
                 return;
             
+            PublishContentChanged (dataGrid);
+        }
+
+        static void PublishContentChanged (C1DataGrid dataGrid)
+        {
+            // The grid is written as its own content so a content change is published.
             if (GetObjectContent (dataGrid) == dataGrid)
                 DisplayedOrderItemHelper.PublishOrderListContentChanged();
             else

@@ -302,8 +302,9 @@ namespace Cyravex.Units
 
         public override int GetHashCode()
         {
-            // Equal numbers in convertible units must share a hash, so the base hash is used.
-            return base.GetHashCode();
+            // Equal numbers in convertible units must share a hash, so all numbers share one;
+            // a null number keeps the base hash of null values.
+            return IsNull ? base.GetHashCode() : 1;
         }
 
         internal static NumberUnit GetMultiplicationData(Unit lhs, Unit rhs)

@@ -163,13 +163,10 @@ namespace Cyravex.Units
         {
             unchecked
             {
-                // Null values of any kind share one hash, and numbers share one hash because they
-                // compare equal across convertible units. Other values hash the display text and
-                // the unit symbol.
+                // Null values of any kind share one hash. Other values hash the display text and
+                // the unit symbol; numbers override this.
                 if (IsNull)
                     return 0;
-                if (this is NumberValueWithUnit)
-                    return 1;
                 return (AsDisplayValue().GetHashCode() * 397) ^ Unit.Symbol.GetHashCode();
             }
         }

@@ -72,10 +72,10 @@ namespace Cyravex.SelectionTool.Platform.Services
         /// <returns></returns>
         private IEnumerable<RecommendationTarget> GetRecommendationTargets(string identifiable, ISolutionGraph solutionGraph)
         {
-            // Null here means no input. An unknown source instead gives an empty sequence.
+            // No input and an unknown source both give an empty sequence.
             if (string.IsNullOrEmpty(identifiable))
             {
-                return null;
+                return Enumerable.Empty<RecommendationTarget>();
             }
 
             var recommendation = GetRecommendationBySource(identifiable);
@@ -152,7 +152,7 @@ namespace Cyravex.SelectionTool.Platform.Services
             // Targets from all identifiables are merged and ranked again as a whole. The
             // per-family cap in the next step then keeps the best-ranked targets across all
             // sources.
-            var recommendationTargets = OrderRecommendationTargets(identifiables?.SelectMany(identifiable => GetRecommendationTargets(identifiable, solutionGraph) ?? Enumerable.Empty<RecommendationTarget>())).ToList();
+            var recommendationTargets = OrderRecommendationTargets(identifiables?.SelectMany(identifiable => GetRecommendationTargets(identifiable, solutionGraph))).ToList();
             // A target reached from several sources fills only one slot, and each family keeps at
             // most MaxRecommendationCount targets.
             recommendationTargets = ShrinkResultByTargetFamily(recommendationTargets);
@@ -171,7 +171,7 @@ namespace Cyravex.SelectionTool.Platform.Services
             // Device type ids and article Mlfb values both act as sources, each capped before the
             // family cap. The count is taken before catalog lookup, so it can exceed the number of
             // items returned when lookups fail.
-            var recommendationTargets = devices.Concat(articles).SelectMany(deviceTypeId => GetRecommendationTargets(deviceTypeId, solutionGraph) ?? Enumerable.Empty<RecommendationTarget>()).ToList();
+            var recommendationTargets = devices.Concat(articles).SelectMany(deviceTypeId => GetRecommendationTargets(deviceTypeId, solutionGraph)).ToList();
             recommendationTargets = ShrinkResultByTargetFamily(recommendationTargets);
             return recommendationTargets.Count;
         }

@@ -152,7 +152,7 @@ namespace Cyravex.SelectionTool.Platform.Services
             // Targets from all identifiables are merged and ranked again as a whole. The
             // per-family cap in the next step then keeps the best-ranked targets across all
             // sources.
-            var recommendationTargets = OrderRecommendationTargets(identifiables?.SelectMany(identifiable => GetRecommendationTargets(identifiable, solutionGraph))).ToList();
+            var recommendationTargets = OrderRecommendationTargets(identifiables.SelectMany(identifiable => GetRecommendationTargets(identifiable, solutionGraph))).ToList();
             // A target reached from several sources fills only one slot, and each family keeps at
             // most MaxRecommendationCount targets.
             recommendationTargets = ShrinkResultByTargetFamily(recommendationTargets);

@@ -57,9 +57,8 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
             if (networkInterface.Id != _networkInterface.Id)
                 return;
 
-            base.Refresh(networkInterface);
             _networkInterface = null;
-            RefreshInternal(networkInterface);
+            Refresh(networkInterface);
         }
 
         private void RefreshInternal(object newObject)

@@ -77,12 +77,12 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
                     return null;
                 }
 
-                var actualNetwork = NetworkHelper.GetNetwork(this.ConfiguratorCore.SolutionGraph, this.CurrentNetworkInterface);
                 if (null == this.Networks)
                 {
                     return null;
                 }
 
+                var actualNetwork = NetworkHelper.GetNetwork(this.ConfiguratorCore.SolutionGraph, this.CurrentNetworkInterface);
                 var values = this.Networks.ToList();
 
                 if (null == actualNetwork)

@@ -1,4 +1,3 @@
-using System;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectRestorer;
 using Cyravex.Base.Windows.Prism;
 using Microsoft.Practices.Prism.Commands;
@@ -71,7 +70,7 @@ namespace Cyravex.SelectionTool.Program.Modules.ProjectRestorer.ViewModels
       if (ProjectRestorerPresenter != null)
       {
         ProjectRestorerPresenter.RaiseCloseDialog -= OnButtonCloseCommandExecute;
-        (ProjectRestorerPresenter as IDisposable)?.Dispose();
+        ProjectRestorerPresenter.Dispose();
       }
 
       Reset();

@@ -212,11 +212,7 @@ namespace Cyravex.SelectionTool.Program.Modules.ExistingDeviceSelector.ViewModel
 
         private void RaiseCanFinishChanged()
         {
-            var command = this.CloseCommand as DelegateCommand;
-            if (command != null)
-            {
-                command.RaiseCanExecuteChanged();
-            }
+            this.CloseCommand?.RaiseCanExecuteChanged();
         }
 
         private bool CanFinish()

@@ -38,7 +38,8 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
         [Fact]
         public void TheSlotList_ListsEveryModuleOfTheRack_PastTheEmptySlotsBeforeIt()
         {
-            var locator = ServiceLocator.Current;
+            // The test may run first in its assembly, before any locator is set.
+            var locator = ServiceLocator.HasCurrent ? ServiceLocator.Current : null;
             var container = ProgramContainer.Create(typeof(AppSettings).Assembly);
             try
             {
@@ -63,7 +64,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
             }
             finally
             {
-                ServiceLocator.SetAction(() => locator);
+                ServiceLocator.SetAction(locator == null ? null : (System.Func<IServiceLocator>)(() => locator));
             }
         }
 

@@ -8,11 +8,21 @@ namespace Cyravex.Text
     /// </summary>
     public interface IWord
     {
-        IList<ICounter<char>> Letters { get; }
+        #region Fields.Properties
 
-        void Inc();
+        /// <summary>
+        /// Each letter is held as a counter over char.
+        /// </summary>
+        IList<ICounter<char>> Letters { get; }
 
         IEnumerable<char> Sequence { get; }
 
+        #endregion
+
+        #region Methods
+
+        void Inc();
+
+        #endregion
     }
 }

@@ -1578,12 +1578,12 @@ namespace Cyravex.Business.ProductDefinition.Model
 
         public OptionValue GetDefaultOptionValue(ListOptionBase option)
         {
-            var xoxoxo = this.GetOptionListAssociations(option);
-            if (xoxoxo != null)
+            var associations = this.GetOptionListAssociations(option);
+            if (associations != null)
             {
                 // The first association flagged IsDefault gives the value. Null when none is
                 // flagged.
-                return xoxoxo
+                return associations
                     .Where(association => association.IsDefault)
                     .Select(association => association.Target as OptionValue)
                     .FirstOrDefault();

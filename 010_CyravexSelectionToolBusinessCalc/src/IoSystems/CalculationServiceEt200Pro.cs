@@ -236,7 +236,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                     {
                         // Rack names are appended only when more than one rack exists, so slot
                         // labels stay unique.
-                        slot += ((Rack)nextRack).Name != null ? "(" + ((Rack)nextRack).Name + ")" : String.Empty;
+                        slot += nextRack.Name != null ? "(" + nextRack.Name + ")" : String.Empty;
                     }
 
                     var mlfb = new CalculationResult(ValueWithUnit.Create(nextModule.Mlfb, Unit.String));
@@ -436,7 +436,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                         var slotWithPositionInRack = ArticleHelper.GetSlot(solutionGraph, nextModule).SlotPositionInRack.ToString(CultureInfo.InvariantCulture);
                         if (showRackNamesInSlot)
                         {
-                            slotWithPositionInRack += ((Rack)nextRack).Name != null ? "(" + ((Rack)nextRack).Name + ")" : String.Empty;
+                            slotWithPositionInRack += nextRack.Name != null ? "(" + nextRack.Name + ")" : String.Empty;
                         }
 
                         var mlfb = new CalculationResult(ValueWithUnit.Create(nextModule.Mlfb, noUnit));

@@ -84,18 +84,18 @@ namespace Cyravex.Business.ProductDefinition.Helper
         {
             var first = elements.OrderBy(s => s.Sorting).FirstOrDefault();
 
-            var withhtmd = Enumerable.Empty<T>();
+            var reordered = Enumerable.Empty<T>();
             if (first == null)
             {
-                return withhtmd;
+                return reordered;
             }
 
             // The first element is set to beginWith and then receives beginWith + 1 in Reorder, so
             // numbering starts one above beginWith; e.g. beginWith 0 yields 1, 2, 3.
             first.Sorting = beginWith;
-            withhtmd = Reorder(elements.ToList());
+            reordered = Reorder(elements.ToList());
 
-            return withhtmd;
+            return reordered;
         }
 
         public static IEnumerable<T> Reorder<T>(IEnumerable<T> elements) where T : ISorting

@@ -14,15 +14,13 @@ namespace Cyravex.Business.ProductDefinition.Helper
         public static bool IsInteger(object value)
         {
             var dummy = 0;
-            var isInt = int.TryParse(value.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out dummy);
-            return isInt;
+            return int.TryParse(value.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out dummy);
         }
 
         public static int ParseToInt(object value)
         {
             // Same style and culture as IsInteger, so a value that passes IsInteger parses here.
-            var intval = int.Parse(value.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture);
-            return intval;
+            return int.Parse(value.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture);
         }
     }
 }

@@ -742,8 +742,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
             var pluggedSignalBoards = GetPluggedSignalBoards(solutionGraph, device).Where(sb => articleGroups.Any(ag => ProductService.IsMemberOfArticleGroup(sb.Mlfb, ag)));
             // Union removes duplicates by Module equality. Accessories are wrapped as new Module
             // instances so they can be merged with rack modules and signal boards.
-            var pluggedModulesWithSignalBoards = pluggedModules.Union(pluggedAccessory.Select(acc => new Module(acc.Mlfb))).Union(pluggedSignalBoards);
-            return pluggedModulesWithSignalBoards;
+            return pluggedModules.Union(pluggedAccessory.Select(acc => new Module(acc.Mlfb))).Union(pluggedSignalBoards);
         }
 
         private IEnumerable<Module> GetPluggedSignalBoards(ISolutionGraph solutionGraph, Device device)

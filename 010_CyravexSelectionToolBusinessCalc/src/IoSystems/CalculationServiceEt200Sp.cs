@@ -886,8 +886,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
             var currentModulesList = modulesList.Concat(nextModule).ToList();
             var maxValue = CalculateMaxSumCurrent(productService, bu);
-            var isFull = LoadGroupIsFull(productService, currentModulesList, maxValue);
-            return isFull;
+            return LoadGroupIsFull(productService, currentModulesList, maxValue);
         }
 
         /// <summary>
@@ -936,8 +935,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             // If no base unit with infeed is found, maxValue stays a null ampere value, and the
             // comparison in LoadGroupIsFull decides the outcome against that null limit.
             var currentModulesList = modulesList.Concat(new Module(nextModuleMlfb)).ToList();
-            var isFull = LoadGroupIsFull(productService, currentModulesList, maxValue);
-            return isFull;
+            return LoadGroupIsFull(productService, currentModulesList, maxValue);
         }
 
         /// <summary>
@@ -972,8 +970,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var bu = loadGroup.BaseUnit.Mlfb;
 
             var maxValue = CalculateMaxSumCurrent(productService, bu);
-            var isFull = LoadGroupIsFull(productService, modulesList, maxValue);
-            return isFull;
+            return LoadGroupIsFull(productService, modulesList, maxValue);
         }
 
         private CalculationResult CalculateMaxAdressSpaceInput(Device currentDevice, ISolutionGraph solutionGraph)
@@ -1196,8 +1193,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                 return ValueWithUnit.CreateNull(Unit.Meter);
             }
 
-            var width = CalculationHelper.CalculateModulesWidth(rack, solutionGraph, ProductService);
-            return width;
+            return CalculationHelper.CalculateModulesWidth(rack, solutionGraph, ProductService);
         }
 
         /// <summary>
@@ -1590,8 +1586,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
         private static IEnumerable<Module> GetPluggedModules(Device currentDevice, ISolutionGraph solutionGraph)
         {
             var rack = DeviceHelper.GetRacks(solutionGraph, currentDevice, false).FirstOrDefault(ra => ra.Type != "Extension");
-            var pluggedModules = RackHelper.GetPluggedModules(solutionGraph, rack);
-            return pluggedModules;
+            return RackHelper.GetPluggedModules(solutionGraph, rack);
         }
 
         /// <summary>
@@ -1629,8 +1624,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
         /// <param name="article">article</param>
         public static bool IsBuWithInfeed500V(IProductService productService, Article article)
         {
-            var withInfeedWithInfeed500V = productService.IsMemberOfArticleGroup(article.Mlfb, "WithInfeed500V");
-            return withInfeedWithInfeed500V;
+            return productService.IsMemberOfArticleGroup(article.Mlfb, "WithInfeed500V");
         }
 
         /// <summary>
@@ -1642,8 +1636,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
         /// <param name="productService">ProductService</param>
         public static bool IsMemberOf500VLoadGroup(Module module, Device device, ISolutionGraph solutionGraph, IProductService productService)
         {
-            var isMemberOfLoadGroup = GetLoadGroups500V(device, solutionGraph, productService).Any(lg => lg.Modules.Contains(module));
-            return isMemberOfLoadGroup;
+            return GetLoadGroups500V(device, solutionGraph, productService).Any(lg => lg.Modules.Contains(module));
         }
 
         private static bool IsNotDigitalOutputRelay(IProductService productService, Module module)

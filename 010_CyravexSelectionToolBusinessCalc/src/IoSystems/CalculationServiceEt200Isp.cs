@@ -104,8 +104,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
         /// </returns>
         private CalculationResult CalculateAdressSpaceOutput(Device device, ISolutionGraph solutionGraph)
         {
-            var calculationResult = CalculationHelper.CalculateAdressSpaceOutput(device, solutionGraph, this.ProductService);
-            return calculationResult;
+            return CalculationHelper.CalculateAdressSpaceOutput(device, solutionGraph, this.ProductService);
         }
 
         /// <summary>
@@ -352,8 +351,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
         /// </returns>
         private CalculationResult CalculateDeviceDimensionDepth(Device device, ISolutionGraph solutionGraph)
         {
-            var calculationResult = CalculationHelper.CalculateDeviceDimensionDepth(device, solutionGraph, this.ProductService);
-            return calculationResult;
+            return CalculationHelper.CalculateDeviceDimensionDepth(device, solutionGraph, this.ProductService);
         }
 
         /// <summary>
@@ -415,8 +413,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
         /// </returns>
         private CalculationResult CalculateDeviceDimensionWidth(Device device, ISolutionGraph solutionGraph)
         {
-            var calculationResult = CalculationHelper.CalculateDeviceDimensionWidth(device, solutionGraph, this.ProductService);
-            return calculationResult;
+            return CalculationHelper.CalculateDeviceDimensionWidth(device, solutionGraph, this.ProductService);
         }
 
         /// <summary>
@@ -429,8 +426,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
         /// </returns>
         private CalculationResult CalculateDeviceWeight(Device device, ISolutionGraph solutionGraph)
         {
-            var calculationResult = CalculationHelper.CalculateDimensionWeight(device, solutionGraph, this.ProductService);
-            return calculationResult;
+            return CalculationHelper.CalculateDimensionWeight(device, solutionGraph, this.ProductService);
         }
 
         /// <summary>
@@ -628,8 +624,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
         /// </returns>
         private CalculationResult CalculateModuleCount(Device currentDevice, ISolutionGraph solutionGraph)
         {
-            var calculateResult = CalculationHelper.CalculateModulesCountWithoutInterfaceModulePowerSupply(currentDevice, solutionGraph, this.ProductService);
-            return calculateResult;
+            return CalculationHelper.CalculateModulesCountWithoutInterfaceModulePowerSupply(currentDevice, solutionGraph, this.ProductService);
         }
 
         /// <summary>
@@ -714,8 +709,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
         /// </returns>
         private CalculationResult CalculateParameterCount(Device device, ISolutionGraph solutionGraph)
         {
-            var calculationResult = CalculationHelper.CalculateParameterCount(device, solutionGraph, this.ProductService);
-            return calculationResult;
+            return CalculationHelper.CalculateParameterCount(device, solutionGraph, this.ProductService);
         }
 
         /// <summary>

@@ -46,8 +46,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Dc24Volt
     private static IEnumerable<Module> GetAllPluggedModules(ISolutionGraph solutionGraph, Article article)
     {
       var device = solutionGraph.GetDevice(article);
-      var modules = DeviceHelper.GetModulesPluggedInRacks(solutionGraph, device);
-      return modules;
+      return DeviceHelper.GetModulesPluggedInRacks(solutionGraph, device);
     }
 
     public override double GetCurrentConsumption(ISolutionGraph solutionGraph, NetworkInterface networkInterface)

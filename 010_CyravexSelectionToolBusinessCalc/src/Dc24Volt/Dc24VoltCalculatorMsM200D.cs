@@ -44,8 +44,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Dc24Volt
         /// </summary>
         public override bool NeedsNetworkInterface1L(ISolutionGraph solutionGraph, Article article)
         {
-            var isModule = article is Module;
-            return isModule;
+            return article is Module;
         }
     }
 }

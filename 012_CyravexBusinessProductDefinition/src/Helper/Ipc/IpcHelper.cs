@@ -222,8 +222,7 @@ namespace Cyravex.Business.ProductDefinition.Helper.Ipc
         {
             var componentOptionListValues =
                 graph.GetOptionsFromGroup(ipcComponentGroup).OfType<OptionList>().SelectMany(graph.GetOptionListValuesFromOption);
-            var conditedActions = componentOptionListValues.SelectMany(graph.GetConditionedActionsFromInputElement);
-            return conditedActions;
+            return componentOptionListValues.SelectMany(graph.GetConditionedActionsFromInputElement);
         }
 
         private static IEnumerable<ConditionExpression> GetConditionsOnOption(IProductDefinitionGraph graph, ConditionedAction ca,
@@ -491,8 +490,7 @@ namespace Cyravex.Business.ProductDefinition.Helper.Ipc
         {
             var relevantGroup = mlfbDigitToComponentLookup[charIndex];
 
-            var relevantConfigComponent = GetOptionListForConfigurableIpcComponent(graph, relevantGroup);
-            return relevantConfigComponent;
+            return GetOptionListForConfigurableIpcComponent(graph, relevantGroup);
         }
 
         private static OptionListValue GetOptionListValueForMlfbCharacter(IProductDefinitionGraph graph, OptionList listOption,

@@ -15,8 +15,7 @@ namespace Cyravex.Transaction
         public override ITransaction<TContext, TRec> CreateTransaction<TContext, TRec>(IRecordingStrategy<TRec> recordingStrategy)
         {
             // Returned in the default state. Begin must be called before Commit or Rollback.
-            var transaction = new Transaction<TContext, TRec> { RecordingStrategy = recordingStrategy };
-            return transaction;
+            return new Transaction<TContext, TRec> { RecordingStrategy = recordingStrategy };
         }
     }
 }

@@ -51,8 +51,7 @@ namespace Cyravex {
 			if (Method != lambda.Method) {
 				return false;
 			}
-			var value = (null != Target) ? (Target == lambda.Target) : ((null == lambda.Target) || (Method.DeclaringType == lambda.Target.GetType()));
-			return value;
+			return (null != Target) ? (Target == lambda.Target) : ((null == lambda.Target) || (Method.DeclaringType == lambda.Target.GetType()));
 		}
 		#endregion
 	}

@@ -47,11 +47,11 @@ namespace Cyravex.Graph.Algorithms
 
                 edges = graph.GetOutgoingEdges(edge.Target, AggregationType.Composite);
 
-                foreach (var udge in edges)
+                foreach (var outgoingEdge in edges)
                 {
-                    if (!visitedEdges.Any(visited => visited.Equals(udge)))
+                    if (!visitedEdges.Any(visited => visited.Equals(outgoingEdge)))
                     {
-                        stack.Enqueue(udge);
+                        stack.Enqueue(outgoingEdge);
                     }
                 }
             }

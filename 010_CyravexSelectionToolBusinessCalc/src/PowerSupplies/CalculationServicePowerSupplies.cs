@@ -107,12 +107,12 @@ namespace Cyravex.SelectionTool.Business.Calculation.PowerSupplies {
         /// Weight is summed in grams from the "Weight" property of each filtered module.
         /// </summary>
         private CalculationResult CalculateDeviceWeight(Device device, ISolutionGraph solutionGraph) {
-            var mlfbss = GetModules(solutionGraph, device).ToList();
-            if (!mlfbss.Any()) {
+            var modules = GetModules(solutionGraph, device).ToList();
+            if (!modules.Any()) {
                 return new CalculationResult(ValueWithUnit.CreateNull(Unit.Gram));
             }
 
-            return CalculationHelper.CalculateTotalSumFromPropertiesInDouble(mlfbss.Select(module => ProductService.GetArticlePropertyValue(module.Mlfb, "Weight")), Unit.Gram);
+            return CalculationHelper.CalculateTotalSumFromPropertiesInDouble(modules.Select(module => ProductService.GetArticlePropertyValue(module.Mlfb, "Weight")), Unit.Gram);
         }
 
         /// <summary>

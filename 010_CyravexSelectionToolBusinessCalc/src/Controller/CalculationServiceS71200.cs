@@ -216,15 +216,15 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
                 {
                     // The slot name gets a rack suffix only when the device has several racks, so
                     // rows from different racks can be told apart. Example: "104(Rack1)".
-                    string stringforwardslotname = string.Empty;
+                    string slotName = string.Empty;
                     {
-                        stringforwardslotname += ((solutionGraph.GetSlot(article))).Name;
+                        slotName += ((solutionGraph.GetSlot(article))).Name;
                     }
                     if (showDistinction)
                     {
-                        stringforwardslotname += (rack.Name != null) ? "(" +  rack.Name + ")" : string.Empty;
+                        slotName += (rack.Name != null) ? "(" +  rack.Name + ")" : string.Empty;
                     }
-                    ValueWithUnit name = ValueWithUnit.Create(stringforwardslotname, Unit.String);
+                    ValueWithUnit name = ValueWithUnit.Create(slotName, Unit.String);
                     bool hasAi = false;
                     bool hasAo = false;
                     var sumCurrentAi = ValueWithUnit.CreateNull(Unit.Bit);
@@ -301,7 +301,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
                     }
 
                     var mlfbResult = new CalculationResult(ValueWithUnit.Create(article.Mlfb, Unit.String));
-                    var derlotResult = new CalculationResult(name);
+                    var slotResult = new CalculationResult(name);
                     // A module in an input group with no input data gets a Warning status on its
                     // value. A module in no input group gets an empty cell instead.
                     var calculatedInputResult = hasAi ? new CalculationResult(inputSum.AsUnit(Unit.Byte),hasInput ? CalculationStatus.Complete : CalculationStatus.Warning) : new CalculationResult(ValueWithUnit.CreateNull(inputSum.Unit));
@@ -312,7 +312,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
                     var calculatedOutputMaxResult = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
 
 
-                    result.Rows.Add(mlfbResult, derlotResult, calculatedInputResult, calculatedInputMaxResult, calculatedOutputResult, calculatedOutputMaxResult);
+                    result.Rows.Add(mlfbResult, slotResult, calculatedInputResult, calculatedInputMaxResult, calculatedOutputResult, calculatedOutputMaxResult);
                 }
             }
         
@@ -353,7 +353,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
                     ValueWithUnit currentConsumption = ProductService.GetArticlePropertyValue(article.Mlfb, "CurrentConsumptionBackplaneBus");
 
                     var sumResult = new CalculationResult(ValueWithUnit.Create(article.Mlfb, Unit.String));
-                    var derlotResult = new CalculationResult(name);
+                    var slotResult = new CalculationResult(name);
                     // Missing catalogue data shows as a warning. A present value, including 0, is
                     // marked Only0.
                     var calculatedCurrentConsumption = new CalculationResult(currentConsumption, currentConsumption.IsNull ? CalculationStatus.Warning : CalculationStatus.Complete);
@@ -368,7 +368,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
                         calculatedCurrentConsumption = new CalculationResult(ValueWithUnit.CreateNull(currentConsumption.Unit));
                     }
 
-                    result.Rows.Add(sumResult, derlotResult, calculatedCurrentConsumption);
+                    result.Rows.Add(sumResult, slotResult, calculatedCurrentConsumption);
                 }
 
         }
@@ -431,12 +431,12 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
                     // mlfb name
                     var sumResult = new CalculationResult(ValueWithUnit.Create(module.Mlfb, Unit.String));
                     // result name
-                    var derlotResult = new CalculationResult(modName);
+                    var slotResult = new CalculationResult(modName);
                     // Calculated value
                     var calcVal = new CalculationResult(ValueWithUnit.Create(1.0, Unit.Number));
                     //max limit
                     var maxlim = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
-                    result.Rows.Add(sumResult, derlotResult, calcVal, maxlim);
+                    result.Rows.Add(sumResult, slotResult, calcVal, maxlim);
                 }
             }
             return result;
@@ -478,12 +478,12 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
                     ValueWithUnit powerLossValue = powerLoss;
 
                     var sumResult = new CalculationResult(ValueWithUnit.Create(article.Mlfb, Unit.String));
-                    var derlotResult = new CalculationResult(slotValue);
+                    var slotResult = new CalculationResult(slotValue);
                     // A missing PowerLoss still produces a row, with a null value and a Warning
                     // status, so the gap is visible to the user.
                     var calcResult = new CalculationResult(powerLossValue.IsNull ? ValueWithUnit.CreateNull(powerLossValue.Unit) : powerLossValue, powerLoss.IsNull ? CalculationStatus.Warning : CalculationStatus.Complete);
 
-                    result.Rows.Add(sumResult, derlotResult, calcResult);
+                    result.Rows.Add(sumResult, slotResult, calcResult);
 
                 }
             }

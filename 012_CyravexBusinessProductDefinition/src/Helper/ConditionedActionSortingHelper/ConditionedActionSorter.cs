@@ -205,8 +205,8 @@ namespace Cyravex.Business.ProductDefinition.Helper.ConditionedActionSortingHelp
 
         private IEnumerable<Operand> GetOperandsDependentOnFilterArticleOptionExpression(InputElement target)
         {
-            var superAo = target as ArticleOption;
-            if (null == superAo) return Enumerable.Empty<Operand>();
+            var articleOption = target as ArticleOption;
+            if (null == articleOption) return Enumerable.Empty<Operand>();
 
             var outgoingNodes = GetOperandsReadingFrom(target)
                 .Concat(GetOperandsReadingFromChildren(target));

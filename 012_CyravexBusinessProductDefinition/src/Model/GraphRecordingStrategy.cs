@@ -37,17 +37,17 @@ namespace Cyravex.Business.ProductDefinition.Model
                 throw new ArgumentOutOfRangeException("obj");
             }
 
-            // args is expected to be ObjectChangedEventArgs. Any other type leaves args2 null and
+            // args is expected to be ObjectChangedEventArgs. Any other type leaves objectChangedArgs null and
             // throws NullReferenceException on the next line.
-            var args2 = args as ObjectChangedEventArgs;
+            var objectChangedArgs = args as ObjectChangedEventArgs;
             // Changes on the graph object itself are ignored and are not recorded.
-            if (args2.Source is IXGraph)
+            if (objectChangedArgs.Source is IXGraph)
             {
                 return;
             }
 
             // Only the old value is captured, and NewValue is always null here.
-            var changeInfo = new ChangeInfo(args2.Source, args2.PropertyChangedEventArgs.PropertyName, args2.OldValue, null);
+            var changeInfo = new ChangeInfo(objectChangedArgs.Source, objectChangedArgs.PropertyChangedEventArgs.PropertyName, objectChangedArgs.OldValue, null);
 
             _recordedObjects.Add(changeInfo);
         }

@@ -143,12 +143,12 @@ namespace Cyravex.Business.ProductDefinition.Helper
                 SetValue(pInfo, desirializedObject, properties);
             }
 
-            var properties2 = graphElement.Properties;
+            var graphElementProperties = graphElement.Properties;
             var propertyInfo = t.GetProperty("Properties");
             var castedProperties = propertyInfo?.GetValue(desirializedObject, null) as ObservableDictionary<string, object>;
             if (castedProperties != null)
             {
-                foreach (var kvp in properties2)
+                foreach (var kvp in graphElementProperties)
                 {
                     // SetKeyValue rather than Add, because the constructor may already have seeded
                     // some of these keys.

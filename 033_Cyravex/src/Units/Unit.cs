@@ -315,10 +315,10 @@ namespace Cyravex.Units
 		/// </summary>
 		public static Unit GetBaseUnit(Unit unit)
 		{
-			var unit2 = unit as NumberUnit;
-			if(unit2 == null)
+			var numberUnit = unit as NumberUnit;
+			if(numberUnit == null)
 				throw new UnitException("");
-			return unit2.DefaultUnit;
+			return numberUnit.DefaultUnit;
 		}
 
 		/// <summary>

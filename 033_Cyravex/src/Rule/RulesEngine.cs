@@ -316,10 +316,10 @@ namespace Cyravex.Rule
 			var queue = sender.Value.ToQueue();
 			while (0 < queue.Count)
 			{
-				var rule1 = queue.Dequeue();
-				if (sender.Key.Sender != rule1)
+				var queuedRule = queue.Dequeue();
+				if (sender.Key.Sender != queuedRule)
 				{
-					FireRule(rule1); 
+					FireRule(queuedRule); 
 				}
 			}
 			_factSenders.CollectionChanged -= OnFactSendersCollectionChanged;

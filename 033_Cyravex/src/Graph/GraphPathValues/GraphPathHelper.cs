@@ -75,18 +75,18 @@ namespace Cyravex.Graph.GraphPathValues
 
                         break;
                     case PathElement.PathElementTypes.Node:
-                        var nodes2 = GetNodes((NodePathElement)pathElement, nodes).ToList();
+                        var matchedNodes = GetNodes((NodePathElement)pathElement, nodes).ToList();
 
                         // A Node term with no match ends the whole search with an empty result
                         // instead of carrying on with an empty set.
-                        if (nodes2.Count() == 0)
+                        if (matchedNodes.Count() == 0)
                         {
                             return Enumerable.Empty<IGraphElement>();
                         }
 
                         // This cast requires every node to implement IXNode; a node that does not
                         // makes the lambda throw on a null reference.
-                        var connectedNodes = nodes2
+                        var connectedNodes = matchedNodes
                             .SelectMany(n => (n as IXNode).Edges)
                             .Select(e => e.Target);
 
@@ -109,9 +109,9 @@ namespace Cyravex.Graph.GraphPathValues
                             }
                         }
 
-                        graphElements = nodes2.Cast<IGraphElement>();
+                        graphElements = matchedNodes.Cast<IGraphElement>();
                         // Union accumulates matched nodes across terms without duplicates.
-                        intermediateNodes = intermediateNodes.Union(nodes2).ToList();
+                        intermediateNodes = intermediateNodes.Union(matchedNodes).ToList();
                         break;
                     case PathElement.PathElementTypes.GraphElement:
                         var graphElementPathElement = (GraphElementPathElement)pathElement;

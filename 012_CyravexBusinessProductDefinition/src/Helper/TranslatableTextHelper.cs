@@ -129,10 +129,10 @@ namespace Cyravex.Business.ProductDefinition.Helper
                 if (parent != null)
                 {
                     // Only the grandparent is used; deeper ancestors never appear in the id.
-                    var parent3 = productDefinitionGraph.GetParent(parent);
-                    if (parent3 != null)
+                    var grandparent = productDefinitionGraph.GetParent(parent);
+                    if (grandparent != null)
                     {
-                        return String.Format("{0}.{1}.{2}.{3}", parent3.Name, parent.Name, inputElement.Name, textProperty);
+                        return String.Format("{0}.{1}.{2}.{3}", grandparent.Name, parent.Name, inputElement.Name, textProperty);
                     }
                     else
                     {

@@ -200,10 +200,10 @@ namespace Cyravex.Graph
 				// properties removed, so listeners never see a half-built edge. They are turned
 				// back on only for edges that reach the graph.
 				edge.NotificationEnabled = false;
-				object obj1 = ((IDictionary<string, object>)edge.Properties).GetKeyValue("Source");
-				if (obj1 == null)
+				object sourceValue = ((IDictionary<string, object>)edge.Properties).GetKeyValue("Source");
+				if (sourceValue == null)
 					throw new GraphXmlSerializerException("Source of edge was not defined");
-				string source = obj1.ToString();
+				string source = sourceValue.ToString();
 				// The stored value is a node id. An id that no node in the nodes section carries
 				// makes the indexer throw KeyNotFoundException instead of yielding a null
 				// endpoint.
@@ -212,10 +212,10 @@ namespace Cyravex.Graph
 				// keep it as a plain property.
 				edge.Properties.Remove("Source");
 
-				object obj2 = ((IDictionary<string, object>)edge.Properties).GetKeyValue("Target");
-				if (obj2 == null)
+				object targetValue = ((IDictionary<string, object>)edge.Properties).GetKeyValue("Target");
+				if (targetValue == null)
 					throw new GraphXmlSerializerException("Target of edge was not defined");
-				string target = obj2.ToString();
+				string target = targetValue.ToString();
 				edge.Target = nodesCache[target];
 				edge.Properties.Remove("Target");
 

@@ -24,7 +24,7 @@ namespace Cyravex.IO
         {
             // Quotes mark quoted values, so a quote used as the separator could not be told apart
             // from them.
-            if (separator == '"')
+            if (separator == QuoteCharacter)
             {
                 throw new ArgumentException("The separator must not be the quote character.");
             }
@@ -293,7 +293,7 @@ namespace Cyravex.IO
             /// </summary>
             public override ParserState Quote(ParserContext context)
             {
-                context.AddChar('"');
+                context.AddChar(QuoteCharacter);
                 return new ValueState(SeparatorCharacter);
             }
         }

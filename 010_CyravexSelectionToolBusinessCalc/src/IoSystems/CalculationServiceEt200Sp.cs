@@ -283,12 +283,12 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                         // they take both branches and get helper-calculated input and output.
                         if (currentArticleGroups.Intersect(inputArticleGroups).Any())
                         {
-                            var isValueSet = ProductService.GetArticlePropertyValue(module.Mlfb, "AdressSpace");
-                            var isInputPropertySet = ProductService.GetArticlePropertyValue(module.Mlfb, "AdressSpaceInput");
+                            var adressSpaceValue = ProductService.GetArticlePropertyValue(module.Mlfb, "AdressSpace");
+                            var adressSpaceInputValue = ProductService.GetArticlePropertyValue(module.Mlfb, "AdressSpaceInput");
                             // The input is marked incomplete only when both the generic
                             // AdressSpace and AdressSpaceInput are missing. The value is still
                             // summed and shown with a warning.
-                            if (isValueSet == null && null == isInputPropertySet)
+                            if (adressSpaceValue == null && null == adressSpaceInputValue)
                             {
                                 isInputComplete = false;
                             }
@@ -306,10 +306,10 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
                         if (currentArticleGroups.Intersect(outputArticleGroups).Any())
                         {
-                            var isValueSet = ProductService.GetArticlePropertyValue(module.Mlfb, "AdressSpace");
-                            var isOutputPropertySet = ProductService.GetArticlePropertyValue(module.Mlfb, "AdressSpaceOutput");
+                            var adressSpaceValue = ProductService.GetArticlePropertyValue(module.Mlfb, "AdressSpace");
+                            var adressSpaceOutputValue = ProductService.GetArticlePropertyValue(module.Mlfb, "AdressSpaceOutput");
 
-                            if (isValueSet == null && isOutputPropertySet == null)
+                            if (adressSpaceValue == null && adressSpaceOutputValue == null)
                             {
                                 isOutputComplete = false;
                             }

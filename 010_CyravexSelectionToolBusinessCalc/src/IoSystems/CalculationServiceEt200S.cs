@@ -1032,9 +1032,9 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                var maxSumCurrent = ProductService.GetArticlePropertyValue(loadGroup.ModuleWithSupply.Mlfb, "MaxSumCurrent400V");
                var loadGroupMax = new CalculationResult(maxSumCurrent.AsUnit(Unit.Ampere), maxSumCurrent.IsNull ? CalculationStatus.Success : CalculationStatus.Accepted);
                var slot = solutionGraph.GetSlot(loadGroup.ModuleWithSupply);
-               // Despite the names, these are the per-module SumCurrent400V settings in amperes.
-               var encoderCurrents = modules.Select(module => module.Properties.GetKeyValue("SumCurrent400V") as string).ToValueWithUnits(Unit.Ampere);
-               var sumCurrents = encoderCurrents as IList<ValueWithUnit> ?? encoderCurrents.ToList();
+               // These are the per-module SumCurrent400V settings in amperes.
+               var moduleSumCurrents = modules.Select(module => module.Properties.GetKeyValue("SumCurrent400V") as string).ToValueWithUnits(Unit.Ampere);
+               var sumCurrents = moduleSumCurrents as IList<ValueWithUnit> ?? moduleSumCurrents.ToList();
                var sumOfSumCurrents = CalculationHelper.CalculateTotalSumFromPropertiesInDouble(sumCurrents, Unit.Ampere).ValueWithUnit.AsUnit(Unit.Ampere);
                // The group current counts as complete when at least one member has a value, not
                // all of them.

@@ -225,66 +225,66 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
                         slotName += (rack.Name != null) ? "(" +  rack.Name + ")" : string.Empty;
                     }
                     ValueWithUnit name = ValueWithUnit.Create(slotName, Unit.String);
-                    bool hasAi = false;
-                    bool hasAo = false;
-                    var sumCurrentAi = ValueWithUnit.CreateNull(Unit.Bit);
+                    bool hasInputGroup = false;
+                    bool hasOutputGroup = false;
+                    var aiValue = ValueWithUnit.CreateNull(Unit.Bit);
                     var aoValue = ValueWithUnit.CreateNull(Unit.Bit);
-                    var sumCurrentDo = ValueWithUnit.CreateNull(Unit.Bit);
+                    var diValue = ValueWithUnit.CreateNull(Unit.Bit);
                     var doValue = ValueWithUnit.CreateNull(Unit.Bit);
                     // Analog and digital groups are tested in two separate chains, so a module in
                     // both an analog and a digital group contributes both kinds of address space.
                     if (ProductService.IsMemberOfArticleGroup(article.Mlfb, "AnalogInputOutput"))
                     {
-                        sumCurrentAi = AddressSpaceHelperS71200.AnalogInputDetails(ProductService, article);
+                        aiValue = AddressSpaceHelperS71200.AnalogInputDetails(ProductService, article);
                         aoValue = AddressSpaceHelperS71200.AnalogOutputDetails(ProductService, article);
-                        hasAi = true;
-                        hasAo = true;
+                        hasInputGroup = true;
+                        hasOutputGroup = true;
                     }
                     else if (ProductService.IsMemberOfArticleGroup(article.Mlfb, "AnalogInput"))
                     {
-                        sumCurrentAi = AddressSpaceHelperS71200.AnalogInputDetails(ProductService, article);
-                        hasAi = true;
+                        aiValue = AddressSpaceHelperS71200.AnalogInputDetails(ProductService, article);
+                        hasInputGroup = true;
                     }
                     else if (ProductService.IsMemberOfArticleGroup(article.Mlfb, "AnalogOutput"))
                     {
                         aoValue = AddressSpaceHelperS71200.AnalogOutputDetails(ProductService, article);
-                        hasAo = true;
+                        hasOutputGroup = true;
                     }
                     if (ProductService.IsMemberOfArticleGroup(article.Mlfb, "DigitalInputOutput"))
                     {
                         doValue = AddressSpaceHelperS71200.DigitalOutputDetails(ProductService, article);
-                        sumCurrentDo = AddressSpaceHelperS71200.DigitalInputDetails(ProductService, article);
-                        // Despite their names, hasAi and hasAo mean "has any input" and "has any
+                        diValue = AddressSpaceHelperS71200.DigitalInputDetails(ProductService, article);
+                        // hasInputGroup and hasOutputGroup mean "has any input" and "has any
                         // output" group. The digital branches set them too.
-                        hasAi = true;
-                        hasAo = true;
+                        hasInputGroup = true;
+                        hasOutputGroup = true;
                     }
                     else if (ProductService.IsMemberOfArticleGroup(article.Mlfb, "DigitalInput"))
                     {
-                        sumCurrentDo = AddressSpaceHelperS71200.DigitalInputDetails(ProductService, article);
-                        hasAi = true;
+                        diValue = AddressSpaceHelperS71200.DigitalInputDetails(ProductService, article);
+                        hasInputGroup = true;
                     }
                     else if (ProductService.IsMemberOfArticleGroup(article.Mlfb, "DigitalOutput"))
                     {
                         doValue = AddressSpaceHelperS71200.DigitalOutputDetails(ProductService, article);
-                        hasAo = true;
+                        hasOutputGroup = true;
                     }
                     // A CPU overrides any values from the group checks above with its own onboard
                     // input and output address space.
                     if (ProductService.IsMemberOfArticleGroup(article.Mlfb, "Cpu"))
                     {
                         aoValue = AddressSpaceHelperS71200.AnalogOutputDetails(ProductService, article);
-                        sumCurrentAi = AddressSpaceHelperS71200.AnalogInputDetails(ProductService, article);
-                        sumCurrentDo = AddressSpaceHelperS71200.DigitalInputDetails(ProductService, article);
+                        aiValue = AddressSpaceHelperS71200.AnalogInputDetails(ProductService, article);
+                        diValue = AddressSpaceHelperS71200.DigitalInputDetails(ProductService, article);
                         doValue = AddressSpaceHelperS71200.DigitalOutputDetails(ProductService, article);
-                        hasAi = true;
-                        hasAo = true;
+                        hasInputGroup = true;
+                        hasOutputGroup = true;
                     }
 
-                    // hasInput reflects whether data was actually found, while hasAi reflects
+                    // hasInput reflects whether data was actually found, while hasInputGroup reflects
                     // group membership. Together they decide between a value, a warning or an
                     // empty cell.
-                    bool hasInput = !sumCurrentAi.IsNull || !sumCurrentDo.IsNull;
+                    bool hasInput = !aiValue.IsNull || !diValue.IsNull;
                     bool hasOutput = !aoValue.IsNull || !doValue.IsNull;
 
                     var inputSum = ValueWithUnit.CreateNull(Unit.Bit);
@@ -293,7 +293,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
                     {
                         // The addition happens only when at least one side is non-null. Its
                         // behaviour when one operand is null is up to the ValueWithUnit operator.
-                        inputSum = sumCurrentAi + sumCurrentDo;
+                        inputSum = aiValue + diValue;
                     }
                     if (hasOutput)
                     {
@@ -304,11 +304,11 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
                     var slotResult = new CalculationResult(name);
                     // A module in an input group with no input data gets a Warning status on its
                     // value. A module in no input group gets an empty cell instead.
-                    var calculatedInputResult = hasAi ? new CalculationResult(inputSum.AsUnit(Unit.Byte),hasInput ? CalculationStatus.Complete : CalculationStatus.Warning) : new CalculationResult(ValueWithUnit.CreateNull(inputSum.Unit));
+                    var calculatedInputResult = hasInputGroup ? new CalculationResult(inputSum.AsUnit(Unit.Byte),hasInput ? CalculationStatus.Complete : CalculationStatus.Warning) : new CalculationResult(ValueWithUnit.CreateNull(inputSum.Unit));
                     // Max columns stay empty per row; the limit is shown only by the total, not
                     // per slot.
                     var calculatedInputMaxResult = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
-                    var calculatedOutputResult = hasAo ? new CalculationResult(outputSum.AsUnit(Unit.Byte), hasOutput ? CalculationStatus.Complete : CalculationStatus.Warning) : new CalculationResult(ValueWithUnit.CreateNull(outputSum.Unit));
+                    var calculatedOutputResult = hasOutputGroup ? new CalculationResult(outputSum.AsUnit(Unit.Byte), hasOutput ? CalculationStatus.Complete : CalculationStatus.Warning) : new CalculationResult(ValueWithUnit.CreateNull(outputSum.Unit));
                     var calculatedOutputMaxResult = new CalculationResult(ValueWithUnit.CreateNull(Unit.String));
 
 

@@ -68,23 +68,23 @@ namespace Cyravex.SelectionTool.Business.Calculation
             var localizedBusTime = ValueWithUnit.Create( "Limits.SafetyReactionTime.Bustime", Unit.String );
             var busTime = GetBusTime( totalCount, onlyInCentral);
 
-            // Despite the name, this list first holds the remote (non-central) inputs with bus
+            // This list first holds the remote (non-central) inputs with bus
             // time, and the central ones are appended after.
-            var safetyReactionItemsInputCentral = GetSafetyReactionItems( inputModules.Where( module => !module.IsCentral ).ToList(), fetchedData, busTime, false ).ToList();
-            var safetyReactionItemsOutputCentral = GetSafetyReactionItems( outputModules.Where( module => !module.IsCentral ).ToList(), fetchedData, busTime, false ).ToList();
+            var inputSafetyReactionItems = GetSafetyReactionItems( inputModules.Where( module => !module.IsCentral ).ToList(), fetchedData, busTime, false ).ToList();
+            var outputSafetyReactionItems = GetSafetyReactionItems( outputModules.Where( module => !module.IsCentral ).ToList(), fetchedData, busTime, false ).ToList();
 
-            safetyReactionItemsInputCentral.AddRange( GetSafetyReactionItems( inputModules.Where( module => module.IsCentral ).ToList(), fetchedData, _noTime, true ) );
-            safetyReactionItemsOutputCentral.AddRange( GetSafetyReactionItems( outputModules.Where( module => module.IsCentral ).ToList(), fetchedData, _noTime, true ) );
+            inputSafetyReactionItems.AddRange( GetSafetyReactionItems( inputModules.Where( module => module.IsCentral ).ToList(), fetchedData, _noTime, true ) );
+            outputSafetyReactionItems.AddRange( GetSafetyReactionItems( outputModules.Where( module => module.IsCentral ).ToList(), fetchedData, _noTime, true ) );
 
             var localeCpuRuntimeString = ValueWithUnit.Create( "Limits.SafetyReactionTime.CpuRuntime", Unit.String );
-            var totalCpuRuntime = CalculateTotalCpuRuntime( safetyReactionItemsInputCentral, safetyReactionItemsOutputCentral, cpu.Mlfb );
+            var totalCpuRuntime = CalculateTotalCpuRuntime( inputSafetyReactionItems, outputSafetyReactionItems, cpu.Mlfb );
 
             var localizedInputString = ValueWithUnit.Create( "Limits.SafetyReactionTime.MaxInput", Unit.String );
-            var maxActualInputTime = safetyReactionItemsInputCentral.Select( x => x.ActualInputReactionTime ).DefaultIfEmpty( ValueWithUnit.CreateNull( Unit.Second ) ).Max();
+            var maxActualInputTime = inputSafetyReactionItems.Select( x => x.ActualInputReactionTime ).DefaultIfEmpty( ValueWithUnit.CreateNull( Unit.Second ) ).Max();
             // If several items tie on the maximum, the first one found wins. Remote items were
             // added before central ones, so a remote item is chosen in a tie and bus time is then
             // shown.
-            var safetyReactionItemInput = safetyReactionItemsInputCentral.FirstOrDefault( x => x.ActualInputReactionTime == maxActualInputTime );
+            var safetyReactionItemInput = inputSafetyReactionItems.FirstOrDefault( x => x.ActualInputReactionTime == maxActualInputTime );
             var timeInput = safetyReactionItemInput?.ReactionTimeInput.AsUnit( Unit.MilliSecond ) ?? ValueWithUnit.CreateNull( Unit.MilliSecond );
             // This is false when there are no input items, because the null-conditional yields
             // null, which is not equal to false.
@@ -92,8 +92,8 @@ namespace Cyravex.SelectionTool.Business.Calculation
             var mlfbInput = safetyReactionItemInput?.Mlfb ?? string.Empty;
             
             var localizedOutput = ValueWithUnit.Create( "Limits.SafetyReactionTime.MaxOutput", Unit.String );
-            var maxActualOutputTime = safetyReactionItemsOutputCentral.Select( x => x.ActualOutputReactionTime ).DefaultIfEmpty( ValueWithUnit.CreateNull( Unit.Second ) ).Max();
-            var safetyReactionItemOutput = safetyReactionItemsOutputCentral.FirstOrDefault( x => x.ActualOutputReactionTime == maxActualOutputTime );
+            var maxActualOutputTime = outputSafetyReactionItems.Select( x => x.ActualOutputReactionTime ).DefaultIfEmpty( ValueWithUnit.CreateNull( Unit.Second ) ).Max();
+            var safetyReactionItemOutput = outputSafetyReactionItems.FirstOrDefault( x => x.ActualOutputReactionTime == maxActualOutputTime );
             var timeOutput = safetyReactionItemOutput?.ReactionTimeOutput.AsUnit( Unit.MilliSecond ) ?? ValueWithUnit.CreateNull( Unit.MilliSecond );
             var outputAdditionalBusTime = safetyReactionItemOutput?.IsCentral == false;
             var mlfbOutput = safetyReactionItemOutput?.Mlfb ?? string.Empty;

@@ -59,17 +59,17 @@ namespace Business.ProductDefinition.Extension.Factories
 
       // The type name must be stored under the exact key "Type"; a missing key gives a default
       // pair whose Key is null.
-      var className = properties.FirstOrDefault(kvp => kvp.Key == "Type");
+      var typeEntry = properties.FirstOrDefault(kvp => kvp.Key == "Type");
 
-      if (className.Key == null)
+      if (typeEntry.Key == null)
       {
         throw new FactoryException("Type not defined");
       }
 
       // A present key with a null value throws NullReferenceException here.
-      string className1 = className.Value.ToString();
+      string className = typeEntry.Value.ToString();
 
-      return GraphElementFactoryCache.GetGraphElementFactory(className1).Create(properties);
+      return GraphElementFactoryCache.GetGraphElementFactory(className).Create(properties);
     }
 
     public override IXNode CreateNode(IDictionary<string, object> properties)

@@ -116,10 +116,10 @@ namespace Cyravex.Business.ProductDefinition.Helper
             var operands = graph.GetOperands(expression);
             // The as-casts give null for non-InputElement operands, so those operands are skipped
             // before ContainsKey, which throws ArgumentNullException on a null key.
-            var ops1 = operands.Where(op => op.Source is InputElement && templateGroupsMappingList.ContainsKey(op.Source as InputElement));
-            var ops2 = operands.Where(op => op.Target is InputElement && templateGroupsMappingList.ContainsKey(op.Target as InputElement));
-            keys.AddRange(ops1.Select(operand => operand.Source as InputElement));
-            keys.AddRange(ops2.Select(operand => operand.Target as InputElement));
+            var sourceOperands = operands.Where(op => op.Source is InputElement && templateGroupsMappingList.ContainsKey(op.Source as InputElement));
+            var targetOperands = operands.Where(op => op.Target is InputElement && templateGroupsMappingList.ContainsKey(op.Target as InputElement));
+            keys.AddRange(sourceOperands.Select(operand => operand.Source as InputElement));
+            keys.AddRange(targetOperands.Select(operand => operand.Target as InputElement));
             return keys;
         }
 

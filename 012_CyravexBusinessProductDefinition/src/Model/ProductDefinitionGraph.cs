@@ -371,8 +371,8 @@ namespace Cyravex.Business.ProductDefinition.Model
             {
                 // Cloned edges already present in this graph keep their Id. All other cloned edges
                 // get new keys.
-                var newEdges = this.Edges.FirstOrDefault(edge1 => edge1 == clonedEdge);
-                if (null == newEdges)
+                var existingEdge = this.Edges.FirstOrDefault(edge1 => edge1 == clonedEdge);
+                if (null == existingEdge)
                 {
                     clonedEdge.Id = KeyGenerator.GenerateKey();
                 }

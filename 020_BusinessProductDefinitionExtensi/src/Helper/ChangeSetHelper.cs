@@ -31,7 +31,7 @@ namespace Business.ProductDefinition.Extension.Helper
                 throw new ArgumentNullException("graph");
             }
 
-            if ((object)source == null)
+            if (source == null)
             {
                 throw new ArgumentNullException("source");
             }
@@ -116,12 +116,12 @@ namespace Business.ProductDefinition.Extension.Helper
                 throw new ArgumentNullException("graph");
             }
 
-            if ((object)source == null)
+            if (source == null)
             {
                 throw new ArgumentNullException("source");
             }
 
-            if ((object)target == null)
+            if (target == null)
             {
                 throw new ArgumentNullException("target");
             }

@@ -54,7 +54,7 @@ namespace Business.ProductDefinition.Extension.Structure
 
         public bool ExistsIdentifiable(IBusinessObject businessObject)
         {
-            if ((object)businessObject == null)
+            if (businessObject == null)
             {
                 throw new ChangeSetGraphException("businessObject is not set.", new ArgumentNullException("businessObject"));
             }

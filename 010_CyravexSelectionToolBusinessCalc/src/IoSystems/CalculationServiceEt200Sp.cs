@@ -905,13 +905,13 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             // position 1. Position 0 is never read.
             int pos = slot.SlotPositionInRack - 1;
             List<Module> modulesList = new List<Module>();
-            bool flag = true;
+            bool searching = true;
             ValueWithUnit maxValue = ValueWithUnit.CreateNull(Unit.Ampere);
-            // pos and flag are shared across racks and are not reset. Once the first rack has
+            // pos and searching are shared across racks and are not reset. Once the first rack has
             // walked down to position 0, later racks add nothing.
             foreach (var rack in CalculationHelper.GetNonExtensionRacks(currentDevice, solutionGraph))
             {
-                while (flag && pos > 0)
+                while (searching && pos > 0)
                 {
                     foreach (var article in SlotHelper.GetArticles(solutionGraph, solutionGraph.GetSlot(rack, pos), false, false))
                     {
@@ -921,7 +921,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                         if (IsBuWithInfeed(productService, article))
                         {
                             maxValue = CalculateMaxSumCurrent(productService, article.Mlfb);
-                            flag = false;
+                            searching = false;
                         }
                         var module = solutionGraph.GetModule(solutionGraph.GetSlot(rack, pos));
                         if (false == modulesList.Contains(module) && null != module)

@@ -1306,7 +1306,7 @@ namespace Cyravex.Business.ProductDefinition.Services
 			{
 				// The operand's constant value is a regular expression on article codes. The
 				// result sums the counts of the matching ordered articles, or 0 when none match.
-				var regex = new System.Text.RegularExpressions.Regex((operand as Operand).ConstantValue);
+				var regex = new System.Text.RegularExpressions.Regex(operand.ConstantValue);
 				var articleOption = GetOperandObject(operand, templateInstanceIndex) as ArticleOption;
 
 				if (null == articleOption)

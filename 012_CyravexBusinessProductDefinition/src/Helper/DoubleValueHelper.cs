@@ -11,9 +11,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
         public static bool IsDouble(object value)
         {
             double myNum = 0;
-            var sucess = double.TryParse(value.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out myNum);
-
-            return sucess;
+            return double.TryParse(value.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out myNum);
         }
         public static double ParseToDouble(object value)
         {

@@ -89,8 +89,8 @@
         /// </summary>
         public override void ResetToUserOrDefault() {
             base.ResetToUserOrDefault();
-            IEnumerable<OptionValue> selectedOff = this.GetOptionValues().Where(optionValue => optionValue.Selected);
-            foreach (OptionValue optionValue in selectedOff) {
+            IEnumerable<OptionValue> selectedOptionValues = this.GetOptionValues().Where(optionValue => optionValue.Selected);
+            foreach (OptionValue optionValue in selectedOptionValues) {
                 if (!optionValue.UserSelected) {
                     foreach (CountAssociation edge in optionValue.GetOutgoingEdges(AggregationType.Dynamic).OfType<CountAssociation>()) {
                         edge.Count = 1;

@@ -299,9 +299,7 @@ namespace Cyravex.SelectionTool.Business.Calculation
 
             // The first rack article in the Cpu or ImWithCpu group is used. The result is null
             // when neither group is present, and callers then return an empty result.
-            var cpu = devicesInRack.FirstOrDefault( x => productService.IsMemberOfArticleGroup( x.Mlfb, "Cpu" ) || productService.IsMemberOfArticleGroup( x.Mlfb, "ImWithCpu" ) );
-
-            return cpu;
+            return devicesInRack.FirstOrDefault( x => productService.IsMemberOfArticleGroup( x.Mlfb, "Cpu" ) || productService.IsMemberOfArticleGroup( x.Mlfb, "ImWithCpu" ) );
         }
 
         /// <summary>

@@ -110,8 +110,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
     private ValueWithUnit CalculateCentralRackBackplaneBusCurrentModule(Module module)
     {
-      ValueWithUnit currentSupplyBackplaneBus = _productService.GetArticlePropertyValue(module.Mlfb, "CurrentConsumptionBackplaneBus");
-      return currentSupplyBackplaneBus;
+      return _productService.GetArticlePropertyValue(module.Mlfb, "CurrentConsumptionBackplaneBus");
     }
 
     private DataTable CalculateDetailedBackplaneBusCurrent(Device device, ISolutionGraph solutionGraph)

@@ -114,9 +114,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
                 item.Sorting = previous.Sorting + 1;
                 previous = item;
             }
-            var result = sorted.OrderBy(s => s.Sorting);
-
-            return result;
+            return sorted.OrderBy(s => s.Sorting);
         }
 
         #endregion

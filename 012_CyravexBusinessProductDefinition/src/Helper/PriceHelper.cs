@@ -176,9 +176,7 @@ namespace Cyravex.Business.ProductDefinition.Helper
             // The factor is the share taken off the current price, truncated toward zero. For
             // example, 10000 cents with factor 0.2 gives 10000 - 2000 = 8000, and the default
             // factor of 1 gives 0.
-            Price newEPrice = ProductDefinitionFactory.CreatePrice(lPrice.CurrentPriceCents - (long)(lPrice.CurrentPriceCents * ePriceFactor), PriceType.E, lPrice.Currency);
-
-            return newEPrice;
+            return ProductDefinitionFactory.CreatePrice(lPrice.CurrentPriceCents - (long)(lPrice.CurrentPriceCents * ePriceFactor), PriceType.E, lPrice.Currency);
         }
 
         /// <summary>

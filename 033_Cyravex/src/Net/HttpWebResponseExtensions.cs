@@ -28,8 +28,7 @@ namespace Cyravex.Net
 
                 using (StreamReader reader = new StreamReader(respStream))
                 {
-                    string errorText = reader.ReadToEnd();
-                    return errorText;
+                    return reader.ReadToEnd();
                 }
             }
         }

@@ -1481,21 +1481,21 @@ namespace Cyravex.Business.ProductDefinition.Model
 
         public IEnumerable<ConditionedAction> GetConditionedActionsFromInputElement(InputElement operand)
         {
-            var foundedCAEdge = operand.Edges
+            var foundedConditionExpressions = operand.Edges
                 .Where(edge => edge.Source is ConditionExpression && edge.Target == operand && edge is Operand)
                 .Select(edge => edge.Source);
 
-            var foundedCAEdge2 = operand.Edges
+            var foundedActionExpressions = operand.Edges
                 .Where(edge => edge.Source is ActionExpression && edge.Target == operand && edge is Operand)
                 .Select(edge => edge.Source);
 
-            var foundedConditionedActions2 = foundedCAEdge2.Select(ae => this.GetConditionedAction(ae as ActionExpression));
+            var foundedConditionedActions = foundedActionExpressions.Select(ae => this.GetConditionedAction(ae as ActionExpression));
 
-            var foundedLogicalOperators = foundedCAEdge.Select(expression => this.GetLogicalOperator(expression as ConditionExpression)).Where(logicalOp => logicalOp != null);
+            var foundedLogicalOperators = foundedConditionExpressions.Select(expression => this.GetLogicalOperator(expression as ConditionExpression)).Where(logicalOp => logicalOp != null);
 
             // Unlike GetConditionedActions(InputElement), this variant applies no Count filter and
             // de-duplicates the combined result.
-            return foundedConditionedActions2.Concat(foundedLogicalOperators.Select(this.GetConditionedAction)).Distinct().ToList();
+            return foundedConditionedActions.Concat(foundedLogicalOperators.Select(this.GetConditionedAction)).Distinct().ToList();
         }
 
         public IEnumerable<ConditionExpression> GetConditionExpressions(LogicalOperator logicalOperator)

@@ -53,9 +53,9 @@ namespace Cyravex.Business.ProductDefinition.Rules.ConditionedActions
 
                 // One violation per WhenResults entry, so an action flagged several times in When1
                 // is reported several times.
-                var constraint2 = new RuleConstraintViolation(constraint, this);
-                constraint2.InvolvedObjects = new object[] {constraint.Sorting + " - " + constraint.Name};
-                ConstraintViolations.Add(constraint2);
+                var constraintViolation = new RuleConstraintViolation(constraint, this);
+                constraintViolation.InvolvedObjects = new object[] {constraint.Sorting + " - " + constraint.Name};
+                ConstraintViolations.Add(constraintViolation);
             }
         }
 

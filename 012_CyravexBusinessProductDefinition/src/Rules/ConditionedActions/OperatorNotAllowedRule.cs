@@ -65,11 +65,11 @@ namespace Cyravex.Business.ProductDefinition.Rules.ConditionedActions
                     var leftOperand = tuple.Item1;
                     var leftComparator = tuple.Item2;
 
-                    var constraint2 = new RuleConstraintViolation(setter, this);
+                    var constraintViolation = new RuleConstraintViolation(setter, this);
                     // The order caption, operand name, operand type, operator is what the message
                     // template receives.
-                    constraint2.InvolvedObjects = new object[] { setterCaption, leftOperand.Name, leftOperand.Type, leftComparator.ToString() };
-                    ConstraintViolations.Add(constraint2);
+                    constraintViolation.InvolvedObjects = new object[] { setterCaption, leftOperand.Name, leftOperand.Type, leftComparator.ToString() };
+                    ConstraintViolations.Add(constraintViolation);
                 }
             }
         }

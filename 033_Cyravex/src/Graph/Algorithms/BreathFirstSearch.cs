@@ -16,16 +16,16 @@ namespace Cyravex.Graph.Algorithms
 
             var visitedEdges = new List<IEdge>();
             
-            // Although named stack, this is a FIFO queue, which gives breadth-first order.
-            var stack = new Queue<IEdge>();
+            // This is a FIFO queue, which gives breadth-first order.
+            var queue = new Queue<IEdge>();
             IEnumerable<IEdge> edges = graph.GetOutgoingEdges(start, AggregationType.Composite);
             // Enqueue with a sequence is an extension from Cyravex.Collections.Generic that adds
             // each start edge.
-            stack.Enqueue(edges);
+            queue.Enqueue(edges);
 
-            while (0 < stack.Count)
+            while (0 < queue.Count)
             {
-                var edge = stack.Dequeue();
+                var edge = queue.Dequeue();
 
                 // Edges are marked visited only when dequeued, so an edge can be queued twice
                 // before its first visit; later copies are skipped here.
@@ -51,7 +51,7 @@ namespace Cyravex.Graph.Algorithms
                 {
                     if (!visitedEdges.Any(visited => visited.Equals(outgoingEdge)))
                     {
-                        stack.Enqueue(outgoingEdge);
+                        queue.Enqueue(outgoingEdge);
                     }
                 }
             }

@@ -35,28 +35,28 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
         {
             // Only the first two racks of the device are counted, and First throws when the device
             // has no rack.
-            var devices = DeviceHelper.GetRacks(solutionGraph, currentDevice).ToList();
-            var modules = RackHelper.GetPluggedModules(solutionGraph, devices.First()).ToList();
-            if (devices.Count > 1)
+            var racks = DeviceHelper.GetRacks(solutionGraph, currentDevice).ToList();
+            var modules = RackHelper.GetPluggedModules(solutionGraph, racks.First()).ToList();
+            if (racks.Count > 1)
             {
-                modules = modules.Concat(RackHelper.GetPluggedModules(solutionGraph, devices.Skip(1).First())).ToList();
+                modules = modules.Concat(RackHelper.GetPluggedModules(solutionGraph, racks.Skip(1).First())).ToList();
             }
 
             var signalInputModules = ArticleGroup.SignalInputModules.ToList();
             var signalOutputModules = ArticleGroup.SignalOutputModules.ToList();
 
-            var isTechnoModuleList = modules.Where(m => ProductService.IsMemberOfArticleGroup(m.Mlfb, "TechnologyModule")).ToList();
+            var technologyModules = modules.Where(m => ProductService.IsMemberOfArticleGroup(m.Mlfb, "TechnologyModule")).ToList();
             var energyMeterModules = modules.Where(m => ProductService.IsMemberOfArticleGroup(m.Mlfb, "EnergyMeter")).ToList();
             // Technology and energy meter modules are taken out here so they are not counted
             // twice; they are added separately below.
-            var otherModules = modules.Except(isTechnoModuleList).Except(energyMeterModules);
+            var otherModules = modules.Except(technologyModules).Except(energyMeterModules);
 
             var energyMeterAdressSpace = GetEnergyMeterAdressSpaceInput(currentDevice, solutionGraph, energyMeterModules);
 
-            var technologyModulesCount = isTechnoModuleList.Select(module => AddressSpaceHelperEt200Sp.TechnologyModuleInput(ProductService, module))
+            var technologyModulesAdressSpace = technologyModules.Select(module => AddressSpaceHelperEt200Sp.TechnologyModuleInput(ProductService, module))
                                                            .DefaultIfEmpty(ValueWithUnit.CreateNull(Unit.Bit)).Sum();
 
-            ValueWithUnit ioModules = ValueWithUnit.CreateNull(Unit.Bit);
+            ValueWithUnit result = ValueWithUnit.CreateNull(Unit.Bit);
 
             foreach (var module in otherModules)
             {
@@ -65,17 +65,17 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                 // their catalog AdressSpaceInput. A module in both groups takes the input path.
                 if (articleGroups.Intersect(signalInputModules).Any())
                 {
-                    ioModules += AddressSpaceHelperEt200Sp.NormalModuleInput(ProductService, module);
+                    result += AddressSpaceHelperEt200Sp.NormalModuleInput(ProductService, module);
                 }
                 else if (articleGroups.Intersect(signalOutputModules).Any())
                 {
-                    ioModules += ProductService.GetArticlePropertyValue(module.Mlfb, "AdressSpaceInput");
+                    result += ProductService.GetArticlePropertyValue(module.Mlfb, "AdressSpaceInput");
                 }
             }
 
-            ioModules = ioModules + technologyModulesCount + energyMeterAdressSpace;
+            result = result + technologyModulesAdressSpace + energyMeterAdressSpace;
 
-            return new CalculationResult(ioModules);
+            return new CalculationResult(result);
         }
 
         private CalculationResult CalculateAdressSpaceOutput(Device currentDevice, ISolutionGraph solutionGraph)
@@ -88,11 +88,11 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             var usedModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(currentDevice, new List<string> { "TechnologyModule" }, solutionGraph, ProductService).ToList();
             var energyMeterModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroups(currentDevice, new List<string> { "EnergyMeter" }, solutionGraph, ProductService).ToList();
 
-            var technologyModulesCount = ValueWithUnit.CreateNull(Unit.Bit);
+            var technologyModulesAdressSpace = ValueWithUnit.CreateNull(Unit.Bit);
 
             if (usedModules.Any())
             {
-                technologyModulesCount = CalculateTechnologyModuleAddressSpace(usedModules);
+                technologyModulesAdressSpace = CalculateTechnologyModuleAddressSpace(usedModules);
             }
 
             var energyMeterAdressSpace = GetEnergyMeterAdressSpaceOutput(currentDevice, solutionGraph, energyMeterModules);
@@ -119,7 +119,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
                 }
             }
 
-            result = result + technologyModulesCount + energyMeterAdressSpace;
+            result = result + technologyModulesAdressSpace + energyMeterAdressSpace;
 
             return new CalculationResult(result);
         }

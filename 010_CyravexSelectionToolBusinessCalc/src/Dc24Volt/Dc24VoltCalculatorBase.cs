@@ -274,11 +274,11 @@ namespace Cyravex.SelectionTool.Business.Calculation.Dc24Volt
         {
             // The segment is searched among all modules plugged in the start module's device, in
             // the order DeviceHelper returns them.
-            var rack = solutionGraph.GetDevice(segmentStart);
+            var device = solutionGraph.GetDevice(segmentStart);
 
-            var allPluggedModulesInRack = DeviceHelper.GetPluggedModulesRecursively(solutionGraph, rack);
+            var allPluggedModules = DeviceHelper.GetPluggedModulesRecursively(solutionGraph, device);
 
-            return GetSegment(allPluggedModulesInRack, segmentStart, allowedArticleSelector);
+            return GetSegment(allPluggedModules, segmentStart, allowedArticleSelector);
         }
 
         [Pure]

@@ -295,11 +295,11 @@ namespace Cyravex.SelectionTool.Business.Calculation
         public static Article GetCpu( ISolutionGraph solutionGraph, Device device )
         {
             var productService = ServiceLocator.Current.GetInstance<IProductService>();
-            var devicesInRack = DeviceHelper.GetArticlesPluggedInRacks( solutionGraph, device ).ToList();
+            var articlesInRacks = DeviceHelper.GetArticlesPluggedInRacks( solutionGraph, device ).ToList();
 
             // The first rack article in the Cpu or ImWithCpu group is used. The result is null
             // when neither group is present, and callers then return an empty result.
-            return devicesInRack.FirstOrDefault( x => productService.IsMemberOfArticleGroup( x.Mlfb, "Cpu" ) || productService.IsMemberOfArticleGroup( x.Mlfb, "ImWithCpu" ) );
+            return articlesInRacks.FirstOrDefault( x => productService.IsMemberOfArticleGroup( x.Mlfb, "Cpu" ) || productService.IsMemberOfArticleGroup( x.Mlfb, "ImWithCpu" ) );
         }
 
         /// <summary>

@@ -1433,9 +1433,9 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
 
          foreach (var rack in solutionGraph.GetRacks(currentDevice))
          {
-            foreach (var modulePluggedInRack in solutionGraph.GetSlots(rack).Where(slotItem => solutionGraph.HasModule(slotItem)))
+            foreach (var slot in solutionGraph.GetSlots(rack).Where(slotItem => solutionGraph.HasModule(slotItem)))
             {
-               var plugedModule = SlotHelper.GetModule(solutionGraph, modulePluggedInRack);
+               var plugedModule = SlotHelper.GetModule(solutionGraph, slot);
 
                if (null != plugedModule)
                {
@@ -1485,9 +1485,9 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
          var loadGroupsRules = new List<string> { "MotorStarter", "DistanceModule", "BrakeControl" };
          foreach (var rack in solutionGraph.GetRacks(currentDevice))
          {
-            foreach (var modulePluggedInRack in solutionGraph.GetSlots(rack))
+            foreach (var slot in solutionGraph.GetSlots(rack))
             {
-               var plugedModule = solutionGraph.GetModule(modulePluggedInRack);
+               var plugedModule = solutionGraph.GetModule(slot);
 
                if (null != plugedModule)
                {

@@ -27,7 +27,7 @@ namespace Cyravex.Graph
 			if (graph == null)
 				throw new ArgumentNullException("graph");
 
-			return graph.Edges.Select(node => CreateElement("e", node)).ToArray();
+			return graph.Edges.Select(edge => CreateElement("e", edge)).ToArray();
 		}
 
 		private static XElement CreateElement(string elementName, IGraphElement element)

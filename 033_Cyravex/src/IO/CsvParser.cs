@@ -8,16 +8,16 @@ namespace Cyravex.IO
     public class CsvParser
     {
         /// <summary>
-        /// Despite its name, the default separator is a tab.
+        /// The default separator.
         /// </summary>
-        public const char CommaCharacter = '\t';
+        public const char TabCharacter = '\t';
         private const char QuoteCharacter = '\"';
 
         private readonly char _separator;
 
         public CsvParser()
         {
-            _separator = CommaCharacter;
+            _separator = TabCharacter;
         }
 
         public CsvParser(char separator)

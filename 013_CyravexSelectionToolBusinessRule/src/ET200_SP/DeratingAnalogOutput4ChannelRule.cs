@@ -38,14 +38,13 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
 
             int temperatureValue = int.Parse(temperature);
 
-            // The flag is true for every position other than "vertical", including a missing one;
-            // despite its name it means not vertical.
-            bool isVertical = device.Properties.GetKeyValue("InstallationPosition") as string != "vertical";
+            // The flag is true for every position other than "vertical", including a missing one.
+            bool isNotVertical = device.Properties.GetKeyValue("InstallationPosition") as string != "vertical";
             // The threshold is 30 in that case and 20 when vertical, so e.g. 25 is flagged only
             // for a vertical installation.
-            if (isVertical && temperatureValue <=30)
+            if (isNotVertical && temperatureValue <=30)
                 return;
-            if (!isVertical && temperatureValue <= 20)
+            if (!isNotVertical && temperatureValue <= 20)
                 return;
 
             // Retrieve different modules

@@ -35,10 +35,9 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_ISP
                 return;
             }
 
-            // Despite its name, this variable holds the installation position text. A missing
-            // value or "horizontal" ends the check.
-            var height = device.Properties.GetKeyValue("InstallationPosition") as string;
-            if (height == null || height == "horizontal")
+            // A missing installation position or "horizontal" ends the check.
+            var installationPosition = device.Properties.GetKeyValue("InstallationPosition") as string;
+            if (installationPosition == null || installationPosition == "horizontal")
             {
                 return;
             }
@@ -58,7 +57,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_ISP
             }
 
             // Only the exact value "vertical" is flagged. Any other non-horizontal value passes.
-            if (height == "vertical")
+            if (installationPosition == "vertical")
             {
                 this.ConstraintViolations.Add(new RuleConstraintViolation { Object = device, Rule = this });
                 // Retracting the device and its graph removes this configuration from further rule

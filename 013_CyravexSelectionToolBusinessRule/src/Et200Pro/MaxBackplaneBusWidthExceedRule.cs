@@ -30,9 +30,9 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Pro
     {
       var device = GetDevice(deviceGraph);
 
-      int maxBackplaneBusWidthResult;
-      // Despite its name this holds the current bus usage; a non-integer result skips the check.
-      if (!int.TryParse(CalculationService.CalculateValueWithUnit("Limits.BackplaneBusWidth.Current", device, deviceGraph).ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out maxBackplaneBusWidthResult))
+      int currentBackplaneBusWidth;
+      // A non-integer current bus usage skips the check.
+      if (!int.TryParse(CalculationService.CalculateValueWithUnit("Limits.BackplaneBusWidth.Current", device, deviceGraph).ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out currentBackplaneBusWidth))
       {
         return;
       }
@@ -44,13 +44,13 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Pro
       }
 
       // Strictly greater: usage equal to the maximum is allowed.
-      if (maxBackplaneBusWidthResult > maxBackplaneBusWidth)
+      if (currentBackplaneBusWidth > maxBackplaneBusWidth)
       {
         ConstraintViolations.Add(new RuleConstraintViolation
                                  {
                                    Object = device,
                                    Rule = this,
-                                   InvolvedObjects = new object[] { maxBackplaneBusWidthResult - maxBackplaneBusWidth, maxBackplaneBusWidth }
+                                   InvolvedObjects = new object[] { currentBackplaneBusWidth - maxBackplaneBusWidth, maxBackplaneBusWidth }
                                  });
 
         FactLocator.Retract(device);

@@ -41,20 +41,20 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Pro
                     throw new RuleException(this, "no or to many slots for given powermodule.");
                 }
                 var pmSlot = pmSlots.FirstOrDefault();
-                // Despite its name, this variable holds the slot to the left of the power module.
-                var succeedingSlot = SlotHelper.GetPredecessorSlot(deviceGraph, pmSlot, true);
-                if (null == succeedingSlot)
+                // The slot to the left of the power module.
+                var predecessorSlot = SlotHelper.GetPredecessorSlot(deviceGraph, pmSlot, true);
+                if (null == predecessorSlot)
                 {
                     continue;
                 }
-                var succeedingModule = SlotHelper.GetModule(deviceGraph, succeedingSlot);
-                if (null == succeedingModule)
+                var predecessorModule = SlotHelper.GetModule(deviceGraph, predecessorSlot);
+                if (null == predecessorModule)
                 {
                     continue;
                 }
                 // Only an interface module directly in front of the power module is an error. Any
                 // other neighbour, or none, is accepted.
-                if (!ProductService.IsMemberOfArticleGroup(succeedingModule.Mlfb, "Interfacemodule"))
+                if (!ProductService.IsMemberOfArticleGroup(predecessorModule.Mlfb, "Interfacemodule"))
                 {
                     continue;
                 }

@@ -26,10 +26,9 @@ namespace Cyravex.SelectionTool.Business.Rules.Software
         return;
       }
 
-      // Despite the name, this variable holds the incomplete flag. A missing or unreadable flag is
-      // treated as incomplete and is reported.
-      var configComplete = device.Properties.GetKeyValueAsBoolean("ConfigurationIncomplete");
-      if (configComplete.HasValue && !configComplete.Value)
+      // A missing or unreadable incomplete flag is treated as incomplete and is reported.
+      var configIncomplete = device.Properties.GetKeyValueAsBoolean("ConfigurationIncomplete");
+      if (configIncomplete.HasValue && !configIncomplete.Value)
       {
         return;
       }

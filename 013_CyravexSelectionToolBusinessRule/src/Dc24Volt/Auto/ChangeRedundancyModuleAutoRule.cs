@@ -323,10 +323,10 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 
 			if (redundancyInfo.Count == 1 && secondRedundancyModule != null)
 			{
-				// Despite the name, these are the first module's redundancy networks; they are
-				// removed so the single module can be rewired to both supplies.
-				var secondRedundancyModuleNetworks = NetworkHelper.GetNetworks(SolutionGraph, firstRedundancyModule).Where(a => a.NetworkType == "Dc24VoltRedundancy");
-				SolutionGraph.Remove(secondRedundancyModuleNetworks);
+				// The first module's redundancy networks are removed so the single module can be
+				// rewired to both supplies.
+				var firstRedundancyModuleNetworks = NetworkHelper.GetNetworks(SolutionGraph, firstRedundancyModule).Where(a => a.NetworkType == "Dc24VoltRedundancy");
+				SolutionGraph.Remove(firstRedundancyModuleNetworks);
 
 				RemoveRedundacyModule(powerSupplyDevice, secondPowerSupply, secondRedundancyModule, 1, true);
 				powerSupplyDevice.RemoveProperty("LastRedundanyModuleCountFromAutoRule");

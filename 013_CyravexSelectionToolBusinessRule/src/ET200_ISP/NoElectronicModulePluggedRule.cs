@@ -26,10 +26,10 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_ISP
             {
                 return;
             }
-            var dummy = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "ElectronicModule",
+            var electronicModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "ElectronicModule",
                 deviceGraph, ProductService);
             // A null result is treated the same as an empty one and raises the warning.
-            if (null != dummy && dummy.Any())
+            if (null != electronicModules && electronicModules.Any())
             {
                 return;
             }

@@ -26,10 +26,10 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_ISP
             {
                 return;
             }
-            var dummy = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "PowerSupply", deviceGraph,
+            var powerSupplies = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "PowerSupply", deviceGraph,
                 ProductService);
             // A null result is treated the same as an empty one and raises the warning.
-            if (null != dummy && dummy.Any())
+            if (null != powerSupplies && powerSupplies.Any())
             {
                 return;
             }

@@ -35,10 +35,10 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_ISP
                 return;
             }
             // Any failsafe module plugged in a rack of a standard device is an error.
-            var dummy =
+            var failsafeModules =
                 SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "Failsafe", deviceGraph,
                     ProductService);
-            if (!dummy.Any())
+            if (!failsafeModules.Any())
             {
                 return;
             }

@@ -21,13 +21,13 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Pro
 
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
         {
-            var devi = GetDevice(deviceGraph);
-            if (null == devi)
+            var device = GetDevice(deviceGraph);
+            if (null == device)
             {
                 return;
             }
             // get disconnection module
-            var disconnectionModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(devi, "DisconnectionModule", deviceGraph, ProductService);
+            var disconnectionModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "DisconnectionModule", deviceGraph, ProductService);
             if (disconnectionModules == null || !disconnectionModules.Any())
             {
                 return;
@@ -44,7 +44,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Pro
             }
             
             // get a rack
-            var devRack = DeviceHelper.GetRacks(deviceGraph, devi, false).FirstOrDefault();
+            var devRack = DeviceHelper.GetRacks(deviceGraph, device, false).FirstOrDefault();
             if (null == devRack)
             {
                 return;
@@ -78,7 +78,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Pro
 
             if (!found)
             {
-                this.ConstraintViolations.Add(new RuleConstraintViolation { Object = devi, Rule = this });
+                this.ConstraintViolations.Add(new RuleConstraintViolation { Object = device, Rule = this });
             }
         }
 

@@ -101,12 +101,12 @@ namespace Cyravex.SelectionTool.Business.Rules.GeneralFinal
             {
                 return false;
             }
-            object tmp;
-            if (!configurationControlProperty.Value.TryGetValue("Value", out tmp))
+            object value;
+            if (!configurationControlProperty.Value.TryGetValue("Value", out value))
             {
                 return false;
             }
-            return (tmp as string) == bool.TrueString;
+            return (value as string) == bool.TrueString;
         }
 
         /// <summary>

@@ -125,9 +125,9 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Mp
 
             // Runs only after the slot-renaming auto rule has passed, because the slot names
             // compared here depend on that renaming.
-            var allAR = this.FactLocator.Resolve<IRulePassedFact<RenameSlotsByImAutoRule>>(this);
+            var renameSlotsByImRulePassedFacts = this.FactLocator.Resolve<IRulePassedFact<RenameSlotsByImAutoRule>>(this);
 
-            if (allAR.FirstOrDefault() == null)
+            if (renameSlotsByImRulePassedFacts.FirstOrDefault() == null)
             {
                 return false;
             }

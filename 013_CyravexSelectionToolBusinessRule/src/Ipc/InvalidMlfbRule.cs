@@ -23,8 +23,8 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
             var module = DeviceHelper.GetModules(deviceGraph, device).FirstOrDefault();
             if(null == module) return;
             
-            var flag = module.Properties.GetKeyValue("IsInvalidIpcConfiguration");
-            if (flag != null)
+            var invalidIpcConfiguration = module.Properties.GetKeyValue("IsInvalidIpcConfiguration");
+            if (invalidIpcConfiguration != null)
             {
                 // An invalid configuration is kept out of the order by setting its quantity to
                 // zero.
@@ -34,7 +34,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
                 {
                     Object = device,
                     Rule = this,
-                    InvolvedObjects = new object[] {flag}
+                    InvolvedObjects = new object[] {invalidIpcConfiguration}
                 });
             }
             else

@@ -24,10 +24,10 @@ namespace Cyravex.SelectionTool.Business.Rules.Ipc
             var module = DeviceHelper.GetModules(deviceGraph, device).FirstOrDefault();
             if (null == module) return;
             
-            var flag = module.Properties.GetKeyValue("MlfbChanged") as string;
+            var mlfbChanged = module.Properties.GetKeyValue("MlfbChanged") as string;
 
             // A missing property or any value other than "True" counts as not configured.
-            if (bool.TrueString != flag)
+            if (bool.TrueString != mlfbChanged)
             {
                 ConstraintViolations.Add(new RuleConstraintViolation
                 {

@@ -25,18 +25,18 @@ namespace Cyravex.SelectionTool.Business.Rules.IndustrialControls
             var isDtCompleted = false;
             // The property may be stored as a string or a bool; any other type or a missing
             // property counts as not completed.
-            var flag = device.GetProperty("IsDtCompleted");
+            var isDtCompletedValue = device.GetProperty("IsDtCompleted");
 
-            if (flag is string)
+            if (isDtCompletedValue is string)
             {
              // A string that cannot be parsed leaves isDtCompleted false, so the warning is
              // raised.
-             bool.TryParse((flag as string), out isDtCompleted);
+             bool.TryParse((isDtCompletedValue as string), out isDtCompleted);
             }
-            else if(flag is bool)
+            else if(isDtCompletedValue is bool)
             {
 
-                isDtCompleted = (bool)flag;
+                isDtCompleted = (bool)isDtCompletedValue;
             }
 
             // --> When we don´t have published the department

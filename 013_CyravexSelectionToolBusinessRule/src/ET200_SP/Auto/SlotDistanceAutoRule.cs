@@ -96,12 +96,12 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP.Auto
             base.Then();
             ISolutionGraph solutionGraph = this.FactLocator.ResolveGlobal<ISolutionGraph>();
 
-            foreach (object[] array in GetWhenResultObjects<object[]>())
+            foreach (object[] whenResult in GetWhenResultObjects<object[]>())
             {
-                if (array.Length == 3)
+                if (whenResult.Length == 3)
                 {
                     //Graph auswählen, welche sich seit Auswahlbeginn verändert hat
-                    if (array[0] is ISolutionGraph deviceGraph && (array[1] is Device device && array[2] is IList<Rack> extensionRacks))
+                    if (whenResult[0] is ISolutionGraph deviceGraph && (whenResult[1] is Device device && whenResult[2] is IList<Rack> extensionRacks))
                     {
                         var changed = false;
 

@@ -28,14 +28,14 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP.Auto
 
             //Aktuelle BaseUnit suchen (irgendeine, muss aber der Teilgruppe "BaseUnit" angehören), wenn keine vorhanden, springen
             //Aktuelle BaseUnit hat Eigenschaft Engineering/Einspeisung = Mit
-            var baseUnit = deviceGraph.GetArticles<Accessory>(module, false).FirstOrDefault(item => ProductService.IsMemberOfArticleGroup(((Article) item).Mlfb, "BaseUnit"));
+            var baseUnit = deviceGraph.GetArticles<Accessory>(module, false).FirstOrDefault(item => ProductService.IsMemberOfArticleGroup(item.Mlfb, "BaseUnit"));
             // Modules without an accessory in the "BaseUnit" group are left alone.
             if (null == baseUnit)
             {
                 return false;
             }
 
-            ValueWithUnit einspeisung = ProductService.GetArticlePropertyValue(((Article) baseUnit).Mlfb, "Einspeisung");
+            ValueWithUnit einspeisung = ProductService.GetArticlePropertyValue(baseUnit.Mlfb, "Einspeisung");
             // Only base units whose "Einspeisung" property is exactly "Mit" are swapped; a missing
             // value counts as no match.
             if (einspeisung.IsNull || einspeisung.AsString(null, false) != "Mit")
@@ -45,7 +45,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP.Auto
 
             // An empty mapping means there is no counterpart for this base unit, so the old one
             // stays in place.
-            string mlfb = Mlfbs.GetMappedBaseUnitMlfbByInfeed(((Article) baseUnit).Mlfb);
+            string mlfb = Mlfbs.GetMappedBaseUnitMlfbByInfeed(baseUnit.Mlfb);
             if (string.IsNullOrEmpty(mlfb))
             {
                 return false;
@@ -90,7 +90,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP.Auto
                 // Only a value of "GeneratedByMultiplier" that parses as true marks the module.
                 object generatedByMultiplier = module.GetProperty("GeneratedByMultiplier");
                 if (null != generatedByMultiplier && bool.TryParse(generatedByMultiplier.ToString(), out bool isGenerated) && isGenerated &&
-                    deviceGraph.GetArticles<Accessory>(module, false).Any(item => ProductService.IsMemberOfArticleGroup(((Article) item).Mlfb, "BaseUnit")))
+                    deviceGraph.GetArticles<Accessory>(module, false).Any(item => ProductService.IsMemberOfArticleGroup(item.Mlfb, "BaseUnit")))
                 {
                     replaceModules.Add(module);
                 }

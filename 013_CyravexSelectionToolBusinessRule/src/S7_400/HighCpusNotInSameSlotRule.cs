@@ -37,10 +37,10 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
                 var rack = racks.FirstOrDefault();
                 // A single central rack is only checked when it is from the RackUr2h group; other
                 // single racks pass.
-                if (!(rack != null && ProductService.IsMemberOfArticleGroup(((Article) rack).Mlfb, "RackUr2h")))
+                if (!(rack != null && ProductService.IsMemberOfArticleGroup(rack.Mlfb, "RackUr2h")))
                     return;
                 var modules = RackHelper.GetPluggedModules(deviceGraph, rack)
-                    .Where(mod => ProductService.IsMemberOfArticleGroup(((Article) mod).Mlfb, "Cpu")).ToList();
+                    .Where(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, "Cpu")).ToList();
                 if (modules.Count < 2) return;
                 var actualPositions = new List<string>();
                 // Each CPU's slot names, sorted by position, must match the previous CPU's, so
@@ -67,7 +67,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
                 {
                     var modules =
                         RackHelper.GetPluggedModules(deviceGraph, rack)
-                            .Where(mod => ProductService.IsMemberOfArticleGroup(((Article) mod).Mlfb, "Cpu"))
+                            .Where(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, "Cpu"))
                             .ToList();
                     var positions = new List<string>();
                     foreach (var cpu in modules)

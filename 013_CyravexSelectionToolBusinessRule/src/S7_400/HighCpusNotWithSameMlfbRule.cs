@@ -28,7 +28,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
             bool.TryParse(device.Properties.GetKeyValue("HighlyAvailable.Cpu.S7_400H") as string, out highlyAvailable);
             if (!highlyAvailable) return;
             var modules = DeviceHelper.GetModulesPluggedInRacks(deviceGraph, device)
-                .Where(mod => ProductService.IsMemberOfArticleGroup(((Article) mod).Mlfb, "Cpu")).ToList();
+                .Where(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, "Cpu")).ToList();
             // A single CPU has nothing to compare against.
             if (modules.Count < 2) return;
             var actualMlfb = string.Empty;
@@ -37,14 +37,14 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
                 // The first CPU only seeds actualMlfb; each later CPU is compared with the one
                 // before it, so any mismatch in the chain is found.
                 if (!string.IsNullOrEmpty(actualMlfb) &&
-                    actualMlfb != ((Article) module).Mlfb)
+                    actualMlfb != module.Mlfb)
                 {
                     ConstraintViolations.Add(new RuleConstraintViolation {Object = device, Rule = this});
                     FactLocator.Retract(device);
                     FactLocator.Retract(deviceGraph);
                     return;
                 }
-                actualMlfb = ((Article) module).Mlfb;
+                actualMlfb = module.Mlfb;
             }
         }
 

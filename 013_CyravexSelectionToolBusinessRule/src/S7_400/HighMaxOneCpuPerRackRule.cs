@@ -34,10 +34,10 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
             foreach (var rack in racks)
             {
                 List<Module> modules;
-                if (rack != null && ProductService.IsMemberOfArticleGroup(((Article) rack).Mlfb, "RackUr2h"))
+                if (rack != null && ProductService.IsMemberOfArticleGroup(rack.Mlfb, "RackUr2h"))
                 {
                     modules = RackHelper.GetPluggedModules(deviceGraph, rack)
-                        .Where(mod => ProductService.IsMemberOfArticleGroup(((Article) mod).Mlfb, "Cpu")).ToList();
+                        .Where(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, "Cpu")).ToList();
                     // More than two CPUs is a violation; with fewer the remaining racks are still examined.
                     if (modules.Count > 2)
                     {
@@ -86,7 +86,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
                 // A rack that is not RackUr2h may carry no more than one CPU.
                 if (
                     RackHelper.GetPluggedModules(deviceGraph, rack)
-                        .Count(mod => ProductService.IsMemberOfArticleGroup(((Article) mod).Mlfb, "Cpu")) > 1)
+                        .Count(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, "Cpu")) > 1)
                 {
                     ConstraintViolations.Add(new RuleConstraintViolation {Object = device, Rule = this});
                     FactLocator.Retract(device);

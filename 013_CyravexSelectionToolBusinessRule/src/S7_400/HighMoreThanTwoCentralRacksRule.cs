@@ -33,7 +33,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
             if (racks.Count < 1) return;
             // Two RackUr2h racks fail even though two central racks are otherwise allowed; three
             // or more central racks always fail.
-            if (racks.Count(rack => ProductService.IsMemberOfArticleGroup(((Article) rack).Mlfb, "RackUr2h")) > 1 ||
+            if (racks.Count(rack => ProductService.IsMemberOfArticleGroup(rack.Mlfb, "RackUr2h")) > 1 ||
                 racks.Count > 2)
             {
                 ConstraintViolations.Add(new RuleConstraintViolation {Object = device, Rule = this});

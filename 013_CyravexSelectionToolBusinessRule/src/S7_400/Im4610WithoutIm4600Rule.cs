@@ -24,9 +24,9 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
             var device = GetDevice(deviceGraph);
             var modulesInRack = DeviceHelper.GetModulesPluggedInRacks(deviceGraph, device).ToList();
             var modules4610 =
-                modulesInRack.Count(module => ProductService.IsMemberOfArticleGroup(((Article) module).Mlfb, "Im4610"));
+                modulesInRack.Count(module => ProductService.IsMemberOfArticleGroup(module.Mlfb, "Im4610"));
             var modules4600 =
-                modulesInRack.Count(module => ProductService.IsMemberOfArticleGroup(((Article) module).Mlfb, "Im4600"));
+                modulesInRack.Count(module => ProductService.IsMemberOfArticleGroup(module.Mlfb, "Im4600"));
             // Only presence matters; counts are not matched, so one Im4600 covers any number of
             // Im4610 modules.
             if (modules4610 > 0 && modules4600 == 0)

@@ -33,7 +33,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
             {
                 foreach (var module in RackHelper.GetPluggedModules(deviceGraph, rack))
                 {
-                    if (ProductService.GetArticlePropertyValue(((Article) module).Mlfb, "Kbus").AsBool())
+                    if (ProductService.GetArticlePropertyValue(module.Mlfb, "Kbus").AsBool())
                         modules.Add(module);
                 }
             }
@@ -50,13 +50,13 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
                 foreach (var s in RackHelper.GetSlots(deviceGraph, currentRack))
                 {
                     var currentModule = SlotHelper.GetModule(deviceGraph, s);
-                    if (null != currentModule && ProductService.IsMemberOfArticleGroup(((Article) currentModule).Mlfb, "ActivationModule"))
+                    if (null != currentModule && ProductService.IsMemberOfArticleGroup(currentModule.Mlfb, "ActivationModule"))
                     {
-                        if (ProductService.GetArticlePropertyValue(((Article) currentModule).Mlfb, "Kbus").AsBool())
+                        if (ProductService.GetArticlePropertyValue(currentModule.Mlfb, "Kbus").AsBool())
                             break;
                         // One violation is added per failing K-bus module, naming the rack and
                         // module Mlfb, and the device is retracted each time.
-                        ConstraintViolations.Add(new RuleConstraintViolation(device, this) { InvolvedObjects = new object[] {currentRack.Name, ((Article)module).Mlfb} });
+                        ConstraintViolations.Add(new RuleConstraintViolation(device, this) { InvolvedObjects = new object[] {currentRack.Name, module.Mlfb} });
                         FactLocator.Retract(device);
                         FactLocator.Retract(deviceGraph);
                         break;

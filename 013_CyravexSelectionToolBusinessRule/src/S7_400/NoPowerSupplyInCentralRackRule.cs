@@ -28,7 +28,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
                 !DeviceHelper.GetRacks(deviceGraph, device).Where(rack => rack.RackType == "Central").Any(
                     rack =>
                         RackHelper.GetPluggedModules(deviceGraph, rack)
-                            .Count(mod => ProductService.IsMemberOfArticleGroup(((Article) mod).Mlfb, "PowerSupply")) <
+                            .Count(mod => ProductService.IsMemberOfArticleGroup(mod.Mlfb, "PowerSupply")) <
                         1))
                 return;
             ConstraintViolations.Add(new RuleConstraintViolation {Object = device, Rule = this});

@@ -36,7 +36,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
                 return;
 
             // only failsafe
-            if ((((GraphElement)device).GetProperty("Failsafe") as string) == "Standard")
+            if ((device.GetProperty("Failsafe") as string) == "Standard")
                 return;
 
             // only with interface-module
@@ -74,10 +74,10 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
             {
                 Object = device,
                 Rule = this,
-                InvolvedObjects = new object[] { ((GraphElement)device).Name, device.DeviceTypeId }
+                InvolvedObjects = new object[] { device.Name, device.DeviceTypeId }
             });
             // Only the device is retracted; the graph stays available to other rules.
-            FactLocator.Retract((object)device);
+            FactLocator.Retract(device);
         }
 
         public override bool When()

@@ -38,7 +38,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Pro
     
       if (counting > maxCounting)
       {
-          ConstraintViolations.Add(new RuleConstraintViolation((object)device, this));
+          ConstraintViolations.Add(new RuleConstraintViolation(device, this));
 
           FactLocator.Retract(device);
           FactLocator.Retract(deviceGraph);

@@ -82,7 +82,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ConnectionRules
         {
                 // Adds "STEP7V14" as installed engineering software for the violating device; the
                 // violation object must be a Device or the cast throws.
-                var conStat = new SoftwareDeviceMetaInfos(SolutionGraph.GetProject((Identifiable)((Device)violation.Object)), ((Device)violation.Object), "STEP7V14", default(Device), SoftwareDeviceMetaInfos.Actions.Installed, "EngineeringSoftware");
+                var conStat = new SoftwareDeviceMetaInfos(SolutionGraph.GetProject((Device)violation.Object), ((Device)violation.Object), "STEP7V14", default(Device), SoftwareDeviceMetaInfos.Actions.Installed, "EngineeringSoftware");
             var updater = FactLocator.ResolveGlobal<ISoftwareForHardwareUpdater>();
             updater.Update(conStat.Yield());
             return true;

@@ -34,7 +34,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
         {
             var isPowerSupplyRedundancyBundles = Cyravex.Business.SelectionTool.Model.Mlfbs.Et200M.InterfaceRedundanzBundles.Contains(psModule.Mlfb);
 
-            var addModule = (Article)this.SolutionGraph.CreateModule(additionalPsSlot, psModule.Mlfb);
+            var addModule = this.SolutionGraph.CreateModule(additionalPsSlot, psModule.Mlfb);
             // Modules in the redundancy bundles are left out of the order, so they are not counted
             // twice.
             addModule.IsOrder = !isPowerSupplyRedundancyBundles;

@@ -22,8 +22,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500
             if (!base.When()) 
                 return false;
 
-            var result= IterateDevices(d => "S7_1500" == d.DeviceTypeId);
-            return result;
+            return IterateDevices(d => "S7_1500" == d.DeviceTypeId);
         }
     }
 }

@@ -30,9 +30,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500
 				return ValueWithUnit.CreateNull(Unit.Degree);
 			}
 
-			var result = ValueWithUnit.Create(maxValue.Value, Unit.Degree);
-
-			return result;
+			return ValueWithUnit.Create(maxValue.Value, Unit.Degree);
 		}
 
 		private static bool IsInstallationPostionVertical(Device device)

@@ -42,13 +42,13 @@ namespace Cyravex.SelectionTool.Business.Rules.GeneralFinal
 
             var devices = SolutionGraph.GetIdentifiables<Device>().ToList();
 
-            var hasDeviceType = devices.Any(device => device.DeviceTypeId == "RfidSystems");
-            var hasDeviceType2 = devices.Any(device => device.DeviceTypeId == "HandheldSystems");
-            var hasDeviceType3 = devices.Any(device => device.DeviceTypeId == "IdentTransponder");
+            var hasRfidSystems = devices.Any(device => device.DeviceTypeId == "RfidSystems");
+            var hasHandheldSystems = devices.Any(device => device.DeviceTypeId == "HandheldSystems");
+            var hasIdentTransponder = devices.Any(device => device.DeviceTypeId == "IdentTransponder");
 
             // The rule also runs when only transponders exist, so Then can finish without
             // producing any result.
-            return hasDeviceType2 || hasDeviceType || hasDeviceType3;
+            return hasHandheldSystems || hasRfidSystems || hasIdentTransponder;
         }
     }
 }

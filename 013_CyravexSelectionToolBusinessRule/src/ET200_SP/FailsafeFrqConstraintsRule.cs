@@ -40,13 +40,13 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
             // project, not only this station.
             var devices = solutionGraph.GetDevices(project).Where(dev => dev.DeviceTypeId == "ET200_M" || dev.DeviceTypeId == "ET200_SP" || dev.DeviceTypeId == "ET200_S");
 
-            foreach (var device1 in devices)
+            foreach (var projectDevice in devices)
             {
-                var modulesPluggedInRack1 = solutionGraph.GetModulesPluggedInRacks(device1);
+                var modulesPluggedInRacks = solutionGraph.GetModulesPluggedInRacks(projectDevice);
 
                 // A module counts only if it is both failsafe and a digital output or digital
                 // input/output; one such module anywhere suppresses the warning.
-                if (modulesPluggedInRack1.Any(mod => (ProductService.IsMemberOfArticleGroup(mod.Mlfb, "DigitalOutput") || ProductService.IsMemberOfArticleGroup(mod.Mlfb, "DigitalInputOutput")) && ProductService.IsMemberOfArticleGroup(mod.Mlfb, "Failsafe")))
+                if (modulesPluggedInRacks.Any(mod => (ProductService.IsMemberOfArticleGroup(mod.Mlfb, "DigitalOutput") || ProductService.IsMemberOfArticleGroup(mod.Mlfb, "DigitalInputOutput")) && ProductService.IsMemberOfArticleGroup(mod.Mlfb, "Failsafe")))
                 {
                     return;
                 }

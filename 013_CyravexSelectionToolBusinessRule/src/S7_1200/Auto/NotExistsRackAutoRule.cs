@@ -83,9 +83,9 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200.Auto
                 
                 // Slots are created while the device is still being checked, not in Then, and only
                 // for racks that are empty.
-                var slots2 = S71200Helper.CreateSlots(ProductService, SolutionGraph, rack);
+                var createdSlots = S71200Helper.CreateSlots(ProductService, SolutionGraph, rack);
                 
-		        if(slots2.Any())
+		        if(createdSlots.Any())
                 {
 				    rackWillChange = true;
                 }

@@ -421,25 +421,25 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 			// set here.
 			if (autoRedundancy && redundancyInfo.Count > 1)
 			{
-				var b = DeviceHelper.GetArticles<Article>(SolutionGraph, powerSupplyDevice, false).Where(art =>
+				var blockedRedundancyModule = DeviceHelper.GetArticles<Article>(SolutionGraph, powerSupplyDevice, false).Where(art =>
 				{
 					bool redundanceModule = Dc24VoltNetworkHelper.IsRedundancyModule(art);
 					return art.GetProperty("SitopRedundanceModuleIndex")?.ToString() == "1" && redundanceModule;
 				}).LastOrDefault();
 
-				if (b == null)
+				if (blockedRedundancyModule == null)
 				{
 					return true;
 				}
 
-				var ni01 = ArticleHelper.GetNetworkInterfaces(SolutionGraph, b).FirstOrDefault(iFace => iFace.NetworkType == "Dc24Volt");
+				var dc24VoltInterface = ArticleHelper.GetNetworkInterfaces(SolutionGraph, blockedRedundancyModule).FirstOrDefault(iFace => iFace.NetworkType == "Dc24Volt");
 
-				if (ni01 == null)
+				if (dc24VoltInterface == null)
 				{
 					return true;
 				}
 
-				ni01.SetProperty("IsBlockedByRedundancy", true, true);
+				dc24VoltInterface.SetProperty("IsBlockedByRedundancy", true, true);
 			}
 
 			return valueChanged;

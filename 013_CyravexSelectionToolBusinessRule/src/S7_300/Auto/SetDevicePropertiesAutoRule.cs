@@ -53,22 +53,22 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300.Auto
             base.Then();
 
             // Alle Selektieren Netzwerke mit deren ID 
-            foreach (ISolutionGraph device in GetWhenResultObjects<ISolutionGraph>())
+            foreach (ISolutionGraph deviceGraph in GetWhenResultObjects<ISolutionGraph>())
             {
-                IGraph graph = (IGraph)device;
+                IGraph graph = (IGraph)deviceGraph;
                 if (null != graph)
                 {
                     // Gent aus dem Netzwerk heraus das Gerät.
-                    Device d = graph.RootNodes.FirstOrDefault() as Device;
+                    Device device = graph.RootNodes.FirstOrDefault() as Device;
                     // The first root node of the graph must be the device; anything else is a rule
                     // error.
-                    if (null == d)
+                    if (null == device)
                     {
                         throw new RuleException(this, "device is null");
                     }
 
                     // Setzt die Standardeigenschaften des Gerätes
-                    RuleHelper.SetDefaultDeviceProperties(_productService, d);
+                    RuleHelper.SetDefaultDeviceProperties(_productService, device);
                 }
             }
 

@@ -48,15 +48,15 @@ namespace Cyravex.SelectionTool.Business.Rules.AsInterface.Auto
                 throw new NullReferenceException("solutionGraph");
             }
 
-            foreach(var d in this.GetWhenResultObjects<ISolutionGraph>())
+            foreach(var deviceGraph in this.GetWhenResultObjects<ISolutionGraph>())
             {
-                Device aSIDevice = this.GetDevice(d);
+                Device aSIDevice = this.GetDevice(deviceGraph);
 
                 // The device subgraph is replaced only when a rack and slots were actually
                 // created.
                 if(solutionGraph.CreateRackAndSlots(aSIDevice))
                 {
-                    RuleHelper.ReplaceDeviceSubGraph(d, aSIDevice, this, solutionGraph, FactLocator);
+                    RuleHelper.ReplaceDeviceSubGraph(deviceGraph, aSIDevice, this, solutionGraph, FactLocator);
                 }
             }
 

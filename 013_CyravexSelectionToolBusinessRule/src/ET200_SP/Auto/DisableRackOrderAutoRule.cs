@@ -39,14 +39,14 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP.Auto
 
             var solutionGraph = FactLocator.ResolveGlobal<ISolutionGraph>();
 
-            foreach (var o in GetWhenResultObjects<object[]>())
+            foreach (var whenResult in GetWhenResultObjects<object[]>())
             {
                 // Entries of any other shape are skipped silently.
-                if (o.Length == 3)
+                if (whenResult.Length == 3)
                 {
-                    var graph = o[0] as ISolutionGraph;
-                    var device = o[1] as Device;
-                    var autoOrderedExtensionRacks = o[2] as IList<Rack>;
+                    var graph = whenResult[0] as ISolutionGraph;
+                    var device = whenResult[1] as Device;
+                    var autoOrderedExtensionRacks = whenResult[2] as IList<Rack>;
                     if (null != graph && null != device && null != autoOrderedExtensionRacks)
                     {
                         foreach (var rack in autoOrderedExtensionRacks)

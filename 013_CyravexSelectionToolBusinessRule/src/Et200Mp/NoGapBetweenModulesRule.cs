@@ -107,15 +107,15 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Mp
 
             if (null != rightNeighboor && slots.Count > 0)
             {
-                var m = graph.GetModule(rightNeighboor);
+                var module = graph.GetModule(rightNeighboor);
 
                 // The reported slot is preferred. If it is not in the list, the lowest empty slot
                 // is used instead.
-                Slot f = slots.FirstOrDefault(slot1 => slot1.SlotPositionInRack == startSlotPosition) 
+                Slot targetSlot = slots.FirstOrDefault(slot1 => slot1.SlotPositionInRack == startSlotPosition) 
                     ??
                     slots.First();
 
-                SlotHelper.RePlug(graph, f, m);
+                SlotHelper.RePlug(graph, targetSlot, module);
             }
 
 

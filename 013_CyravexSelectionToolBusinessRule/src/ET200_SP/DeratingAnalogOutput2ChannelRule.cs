@@ -40,13 +40,12 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
             var currentTemperatureInt = int.Parse(currentTemperature);
 
             var installationPosition = device.Properties.GetKeyValue("InstallationPosition") as string;
-            // True when the position is anything other than "vertical", including missing, despite
-            // the name.
-            var isVerticalInstallation = installationPosition != "vertical";
+            // True when the position is anything other than "vertical", including missing.
+            var isNotVerticalInstallation = installationPosition != "vertical";
 
             // No warning up to 50 when the position is not "vertical", or up to 40 when it is;
             // e.g. 45 with "vertical" is reported.
-            if (isVerticalInstallation && currentTemperatureInt <= 50 || !isVerticalInstallation && currentTemperatureInt <= 40)
+            if (isNotVerticalInstallation && currentTemperatureInt <= 50 || !isNotVerticalInstallation && currentTemperatureInt <= 40)
             {
                 return;
             }

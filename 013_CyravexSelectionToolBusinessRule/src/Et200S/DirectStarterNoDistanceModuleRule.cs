@@ -22,22 +22,21 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S
             var device = GetDevice(deviceGraph);
             if (null == device) return;
 
-            // Despite the variable name, these are modules that need a spacer module after them,
-            // not the spacer modules themselves.
-            var pluggedDistancemodules = SolutionProductHelper
+            // The modules that need a spacer module after them.
+            var modulesNeedingDistanceModule = SolutionProductHelper
                 .GetPluggedModulesInRacksByArticleGroup(device, "NeedsDistancemodule", deviceGraph, ProductService)
                 .ToList();
-            if (!pluggedDistancemodules.Any()) return;
+            if (!modulesNeedingDistanceModule.Any()) return;
 
-            foreach (Module distanceModule in pluggedDistancemodules)
+            foreach (Module moduleNeedingDistanceModule in modulesNeedingDistanceModule)
             {
-                Slot distanceModuleSlot = ArticleHelper.GetSlot(deviceGraph, distanceModule);
+                Slot moduleSlot = ArticleHelper.GetSlot(deviceGraph, moduleNeedingDistanceModule);
                 // Modules without a slot, without a next slot, or with an empty next slot are
                 // skipped. A module in the last slot, or one followed by an empty slot, therefore
                 // passes.
-                if (null == distanceModuleSlot) continue;
+                if (null == moduleSlot) continue;
 
-                Slot successorSlot = SlotHelper.GetSuccessorSlot(deviceGraph, distanceModuleSlot);
+                Slot successorSlot = SlotHelper.GetSuccessorSlot(deviceGraph, moduleSlot);
                 if (null == successorSlot) continue;
 
                 Module successorModule = SlotHelper.GetModule(deviceGraph, successorSlot);
@@ -52,7 +51,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S
                     {
                         Object = device,
                         Rule = this,
-                        InvolvedObjects = new object[] { distanceModule }
+                        InvolvedObjects = new object[] { moduleNeedingDistanceModule }
                     });
 
                     FactLocator.Retract(device);

@@ -41,13 +41,13 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
                 var pluggedModules = RackHelper.GetPluggedModules(deviceGraph, rack).ToList();
                 // Counts TIM modules per rack, not across the device; two TIM modules in different
                 // racks do not trigger the rule.
-                var tim4Pf = pluggedModules.Count(module => ProductService.IsMemberOfArticleGroup(module.Mlfb, "TimModule"));
+                var timModuleCount = pluggedModules.Count(module => ProductService.IsMemberOfArticleGroup(module.Mlfb, "TimModule"));
 
                 var invalidTim = pluggedModules.FirstOrDefault(CanNotBeCombined);
 
                 // Both conditions must hold in the same rack; only the first offending module is
                 // reported, and the remaining racks are skipped.
-                if (tim4Pf > 1 && null != invalidTim)
+                if (timModuleCount > 1 && null != invalidTim)
                 {
                     ConstraintViolations.Add(new RuleConstraintViolation
                     {

@@ -39,8 +39,8 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300
 			{
 				return;
 			}
-			var failfailSafeModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "Failsafe", deviceGraph, ProductService);
-			if (!failfailSafeModules.Any())
+			var failsafeModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "Failsafe", deviceGraph, ProductService);
+			if (!failsafeModules.Any())
 			{
 				return;
 			}

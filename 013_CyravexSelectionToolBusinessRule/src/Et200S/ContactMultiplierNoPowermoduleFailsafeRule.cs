@@ -26,8 +26,8 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S
             }
             // Any one such power module anywhere in the racks satisfies the rule; its position
             // relative to the multipliers is not checked.
-            var somePluggedInRacks = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "PowermodulePmdFX1", deviceGraph, ProductService);  // PMxD15_12DI_FX1
-            if (somePluggedInRacks.Any())
+            var fx1PowerModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "PowermodulePmdFX1", deviceGraph, ProductService);  // PMxD15_12DI_FX1
+            if (fx1PowerModules.Any())
             {
                 return;
             }

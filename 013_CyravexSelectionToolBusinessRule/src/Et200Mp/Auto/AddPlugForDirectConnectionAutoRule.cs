@@ -82,9 +82,9 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Mp.Auto
 
             var portsChanged = false;
 
-            foreach (var dpSave in dpSlaves)
+            foreach (var dpSlave in dpSlaves)
             {
-                var networkInterfaces = NetworkHelper.GetNetworkInterfaces(deviceGraph, dpSave);
+                var networkInterfaces = NetworkHelper.GetNetworkInterfaces(deviceGraph, dpSlave);
 
                 var portsPerNetworkInterface =
                     networkInterfaces.Select(networkInterface => NetworkHelper.GetPorts(deviceGraph, networkInterface));

@@ -58,11 +58,9 @@ namespace Cyravex.SelectionTool.Business.Rules.AsInterface.Auto
                 return false;
             }
 
-            // The local name matches a type name but only holds the resolved passed facts for that
-            // rule.
-            var PlugArticleInRackAutoRule = this.FactLocator.Resolve<IRulePassedFact<PlugArticleInRackAutoRule>>(this);
+            var passedFactPlugArticleInRackAutoRule = this.FactLocator.Resolve<IRulePassedFact<PlugArticleInRackAutoRule>>(this);
 
-            if(PlugArticleInRackAutoRule.FirstOrDefault() == null)
+            if(passedFactPlugArticleInRackAutoRule.FirstOrDefault() == null)
             {
                 return false;
             }

@@ -36,10 +36,10 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP.Auto
         {
             base.Then();
 
-            foreach (var resultVar in GetWhenResultObjects<Tuple<Device, ISolutionGraph>>())
+            foreach (var whenResult in GetWhenResultObjects<Tuple<Device, ISolutionGraph>>())
             {
-                Device device = resultVar.Item1;
-                ISolutionGraph subGraph = resultVar.Item2;
+                Device device = whenResult.Item1;
+                ISolutionGraph subGraph = whenResult.Item2;
 
                 string insertInto19inchProp = device.Properties.GetKeyValue("InsertInto19InchCabinet") as string;
                 bool insertInto19inch = false;

@@ -50,10 +50,10 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M.Auto
         {
             base.Then();
 
-            foreach (var wru in GetWhenResultObjects<Tuple<Device, ISolutionGraph>>())
+            foreach (var whenResult in GetWhenResultObjects<Tuple<Device, ISolutionGraph>>())
             {
-                var device = wru.Item1;
-                var deviceGraph = wru.Item2;
+                var device = whenResult.Item1;
+                var deviceGraph = whenResult.Item2;
 
                 if (device == null)
                 {

@@ -23,9 +23,9 @@ namespace Cyravex.SelectionTool.Business.Rules.Base
                 var device = GetDevice(result);
                 // True when any single rack holds more emergency stop switches than allowed. The
                 // limit applies per rack, not to the device total.
-                var emergenyStopSwitchCount = DeviceHelper.GetRacks(result, device, false).ToList().Select(rack => RackHelper.GetPluggedModules(SolutionGraph, rack)).ToList().Select(module => module.Count(m => ProductService.IsMemberOfArticleGroup(m.Mlfb, ArticleProperties.Values.ArticleGroup.EmergencyStopSwitch))).Any(emergencyStop => emergencyStop > MaxEmergencyStopSwitchesCount);
+                var emergencyStopSwitchLimitExceeded = DeviceHelper.GetRacks(result, device, false).ToList().Select(rack => RackHelper.GetPluggedModules(SolutionGraph, rack)).ToList().Select(rackModules => rackModules.Count(m => ProductService.IsMemberOfArticleGroup(m.Mlfb, ArticleProperties.Values.ArticleGroup.EmergencyStopSwitch))).Any(emergencyStop => emergencyStop > MaxEmergencyStopSwitchesCount);
 
-                if (!emergenyStopSwitchCount)
+                if (!emergencyStopSwitchLimitExceeded)
                 {
                     continue;
                 }

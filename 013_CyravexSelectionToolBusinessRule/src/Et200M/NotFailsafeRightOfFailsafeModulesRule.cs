@@ -49,13 +49,13 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200M
             // Example: SIL3 modules at positions 4 and 6 give 6, so any non-failsafe module at 7
             // or later is an error.
             int rightMostFsSlot = allSil3Modules.Max(mod => deviceGraph.GetSlot(mod).SlotPositionInRack);
-            var standartInterfaceModule = RackHelper.GetPluggedModules(deviceGraph, rack).Where(mod => !ProductService.GetArticleGroupNames(mod.Mlfb).Contains("Failsafe")).Where(mod => deviceGraph.GetSlot(mod).SlotPositionInRack > rightMostFsSlot).FirstOrDefault();
-            if (null == standartInterfaceModule)
+            var standardModule = RackHelper.GetPluggedModules(deviceGraph, rack).Where(mod => !ProductService.GetArticleGroupNames(mod.Mlfb).Contains("Failsafe")).Where(mod => deviceGraph.GetSlot(mod).SlotPositionInRack > rightMostFsSlot).FirstOrDefault();
+            if (null == standardModule)
             {
                 return;
             }
             // The first standard module found is named in the error.
-            ConstraintViolations.Add(new RuleConstraintViolation(device, this) { InvolvedObjects = new object[] { standartInterfaceModule } });
+            ConstraintViolations.Add(new RuleConstraintViolation(device, this) { InvolvedObjects = new object[] { standardModule } });
             FactLocator.Retract(device);
             FactLocator.Retract(deviceGraph);
         }

@@ -83,9 +83,9 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200S.Auto
 				{
 					// The slots being renamed belong to the first entry of the GetRacks(device,
 					// false) overload, not to the rack checked above.
-					var interfaceModule = deviceGraph.GetRacks(device, false).FirstOrDefault();
+					var firstRack = deviceGraph.GetRacks(device, false).FirstOrDefault();
 					var slots =
-						deviceGraph.GetSlots(interfaceModule)
+						deviceGraph.GetSlots(firstRack)
 							.OrderBy(s => s.SlotPositionInRack).ToList();
 
 					// The name of the second slot by position tells which naming is currently in

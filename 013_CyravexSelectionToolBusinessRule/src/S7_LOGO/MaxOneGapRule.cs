@@ -39,11 +39,11 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO
 			//Starting at 1 because 0 is filled with the logic module
 			for (var i = 1; i < slots.Count; i++)
 			{
-				var modules = SlotHelper.GetArticles(deviceGraph, slots[i], false, false).Count();
+				var articleCount = SlotHelper.GetArticles(deviceGraph, slots[i], false, false).Count();
                 // The error only fires when a module follows at least two empty slots; for
                 // example, [logic, empty, empty, module] fails, while trailing empty slots never
                 // fail.
-                if(modules > 0 && count > 1)
+                if(articleCount > 0 && count > 1)
 				{
 					// The last empty slot seen before the module is the one highlighted.
 					ConstraintViolations.Add(new RuleConstraintViolation
@@ -56,7 +56,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_LOGO
 					FactLocator.Retract(deviceGraph);
 					break;
 				}
-				else if(modules == 0)
+				else if(articleCount == 0)
 				{
 					count++;
 					gapSlot = slots[i];

@@ -72,21 +72,21 @@ namespace Cyravex.SelectionTool.Business.Rules.IoLink.Auto
             }
 
             var hasPluggedModule = RackHelper.GetPluggedModules(deviceGraph, rack).Any();
-            var slots = RackHelper.GetSlots(deviceGraph, rack).Count();
+            var slotCount = RackHelper.GetSlots(deviceGraph, rack).Count();
             var slotsToRemove = 0;
             var slotsToAdd = 0;
             if (!hasPluggedModule)
             {
                 // With no module plugged, an empty rack gets one slot, and a rack with several
                 // slots is cut back to one.
-                if (0 == slots)
+                if (0 == slotCount)
                 {
                     // restore defaults only if no slots are available .. to ensure that user doesn't intend to plug a module
                     slotsToAdd = DefaultSlotCount;
                 }
-                else if (slots > 1)
+                else if (slotCount > 1)
                 {
-                    slotsToRemove = slots - 1;
+                    slotsToRemove = slotCount - 1;
                 }
             }
             else
@@ -96,13 +96,13 @@ namespace Cyravex.SelectionTool.Business.Rules.IoLink.Auto
                 {
                     // <= 1 since number of plugged modules is not up to date until ChangeSlotCountByFirstModuleAutoRule has been executed
                     var firstModuleSlotCount = GetFirstModuleSlotCount(deviceGraph, rack);
-                    if (slots > firstModuleSlotCount)
+                    if (slotCount > firstModuleSlotCount)
                     {
-                        slotsToRemove = slots - firstModuleSlotCount;
+                        slotsToRemove = slotCount - firstModuleSlotCount;
                     }
-                    else if (slots < firstModuleSlotCount)
+                    else if (slotCount < firstModuleSlotCount)
                     {
-                        slotsToAdd = firstModuleSlotCount - slots;
+                        slotsToAdd = firstModuleSlotCount - slotCount;
                     }
                 }
             }

@@ -37,12 +37,11 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S
 				"PowermodulePmeFpm"
 			};
 
-			// The loop variable holds a failsafe module, not a PM-E F module; it is reported as
-			// the involved object.
-			foreach (var pmefModule in failsafeModules)
+			// The failsafe module is reported as the involved object.
+			foreach (var failsafeModule in failsafeModules)
 			{
 				// get corresponding slot from failsafeModule
-				var failsafeSlot = ArticleHelper.GetSlot(deviceGraph, pmefModule);
+				var failsafeSlot = ArticleHelper.GetSlot(deviceGraph, failsafeModule);
 				if (null == failsafeSlot) continue;
 
 				// get predecessor slot
@@ -61,7 +60,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S
 					{
 						Object = device,
 						Rule = this,
-						InvolvedObjects = new object[] { pmefModule }
+						InvolvedObjects = new object[] { failsafeModule }
 					});
 
 					FactLocator.Retract(device);

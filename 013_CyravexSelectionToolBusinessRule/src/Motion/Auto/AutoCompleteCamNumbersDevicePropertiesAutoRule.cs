@@ -49,13 +49,13 @@ namespace Cyravex.SelectionTool.Business.Rules.Motion.Auto
 				return false;
 			}
 
-			var device = recordedObjects.First() as IList<object>;
-			if (device == null)
+			var firstRecordedEntry = recordedObjects.First() as IList<object>;
+			if (firstRecordedEntry == null)
 			{
 				return false;
 			}
 
-			var collectionChangedList = device.OfType<NotifyCollectionChangedEventArgs>()
+			var collectionChangedList = firstRecordedEntry.OfType<NotifyCollectionChangedEventArgs>()
 				.Where(args => args.Action == NotifyCollectionChangedAction.Replace)
 				.ToList();
 

@@ -29,19 +29,19 @@ namespace Cyravex.SelectionTool.Business.Rules.Base
 
         public override void Then()
         {
-            foreach (var device in GetWhenResultObjects<ISolutionGraph>())
+            foreach (var deviceGraph in GetWhenResultObjects<ISolutionGraph>())
             {
-                var deviceObject = GetDevice(device);
+                var device = GetDevice(deviceGraph);
 
                 // A recorded sizer base CPU article number means the device is still valid.
-                if (!string.IsNullOrEmpty(GraphPropertiesHelper.GetStringPropery(deviceObject, "SizerBasisCpuMlfb")))
+                if (!string.IsNullOrEmpty(GraphPropertiesHelper.GetStringPropery(device, "SizerBasisCpuMlfb")))
                 {
                     continue;
                 }
 
                 // A CPU that was itself created by the sizer and is still plugged also counts as
                 // valid.
-                var hasSizerCpu = DeviceHelper.GetArticlesPluggedInRacks(device, deviceObject).Where(article => article.Properties.ContainsKey(GraphProperties.Article.CreatedBySizer)).ToList().FirstOrDefault(article=>
+                var hasSizerCpu = DeviceHelper.GetArticlesPluggedInRacks(deviceGraph, device).Where(article => article.Properties.ContainsKey(GraphProperties.Article.CreatedBySizer)).ToList().FirstOrDefault(article=>
                     ProductService.IsMemberOfArticleGroup(article.Mlfb, ArticleProperties.Values.ArticleGroup.CPU)) != null;
 
                 if (hasSizerCpu)
@@ -49,10 +49,10 @@ namespace Cyravex.SelectionTool.Business.Rules.Base
                     continue;
                 }
 
-                ConstraintViolations.Add(new RuleConstraintViolation { Object = deviceObject, Rule = this });
+                ConstraintViolations.Add(new RuleConstraintViolation { Object = device, Rule = this });
                 // The device and its graph are retracted so later rules no longer see them.
-                FactLocator.Retract(deviceObject);
                 FactLocator.Retract(device);
+                FactLocator.Retract(deviceGraph);
             }
         }
     }

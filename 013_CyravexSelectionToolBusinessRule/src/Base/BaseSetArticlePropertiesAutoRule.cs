@@ -37,11 +37,11 @@ namespace Cyravex.SelectionTool.Business.Rules.Base
 		{
 			base.Then();
 
-			foreach (var device in GetWhenResultObjects<ISolutionGraph>())
+			foreach (var deviceGraph in GetWhenResultObjects<ISolutionGraph>())
 			{
 				// Device graphs must implement IGraph with the device as the first root node,
 				// otherwise the rule throws.
-				var multipleRootGraph = device as IGraph;
+				var multipleRootGraph = deviceGraph as IGraph;
 				if (multipleRootGraph == null)
 				{
 					throw new RuleException(this, "device graph is not a graph");
@@ -62,9 +62,9 @@ namespace Cyravex.SelectionTool.Business.Rules.Base
 					continue;
 				}
 
-				foreach (var module in DeviceHelper.GetModules(device, thisDevice, false))
+				foreach (var module in DeviceHelper.GetModules(deviceGraph, thisDevice, false))
 				{
-					var items = filter.GetFilteredPropertyItems(module, device, ProductService);
+					var items = filter.GetFilteredPropertyItems(module, deviceGraph, ProductService);
 					if (items.PropertyGridItems == null)
 					{
 						continue;

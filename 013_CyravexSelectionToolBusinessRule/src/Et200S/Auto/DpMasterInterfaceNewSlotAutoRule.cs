@@ -62,12 +62,12 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S.Auto
 
             // Each constraint holds a pair of device graph and device, and anything else is
             // skipped.
-            foreach (var psModule in GetWhenResultObjects<object[]>())
+            foreach (var whenResult in GetWhenResultObjects<object[]>())
             {
-                if (psModule.Length != 2) continue;
+                if (whenResult.Length != 2) continue;
 
-                var deviceGraph = psModule[0] as ISolutionGraph;
-                var device      = psModule[1] as Device;
+                var deviceGraph = whenResult[0] as ISolutionGraph;
+                var device      = whenResult[1] as Device;
 
                 if (deviceGraph == null || null == device) continue;
 

@@ -41,12 +41,12 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S.Auto
 
             var solutionGraph = FactLocator.ResolveGlobal<ISolutionGraph>();
 
-            foreach (var psModule in GetWhenResultObjects<object[]>())
+            foreach (var whenResult in GetWhenResultObjects<object[]>())
             {
-                if (psModule.Length != 2) continue;
+                if (whenResult.Length != 2) continue;
 
-                var deviceGraph = psModule[0] as ISolutionGraph;
-                var device      = psModule[1] as Device;
+                var deviceGraph = whenResult[0] as ISolutionGraph;
+                var device      = whenResult[1] as Device;
 
                 if (deviceGraph == null || null == device) continue;
 

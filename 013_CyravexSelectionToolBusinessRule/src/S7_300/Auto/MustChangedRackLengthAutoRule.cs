@@ -41,10 +41,10 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_300.Auto
         {
             base.Then();
 
-            foreach (var device in GetWhenResultObjects<Tuple<Device, ISolutionGraph>>())
+            foreach (var whenResult in GetWhenResultObjects<Tuple<Device, ISolutionGraph>>())
             {
-                Device thenDevice = device.Item1;
-                ISolutionGraph thenGraph = device.Item2;
+                Device thenDevice = whenResult.Item1;
+                ISolutionGraph thenGraph = whenResult.Item2;
                 if (null == thenDevice)
                 {
                     throw new RuleException(this, "Device ist null");

@@ -58,22 +58,22 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4200.Auto
             var whenResults = GetWhenResultObjects<object[]>();
             var graph = FactLocator.ResolveGlobal<ISolutionGraph>();
 
-            foreach (var prop in whenResults)
+            foreach (var whenResult in whenResults)
             {
                 // Skips entries not built by OnDeviceSelected as device graph, device and module.
-                if (prop.Length != 3)
+                if (whenResult.Length != 3)
                 {
                     continue;
                 }
 
-                var deviceGraph = prop[0] as ISolutionGraph;
-                var device = prop[1] as Device;
+                var deviceGraph = whenResult[0] as ISolutionGraph;
+                var device = whenResult[1] as Device;
                 if (deviceGraph == null || null == device)
                 {
                     continue;
                 }
 
-                var selectedCimModule = prop[2] as Module;
+                var selectedCimModule = whenResult[2] as Module;
 
                 if (null == selectedCimModule)
                 {

@@ -72,16 +72,16 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4200.Auto
             var whenResults = GetWhenResultObjects<object[]>();
             var graph = FactLocator.ResolveGlobal<ISolutionGraph>();
 
-            foreach (var prop in whenResults)
+            foreach (var whenResult in whenResults)
             {
                 // Skips entries not built by OnDeviceSelected as device graph and device.
-                if (prop.Length != 2)
+                if (whenResult.Length != 2)
                 {
                     continue;
                 }
 
-                var deviceGraph = prop[0] as ISolutionGraph;
-                var device = prop[1] as Device;
+                var deviceGraph = whenResult[0] as ISolutionGraph;
+                var device = whenResult[1] as Device;
                 if (deviceGraph == null || null == device)
                 {
                     continue;

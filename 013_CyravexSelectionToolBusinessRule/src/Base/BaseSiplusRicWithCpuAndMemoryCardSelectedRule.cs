@@ -21,7 +21,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Base
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)
         {
             var affectedDevice = GetDevice(deviceGraph);
-            var devices = DeviceHelper.GetRacks(deviceGraph, affectedDevice, false);
+            var racks = DeviceHelper.GetRacks(deviceGraph, affectedDevice, false);
 
             var accessories = DeviceHelper.GetArticles<Accessory>(deviceGraph, affectedDevice, false);
 
@@ -31,7 +31,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Base
                 return;
             }
 
-            foreach (var rack in devices)
+            foreach (var rack in racks)
             {
                 var pluggedModules = RackHelper.GetPluggedModules(deviceGraph, rack);
                 foreach (var module in pluggedModules)
@@ -39,9 +39,9 @@ namespace Cyravex.SelectionTool.Business.Rules.Base
                     if (ProductService.IsMemberOfArticleGroup(module.Mlfb, ArticleProperties.Values.ArticleGroup.CPU) ||
                         ProductService.IsMemberOfArticleGroup(module.Mlfb, ArticleProperties.Values.ArticleGroup.Interfacemodule))
                     {
-                        var mcs = ModuleHelper.GetAccessories(deviceGraph, module);
+                        var moduleAccessories = ModuleHelper.GetAccessories(deviceGraph, module);
 
-                        if (ContainsMemoryCard(mcs))
+                        if (ContainsMemoryCard(moduleAccessories))
                         {
                             ConstraintViolations.Add(new RuleConstraintViolation(affectedDevice, this));
                             // The break leaves only the module loop. Another rack with a memory

@@ -32,7 +32,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
             // Scanning starts at slot "103". Once a slot holding something has been seen, an empty
             // slot sets detected, and the next occupied slot reports the gap.
             bool centralmodule = false;
-            bool somethingelse = false;
+            bool countedModuleFound = false;
             bool detected = false;
 
             // only look at the first rack here. because for the first time we decide for one rack. only afterwards a gap is possible!
@@ -57,7 +57,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
                 if (null == foundArticle)
                 {
                     // First empty found after central module plug in
-                    if (somethingelse)
+                    if (countedModuleFound)
                         detected = true;
                     continue;
                 }
@@ -65,7 +65,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_1200
                 {
                     // Don't count articles with this order number
                     if (foundArticle.Mlfb != "6GK7277-1AA10-0AA0")
-                        somethingelse = true;
+                        countedModuleFound = true;
 
                     // Gap detected on first module after central module plug in
                     if (detected)

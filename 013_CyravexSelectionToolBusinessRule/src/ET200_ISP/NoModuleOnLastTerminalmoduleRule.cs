@@ -27,7 +27,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_ISP
             // Sorting by SlotPositionInRack makes the last match the rightmost module, whatever
             // order the helper returns slots in.
             var sortedSlots = RackHelper.GetSlots(deviceGraph, rack).OrderBy(item => item.SlotPositionInRack);
-            Module tmpModule = null;
+            Module lastModule = null;
             foreach (var slot in sortedSlots)
             {
                 var module = SlotHelper.GetModule(deviceGraph, slot);
@@ -37,10 +37,10 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_ISP
                 }
                 if (ProductService.IsMemberOfArticleGroup(module.Mlfb, "ElectronicModule"))
                 {
-                    tmpModule = module;
+                    lastModule = module;
                 }
             }
-            return tmpModule;
+            return lastModule;
         }
 
         protected override void OnDeviceSelected(ISolutionGraph deviceGraph)

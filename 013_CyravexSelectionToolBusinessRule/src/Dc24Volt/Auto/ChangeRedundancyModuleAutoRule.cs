@@ -129,14 +129,14 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 		private string GetNewNetworkName()
 		{
 			int counter = 0;
-			var tmpNetworks = NetworkHelper.GetNetworks(SolutionGraph, "Dc24VoltRedundancy").ToList();
+			var existingRedundancyNetworks = NetworkHelper.GetNetworks(SolutionGraph, "Dc24VoltRedundancy").ToList();
 			string newName;
 
 			do
 			{
 				counter++;
 				newName = TextProvider.GetText(NetworkName) + "_" + counter.ToString(CultureInfo.InvariantCulture);
-			} while (tmpNetworks.Any(network => network.Name == newName));
+			} while (existingRedundancyNetworks.Any(network => network.Name == newName));
 
 			return newName;
 		}

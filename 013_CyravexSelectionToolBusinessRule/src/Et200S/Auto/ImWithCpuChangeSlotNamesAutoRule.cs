@@ -120,7 +120,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200S.Auto
 			{
 				if (!string.IsNullOrEmpty(slot.Name))
 				{
-					slot.Name = $"{Convert.ToInt32(i)}";
+					slot.Name = $"{i}";
 					i++;
 				}
 			}
@@ -136,7 +136,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200S.Auto
 			{
 				if (!string.IsNullOrEmpty(slot.Name))
 				{
-					slot.Name = $"{Convert.ToInt32(i)}";
+					slot.Name = $"{i}";
 					i++;
 				}
 			}

@@ -28,9 +28,9 @@ namespace Cyravex.SelectionTool.Business.Rules.SitopPsu8600.Auto
             
             // Each placeholder rack gets its own constraint, so a device with several of them has
             // all of them replaced.
-            foreach (var xr in deviceGraph.GetRacks(device, false).Where(rack => rack.Mlfb == "Psu8600-Rack"))
+            foreach (var placeholderRack in deviceGraph.GetRacks(device, false).Where(rack => rack.Mlfb == "Psu8600-Rack"))
             {
-                var wrongRackObject = new WrongRackObject(xr, device, deviceGraph);
+                var wrongRackObject = new WrongRackObject(placeholderRack, device, deviceGraph);
                 WhenResults.Add(new RuleConstraint(wrongRackObject, this));
             }
         }

@@ -33,10 +33,10 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500
         }
 
         /// <summary>
-        /// Despite the name, the source device of each connection is checked against the three
-        /// development-kit device types.
+        /// The source device of each connection is checked against the three development-kit
+        /// device types.
         /// </summary>
-        private bool IsAnyTargetDeviceOpenDevelopmentKitDevice(
+        private bool IsAnySourceDeviceOpenDevelopmentKitDevice(
             IEnumerable<Connection> connections)
         {
             // A connection whose source id does not resolve to a device would make the property
@@ -44,10 +44,10 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500
             return
                 connections.Select(connection => SolutionGraph.GetIdentifiable<Device>(connection.Source.Id))
                     .Any(
-                        targetDevice =>
-                            targetDevice.DeviceTypeId == "OpenDevelopmentKit" ||
-                            targetDevice.DeviceTypeId == "OpenDevelopmentKitTarget" ||
-                            targetDevice.DeviceTypeId == "OpenDevelopmentKitTargetBundle");
+                        sourceDevice =>
+                            sourceDevice.DeviceTypeId == "OpenDevelopmentKit" ||
+                            sourceDevice.DeviceTypeId == "OpenDevelopmentKitTarget" ||
+                            sourceDevice.DeviceTypeId == "OpenDevelopmentKitTargetBundle");
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace Cyravex.SelectionTool.Business.Rules.S71500
             var device = GetDevice(deviceGraph);
 
             var existingConnections = GetExistingEngineeringSoftwareConnections(device);
-            var hasTargetDeviceOdkSoftware = IsAnyTargetDeviceOpenDevelopmentKitDevice(existingConnections);
+            var hasTargetDeviceOdkSoftware = IsAnySourceDeviceOpenDevelopmentKitDevice(existingConnections);
             var deviceHasOdkCpu = ContainsDeviceOdkCpu(deviceGraph, device);
             // A device without development-kit software always counts as conforming, whatever CPU
             // it has.

@@ -36,22 +36,21 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S
             // because it has no reference height.
             foreach (LoadGroupModule group in groupsFact.LoadGroups400V)
             {
-                ValueWithUnit width;
+                ValueWithUnit height;
                 if (null != group.ModuleWithSupply)
                 {
-                    // The variable is called width, but it holds the "Height" property.
-                    width = ProductService.GetArticlePropertyValue(group.ModuleWithSupply.Mlfb, "Height");
+                    height = ProductService.GetArticlePropertyValue(group.ModuleWithSupply.Mlfb, "Height");
 
                     // Spacer and brake-control modules are left out; every other module must match
                     // the infeed height exactly. If the supplying module is in Modules, it matches
                     // itself.
-                    var containsMotorstarterWithWrongWidth = group
+                    var containsMotorstarterWithWrongHeight = group
                         .Modules
                         .Where(module => !ProductService.IsMemberOfArticleGroup(module.Mlfb, "DistanceModule") && !ProductService.IsMemberOfArticleGroup(module.Mlfb, "BrakeControl"))
                         .Select(module => ProductService.GetArticlePropertyValue(module.Mlfb, "Height"))
-                        .Any(tempWidth => width != tempWidth);
+                        .Any(moduleHeight => height != moduleHeight);
 
-                    if (containsMotorstarterWithWrongWidth)
+                    if (containsMotorstarterWithWrongHeight)
                     {
                         // No involved objects are attached, so the message cannot name the group
                         // or the module.

@@ -348,13 +348,13 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 				ConnectPowerSupplyWithRedundanzyModule(firstPowerSupply, firstRedundancyModule, false);
 				ConnectPowerSupplyWithRedundanzyModule(secondPowerSupply, secondRedundancyModule, false);
 
-				var ni = ArticleHelper.GetNetworkInterfaces(SolutionGraph, firstRedundancyModule).Last(network => network.NetworkType == "Dc24VoltRedundancy");
+				var ni = ArticleHelper.GetNetworkInterfaces(SolutionGraph, firstRedundancyModule).Last(networkInterface => networkInterface.NetworkType == "Dc24VoltRedundancy");
 				if (!ni.Properties.ContainsKey("IsHiddenByRedundancyBlocking"))
 				{
 					ni.Properties.Add("IsHiddenByRedundancyBlocking", true);
 				}
 
-				ni = ArticleHelper.GetNetworkInterfaces(SolutionGraph, secondRedundancyModule).Last(network => network.NetworkType == "Dc24VoltRedundancy");
+				ni = ArticleHelper.GetNetworkInterfaces(SolutionGraph, secondRedundancyModule).Last(networkInterface => networkInterface.NetworkType == "Dc24VoltRedundancy");
 				if (!ni.Properties.ContainsKey("IsHiddenByRedundancyBlocking"))
 				{
 					ni.Properties.Add("IsHiddenByRedundancyBlocking", true);

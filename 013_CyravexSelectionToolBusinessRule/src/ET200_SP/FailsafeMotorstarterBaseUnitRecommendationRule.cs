@@ -173,8 +173,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
 
         private void TriggerViolation(Device device, Module module, string configurationText, string baseUnitRecommendation)
         {
-            var cvs = ConstraintViolations;
-            cvs.Add(new RuleConstraintViolation
+            ConstraintViolations.Add(new RuleConstraintViolation
             {
                 Parent = device,
                 Object = module,

@@ -116,9 +116,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
             // Look if all DI fit in
             if (GetModulesDigitalInputCount(fdiModules) < failsafeMotorstartersWithBaseUnitMs5Count + failsafeMotorstartersWithBaseUnitMs6Count)
             {
-                var cvs = ConstraintViolations;
-
-                cvs.Add(new RuleConstraintViolation
+                ConstraintViolations.Add(new RuleConstraintViolation
                 {
                     Object = device,
                     Rule = this,

@@ -112,9 +112,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
             // Look if all DQ fit in
             if (GetModulesDigitalOutputCount(fdqModules) < failsafeMotorstartersWithBaseUnitMs5Count + failsafeMotorstartersWithBaseUnitMs6Count)
             {
-                var cvs = ConstraintViolations;
-
-                cvs.Add(new RuleConstraintViolation
+                ConstraintViolations.Add(new RuleConstraintViolation
                 {
                     Object = device,
                     Rule = this,

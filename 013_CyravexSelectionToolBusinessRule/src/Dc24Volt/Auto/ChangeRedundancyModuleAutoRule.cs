@@ -499,11 +499,11 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 				ChangeNetworkConnection(redundanceNi, newPsNI1, SolutionGraph);
 				UpdateRedundancyNetworksBigger20A(SolutionGraph, firstPowerSupply, firstRedundancyModule);
 
-				var totalRedundancyNis = ArticleHelper.GetNetworkInterfaces(SolutionGraph, firstRedundancyModule).Last(ni => ni.NetworkType == "Dc24VoltRedundancy");
+				var lastRedundancyNi = ArticleHelper.GetNetworkInterfaces(SolutionGraph, firstRedundancyModule).Last(ni => ni.NetworkType == "Dc24VoltRedundancy");
 
-				if (!totalRedundancyNis.Properties.ContainsKey("IsHiddenByRedundancyBlocking"))
+				if (!lastRedundancyNi.Properties.ContainsKey("IsHiddenByRedundancyBlocking"))
 				{
-					totalRedundancyNis.Properties.Add("IsHiddenByRedundancyBlocking", true);
+					lastRedundancyNi.Properties.Add("IsHiddenByRedundancyBlocking", true);
 				}
 
 				var redundanceNi2 = ArticleHelper.GetNetworkInterfaces(SolutionGraph, secondPowerSupply).OrderBy(ni => ni.PositionInArticle).FirstOrDefault();
@@ -511,11 +511,11 @@ namespace Cyravex.SelectionTool.Business.Rules.Dc24Volt.Auto
 				ChangeNetworkConnection(redundanceNi2, newPsNI2, SolutionGraph);
 				UpdateRedundancyNetworksBigger20A(SolutionGraph, secondPowerSupply, secondRedundancyModule);
 
-				totalRedundancyNis = ArticleHelper.GetNetworkInterfaces(SolutionGraph, secondRedundancyModule).Last(ni => ni.NetworkType == "Dc24VoltRedundancy");
+				lastRedundancyNi = ArticleHelper.GetNetworkInterfaces(SolutionGraph, secondRedundancyModule).Last(ni => ni.NetworkType == "Dc24VoltRedundancy");
 
-				if (!totalRedundancyNis.Properties.ContainsKey("IsHiddenByRedundancyBlocking"))
+				if (!lastRedundancyNi.Properties.ContainsKey("IsHiddenByRedundancyBlocking"))
 				{
-					totalRedundancyNis.Properties.Add("IsHiddenByRedundancyBlocking", true);
+					lastRedundancyNi.Properties.Add("IsHiddenByRedundancyBlocking", true);
 				}
 			}
 			else

@@ -114,10 +114,10 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4300.Auto
             foreach (var deviceGraph in GetWhenResultObjects<ISolutionGraph>())
             {
                 var device = GetDevice(deviceGraph);
-                var rack = deviceGraph.GetRacks(device).ToList();
+                var racks = deviceGraph.GetRacks(device).ToList();
 
                 // Devices that already have a rack are left untouched.
-                if (rack.Any())
+                if (racks.Any())
                 {
                     continue;
                 }

@@ -34,7 +34,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4200.Auto
                 return;
             }
 
-            var interfaceModule = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "Interfacemodule", deviceGraph, ProductService).ToList();
+            var interfaceModules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "Interfacemodule", deviceGraph, ProductService).ToList();
             // Only the first pseudo article is looked at.
             var dummyModule = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "PseudoArticle", deviceGraph, ProductService).ToList().FirstOrDefault();
 
@@ -43,7 +43,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SIPLUS_HCS4200.Auto
                 return;
             }
 
-            var cim = interfaceModule.FirstOrDefault();
+            var cim = interfaceModules.FirstOrDefault();
 
             // The placeholder stays when the first interface module has a Profinet property and
             // the placeholder is the first communication article. Without an interface module it

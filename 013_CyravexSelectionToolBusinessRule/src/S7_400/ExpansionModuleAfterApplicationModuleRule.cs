@@ -43,8 +43,8 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
         /// </summary>
         private static bool IsOrderRight(IEnumerable<Slot> applicationModuleSlots, IEnumerable<Slot> orderedExpensionModuleSlots)
         {
-            var applicationModulePositions = applicationModuleSlots.Select(module => module.SlotPositionInRack).ToList();
-            var expensionModulePositions = orderedExpensionModuleSlots.Select(module => module.SlotPositionInRack).ToList();
+            var applicationModulePositions = applicationModuleSlots.Select(slot => slot.SlotPositionInRack).ToList();
+            var expensionModulePositions = orderedExpensionModuleSlots.Select(slot => slot.SlotPositionInRack).ToList();
             var availableSlots = CutOutExclusiveSlot(applicationModulePositions.ToDictionary(position => position + 1, position => position + 2));
 
             foreach (var expPosition in expensionModulePositions)
@@ -87,10 +87,10 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400
                 }
                 if (applicationModules.Any() && expensionModules.Any())
                 {
-                   var applicationModuleSlot = applicationModules.Select(applicationModule =>  deviceGraph.GetSlot(applicationModule));
-                   var orderedSlot = expensionModules.Select(module => deviceGraph.GetSlot(module)).OrderBy(slot => slot.SlotPositionInRack);
+                   var applicationModuleSlots = applicationModules.Select(applicationModule =>  deviceGraph.GetSlot(applicationModule));
+                   var orderedSlots = expensionModules.Select(module => deviceGraph.GetSlot(module)).OrderBy(slot => slot.SlotPositionInRack);
 
-                    var isOrderRight = IsOrderRight(applicationModuleSlot, orderedSlot);
+                    var isOrderRight = IsOrderRight(applicationModuleSlots, orderedSlots);
                     if (!isOrderRight)
                     {
                         // Only the first expansion module and the first application module are

@@ -30,13 +30,13 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200S
 				return;
 			}
 
-			var pluggedPowermodule = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "Powermodule", deviceGraph, ProductService).ToList();
+			var pluggedPowermodules = SolutionProductHelper.GetPluggedModulesInRacksByArticleGroup(device, "Powermodule", deviceGraph, ProductService).ToList();
 
 			// no powermodules exists, break
-			if(!pluggedPowermodule.Any())
+			if(!pluggedPowermodules.Any())
 				return;
 
-			foreach (var powerModule in pluggedPowermodule)
+			foreach (var powerModule in pluggedPowermodules)
 			{
 				var groupNames = ProductService.GetArticleGroupNames(powerModule.Mlfb).ToList();
 				// A motor starter power module is allowed only if it is also in the Standard

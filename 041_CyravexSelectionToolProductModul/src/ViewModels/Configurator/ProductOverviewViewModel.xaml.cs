@@ -663,14 +663,14 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
           _core.TryChangeAccessories(articles);
           break;
         case ContextMenuAction.CloseGap:
-          var of = _internalSelectedItems.OfType<SlotViewModel>().ToList();
-          if (!of.Any())
+          var selectedSlotAreas = _internalSelectedItems.OfType<SlotViewModel>().ToList();
+          if (!selectedSlotAreas.Any())
           {
             return;
           }
 
           // Only the first empty selected slot is closed, even when several are selected.
-          var slotAreas = of.Where(slotArea => slotArea.Articles.Count() == 0).ToList();
+          var slotAreas = selectedSlotAreas.Where(slotArea => slotArea.Articles.Count() == 0).ToList();
           if (!slotAreas.Any())
           {
             return;
@@ -1519,29 +1519,29 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
     /// <param name="rackArea"> The <see cref="RackViewModel" /> .</param>
     private void SortSlotViewModels(RackViewModel rackArea)
     {
-      bool isSorted = false;
+      bool needsSorting = false;
 
-      // In spite of its name, isSorted becomes true when an out-of-order pair is found, and only
+      // needsSorting becomes true when an out-of-order pair is found, and only
       // then are the slots re-sorted by SlotPositionInRack and re-added.
-      List<int> l1 = rackArea.Slots.Select(item => item.Slot.SlotPositionInRack).ToList();
-      for (int i = 0; i < l1.Count - 1; i++)
+      List<int> slotPositions = rackArea.Slots.Select(item => item.Slot.SlotPositionInRack).ToList();
+      for (int i = 0; i < slotPositions.Count - 1; i++)
       {
-        if (l1[i] > l1[i + 1])
+        if (slotPositions[i] > slotPositions[i + 1])
         {
-          isSorted = true;
+          needsSorting = true;
           break;
         }
       }
 
-      if (!isSorted)
+      if (!needsSorting)
       {
         return;
       }
 
-      var sa = rackArea.Slots.ToArray();
-      Array.Sort(sa, (slotViewModel1, slotViewModel2) => slotViewModel1.Slot.SlotPositionInRack.CompareTo(slotViewModel2.Slot.SlotPositionInRack));
+      var slots = rackArea.Slots.ToArray();
+      Array.Sort(slots, (slotViewModel1, slotViewModel2) => slotViewModel1.Slot.SlotPositionInRack.CompareTo(slotViewModel2.Slot.SlotPositionInRack));
       rackArea.Slots.Clear();
-      rackArea.Slots.AddRange(sa);
+      rackArea.Slots.AddRange(slots);
     }
 
     /// <summary>

@@ -365,7 +365,7 @@ namespace Cyravex.Windows.Controls.Xaml
             // missing graphic does not stop rendering.
             if (!File.Exists(imageUri.LocalPath))
             {
-                var temp = new DrawRectangle
+                var emptyRectangle = new DrawRectangle
                 {
                     CanvasLeft = XamlRendererConverters.ConvertStringInDouble(drawingParameter.GetKeyValue(AttributeKeys.CanvasLeft)),
                     CanvasTop = XamlRendererConverters.ConvertStringInDouble(drawingParameter.GetKeyValue(AttributeKeys.CanvasTop)),
@@ -375,8 +375,8 @@ namespace Cyravex.Windows.Controls.Xaml
                     LineColor = Brushes.Transparent,
                     LineThickness = 0
                 };
-                temp.Draw(drawingContext);
-                DrawActions.Add(temp);
+                emptyRectangle.Draw(drawingContext);
+                DrawActions.Add(emptyRectangle);
 
                 return;
             }
@@ -936,18 +936,18 @@ namespace Cyravex.Windows.Controls.Xaml
          */
         public void FilterCanvasResource(XElement currentElement)
         {
-            var test = currentElement;
+            var deepestElement = currentElement;
             // This descends along the first child at each level down to the deepest leaf. The
             // Source of that leaf and of all its siblings is then registered as a resource
             // dictionary.
-            while (test != null && test.HasElements) 
+            while (deepestElement != null && deepestElement.HasElements) 
             {
-                test= test.Elements().FirstOrDefault();
+                deepestElement= deepestElement.Elements().FirstOrDefault();
             }
             // A leaf that is the root itself, with no Parent, registers nothing.
-            if (test != null && test.Parent != null)
+            if (deepestElement != null && deepestElement.Parent != null)
             {
-                foreach (var element in test.Parent.Elements())
+                foreach (var element in deepestElement.Parent.Elements())
 	            {
 		            var attributeSource = element.Attribute(XName.Get("Source"));
                     if (attributeSource != null)
@@ -1036,8 +1036,8 @@ namespace Cyravex.Windows.Controls.Xaml
         {
             // The converter must exist as an application resource under this key. The null check
             // only covers a resource of another type, and then no menu is built.
-            var b = Application.Current.FindResource("MenuItemConvert") as MenuItemConverter;
-            if (b == null)
+            var menuItemConverter = Application.Current.FindResource("MenuItemConvert") as MenuItemConverter;
+            if (menuItemConverter == null)
             {
                 return;
             }
@@ -1048,7 +1048,7 @@ namespace Cyravex.Windows.Controls.Xaml
            // A hit area's own menu items take precedence over the control-wide menu.
            if (area != null && area.ActionXamlRenderer.ContextMenuItems != null)
             {
-                var acItem = b.Convert(area.ActionXamlRenderer.ContextMenuItems, null, null, null) as List<object>;
+                var acItem = menuItemConverter.Convert(area.ActionXamlRenderer.ContextMenuItems, null, null, null) as List<object>;
                 if (acItem != null && acItem.Any())
                 {
                     // The menu is assigned during the preview of the button press, before the base
@@ -1063,7 +1063,7 @@ namespace Cyravex.Windows.Controls.Xaml
             }
            else if (XamlContextMenu != null && XamlContextMenu.Any())
            {
-                var acItem = b.Convert(XamlContextMenu, null, null, null) as List<object>;
+                var acItem = menuItemConverter.Convert(XamlContextMenu, null, null, null) as List<object>;
                 if (acItem != null && acItem.Any())
                 {
                     ContextMenu = new System.Windows.Controls.ContextMenu

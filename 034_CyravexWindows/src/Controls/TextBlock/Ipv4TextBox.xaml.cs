@@ -132,10 +132,10 @@ namespace Cyravex.Windows.Controls.TextBlock
                 // stops but may be read-only text boxes, so the following cast checks for a text
                 // box before selecting.
                 tb.MoveFocus(new TraversalRequest(FocusNavigationDirection.Left));
-                var temp = Keyboard.FocusedElement as TextBox;
-                if (temp != null)
+                var focusedTextBox = Keyboard.FocusedElement as TextBox;
+                if (focusedTextBox != null)
                 {
-                    tb = temp;
+                    tb = focusedTextBox;
                     tb.CaretIndex = tb.Text.Length;
                     tb.SelectAll();
                 }
@@ -148,10 +148,10 @@ namespace Cyravex.Windows.Controls.TextBlock
             else if (e.Key == Key.Right && tb.CaretIndex == tb.Text.Length && tb.Name != "tB_Octet3")
             {
                 tb.MoveFocus(new TraversalRequest(FocusNavigationDirection.Right));
-                var temp = Keyboard.FocusedElement as TextBox;
-                if (temp != null)
+                var focusedTextBox = Keyboard.FocusedElement as TextBox;
+                if (focusedTextBox != null)
                 {
-                    tb = temp;
+                    tb = focusedTextBox;
                     tb.CaretIndex = 0;
                     tb.SelectAll();
                 }
@@ -162,10 +162,10 @@ namespace Cyravex.Windows.Controls.TextBlock
             else if (e.Key == Key.OemPeriod && tb.CaretIndex == tb.Text.Length && tb.Name != "tB_Octet3")
             {
                 tb.MoveFocus(new TraversalRequest(FocusNavigationDirection.Right));
-                var temp = Keyboard.FocusedElement as TextBox;
-                if (temp != null)
+                var focusedTextBox = Keyboard.FocusedElement as TextBox;
+                if (focusedTextBox != null)
                 {
-                    tb = temp;
+                    tb = focusedTextBox;
                     tb.CaretIndex = 0;
                     tb.SelectAll();
                 }

@@ -45,24 +45,24 @@ namespace Cyravex.Windows.Behaviors
 
         private static void OnUnloaded(object sender, RoutedEventArgs e)
         {
-            var de = (ListBox) sender;
+            var listBox = (ListBox) sender;
 
-            de.Unloaded -= OnUnloaded;
-            de.PreviewKeyDown -= BlockDeselectListBoxItemShortcut;
+            listBox.Unloaded -= OnUnloaded;
+            listBox.PreviewKeyDown -= BlockDeselectListBoxItemShortcut;
 
-            de.Loaded -= OnLoaded;
-            de.Loaded += OnLoaded;
+            listBox.Loaded -= OnLoaded;
+            listBox.Loaded += OnLoaded;
         }
 
         private static void OnLoaded(object sender, RoutedEventArgs e)
         {
-            var de = (ListBox) sender;
+            var listBox = (ListBox) sender;
 
-            de.Loaded -= OnLoaded;
-            de.PreviewKeyDown -= BlockDeselectListBoxItemShortcut;
-            de.PreviewKeyDown += BlockDeselectListBoxItemShortcut;
-            de.Unloaded -= OnUnloaded;
-            de.Unloaded += OnUnloaded;
+            listBox.Loaded -= OnLoaded;
+            listBox.PreviewKeyDown -= BlockDeselectListBoxItemShortcut;
+            listBox.PreviewKeyDown += BlockDeselectListBoxItemShortcut;
+            listBox.Unloaded -= OnUnloaded;
+            listBox.Unloaded += OnUnloaded;
         }
 
         public static void SetDeselectListBoxItemEnabled(DependencyObject obj, bool value)

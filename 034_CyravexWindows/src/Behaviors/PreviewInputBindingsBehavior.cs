@@ -72,10 +72,10 @@ namespace Cyravex.Windows.Behaviors
 
         private static void OnUnloaded(object sender, RoutedEventArgs e)
         {
-            var de = (FrameworkElement)sender;
+            var fe = (FrameworkElement)sender;
 
-            de.Unloaded -= OnUnloaded;
-            de.PreviewKeyDown -= HandleInputBindings;
+            fe.Unloaded -= OnUnloaded;
+            fe.PreviewKeyDown -= HandleInputBindings;
         }
     }
 }

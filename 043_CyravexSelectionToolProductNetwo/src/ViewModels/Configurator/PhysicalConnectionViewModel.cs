@@ -85,10 +85,10 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
 
     private void GetNetworkType()
     {
-      var tmp = NetworkHelper.GetNetworkInterface(ConfiguratorCore.SolutionGraph, _physicalConnection);
-      if (tmp != null)
+      var networkInterface = NetworkHelper.GetNetworkInterface(ConfiguratorCore.SolutionGraph, _physicalConnection);
+      if (networkInterface != null)
       {
-        NetworkType = tmp.NetworkType;
+        NetworkType = networkInterface.NetworkType;
       }
     }
 

@@ -136,10 +136,10 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
             // AsInterface network linking both interfaces.
             if (null == _network)
             {
-                var temp = NetworkHelper.GetNetwork(_core.SolutionGraph, _networkInterface);
-                if (null != temp)
+                var existingNetwork = NetworkHelper.GetNetwork(_core.SolutionGraph, _networkInterface);
+                if (null != existingNetwork)
                 {
-                    command.Connections.Add(SolutionFactory.CreateLogicalConnection(networkInterface, temp));
+                    command.Connections.Add(SolutionFactory.CreateLogicalConnection(networkInterface, existingNetwork));
                 }
                 else
                 {

@@ -38,10 +38,10 @@ namespace Cyravex.Business.SelectionTool.Migration.Helper
       {
         foreach (var identifiable in group.Identifiables)
         {
-          var o = GetIdentifiable(identifiable, id);
-          if (o != null)
+          var found = GetIdentifiable(identifiable, id);
+          if (found != null)
           {
-            return o;
+            return found;
           }
         }
       }

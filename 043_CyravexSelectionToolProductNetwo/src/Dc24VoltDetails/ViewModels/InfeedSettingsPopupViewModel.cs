@@ -160,7 +160,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails.View
             foreach (var module in AllModules)
             {
                 var networkInterface1L = NetworkHelper.GetNetworkInterfaces(graph, (Article)module.Module)
-                    .FirstOrDefault(ni => ni.NetworkType == "Dc24Volt" && ((GraphElement)ni).GetProperty("Dc24VoltInterfaceType") as string == "Dc24Volt1L");
+                    .FirstOrDefault(ni => ni.NetworkType == "Dc24Volt" && ni.GetProperty("Dc24VoltInterfaceType") as string == "Dc24Volt1L");
                 module.ShowSum1L = null != networkInterface1L && ConfiguratorCore.Dc24VoltCalculationService.IsSupplyFor1L(graph, module.Module);
                 module.Sum1L = module.ShowSum1L ? ConfiguratorCore.Dc24VoltCalculationService.GetCurrentConsumptionMax(graph, networkInterface1L) : 0.0;
             }

@@ -29,7 +29,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails.View
             // The calculated sum belongs to the module's own 2L interface; a module without one
             // has no sum of its own.
             var networkInterface2L = NetworkHelper.GetNetworkInterfaces(graph, (Article)module)
-                .FirstOrDefault(ni => ni.NetworkType == "Dc24Volt" && ((GraphElement)ni).GetProperty("Dc24VoltInterfaceType") as string == "Dc24Volt2L");
+                .FirstOrDefault(ni => ni.NetworkType == "Dc24Volt" && ni.GetProperty("Dc24VoltInterfaceType") as string == "Dc24Volt2L");
             Value = null == networkInterface2L ? 0.0 : calculationService.GetCurrentConsumption(graph, networkInterface2L);
 
             var storedValue = module.GetProperty(PropertyKeyModifiedSum);

@@ -217,7 +217,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails.Spec
             // missing or not a string never matches.
             if (networkInterface.NetworkType != "Dc24Volt")
                 return false;
-            return ((GraphElement)networkInterface).GetProperty("Dc24VoltInterfaceType") as string == dc24VoltType;
+            return networkInterface.GetProperty("Dc24VoltInterfaceType") as string == dc24VoltType;
         }
 
         private static ErrorStateViewModel WarnOver40Volt(double current)

@@ -103,7 +103,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Printing
             var graphicObject = new GraphicObject(
                 graphicPresenter.AreaSize.Item1,
                 graphicHeight,
-                () => ((IGraphicPresenter)graphicPresenter).ExportImage(ImageEncoders.Png, ImageExportFormats.Bitmap, 96) as byte[]
+                () => graphicPresenter.ExportImage(ImageEncoders.Png, ImageExportFormats.Bitmap, 96) as byte[]
             )
             {
                 Slot = rack.Name
@@ -134,7 +134,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Printing
                 var graphicObject = new GraphicObject(
                     graphicPresenter.AreaSize.Item1,
                     graphicHeight,
-                    () => ((IGraphicPresenter)graphicPresenter).ExportImage(ImageEncoders.Png, ImageExportFormats.Bitmap, 96) as byte[]
+                    () => graphicPresenter.ExportImage(ImageEncoders.Png, ImageExportFormats.Bitmap, 96) as byte[]
                 )
                 {
                     Slot = slot.Name

@@ -104,7 +104,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Printing
                 var graphicHeight = ProviderHelper.GetHeight(graphicPresenter);
                 // The image is exported lazily at 96 dpi as PNG only when the printout asks for
                 // the bytes; the presenter is kept alive by the closure until then.
-                var graphicObject = new GraphicObject(graphicPresenter.AreaSize.Item1, graphicHeight, () => ((IGraphicPresenter)graphicPresenter).ExportImage(ImageEncoders.Png, ImageExportFormats.Bitmap, 96) as byte[])
+                var graphicObject = new GraphicObject(graphicPresenter.AreaSize.Item1, graphicHeight, () => graphicPresenter.ExportImage(ImageEncoders.Png, ImageExportFormats.Bitmap, 96) as byte[])
                 {
                     Properties = properties,
                     Slot = slot.Name

@@ -250,7 +250,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Ca
             {
                 return string.IsNullOrEmpty(CatalogItem?.IsEnabledTextId)
                     ? null
-                    : ((IBaseProductService)ServiceHelper.ProductService).GetIdText(CatalogItem.IsEnabledTextId, ServiceHelper.CultureService.CurrentCulture, false);
+                    : ServiceHelper.ProductService.GetIdText(CatalogItem.IsEnabledTextId, ServiceHelper.CultureService.CurrentCulture, false);
             }
         }
 

@@ -185,8 +185,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Devices.Global
 			if (migrationTargetChoice == null)
 				throw new MigrationException("No target choice found");
 			// Exactly one target must be selected; First() throws when none is.
-			var migrationTarget = migrationTargetChoice.Values.First(choice => choice.IsSelected).Id;
-			return migrationTarget;
+			return migrationTargetChoice.Values.First(choice => choice.IsSelected).Id;
 		}
 
 		private string GetSourceDeviceCpuName(Device sourceDevice)

@@ -51,8 +51,7 @@ namespace Cyravex.SelectionTool.Program.Modules.Projects.Views.Converters
 
 				var description = $"{newText} / {pasteText}";
 
-				var model = new GhostItemViewModel(description);
-				return model;
+				return new GhostItemViewModel(description);
 			}
 			catch (Exception ex)
 			{

@@ -165,8 +165,7 @@ namespace Cyravex.Windows.Controls.NumericUpDown {
             // precision is applied.
             var clampedValue = Clamp(value);
             // Rounds with the range's precision; for example 3.14159 with 2 places becomes 3.14.
-            var precise = Math.Round(clampedValue, range.DecimalPlaces);
-            return precise;
+            return Math.Round(clampedValue, range.DecimalPlaces);
         }
 
         /// <summary>

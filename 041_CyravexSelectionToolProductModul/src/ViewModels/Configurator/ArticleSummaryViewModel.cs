@@ -256,8 +256,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
 			{
 				return null;
 			}
-			SummaryItemViewModel item = ItemSummaries.FirstOrDefault(vm => ServiceHelper.SolutionGraph.GetSlot(vm.Article) == selectedSlot);
-			return item;
+			return ItemSummaries.FirstOrDefault(vm => ServiceHelper.SolutionGraph.GetSlot(vm.Article) == selectedSlot);
 		}
 
 		private void MarkRacks()

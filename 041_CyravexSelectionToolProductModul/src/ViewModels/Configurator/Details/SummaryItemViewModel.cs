@@ -94,8 +94,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
                 // An unnamed rack falls back to the product text for its Mlfb in the current
                 // culture.
                 if (!string.IsNullOrEmpty(parent.Name)) return parent.Name;
-                var rackText = ServiceHelper.ProductService.GetArticleText(parent.Mlfb, ServiceHelper.CultureService.CurrentCulture, null);
-                return rackText;
+                return ServiceHelper.ProductService.GetArticleText(parent.Mlfb, ServiceHelper.CultureService.CurrentCulture, null);
             }
         }
 
@@ -185,8 +184,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
                 case IdentifiableTypes.Module:
                     var slot = ServiceHelper.SolutionGraph.GetSlot(Article);
                     if (null == slot) return false;
-                    var support = ServiceHelper.AccessoryTypeService.HasAccessoriesType(ServiceHelper.SolutionGraph, Mlfb, slot);
-                    return support;
+                    return ServiceHelper.AccessoryTypeService.HasAccessoriesType(ServiceHelper.SolutionGraph, Mlfb, slot);
                 default:
                     return false;
             }

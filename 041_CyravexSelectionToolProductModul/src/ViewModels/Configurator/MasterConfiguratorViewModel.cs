@@ -266,8 +266,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
             // device.
             if (filteredEntities.Count <= 0) return null;
             
-            var newCollection = new List<IEnumerable<object>>(filteredEntities);
-            return newCollection;
+            return new List<IEnumerable<object>>(filteredEntities);
         }
 
         /// <summary>

@@ -528,8 +528,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
 
       // Searches each rack's slots at every depth, so a sub slot maps to the rack that holds its
       // root slot. Returns null if no rack contains the slot.
-      var areaViewModel = Racks.Select(rackArea => new { rackArea, allSlots = GetAllSlotViewModel(rackArea.Slots) }).Where(a => a.allSlots.Contains(slotArea)).Select(a => a.rackArea).FirstOrDefault();
-      return areaViewModel;
+      return Racks.Select(rackArea => new { rackArea, allSlots = GetAllSlotViewModel(rackArea.Slots) }).Where(a => a.allSlots.Contains(slotArea)).Select(a => a.rackArea).FirstOrDefault();
     }
 
     /// <summary>

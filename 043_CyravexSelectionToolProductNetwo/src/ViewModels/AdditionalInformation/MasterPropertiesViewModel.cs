@@ -187,8 +187,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
             if (identifiable == null || !ConfiguratorCore.SolutionGraph.ExistsIdentifiable(identifiable))
                 return null;
 
-            var resultViewModel = ConfiguratorCore.CreatePropertiesViewModel(ConfiguratorCore, selectedElement);
-            return resultViewModel;
+            return ConfiguratorCore.CreatePropertiesViewModel(ConfiguratorCore, selectedElement);
         }
 
         private void UpdateMasterPropertiesAysnc(IEnumerable<object> objects)

@@ -113,8 +113,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
             {
                 // The group name is added in brackets only when the device has a parent with a
                 // name, for example "PS1 (Cabinet A)".
-                var deviceName = string.IsNullOrEmpty(DeviceGroupName) ? Device.Name : $"{Device.Name} ({DeviceGroupName})";
-                return deviceName;
+                return string.IsNullOrEmpty(DeviceGroupName) ? Device.Name : $"{Device.Name} ({DeviceGroupName})";
             }
         }
 

@@ -19,13 +19,13 @@ namespace Cyravex.Windows.Controls.TextBlock
         /// <summary>
         /// Last accepted text of the octet being edited, used as the rollback value.
         /// </summary>
-        private                                  string   _tmp;
+        private                                  string   _lastAcceptedText;
 
         public Ipv4TextBox()
         {
             InitializeComponent();
 
-            _tmp = string.Empty;
+            _lastAcceptedText = string.Empty;
         }
 
         [Browsable(false)]
@@ -94,7 +94,7 @@ namespace Cyravex.Windows.Controls.TextBlock
             {
                 // Remember the text on entry so TextChanged can roll back to it when an edit is
                 // rejected.
-                _tmp = tb.Text;
+                _lastAcceptedText = tb.Text;
                 //select all in octet field
                 tb.SelectAll();
             }
@@ -192,15 +192,15 @@ namespace Cyravex.Windows.Controls.TextBlock
         {
             // Every typed character must be a digit; the byte parse below also rejects a single
             // composition worth more than 255.
-            bool nonNumber = e.Text.Aggregate(true, (current, t) => current & char.IsDigit(t));
+            bool isNumber = e.Text.Aggregate(true, (current, t) => current & char.IsDigit(t));
 
             byte result;
             if (!byte.TryParse(e.Text, out result))
             {
-                nonNumber = false;
+                isNumber = false;
             }
 
-            if (!nonNumber)
+            if (!isNumber)
             {
                 e.Handled = true;
             }
@@ -215,22 +215,22 @@ namespace Cyravex.Windows.Controls.TextBlock
             // fills it with "0".
             if (string.IsNullOrEmpty(tb.Text))
             {
-                _tmp = tb.Text;
+                _lastAcceptedText = tb.Text;
                 return;
             }
-            bool nonNumber = tb.Text.Aggregate(true, (current, t) => current & char.IsDigit(t));
+            bool isNumber = tb.Text.Aggregate(true, (current, t) => current & char.IsDigit(t));
 
             byte result;
             // TryParse into a byte bounds each octet to 0..255, so "256" fails even though it is
-            // all digits; a rejected edit restores the last accepted text kept in _tmp.
-            if (!byte.TryParse(tb.Text, out result) || !nonNumber)
+            // all digits; a rejected edit restores the last accepted text kept in _lastAcceptedText.
+            if (!byte.TryParse(tb.Text, out result) || !isNumber)
             {
-                tb.Text = _tmp;
+                tb.Text = _lastAcceptedText;
                 tb.CaretIndex = tb.Text.Length;
             }
             else
             {
-                _tmp = tb.Text;
+                _lastAcceptedText = tb.Text;
 
                 // Three digits in the field means the octet is complete, so focus jumps to the
                 // next field, or after the last one the address is committed.

@@ -274,7 +274,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
         /// Only a Saved close with a main article updates the item; any other outcome leaves the
         /// selection unchanged, though the address space is still recalculated.
         /// </summary>
-        private void OnPopupClosed(PopupCloseStates popupCloseState, object arg2) {
+        private void OnPopupClosed(PopupCloseStates popupCloseState, object additionalInfos) {
             if (popupCloseState == PopupCloseStates.Saved || popupCloseState == PopupCloseStates.Ok) {
                 var ioLinkPopup = PopupArea as IoLinkChooserPopupViewModel;
                 var chosenMlfb = ioLinkPopup?.Result.MainArticleMlfb;
@@ -296,7 +296,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
             PopupArea = null;
         }
 
-        private void OnSelfClosed(PopupTypes arg1, object arg2) {
+        private void OnSelfClosed(PopupTypes popupType, object additionalInfos) {
             ClosedNormally = true;
         }
 

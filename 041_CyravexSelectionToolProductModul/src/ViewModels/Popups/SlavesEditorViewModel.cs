@@ -345,7 +345,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
             RefreshCommand();
         }
 
-        private void OnSelfClosed(PopupTypes arg1, object arg2)
+        private void OnSelfClosed(PopupTypes popupType, object additionalInfos)
         {
             ClosedNormally = true;
         }

@@ -35,7 +35,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
             }
         }
 
-        private void OnInnerPopupClosed(PopupCloseStates arg1, object arg2) {
+        private void OnInnerPopupClosed(PopupCloseStates closeState, object additionalInfos) {
             // The area is cleared before the popup closes; the handler stays attached until the
             // next Reset.
             SmartFilterArea = null;

@@ -40,12 +40,12 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
         /// async void because it is an event handler; an exception from the awaited task is not
         /// seen by the caller.
         /// </summary>
-        private async void OnInnerPopupClosed(PopupCloseStates arg1, object arg2) {
+        private async void OnInnerPopupClosed(PopupCloseStates closeState, object additionalInfos) {
             // The close command may be unset; then the popup only stays open.
-            Task t = ClosePopupCommand?.Execute(null);
+            Task closeTask = ClosePopupCommand?.Execute(null);
 
-            if (null != t) {
-                await t;
+            if (null != closeTask) {
+                await closeTask;
             }
         }
 

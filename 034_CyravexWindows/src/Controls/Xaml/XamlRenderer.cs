@@ -291,7 +291,7 @@ namespace Cyravex.Windows.Controls.Xaml
             DrawActions.Add(drawObject);
         }
 
-        private FormattedText CreateFormattetText(Dictionary<string, string> drawingParameter, string content, double endX, double endY, out Geometry geo1)
+        private FormattedText CreateFormattetText(Dictionary<string, string> drawingParameter, string content, double endX, double endY, out Geometry textGeometry)
         {
             // FontFamily
             var fontFamily = drawingParameter.GetKeyValue(AttributeKeys.FontFamily);
@@ -324,7 +324,7 @@ namespace Cyravex.Windows.Controls.Xaml
 
             // The geometry is built at the origin only so its bounds can be used to offset the
             // label.
-            geo1 = formattedText.BuildGeometry(new Point(0, 0));
+            textGeometry = formattedText.BuildGeometry(new Point(0, 0));
             return formattedText;
         }
 
@@ -401,8 +401,8 @@ namespace Cyravex.Windows.Controls.Xaml
             var drawingParameter = ReadAttributeNamesAndValues(currentElement, parentElement, xamlContentCustomizeProperties);
             var content = drawingParameter.GetKeyValue(AttributeKeys.Content);
             
-            Geometry geo1;
-            var formattedText = CreateFormattetText(drawingParameter, content, XamlRendererConverters.ConvertStringInDouble(drawingParameter.GetKeyValue(AttributeKeys.Width)), XamlRendererConverters.ConvertStringInDouble(drawingParameter.GetKeyValue(AttributeKeys.Height)), out geo1);
+            Geometry textGeometry;
+            var formattedText = CreateFormattetText(drawingParameter, content, XamlRendererConverters.ConvertStringInDouble(drawingParameter.GetKeyValue(AttributeKeys.Width)), XamlRendererConverters.ConvertStringInDouble(drawingParameter.GetKeyValue(AttributeKeys.Height)), out textGeometry);
 
             
             RotateTransform rot = null;
@@ -422,8 +422,8 @@ namespace Cyravex.Windows.Controls.Xaml
 
             var drawObject = new DrawText
             {
-                CanvasLeft = XamlRendererConverters.ConvertStringInDouble(drawingParameter.GetKeyValue(AttributeKeys.CanvasLeft))+ (geo1.Bounds.Left<0? geo1.Bounds.Left*-1:geo1.Bounds.Left),
-                CanvasTop = XamlRendererConverters.ConvertStringInDouble(drawingParameter.GetKeyValue(AttributeKeys.CanvasTop))+ (geo1.Bounds.Top<0? geo1.Bounds.Top*-1:geo1.Bounds.Top),
+                CanvasLeft = XamlRendererConverters.ConvertStringInDouble(drawingParameter.GetKeyValue(AttributeKeys.CanvasLeft))+ (textGeometry.Bounds.Left<0? textGeometry.Bounds.Left*-1:textGeometry.Bounds.Left),
+                CanvasTop = XamlRendererConverters.ConvertStringInDouble(drawingParameter.GetKeyValue(AttributeKeys.CanvasTop))+ (textGeometry.Bounds.Top<0? textGeometry.Bounds.Top*-1:textGeometry.Bounds.Top),
                 FormattedText = formattedText,
                 RotateTransform = rot
             };

@@ -189,10 +189,10 @@ namespace Cyravex.Windows.Controls.Icons
             {
                 // Exactly one url(#...) match is treated as a reference; an id absent from
                 // globalBrushes leaves the brush null.
-                var reg = Regex.Matches(value, "url\\(#(.*?)\\)");
-                if (reg.Count == 1)
+                var urlMatches = Regex.Matches(value, "url\\(#(.*?)\\)");
+                if (urlMatches.Count == 1)
                 {
-                    var id = reg[0].Groups[1].Value;
+                    var id = urlMatches[0].Groups[1].Value;
                     brush = globalBrushes.GetKeyValue(id);
                 } 
                 else

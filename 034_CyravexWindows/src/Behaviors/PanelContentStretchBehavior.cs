@@ -88,8 +88,8 @@ namespace Cyravex.Windows.Behaviors
             // child's own size.
             var childMaxWidth = panel.Children.OfType<FrameworkElement>().Max(child => child.ActualWidth);
 
-            var b = panel.GetValue(StretchByOverWidthProperty);
-            if (b == null || (bool) b == false)
+            var stretchByOverWidth = panel.GetValue(StretchByOverWidthProperty);
+            if (stretchByOverWidth == null || (bool) stretchByOverWidth == false)
                 return;
             // A zero widest child gives infinity or NaN. Neither is below 1, so the children are
             // reset to scale 1.

@@ -261,10 +261,10 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Dialogs
 
             var matchingCables = new List<string>();
 
-            foreach (var membertestCablemlfb in cableGroupMembers)
+            foreach (var cableMlfb in cableGroupMembers)
             {
                 var testingCablePlugsGroups =
-                    _configuratorCore.GroupService.GetGroupNames(membertestCablemlfb)
+                    _configuratorCore.GroupService.GetGroupNames(cableMlfb)
                         .ToList()
                         .Where(group => @group.ToUpper().StartsWith("PlugType".ToUpper()))
                         .ToList();
@@ -280,7 +280,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Dialogs
                 // entry through Distinct, so a cable with a single matching PlugType group fits.
                 if (testingCablePlugsGroups.SequenceEqual(specificCablePlugsGroups))
                 {
-                    matchingCables.Add(membertestCablemlfb);
+                    matchingCables.Add(cableMlfb);
                 }
             }
 

@@ -46,10 +46,10 @@ namespace Cyravex.Windows.Controls.GroupSortGridView.GridViewControls.CustomEdit
         /// </summary>
         protected void UpdateListViewItem(object newValue) {
             // Find corresponding DataField
-            foreach (var pI in from pI in _listViewItem.Content.GetType().GetProperties()
-                               where pI.Name.ToLower() == this.DisplayMemberBindingName.ToLower()
-                               select pI) {
-                pI.SetValue(_listViewItem.Content, newValue, null);
+            foreach (var propertyInfo in from propertyInfo in _listViewItem.Content.GetType().GetProperties()
+                               where propertyInfo.Name.ToLower() == this.DisplayMemberBindingName.ToLower()
+                               select propertyInfo) {
+                propertyInfo.SetValue(_listViewItem.Content, newValue, null);
             }
         }
 

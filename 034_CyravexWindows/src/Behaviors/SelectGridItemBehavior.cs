@@ -37,14 +37,14 @@ namespace Cyravex.Windows.Behaviors
             {
                 // Applied immediately, and then again on load by the handler added below.
                 PropertyChanged (sender as Selector);
-                var getSelector = sender as Selector;
+                var selector = sender as Selector;
 
 
-                if ( getSelector != null )
+                if ( selector != null )
                     {
                         // for now is the fix to wait on the comcboboxes load event
                         // on time binding
-                        getSelector.Loaded += OmLoaded;
+                        selector.Loaded += OmLoaded;
                     }
             }
 

@@ -27,13 +27,13 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails.Spec
                 case "InfeedSettingsPopup.Current1L":
                     return module.IsSuppliedBy1L ? module.Current1LText : null;
                 case "InfeedSettingsPopup.Infeed2L":
-                    return module.ShowInfeed2L ? (object)module.InfeedSelection : null;
+                    return module.ShowInfeed2L ? module.InfeedSelection : null;
                 case "InfeedSettingsPopup.Current2L":
-                    return module.ShowCurrent2L ? (object)module.LoadCurrent : null;
+                    return module.ShowCurrent2L ? module.LoadCurrent : null;
                 case "InfeedSettingsPopup.Sum2L":
                     // The sum appears only on a module whose infeed is selected, that is, on the
                     // head of a 2L segment.
-                    return module.InfeedSelection.Value ? (object)module.ModifiedLoadCurrentSum : null;
+                    return module.InfeedSelection.Value ? module.ModifiedLoadCurrentSum : null;
                 default:
                     return null;
             }

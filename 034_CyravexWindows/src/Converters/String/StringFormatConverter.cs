@@ -22,7 +22,7 @@ namespace Cyravex.Windows.Converters.String
 
             // Nulls and unset values are replaced in place by empty strings, so
             // placeholder indexes stay aligned with the bound values.
-            object[] validValues = values.Select(x => x == null || x == DependencyProperty.UnsetValue ? (object)string.Empty : x).ToArray();
+            object[] validValues = values.Select(x => x == null || x == DependencyProperty.UnsetValue ? string.Empty : x).ToArray();
 
             return string.Format(args, validValues);
         }

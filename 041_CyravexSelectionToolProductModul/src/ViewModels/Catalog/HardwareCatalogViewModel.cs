@@ -386,11 +386,9 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Ca
 				return false;
 			}
 
-			var hasAnySelectedSlotArticles = _core.SelectedSlots
+			return _core.SelectedSlots
 												  .Select(selectedSlot => SlotHelper.GetArticles(ServiceHelper.SolutionGraph, selectedSlot, false, false))
-												  .Any(hasArticle => hasArticle.Any());
-
-			return hasAnySelectedSlotArticles;
+												  .Any(articles => articles.Any());
 		}
 
 		private void OnCreateArticleWithMultiplier(string articleMlfb, bool withMultiplier)

@@ -65,8 +65,8 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Printing
             foreach (var rack in racks)
             {
                 // Empty slots are dropped here, so they never appear in the pin assignment table.
-                var hasModuleSlots = RackHelper.GetSlots(ServiceHelper.SolutionGraph, rack).Where(slot => SlotHelper.HasModule(ServiceHelper.SolutionGraph, slot));
-                var mlfbAccessoryRelations = CreateMlfbAccessoryRelations(hasModuleSlots);
+                var slotsWithModule = RackHelper.GetSlots(ServiceHelper.SolutionGraph, rack).Where(slot => SlotHelper.HasModule(ServiceHelper.SolutionGraph, slot));
+                var mlfbAccessoryRelations = CreateMlfbAccessoryRelations(slotsWithModule);
                 var pinAssignments = PinAssignmentHelper.CreatePinAssignmentsWithSlots(mlfbAccessoryRelations);
                 // Item1 is the module number, Item2 the accessory number, Item3 the slot name;
                 // Item4 is passed through from the helper as it stands.

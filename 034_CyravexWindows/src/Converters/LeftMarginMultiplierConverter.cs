@@ -18,10 +18,9 @@ namespace Cyravex.Windows.Converters
         {
             TreeViewItem item = value as TreeViewItem;
             // Anything other than a TreeViewItem gets no indentation.
-            Thickness returnValue = item == null
+            return item == null
                                         ? new Thickness(0)
                                         : new Thickness(Length*item.GetDepth(), 0, 0, 0);
-            return returnValue;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -229,9 +229,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
 			{
 				return Enumerable.Empty<SummaryItemViewModel>().ToList();
 			}
-			List<SummaryItemViewModel> flattenedSummaries = rootSummaries.SelectMany(GetFlattenedSummary).ToList();
-
-			return flattenedSummaries;
+			return rootSummaries.SelectMany(GetFlattenedSummary).ToList();
 		}
 
 		/// <summary>

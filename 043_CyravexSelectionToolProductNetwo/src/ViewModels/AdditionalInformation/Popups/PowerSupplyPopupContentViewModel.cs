@@ -536,9 +536,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
             var project = solutionGraph.GetProject(Device);
 
             string name = GetUnadjustedDeviceName(mlfb, deviceTypeId);
-            var result = BusinessCommandHelper.AdjustDeviceName(solutionGraph, project, name, "");
-
-            return result;
+            return BusinessCommandHelper.AdjustDeviceName(solutionGraph, project, name, "");
         }
 
         /// <summary>

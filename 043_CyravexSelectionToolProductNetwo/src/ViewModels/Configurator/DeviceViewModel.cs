@@ -323,9 +323,8 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
             // The supply interface is taken from the power supply article that belongs to this
             // device. It is null when that article has no 24 V interface.
             var article = Dc24VoltNetworkHelper.GetPowerSupplyArticle(Device, ConfiguratorCore.SolutionGraph);
-            var dc24Volt = ConfiguratorCore.SolutionGraph.GetNetworkInterfaces(article).
+            return ConfiguratorCore.SolutionGraph.GetNetworkInterfaces(article).
             FirstOrDefault(ni => ni.NetworkType == NetworkTypes.Dc24Volt);
-            return dc24Volt;
         }
 
         public override object GetNetworkComponent()

@@ -218,7 +218,7 @@ namespace Cyravex.Windows.Behaviors {
 
             // Only the first entry recorded for this element is removed. Each load adds one entry
             // and each unload removes one.
-            var item = ElementEventDelegate.FirstOrDefault(item1 => item1.Item1 == frameworkElemen);
+            var item = ElementEventDelegate.FirstOrDefault(entry => entry.Item1 == frameworkElemen);
             if (item == null) {
                 return;
             }

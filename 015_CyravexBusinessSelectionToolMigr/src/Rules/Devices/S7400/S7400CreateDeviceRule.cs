@@ -21,7 +21,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Devices.S7400
 			}
 
 			var migrationSource = FactLocator.Resolve<MigrationSourceFact>( this ).First();
-			var hasS7x00        = migrationSource.Devices.Any( device => device.DeviceTypeId == "S7_400" );
+			var hasS7400        = migrationSource.Devices.Any( device => device.DeviceTypeId == "S7_400" );
 
 			// Assumes the option group fact exists. A null fact would throw on the next line.
 			OptionGroupsFact someOptionGroupFact = FactLocator.Resolve<OptionGroupsFact>( this ).FirstOrDefault();
@@ -31,7 +31,7 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Devices.S7400
 			// GetWhenResultObjects.
 			WhenResults.Add( new RuleConstraint( someOptionGroupFact, this ) );
 
-			if ( hasS7x00 && ( null != migrationTargetChoice ) )
+			if ( hasS7400 && ( null != migrationTargetChoice ) )
 			{
 				// Fires only when at least one target is selected, which keeps FirstOrDefault in
 				// Then from returning null.

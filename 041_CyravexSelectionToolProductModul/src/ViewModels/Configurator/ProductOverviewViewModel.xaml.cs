@@ -1152,12 +1152,12 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
         _internalSelectedItems.ForEach(item => item.IsSelected = false);
         _internalSelectedItems = new List<SelectableViewModelBase>();
 
-        int arm1 = Racks.IndexOf(lastSelectedItem);
-        int arm2 = Racks.IndexOf(selectedItem);
+        int lastSelectedIndex = Racks.IndexOf(lastSelectedItem);
+        int selectedIndex = Racks.IndexOf(selectedItem);
 
-        if (arm1 < arm2)
+        if (lastSelectedIndex < selectedIndex)
         {
-          for (int i = arm1; i <= arm2; i++)
+          for (int i = lastSelectedIndex; i <= selectedIndex; i++)
           {
             Racks[i].IsSelected = true;
             _internalSelectedItems.Add(Racks[i]);
@@ -1165,7 +1165,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
         }
         else
         {
-          for (int i = arm1; i >= arm2; i--)
+          for (int i = lastSelectedIndex; i >= selectedIndex; i--)
           {
             Racks[i].IsSelected = true;
             _internalSelectedItems.Add(Racks[i]);
@@ -1217,19 +1217,19 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
         // nesting levels. Hidden slots are skipped in both directions.
         var allSlots = GetAllSlotViewModel().ToList();
 
-        int arm1 = GetSlotAreaIndex(allSlots, lastSelectedItem);
-        int arm2 = GetSlotAreaIndex(allSlots, selectedItem);
+        int lastSelectedIndex = GetSlotAreaIndex(allSlots, lastSelectedItem);
+        int selectedIndex = GetSlotAreaIndex(allSlots, selectedItem);
 
         // An anchor whose slot is no longer shown (its rack was removed) selects the clicked slot
         // alone.
-        if (arm1 < 0)
+        if (lastSelectedIndex < 0)
         {
-          arm1 = arm2;
+          lastSelectedIndex = selectedIndex;
         }
 
-        if (arm1 < arm2)
+        if (lastSelectedIndex < selectedIndex)
         {
-          for (int i = arm1; i <= arm2; i++)
+          for (int i = lastSelectedIndex; i <= selectedIndex; i++)
           {
             if (!allSlots[i].SlotVisibility)
             {
@@ -1242,7 +1242,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Co
         }
         else
         {
-          for (int i = arm1; i >= arm2; i--)
+          for (int i = lastSelectedIndex; i >= selectedIndex; i--)
           {
             if (!allSlots[i].SlotVisibility)
             {

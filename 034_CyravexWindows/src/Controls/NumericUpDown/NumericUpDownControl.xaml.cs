@@ -577,12 +577,12 @@ namespace Cyravex.Windows.Controls.NumericUpDown
 						// Example: with DecimalPlaces 2 and a minimum of 1.234,
 						// Math.Ceiling(123.4) / 100 gives 1.24, so the rounded value still lies at
 						// or above the minimum.
-						var tmpDecimalPlaces = Math.Pow(10, DecimalPlaces);
-						var tmpTempValue =
+						var decimalScale = Math.Pow(10, DecimalPlaces);
+						var roundedValue =
 							Math.Ceiling(Convert.ToDouble(MinNummericValue, CultureInfo.InvariantCulture) *
-										 tmpDecimalPlaces) /
-							tmpDecimalPlaces;
-						tempMinNumericValue = tmpTempValue.ToString(CultureInfo.InvariantCulture);
+										 decimalScale) /
+							decimalScale;
+						tempMinNumericValue = roundedValue.ToString(CultureInfo.InvariantCulture);
 					}
 
 					// Setting Text runs this handler again with the clamped text, which is inside
@@ -603,15 +603,15 @@ namespace Cyravex.Windows.Controls.NumericUpDown
 					// CheckNumberDecimalPlaces accepts and stays below the maximum.
 					if (DecimalPlaces >= 0)
 					{
-						var tmpDecimalPlaces = Math.Pow(10, DecimalPlaces);
-						var tmpTempValue = Math.Floor(
+						var decimalScale = Math.Pow(10, DecimalPlaces);
+						var roundedValue = Math.Floor(
 												Convert.ToDouble(
 													MaxNummericValue,
 													CultureInfo.InvariantCulture) *
-												tmpDecimalPlaces) /
-										tmpDecimalPlaces;
+												decimalScale) /
+										decimalScale;
 						tempMaxNumericValue =
-							tmpTempValue.ToString(CultureInfo.InvariantCulture);
+							roundedValue.ToString(CultureInfo.InvariantCulture);
 					}
 
 					e.Handled = true;

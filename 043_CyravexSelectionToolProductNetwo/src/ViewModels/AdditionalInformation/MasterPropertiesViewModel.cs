@@ -104,11 +104,11 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
         /// </summary>
         public IEnumerable<IEnumerable<object>> NotificationFilter(object subject, object args)
         {
-            var tuple = subject as IEnumerable<IEnumerable<object>>;
-            if (tuple != null)
+            var collection = subject as IEnumerable<IEnumerable<object>>;
+            if (collection != null)
             {
                 var interestedGraphElements = new List<IEnumerable<object>>();
-                foreach (var currentItem in tuple)
+                foreach (var currentItem in collection)
                 {
                     var current = currentItem.ToList();
                     // current[0] throws on an empty entry, so every entry is expected to hold at

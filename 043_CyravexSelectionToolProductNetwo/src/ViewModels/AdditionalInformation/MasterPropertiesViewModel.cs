@@ -228,9 +228,9 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
         {
             if (!(sender is IEnumerable<IEnumerable<object>>))
                 return;
-            var tuple = sender as IEnumerable<IEnumerable<object>>;
+            var collection = sender as IEnumerable<IEnumerable<object>>;
             var objects = new List<object>();
-            foreach (var currentItem in tuple)
+            foreach (var currentItem in collection)
             {
                 var current = currentItem.First();
                 if (current is Device || current is Network || current is NetworkInterface || current is ITransmissionMedium || current is Port || current is Connection)

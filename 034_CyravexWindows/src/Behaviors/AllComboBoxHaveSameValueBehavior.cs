@@ -62,9 +62,9 @@ namespace Cyravex.Windows.Behaviors
 
             if ((bool)comboBox.GetValue(CheckStatePropertyProperty))
             {
-                var list = comboBox.GetValue(ListBoxProperty) as ListBox;
+                var listBox = comboBox.GetValue(ListBoxProperty) as ListBox;
 
-                if (list != null && list.Items.Count > 0 && list.Items[0] != comboBox.DataContext)
+                if (listBox != null && listBox.Items.Count > 0 && listBox.Items[0] != comboBox.DataContext)
                     comboBox.IsEnabled = false;
             }
             else

@@ -48,10 +48,10 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
                 return;
             }
 
-            Task t = ClosePopupCommand?.Execute(mlfb);
+            Task closeTask = ClosePopupCommand?.Execute(mlfb);
 
-            if (null != t) {
-                await t;
+            if (null != closeTask) {
+                await closeTask;
             }
         }
 

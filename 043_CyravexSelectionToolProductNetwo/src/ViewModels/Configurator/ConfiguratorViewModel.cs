@@ -454,7 +454,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
                 case CoordinateAxes.X:
                     // The device's X, plus a fixed offset of 20, plus the component's X within the
                     // device; for example a device at X 100 with an interface at X 15 gives 135.
-                    return deviceViewModel.X + 20 + networkComponentViewModel.X;
+                    return deviceViewModel.X + LayoutConstants.Device.Margin.Left + networkComponentViewModel.X;
                 case CoordinateAxes.Y:
                     // Interfaces whose network type is in LogicalPhysicalTypes are placed 29.5
                     // lower; for example a device at Y 200 with such an interface at Y 10 gives
@@ -462,9 +462,9 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
                     var yPositionCorrection = (networkComponent is NetworkInterface) &&
                                               NetworkTypes.LogicalPhysicalTypes.Contains(
                                                   (networkComponent as NetworkInterface).NetworkType)
-                        ? 29.5
+                        ? LayoutConstants.Device.Margin.TopExtraForLogicalNetworkView
                         : 0.0;
-                    return deviceViewModel.Y + 35 + yPositionCorrection + networkComponentViewModel.Y;
+                    return deviceViewModel.Y + LayoutConstants.Device.Margin.Top + yPositionCorrection + networkComponentViewModel.Y;
                 default:
                     return 0.0;
             }

@@ -861,13 +861,13 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
             // here after the type checks above.
             if (obj is Port)
             {
-                var networkInterface = obj as Port;
-                if (null == networkInterface.Connector)
+                var port = obj as Port;
+                if (null == port.Connector)
                 {
                     return;
                 }
                 var transmissionMediums =
-                    _configuratorCore.SolutionGraph.GetTransmissionMediums(networkInterface.Connector).ToList();
+                    _configuratorCore.SolutionGraph.GetTransmissionMediums(port.Connector).ToList();
                 if (!transmissionMediums.Any())
                 {
                     return;

@@ -49,11 +49,11 @@ namespace Cyravex.SelectionTool.Program.Modules.DeviceImport
             if (state == null || state.AppModule != "DeviceImportModule") return;
 
             _lastDialogState = state;
-            var floatings = ServiceLocator.Current.GetInstance<ISolutionGraph>();
+            var currentSolutionGraph = ServiceLocator.Current.GetInstance<ISolutionGraph>();
             // This is null when the state carries no ISolutionGraph as additional information.
-            var moreAppearances = state.AdditionalInformation as ISolutionGraph;
+            var importedSolutionGraph = state.AdditionalInformation as ISolutionGraph;
 
-            _deviceImportViewModel = new MasterViewModel(floatings, moreAppearances, _stateMachineClientBusiness, _statisticsService);
+            _deviceImportViewModel = new MasterViewModel(currentSolutionGraph, importedSolutionGraph, _stateMachineClientBusiness, _statisticsService);
             // Refreshed before the handler is attached, so changes made during the refresh are not
             // handled as a close.
             _deviceImportViewModel.Refresh();

@@ -92,10 +92,10 @@ namespace Cyravex.Business.SelectionTool.Migration.Rules.Postprocessing
             // Only the first device of the first project is inspected. First throws if the graph
             // has no project.
             Device migratedDevice = solutionGraph.GetDevices(solutionGraph.GetProjects(solutionGraph.GetSolution()).First()).FirstOrDefault();
-            Article companion = solutionGraph.GetArticlesPluggedInRacks(migratedDevice).FirstOrDefault(
+            Article interfaceModule = solutionGraph.GetArticlesPluggedInRacks(migratedDevice).FirstOrDefault(
                 art => ProductService.IsMemberOfArticleGroup(art.Mlfb, "Interfacemodule"));
 
-            return null != companion && ProductService.IsMemberOfArticleGroup(companion.Mlfb, "Profinet");
+            return null != interfaceModule && ProductService.IsMemberOfArticleGroup(interfaceModule.Mlfb, "Profinet");
         }
 
         private static void InsertReplacementAccessory(ISolutionGraph migratedSolutionGraph, Article article, Module currentModule)

@@ -343,7 +343,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
             if (obj is NetworkInterface)
             {
                 var networkInterface = obj as NetworkInterface;
-                return GetAbsoluteYPosition(networkInterface, CoordinateAxes.X);
+                return GetAbsolutePosition(networkInterface, CoordinateAxes.X);
             }
             if (obj is IConnector)
             {
@@ -353,12 +353,12 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
                 {
                     throw new NetworkConfiguratorException("no first level port found.");
                 }
-                return GetAbsoluteYPosition(port, CoordinateAxes.X);
+                return GetAbsolutePosition(port, CoordinateAxes.X);
             }
             if (obj is Port)
             {
                 var port = obj as Port;
-                return GetAbsoluteYPosition(port, CoordinateAxes.X);
+                return GetAbsolutePosition(port, CoordinateAxes.X);
             }
             return 0.0;
         }
@@ -373,7 +373,7 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
             if (obj is NetworkInterface)
             {
                 var networkInterface = obj as NetworkInterface;
-                return GetAbsoluteYPosition(networkInterface, CoordinateAxes.Y);
+                return GetAbsolutePosition(networkInterface, CoordinateAxes.Y);
             }
             if (obj is Network)
             {
@@ -395,12 +395,12 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
                 {
                     throw new NetworkConfiguratorException("no first level port found.");
                 }
-                return GetAbsoluteYPosition(port, CoordinateAxes.Y);
+                return GetAbsolutePosition(port, CoordinateAxes.Y);
             }
             if (obj is Port)
             {
                 var port = obj as Port;
-                return GetAbsoluteYPosition(port, CoordinateAxes.Y);
+                return GetAbsolutePosition(port, CoordinateAxes.Y);
             }
             if (obj is Device)
             {
@@ -412,11 +412,11 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Configura
         }
 
         /// <summary>
-        /// Despite the name, this returns either the X or the Y canvas coordinate of an interface
+        /// Returns either the X or the Y canvas coordinate of an interface
         /// or port, chosen by coordinateAxis. It returns 0.0 when no placed device owns the
         /// element.
         /// </summary>
-        private double GetAbsoluteYPosition(GraphElement networkComponent, CoordinateAxes coordinateAxis)
+        private double GetAbsolutePosition(GraphElement networkComponent, CoordinateAxes coordinateAxis)
         {
             if (null == networkComponent)
             {

@@ -211,10 +211,10 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
         }
 
         /// <summary>
-        /// Despite the name this runs synchronously, calling the product service once per article
+        /// Runs synchronously, calling the product service once per article
         /// for its text. Until it has run, a search filters a null set and yields no results.
         /// </summary>
-        private void PreloadSearchSetAsync()
+        private void PreloadSearchSet()
         {
             if (string.IsNullOrEmpty(_currentDevice?.DeviceTypeId))
             {
@@ -264,7 +264,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
                 return;
             }
 
-            PreloadSearchSetAsync();
+            PreloadSearchSet();
         }
 
         internal override void RefreshCommand()

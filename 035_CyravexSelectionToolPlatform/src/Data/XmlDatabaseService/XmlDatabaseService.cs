@@ -300,7 +300,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlDatabaseService
     throw new XmlDatabaseServiceException("catalog position of parent element is null or empty");
    }
 
-   int num = position.Count((char item) => item == '.') + 1;
+   int childDotCount = position.Count((char item) => item == '.') + 1;
    // The trailing dot keeps "3.10" from matching a parent at "3.1".
    string searchPosition = position + ".";
 
@@ -311,7 +311,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlDatabaseService
      continue;
     }
 
-    if (catalogItem.CatalogPosition.Count((char item) => item == '.') == num)
+    if (catalogItem.CatalogPosition.Count((char item) => item == '.') == childDotCount)
     {
      list.Add(CreateCatalogItem(catalogItem, culture, parentCatalogItem));
     }
@@ -484,9 +484,9 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlDatabaseService
     return ValueWithUnit.CreateNull(Unit.ParseName(value));
    }
 
-   if (includeTechnicalData && _generalCacheGroup.TechnicalValueUnitsCache.Cache.TryGetValue(propertyKey, out var value2))
+   if (includeTechnicalData && _generalCacheGroup.TechnicalValueUnitsCache.Cache.TryGetValue(propertyKey, out var technicalValueUnit))
    {
-    return ValueWithUnit.CreateNull(Unit.ParseName(value2));
+    return ValueWithUnit.CreateNull(Unit.ParseName(technicalValueUnit));
    }
 
    throw new XmlDatabaseServiceException(string.Format("Unit for PropertyKey {0} could not be found.", propertyKey));
@@ -733,19 +733,19 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlDatabaseService
     return new List<NetworkInterface>();
    }
 
-   var list = new List<Schemas.NetworkPortsNetworkPort>();
-   IList<Schemas.NetworkInterfacesNetworkInterface> list2 = _generalCacheGroup.NetworkInterfacesByMlfbCache.Cache[articleMlfb];
-   foreach (Schemas.NetworkInterfacesNetworkInterface networkInterface in list2)
+   var networkPorts = new List<Schemas.NetworkPortsNetworkPort>();
+   IList<Schemas.NetworkInterfacesNetworkInterface> networkInterfaces = _generalCacheGroup.NetworkInterfacesByMlfbCache.Cache[articleMlfb];
+   foreach (Schemas.NetworkInterfacesNetworkInterface networkInterface in networkInterfaces)
    {
     if (_generalCacheGroup.NetworkPortsByIdCache.Cache.ContainsKey(networkInterface.NetworkInterfaceId))
     {
-     list.AddRange(_generalCacheGroup.NetworkPortsByIdCache.Cache[networkInterface.NetworkInterfaceId]);
+     networkPorts.AddRange(_generalCacheGroup.NetworkPortsByIdCache.Cache[networkInterface.NetworkInterfaceId]);
     }
    }
 
    // Group join: every interface appears once, including those without ports.
-   var interfacePortsGroups = from ni in list2
-    join networkPort in list on ni.NetworkInterfaceId equals networkPort.NetworkInterfacesId into interfacePortsGroup
+   var interfacePortsGroups = from ni in networkInterfaces
+    join networkPort in networkPorts on ni.NetworkInterfaceId equals networkPort.NetworkInterfacesId into interfacePortsGroup
     select new { NetworkInterface = ni, NetworkPorts = interfacePortsGroup, IsVirtual = ni.VirtualInterface };
 
    var result = new List<NetworkInterface>();
@@ -840,19 +840,19 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlDatabaseService
    }
 
    // Technical values follow the plain properties, so a key can appear twice in the result.
-   IEnumerable<Tuple<string, ValueWithUnit>> second = value.Select((PropertyValueObject p) => Tuple.Create(p.Key, p.Value));
+   IEnumerable<Tuple<string, ValueWithUnit>> propertyTuples = value.Select((PropertyValueObject p) => Tuple.Create(p.Key, p.Value));
    if (includeTechnicalData)
    {
-    if (!_generalCacheGroup.TechnicalValuesCache.Cache.TryGetValue(identifiable, out var value2))
+    if (!_generalCacheGroup.TechnicalValuesCache.Cache.TryGetValue(identifiable, out var technicalValues))
     {
-     value2 = new List<Schemas.TechnicalValuesTechnicalValue>();
+     technicalValues = new List<Schemas.TechnicalValuesTechnicalValue>();
     }
 
-    IEnumerable<Tuple<string, ValueWithUnit>> second2 = value2.Select((Schemas.TechnicalValuesTechnicalValue technicalValue) => Tuple.Create(technicalValue.PmdKey, CreateValueWithUnit(technicalValue)));
-    return second.Concat(second2);
+    IEnumerable<Tuple<string, ValueWithUnit>> technicalValueTuples = technicalValues.Select((Schemas.TechnicalValuesTechnicalValue technicalValue) => Tuple.Create(technicalValue.PmdKey, CreateValueWithUnit(technicalValue)));
+    return propertyTuples.Concat(technicalValueTuples);
    }
 
-   return second;
+   return propertyTuples;
   }
 
   public IEnumerable<ValueWithUnit> GetPropertiesValue(string id, string propertyKey)
@@ -888,12 +888,12 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlDatabaseService
     return Enumerable.Empty<ValueWithUnit>();
    }
 
-   if (!_generalCacheGroup.TechnicalValuesCache.Cache.TryGetValue(id, out var value2))
+   if (!_generalCacheGroup.TechnicalValuesCache.Cache.TryGetValue(id, out var technicalValues))
    {
     return Enumerable.Empty<ValueWithUnit>();
    }
 
-   return value2.Where((Schemas.TechnicalValuesTechnicalValue pv) => pv.PmdKey == propertyKey).Select(CreateValueWithUnit);
+   return technicalValues.Where((Schemas.TechnicalValuesTechnicalValue pv) => pv.PmdKey == propertyKey).Select(CreateValueWithUnit);
   }
 
   public Dictionary<string, string> GetRacksForMlfb(string mlfb, string deviceType)
@@ -906,22 +906,22 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlDatabaseService
 
    // Only the first rack info per slot id is used. A rack MLFB appearing under several slots keeps
    // the device type found first. An empty deviceType disables the filter.
-   foreach (int item2 in _generalCacheGroup.SlotAssignmentsByMlfbCache.Cache[mlfb])
+   foreach (int rackInfoId in _generalCacheGroup.SlotAssignmentsByMlfbCache.Cache[mlfb])
    {
-    if (_generalCacheGroup.RackInfosByIdCache.Cache.ContainsKey(item2))
+    if (_generalCacheGroup.RackInfosByIdCache.Cache.ContainsKey(rackInfoId))
     {
      // First() assumes every rack info list in the cache has at least one entry.
-     Schemas.RackInfosRackInfo rackInfosRackInfo = _generalCacheGroup.RackInfosByIdCache.Cache[item2].First();
+     Schemas.RackInfosRackInfo rackInfosRackInfo = _generalCacheGroup.RackInfosByIdCache.Cache[rackInfoId].First();
      string rackMlfb = rackInfosRackInfo.RackMlfb;
-     string deviceType2 = rackInfosRackInfo.DeviceType;
-     if (!string.IsNullOrEmpty(deviceType) && deviceType != deviceType2)
+     string rackDeviceType = rackInfosRackInfo.DeviceType;
+     if (!string.IsNullOrEmpty(deviceType) && deviceType != rackDeviceType)
      {
       continue;
      }
 
      if (!dictionary.ContainsKey(rackMlfb))
      {
-      dictionary.Add(rackMlfb, deviceType2);
+      dictionary.Add(rackMlfb, rackDeviceType);
      }
     }
    }
@@ -1380,18 +1380,18 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlDatabaseService
      orderby catalogItem.CatalogPosition
      select catalogItem;
     var list = new List<string>();
-    foreach (Catalogs item2 in orderedEnumerable)
+    foreach (Catalogs item in orderedEnumerable)
     {
-     if (item2.CatalogItemID.ToLower().Contains(text.ToLower()))
+     if (item.CatalogItemID.ToLower().Contains(text.ToLower()))
      {
-      list.Add(item2.CatalogPosition);
+      list.Add(item.CatalogPosition);
       continue;
      }
 
-     string textDirectly2 = GetTextDirectly(item2.CatalogItemID, culture);
-     if (!string.IsNullOrEmpty(textDirectly2) && textDirectly2.ToLower().Contains(text.ToLower()))
+     string textDirectly = GetTextDirectly(item.CatalogItemID, culture);
+     if (!string.IsNullOrEmpty(textDirectly) && textDirectly.ToLower().Contains(text.ToLower()))
      {
-      list.Add(item2.CatalogPosition);
+      list.Add(item.CatalogPosition);
      }
     }
 

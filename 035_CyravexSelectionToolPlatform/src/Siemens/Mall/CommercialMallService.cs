@@ -334,13 +334,13 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
 				}
 				return false;
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				// Any other failure also signs the user out. The Changing and Changed events
 				// bracket the state reset.
 				MallConnectionChanging?.Invoke();
-				string message2 = $"Internet connection is broken (URL: {_mallApiTestUrl} | User-Agent: {GetUserAgent()}). Look at inner exception.";
-				_logger.Warning(new Exception(message2, ex2), this);
+				string message = $"Internet connection is broken (URL: {_mallApiTestUrl} | User-Agent: {GetUserAgent()}). Look at inner exception.";
+				_logger.Warning(new Exception(message, ex), this);
 				_ssoCookies = null;
 				_isMember = false;
 				_username = string.Empty;
@@ -451,7 +451,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
 			{
 				RaiseProgessChanged(0, mlfbs.Length);
 				IDictionary<string, int> apiUrls = GetApiUrls(_language, mlfbs);
-				int num = 0;
+				int processedCount = 0;
 				// Batches run one after another. Progress moves by each batch's article count, for
 				// example 3 articles then 2 gives 3/5 and then 5/5.
 				foreach (KeyValuePair<string, int> item in from url in apiUrls
@@ -465,8 +465,8 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
 						break;
 					}
 					RequestData(item.Key);
-					num += item.Value;
-					RaiseProgessChanged(num, mlfbs.Length);
+					processedCount += item.Value;
+					RaiseProgessChanged(processedCount, mlfbs.Length);
 				}
 			}
 			catch (Exception innerException)
@@ -601,10 +601,10 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
 			{
 				return null;
 			}
-			string text = $"{MallApiUrl}language={language}";
+			string baseUrl = $"{MallApiUrl}language={language}";
 			Dictionary<string, int> dictionary = new Dictionary<string, int>();
-			int num = 0;
-			string text2 = text;
+			int batchArticleCount = 0;
+			string batchUrl = baseUrl;
 			// Empty or null entries are skipped, so they never take an index and never count
 			// toward a batch total.
 			foreach (string item in from mlfb in mlfbs
@@ -613,34 +613,34 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
 			{
 				// Every article adds its own indexed parameter, and the index restarts at 0 in
 				// each new URL, so each request carries articleNumbers[0..n-1].
-				string text3 = $"&articleNumbers[{num}]={System.Net.WebUtility.UrlEncode(item)}";
-				num++;
+				string articleParameter = $"&articleNumbers[{batchArticleCount}]={System.Net.WebUtility.UrlEncode(item)}";
+				batchArticleCount++;
 				// Batches are cut so each URL stays under 1100 characters. The article that does
-				// not fit opens the next batch, and the finished URL is stored with num - 1, the
+				// not fit opens the next batch, and the finished URL is stored with batchArticleCount - 1, the
 				// count before that article was added.
-				if (text2.Length + text3.Length < 1100)
+				if (batchUrl.Length + articleParameter.Length < MaxUrlLength)
 				{
-					text2 += text3;
+					batchUrl += articleParameter;
 				}
 				else
 				{
 					// Identical URLs collapse into one key, so a repeated batch is requested once
 					// and its count is kept only once.
-					if (!dictionary.ContainsKey(text2))
+					if (!dictionary.ContainsKey(batchUrl))
 					{
-						dictionary.Add(text2, num - 1);
+						dictionary.Add(batchUrl, batchArticleCount - 1);
 					}
-					num = 0;
-					text2 = text;
-					text2 += $"&articleNumbers[{num}]={System.Net.WebUtility.UrlEncode(item)}";
-					num++;
+					batchArticleCount = 0;
+					batchUrl = baseUrl;
+					batchUrl += $"&articleNumbers[{batchArticleCount}]={System.Net.WebUtility.UrlEncode(item)}";
+					batchArticleCount++;
 				}
 			}
 			// The last batch is always added, even when there are no articles, which yields the
 			// bare language URL with a count of 0.
-			if (!dictionary.ContainsKey(text2))
+			if (!dictionary.ContainsKey(batchUrl))
 			{
-				dictionary.Add(text2, num);
+				dictionary.Add(batchUrl, batchArticleCount);
 			}
 			return dictionary;
 		}
@@ -734,9 +734,9 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
 				{
 					return null;
 				}
-				CommercialData commercialData2 = CreateCommercialData(commercialData);
-				AddToCache(commercialData2);
-				return commercialData2;
+				CommercialData newCommercialData = CreateCommercialData(commercialData);
+				AddToCache(newCommercialData);
+				return newCommercialData;
 			}
 			catch (Exception ex)
 			{
@@ -807,21 +807,21 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
 
 		public IEnumerable<CommercialData> GetCommercialDatas(IEnumerable<string> mlfbs)
 		{
-			List<string> mlfbs2 = mlfbs.ToList();
-			if (!mlfbs2.Any())
+			List<string> mlfbList = mlfbs.ToList();
+			if (!mlfbList.Any())
 			{
 				return new List<CommercialData>();
 			}
-			RaiseProgessChanged(0, mlfbs2.Count);
+			RaiseProgessChanged(0, mlfbList.Count);
 			// Missing entries are fetched through the web API. The whole list then comes from the
 			// cache only when every number was found.
-			if (_ssoCookies != null && !AllCommercialDatasExistInCache(mlfbs2))
+			if (_ssoCookies != null && !AllCommercialDatasExistInCache(mlfbList))
 			{
-				CreateCommercialDataFromTokenSync(mlfbs2.ToArray());
+				CreateCommercialDataFromTokenSync(mlfbList.ToArray());
 			}
-			if (AllCommercialDatasExistInCache(mlfbs2))
+			if (AllCommercialDatasExistInCache(mlfbList))
 			{
-				return GetCommercialDatasFromCache(mlfbs2);
+				return GetCommercialDatasFromCache(mlfbList);
 			}
 			if (_service == null)
 			{
@@ -833,8 +833,8 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
 			}
 			try
 			{
-				string[] mlfbs3 = mlfbs2.ToArray();
-				CommercialDataType[] commercialDataList = _service.getCommercialDataList(mlfbs3);
+				string[] mlfbArray = mlfbList.ToArray();
+				CommercialDataType[] commercialDataList = _service.getCommercialDataList(mlfbArray);
 				if (commercialDataList == null)
 				{
 					return Enumerable.Empty<CommercialData>();
@@ -869,19 +869,19 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
 		/// </summary>
 		public void GetCommercialDatasAsync(IEnumerable<string> mlfbs, Action<IEnumerable<CommercialData>> callback, object context = null, CancellationToken? cancellationToken = null)
 		{
-			List<string> mlfbs2 = mlfbs.ToList();
-			if (!mlfbs2.Any())
+			List<string> mlfbList = mlfbs.ToList();
+			if (!mlfbList.Any())
 			{
 				return;
 			}
-			if (_ssoCookies != null && !AllCommercialDatasExistInCache(mlfbs2))
+			if (_ssoCookies != null && !AllCommercialDatasExistInCache(mlfbList))
 			{
-				CreateCommercialDatasFromTokenAsync(callback, mlfbs2);
+				CreateCommercialDatasFromTokenAsync(callback, mlfbList);
 				return;
 			}
-			if (AllCommercialDatasExistInCache(mlfbs2))
+			if (AllCommercialDatasExistInCache(mlfbList))
 			{
-				callback?.Invoke(GetCommercialDatasFromCache(mlfbs2));
+				callback?.Invoke(GetCommercialDatasFromCache(mlfbList));
 				return;
 			}
 			// If not connected, the callback is never called; callers must not wait on it.
@@ -892,7 +892,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
 			try
 			{
 				_service.CancelAsync(callback);
-				_service.getCommercialDataListAsync(mlfbs2.ToArray(), callback);
+				_service.getCommercialDataListAsync(mlfbList.ToArray(), callback);
 			}
 			catch (Exception ex)
 			{
@@ -1303,18 +1303,18 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
 				}
 				MallConnectionChanging?.Invoke();
 				Exception innerException = new Exception(ex.GetResponseMessage(), ex);
-				Exception innerException2 = new Exception($"Could not request commercial data. (URL: {url} | COOKIES: {_ssoCookies.Count})\nLook at inner Exception.", innerException);
-				_logger.Error(innerException2, this);
+				Exception error = new Exception($"Could not request commercial data. (URL: {url} | COOKIES: {_ssoCookies.Count})\nLook at inner Exception.", innerException);
+				_logger.Error(error, this);
 				_ssoCookies = null;
 				_isMember = false;
 				_username = string.Empty;
 				MallConnectionChanged?.Invoke();
 			}
-			catch (Exception innerException3)
+			catch (Exception ex)
 			{
 				MallConnectionChanging?.Invoke();
-				Exception innerException4 = new Exception($"Could not request commercial data. (URL: {url} | COOKIES: {_ssoCookies.Count})\nLook at inner Exception.", innerException3);
-				_logger.Error(innerException4, this);
+				Exception error = new Exception($"Could not request commercial data. (URL: {url} | COOKIES: {_ssoCookies.Count})\nLook at inner Exception.", ex);
+				_logger.Error(error, this);
 				_ssoCookies = null;
 				_isMember = false;
 				_username = string.Empty;
@@ -1346,29 +1346,29 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
 		/// </summary>
 		private void StartUrl(string url)
 		{
-			bool flag = false;
+			bool started = false;
 			try
 			{
 				Process.Start(url);
-				flag = true;
+				started = true;
 			}
 			catch (Exception innerException)
 			{
 				_logger.Warning(new Exception("Open URL in default browser failed. Look at inner exception", innerException), this);
 			}
-			if (!flag)
+			if (!started)
 			{
 				try
 				{
 					Process.Start("iexplore.exe", url);
-					flag = true;
+					started = true;
 				}
-				catch (Exception innerException2)
+				catch (Exception innerException)
 				{
-					_logger.Warning(new Exception("Open URL in iexplore.exe failed. Look at inner exception", innerException2), this);
+					_logger.Warning(new Exception("Open URL in iexplore.exe failed. Look at inner exception", innerException), this);
 				}
 			}
-			if (flag)
+			if (started)
 			{
 				ServiceLocator.Current.GetInstance<IStatisticsService>().RecordAsync(StatisticsEventIds.OpenAddtionalUrl, new KeyValuePair<string, string>("Url", url));
 			}

@@ -74,14 +74,14 @@ namespace Cyravex.SelectionTool.Platform.File
     protected virtual void VisitArticle (XElement element) {
       CheckElement (element, "article");
       VisitProperties (element.Element ("properties"));
-      XElement element2 = element.Element ("networkConnections");
-      if (element2 != null) {
-        VisitNetworkConnections (element2);
+      XElement networkConnectionsElement = element.Element ("networkConnections");
+      if (networkConnectionsElement != null) {
+        VisitNetworkConnections (networkConnectionsElement);
       }
       // Articles nest recursively through this call; a missing articles element ends the
       // recursion.
-      XElement element3 = element.Element ("articles");
-      VisitArticles (element3);
+      XElement articlesElement = element.Element ("articles");
+      VisitArticles (articlesElement);
     }
 
     /// <summary>
@@ -93,8 +93,8 @@ namespace Cyravex.SelectionTool.Platform.File
         return;
       }
       CheckElement (element, "articles");
-      foreach (XElement element2 in element.Elements ("article")) {
-        VisitArticle (element2);
+      foreach (XElement articleElement in element.Elements ("article")) {
+        VisitArticle (articleElement);
       }
     }
 
@@ -106,8 +106,8 @@ namespace Cyravex.SelectionTool.Platform.File
     protected virtual void VisitDevice (XElement element) {
       CheckElement (element, "device");
       VisitProperties (element.Element ("properties"));
-      XElement element2 = element.Element ("articles");
-      VisitArticles (element2);
+      XElement articlesElement = element.Element ("articles");
+      VisitArticles (articlesElement);
     }
 
     protected virtual void VisitDevices (XElement element) {
@@ -115,8 +115,8 @@ namespace Cyravex.SelectionTool.Platform.File
         return;
       }
       CheckElement (element, "devices");
-      foreach (XElement element2 in element.Elements ("device")) {
-        VisitDevice (element2);
+      foreach (XElement deviceElement in element.Elements ("device")) {
+        VisitDevice (deviceElement);
       }
     }
 
@@ -130,8 +130,8 @@ namespace Cyravex.SelectionTool.Platform.File
         return;
       }
       CheckElement (element, "networkConnections");
-      foreach (XElement element2 in element.Elements ("networkConnection")) {
-        VisitNetworkConnection (element2);
+      foreach (XElement networkConnectionElement in element.Elements ("networkConnection")) {
+        VisitNetworkConnection (networkConnectionElement);
       }
     }
 
@@ -147,8 +147,8 @@ namespace Cyravex.SelectionTool.Platform.File
         return;
       }
       CheckElement (element, "projects");
-      foreach (XElement element2 in element.Elements ("project")) {
-        VisitProject (element2);
+      foreach (XElement projectElement in element.Elements ("project")) {
+        VisitProject (projectElement);
       }
     }
 
@@ -160,8 +160,8 @@ namespace Cyravex.SelectionTool.Platform.File
       if (element == null || "properties" != element.Name.LocalName) {
         return;
       }
-      foreach (XElement element2 in element.Elements ("property")) {
-        VisitProperty (element2);
+      foreach (XElement propertyElement in element.Elements ("property")) {
+        VisitProperty (propertyElement);
       }
     }
 

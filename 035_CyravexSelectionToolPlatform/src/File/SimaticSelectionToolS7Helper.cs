@@ -163,16 +163,16 @@ namespace Cyravex.SelectionTool.Platform.File
                     {
                         // Existing slots are kept and only retyped and renamed; slots with no
                         // matching slot type are left untouched.
-                        var slot2 = slots.FirstOrDefault(s => s.SlotPositionInRack == slotType.SlotPositionInRack);
-                        if (null == slot2)
+                        var existingSlot = slots.FirstOrDefault(s => s.SlotPositionInRack == slotType.SlotPositionInRack);
+                        if (null == existingSlot)
                         {
                             var slot = SolutionFactory.CreateSlot(slotType);
                             RackHelper.AddSlot(graph, rack, slotType.SlotPositionInRack, slot);
                         }
                         else
                         {
-                            slot2.SlotTypeId = slotType.SlotId;
-                            slot2.Name = slotType.SlotName;
+                            existingSlot.SlotTypeId = slotType.SlotId;
+                            existingSlot.Name = slotType.SlotName;
                         }
                     }
                 }

@@ -55,9 +55,9 @@ namespace Cyravex.SelectionTool.Platform.Siemens.IndustryConfiguration
             XElement propertiesElement = CreateXElement(Xml.Elements.Properties, includeNamespaceAttribute);
             element.Add(propertiesElement);
 
-            foreach (PropertyElement element1 in Properties)
+            foreach (PropertyElement propertyElement in Properties)
             {
-                propertiesElement.Add(element1.ToXElement());
+                propertiesElement.Add(propertyElement.ToXElement());
             }
 
             return element;

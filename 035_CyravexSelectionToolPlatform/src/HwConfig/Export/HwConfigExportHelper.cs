@@ -37,7 +37,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export
             // Subslots default to "1" when the device has no interface of that network type;
             // Convert.ToInt32 later turns them into integers for the writer.
             var subslot = "1";
-            var subslot2 = "1";
+            var profibusSubslot = "1";
             if (hasProfinet)
             {
                 subslot =
@@ -51,7 +51,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export
             var configSlaveAdress = int.Parse(ioAdress.ToString(CultureInfo.InvariantCulture), NumberStyles.Any,CultureInfo.InvariantCulture);
             if (hasProfibus)
             {
-                subslot2 =
+                profibusSubslot =
                  productService.GetNetworkInterfaceProperties(
                         ArticleHelper.GetArticle(solutionGraph, profibus).Mlfb, profibus, device.DeviceTypeId)
                     .HwConfigSubSlot.ToString();
@@ -62,7 +62,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export
             }
 
             HwConfigWriter.WriteSlave(stringBuilder, device, interfaceModule, "\"\"", 100, ioAdress,
-                Convert.ToInt32(configSlaveAdress), Convert.ToInt32(subslot2), hasProfinet, hasProfibus, ip.ToString("{0:x2}").ToUpper(), Convert.ToInt32(subslot), productService);
+                Convert.ToInt32(configSlaveAdress), Convert.ToInt32(profibusSubslot), hasProfinet, hasProfibus, ip.ToString("{0:x2}").ToUpper(), Convert.ToInt32(subslot), productService);
 
             foreach (var module in DeviceHelper.GetModulesPluggedInRacks(solutionGraph, device))
             {
@@ -84,12 +84,12 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export
                 }
                 else
                 {
-                    var networkInterface2 = NetworkHelper.GetConnectedNetworkInterfaces(solutionGraph, device).FirstOrDefault(p => p.NetworkType == "Profibus");
+                    var profibusInterface = NetworkHelper.GetConnectedNetworkInterfaces(solutionGraph, device).FirstOrDefault(p => p.NetworkType == "Profibus");
                     int station = 0;
                     // TryParse leaves station at 0 when the Profibus address is missing or not
                     // numeric, instead of throwing.
-                    if (networkInterface2 != null)
-                        int.TryParse(networkInterface2.Address, out station);
+                    if (profibusInterface != null)
+                        int.TryParse(profibusInterface.Address, out station);
                     HwConfigWriter.WriteEt200ArticleInRackProfibus(stringBuilder, module, ioAdress, station, slot, device, productService, null);
                 }
             }
@@ -112,7 +112,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export
             var profibus = networkInterfaces.FirstOrDefault(p => p.NetworkType == "Profibus");
 
             var subslot = "1";
-            var subslot2 = "1";
+            var profibusSubslot = "1";
 
             // Relies on the caller's hasProfinet flag matching a connected Profinet interface;
             // otherwise profinet is null when passed on.
@@ -121,7 +121,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export
                             ArticleHelper.GetArticle(solutionGraph, profinet).Mlfb, profinet, device.DeviceTypeId)
                         .HwConfigSubSlot.ToString();
             if (hasProfibus)
-                subslot2 = productService.GetNetworkInterfaceProperties(
+                profibusSubslot = productService.GetNetworkInterfaceProperties(
                             ArticleHelper.GetArticle(solutionGraph, profibus).Mlfb, profibus, device.DeviceTypeId)
                         .HwConfigSubSlot.ToString();
 
@@ -130,7 +130,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export
             var slot = solutionGraph.GetSlot(interfaceModule).Name;
 
             HwConfigWriter.WriteEt200MasterAsS7300WithRack(stringBuilder, device, hasProfinet, hasProfibus, hexIp, 100, ioAdress, interfaceModule,
-                Convert.ToInt32(subslot2), Convert.ToInt32(subslot), Convert.ToInt32(slot));
+                Convert.ToInt32(profibusSubslot), Convert.ToInt32(subslot), Convert.ToInt32(slot));
 
             foreach (var module in DeviceHelper.GetModulesPluggedInRacks(solutionGraph, device))
             {
@@ -166,7 +166,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export
             IEnumerable<NetworkInterface> networkInterfaces, IEnumerable<HwConfigNetwork> networks,
             ISolutionGraph graph, IProductService productService)
         {
-            var closeto5Rack = DeviceHelper.GetRacks(graph, device).FirstOrDefault(r => r.RackType == "Central");
+            var centralRack = DeviceHelper.GetRacks(graph, device).FirstOrDefault(r => r.RackType == "Central");
             var profinetInterface = networkInterfaces.Where(p => p.NetworkType == "Profinet");
             string ipAdress = profinetInterface.Select(i => i.Address).FirstOrDefault();
             string subnetmaske = profinetInterface.Select(i => i.SubnetMask).FirstOrDefault();
@@ -186,7 +186,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export
                 var interfaceProfinet = networkInterfaces.FirstOrDefault(p => p.NetworkType == "Profinet");
                 var interfaceProfibus = networkInterfaces.FirstOrDefault(p => p.NetworkType == "Profibus");
                 var subslot = "1";
-                var subslot2 = "1";
+                var profibusSubslot = "1";
                 if (null != interfaceProfinet)
                 {
                     subslot =
@@ -195,7 +195,7 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export
                 }
                 if (null != interfaceProfibus)
                 {
-                    subslot2 =
+                    profibusSubslot =
                         productService.GetNetworkInterfaceProperties(ArticleHelper.GetArticle(graph, interfaceProfibus).Mlfb, interfaceProfibus,
                             device.DeviceTypeId).HwConfigSubSlot.ToString();
                 }
@@ -208,8 +208,8 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export
                 HwConfigWriter.WriteS7Master(stringBuilder, device,
                     networkInterfaces.Any(p => p.NetworkType == "Profinet"),
                     networkInterfaces.Any(p => p.NetworkType == "Profibus"),
-                    ip, sub, closeto5Rack.Mlfb, 100, networkInterfaces.Where(p => p.NetworkType == "Profibus").Select(i => i.Address).FirstOrDefault(), module,
-                    graph, Convert.ToInt32(subslot2), Convert.ToInt32(subslot), name);
+                    ip, sub, centralRack.Mlfb, 100, networkInterfaces.Where(p => p.NetworkType == "Profibus").Select(i => i.Address).FirstOrDefault(), module,
+                    graph, Convert.ToInt32(profibusSubslot), Convert.ToInt32(subslot), name);
                 return module;
             }
             return new Module("");

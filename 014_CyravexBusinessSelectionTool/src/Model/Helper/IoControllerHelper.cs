@@ -84,9 +84,8 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
 
             // Only the first outgoing I/O link whose target is an interface is used.
             // SetIoController enforces that there is at most one.
-            var result = graph.GetDirectOutgoingConnections(networkInterface, connection => connection.ConnectionType == "IoDevice" && connection.Target is NetworkInterface)
+            return graph.GetDirectOutgoingConnections(networkInterface, connection => connection.ConnectionType == "IoDevice" && connection.Target is NetworkInterface)
                 .FirstOrDefault();
-            return result;
         }
 
         public static IEnumerable<Connection> GetConnections(ISolutionGraph graph, IProductService productService, Device device)
@@ -97,10 +96,10 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
             {
                 return connections;
             }
-            var out1 = graph.GetDirectOutgoingConnections(networkInterface, connection => connection.ConnectionType == "IoDevice" && connection.Target is NetworkInterface);
-            var int1 = graph.GetDirectIncomingConnections(networkInterface, connection => connection.ConnectionType == "IoDevice" && connection.Source is NetworkInterface);
-            connections.AddRange(out1);
-            connections.AddRange(int1);
+            var outgoing = graph.GetDirectOutgoingConnections(networkInterface, connection => connection.ConnectionType == "IoDevice" && connection.Target is NetworkInterface);
+            var incoming = graph.GetDirectIncomingConnections(networkInterface, connection => connection.ConnectionType == "IoDevice" && connection.Source is NetworkInterface);
+            connections.AddRange(outgoing);
+            connections.AddRange(incoming);
             return connections;
         }
 
@@ -246,8 +245,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
             var allIoConnections = networkInterfaces.SelectMany(ni => graph.GetDirectOutgoingConnections(ni)).Where(c => c.ConnectionType == "IoDevice");
             // The controller is taken as the parent Device of the target of the first outgoing I/O
             // link found on any connected interface.
-            var io = allIoConnections.Select(c => graph.GetParent<Device>((IIdentifiable<string>)c.Target)).FirstOrDefault();
-            return io;
+            return allIoConnections.Select(c => graph.GetParent<Device>((IIdentifiable<string>)c.Target)).FirstOrDefault();
         }
 
         /// <summary>

@@ -290,8 +290,8 @@ namespace Cyravex.Business.SelectionTool.Model
 
             // The slot currently holding the element is emptied first so the element is plugged in
             // one place only; if none holds it, UnplugSlot ignores the null.
-            Slot slot1 = graph.GetIdentifiableAssociations<Slot>().FirstOrDefault(s => s.Target.Id == identifiable.Id && s.Target != s.Source);
-            UnplugSlot(graph, slot1);
+            Slot previousSlot = graph.GetIdentifiableAssociations<Slot>().FirstOrDefault(s => s.Target.Id == identifiable.Id && s.Target != s.Source);
+            UnplugSlot(graph, previousSlot);
             slot.Target = identifiable;
         }
 

@@ -120,8 +120,7 @@ namespace Cyravex.Business.SelectionTool.Model
             {
                 throw new FactoryException("missing length property");
             }
-            var cable = new Cable(mlfb, proposedOrderQuantity.Value);
-            return cable;
+            return new Cable(mlfb, proposedOrderQuantity.Value);
         }
 
         /// <summary>
@@ -294,8 +293,7 @@ namespace Cyravex.Business.SelectionTool.Model
             {
                 throw new ArgumentNullException("mlfb");
             }
-            var module = new Module(mlfb);
-            return module;
+            return new Module(mlfb);
         }
 
         /// <summary>
@@ -332,8 +330,7 @@ namespace Cyravex.Business.SelectionTool.Model
             }
             // A missing IsVirtual property makes the interface virtual by default.
             var isVirtual = properties.GetKeyValueAsBoolean("IsVirtual") ?? true;
-            var networkInterface = new NetworkInterface(name, networkType, Convert.ToInt32(positionInArticle), isVirtual);
-            return networkInterface;
+            return new NetworkInterface(name, networkType, Convert.ToInt32(positionInArticle), isVirtual);
         }
 
         /// <summary>

@@ -396,8 +396,7 @@ namespace Cyravex.Business.SelectionTool.Model
                 var target = targets.OfType<INode>().FirstOrDefault();
                 if (target != null)
                 {
-                    var result = CreateSubGraphAndAddToSolutionGraph(subGraphList, target);
-                    return result;
+                    return CreateSubGraphAndAddToSolutionGraph(subGraphList, target);
                 }
 
                 return Enumerable.Empty<object>();

@@ -175,8 +175,7 @@ namespace Cyravex.Business.SelectionTool.Helper
         {
             // Separators inside values are escaped, so a split here gives exactly key and value.
             var split = pair.Split(ElementSeparator);
-            var ret = new KeyValuePair<string, string>(Unescape(split[0]), Unescape(split[1]));
-            return ret;
+            return new KeyValuePair<string, string>(Unescape(split[0]), Unescape(split[1]));
         }
 
         /// <summary>

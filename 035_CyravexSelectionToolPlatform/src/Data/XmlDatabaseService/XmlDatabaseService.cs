@@ -284,8 +284,7 @@ namespace Cyravex.SelectionTool.Platform.Data.XmlDatabaseService
 
    if (!_generalCacheGroup.CatalogCache.Cache.ContainsKey(productType))
    {
-    IList<Catalogs> list = new List<Catalogs>();
-    return list;
+    return new List<Catalogs>();
    }
 
    return _generalCacheGroup.CatalogCache.Cache[productType];

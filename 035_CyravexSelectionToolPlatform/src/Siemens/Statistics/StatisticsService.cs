@@ -402,11 +402,11 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Statistics
             }
             // Only tracking batches are re-queued for a retry. A failed environment record is
             // simply sent again on the next attempt while _sessionLost stays true.
-            if (statisticValue is WebTrackingObject[] array)
+            if (statisticValue is WebTrackingObject[] trackingBatch)
             {
                 // The batch goes back onto the stack, so the next trigger resends it together with
                 // newer events. This makes the buffer larger than twenty entries.
-                _trackingEvents.PushRange(array);
+                _trackingEvents.PushRange(trackingBatch);
             }
             return false;
         }

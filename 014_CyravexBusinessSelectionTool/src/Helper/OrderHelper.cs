@@ -229,7 +229,7 @@ namespace Cyravex.Business.SelectionTool.Helper
 
             // The breadth-first walk does not follow edges leaving a NetworkInterface, so articles
             // reachable only over the network are not counted under this parent.
-            return Search<IGraph, INode, IEdge>.BreathFirst.OutgoingNodes((IGraph)graph, (INode)parent, edge => !(((IEdge<INode>)edge).Source is NetworkInterface)).OfType<T>().Where(article => article.Type != "OrderDelta" && article.IsOrder).ToList();
+            return Search<IGraph, INode, IEdge>.BreathFirst.OutgoingNodes(graph, parent, edge => !(edge.Source is NetworkInterface)).OfType<T>().Where(article => article.Type != "OrderDelta" && article.IsOrder).ToList();
         }
 
         /// <summary>

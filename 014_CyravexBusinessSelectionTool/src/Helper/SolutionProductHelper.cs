@@ -44,7 +44,7 @@ namespace Cyravex.Business.SelectionTool.Helper
       if (productService.GetAllDeviceFamilies().Any(f => f.Name == "Ipc"))
       {
         var module = SolutionFactory.CreateModule(mlfb);
-        module.Properties.SetKeyValue("MlfbChanged", (object)bool.FalseString);
+        module.Properties.SetKeyValue("MlfbChanged", bool.FalseString);
         return module;
       }
       throw new SolutionProductHelperException(unknownTypeOfArticleMessage);

@@ -310,7 +310,7 @@ namespace Cyravex.Business.SelectionTool.Model
 					.OfType<T>()
 					.Select(item => item)
 					.Distinct()
-					.Where(article => ((Article)article).Mlfb == orderDelta.Mlfb);
+					.Where(article => article.Mlfb == orderDelta.Mlfb);
 		}
 
 		public static Device GetDevice(ISolutionGraph graph, Article article)

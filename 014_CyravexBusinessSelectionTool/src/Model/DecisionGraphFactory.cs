@@ -186,7 +186,7 @@ namespace Cyravex.Business.SelectionTool.Model
 					// reported earlier with a FactoryException.
 					throw new NotImplementedException(type);
 			}
-			((IKeyValueContainer<string, object>)node).Properties.Add(args);
+			node.Properties.Add(args);
 			return node;
 		}
 

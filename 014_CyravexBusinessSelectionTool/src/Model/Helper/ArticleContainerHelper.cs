@@ -42,12 +42,12 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
                 if (graph.Exists(article))
                     throw new SolutionGraphException("article does exist");
 
-                ((IGraph)graph).AddNode(article);
+                graph.AddNode(article);
 
                 // The edge check keeps a single container-to-article association even if one
                 // already links them.
-                if (!((IGraph)graph).ExistsEdge(articleContainer, article))
-                    ((IGraph)graph).AddEdge(SolutionFactory.CreateIdentifiableAssociation(articleContainer, article));
+                if (!graph.ExistsEdge(articleContainer, article))
+                    graph.AddEdge(SolutionFactory.CreateIdentifiableAssociation(articleContainer, article));
             }
         }
 
@@ -71,10 +71,10 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
             if (graph.Exists(orderDelta))
                 throw new SolutionGraphException("orderDelta exists");
 
-            ((IGraph)graph).AddNode(orderDelta);
+            graph.AddNode(orderDelta);
 
-            if (!((IGraph)graph).ExistsEdge(articleContainer, orderDelta))
-                ((IGraph)graph).AddEdge(new IdentifiableAssociation() { Source = articleContainer, Target = orderDelta });
+            if (!graph.ExistsEdge(articleContainer, orderDelta))
+                graph.AddEdge(new IdentifiableAssociation() { Source = articleContainer, Target = orderDelta });
         }
 
         /// <summary>
@@ -102,10 +102,10 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
             if (graph.Exists(transmissionMedium))
                 throw new SolutionGraphException("transmissionMedium does exist");
 
-            ((IGraph)graph).AddNode(transmissionMedium);
+            graph.AddNode(transmissionMedium);
 
-            if (!((IGraph)graph).ExistsEdge(articleContainer, transmissionMedium))
-                ((IGraph)graph).AddEdge(SolutionFactory.CreateIdentifiableAssociation(articleContainer, transmissionMedium));
+            if (!graph.ExistsEdge(articleContainer, transmissionMedium))
+                graph.AddEdge(SolutionFactory.CreateIdentifiableAssociation(articleContainer, transmissionMedium));
         }
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
 
             // With includeOrderOnly set, order-only nodes are filtered out. A false value keeps
             // them.
-            return ((IGraph)graph).GetNodesFromOutgoingEdges(articleContainer, AggregationType.Target)
+            return graph.GetNodesFromOutgoingEdges(articleContainer, AggregationType.Target)
                         .Where(node => (node.Type == "Article" ||
                                         node is Article) &&
                                        node.Type != "OrderDelta" &&
@@ -143,7 +143,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
                 throw new ArgumentNullException("articleContainer");
 
             // Returns only the container's outgoing neighbours that are OrderDelta instances.
-            return ((IGraph)graph).GetNodesFromOutgoingEdges<OrderDelta>(articleContainer);
+            return graph.GetNodesFromOutgoingEdges<OrderDelta>(articleContainer);
         }
     }
 }

@@ -202,7 +202,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
 		{
 			return ConnectionHelper.GetConnections(solutionGraph, article, true,
 				conn => conn.ConnectionType == "ConfigurationOptionAssignment")
-				.Any(conn => ((IIdentifiable<string>)conn.Source).Id == configOption.Id);
+				.Any(conn => conn.Source.Id == configOption.Id);
 		}
 
 		public static bool IsConnected(this ISolutionGraph solutionGraph, IEnumerable<ConfigurationOption> configOptions,

@@ -37,7 +37,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
             connection.Source = source;
             connection.Target = target;
 
-            ((IGraph)graph).AddEdge(connection);
+            graph.AddEdge(connection);
         }
 
         public static IEnumerable<Connection> GetAllConnections(this ISolutionGraph graph, Identifiable identifiable, string connectionType)
@@ -51,13 +51,13 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
             // Breadth-first search collects connections in both directions. A connection reached
             // both ways appears twice, since the result is not deduplicated.
             var connections = Search<IGraph, INode, IEdge>.BreathFirst
-                .OutgoingEdges((IGraph)graph, identifiable, null, AggregationType.Source)
+                .OutgoingEdges(graph, identifiable, null, AggregationType.Source)
                 .OfType<Connection>()
                 .Where(conn => conn.ConnectionType == connectionType)
                 .ToList();
 
             connections.AddRange(Search<IGraph, INode, IEdge>.BreathFirst
-                .IncomingEdges((IGraph)graph, identifiable, null, AggregationType.Source)
+                .IncomingEdges(graph, identifiable, null, AggregationType.Source)
                 .OfType<Connection>()
                 .Where(conn => conn.ConnectionType == connectionType));
 
@@ -83,14 +83,14 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
             if (!identifiableIsTarget)
             {
                 return Search<IGraph, INode, IEdge>.BreathFirst
-                .OutgoingEdges((IGraph)graph, identifiable, null, AggregationType.Source)
+                .OutgoingEdges(graph, identifiable, null, AggregationType.Source)
                 .OfType<Connection>()
                 .Where(item => predicate(item));
             }
             else
             {
                 return Search<IGraph, INode, IEdge>.BreathFirst
-                .IncomingEdges((IGraph)graph, identifiable, null, AggregationType.Source)
+                .IncomingEdges(graph, identifiable, null, AggregationType.Source)
                 .OfType<Connection>()
                 .Where(item => predicate(item));
             }
@@ -132,7 +132,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
             if (null == predicate)
                 predicate = connection => true;
 
-            return ((IGraph)graph)
+            return graph
                 .GetIncomingEdges(identifiable, AggregationType.Source)
                 .OfType<Connection>()
                 .Where(item => predicate(item));
@@ -152,7 +152,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
             if (null == predicate)
                 predicate = connection => true;
 
-            return ((IGraph)graph)
+            return graph
                 .GetOutgoingEdges(identifiable, AggregationType.Source)
                 .OfType<Connection>()
                 .Where(item => predicate(item));

@@ -173,14 +173,14 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
         private static IEnumerable<string> GetDc24VoltNetworkErrorTextIds(Identifiable identifiable)
         {
             var errorTexts = identifiable.GetProperty("Dc24VoltNetworkErrorText") as ScalarTypeList<string>;
-            return null == (object)errorTexts ? new List<string>() : new List<string>(errorTexts);
+            return null == errorTexts ? new List<string>() : new List<string>(errorTexts);
         }
 
         public static Device GetDevice(ISolutionGraph solutionGraph, Article article)
         {
             // Takes the first device found by a breadth-first walk over incoming edges, that is,
             // the nearest one above the article.
-            IEnumerable<Device> devices = Search<IGraph, INode, IEdge>.BreathFirst.IncomingNodes((IGraph)solutionGraph, article, null).OfType<Device>();
+            IEnumerable<Device> devices = Search<IGraph, INode, IEdge>.BreathFirst.IncomingNodes(solutionGraph, article, null).OfType<Device>();
             return devices.FirstOrDefault();
         }
 

@@ -31,7 +31,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
                 if (graph.Exists(newProject))
                     throw new SolutionGraphException("source exists");
 
-                ((IGraph)graph).AddNode(newProject);
+                graph.AddNode(newProject);
             }
 
             // The checks are disabled because AddProjects has already validated the target and
@@ -66,8 +66,8 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
                     throw new SolutionGraphException("device does not exist");
 
                 // The edge check avoids a second association between the same target and project.
-                if (!((IGraph)graph).ExistsEdge(target, project))
-                    ((IGraph)graph).AddEdge(new IdentifiableAssociation() { Source = target, Target = project });
+                if (!graph.ExistsEdge(target, project))
+                    graph.AddEdge(new IdentifiableAssociation() { Source = target, Target = project });
             }
         }
     }

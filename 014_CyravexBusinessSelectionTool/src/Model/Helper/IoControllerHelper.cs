@@ -292,7 +292,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
             var edges = graph.GetIncomingEdges(article);
             foreach (var edge in edges)
             {
-                var parent = ((IEdge<INode>)edge).Source;
+                var parent = edge.Source;
                 if (parent as Article == article)
                 {
                     continue;
@@ -340,7 +340,7 @@ namespace Cyravex.Business.SelectionTool.Model.Helper
             // The device counts as a controller only if its first PROFINET interface receives at
             // least one I/O link, and every such link targets that same interface.
             var connections = graph.GetDirectIncomingConnections(firstPnIf, c => (c.ConnectionType == "IoDevice")).ToList();
-            return connections.Any() && connections.All(conn => (((IIdentifiable<string>)conn.Target).Id == firstPnIf.Id));
+            return connections.Any() && connections.All(conn => (conn.Target.Id == firstPnIf.Id));
         }
 
         public static bool IsDeviceIoDevice(ISolutionGraph graph, IProductService productService, Device device)

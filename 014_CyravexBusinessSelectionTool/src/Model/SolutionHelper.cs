@@ -234,7 +234,7 @@ namespace Cyravex.Business.SelectionTool.Model
             // Projects are ordered by Name, so with projects "B" and "A" the result is "A". With
             // no projects the solution itself is returned, which works because Solution is usable
             // as a Project.
-            return solutionGraph.GetProjects(solution).OrderBy(p => p.Name).FirstOrDefault() ?? (Project) solution;
+            return solutionGraph.GetProjects(solution).OrderBy(p => p.Name).FirstOrDefault() ?? solution;
         }
 
         /// <summary>

@@ -279,9 +279,9 @@ namespace Cyravex.Business.SelectionTool.Services
             // Only options carrying all three path keys (group, category, option type id) take
             // part in copying; an option with just one or two of them is left untouched.
             IEnumerable<SelectionOption> selectionOptionCopies = decisionGraph.GetSelectionOptions().
-                Where(n => ((KeyValueContainer<string, object>)n).Properties.ContainsKey("CopySelectionOptionPath.SelectionGroupTypeId") &&
-                            ((KeyValueContainer<string, object>)n).Properties.ContainsKey("CopySelectionOptionPath.SelectionCategoryTypeId") &&
-                            ((KeyValueContainer<string, object>)n).Properties.ContainsKey("CopySelectionOptionPath.SelectionOptionTypeId"));
+                Where(n => n.Properties.ContainsKey("CopySelectionOptionPath.SelectionGroupTypeId") &&
+                            n.Properties.ContainsKey("CopySelectionOptionPath.SelectionCategoryTypeId") &&
+                            n.Properties.ContainsKey("CopySelectionOptionPath.SelectionOptionTypeId"));
 
             foreach (SelectionOption copySelectionOption in selectionOptionCopies)
             {
@@ -499,7 +499,7 @@ namespace Cyravex.Business.SelectionTool.Services
 
             // Only options in groups of type "Filter" and the search option contribute categories
             // here; see GetSelectedCategories.
-            List<SelectionCategory> selectedCategories = GetSelectedCategories((IGraph)decisionGraph).ToList();
+            List<SelectionCategory> selectedCategories = GetSelectedCategories(decisionGraph).ToList();
 
             // Neither a device family nor a device family layer is set on the graph, so there is
             // nothing to filter and an empty list is returned.

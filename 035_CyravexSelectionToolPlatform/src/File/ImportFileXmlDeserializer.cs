@@ -164,7 +164,7 @@ namespace Cyravex.SelectionTool.Platform.File
 		protected override void VisitDevice(XElement element)
 		{
 			// Assumes the stack top is a project; any other parent throws an InvalidCastException.
-			var project = (Project)(object)this._identifiables.Peek();
+			var project = (Project)this._identifiables.Peek();
 			List<Device> directDevices = ProjectHelper.GetDirectDevices(this._graph, project, false).ToList();
 
 			string type = element.GetAttributeValue("Type");
@@ -187,7 +187,7 @@ namespace Cyravex.SelectionTool.Platform.File
 
 		protected override void VisitProject(XElement element)
 		{
-			var parentProject = (Project)(object)this._identifiables.Peek();
+			var parentProject = (Project)this._identifiables.Peek();
 			List<Project> existingProjects = SolutionHelper.GetProjects(this._graph, parentProject).ToList();
 
 			var project = SolutionFactory.CreateProject("Imported Project " + (existingProjects.Count + 1));

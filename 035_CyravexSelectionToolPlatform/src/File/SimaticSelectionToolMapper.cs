@@ -50,14 +50,13 @@ namespace Cyravex.SelectionTool.Platform.File
     }
 
     /// <summary>
-    /// Unknown property names are ignored. Most cases cast to GraphElement, so an identifiable that
-    /// is not one throws InvalidCastException. The value is stored as given unless a case converts
+    /// Unknown property names are ignored. The value is stored as given unless a case converts
     /// it.
     /// </summary>
     public static void SetProperty (Identifiable identifiable, string propertyName, string propertyValue) {
       switch (propertyName) {
         case "ACTIVE_REAR_PANEL_BUS":
-          ((GraphElement)identifiable).SetProperty ("ActiveBackplaneBus", propertyValue, true);
+          identifiable.SetProperty ("ActiveBackplaneBus", propertyValue, true);
           break;
         case "CHANGED":
           DateTime changedTime = DateTimeHelper.JavaTimeStampToDateTime (Convert.ToDouble (propertyValue));
@@ -72,72 +71,72 @@ namespace Cyravex.SelectionTool.Platform.File
           if (identifiable is Device) ((Device)identifiable).CreationTime = createdTime;
           break;
         case "EXPLOSION_ZONE":
-          ((GraphElement)identifiable).SetProperty ("ExZone", propertyValue, true);
+          identifiable.SetProperty ("ExZone", propertyValue, true);
           break;
         // A percent sign is stripped, so "80 %" is stored as "80". A null value sets nothing here,
         // while other cases pass null through.
         case "GleichzeitigkeitsFaktor":
           if (propertyValue != null) {
             string freshValue = propertyValue.Replace ("%", "").Trim ();
-            ((GraphElement)identifiable).SetProperty ("ConcurrencyFactor", freshValue, true);
+            identifiable.SetProperty ("ConcurrencyFactor", freshValue, true);
           }
           break;
         case "MAX_LENGTH_RACK":
-          ((GraphElement)identifiable).SetProperty ("MaxDeviceWidth", propertyValue, true);
+          identifiable.SetProperty ("MaxDeviceWidth", propertyValue, true);
           break;
         case "MODULE_USAGE_CHANNEL":
-          ((GraphElement)identifiable).SetProperty ("MODULE_USAGE_CHANNEL", propertyValue, true);
+          identifiable.SetProperty ("MODULE_USAGE_CHANNEL", propertyValue, true);
           break;
         case "MODULE_USAGE_FILTER":
-          ((GraphElement)identifiable).SetProperty ("MODULE_USAGE_FILTER", propertyValue, true);
+          identifiable.SetProperty ("MODULE_USAGE_FILTER", propertyValue, true);
           break;
         case "MODULE_USAGE_GEBER_CURRENT":
-          ((GraphElement)identifiable).SetProperty ("MODULE_USAGE_GEBER_CURRENT", propertyValue, true);
+          identifiable.SetProperty ("MODULE_USAGE_GEBER_CURRENT", propertyValue, true);
           break;
         case "MODULE_USAGE_HART_VARIABLE":
-          ((GraphElement)identifiable).SetProperty ("MODULE_USAGE_HART_VARIABLE", propertyValue, true);
+          identifiable.SetProperty ("MODULE_USAGE_HART_VARIABLE", propertyValue, true);
           break;
         case "MODULE_USAGE_STATION_NAME":
-          ((GraphElement)identifiable).SetProperty ("Name", propertyValue, true);
+          identifiable.SetProperty ("Name", propertyValue, true);
           break;
         case "MODULE_USAGE_SUM_CURRENT":
-          ((GraphElement)identifiable).SetProperty ("MODULE_USAGE_SUM_CURRENT", propertyValue, true);
+          identifiable.SetProperty ("MODULE_USAGE_SUM_CURRENT", propertyValue, true);
           break;
         case "MODULE_USAGE_TENSION_VALUE":
-          ((GraphElement)identifiable).SetProperty ("MODULE_USAGE_TENSION_VALUE", propertyValue, true);
+          identifiable.SetProperty ("MODULE_USAGE_TENSION_VALUE", propertyValue, true);
           break;
         // Only text bool.TryParse accepts, "true" or "false" in any case, sets a position;
         // anything else leaves it unchanged.
         case "MOUNTING_ORIENTATION_HORIZONTAL":
           bool isHorizontal;
           if (bool.TryParse (propertyValue, out isHorizontal)) {
-            ((GraphElement)identifiable).SetProperty ("InstallationPosition", isHorizontal ? "horizontal" : "vertical", true);
+            identifiable.SetProperty ("InstallationPosition", isHorizontal ? "horizontal" : "vertical", true);
           }
           break;
         case "NET_CONFIGURATION_POSITION_X":
-          ((GraphElement)identifiable).SetProperty ("LogicalNetworkX", propertyValue, true);
+          identifiable.SetProperty ("LogicalNetworkX", propertyValue, true);
           break;
         // Networks keep the Y coordinate under another name than devices, while X always goes to
         // LogicalNetworkX.
         case "NET_CONFIGURATION_POSITION_Y":
           if (identifiable is Network) {
-            ((GraphElement)identifiable).SetProperty ("NetworkingPositionY", propertyValue, true);
+            identifiable.SetProperty ("NetworkingPositionY", propertyValue, true);
           }
           else {
-            ((GraphElement)identifiable).SetProperty ("LogicalNetworkY", propertyValue, true);
+            identifiable.SetProperty ("LogicalNetworkY", propertyValue, true);
           }
           break;
         case "NAME":
-          ((GraphElement)identifiable).SetProperty ("Name", propertyValue, true);
+          identifiable.SetProperty ("Name", propertyValue, true);
           break;
         case "NOTICES":
-          ((GraphElement)identifiable).SetProperty ("ItemNotes", propertyValue, true);
+          identifiable.SetProperty ("ItemNotes", propertyValue, true);
           break;
         case "REDUNDANCY_IM":
-          ((GraphElement)identifiable).SetProperty ("RedundantInterfacemodule", propertyValue, true);
+          identifiable.SetProperty ("RedundantInterfacemodule", propertyValue, true);
           break;
         case "REDUNDANCY_PS":
-          ((GraphElement)identifiable).SetProperty ("RedundantPowerSupply", propertyValue, true);
+          identifiable.SetProperty ("RedundantPowerSupply", propertyValue, true);
           break;
         // The mapped type goes to DeviceTypeId for devices and to NetworkType for networks. An
         // unmapped type is written as an empty string and not skipped.
@@ -147,7 +146,7 @@ namespace Cyravex.SelectionTool.Platform.File
             ((Device)identifiable).DeviceTypeId = newStationType;
           }
           if (identifiable is Network) {
-            ((GraphElement)identifiable).SetProperty ("NetworkType", newStationType, true);
+            identifiable.SetProperty ("NetworkType", newStationType, true);
           }
           break;
         // Each temperature code sets both limits as invariant culture integers, so -25 is always
@@ -155,59 +154,59 @@ namespace Cyravex.SelectionTool.Platform.File
         case "TEMPERATURE_ET200ecoPN":
           if (propertyValue == "0") {
             // 0 - Basic type 0 ... 45 °C
-            ((GraphElement)identifiable).SetProperty ("TemperatureMin", 0.ToString (CultureInfo.InvariantCulture), true);
-            ((GraphElement)identifiable).SetProperty ("TemperatureMax", 45.ToString (CultureInfo.InvariantCulture), true);
+            identifiable.SetProperty ("TemperatureMin", 0.ToString (CultureInfo.InvariantCulture), true);
+            identifiable.SetProperty ("TemperatureMax", 45.ToString (CultureInfo.InvariantCulture), true);
           }
           else if (propertyValue == "1") {
             // 1 - Standard type 0 ... 55 °C
-            ((GraphElement)identifiable).SetProperty ("TemperatureMin", 0.ToString (CultureInfo.InvariantCulture), true);
-            ((GraphElement)identifiable).SetProperty ("TemperatureMax", 55.ToString (CultureInfo.InvariantCulture), true);
+            identifiable.SetProperty ("TemperatureMin", 0.ToString (CultureInfo.InvariantCulture), true);
+            identifiable.SetProperty ("TemperatureMax", 55.ToString (CultureInfo.InvariantCulture), true);
           }
           else if (propertyValue == "2") {
             // 2 - ECOFAST type 0 ... 60 °C
-            ((GraphElement)identifiable).SetProperty ("TemperatureMin", 0.ToString (CultureInfo.InvariantCulture), true);
-            ((GraphElement)identifiable).SetProperty ("TemperatureMax", 60.ToString (CultureInfo.InvariantCulture), true);
+            identifiable.SetProperty ("TemperatureMin", 0.ToString (CultureInfo.InvariantCulture), true);
+            identifiable.SetProperty ("TemperatureMax", 60.ToString (CultureInfo.InvariantCulture), true);
           }
           break;
         case "TEMPERATURE_ET200iSP":
           if (propertyValue == "0") {
             // 0 - Standard type 0 ... 50 °C
-            ((GraphElement)identifiable).SetProperty ("TemperatureMin", 0.ToString (CultureInfo.InvariantCulture), true);
-            ((GraphElement)identifiable).SetProperty ("TemperatureMax", 50.ToString (CultureInfo.InvariantCulture), true);
+            identifiable.SetProperty ("TemperatureMin", 0.ToString (CultureInfo.InvariantCulture), true);
+            identifiable.SetProperty ("TemperatureMax", 50.ToString (CultureInfo.InvariantCulture), true);
           }
           else if (propertyValue == "1") {
             // 1 - Extended type 0 ... 70 °C
-            ((GraphElement)identifiable).SetProperty ("TemperatureMin", 0.ToString (CultureInfo.InvariantCulture), true);
-            ((GraphElement)identifiable).SetProperty ("TemperatureMax", 70.ToString (CultureInfo.InvariantCulture), true);
+            identifiable.SetProperty ("TemperatureMin", 0.ToString (CultureInfo.InvariantCulture), true);
+            identifiable.SetProperty ("TemperatureMax", 70.ToString (CultureInfo.InvariantCulture), true);
           }
           break;
         // Code 1 lowers only the minimum; both codes keep a maximum of 55.
         case "TEMPERATURE_ET200pro":
           if (propertyValue == "0") {
-            ((GraphElement)identifiable).SetProperty ("TemperatureMin", 0.ToString (CultureInfo.InvariantCulture), true);
-            ((GraphElement)identifiable).SetProperty ("TemperatureMax", 55.ToString (CultureInfo.InvariantCulture), true);
+            identifiable.SetProperty ("TemperatureMin", 0.ToString (CultureInfo.InvariantCulture), true);
+            identifiable.SetProperty ("TemperatureMax", 55.ToString (CultureInfo.InvariantCulture), true);
           }
           else if (propertyValue == "1") {
-            ((GraphElement)identifiable).SetProperty ("TemperatureMin", (-25).ToString (CultureInfo.InvariantCulture), true);
-            ((GraphElement)identifiable).SetProperty ("TemperatureMax", 55.ToString (CultureInfo.InvariantCulture), true);
+            identifiable.SetProperty ("TemperatureMin", (-25).ToString (CultureInfo.InvariantCulture), true);
+            identifiable.SetProperty ("TemperatureMax", 55.ToString (CultureInfo.InvariantCulture), true);
           }
           break;
         case "TEMPERATURE_SIPLUS":
           if (propertyValue == "0") {
-            ((GraphElement)identifiable).SetProperty ("TemperatureMin", (-25).ToString (CultureInfo.InvariantCulture), true);
-            ((GraphElement)identifiable).SetProperty ("TemperatureMax", 60.ToString (CultureInfo.InvariantCulture), true);
+            identifiable.SetProperty ("TemperatureMin", (-25).ToString (CultureInfo.InvariantCulture), true);
+            identifiable.SetProperty ("TemperatureMax", 60.ToString (CultureInfo.InvariantCulture), true);
           }
           else if (propertyValue == "1") {
-            ((GraphElement)identifiable).SetProperty ("TemperatureMin", 0.ToString (CultureInfo.InvariantCulture), true);
-            ((GraphElement)identifiable).SetProperty ("TemperatureMax", 60.ToString (CultureInfo.InvariantCulture), true);
+            identifiable.SetProperty ("TemperatureMin", 0.ToString (CultureInfo.InvariantCulture), true);
+            identifiable.SetProperty ("TemperatureMax", 60.ToString (CultureInfo.InvariantCulture), true);
           }
           else if (propertyValue == "2") {
-            ((GraphElement)identifiable).SetProperty ("TemperatureMin", 0.ToString (CultureInfo.InvariantCulture), true);
-            ((GraphElement)identifiable).SetProperty ("TemperatureMax", 65.ToString (CultureInfo.InvariantCulture), true);
+            identifiable.SetProperty ("TemperatureMin", 0.ToString (CultureInfo.InvariantCulture), true);
+            identifiable.SetProperty ("TemperatureMax", 65.ToString (CultureInfo.InvariantCulture), true);
           }
           break;
         case "USER":
-          ((GraphElement)identifiable).SetProperty ("Editor", propertyValue, true);
+          identifiable.SetProperty ("Editor", propertyValue, true);
           break;
       }
     }

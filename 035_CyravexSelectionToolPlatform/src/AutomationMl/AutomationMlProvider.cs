@@ -144,7 +144,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl
         if (internalElement != null)
         {
           var internalElementTypes = instance.InternalElement.ToList();
-          internalElementTypes.Add((InternalElementType)internalElement);
+          internalElementTypes.Add(internalElement);
           instance.InternalElement = internalElementTypes.ToArray();
         }
       }

@@ -126,7 +126,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
             // The new slot is inserted at the position of the slot the article was just created
             // in, and the article is then re-plugged into it.
             RackHelper.InsertSlot(LocalSolutionGraph, rack, slot.SlotPositionInRack, serverModuleSlot, false);
-            SlotHelper.RePlug(LocalSolutionGraph, serverModuleSlot, (Identifiable)article);
+            SlotHelper.RePlug(LocalSolutionGraph, serverModuleSlot, article);
         }
 
         private void TryPlugDpDeviceItem(Device device, Rack rack, IDeviceItem deviceItem, Boolean containsCpu)
@@ -155,8 +155,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
 
             Int32 slot = GetCorrectSlotPosition(dpCommInterface, containsCpu);
 
-            // The cast requires the DP interface object to also implement IDeviceItem.
-            Article article = CreateArticle(rack, slot.ToString(), (IDeviceItem)dpCommInterface, dpArticle.Mlfb);
+            Article article = CreateArticle(rack, slot.ToString(), dpCommInterface, dpArticle.Mlfb);
 
             Slot articleSlot = ArticleHelper.GetSlot(LocalSolutionGraph, article);
 

@@ -222,7 +222,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
             }
             Int32 slot = GetCorrectSlotPosition(fsocInterface, containsCpu);
 
-            Article article = CreateArticle(rack, slot.ToString(), (IDeviceItem)fsocInterface, fsocArticle.Mlfb);
+            Article article = CreateArticle(rack, slot.ToString(), fsocInterface, fsocArticle.Mlfb);
 
             // The server module also has communication interfaces, which is why fsocInterface is used here
             IEnumerable<ICommunicationInterface> interfaces = TstStructureHelper.GetDeviceItemInterfaces(fsocInterface);

@@ -44,7 +44,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Helpers
 
         public static void AddBusAdapterPropertyValues(ISolutionGraph solutionGraph, IProductService productService, IDeviceItem moduleItem, Article article)
         {
-            moduleItem.PositionNumber = 127;
+            moduleItem.PositionNumber = AutomationMlConstants.Attributes.Values.DefaultBusAdapterPositionNumber;
             moduleItem.Name = GetEncodingModuleName(productService, article.Mlfb);
             moduleItem.TypeName = GetEncodingModuleName(productService, article.Mlfb);
             moduleItem.BuiltIn = false;

@@ -29,7 +29,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Export.Devices
     {
       rack.TypeIdentifier = "System:Rack.ThinClient";
       rack.BuiltIn = false;
-      rack.PositionNumber = 0;
+      rack.PositionNumber = AutomationMlConstants.Attributes.Values.DefaultRackPositionNumber;
     }
 
     protected override AutomationMlModelBase CreateInterfaceDeviceItem(NetworkInterface networkInterface, int positionStart)

@@ -73,8 +73,8 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.ET200ImportHelper
                 }
 
                 mlfb = mlfb.Replace(",", "");
-                var help = new DeviceType(currentDevice.DeviceTypeId, productService.GetDeviceFamily(currentDevice.DeviceTypeId));
-                var mlfbToRead = HwConfigImportHelper.GetMlfbToRead(help, mlfb, productService);
+                var deviceType = new DeviceType(currentDevice.DeviceTypeId, productService.GetDeviceFamily(currentDevice.DeviceTypeId));
+                var mlfbToRead = HwConfigImportHelper.GetMlfbToRead(deviceType, mlfb, productService);
 
                 if (mlfbToRead == null)
                 {

@@ -82,8 +82,8 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import.ET200ImportHelper
             // Commas are stripped before the article number is looked up, so "6ES7,..." and
             // "6ES7..." resolve alike.
             mlfb = mlfb.Replace(",", "");
-            var help = new DeviceType(currentDevice.DeviceTypeId, productService.GetDeviceFamily(currentDevice.DeviceTypeId));
-            var mlfbToRead = HwConfigImportHelper.GetMlfbToRead(help, mlfb, productService);
+            var deviceType = new DeviceType(currentDevice.DeviceTypeId, productService.GetDeviceFamily(currentDevice.DeviceTypeId));
+            var mlfbToRead = HwConfigImportHelper.GetMlfbToRead(deviceType, mlfb, productService);
 
             if (mlfbToRead == null)
             {

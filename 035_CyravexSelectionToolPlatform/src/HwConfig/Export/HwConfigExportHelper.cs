@@ -77,8 +77,8 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Export
                 var slot = solutionGraph.GetSlot(module).Name;
                 // Any Profinet interface makes every module a Profinet entry, even when a Profibus
                 // interface is also connected.
-                var isProfinetpor = networkInterfaces.Any(p => p.NetworkType == "Profinet");
-                if (isProfinetpor)
+                var isProfinet = networkInterfaces.Any(p => p.NetworkType == "Profinet");
+                if (isProfinet)
                 {
                     HwConfigWriter.WriteEt200ArticleInRackProfinet(stringBuilder, module, ioAdress, slot, device, null, false);
                 }

@@ -132,7 +132,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Helpers
         {
             // The first article in the CPU or interface module group wins; First() throws if the
             // product service lists no device type for it.
-            var article = articles.FirstOrDefault(article1 => productService.IsMemberOfArticleGroup(article1.Mlfb, "Cpu") || productService.IsMemberOfArticleGroup(article1.Mlfb, "Interfacemodule"));
+            var article = articles.FirstOrDefault(candidate => productService.IsMemberOfArticleGroup(candidate.Mlfb, "Cpu") || productService.IsMemberOfArticleGroup(candidate.Mlfb, "Interfacemodule"));
 
             return article == null ? null : productService.GetDeviceTypesForArticle(article.Mlfb).First().ProductType;
         }

@@ -477,12 +477,12 @@ namespace Cyravex.Business.SelectionTool.Model
         {
             // Projects and solutions are never rejected for a missing name; they get the
             // placeholder "dummy".
-            var test = name;
+            var projectName = name;
             if (string.IsNullOrEmpty(name))
             {
-                test = "dummy";
+                projectName = "dummy";
             }
-            return new Project(test);
+            return new Project(projectName);
         }
 
         /// <summary>
@@ -507,12 +507,12 @@ namespace Cyravex.Business.SelectionTool.Model
         /// <returns></returns>
         private INode CreateSolution(string name)
         {
-            var test = name;
+            var solutionName = name;
             if (string.IsNullOrEmpty(name))
             {
-                test = "dummy";
+                solutionName = "dummy";
             }
-            return new Solution(test);
+            return new Solution(solutionName);
         }
 
         /// <summary>

@@ -403,15 +403,15 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl
             /// </summary>
             private static void RenameDevice(Device device, int counter)
             {
-            var ds = device.Name;
+            var baseName = device.Name;
 
             if (device.Name.Contains("_"))
             {
-                var pos = ds.LastIndexOf("_", StringComparison.Ordinal);
-                ds = ds.Remove(pos);
+                var pos = baseName.LastIndexOf("_", StringComparison.Ordinal);
+                baseName = baseName.Remove(pos);
             }
 
-            device.Name = GetDeviceName(counter, ds);
+            device.Name = GetDeviceName(counter, baseName);
         }
 
             private void RenameDevices(IEnumerable<Device> devicesToBeRenamed, List<Device> devices)
@@ -422,7 +422,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl
                 {
                     // Compares against every other device, so the new name must be unique in the
                     // whole solution, not only among the duplicates.
-                    var test = devices.Except(device.Yield()).ToList();
+                    var otherDevices = devices.Except(device.Yield()).ToList();
                     // Keeps incrementing until the name collides with no other device. The counter
                     // is shared across all duplicates of one name, so two "Pump" copies become
                     // "Pump_1" and "Pump_2" and never reuse a number.
@@ -430,7 +430,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl
                     {
                         RenameDevice(device, counter);
                         counter++;
-                    } while (test.Any(d => d.Name == device.Name));
+                    } while (otherDevices.Any(d => d.Name == device.Name));
                 }
             }
 

@@ -467,13 +467,13 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import
                     // leaves a trailing blank.
                     var blanks = unmodifiedValue.Split('"')[1].Split(' ');
                     var mlfb = blanks[0].Replace("\"", "");
-                    var var = string.Empty;
+                    var version = string.Empty;
                     if (blanks.Count() > 1)
                     {
-                        var = blanks[1].Replace("\"", "");
+                        version = blanks[1].Replace("\"", "");
                     }
 
-                    propertyItem.Properties.Add("MLFB", mlfb + " " + var);
+                    propertyItem.Properties.Add("MLFB", mlfb + " " + version);
                     break;
                     // no else necessary, Mlfbs.Check(value) is needed in the IF, otherwise the reading is failed
                 }
@@ -499,15 +499,15 @@ namespace Cyravex.SelectionTool.Platform.HwConfig.Import
                 {
                     if (valueWithColonBefore.Contains(" "))
                     {
-                        var tmp = valueWithColonBefore.Split(' ');
-                        var mlfb = tmp[0].Replace("\"", "");
-                        var var = string.Empty;
-                        if (tmp.Count() > 1)
+                        var parts = valueWithColonBefore.Split(' ');
+                        var mlfb = parts[0].Replace("\"", "");
+                        var version = string.Empty;
+                        if (parts.Count() > 1)
                         {
-                            var = tmp[1].Replace("\"", "");
+                            version = parts[1].Replace("\"", "");
                         }
 
-                        propertyItem.Properties.Add("MLFB", mlfb + " " + var);
+                        propertyItem.Properties.Add("MLFB", mlfb + " " + version);
                         break;
                     }
 

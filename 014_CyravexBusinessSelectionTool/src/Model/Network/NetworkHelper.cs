@@ -1067,8 +1067,8 @@ namespace Cyravex.Business.SelectionTool.Model.Network
                 if (graph.Exists(physicalConnection)) throw new SolutionGraphException("physical connection exist in graph.");
                 if (stack.Any())
                 {
-                    var temp = stack.Pop();
-                    physicalConnection.Target = temp;
+                    var medium = stack.Pop();
+                    physicalConnection.Target = medium;
                 }
                 graph.AddEdge(physicalConnection);
             }

@@ -1040,8 +1040,8 @@ namespace Cyravex.SelectionTool.Platform.File
 		/// </summary>
 		private static double GetDoubleProperty(Module module, string key)
 		{
-			var obj = module.GetProperty(key);
-			if (obj != null) return Convert.ToDouble(obj, CultureInfo.InvariantCulture);
+			var value = module.GetProperty(key);
+			if (value != null) return Convert.ToDouble(value, CultureInfo.InvariantCulture);
 			return 0;
 		}
 

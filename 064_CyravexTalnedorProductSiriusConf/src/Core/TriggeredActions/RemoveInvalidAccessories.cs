@@ -38,10 +38,10 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Core.TriggeredActions {
 				slot.ClearValue();
 			}
 
-			var funnySlots = StructureHelper.GetLooseAccessoriesList( model );
+			var looseAccessories = StructureHelper.GetLooseAccessoriesList( model );
 			foreach ( var listElement in
-				model.GetOrderedChildren( funnySlots ).Where( a => !allowed.Contains( StructureHelper.GetLooseAccessoryMlfbOption( model, a ).Value ) ).ToList() ) {
-				model.RemoveListElement( funnySlots, listElement );
+				model.GetOrderedChildren( looseAccessories ).Where( a => !allowed.Contains( StructureHelper.GetLooseAccessoryMlfbOption( model, a ).Value ) ).ToList() ) {
+				model.RemoveListElement( looseAccessories, listElement );
 			}
 
 			// Only changed string options take part in the conflict check.

@@ -115,28 +115,28 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.WlanDistanceCon
         /// </summary>
         private void CreateAntennaPage(IGraph model, UserSelectionConfiguratorComposition root)
         {
-            UserSelectionConfiguratorComposition userSelectionConfiguratorComposition = UserSelectionConfiguratorCompositionHelper.AddComposition(model, "AntennaPage1", root);
-            UserSelectionConfiguratorCompositionHelper.AddOptionBool(model, "PanelFeedthrough", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionBool(model, "LightningProtection", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "AntennaMlfb", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "AntennaAmount", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CableAccessPointToAntenna", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CableAccessPointToPanelFeedthrough", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CableAccessPointToLightningProtection", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CablePanelFeedthroughToAntenna", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CablePanelFeedthroughToLightningProtection", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CableLightningProtectionToAntenna", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorComposition userSelectionConfiguratorComposition2 = UserSelectionConfiguratorCompositionHelper.AddComposition(model, "AntennaPage2", root);
-            UserSelectionConfiguratorCompositionHelper.AddOptionBool(model, "PanelFeedthrough", userSelectionConfiguratorComposition2, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionBool(model, "LightningProtection", userSelectionConfiguratorComposition2, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "AntennaMlfb", userSelectionConfiguratorComposition2, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "AntennaAmount", userSelectionConfiguratorComposition2, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CableAccessPointToAntenna", userSelectionConfiguratorComposition2, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CableAccessPointToPanelFeedthrough", userSelectionConfiguratorComposition2, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CableAccessPointToLightningProtection", userSelectionConfiguratorComposition2, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CablePanelFeedthroughToAntenna", userSelectionConfiguratorComposition2, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CablePanelFeedthroughToLightningProtection", userSelectionConfiguratorComposition2, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CableLightningProtectionToAntenna", userSelectionConfiguratorComposition2, this);
+            UserSelectionConfiguratorComposition antennaPage1 = UserSelectionConfiguratorCompositionHelper.AddComposition(model, "AntennaPage1", root);
+            UserSelectionConfiguratorCompositionHelper.AddOptionBool(model, "PanelFeedthrough", antennaPage1, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionBool(model, "LightningProtection", antennaPage1, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "AntennaMlfb", antennaPage1, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "AntennaAmount", antennaPage1, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CableAccessPointToAntenna", antennaPage1, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CableAccessPointToPanelFeedthrough", antennaPage1, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CableAccessPointToLightningProtection", antennaPage1, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CablePanelFeedthroughToAntenna", antennaPage1, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CablePanelFeedthroughToLightningProtection", antennaPage1, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CableLightningProtectionToAntenna", antennaPage1, this);
+            UserSelectionConfiguratorComposition antennaPage2 = UserSelectionConfiguratorCompositionHelper.AddComposition(model, "AntennaPage2", root);
+            UserSelectionConfiguratorCompositionHelper.AddOptionBool(model, "PanelFeedthrough", antennaPage2, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionBool(model, "LightningProtection", antennaPage2, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "AntennaMlfb", antennaPage2, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "AntennaAmount", antennaPage2, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CableAccessPointToAntenna", antennaPage2, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CableAccessPointToPanelFeedthrough", antennaPage2, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CableAccessPointToLightningProtection", antennaPage2, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CablePanelFeedthroughToAntenna", antennaPage2, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CablePanelFeedthroughToLightningProtection", antennaPage2, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "CableLightningProtectionToAntenna", antennaPage2, this);
         }
 
         /// <summary>
@@ -145,26 +145,26 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.WlanDistanceCon
         /// </summary>
         private void CreateDevicePage(IGraph model, UserSelectionConfiguratorComposition root)
         {
-            UserSelectionConfiguratorComposition userSelectionConfiguratorComposition = UserSelectionConfiguratorCompositionHelper.AddComposition(model, "DevicePage1", root);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "TransmitPowerAttenuation", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "DeviceMlfb", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "SignalStrength", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "Streams", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorComposition userSelectionConfiguratorComposition2 = UserSelectionConfiguratorCompositionHelper.AddComposition(model, "DevicePage2", root);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "TransmitPowerAttenuation", userSelectionConfiguratorComposition2, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "DeviceMlfb", userSelectionConfiguratorComposition2, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "SignalStrength", userSelectionConfiguratorComposition2, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "Streams", userSelectionConfiguratorComposition2, this);
+            UserSelectionConfiguratorComposition devicePage1 = UserSelectionConfiguratorCompositionHelper.AddComposition(model, "DevicePage1", root);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "TransmitPowerAttenuation", devicePage1, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "DeviceMlfb", devicePage1, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "SignalStrength", devicePage1, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "Streams", devicePage1, this);
+            UserSelectionConfiguratorComposition devicePage2 = UserSelectionConfiguratorCompositionHelper.AddComposition(model, "DevicePage2", root);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "TransmitPowerAttenuation", devicePage2, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "DeviceMlfb", devicePage2, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "SignalStrength", devicePage2, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "Streams", devicePage2, this);
         }
 
         private void CreateGraphicsPage(IGraph model, UserSelectionConfiguratorComposition root)
         {
-            UserSelectionConfiguratorComposition userSelectionConfiguratorComposition = UserSelectionConfiguratorCompositionHelper.AddComposition(model, "GraphicsPage", root);
-            UserSelectionConfiguratorCompositionHelper.AddOptionBool(model, "AssumeCurrentConfiguration", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionBool(model, "AssumeCurrentConfigurationFromParticipantTwo", userSelectionConfiguratorComposition, this);
-            CreateDevicePage(model, userSelectionConfiguratorComposition);
-            CreateAntennaPage(model, userSelectionConfiguratorComposition);
-            CreateWlanStretchPage(model, userSelectionConfiguratorComposition);
+            UserSelectionConfiguratorComposition graphicsPage = UserSelectionConfiguratorCompositionHelper.AddComposition(model, "GraphicsPage", root);
+            UserSelectionConfiguratorCompositionHelper.AddOptionBool(model, "AssumeCurrentConfiguration", graphicsPage, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionBool(model, "AssumeCurrentConfigurationFromParticipantTwo", graphicsPage, this);
+            CreateDevicePage(model, graphicsPage);
+            CreateAntennaPage(model, graphicsPage);
+            CreateWlanStretchPage(model, graphicsPage);
         }
 
         private static void CreateResultPage(IGraph model, UserSelectionConfiguratorComposition root)
@@ -174,14 +174,14 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.WlanDistanceCon
 
         private void CreateSettingsPage(IGraph model, UserSelectionConfiguratorComposition root)
         {
-            UserSelectionConfiguratorComposition userSelectionConfiguratorComposition = UserSelectionConfiguratorCompositionHelper.AddComposition(model, "SettingsPage", root);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "Country", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "InternalCountryIso", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "IeeeStandard", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "WlanChannel", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "ProfiNet", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "ChannelWidth", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "GuardIntervall", userSelectionConfiguratorComposition, this);
+            UserSelectionConfiguratorComposition settingsPage = UserSelectionConfiguratorCompositionHelper.AddComposition(model, "SettingsPage", root);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "Country", settingsPage, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "InternalCountryIso", settingsPage, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "IeeeStandard", settingsPage, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "WlanChannel", settingsPage, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "ProfiNet", settingsPage, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "ChannelWidth", settingsPage, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "GuardIntervall", settingsPage, this);
         }
 
         private static void CreateSummaryPage(IGraph model, UserSelectionConfiguratorComposition root)
@@ -191,12 +191,12 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.WlanDistanceCon
 
         private void CreateWlanStretchPage(IGraph model, UserSelectionConfiguratorComposition root)
         {
-            UserSelectionConfiguratorComposition userSelectionConfiguratorComposition = UserSelectionConfiguratorCompositionHelper.AddComposition(model, "WlanStretchPage", root);
+            UserSelectionConfiguratorComposition wlanStretchPage = UserSelectionConfiguratorCompositionHelper.AddComposition(model, "WlanStretchPage", root);
             // The antenna distance is limited to the range 0 to 9999.
-            UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "AntennaDistance", userSelectionConfiguratorComposition, this, 0, 9999);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "RadiusFresnelZone", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "FreeSpaceLoss", userSelectionConfiguratorComposition, this);
-            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "DataRate", userSelectionConfiguratorComposition, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "AntennaDistance", wlanStretchPage, this, 0, 9999);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "RadiusFresnelZone", wlanStretchPage, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "FreeSpaceLoss", wlanStretchPage, this);
+            UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "DataRate", wlanStretchPage, this);
         }
 
         private static IEnumerable<IArticleAction> GetArticleActions(WlanDistanceConfiguratorMetaInfos wlanDistanceConfiguratorMetaInfos)
@@ -219,54 +219,54 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.WlanDistanceCon
             }
             List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>();
             string mlfb = oldAntenna.Mlfb;
-            object property = oldDevice.GetProperty("AmountAntenna");
-            object property2 = oldAntenna.GetProperty("ControlCabinetFeedthroughEnabled");
-            object property3 = oldAntenna.GetProperty("AntennaOutsideEnabled");
-            object property4 = oldAntenna.GetProperty("AccessPointToAntennaLength");
-            object property5 = oldAntenna.GetProperty("AccessPointToControllCabinetFeedthroughLength");
-            object property6 = oldAntenna.GetProperty("AccessPointToLightningProtectionLength");
-            object property7 = oldAntenna.GetProperty("ControllCabinetFeedthroughToAntennaLength");
-            object property8 = oldAntenna.GetProperty("ControllCabinetFeedthroughToLightningProtectionLength");
-            object property9 = oldAntenna.GetProperty("LightningProtectionToAntennaLength");
+            object amountAntenna = oldDevice.GetProperty("AmountAntenna");
+            object controlCabinetFeedthroughEnabled = oldAntenna.GetProperty("ControlCabinetFeedthroughEnabled");
+            object antennaOutsideEnabled = oldAntenna.GetProperty("AntennaOutsideEnabled");
+            object accessPointToAntennaLength = oldAntenna.GetProperty("AccessPointToAntennaLength");
+            object accessPointToControlCabinetFeedthroughLength = oldAntenna.GetProperty("AccessPointToControllCabinetFeedthroughLength");
+            object accessPointToLightningProtectionLength = oldAntenna.GetProperty("AccessPointToLightningProtectionLength");
+            object controlCabinetFeedthroughToAntennaLength = oldAntenna.GetProperty("ControllCabinetFeedthroughToAntennaLength");
+            object controlCabinetFeedthroughToLightningProtectionLength = oldAntenna.GetProperty("ControllCabinetFeedthroughToLightningProtectionLength");
+            object lightningProtectionToAntennaLength = oldAntenna.GetProperty("LightningProtectionToAntennaLength");
             if (!string.IsNullOrEmpty(mlfb))
             {
                 list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(nameAntenna, "AntennaMlfb"), mlfb));
             }
-            if (!string.IsNullOrEmpty(property as string))
+            if (!string.IsNullOrEmpty(amountAntenna as string))
             {
-                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(nameAntenna, "AntennaAmount"), property as string));
+                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(nameAntenna, "AntennaAmount"), amountAntenna as string));
             }
-            if (!string.IsNullOrEmpty(property2 as string))
+            if (!string.IsNullOrEmpty(controlCabinetFeedthroughEnabled as string))
             {
-                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(nameAntenna, "PanelFeedthrough"), property2 as string));
+                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(nameAntenna, "PanelFeedthrough"), controlCabinetFeedthroughEnabled as string));
             }
-            if (!string.IsNullOrEmpty(property3 as string))
+            if (!string.IsNullOrEmpty(antennaOutsideEnabled as string))
             {
-                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(nameAntenna, "LightningProtection"), property3 as string));
+                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(nameAntenna, "LightningProtection"), antennaOutsideEnabled as string));
             }
-            if (!string.IsNullOrEmpty(property4 as string))
+            if (!string.IsNullOrEmpty(accessPointToAntennaLength as string))
             {
-                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(nameAntenna, "CableAccessPointToAntenna"), property4 as string));
+                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(nameAntenna, "CableAccessPointToAntenna"), accessPointToAntennaLength as string));
             }
-            if (!string.IsNullOrEmpty(property5 as string))
+            if (!string.IsNullOrEmpty(accessPointToControlCabinetFeedthroughLength as string))
             {
-                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(nameAntenna, "CableAccessPointToPanelFeedthrough"), property5 as string));
+                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(nameAntenna, "CableAccessPointToPanelFeedthrough"), accessPointToControlCabinetFeedthroughLength as string));
             }
-            if (!string.IsNullOrEmpty(property6 as string))
+            if (!string.IsNullOrEmpty(accessPointToLightningProtectionLength as string))
             {
-                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(nameAntenna, "CableAccessPointToLightningProtection"), property6 as string));
+                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(nameAntenna, "CableAccessPointToLightningProtection"), accessPointToLightningProtectionLength as string));
             }
-            if (!string.IsNullOrEmpty(property7 as string))
+            if (!string.IsNullOrEmpty(controlCabinetFeedthroughToAntennaLength as string))
             {
-                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(nameAntenna, "CablePanelFeedthroughToAntenna"), property7 as string));
+                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(nameAntenna, "CablePanelFeedthroughToAntenna"), controlCabinetFeedthroughToAntennaLength as string));
             }
-            if (!string.IsNullOrEmpty(property8 as string))
+            if (!string.IsNullOrEmpty(controlCabinetFeedthroughToLightningProtectionLength as string))
             {
-                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(nameAntenna, "CablePanelFeedthroughToLightningProtection"), property8 as string));
+                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(nameAntenna, "CablePanelFeedthroughToLightningProtection"), controlCabinetFeedthroughToLightningProtectionLength as string));
             }
-            if (!string.IsNullOrEmpty(property9 as string))
+            if (!string.IsNullOrEmpty(lightningProtectionToAntennaLength as string))
             {
-                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(nameAntenna, "CableLightningProtectionToAntenna"), property9 as string));
+                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(nameAntenna, "CableLightningProtectionToAntenna"), lightningProtectionToAntennaLength as string));
             }
             return list;
         }
@@ -283,32 +283,32 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.WlanDistanceCon
             }
             List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>();
             string mlfb = oldDevice.Mlfb;
-            object property = oldDevice.GetProperty("TransmitPowerAttenuation");
+            object transmitPowerAttenuation = oldDevice.GetProperty("TransmitPowerAttenuation");
             if (!string.IsNullOrEmpty(mlfb))
             {
                 list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(participantName, "DeviceMlfb"), mlfb));
             }
-            if (!string.IsNullOrEmpty(property as string))
+            if (!string.IsNullOrEmpty(transmitPowerAttenuation as string))
             {
-                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(participantName, "TransmitPowerAttenuation"), property as string));
+                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId(participantName, "TransmitPowerAttenuation"), transmitPowerAttenuation as string));
             }
             return list;
         }
 
-        private IEnumerable<KeyValuePair<string, string>> GetConvertedDevices(ISolutionGraph solutionGraph, Device identifiable)
+        private IEnumerable<KeyValuePair<string, string>> GetConvertedDevices(ISolutionGraph solutionGraph, Device device)
         {
             List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>();
             // Only accessories that carry a "WlanParticipant" property count as old link devices.
             // Other accessories of the device are never converted.
-            List<Accessory> list2 = solutionGraph.GetAccessories(identifiable).ToList().Where((Accessory accessory) => accessory.GetProperty("WlanParticipant") != null).ToList();
+            List<Accessory> oldParticipants = solutionGraph.GetAccessories(device).ToList().Where((Accessory accessory) => accessory.GetProperty("WlanParticipant") != null).ToList();
             // SingleOrDefault throws if more than one old accessory carries participant index 0.
             // Only indexes 0 and 1 are mapped, to device and antenna page 1 and page 2. Any other
             // index is ignored.
-            Accessory participantOne = list2.SingleOrDefault((Accessory oldDevice) => InvariantCultureConverter.StringToInt(oldDevice.GetProperty("WlanParticipant") as string) == 0);
-            Accessory participantTwo = list2.SingleOrDefault((Accessory oldDevice) => InvariantCultureConverter.StringToInt(oldDevice.GetProperty("WlanParticipant") as string) == 1);
+            Accessory participantOne = oldParticipants.SingleOrDefault((Accessory oldDevice) => InvariantCultureConverter.StringToInt(oldDevice.GetProperty("WlanParticipant") as string) == 0);
+            Accessory participantTwo = oldParticipants.SingleOrDefault((Accessory oldDevice) => InvariantCultureConverter.StringToInt(oldDevice.GetProperty("WlanParticipant") as string) == 1);
             // This holds the data rate chosen so far. It stays empty when participant one is
             // missing, and it becomes null when participant one has no "DataRate" string.
-            string empty = string.Empty;
+            string dataRate = string.Empty;
             if (null != participantOne)
             {
                 list.AddRange(GetConvertedDevice(participantOne, "DevicePage1"));
@@ -317,26 +317,26 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.WlanDistanceCon
                 // an empty list.
                 Accessory oldAntenna = ModuleHelper.GetAccessories(solutionGraph, participantOne).FirstOrDefault((Accessory accessory) => IsAntenna(_wlanDistanceConfiguratorMetaInfos.ProductService, accessory));
                 list.AddRange(GetConvertedAntenna(participantOne, oldAntenna, "AntennaPage1"));
-                empty = (participantOne.GetProperty("DataRate") as string);
+                dataRate = (participantOne.GetProperty("DataRate") as string);
             }
             if (null != participantTwo)
             {
                 list.AddRange(GetConvertedDevice(participantTwo, "DevicePage2"));
-                Accessory oldAntenna2 = ModuleHelper.GetAccessories(solutionGraph, participantTwo).FirstOrDefault((Accessory accessory) => IsAntenna(_wlanDistanceConfiguratorMetaInfos.ProductService, accessory));
-                list.AddRange(GetConvertedAntenna(participantTwo, oldAntenna2, "AntennaPage2"));
-                object property = participantTwo.GetProperty("DataRate");
+                Accessory oldAntenna = ModuleHelper.GetAccessories(solutionGraph, participantTwo).FirstOrDefault((Accessory accessory) => IsAntenna(_wlanDistanceConfiguratorMetaInfos.ProductService, accessory));
+                list.AddRange(GetConvertedAntenna(participantTwo, oldAntenna, "AntennaPage2"));
+                object participantTwoDataRate = participantTwo.GetProperty("DataRate");
                 // The higher of the two participants' data rates wins. Participant two's value
                 // replaces participant one's only when it is non-empty and parses to a larger
                 // number. Example: "54" from participant one and "150" from participant two gives
                 // "150".
-                if (!string.IsNullOrEmpty(property as string) && InvariantCultureConverter.StringToDouble(property as string) > InvariantCultureConverter.StringToDouble(empty))
+                if (!string.IsNullOrEmpty(participantTwoDataRate as string) && InvariantCultureConverter.StringToDouble(participantTwoDataRate as string) > InvariantCultureConverter.StringToDouble(dataRate))
                 {
-                    empty = (property as string);
+                    dataRate = (participantTwoDataRate as string);
                 }
                 // The data rate entry is written only in this branch, so it appears only when a
                 // participant two exists. It may then carry participant one's value, or null when
                 // participant one was absent or had no rate.
-                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId("WlanStretchPage", "DataRate"), empty));
+                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId("WlanStretchPage", "DataRate"), dataRate));
             }
             return list;
         }
@@ -345,42 +345,42 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.WlanDistanceCon
         /// Reads the old device-level radio settings and maps each one to its key under
         /// SettingsPage. The old "WlanStandard" value is stored under "IeeeStandard".
         /// </summary>
-        private IEnumerable<KeyValuePair<string, string>> GetConvertedSettings(Device identifiable)
+        private IEnumerable<KeyValuePair<string, string>> GetConvertedSettings(Device device)
         {
             List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>();
-            object property = identifiable.GetProperty("Country");
-            object property2 = identifiable.GetProperty("WlanStandard");
-            object property3 = identifiable.GetProperty("WlanChannel");
-            object property4 = identifiable.GetProperty("ProfiNet");
-            object property5 = identifiable.GetProperty("ChannelWidth");
-            object oldGuardInterval = identifiable.GetProperty("GuardInterval");
-            if (!string.IsNullOrEmpty(property as string))
+            object country = device.GetProperty("Country");
+            object wlanStandard = device.GetProperty("WlanStandard");
+            object wlanChannel = device.GetProperty("WlanChannel");
+            object profiNet = device.GetProperty("ProfiNet");
+            object oldChannelWidth = device.GetProperty("ChannelWidth");
+            object oldGuardInterval = device.GetProperty("GuardInterval");
+            if (!string.IsNullOrEmpty(country as string))
             {
-                list.Add(new KeyValuePair<string, string>(BuildSettingsId("Country"), property as string));
+                list.Add(new KeyValuePair<string, string>(BuildSettingsId("Country"), country as string));
             }
-            if (!string.IsNullOrEmpty(property2 as string))
+            if (!string.IsNullOrEmpty(wlanStandard as string))
             {
-                list.Add(new KeyValuePair<string, string>(BuildSettingsId("IeeeStandard"), property2 as string));
+                list.Add(new KeyValuePair<string, string>(BuildSettingsId("IeeeStandard"), wlanStandard as string));
             }
-            if (!string.IsNullOrEmpty(property3 as string))
+            if (!string.IsNullOrEmpty(wlanChannel as string))
             {
-                list.Add(new KeyValuePair<string, string>(BuildSettingsId("WlanChannel"), property3 as string));
+                list.Add(new KeyValuePair<string, string>(BuildSettingsId("WlanChannel"), wlanChannel as string));
             }
-            if (!string.IsNullOrEmpty(property4 as string))
+            if (!string.IsNullOrEmpty(profiNet as string))
             {
                 // The old boolean is mapped to a text id: true gives the IPcf entry and false
                 // gives the DCF entry.
-                string value = InvariantCultureConverter.StringToBool(property4 as string) ? ProfinetPair.ProfinetIPcf.TextId : ProfinetPair.ProfinetDcf.TextId;
-                list.Add(new KeyValuePair<string, string>(BuildSettingsId("ProfiNet"), value));
+                string profiNetTextId = InvariantCultureConverter.StringToBool(profiNet as string) ? ProfinetPair.ProfinetIPcf.TextId : ProfinetPair.ProfinetDcf.TextId;
+                list.Add(new KeyValuePair<string, string>(BuildSettingsId("ProfiNet"), profiNetTextId));
             }
-            string channelWidth = property5 as string;
+            string channelWidth = oldChannelWidth as string;
             if (!string.IsNullOrEmpty(channelWidth))
             {
                 // The old value is matched by substring against the known channel widths. Zero
                 // matches store a null value under the setting key. More than one match makes
                 // SingleOrDefault throw.
-                string value2 = CsvResourceConstants.ChannelWidths.GetChannelWidths().SingleOrDefault((string chanWidth) => chanWidth.Contains(channelWidth));
-                list.Add(new KeyValuePair<string, string>(BuildSettingsId("ChannelWidth"), value2));
+                string matchingChannelWidth = CsvResourceConstants.ChannelWidths.GetChannelWidths().SingleOrDefault((string chanWidth) => chanWidth.Contains(channelWidth));
+                list.Add(new KeyValuePair<string, string>(BuildSettingsId("ChannelWidth"), matchingChannelWidth));
             }
             if (!string.IsNullOrEmpty(oldGuardInterval as string))
             {
@@ -388,8 +388,8 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.WlanDistanceCon
                 // against the invariant-culture text of each known interval. When nothing matches,
                 // a null text id is still stored.
                 GuardIntervalPair guardIntervalPair = GuardIntervalPair.GetGuardIntervalList().SingleOrDefault((GuardIntervalPair guardInterval) => InvariantCultureConverter.IntToString(guardInterval.Interval) == (oldGuardInterval as string));
-                string value3 = guardIntervalPair?.TextId;
-                list.Add(new KeyValuePair<string, string>(BuildSettingsId("GuardIntervall"), value3));
+                string guardIntervalTextId = guardIntervalPair?.TextId;
+                list.Add(new KeyValuePair<string, string>(BuildSettingsId("GuardIntervall"), guardIntervalTextId));
             }
             return list;
         }
@@ -444,21 +444,21 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.WlanDistanceCon
         /// </summary>
         public IEnumerable<KeyValuePair<string, string>> ConvertOldProjectDevice(IBusinessObject businessObject)
         {
-            Device identifiable = (Device)businessObject;
-            if (identifiable.DeviceTypeId != "IWLAN_DistanceCalculator")
+            Device device = (Device)businessObject;
+            if (device.DeviceTypeId != "IWLAN_DistanceCalculator")
             {
                 return Enumerable.Empty<KeyValuePair<string, string>>();
             }
             List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>();
-            IEnumerable<KeyValuePair<string, string>> convertedSettings = GetConvertedSettings(identifiable);
+            IEnumerable<KeyValuePair<string, string>> convertedSettings = GetConvertedSettings(device);
             list.AddRange(convertedSettings);
-            IEnumerable<KeyValuePair<string, string>> convertedDevices = GetConvertedDevices(_wlanDistanceConfiguratorMetaInfos.SolutionGraph, identifiable);
+            IEnumerable<KeyValuePair<string, string>> convertedDevices = GetConvertedDevices(_wlanDistanceConfiguratorMetaInfos.SolutionGraph, device);
             list.AddRange(convertedDevices);
             // The antenna distance is taken from the device itself, not from a participant.
-            object property = identifiable.GetProperty("AntennaDistance");
-            if (!string.IsNullOrEmpty(property as string))
+            object antennaDistance = device.GetProperty("AntennaDistance");
+            if (!string.IsNullOrEmpty(antennaDistance as string))
             {
-                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId("WlanStretchPage", "AntennaDistance"), property as string));
+                list.Add(new KeyValuePair<string, string>(BuildGraphicsTreeId("WlanStretchPage", "AntennaDistance"), antennaDistance as string));
             }
             return list;
         }

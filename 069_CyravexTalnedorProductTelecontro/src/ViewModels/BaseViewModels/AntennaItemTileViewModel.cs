@@ -146,8 +146,7 @@ namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.ViewModels.BaseViewMo
 
             if (Constants.Constants.CommunicationProcessorsToAntenna.TryGetValue(option.Value, out antennasList))
             {
-                var test = catalogItems.Where(catalogItem => antennasList.Contains(catalogItem.Mlfb)).ToList();
-                return test;
+                return catalogItems.Where(catalogItem => antennasList.Contains(catalogItem.Mlfb)).ToList();
             }
             return Enumerable.Empty<CatalogItem>();
         }

@@ -89,8 +89,8 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.ConfigurationWizard.ViewMo
             {
                 // Example: step 0.25 gives 2.5 after one scaling and 25 after two, so two decimal
                 // places.
-                var test = value * (decimal)Math.Pow(10, decimalPlaces);
-                if (test == Math.Round(test))
+                var scaledStep = value * (decimal)Math.Pow(10, decimalPlaces);
+                if (scaledStep == Math.Round(scaledStep))
                 {
                     break;
                 }

@@ -128,11 +128,11 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
                 return true;
             }
 
-            var sense = device.Properties.GetKeyValue("InstallationPosition") as string;
+            var installationPosition = device.Properties.GetKeyValue("InstallationPosition") as string;
 
             // Only the exact, case-sensitive value "vertical" counts as vertical; null, empty or
             // any other value is treated as not vertical.
-            var isVertical = !string.IsNullOrEmpty(sense) && sense == "vertical";
+            var isVertical = !string.IsNullOrEmpty(installationPosition) && installationPosition == "vertical";
             return FilterHelperS7.CheckArticleTemperature(catalogItem.Mlfb, Convert.ToInt32(min), Convert.ToInt32(max), isVertical, productService, device.DeviceTypeId);
         }
     }

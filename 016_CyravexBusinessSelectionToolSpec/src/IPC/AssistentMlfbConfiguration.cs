@@ -55,10 +55,9 @@ namespace Cyravex.Business.SelectionTool.Specific.IPC
 				bool match = false;
 				foreach (var condition in conf.MlfbConditions)
 				{
-					// The cast assumes every selection option is a SelectionNode. A condition
-					// whose selection type is absent from the graph blocks the whole
+					// A condition whose selection type is absent from the graph blocks the whole
 					// configuration.
-					var so = decisionGraph.GetSelectionOptions().FirstOrDefault(x => ((SelectionNode) x).SelectionTypeId == condition.SelectionTypeId);
+					var so = decisionGraph.GetSelectionOptions().FirstOrDefault(x => x.SelectionTypeId == condition.SelectionTypeId);
 					if (so == null)
 					{
 						match = false;

@@ -272,7 +272,7 @@ namespace Cyravex.Talnedor.Product.MallProductsConfigurator.ViewModels
         {
             // if there exist is completed property in the mall products device, then use this;
             // otherwise define the IsCompleted by evaluating the article
-            var isCompletedValue = ((GraphElement)this._device).GetProperty("IsDtCompleted");
+            var isCompletedValue = this._device.GetProperty("IsDtCompleted");
             // A stored property takes precedence over evaluating the articles. It may arrive as a
             // string or as a bool; a string that does not parse as a bool falls through to the
             // article check instead of returning.

@@ -53,11 +53,10 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator
       // The view model must exist before the subscriptions below, because every handler
       // dereferences _mainViewModel.
       this._mainViewModel = new MasterViewModel(this._userSelectionService);
-      this._navigationManager.RegisterModule("SiriusPlantConfigurator", (ViewModelBase) this._mainViewModel);
-      // Project and portal selection go to the same handler. The cast to
-      // ApplicationModuleSelectedState is only there to read AppModule for the name filter.
-      this._stateMachineClientApplication.Subscribe<ModuleInProjectSelectedState>(new Action<ModuleInProjectSelectedState>(this.OnModuleInProjectOrPortalSelectedState), (Predicate<ModuleInProjectSelectedState>) (state => SiriusPlantConfiguratorModule.IsThisModule(((ApplicationModuleSelectedState) state).AppModule)));
-      this._stateMachineClientApplication.Subscribe<ModuleInPortalSelectedState>(new Action<ModuleInPortalSelectedState>(this.OnModuleInProjectOrPortalSelectedState), (Predicate<ModuleInPortalSelectedState>) (state => SiriusPlantConfiguratorModule.IsThisModule(((ApplicationModuleSelectedState) state).AppModule)));
+      this._navigationManager.RegisterModule("SiriusPlantConfigurator", this._mainViewModel);
+      // Project and portal selection go to the same handler.
+      this._stateMachineClientApplication.Subscribe<ModuleInProjectSelectedState>(new Action<ModuleInProjectSelectedState>(this.OnModuleInProjectOrPortalSelectedState), (Predicate<ModuleInProjectSelectedState>) (state => SiriusPlantConfiguratorModule.IsThisModule(state.AppModule)));
+      this._stateMachineClientApplication.Subscribe<ModuleInPortalSelectedState>(new Action<ModuleInPortalSelectedState>(this.OnModuleInProjectOrPortalSelectedState), (Predicate<ModuleInPortalSelectedState>) (state => SiriusPlantConfiguratorModule.IsThisModule(state.AppModule)));
       this._messenger.Subscribe<AppModuleUnselectedTechMessage>(new Action<AppModuleUnselectedTechMessage>(this.OnAppModuleUnselectedTechMessage), (Predicate<AppModuleUnselectedTechMessage>) (message => SiriusPlantConfiguratorModule.IsThisModule(message.AppModule)));
     }
 
@@ -73,7 +72,7 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator
       // modules.
       if (!SiriusPlantConfiguratorModule.IsThisModule(message.AppModule))
         return;
-      ((ViewModelBase) this._mainViewModel).Reset();
+      this._mainViewModel.Reset();
     }
 
     private void OnModuleInProjectOrPortalSelectedState(ApplicationModuleSelectedState state)
@@ -81,7 +80,7 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator
       // Same guard as the unselect handler; only this module's selection triggers Refresh.
       if (!SiriusPlantConfiguratorModule.IsThisModule(state.AppModule))
         return;
-      ((ViewModelBase) this._mainViewModel).Refresh();
+      this._mainViewModel.Refresh();
     }
   }
 }

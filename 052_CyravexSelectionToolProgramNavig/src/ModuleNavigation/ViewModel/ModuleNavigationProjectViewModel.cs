@@ -133,7 +133,7 @@ namespace Cyravex.SelectionTool.Program.Navigation.ModuleNavigation.ViewModel
             tempModuleItems.RemoveAll(
                 module =>
                     module is IHideableModule &&
-                    !((IHideableModule)module as IHideableModule).IsModuleVisible(selectedBusinessItem));
+                    !((IHideableModule)module).IsModuleVisible(selectedBusinessItem));
 
             // The old collection is emptied for views still bound to it. It is then dropped, and a
             // new one is assigned below.

@@ -200,7 +200,7 @@ namespace Cyravex.SelectionTool.Program.Navigation.ModuleNavigation.ViewModel
         {
             if (_stateChangedFromOutside)
             {
-                string appModule = ((ApplicationModuleSelectedState)state).AppModule;
+                string appModule = state.AppModule;
 
                 ViewModelBase newSelectedModule = _navigationManager.GetViewModelForModule(appModule);
 

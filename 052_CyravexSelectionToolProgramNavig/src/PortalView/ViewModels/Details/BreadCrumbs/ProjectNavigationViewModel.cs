@@ -191,7 +191,7 @@ namespace Cyravex.SelectionTool.Program.Navigation.PortalView.ViewModels.Details
                 }).Break()
                 .Case(item => item is Solution).Execute(() =>
                 {
-                    UpdateBusinessStateClient(new ProjectsSelectedMessage(this, (Project)(Solution)breadCrumbItem.Identifiable));
+                    UpdateBusinessStateClient(new ProjectsSelectedMessage(this, (Solution)breadCrumbItem.Identifiable));
                 }).Break();
         }
 

@@ -469,10 +469,10 @@ namespace Cyravex.Talnedor.Product.MallProductsConfigurator.Core
             // and the hook urls are not set here and must be added before IsValid is called.
             return new MallProductsBrowserMetaInfos
             {
-                DeviceKmat = ((Graph.GraphElement)device).GetProperty("Kmat") == null ? articleKmat : ((Graph.GraphElement)device).GetProperty("Kmat").ToString(),
+                DeviceKmat = device.GetProperty("Kmat") == null ? articleKmat : device.GetProperty("Kmat").ToString(),
                 MlfbProperty = masterArticle == null ? null : masterArticle.Mlfb,
-                SavedDataProperty = ((Graph.GraphElement)device).GetProperty("DtSavedData"),
-                IsCompletedProperty = ((Graph.GraphElement)device).GetProperty("IsDtCompleted"),
+                SavedDataProperty = device.GetProperty("DtSavedData"),
+                IsCompletedProperty = device.GetProperty("IsDtCompleted"),
                 CurrentDevice = device
             };
         }

@@ -46,8 +46,8 @@ namespace Cyravex.SelectionTool.Program.Navigation.ModuleNavigation.Controls
         /// <summary>
         /// Called when [language changed].
         /// </summary>
-        /// <param name="obj">The obj.</param>
-        private void OnLanguageChanged(CultureInfo obj)
+        /// <param name="culture">The new culture.</param>
+        private void OnLanguageChanged(CultureInfo culture)
         {
             UpdateText();
         }

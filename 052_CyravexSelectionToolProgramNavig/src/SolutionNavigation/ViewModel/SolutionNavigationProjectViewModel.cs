@@ -429,7 +429,7 @@ namespace Cyravex.SelectionTool.Program.Navigation.SolutionNavigation.ViewModel
         /// A module selection can change whether the network configurator and the order list are
         /// available.
         /// </summary>
-        void OnModuleSelected( ModuleInProjectSelectedState obj )
+        void OnModuleSelected( ModuleInProjectSelectedState state )
         {
             ShowNetworkConfiguratorCommand?.RaiseCanExecuteChanged();
             ShowOrderLstCommand?.RaiseCanExecuteChanged();

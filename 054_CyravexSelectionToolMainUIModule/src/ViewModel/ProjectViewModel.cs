@@ -84,14 +84,14 @@ namespace Cyravex.SelectionTool.MainUIModule.ViewModel
             }
         }
 
-        private void OnSolutionNavigatorRegisteredEvent(ViewModelBase obj)
+        private void OnSolutionNavigatorRegisteredEvent(ViewModelBase viewModel)
         {
-            SolutionNavigation = obj;
+            SolutionNavigation = viewModel;
         }
 
-        private void OnModuleNavigatorRegisteredEvent(ViewModelBase obj)
+        private void OnModuleNavigatorRegisteredEvent(ViewModelBase viewModel)
         {
-            ModuleNavigation = obj;
+            ModuleNavigation = viewModel;
         }
 
         #endregion

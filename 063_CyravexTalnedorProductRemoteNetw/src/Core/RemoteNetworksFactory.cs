@@ -8,6 +8,7 @@ using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels;
 using RemoteNetworksActions = Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Core.TriggeredActions;
+using Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Core.Constants;
 using Cyravex.Talnedor.Product.RemoteNetworksConfigurator.ViewModels;
 
 #endregion
@@ -271,8 +272,8 @@ namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Core
         {
             // Quantity multiplier for this element, limited to the range 1 to 100 by the option's
             // bounds.
-            UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "UnitFactor", element, this, 1,
-                100, false);
+            UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "UnitFactor", element, this, RemoteNetworksConstants.DefaultValues.MinValueForFactor,
+                RemoteNetworksConstants.DefaultValues.MaxValueForFactor, false);
             UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "UnitMlfb", element, this, false);
             // Each antenna accessory element owns its own nested "UnitAccessories" list.
             UserSelectionConfiguratorCompositionHelper.AddList(model, "UnitAccessories", element, this);
@@ -280,8 +281,8 @@ namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Core
 
         private void InitializeSinemaProducts(IGraph model, UserSelectionConfiguratorListElement element)
         {
-            UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "UnitFactor", element, this, 1,
-                100, false);
+            UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "UnitFactor", element, this, RemoteNetworksConstants.DefaultValues.MinValueFoSinema,
+                RemoteNetworksConstants.DefaultValues.MaxValueFoSinema, false);
             UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "UnitProducts", element, this, false);
         }
 
@@ -302,8 +303,8 @@ namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Core
             UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "Connection", element, this, false);
             UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "DataTransmission", element, this, false);
             UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "Device", element, this, false);
-            UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "UnitFactor", element, this, 1,
-                100, false);
+            UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "UnitFactor", element, this, RemoteNetworksConstants.DefaultValues.MinValueForFactor,
+                RemoteNetworksConstants.DefaultValues.MaxValueForFactor, false);
             UserSelectionConfiguratorCompositionHelper.AddOptionBool(model, "NeedSinemaPlatform", element, this, false);
             UserSelectionConfiguratorCompositionHelper.AddList(model, "Accessories", element, this);
             UserSelectionConfiguratorCompositionHelper.AddList(model, "AntennaAccessories", element, this);

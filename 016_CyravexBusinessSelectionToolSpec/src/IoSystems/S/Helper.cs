@@ -84,7 +84,7 @@ namespace Cyravex.Business.SelectionTool.Specific.IoSystems.S
 			return rack;
 		}
 
-		public static IEnumerable<string> CreateSlotNames(int quantity = 64)
+		public static IEnumerable<string> CreateSlotNames(int quantity = DefaultSlotQuantity)
 		{
 			// Returns names "0" to quantity-1, which makes slot 0 the first slot. A negative
 			// quantity also yields nothing, because the loop does not run.

@@ -121,7 +121,7 @@ namespace Cyravex.Business.SelectionTool.Specific.IoSystems.Siplus_Hcs
         /// The first two slots are CIM_0 and CIM_1; the rest are numbered from 1, so 14 slots give
         /// CIM_0, CIM_1, POM_1 to POM_12. Zero or negative counts yield nothing.
         /// </summary>
-        public static IEnumerable<string> CreateSlotNames(int slots = 14)
+        public static IEnumerable<string> CreateSlotNames(int slots = DefaultSlotQuantity)
         {
             for (var i = 0; i < slots; i++)
             {

@@ -109,7 +109,7 @@ namespace Cyravex.Business.SelectionTool.Specific.IoSystems.Siplus_Hcs
             return rack;
         }
 
-        public static Rack CreateRackAndSlotsForHcs4300(Device device, ISolutionGraph solutionGraph, IProductService productService, int slots = 14)
+        public static Rack CreateRackAndSlotsForHcs4300(Device device, ISolutionGraph solutionGraph, IProductService productService, int slots = DefaultSlotQuantity)
         {
             var rack = CreateRack(solutionGraph, device, productService);
             var slotNames = CreateSlotNames(slots);

@@ -434,11 +434,11 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ViewModels.Resu
             // When the lightning-protection option is hidden, there is no intermediate hardware,
             // so a fixed "directly connected" text replaces the pair. Otherwise the feedthrough
             // and protection texts are joined as "feedthrough/protection".
-            var lightningProtection = lightningProtection1.Visible
+            var lightningProtectionText1 = lightningProtection1.Visible
                 ? Core.TextAppComponent.GetText(panelFeedthrough1.Value.ToString()) + "/" + Core.TextAppComponent.GetText(lightningProtection1.Value.ToString())
                 : Core.TextAppComponent.GetText("WlanDistanceCalculator.Summary.AntennaDirectConnected");
 
-            var lightningProtection4Antenna = lightningProtection2.Visible
+            var lightningProtectionText2 = lightningProtection2.Visible
                 ? Core.TextAppComponent.GetText(panelFeedthrough2.Value.ToString()) + "/" + Core.TextAppComponent.GetText(lightningProtection2.Value.ToString())
                 : Core.TextAppComponent.GetText("WlanDistanceCalculator.Summary.AntennaDirectConnected");
 
@@ -450,8 +450,8 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ViewModels.Resu
 
                 new ParticipantValueObject(
                     Core.TextAppComponent.GetText("WlanDistanceCalculator.Summary.PanelFeedthroughAndLightningProtection"),
-                    lightningProtection,
-                    lightningProtection4Antenna)
+                    lightningProtectionText1,
+                    lightningProtectionText2)
             };
         }
 

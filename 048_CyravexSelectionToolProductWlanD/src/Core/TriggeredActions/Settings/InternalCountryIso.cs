@@ -26,18 +26,18 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.Core.TriggeredA
     
         public override void Execute(IGraph model, IEnumerable<UserSelectionConfiguratorBusinessObject> changedOptions)
         {
-            var countryTo = WlanDistanceStructureHelper.GetCountryOption(model);
-            var countryTo2 = WlanDistanceStructureHelper.GetCountryIsoOption(model);
+            var countryOption = WlanDistanceStructureHelper.GetCountryOption(model);
+            var countryIsoOption = WlanDistanceStructureHelper.GetCountryIsoOption(model);
     
             // With no country selected the ISO option is left as it was, not cleared, so it can
             // hold a code from an earlier selection.
-            if (!countryTo.HasValue)
+            if (!countryOption.HasValue)
             {
                 return;
             }
     
             var productService = ServiceLocator.Current.GetInstance<IProductService>();
-            countryTo2.Value = productService.GetCountryIsoCode(countryTo.Value);
+            countryIsoOption.Value = productService.GetCountryIsoCode(countryOption.Value);
         }
     }
 }

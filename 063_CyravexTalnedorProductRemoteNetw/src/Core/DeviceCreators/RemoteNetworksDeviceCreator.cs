@@ -91,17 +91,17 @@ namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Core.DeviceCreator
 
             foreach (UserSelectionConfiguratorListElement unit in units)
             {
-                var units2 = StructureHelper.GetAntennaAccessoriesUnitFactorOption(ResultCalculator.ActualModel, unit);
+                var unitFactorOption = StructureHelper.GetAntennaAccessoriesUnitFactorOption(ResultCalculator.ActualModel, unit);
                 var article = StructureHelper.GetAntennaAccessoriesMlfbOption(ResultCalculator.ActualModel, unit);
-                UserSelectionConfiguratorList accessories2 = StructureHelper.GetAntennaAccessoriesAccessoriesOption(ResultCalculator.ActualModel, unit);
-                List<string> accessoriesMlfb = UserSelectionConfiguratorListHelper.GetOrderedChildren(ResultCalculator.ActualModel, accessories2)
+                UserSelectionConfiguratorList unitAccessories = StructureHelper.GetAntennaAccessoriesAccessoriesOption(ResultCalculator.ActualModel, unit);
+                List<string> accessoriesMlfb = UserSelectionConfiguratorListHelper.GetOrderedChildren(ResultCalculator.ActualModel, unitAccessories)
                     .ToList()
                     .Select(item => StructureHelper.GetAntennaAccessoryMlfbOption(ResultCalculator.ActualModel, item).Value)
                     .ToList();
 
                 // Each antenna row repeats its article and its accessories as a block per unit: a
                 // factor of 2 with accessories A and B adds article, A, B, article, A, B.
-                for (int i = 0; i < units2.Value; i++)
+                for (int i = 0; i < unitFactorOption.Value; i++)
                 {
                     CreateArticle(factory, device, article.Value);
                     CreateAccessories(factory, device, accessoriesMlfb);

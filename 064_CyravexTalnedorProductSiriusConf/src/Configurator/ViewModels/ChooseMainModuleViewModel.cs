@@ -46,8 +46,8 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Configurator.ViewModels
                 // already provides; article is null when nothing is selected.
                 var noContactsRequired = GetRequiredCount(article, NumberNoContactsOption, Model.MainModuleNoContactsPropertyKey);
                 var ncContactsRequired = GetRequiredCount(article, NumberNcContactsOption, Model.MainModuleNcContactsPropertyKey);
-                var mslotSwitchersRequired = GetRequiredCount(article, NumberSwitchersOption, Model.MainModuleSwitchersPropertyKey);
-                var viewModel = new ChooseAuxiliarySwitchViewModel(Core, ConfigurationWizardService, ProductService, PopupService, article, noContactsRequired, ncContactsRequired, mslotSwitchersRequired);
+                var switchersRequired = GetRequiredCount(article, NumberSwitchersOption, Model.MainModuleSwitchersPropertyKey);
+                var viewModel = new ChooseAuxiliarySwitchViewModel(Core, ConfigurationWizardService, ProductService, PopupService, article, noContactsRequired, ncContactsRequired, switchersRequired);
                 viewModel.Refresh();
                 var result = PopupService.ShowModal<ChooseModuleView>(viewModel);
                 // Read the chosen accessory before Reset, which runs next on the dialog view

@@ -104,9 +104,9 @@ namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.ViewModels
                 // Only associations that no collected sub-graph already contains are passed on as
                 // separate connections, so none is added twice; logical connections come before
                 // physical ones.
-                var partnership = logicalConnections.OfType<IdentifiableAssociation>().Concat(connections)
+                var remainingConnections = logicalConnections.OfType<IdentifiableAssociation>().Concat(connections)
                     .Where(a => !Exists(command.SubGraphMetaInfos, a));
-                command.Connections.AddRange(partnership);
+                command.Connections.AddRange(remainingConnections);
 
                 command.DoNotAdjustProjectName = true;
 

@@ -111,8 +111,8 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Configurator.ViewMode
                 // current device's project.
                 if (newProjectNameId != null)
                 {
-                    var id = Core.GetCurrentDevice();
-                    var projectParent = _serviceWrapper.GlobalSolutionGraph.GetProject(id);
+                    var device = Core.GetCurrentDevice();
+                    var projectParent = _serviceWrapper.GlobalSolutionGraph.GetProject(device);
                     command.NewProjectParent = projectParent;
                 }
 

@@ -145,10 +145,10 @@ namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.ViewModels
             // Walks two levels up, from this element to its parent and then to the network unit
             // row, which holds the DataTransmission option. If either parent is missing, the
             // catalog is returned unfiltered.
-            var vendor = GraphExtensions.GetParent<Node>(Core.Model, CompositionModel);
-            if (vendor == null) return catalogItems;
+            var parent = GraphExtensions.GetParent<Node>(Core.Model, CompositionModel);
+            if (parent == null) return catalogItems;
 
-            var row = GraphExtensions.GetParent<Node>(Core.Model, vendor) as UserSelectionConfiguratorListElement;
+            var row = GraphExtensions.GetParent<Node>(Core.Model, parent) as UserSelectionConfiguratorListElement;
             if (row == null) return catalogItems;
 
             UserSelectionConfiguratorOptionalString dataTransmissionOption = StructureHelper.GetDataTransmissionOption(Core.Model, row);

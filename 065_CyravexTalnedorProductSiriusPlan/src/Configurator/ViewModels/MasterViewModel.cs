@@ -293,7 +293,7 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Configurator.ViewMode
 
             // The scheduler must be captured here on the calling thread, so the continuation runs
             // on that thread's synchronization context and may update view-model state.
-            var currentCulture = TaskScheduler.FromCurrentSynchronizationContext();
+            var scheduler = TaskScheduler.FromCurrentSynchronizationContext();
 
             // The choosers and the core are built off the calling thread. Passing the token means
             // that if it is cancelled before the task starts, the task never runs.
@@ -334,7 +334,7 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Configurator.ViewMode
                 base.Reset();
                 this.Loaded = true;
                 base.Refresh(this.Core);
-            }, cancellationToken, TaskContinuationOptions.None, currentCulture);
+            }, cancellationToken, TaskContinuationOptions.None, scheduler);
         }
 
         /// <summary>

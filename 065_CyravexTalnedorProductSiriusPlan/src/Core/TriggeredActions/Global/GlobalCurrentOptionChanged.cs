@@ -126,34 +126,34 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core.TriggeredActions
 
             // Graph paths are read once here and shared by the numeric and range writes for each
             // chooser.
-            var electronicOverloadRelayStructureHelper = ElectronicOverloadRelayStructureHelper.GetGraphPathValuesOption(model);
-            var thermalOverloadRelayStructureHelper = ThermalOverloadRelayStructureHelper.GetGraphPathValuesOption(model);
-            var combinationStructureHelper = CombinationStructureHelper.GetGraphPathValuesOption(model);
+            var electronicOverloadRelayGraphPathValues = ElectronicOverloadRelayStructureHelper.GetGraphPathValuesOption(model);
+            var thermalOverloadRelayGraphPathValues = ThermalOverloadRelayStructureHelper.GetGraphPathValuesOption(model);
+            var combinationGraphPathValues = CombinationStructureHelper.GetGraphPathValuesOption(model);
 
             SetOptionNumberValueByUserSelection(_electronicOverloadRelayChooser,
-                                                electronicOverloadRelayStructureHelper,
+                                                electronicOverloadRelayGraphPathValues,
                                                 "3spBLYlbvD3lmXm8",
                                                 currentOptionDoubleValue);
 
             SetOptionNumberValueByUserSelection(_thermalOverloadRelayChooser,
-                                                thermalOverloadRelayStructureHelper,
+                                                thermalOverloadRelayGraphPathValues,
                                                 "WWNJjYHA7dCfMpIZ",
                                                 currentOptionDoubleValue);
 
             SetOptionNumberValueByUserSelection(_combinationChooser,
-                                                combinationStructureHelper,
+                                                combinationGraphPathValues,
                                                 "jXnHwGP1kqEoMOH6",
                                                 currentOptionDoubleValue);
 
             // A range is picked only for the two overload relay choosers. The combination gets
             // only the numeric value above.
             SetRangeOptionByUserSelection(_electronicOverloadRelayChooser,
-                                          electronicOverloadRelayStructureHelper,
+                                          electronicOverloadRelayGraphPathValues,
                                           "jEGl5MLGfHvS6fSa",
                                           currentOptionDoubleValue);
 
             SetRangeOptionByUserSelection(_thermalOverloadRelayChooser,
-                                          thermalOverloadRelayStructureHelper,
+                                          thermalOverloadRelayGraphPathValues,
                                           "CdZdLVQlfgVCDbNG",
                                           currentOptionDoubleValue);
         }

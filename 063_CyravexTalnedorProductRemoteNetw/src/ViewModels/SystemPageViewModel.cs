@@ -79,9 +79,9 @@ namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.ViewModels
         private void OnCreateNewSinemaConnectCommandExecute()
         {
             // On cancel (null) no list element is created.
-            var image = RemoteNetworksHelper.ChooseSinemaRemoteConnect(_serviceWrapper);
+            var productMlfb = RemoteNetworksHelper.ChooseSinemaRemoteConnect(_serviceWrapper);
 
-            if (image == null ) 
+            if (productMlfb == null ) 
                 return;
 
 
@@ -89,7 +89,7 @@ namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.ViewModels
             // chosen product.
             SinemaRemoteConnectUnits.CreateNewElement();
 
-            RemoteNetworksHelper.SetSinemaRemoteConnectItem(Core, Core.Model, CompositionModel, image);
+            RemoteNetworksHelper.SetSinemaRemoteConnectItem(Core, Core.Model, CompositionModel, productMlfb);
         }
 
         public bool CanRemoveSinemaRemoteConnectUnit

@@ -361,15 +361,15 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ViewModels.Resu
                 return null;
             }
 
-            var totalAttenuation = WlanDistanceConfigurationHelper.GetAntennaGain(Core.Model,
+            var antennaGain = WlanDistanceConfigurationHelper.GetAntennaGain(Core.Model,
                 _metaInfos.ProductService, antennaPageName);
 
-            if (totalAttenuation == null)
+            if (antennaGain == null)
             {
                 return null;
             }
 
-            return totalAttenuation + " " + Core.TextAppComponent.GetText(Unit.DecibelIsotropic.Symbol);
+            return antennaGain + " " + Core.TextAppComponent.GetText(Unit.DecibelIsotropic.Symbol);
         }
 
         /// <summary>

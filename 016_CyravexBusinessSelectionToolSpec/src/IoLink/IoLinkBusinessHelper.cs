@@ -131,8 +131,8 @@ namespace Cyravex.Business.SelectionTool.Specific.IoLink
 		{
 			// A device without racks falls back to its modules that still have a free IoLink
 			// interface.
-			var modulesInSlot = solutionGraph.GetRacks(device).ToList();
-			if (!modulesInSlot.Any())
+			var racks = solutionGraph.GetRacks(device).ToList();
+			if (!racks.Any())
 			{
 				return solutionGraph.GetModules(device)
 				                    .Where(module => NetworkHelper.GetNetworkInterfaces(solutionGraph, module).Where(net => !NetworkHelper.IsConnected(solutionGraph, net))
@@ -141,7 +141,7 @@ namespace Cyravex.Business.SelectionTool.Specific.IoLink
 			}
 
 			// take the first rack in that device because we currently only support one rack in a device.
-			var slaveRack = modulesInSlot.FirstOrDefault();
+			var slaveRack = racks.FirstOrDefault();
 			// Empty slots give null entries, so the list keeps one entry per slot in slot order.
 			return RackHelper.GetSlots(solutionGraph, slaveRack).Select(item => SlotHelper.GetModule(solutionGraph, item)).ToList();
 		}

@@ -142,8 +142,8 @@ namespace Cyravex.Business.SelectionTool.Specific.IoLink
                 throw new ArgumentNullException("solutionGraph");
             }
 
-            var rackIds = DeviceHelper.GetRacks(solutionGraph, device, false).ToList();
-            if (!rackIds.Any())
+            var racks = DeviceHelper.GetRacks(solutionGraph, device, false).ToList();
+            if (!racks.Any())
             {
                 // Rackless devices
                 return solutionGraph.GetModules(device)
@@ -151,7 +151,7 @@ namespace Cyravex.Business.SelectionTool.Specific.IoLink
                             .Any(net => net.NetworkType == "IoLink"))
                         .ToList();
             }
-            var rack = rackIds.FirstOrDefault();
+            var rack = racks.FirstOrDefault();
             // Slots with no module are skipped.
             return RackHelper.GetSlots(solutionGraph, rack).Select(item => SlotHelper.GetModule(solutionGraph, item))
                 .Where(module => module != null);

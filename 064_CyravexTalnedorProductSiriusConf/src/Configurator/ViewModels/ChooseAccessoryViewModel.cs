@@ -150,7 +150,7 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Configurator.ViewModels
 
       List<string> allowedSlots = GetAllowedSlots(graph).ToList();
 
-      if (!SlotTypeHelper.IsAllowed(graph, (IEnumerable<string>)allowedSlots, (ArticleOptionValue)articleOptionValue))
+      if (!SlotTypeHelper.IsAllowed(graph, allowedSlots, articleOptionValue))
         return true;
 
       // With exactly one candidate slot, the accessory must also be allowed there for this main

@@ -84,7 +84,7 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Configurator.ViewModels
     public IEnumerable<UserSelectionConfiguratorComposition> GetAllowedSlots()
     {
       IEnumerable<Business.ProductDefinition.Model.Article.Article> accessoryOptions = ArticleOption.VisibleOptionValues.Cast<ArticleOptionValueViewModel>()
-        .Select(aov => ((XNode)aov.OptionValue).Edges.Select(e => e.Target).OfType<Business.ProductDefinition.Model.Article.Article>().First());
+        .Select(aov => aov.OptionValue.Edges.Select(e => e.Target).OfType<Business.ProductDefinition.Model.Article.Article>().First());
 
       HashSet<string> slotNames = new HashSet<string>(accessoryOptions.SelectMany(a => SlotTypeHelper.GetSlotTypes(Model.Core.Graph, a).Select(s => s.Name)));
 
@@ -143,7 +143,7 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Configurator.ViewModels
         return true;
 
       string mainArticleMlfb = mainModuleMlfbOption.Value;
-      string accessoryArticleMlfb = ((XNode)articleOptionValue).Edges.Select(e => e.Target).OfType<Business.ProductDefinition.Model.Article.Article>().First().Mlfb;
+      string accessoryArticleMlfb = articleOptionValue.Edges.Select(e => e.Target).OfType<Business.ProductDefinition.Model.Article.Article>().First().Mlfb;
 
       if (!ArticleFilterData.GetCombinedAccessoryRegex(graph, mainArticleMlfb).IsMatch(accessoryArticleMlfb))
         return true;

@@ -88,7 +88,7 @@ namespace Cyravex.Talnedor.Product.SiriusConfigurator.Configurator.ViewModels
 
     private bool IsHidden(IProductDefinitionGraph graph, ArticleOptionValue articleOptionValue)
     {
-      Business.ProductDefinition.Model.Article.Article accessoryArticle = ((XNode)articleOptionValue).Edges.Select(e => e.Target).OfType<Business.ProductDefinition.Model.Article.Article>().First();
+      Business.ProductDefinition.Model.Article.Article accessoryArticle = articleOptionValue.Edges.Select(e => e.Target).OfType<Business.ProductDefinition.Model.Article.Article>().First();
 
       // Articles with this prefix are never offered here.
       if (accessoryArticle.Mlfb.StartsWith("3RV2921"))

@@ -32,7 +32,7 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Configurator.ViewMode
         /// Recomputed on every read. The chooser is cast to ChooseModuleViewModel, which throws for
         /// any other chooser type, and its options pass through Filter each time.
         /// </summary>
-        public IEnumerable<OptionViewModelBase> OriginalOptions => Filter(((ChooseModuleViewModel)ChooserViewModel).Options);
+        public IEnumerable<OptionViewModelBase> OriginalOptions => Filter(ChooserViewModel.Options);
 
         #endregion
  

@@ -163,10 +163,10 @@ namespace Cyravex.Business.SelectionTool.Specific.SitopPsu8600
         /// </summary>
         private void SwitchNetworkInterfaces(Article source, Article target)
         {
-            var networkInterface = NetworkHelper.GetNetworkInterfaces(_solutionGraph, source,
+            var networkInterfaces = NetworkHelper.GetNetworkInterfaces(_solutionGraph, source,
                 NetworkHelper.ConnectionMode.All);
 
-            foreach (var ni in networkInterface)
+            foreach (var ni in networkInterfaces)
             {
                 var edges = _solutionGraph.GetOutgoingAssociations(source)
                     .Where(edge => edge.Target as NetworkInterface == ni).ToList();

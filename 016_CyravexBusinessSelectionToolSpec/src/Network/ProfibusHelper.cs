@@ -62,7 +62,7 @@ namespace Cyravex.Business.SelectionTool.Specific.Network
         public static List<string> GetAddressSpace(ISolutionGraph solutionGraph, Network network, string currentAddress)
         {
             // The invariant culture keeps the strings comparable with the stored port addresses.
-            var allAddresses = Enumerable.Range(0, MaxAddressCount).Select(num => num.ToString(CultureInfo.InvariantCulture)).ToList();
+            var allAddresses = Enumerable.Range(0, MaxAddressCount).Select(address => address.ToString(CultureInfo.InvariantCulture)).ToList();
             if (null == network)
             {
                 return allAddresses;

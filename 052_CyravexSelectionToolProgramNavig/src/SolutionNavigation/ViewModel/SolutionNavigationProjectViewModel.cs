@@ -308,7 +308,7 @@ namespace Cyravex.SelectionTool.Program.Navigation.SolutionNavigation.ViewModel
 
             if( changeTrackingNotifications != null )
             {
-                List<List<object>> notifications = changeTrackingNotifications.Select( obj => obj.ToList() ).ToList();
+                List<List<object>> notifications = changeTrackingNotifications.Select( notification => notification.ToList() ).ToList();
 
                 // Each notification list carries the changed object at index 0, so Distinct here
                 // collapses several property changes on the same device or project into one entry

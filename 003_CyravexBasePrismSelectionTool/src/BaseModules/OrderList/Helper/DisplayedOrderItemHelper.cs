@@ -256,7 +256,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Helper
         private static void FillDataTable(DataGrid dataGrid, DataTable dataTable,
             IList<List<string>> twoDimensonArray)
         {
-            IEnumerable items = (IEnumerable) dataGrid.ItemsSource;
+            IEnumerable items = dataGrid.ItemsSource;
             // Skips row 0, which holds the copied header texts.
             int tableRow = 1;
             foreach (object item in items)

@@ -63,13 +63,13 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.ViewModels
          // Base state is refreshed before the presenter, while Reset runs in the reverse order.
          base.Refresh();
 
-         ((IRefreshable)Content).Refresh();
+         Content.Refresh();
       }
 
       /// <summary>Resets this instance.</summary>
       public override void Reset()
       {
-         ((IResetable)Content).Reset();
+         Content.Reset();
          // The presenter is reset before the base, the mirror of the order used in Refresh.
          base.Reset();
       }

@@ -227,7 +227,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.ActionFi
 			if (isInterfacemodule)
 			{
 				connectBackplaneBusCommand.InterfaceModulePortNumber = _portNumber;
-				connectBackplaneBusCommand.InterfaceModule = (Article) _busPortArticle;
+				connectBackplaneBusCommand.InterfaceModule = _busPortArticle;
 			}
 			else
 			{
@@ -283,7 +283,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.ActionFi
 				var connectBackplaneBusCommand = new ConnectBackplaneBusCommand
 				{
 					InterfaceModulePortNumber = Convert.ToInt32(portNumber),
-					InterfaceModule = (Article) busModuleArticle,
+					InterfaceModule = busModuleArticle,
 					TargetModule = _busPortArticle
 				};
 

@@ -107,7 +107,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.Views
 
             if( _currentDataContext != null ) // Alten DataContext verlassen ...
             {
-                ( (BindableBase)_currentDataContext ).PropertyChanged -= DataContext_PropertyChanged;
+                _currentDataContext.PropertyChanged -= DataContext_PropertyChanged;
                 // Remembered so an unchanged size causes no new layout pass.
                 oldSize = new Size( _currentDataContext.TotalWidth, _currentDataContext.TotalHeight );
             }
@@ -119,7 +119,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.Views
             // handen ist!
             if( _currentDataContext != null ) // ... neuen Datacontext "rein" holen
             {
-                ( (BindableBase)_currentDataContext ).PropertyChanged += DataContext_PropertyChanged;
+                _currentDataContext.PropertyChanged += DataContext_PropertyChanged;
 
                 // Er muss die Darstellung neu erzeugen, wenn sich die Größe verändert hat. Leider
                 // ist die TotalHeight/TotalWidth in den ViewModels double. Diese Werbte sind NIE bei

@@ -77,7 +77,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IoLinkConfigurator.ViewMo
             // reads Aborted.
             PopupCloseState = PopupCloseStates.Abort;
 
-            ((DelegateCommand<object>)ClosePopupCommand).Execute(null).Wait();
+            ClosePopupCommand.Execute(null).Wait();
         }
 
         private void OnFinished(ArticleChooserResult articleChooserResult)
@@ -90,7 +90,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IoLinkConfigurator.ViewMo
 
             Result = articleChooserResult;
 
-            ((DelegateCommand<object>)ClosePopupCommand).Execute(null).Wait();
+            ClosePopupCommand.Execute(null).Wait();
         }
 
         #endregion

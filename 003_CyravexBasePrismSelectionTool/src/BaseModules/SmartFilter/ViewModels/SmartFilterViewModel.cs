@@ -134,7 +134,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.SmartFilter.ViewModels
 
             _smartFilterParameter.CreateArticleWithMultiplierAction?.Invoke(selectedArticleMlfb, createMultipleArticles);
 
-            ((DelegateCommand<object>)ClosePopupCommand).Execute(null).Wait();
+            ClosePopupCommand.Execute(null).Wait();
         }
 
         #endregion

@@ -533,12 +533,11 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 				CreateNewConnection(portNumberAsString);
 			}
 			var interfaceDevice = SolutionGraph.GetParent<Device>(InterfaceModule);
-			var commandResult = new CommandResult
+			return new CommandResult
 				{
 					Facts = new List<Device> { interfaceDevice },
 					TransactionContext = new TransactionContext(ConnectBackplanBus)
 				};
-			return commandResult;
 		}
 
 		private void RemoveConnection(IEnumerable<Connection> connections, string portNumber)
@@ -694,7 +693,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 			else if (connector is Plug)
 			{
 				// ReSharper disable once PossibleNullReferenceException
-				var plug = (Plug)(connector as Plug);
+				var plug = connector as Plug;
 				plug.IsOrder = articleContainer.IsOrder;
 				maxConnections = ProductService.GetArticlePropertyValue(plug.Mlfb, "PhysicalConnectionCount").ReplaceNullValue(1).AsInt();
 			}
@@ -710,7 +709,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 				var physicalConnection = SolutionFactory.CreatePhysicalConnection(connector, (connector as Identifiable));
 				if (loop == 0)
 				{
-					physicalConnection.Target = (INode)cable;
+					physicalConnection.Target = cable;
 				}
 				SolutionGraph.AddEdge(physicalConnection);
 			}
@@ -765,7 +764,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 				throw new SolutionGraphException("physical connection is connected.");
 			}
 
-			SolutionGraph.ReplugWithNewTarget(physicalConnection, (INode)cable);
+			SolutionGraph.ReplugWithNewTarget(physicalConnection, cable);
 		}
 
 		///<summary>
@@ -789,9 +788,9 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 				// kind gets its own generated name.
 				if (transmissionMedium is Cable)
 				{
-					((Cable)(transmissionMedium as Cable)).IsOrder = articleContainer.IsOrder;
+					(transmissionMedium as Cable).IsOrder = articleContainer.IsOrder;
 					transmissionMedium.Name = SolutionProductHelper.CreateCableName(SolutionGraph, ProductService, LocaleAppComponent.CurrentCulture);
-					ArticleContainerHelper.AddArticles(SolutionGraph, articleContainer, new Article[] { (Cable)(transmissionMedium as Cable) }, true);
+					ArticleContainerHelper.AddArticles(SolutionGraph, articleContainer, new Article[] { transmissionMedium as Cable }, true);
 				}
 				else
 				{
@@ -836,8 +835,8 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 				var actionContext = ConnectWithCable;
 				// The connect and disconnect messages name the same medium and both ports, so undo
 				// can reverse exactly this link.
-				var action = new ArticlesConnectedWithNetworkMessage(this, new List<IIdentifiable<string>> { transmissionMedium, (IIdentifiable<string>)LeftConnection.Port, (IIdentifiable<string>)RightConnection.Port });
-				var revertAction = new ArticlesDisconnectedFromNetworkMessage(this, new List<IIdentifiable<string>> { transmissionMedium, (IIdentifiable<string>)LeftConnection.Port, (IIdentifiable<string>)RightConnection.Port });
+				var action = new ArticlesConnectedWithNetworkMessage(this, new List<IIdentifiable<string>> { transmissionMedium, LeftConnection.Port, RightConnection.Port });
+				var revertAction = new ArticlesDisconnectedFromNetworkMessage(this, new List<IIdentifiable<string>> { transmissionMedium, LeftConnection.Port, RightConnection.Port });
 				var transactionContext = new TransactionContext(actionContext, action, revertAction);
 
 				// No facts are set here, which leaves the rule engine to decide what to do with an

@@ -46,12 +46,11 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             ArticleHelper.AddNetworkInterfaceAndPorts(SolutionGraph, Article, NetworkInterface, null);
             // The owning device is found after the interface has been added to the graph.
             var device = NetworkHelper.GetDeviceForNetworkInterface(SolutionGraph, NetworkInterface);
-            var commandResult = new CommandResult
+            return new CommandResult
             {
                 Facts = new List<object>() {device,Article,NetworkInterface},
                 TransactionContext = new TransactionContext(AddNetworkInterface)
             };
-            return commandResult;
         }
 
 

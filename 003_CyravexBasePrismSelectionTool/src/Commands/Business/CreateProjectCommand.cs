@@ -91,12 +91,11 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                                 new ProjectCreatedMessage(this, project),
                                 new ProjectRemovedMessage(this, project));
 
-            var result = new CommandResult
+            return new CommandResult
                              {
                                  TransactionContext = transactionContext,
                                  DisableRuleEngine = true
                              };
-            return result;
         }
 
         /// <inheritdoc />

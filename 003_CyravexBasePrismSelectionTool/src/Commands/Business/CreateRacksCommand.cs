@@ -150,9 +150,8 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 
             TransactionContext transactionContext = new TransactionContext(RackCreate, rackCreatedMessage, rackRemovedMessage);
 
-            var result = new CommandResult {TransactionContext = transactionContext, Facts = new[] {Device}};
+            return new CommandResult {TransactionContext = transactionContext, Facts = new[] {Device}};
 
-            return result;
         }
     }
 }

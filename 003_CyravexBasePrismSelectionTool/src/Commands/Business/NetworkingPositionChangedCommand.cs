@@ -180,12 +180,11 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                                 new NetworkdingPositionChangedMessage(this, fact),
                                 new NetworkdingPositionChangedMessage(this, fact));
 
-            var result = new CommandResult
+            return new CommandResult
             {
                 TransactionContext = context,
                 DisableRuleEngine = true
             };
-            return result;
         }
 
         private static bool IsNetworkingComponent(object component)

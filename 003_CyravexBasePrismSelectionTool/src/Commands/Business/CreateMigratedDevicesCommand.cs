@@ -147,8 +147,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             // An empty map returns nothing and creates no networks.
             if (DeviceToNetworkMap.Any())
             {
-                var returnValue = AddDevicesToNetworksInternal();
-                return returnValue;
+                return AddDevicesToNetworksInternal();
             }
 
             return Enumerable.Empty<IIdentifiable<string>>();

@@ -186,8 +186,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Filters.Accessories.AccessoryType
                 return SlotHelper.GetArticles(solutionGraph, preSlot);
             }
 
-            var articles = new List<Article>();
-            return articles;
+            return new List<Article>();
         }
 
         /// <summary>

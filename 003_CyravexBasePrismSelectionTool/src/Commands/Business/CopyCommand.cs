@@ -86,7 +86,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
         {
             var clonedGraph = (ISolutionGraph) graph.Clone();
             CloneGraphHelper.RepairGraphAfterClone(clonedGraph);
-            return clonedGraph as IGraph;
+            return clonedGraph;
         }
 
         public override void Execute(object parameter)
@@ -156,16 +156,12 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             if (sourceConnection != null)
             {
                 // The subgraph is built from the node as found again by Id in the solution graph.
-                var clonedGraph = SolutionGraph.CreateSubGraphFromOutgoingEdges(SolutionGraph.GetIdentifiable<Identifiable>(((IIdentifiable<string>) sourceConnection.Target).Id))
-                    as IGraph;
-
-                return clonedGraph;
+                return SolutionGraph.CreateSubGraphFromOutgoingEdges(SolutionGraph.GetIdentifiable<Identifiable>(sourceConnection.Target.Id));
             }
 
             if (targetConnection != null)
             {
-                var clonedGraph = SolutionGraph.CreateSubGraphFromOutgoingEdges(SolutionGraph.GetIdentifiable<Identifiable>(((IIdentifiable<string>) targetConnection.Source).Id)) as IGraph;
-                return clonedGraph;
+                return SolutionGraph.CreateSubGraphFromOutgoingEdges(SolutionGraph.GetIdentifiable<Identifiable>(targetConnection.Source.Id));
             }
             return null;
         }
@@ -241,7 +237,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 
             if (selectedObject is Module)
             {
-                return SolutionGraph.CreateSubGraphFromOutgoingEdges(selectedObject as Module) as IGraph;
+                return SolutionGraph.CreateSubGraphFromOutgoingEdges(selectedObject as Module);
             }
 
             if (selectedObject is Identifiable)
@@ -249,7 +245,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                 // A Solution is copied even when the insert strategy would reject it.
                 if (InsertStrategy.CanInsert(selectedObject) || selectedObject is Solution)
                 {
-                    return SolutionGraph.CreateSubGraphFromOutgoingEdges(selectedObject as Identifiable) as IGraph;
+                    return SolutionGraph.CreateSubGraphFromOutgoingEdges(selectedObject as Identifiable);
                 }
             }
             return null;

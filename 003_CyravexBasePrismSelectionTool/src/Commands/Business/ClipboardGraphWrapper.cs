@@ -32,7 +32,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
         {
             var graph = (ISolutionGraph) _graph.Clone();
             CloneGraphHelper.RepairGraphAfterClone(graph);
-            return graph as IGraph;
+            return graph;
         }
     }
 }

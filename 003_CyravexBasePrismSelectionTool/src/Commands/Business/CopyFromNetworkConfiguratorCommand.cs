@@ -54,13 +54,13 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
         {
             // Each subgraph is cloned so later edits to the solution do not change what sits on
             // the clipboard.
-            var clonedGraph = (ISolutionGraph)((ICloneable)graph).Clone();
+            var clonedGraph = (ISolutionGraph)graph.Clone();
 
             // The clone is repaired before use because cloning alone is not relied on to leave the
             // graph consistent.
             CloneGraphHelper.RepairGraphAfterClone(clonedGraph);
 
-            return clonedGraph as IGraph;
+            return clonedGraph;
         }
 
         /// <inheritdoc><cref>BaseCommand.Execute</cref></inheritdoc>
@@ -123,7 +123,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                 //get all subelements of the selected object that are contained in the insert handling and copy them
                 //this allows to copy a complete maintenance certificate (including measures, ...) or a group (all modules ...)
                 if (InsertStrategy.CanInsert(selectedObject) || selectedObject is Solution)
-                    return SolutionGraph.CreateSubGraphFromOutgoingEdges(selectedObject as Identifiable) as IGraph;
+                    return SolutionGraph.CreateSubGraphFromOutgoingEdges(selectedObject as Identifiable);
             }
 
             return null;

@@ -89,7 +89,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             var edge = new IdentifiableAssociation { Source = Project, Target = device };
 
             // add to solution
-            ((IGraph)SolutionGraph).AddSubGraph(SubGraph, edge);
+            SolutionGraph.AddSubGraph(SubGraph, edge);
             // Network interfaces and ports are not carried in the subgraph; they are copied from
             // the product data for each article after it is added.
             foreach (var article in ((ISolutionGraph)SubGraph).GetIdentifiables<Article>())

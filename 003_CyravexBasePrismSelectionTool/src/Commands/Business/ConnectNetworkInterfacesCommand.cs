@@ -118,7 +118,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                     {"ConnectionType", network.NetworkType}
                 };
 
-                StatisticsService.RecordAsync(StatisticsEventIds.AddConnection, eventParameters, ((ITextProvider<string>)TextAppComponent).CurrentCulture.TwoLetterISOLanguageName);
+                StatisticsService.RecordAsync(StatisticsEventIds.AddConnection, eventParameters, TextAppComponent.CurrentCulture.TwoLetterISOLanguageName);
             }
         }
 

@@ -86,12 +86,12 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
         {
             // The family property is read as a bool on its own, while the device type uses a
             // fallback below.
-            bool fFamilyNeedsArticle = ((IBaseProductService)ProductService).GetPropertyValueById(deviceType.DeviceFamily.Name, "NeedArticleForDeviceCreation").AsBool();
-            var dtNeedArticle = ((IBaseProductService)ProductService).GetPropertyValueById(deviceType.Name, "NeedArticleForDeviceCreationInProductSearch");
+            bool fFamilyNeedsArticle = ProductService.GetPropertyValueById(deviceType.DeviceFamily.Name, "NeedArticleForDeviceCreation").AsBool();
+            var dtNeedArticle = ProductService.GetPropertyValueById(deviceType.Name, "NeedArticleForDeviceCreationInProductSearch");
             // A device type without the product-search-specific property falls back to the general
             // NeedArticleForDeviceCreation setting.
             if (dtNeedArticle.IsNull)
-                dtNeedArticle = ((IBaseProductService)ProductService).GetPropertyValueById(deviceType.Name, "NeedArticleForDeviceCreation");
+                dtNeedArticle = ProductService.GetPropertyValueById(deviceType.Name, "NeedArticleForDeviceCreation");
             bool fDeviceTypeNeedsArticle = dtNeedArticle.AsBool();
 
             // Either level can require an article; neither can override a requirement set by the

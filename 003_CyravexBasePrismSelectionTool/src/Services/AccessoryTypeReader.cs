@@ -210,7 +210,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                 ? ProductDefinitionGraph.GetOptionValues(option).FirstOrDefault(value => value.Name == Convert.ToString(newValue))
                 : null;
             var isUserValue = editOptionMode != EditOptionMode.DefaultValue;
-            ProcessorValueHelper.SetOptionValue(ProductDefinitionGraph, option, optionValue != null ? (object)true : newValue, optionValue, 0, isUserValue);
+            ProcessorValueHelper.SetOptionValue(ProductDefinitionGraph, option, optionValue != null ? true : newValue, optionValue, 0, isUserValue);
 
             _processableGraph.Process(option);
             return option;

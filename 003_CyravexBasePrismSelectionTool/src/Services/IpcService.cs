@@ -259,7 +259,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
       }
 
       var serializer = new DeliveryXmlSerializer();
-      var result = (IProductDefinitionGraph) serializer.Deserialize(capdFilePath, "Ipc", ProductLevels.ProductFamily);
+      var result = serializer.Deserialize(capdFilePath, "Ipc", ProductLevels.ProductFamily);
 
       if (result == null)
       {
@@ -368,7 +368,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
       var serializer = new DeliveryXmlSerializer();
       try
       {
-        var result = (IProductDefinitionGraph) serializer.Deserialize(capdFilePath, ipcType, ProductLevels.ProductType);
+        var result = serializer.Deserialize(capdFilePath, ipcType, ProductLevels.ProductType);
 
         if (result != null)
         {
@@ -474,7 +474,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
         return (null == structure) ? null : GetIpcConfigurationSummaryAsString(structure);
       }
 
-      return GetText(ipcGraph, businessObject as IGraphElement, textType, "Text");
+      return GetText(ipcGraph, businessObject, textType, "Text");
     }
 
     public int GetMlfbPosition(IXGraph ipcTypeStructure, CyravexBusiness.IBusinessObject ipcComponent)
@@ -918,7 +918,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
           return;
         }
 
-        module.SetProperty("EditSumPrice", (double)editPrice.Value, true);
+        module.SetProperty("EditSumPrice", editPrice.Value, true);
       }
       else
       {

@@ -402,7 +402,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                         // the start group is "Anlagenkonfiguration"; for example, counts 1 and 2
                         // give 3, so the user is asked. Answering Yes creates a single device
                         // holding all articles, with count 1, marked complete.
-                        if (productTypes.Sum(item => (int) item.Count) > 1 && startGroup.Name == "Anlagenkonfiguration"
+                        if (productTypes.Sum(item => item.Count) > 1 && startGroup.Name == "Anlagenkonfiguration"
                             && _dialogService.ShowMessageBox(null, GetLocaleText(DialogInfoDialogCreateSummaryDevice, TextTypes.General), GetLocaleText(deviceFamily.Name, TextTypes.Text), MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
                         {
                             createSumDevice = true;
@@ -802,7 +802,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             }
             if (option is OptionList)
             {
-                return ((IProductDefinitionGraph) graph).GetDefaultOptionValue((ListOptionBase) (OptionList) option);
+                return ((IProductDefinitionGraph) graph).GetDefaultOptionValue((OptionList) option);
             }
             return null;
         }

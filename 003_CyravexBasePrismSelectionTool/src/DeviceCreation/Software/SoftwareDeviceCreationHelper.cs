@@ -86,7 +86,7 @@ namespace Cyravex.Base.Prism.SelectionTool.DeviceCreation.Software
 			// by the merged input.
 			IdentifiableAssociationHelper.SetGraphPathProperties(iaSolutionExtension, productDefinitionSoftwareGraphPathValue);
 			bool confIncomplete = cwService.IsConfigurationIncomplete(productDefinitionSystemGraph.Graph, device);
-			((GraphElement) (device)).SetProperty("ConfigurationIncomplete", confIncomplete, true);
+			device.SetProperty("ConfigurationIncomplete", confIncomplete, true);
 
 			var articles = cwService.GetArticles(productDefinitionSystemGraph.Graph).ToList();
 			// Articles are only added; articles attached by earlier calls stay on the device.

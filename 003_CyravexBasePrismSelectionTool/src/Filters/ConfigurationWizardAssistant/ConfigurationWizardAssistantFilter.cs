@@ -233,7 +233,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Filters.ConfigurationWizardAssistant
 
             // For list options, only the DropDown selection mode takes the comma separated path;
             // the others compare the name with the whole property value.
-            var isOptionList = assistantOption is OptionList && ((ListOptionBase)(assistantOption as OptionList)).SelectionMode == SelectionModes.Single;
+            var isOptionList = assistantOption is OptionList && (assistantOption as OptionList).SelectionMode == SelectionModes.Single;
 
             switch (assistantOption.OptionType)
             {

@@ -13,10 +13,10 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.UserSelectorAccessoryChoo
     public class UserSelectorAccessoryChooserPersistenceManager : UserSelectionPersistenceManager
     {
         /// <summary>
-        /// identifiable must also implement IBusinessObject, or the cast throws.
+        /// Identifiable implements IBusinessObject, so identifiable goes to the base as it is.
         /// </summary>
         public UserSelectorAccessoryChooserPersistenceManager(ILogger logger, Identifiable identifiable, IUserSelectionService userSelectionService)
-            : base(logger, (IBusinessObject)identifiable, userSelectionService) { }
+            : base(logger, identifiable, userSelectionService) { }
 
         public IEnumerable<Tuple<string, int>> Mlfbs { get; private set; }
         public IGraph Model { get; private set; }

@@ -763,8 +763,8 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
               // lastName carries over between interfaces, so port names are numbered across the
               // whole article rather than restarting for each interface.
               lastName = GetNextPortName(solutionGraph, article, lastName);
-              var name2 = lastName.ToString(CultureInfo.InvariantCulture);
-              newNetworkInterface.Ports.Add(new PortProperties(0, 0, name2, port.PlugTypeGroup, null));
+              var portName = lastName.ToString(CultureInfo.InvariantCulture);
+              newNetworkInterface.Ports.Add(new PortProperties(0, 0, portName, port.PlugTypeGroup, null));
             }
           }
           result.Add(newNetworkInterface);

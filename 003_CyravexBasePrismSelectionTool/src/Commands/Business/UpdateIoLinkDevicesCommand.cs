@@ -242,7 +242,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                     connection.Properties.TryGetValue("IoLinkPortNumber", out var portNumber);
                     // The port number is parsed from its string form, so a stored value of any
                     // type whose text is an integer matches.
-                    return portNumber != null && int.TryParse(portNumber.ToString(), out var someAddress) && someAddress == address;
+                    return portNumber != null && int.TryParse(portNumber.ToString(), out var portAddress) && portAddress == address;
                 })?.Target as Device;
         }
 

@@ -426,11 +426,11 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
                             // Groups are matched by Id between the freshly loaded graph and the
                             // original one. When no group matches, no device is created for that
                             // entry and nothing is reported.
-                            var productTypeGroup1 = pdGraph.GetAllProductTypes().FirstOrDefault(grp => grp.Id == productTypeGroup.Id);
-                            if (null != productTypeGroup1)
+                            var loadedProductTypeGroup = pdGraph.GetAllProductTypes().FirstOrDefault(grp => grp.Id == productTypeGroup.Id);
+                            if (null != loadedProductTypeGroup)
                             {
-                                productTypeGroup1.AdditionalType = productTypeInformation.AdditionalType; // important! set the ProductTypeInformation to the productTypeGroup
-                                productTypeGroup1.Visible = true;
+                                loadedProductTypeGroup.AdditionalType = productTypeInformation.AdditionalType; // important! set the ProductTypeInformation to the productTypeGroup
+                                loadedProductTypeGroup.Visible = true;
                                 var count = productTypeInformation.Count;
                                 // The index sets which instance the IPC mapping targets when
                                 // several devices share one product type.
@@ -456,7 +456,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
 
                                     var mlfbs = productDefinitionGraphForMapping.GetOrderedArticles().Select(art => art.Mlfb).ToList();
 
-                                    var name = GetLocaleText(DeviceNamePrefix + productTypeGroup1.AdditionalType, TextTypes.Text);
+                                    var name = GetLocaleText(DeviceNamePrefix + loadedProductTypeGroup.AdditionalType, TextTypes.Text);
                                     // Only "client" devices get a 1-based suffix, because Index is
                                     // zero-based; for example, Index 0 gives the name "_1"
                                     // appended.

@@ -380,26 +380,26 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.ViewModels
                 // GetIndexOfCriteria counts only rows whose first cell is a row header, so the
                 // returned index is used directly as a row index; this holds because every row
                 // created in CreateNewCompareTable carries a header.
-                var index1 = GetIndexOfCriteria(_internalCompareItems, compareProperty.Item1);
+                var rowIndex = GetIndexOfCriteria(_internalCompareItems, compareProperty.Item1);
 
-                if (index1 != -1)
+                if (rowIndex != -1)
                 {
                     // if values are grouped set the values
-                    if (criteriaIndex == index1)
+                    if (criteriaIndex == rowIndex)
                     {
-                        var cell = (TechnicalCompareCell)_internalCompareItems.Rows[index1][index];
+                        var cell = (TechnicalCompareCell)_internalCompareItems.Rows[rowIndex][index];
                         // A merged value is appended as raw text, so only the first value of a
                         // group carries a unit symbol.
                         cell.CellValue += ", " + compareProperty.Item2;
                     }
                     else
                     {
-                        _internalCompareItems.Rows[index1][index] = new TechnicalCompareCell(
+                        _internalCompareItems.Rows[rowIndex][index] = new TechnicalCompareCell(
                             compareProperty.Item2.AsDisplayValue(),
                             compareProperty.Item2.Unit == Unit.String ? null : compareProperty.Item2.Unit.Symbol);
                     }
 
-                    criteriaIndex = index1;
+                    criteriaIndex = rowIndex;
                 }
             }
         }
@@ -655,7 +655,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.ViewModels
             if (compareItems == null)
                 return new DataTable();
 
-            var overthrown = false;
+            var headerMatched = false;
             var compareItemsCopy = compareItems.Copy();
             var removeableCompareCriterias = new List<DataRow>();
             foreach (DataRow row in compareItemsCopy.Rows)
@@ -667,9 +667,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.ViewModels
 
                 // missing searchtext at first line means: don't shown all other columns
                 if (isHeaderType)
-                    overthrown = false;
+                    headerMatched = false;
 
-                if (overthrown)
+                if (headerMatched)
                     continue;
 
                 if (header != null && header.ToString().ToLower().Contains(SearchText.ToLower()))
@@ -677,7 +677,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.ViewModels
                     // When a header row matches, all rows beneath it are kept until the next
                     // header row, e.g. searching a topic name keeps its whole block of properties.
                     if (isHeaderType)
-                        overthrown = true;
+                        headerMatched = true;
 
                     continue;
                 }

@@ -488,9 +488,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.Modern.Views.Cont
                 return new Thickness(0.0d);
             }
 
-            var p1 = values[0]?.ToString();
+            var marginText = values[0]?.ToString();
             // Is the value valid ??
-            if (string.IsNullOrEmpty(p1))
+            if (string.IsNullOrEmpty(marginText))
             {
                 // Set to null
                 return new Thickness(0.0d);
@@ -498,7 +498,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.Modern.Views.Cont
 
             // Try convert into thickness
             var thicknessConverter = new ThicknessConverter();
-            var thicknessConverted = thicknessConverter.ConvertFrom(p1);
+            var thicknessConverted = thicknessConverter.ConvertFrom(marginText);
             if (thicknessConverted == null)
             {
                 // Set to null
@@ -508,16 +508,16 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.Modern.Views.Cont
             var thickness = (Thickness)thicknessConverted;
 
             // A missing indentation keeps the base margin unchanged.
-            var p2 = values[1]?.ToString();
+            var indentationText = values[1]?.ToString();
             // Is the value valid ??
-            if (string.IsNullOrEmpty(p2))
+            if (string.IsNullOrEmpty(indentationText))
             {
                 // Set to null
                 return thickness;
             }
 
             // The indentation must convert to an integer; a non-numeric value throws here.
-            var additionalLeft = System.Convert.ToInt32(p2);
+            var additionalLeft = System.Convert.ToInt32(indentationText);
             // Each indentation level adds 10 units to the base left margin: with the template's
             // "2,0,2,0" and an indentation of 3, the left margin becomes 2 + 30 = 32.
             thickness.Left = thickness.Left + (10 * additionalLeft);

@@ -274,12 +274,12 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser.ViewModels
 			{
 				return;
 			}
-			var slot1 = _metaInfos.Slots.FirstOrDefault();
-			if (slot1 == null)
+			var firstSlot = _metaInfos.Slots.FirstOrDefault();
+			if (firstSlot == null)
 			{
 				return;
 			}
-			var articles = _metaInfos.SolutionGraph.GetArticles(slot1, SlotHelper.IgnoreAutoRuleArticlesFilter).ToList();
+			var articles = _metaInfos.SolutionGraph.GetArticles(firstSlot, SlotHelper.IgnoreAutoRuleArticlesFilter).ToList();
 			if (!articles.Any())
 			{
 				return;
@@ -299,9 +299,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser.ViewModels
 			{
 				return;
 			}
-			var slot1 = _metaInfos.Slots.First();
-			var parentDevice = _metaInfos.SolutionGraph.GetDevice(slot1);
-			AccessoryTypeItem.Filter(parentDevice, slot1);
+			var firstSlot = _metaInfos.Slots.First();
+			var parentDevice = _metaInfos.SolutionGraph.GetDevice(firstSlot);
+			AccessoryTypeItem.Filter(parentDevice, firstSlot);
 		}
 
 		/// <summary>

@@ -200,9 +200,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.SmartFilter.ViewModels
             var activeFilterCriteria = ActiveFilterCriteria;
 
             // The selected criteria are joined with ", " for the log, e.g. "A, B".
-            string temp = string.Join(", ", activeFilterCriteria.Select(fs => fs.Name));
+            string criteriaNames = string.Join(", ", activeFilterCriteria.Select(fs => fs.Name));
 
-            _core.Logger.Info("Applied filter settings: " + temp, this);
+            _core.Logger.Info("Applied filter settings: " + criteriaNames, this);
 
             // The articles are refreshed before availability, matching the order used in Refresh.
             RefreshFilteredArticles();

@@ -335,7 +335,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 				};
 				// The components are removed only while the image is rendered and put back
 				// afterwards into the same collection.
-				var temp = _wrappedViewModel.GraphicMetaInfo.ExcludeNetworkComponents ? _networkComponents.ToList() : new List<GraphicBaseViewModel>();
+				var removedNetworkComponents = _wrappedViewModel.GraphicMetaInfo.ExcludeNetworkComponents ? _networkComponents.ToList() : new List<GraphicBaseViewModel>();
 				if (_wrappedViewModel.GraphicMetaInfo.ExcludeNetworkComponents)
 				{
 					_networkComponents.Clear();
@@ -350,7 +350,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 				{
 					if (_wrappedViewModel.GraphicMetaInfo.ExcludeNetworkComponents)
 					{
-						foreach (var component in temp)
+						foreach (var component in removedNetworkComponents)
 						{
 							_networkComponents.Add(component);
 						}

@@ -39,12 +39,12 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
             // Sizes are scaled to a 100 pixel height. A 50×200 image gives a factor of 0.5, so the
             // width becomes 25, is raised to the 60 minimum, and 60 is then added, giving 120 wide
             // by 200 high.
-            var factor = 100 / rawDeviceSize.Height; // normalize for 100 pixel height
-            rawDeviceSize.Height = 100;
+            var factor = LayoutConstants.Device.DeviceHeight / rawDeviceSize.Height; // normalize for 100 pixel height
+            rawDeviceSize.Height = LayoutConstants.Device.DeviceHeight;
             rawDeviceSize.Width = rawDeviceSize.Width * factor;
-            if(rawDeviceSize.Width < 60)
+            if(rawDeviceSize.Width < LayoutConstants.Device.MinGraphicWidth)
             {
-                rawDeviceSize.Width = 60;
+                rawDeviceSize.Width = LayoutConstants.Device.MinGraphicWidth;
             }
             rawDeviceSize.Width += 60; // margin to left and right
             // An extra 100 is added to the height on top of the normalized 100. Logical graphics
@@ -52,7 +52,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
             rawDeviceSize.Height += 100;
             if (imageType == ImageTypes.LogicalGraphic || imageType == ImageTypes.NetworkLogical)
             {
-                rawDeviceSize.Height += 29.5; // because of dynamic height no margin is needed
+                rawDeviceSize.Height += LayoutConstants.Device.Margin.TopExtraForLogicalNetworkView; // because of dynamic height no margin is needed
             }
             return rawDeviceSize;
         }

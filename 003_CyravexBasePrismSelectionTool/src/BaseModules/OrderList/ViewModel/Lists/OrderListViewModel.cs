@@ -548,9 +548,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.ViewModel.Lists
       /// <summary>
       /// Only a finished progress event counts. Null or unfinished events are ignored.
       /// </summary>
-      private void OnProgressChanged(CommercialChangedEventArgs obj)
+      private void OnProgressChanged(CommercialChangedEventArgs args)
       {
-         if (obj == null || !obj.IsFinshed)
+         if (args == null || !args.IsFinshed)
          {
             return;
          }

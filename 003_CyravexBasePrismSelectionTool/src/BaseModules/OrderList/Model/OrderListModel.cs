@@ -1057,7 +1057,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Model
             OnPropertyChanged(OrderListItemsChanged);
         }
 
-        private void OnLocaleAppComponentChanged(CultureInfo obj)
+        private void OnLocaleAppComponentChanged(CultureInfo culture)
         {
             OnPropertyChanged(LocaleAppComponentChanged);
         }

@@ -1030,11 +1030,11 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
 
             ClipboardHelper.SetTextAsScvAndAsTabbedText(textAsScv, tabbedText);
 
-            var canExecuteChangedText = _ipcService
+            var clipboardText = _ipcService
                                        .GetLocaleText(
                                                       "Ipc.Export.ClipboardText",
                                                       TextTypes.ScreenText);
-            var canExecuteChangedTitle = _ipcService
+            var clipboardTitle = _ipcService
                                         .GetLocaleText(
                                                        "Ipc.Export.ClipboardTitle",
                                                        TextTypes.ScreenText);
@@ -1042,16 +1042,16 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.ViewModel
             if (IpcMetaInfos.PopupService != null)
             {
                 IpcMetaInfos.PopupService.ShowMessage(
-                                                      canExecuteChangedTitle,
-                                                      canExecuteChangedText,
+                                                      clipboardTitle,
+                                                      clipboardText,
                                                       PopupButtons.Ok,
                                                       PopupIcon.Info);
             }
             else
             {
                 IpcMetaInfos.DialogService.ShowMessageBox(
-                                                          canExecuteChangedText,
-                                                          canExecuteChangedTitle,
+                                                          clipboardText,
+                                                          clipboardTitle,
                                                           MessageBoxButton.OK,
                                                           MessageBoxImage.Information);
             }

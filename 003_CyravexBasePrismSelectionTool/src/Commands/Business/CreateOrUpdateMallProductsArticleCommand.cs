@@ -145,14 +145,14 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                 numberOfSlot++;
             }
 
-            var device = new Rack("Rack");
-            DeviceHelper.AddRack(SolutionGraph, CurrentDevice, device, 0);
+            var rack = new Rack("Rack");
+            DeviceHelper.AddRack(SolutionGraph, CurrentDevice, rack, 0);
 
             // First() finds the module, as the check at the start ensures at least one entry has a
             // non-empty MLFB.
             var mainArticle = articlesToAdd.OfType<Module>().First();
             var slot = new Slot();
-            RackHelper.AddSlot(SolutionGraph, device, 0, slot);
+            RackHelper.AddSlot(SolutionGraph, rack, 0, slot);
             SlotHelper.AddArticle(SolutionGraph, slot, mainArticle);
 
             foreach (var accessory in articlesToAdd.OfType<Accessory>())

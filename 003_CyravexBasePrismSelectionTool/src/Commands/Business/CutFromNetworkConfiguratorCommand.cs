@@ -83,9 +83,9 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                     continue;
 
                 IMessage factoryMessage;
-                var obj = Remove(SolutionGraph, device, out factoryMessage, out actionContext, out removeMessage, out addMessage);
+                var identifiableToSelect = Remove(SolutionGraph, device, out factoryMessage, out actionContext, out removeMessage, out addMessage);
 
-                facts.Add(obj);
+                facts.Add(identifiableToSelect);
                 facts.Add(device);
             }
 

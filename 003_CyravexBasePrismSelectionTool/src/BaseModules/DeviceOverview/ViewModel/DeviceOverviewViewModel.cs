@@ -302,8 +302,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.DeviceOverview.ViewModel
         /// <summary>
         /// Handles the <see cref="DevicesRemovedMessage" />
         /// </summary>
-        /// <param name="obj"></param>
-        private void OnDeviceRemoved(IdentifiableMessage obj)
+        /// <param name="message"></param>
+        private void OnDeviceRemoved(IdentifiableMessage message)
         {
             // These handlers reopen outside updates before rebuilding, so a paste or a removal
             // always leads to a full Refresh.
@@ -314,8 +314,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.DeviceOverview.ViewModel
         /// <summary>
         /// Handles the <see cref="ItemPastedMessage" />
         /// </summary>
-        /// <param name="obj"></param>
-        private void OnItemPasted(ItemPastedMessage obj)
+        /// <param name="message"></param>
+        private void OnItemPasted(ItemPastedMessage message)
         {
             OverviewMetaInfos.CanUpdateFromOutside = true;
             Refresh();

@@ -62,9 +62,9 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             return default(bool?);
         }
 
-        protected bool IsEmptySlot(IIdentifiable<string> obj)
+        protected bool IsEmptySlot(IIdentifiable<string> identifiable)
         {
-            var slot = obj as Slot;
+            var slot = identifiable as Slot;
 
             return (slot != null) && !SlotHelper.HasModuleOrAccessory(SolutionGraph, slot);
         }

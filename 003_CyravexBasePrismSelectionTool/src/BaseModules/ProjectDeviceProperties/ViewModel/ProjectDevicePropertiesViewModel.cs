@@ -873,7 +873,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectDeviceProperties.V
     /// Closing the popup disposes the area and rebuilds the whole panel, so added software shows up
     /// at once.
     /// </summary>
-    private void OnSoftwareForHardwareAreaClosed(PopupCloseStates state, object obj)
+    private void OnSoftwareForHardwareAreaClosed(PopupCloseStates state, object result)
     {
       SoftwareForHardwareArea.Dispose();
       SoftwareForHardwareArea = null;

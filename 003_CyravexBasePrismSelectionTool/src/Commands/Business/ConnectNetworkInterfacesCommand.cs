@@ -102,13 +102,11 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 
                 var facts = NetworkInterfaces.OfType<object>().ToList();
                 facts.Add(network);
-                CommandResult result = new CommandResult()
+                return new CommandResult()
                 {
                     TransactionContext = transactionContext,
                     Facts = facts
                 };
-                
-                return result;
             }
             finally
             {

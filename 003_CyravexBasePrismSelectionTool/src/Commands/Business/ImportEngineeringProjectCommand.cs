@@ -132,13 +132,12 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             {
                 IdentifiableToSelect = _facts.First();
             }
-            CommandResult result = new CommandResult
+            return new CommandResult
             {
                 Facts = _facts,
                 UnhandleErrors = true,
                 TransactionContext = transactionContext
             };
-            return result;
         }
 
         /// <summary>

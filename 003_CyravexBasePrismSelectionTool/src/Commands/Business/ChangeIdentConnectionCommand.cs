@@ -201,13 +201,11 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                 CommunicationModule
             };
 
-            CommandResult result = new CommandResult()
+            return new CommandResult()
             {
                 TransactionContext = transactionContext,
                 Facts = facts
             };
-
-            return result;
         }
     }
 }

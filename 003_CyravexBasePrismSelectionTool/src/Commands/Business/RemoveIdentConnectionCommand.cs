@@ -89,13 +89,11 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                 device
             };
 
-            CommandResult result = new CommandResult()
+            return new CommandResult()
             {
                 TransactionContext = transactionContext,
                 Facts = facts
             };
-
-            return result;
         }
     }
 }

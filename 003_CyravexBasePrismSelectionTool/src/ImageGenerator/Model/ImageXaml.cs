@@ -31,11 +31,10 @@ namespace Cyravex.Base.Prism.SelectionTool.ImageGenerator.Model
         /// </summary>
         public object Clone()
         {
-            ImageXaml imageXaml = new ImageXaml(XamlContent, ImagePath)
+            return new ImageXaml(XamlContent, ImagePath)
             {
                 CustomizeProperties = CustomizeProperties
             };
-            return imageXaml;
         }
 
         public IEnumerable<XamlRendererCustomizeProperty> CustomizeProperties { get; set; }

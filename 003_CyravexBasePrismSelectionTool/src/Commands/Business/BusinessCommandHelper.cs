@@ -430,8 +430,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 		public static IEnumerable<Slot> GetSlots(this ISolutionGraph solutionGraph, Slot slot)
 		{
 			var rack = solutionGraph.GetRack(slot);
-			var slots = solutionGraph.GetSlots(rack);
-			return slots;
+			return solutionGraph.GetSlots(rack);
 		}
 
 		private static void RemoveMultipleSlotArticleFromSlot(ISolutionGraph graph, Article articleInSlot, Slot slotToBeFreed)

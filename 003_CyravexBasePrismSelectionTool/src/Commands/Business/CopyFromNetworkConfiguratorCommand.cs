@@ -109,9 +109,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                     return null;
 
                 var factory = new SolutionGraphFactory();
-                var subGraph = factory.CreateSubGraphFromOutgoingEdges(SolutionGraph, article);
-
-                return subGraph;
+                return factory.CreateSubGraphFromOutgoingEdges(SolutionGraph, article);
             }
             else if (selectedObject is Network)
             {

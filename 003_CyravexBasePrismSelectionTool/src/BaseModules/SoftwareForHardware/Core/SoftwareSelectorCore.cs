@@ -171,9 +171,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.SoftwareForHardware.Core
         /// </summary>
         private string GetByOtherDeviceMessage(Device device)
         {
-            var message = string.Format(_textAppComponent.GetText(ByOtherDevice),
+            return string.Format(_textAppComponent.GetText(ByOtherDevice),
                 device.Name + " (" + _textAppComponent.GetText(device.DeviceTypeId) + ")");
-            return message;
         }
 
         /// <summary>

@@ -77,8 +77,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ProjectRestorer.ViewModel
 
     private static string GetNamePropertyNew(XElement solutionNode)
     {
-      var nameValue = solutionNode.GetAttributeValue("Name");
-      return nameValue;
+      return solutionNode.GetAttributeValue("Name");
     }
 
     private static string GetNamePropertyOld(XElement solutionNode)

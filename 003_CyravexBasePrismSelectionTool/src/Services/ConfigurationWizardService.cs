@@ -764,9 +764,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
 
             IProductDefinitionGraph pdGraph = (IProductDefinitionGraph) productDefinitionGraph;
             var rootNode = pdGraph.GetProductDefinition();
-            var assistant = pdGraph.GetGroupsFromParent(rootNode).FirstOrDefault(group => group.Name == "Assistant");
-
-            return assistant;
+            return pdGraph.GetGroupsFromParent(rootNode).FirstOrDefault(group => group.Name == "Assistant");
         }
 
         public IEnumerable<IBusinessObject> GetAssistantGroups(IXGraph productDefinitionGraph)

@@ -85,9 +85,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Catalog.Modern.Helper
 
             var productType = productDefinitionGraph.GetSelectedProductType();
             // The order number is derived from the product type selected after processing.
-            var mlfb = IpcHelper.GetCurrentIpcConfigurationAsMlfb(productDefinitionGraph, productType);
-
-            return mlfb;
+            return IpcHelper.GetCurrentIpcConfigurationAsMlfb(productDefinitionGraph, productType);
         }
 
         private static void PerformMapping(IProductDefinitionGraph productDefinitionGraph, ILogger logger, IBaseProductService productService)

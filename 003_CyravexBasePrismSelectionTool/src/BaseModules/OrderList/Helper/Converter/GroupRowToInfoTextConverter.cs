@@ -52,11 +52,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Helper.Converte
             // application's current culture, not in the converter's culture argument.
             string descriptionLtKey = containers.First().ContainerType + ".Description";
             var sl = ServiceLocator.Current;
-            var culture1 = sl.GetInstance<ILocaleAppComponent>().CurrentCulture;
-            var locale = sl.GetInstance<ILocaleTextService>().GetText(descriptionLtKey, culture1);
-
-
-            return locale;
+            var appCulture = sl.GetInstance<ILocaleAppComponent>().CurrentCulture;
+            return sl.GetInstance<ILocaleTextService>().GetText(descriptionLtKey, appCulture);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

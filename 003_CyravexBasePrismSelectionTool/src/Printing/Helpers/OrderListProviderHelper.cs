@@ -144,8 +144,8 @@ namespace Cyravex.Base.Prism.SelectionTool.Printing.Helpers
             if (item == null)
                 return Tuple.Create(string.Empty, string.Empty);
 
-            var count = groupDataObjects.Count(obj => obj.PriceOnRequest);
-            var sumPrizeConverted = CurrencyHelper.GetDisplayedPrize(item.Currency, groupDataObjects.Sum(item2 => item2.GroupPrice));
+            var count = groupDataObjects.Count(groupDataObject => groupDataObject.PriceOnRequest);
+            var sumPrizeConverted = CurrencyHelper.GetDisplayedPrize(item.Currency, groupDataObjects.Sum(groupDataObject => groupDataObject.GroupPrice));
 
             return Tuple.Create(count > 0 ? string.Format(textAppComponent.GetText("OrderListProvider.PrizeOnRequest"), count) : string.Empty, sumPrizeConverted);
         }

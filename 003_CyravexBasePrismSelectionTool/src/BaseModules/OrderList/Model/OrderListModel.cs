@@ -403,7 +403,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Model
             if (article.IsOrder)
             {
                 var articleWithQuantity =
-                    orderItem.Articles.Where(article1 => article1.Id == article.Id).FirstOrDefault();
+                    orderItem.Articles.Where(orderItemArticle => orderItemArticle.Id == article.Id).FirstOrDefault();
 
                 if (null == articleWithQuantity)
                 {

@@ -21,7 +21,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Helper.Converte
                 return "n.def";
             }
 
-            var listItems = row.Rows.Select(row1 => row1.DataItem)
+            var listItems = row.Rows.Select(childRow => childRow.DataItem)
                 .OfType<ListItemViewModel>()
                 .ToList();
             // Items without an OrderItem add 0.

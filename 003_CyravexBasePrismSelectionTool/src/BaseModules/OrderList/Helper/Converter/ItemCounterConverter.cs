@@ -31,7 +31,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Helper.Converte
 
             // Only ListItemViewModel rows count. Other data items are skipped, so an empty group
             // yields 0.
-            var listItems = row.Rows.Select(row1 => row1.DataItem)
+            var listItems = row.Rows.Select(childRow => childRow.DataItem)
                 .OfType<ListItemViewModel>()
                 .ToList();
 

@@ -32,7 +32,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Helper.Converte
 
             // Collects the distinct non-null article containers of the group's order items.
             var containers = row.Rows
-                .Select(row1 => row1.DataItem)
+                .Select(childRow => childRow.DataItem)
                 .OfType<ListItemViewModel>()
                 .Select(item => item.OrderItem)
                 .Where(item => item != null)

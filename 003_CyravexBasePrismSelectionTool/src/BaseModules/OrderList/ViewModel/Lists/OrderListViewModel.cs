@@ -315,7 +315,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.ViewModel.Lists
          {
             foreach (var item in items)
             {
-               var orderItemObject = _orderItems.FirstOrDefault(orderItemObject2 => orderItemObject2 == item);
+               var orderItemObject = _orderItems.FirstOrDefault(listItem => listItem == item);
 
                if (orderItemObject != null)
                {

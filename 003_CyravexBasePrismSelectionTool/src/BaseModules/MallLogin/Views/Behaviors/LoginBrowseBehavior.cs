@@ -136,7 +136,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.MallLogin.Views.Behaviors
 
             var cookie =
                 cookies.GetCookies(new Uri(url)).Cast<Cookie>()
-                    .FirstOrDefault(cookie1 => cookie1.Name == "SSO_WhatEver");
+                    .FirstOrDefault(storedCookie => storedCookie.Name == "SSO_WhatEver");
             return cookie?.Value;
         }
 

@@ -457,12 +457,12 @@ namespace Cyravex.Base.Prism.SelectionTool.Printing.Utility
                     return GetCombinedOrderItems(itemList);
             }
 
-            foreach (var grouping1 in groupedResult)
+            foreach (var itemGroup in groupedResult)
             {
-                string key = grouping1.Key;
+                string key = itemGroup.Key;
                 // Items with a count of zero or less are removed from each group, and a group left
                 // empty is skipped.
-                var value = grouping1.Where(item => item.AllArticleCount > 0).ToList();
+                var value = itemGroup.Where(item => item.AllArticleCount > 0).ToList();
 
                 if (!value.Any())
                 {

@@ -244,7 +244,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Printing.Helpers
 
             // Counts items whose single price is zero, which is the number inserted into the
             // on-request text.
-            var count = items.Count(obj => System.Math.Abs(obj.SinglePrice) < double.Epsilon);
+            var count = items.Count(item => System.Math.Abs(item.SinglePrice) < double.Epsilon);
             var sumPrize = items.Sum(item => item.SumPrize);
             var sumPrizeConverted = CurrencyHelper.GetDisplayedPrize(first.Currency, sumPrize);
             return Tuple.Create(count > 0 ? string.Format(textAppComponent.GetText("OrderListProvider.PrizeOnRequest"), count) : string.Empty, sumPrizeConverted);

@@ -388,7 +388,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 				}
 				// The components are restored only when the callback runs. If the async export
 				// never calls back, they stay cleared.
-				Action<object> callback = obj =>
+				Action<object> callback = exportResult =>
 				{
 					// The callback runs on the export thread, so the bound collection is not changed
 					// here; a new one is set and announced instead.
@@ -400,7 +400,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas
 					}
 					// If the export throws before this callback runs, exportCompletedCallBack is
 					// never called.
-					exportCompletedCallBack.Invoke(obj);
+					exportCompletedCallBack.Invoke(exportResult);
 				};
 				GraphicExportHelper.GetExportImageAsync<PreCalculatedGraphicsControl>(this, callback, exportOptions);
 			}

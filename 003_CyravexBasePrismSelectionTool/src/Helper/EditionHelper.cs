@@ -567,10 +567,10 @@ namespace Cyravex.Base.Prism.SelectionTool.Helper
                 // A missing or unparsable IsHidden attribute gives an object with a null hidden
                 // state. SaveEditionInFile skips such entries, so they do not survive a load and
                 // save round trip.
-                var isHiddenValue = bool.TryParse(xElement.GetAttributeValue("IsHidden"), out isHidden)
+                var hideableObject = bool.TryParse(xElement.GetAttributeValue("IsHidden"), out isHidden)
                                                  ? new HideableBusinessObject(xElement.Value, isHidden)
                                                  : new HideableBusinessObject(xElement.Value, null);
-                hiddenObjects.Add(isHiddenValue);
+                hiddenObjects.Add(hideableObject);
             }
         }
 

@@ -194,14 +194,14 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
         {
             // The master network is resolved first because project lookup, connections and the
             // cleanup checks all depend on _masterNetwork.
-            var masterNetworkExists = NetworkHelper.GetNetworks(SolutionGraph, MasterArticle).FirstOrDefault(network => network.NetworkType == NetworkTypes.IoLink);
-            if (masterNetworkExists == null)
+            var existingMasterNetwork = NetworkHelper.GetNetworks(SolutionGraph, MasterArticle).FirstOrDefault(network => network.NetworkType == NetworkTypes.IoLink);
+            if (existingMasterNetwork == null)
             {
                 _masterNetwork = CreateMasterNetwork();
                 ConnectArticleToMasterNetwork(MasterArticle);
             }
             else
-                _masterNetwork = masterNetworkExists;
+                _masterNetwork = existingMasterNetwork;
 
             CreateOrGetIoLinkDevicesProject();
 

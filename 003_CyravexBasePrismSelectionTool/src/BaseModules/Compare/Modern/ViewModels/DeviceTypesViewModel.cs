@@ -160,10 +160,10 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.Modern.ViewModels
 
             // Each key gets one grouped entry holding its values, and the flat list is added
             // after, so Properties holds both forms.
-            foreach (var propCript in properties.GroupBy(property => property.Key))
+            foreach (var propertyGroup in properties.GroupBy(property => property.Key))
             {
-                var compareProps = new PropertyViewModel(propCript.Key,
-                                                         propCript.Select(
+                var compareProps = new PropertyViewModel(propertyGroup.Key,
+                                                         propertyGroup.Select(
                                                                           property =>
                                                                           new PropertyViewModel(property.Key,
                                                                                                 property.Value,

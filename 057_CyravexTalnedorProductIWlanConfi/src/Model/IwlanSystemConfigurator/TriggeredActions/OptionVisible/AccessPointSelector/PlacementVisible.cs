@@ -86,24 +86,24 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
         {
           // Without RCoax, at least one access point must be counted. A count of zero or an
           // unanswered count hides placement.
-          var bool1 = noRCoaxCountApOption.Visible
+          var hasAccessPointCount = noRCoaxCountApOption.Visible
                       && noRCoaxCountApOption.HasValue
                       && noRCoaxCountApOption.Value > 0;
 
-          // bool2 to bool4 let a hidden question pass but hold placement back while a visible
+          // The other three checks let a hidden question pass but hold placement back while a visible
           // question is still unanswered.
-          var bool2 = needCentralManagementForApOption.Visible == false
+          var centralManagementAnswered = needCentralManagementForApOption.Visible == false
                       || needCentralManagementForApOption.HasValue;
 
-          var bool3 = needRealTimeOptionOption.Visible == false
+          var realTimeAnswered = needRealTimeOptionOption.Visible == false
                       || needRealTimeOptionOption.HasValue;
 
-          var bool4 = centralManagementShouldBeRedundantOption.Visible == false
+          var redundancyAnswered = centralManagementShouldBeRedundantOption.Visible == false
                       || centralManagementShouldBeRedundantOption.HasValue;
 
           // All four must hold. For example, a count of 2 with real time answered and both
           // management questions hidden shows placement.
-          placementOption.Visible = bool1 && bool2 && bool3 && bool4;
+          placementOption.Visible = hasAccessPointCount && centralManagementAnswered && realTimeAnswered && redundancyAnswered;
         }
       }
     }

@@ -47,20 +47,20 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
             {
                 var accessPointSelectionComposition = IwlanStructureHelper.GetAccessPointSelectionComposition(model);
                 var option = IwlanStructureHelper.GetAccessPointOption(model);
-                var option2 =
+                var needRealTimeOption =
                     IwlanStructureHelper.GetNeedRealTimeOptionDirectSelector(model,
                         accessPointSelectionComposition);
-                option2.Visible = option.HasValue && !isRcoax;
+                needRealTimeOption.Visible = option.HasValue && !isRcoax;
             }
 
             if (IwlanStructureHelper.AnyOptionIsClient(beChangedOptions))
             {
                 var client = IwlanStructureHelper.GetClientSelectionComposition(model);
                 var clientOption = IwlanStructureHelper.GetClientDeviceOption(model);
-                var option2 =
+                var needRealTimeOption =
                     IwlanStructureHelper.GetNeedRealTimeOptionDirectSelector(model,
                         client);
-                option2.Visible = clientOption.HasValue && !isRcoax;
+                needRealTimeOption.Visible = clientOption.HasValue && !isRcoax;
             }
         }
     }

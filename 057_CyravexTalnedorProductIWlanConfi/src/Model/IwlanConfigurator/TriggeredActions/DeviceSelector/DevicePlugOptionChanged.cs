@@ -47,11 +47,11 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.Tri
             {
                 return;
             }
-            var s = ServiceWrapper.ProductService.GetArticlePropertyValue(accessPointOption.Value, "CanUseCPlug");
+            var canUseCPlug = ServiceWrapper.ProductService.GetArticlePropertyValue(accessPointOption.Value, "CanUseCPlug");
             var needRealTime = IwlanStructureHelper.GetNeedRealTimeOptionDirectSelector(model, accessPointSelectionComposition);
             // The device plug shows only if the article allows CanUseCPlug and real-time is
             // explicitly not needed; an unset NeedRealTime hides it.
-            deviceOption.Visible = s.AsBool() && (needRealTime.HasValue && !needRealTime.Value);
+            deviceOption.Visible = canUseCPlug.AsBool() && (needRealTime.HasValue && !needRealTime.Value);
             if(!deviceOption.Visible)
             {
                 // Resetting the hidden plug to None comes before the key plug check below, so an

@@ -100,8 +100,8 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.Art
 
                 // Free connections are those available for the device across all interfaces, minus
                 // those used; each free one gets a terminating component.
-                var antennaCount1 = IwlanCalculationHelper.GetAntennaCount(IwlanConfigurators.IwlanConfigurator, _serviceWrapper.ProductService, deviceOption, interfaces.Count) - usedAntennaConnectionCount;
-                if (antennaCount1 > 0)
+                var freeAntennaConnectionCount = IwlanCalculationHelper.GetAntennaCount(IwlanConfigurators.IwlanConfigurator, _serviceWrapper.ProductService, deviceOption, interfaces.Count) - usedAntennaConnectionCount;
+                if (freeAntennaConnectionCount > 0)
                 {
                     var isIndoor = IwlanCalculationHelper.IsDeviceIndoor(deviceOption, _serviceWrapper.ProductService);
                     // When indoor or outdoor cannot be determined, no terminating component is
@@ -110,7 +110,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.Art
                     {
                         var needAlsoAll = isIndoor.Value;
                         var rcoax = needAlsoAll ? "6GK5795-1TN00-1AA0" : "6GK5795-1TR10-0AA6";
-                        yield return Tuple.Create(rcoax, antennaCount1);
+                        yield return Tuple.Create(rcoax, freeAntennaConnectionCount);
                     }
                 }
             }

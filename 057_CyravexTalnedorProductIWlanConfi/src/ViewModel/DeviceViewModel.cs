@@ -417,8 +417,8 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
                 // Accessory setting runs inside one transaction so the model sees all changes at
                 // once; an exception here skips CloseTransaction and also skips the presenter
                 // Dispose.
-                var deviceOptionk = Core.Model.GetDeviceOption(CompositionModel);
-                var calculator = new AccessoryCalculator(Core.Model, deviceOptionk, null);
+                var deviceOption = Core.Model.GetDeviceOption(CompositionModel);
+                var calculator = new AccessoryCalculator(Core.Model, deviceOption, null);
                 calculator.StartCalculationDeviceAccessories(CompositionModel);
 
                 var accessoryData = calculator.AccessoryList

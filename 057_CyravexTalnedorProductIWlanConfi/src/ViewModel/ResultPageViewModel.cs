@@ -170,14 +170,14 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
                                 };
             // Flat list of the root and all its descendants, used only to look up the project to
             // select.
-            var comp = new ObservableCollection<ProjectViewModel>(rootComposition.GetAsFlatList());
+            var projects = new ObservableCollection<ProjectViewModel>(rootComposition.GetAsFlatList());
 
             if(selected == null)
             {
                 Project defaultProject =
                     SolutionHelper.GetDefaultProject(_serviceWrapper.GlobalSolutionGraph);
 
-                ProjectViewModel match = comp.FirstOrDefault(p => p.Project == defaultProject);
+                ProjectViewModel match = projects.FirstOrDefault(p => p.Project == defaultProject);
                 // If the default project is not in the flattened tree, the root composition is
                 // selected instead.
                 SelectedProject = match ?? ProjectRoots.FirstOrDefault();
@@ -185,7 +185,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
             {
                 // Projects are matched by their Project object because the view models are rebuilt
                 // on every call, so the previously selected view model is no longer in the list.
-                ProjectViewModel match = comp.FirstOrDefault(p => p.Project == selected.Project);
+                ProjectViewModel match = projects.FirstOrDefault(p => p.Project == selected.Project);
                 SelectedProject = match ?? ProjectRoots.FirstOrDefault();
             }
 

@@ -238,9 +238,9 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel.Popups
       return arg != null && arg.HasValue;
     }
 
-    private void OnClearCommandExecute(TextOptionViewModel obj)
+    private void OnClearCommandExecute(TextOptionViewModel option)
     {
-      obj.ClearValue();
+      option.ClearValue();
     }
 
     private void OnModelChanged()

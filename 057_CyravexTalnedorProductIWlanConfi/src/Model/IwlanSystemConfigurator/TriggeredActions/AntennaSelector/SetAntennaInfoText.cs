@@ -61,9 +61,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
 
         private IEnumerable<string> GetInfo(IGraph model)
         {
-            var list = new List<string>();
-
-            return list;
+            return new List<string>();
         }
 
         /// <summary>

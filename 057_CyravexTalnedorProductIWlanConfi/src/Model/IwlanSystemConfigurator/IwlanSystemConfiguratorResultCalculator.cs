@@ -78,8 +78,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
 
         private DeviceCreator GetDeviceCreator()
         {
-            var deviceCreator = new DeviceCreator(this);
-            return deviceCreator;
+            return new DeviceCreator(this);
         }
 
         protected override void OnDoWork(object sender, DoWorkEventArgs e)

@@ -388,7 +388,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
 				Core.CloseTransaction();
 			}
 
-			((IDisposable)iwlanCatalogPresenter).Dispose();
+			iwlanCatalogPresenter.Dispose();
 		}
 
 		public IEnumerable<CatalogItem> FilterIWlanCatalog(IEnumerable<CatalogItem> catalogItems)

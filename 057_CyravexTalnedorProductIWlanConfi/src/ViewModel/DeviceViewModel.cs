@@ -427,7 +427,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
 
                 Core.CloseTransaction();
             }
-            ((IDisposable)catalogPresenter).Dispose();
+            catalogPresenter.Dispose();
         }
 
         private void OpenDeviceSelectionPopup()

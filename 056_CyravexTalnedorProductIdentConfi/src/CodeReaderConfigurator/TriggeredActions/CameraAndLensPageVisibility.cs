@@ -49,10 +49,10 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.CodeReaderConfigurator.Trig
             bool dmc = IsSelected(CodeReaderStructureHelper.GetCodePointSizeDmcOption(model));
             bool barcode = IsSelected(CodeReaderStructureHelper.GetBarcodeLineSizeOption(model));
             bool text = IsSelected(CodeReaderStructureHelper.GetTextSizeOption(model));
-            bool veri = IsSelected(CodeReaderStructureHelper.GetCodePointSizeVerificationOption(model));
+            bool verification = IsSelected(CodeReaderStructureHelper.GetCodePointSizeVerificationOption(model));
             // All checks are combined with OR, so one filled size or pattern on is enough to show
             // the page.
-            UserSelectionStructureHelper.GetPage(model, "CameraAndLensPage").Visible = pattern || dmc || barcode || text || veri;
+            UserSelectionStructureHelper.GetPage(model, "CameraAndLensPage").Visible = pattern || dmc || barcode || text || verification;
         }
 
         private static bool IsPatternSelected(IGraph model)

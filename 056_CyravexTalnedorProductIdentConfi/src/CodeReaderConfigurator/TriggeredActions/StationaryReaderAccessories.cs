@@ -166,28 +166,28 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.CodeReaderConfigurator.Trig
 
 			// Systems other than Ident2 read the connection from the IdentCommunication target's
 			// saved selection rather than from this model.
-			var conf = GetUserSelectionFromTarget("IdentCommunication");
-			if ( !conf.Any() )
+			var targetSelections = GetUserSelectionFromTarget("IdentCommunication");
+			if ( !targetSelections.Any() )
 			{
 				return null;
 			}
 
 			// First throws if no key ends with "ConnectionType", whereas the NonModuleConnection
 			// lookup below returns null instead.
-			var conctype = conf.First(item => item.Key.EndsWith("ConnectionType"));
-			if ( conctype.Value == null )
+			var connectionType = targetSelections.First(item => item.Key.EndsWith("ConnectionType"));
+			if ( connectionType.Value == null )
 			{
 				return null;
 			}
 
 			// The non-module connection counts only when the connection type is "Other"; any other
 			// type yields null.
-			if ( conctype.Value != "RfidConfigurator.CommunicationPage.ConnectionType.Other" )
+			if ( connectionType.Value != "RfidConfigurator.CommunicationPage.ConnectionType.Other" )
 			{
 				return null;
 			}
 
-			return conf.FirstOrDefault(item => item.Key.EndsWith("NonModuleConnection")).Value;
+			return targetSelections.FirstOrDefault(item => item.Key.EndsWith("NonModuleConnection")).Value;
 		}
 
 		IEnumerable<string> GetWebInterfaceCables( IEnumerable<string> allAccessories )

@@ -106,8 +106,8 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.CodeReaderConfigurator.Trig
             // conflicts with infrared light.
             return filtersOption.AvailableValues.Where(mlfb =>
             {
-                var value1 = ServiceWrapper.ProductService.GetPropertyValueById(mlfb, "InfraredFilter", false);
-                return !value1.IsNull && !value1.AsBool();
+                var infraredFilter = ServiceWrapper.ProductService.GetPropertyValueById(mlfb, "InfraredFilter", false);
+                return !infraredFilter.IsNull && !infraredFilter.AsBool();
             });
         }
 

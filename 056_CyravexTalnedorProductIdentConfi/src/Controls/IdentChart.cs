@@ -619,8 +619,8 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Controls
 		{
 			var plotElement = (PlotElement)sender;
 			var pointIndex = plotElement.DataPoint.PointIndex;
-			var obj = Objectives.Skip(pointIndex).FirstOrDefault();
-			SelectedObjective = obj;
+			var objective = Objectives.Skip(pointIndex).FirstOrDefault();
+			SelectedObjective = objective;
 		}
 
 		/// <summary>

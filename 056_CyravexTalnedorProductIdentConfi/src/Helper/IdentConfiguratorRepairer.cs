@@ -24,20 +24,20 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Helper
 				{
 					continue;
 				}
-				List<KeyValuePair<string, string>> list = UserSelectionPersistenceHelper.GetUserSelections(device, null, "UserSelections").ToList();
+				List<KeyValuePair<string, string>> userSelections = UserSelectionPersistenceHelper.GetUserSelections(device, null, "UserSelections").ToList();
 				List<string> keys = new List<string>();
 				// Matching is by suffix, so a key under any page prefix counts as already present.
-				if (!list.Any((KeyValuePair<string, string> item) => item.Key.EndsWith("AntennaCount")))
+				if (!userSelections.Any((KeyValuePair<string, string> item) => item.Key.EndsWith("AntennaCount")))
 				{
 					keys.Add("RfidConfigurator.TransponderAndReaderPage.AntennaCount");
 				}
-				if (!list.Any((KeyValuePair<string, string> item) => item.Key.EndsWith("ReaderCommunicationType")))
+				if (!userSelections.Any((KeyValuePair<string, string> item) => item.Key.EndsWith("ReaderCommunicationType")))
 				{
 					keys.Add("RfidConfigurator.CommunicationPage.ReaderCommunicationType");
 				}
 				// An action is queued for every device with stored selections, even when keys is
 				// empty, so the repair action is returned whenever such a device exists.
-				repairActions.Add(() => AddUserSelections(device, list, keys));
+				repairActions.Add(() => AddUserSelections(device, userSelections, keys));
 			}
 		}
 
@@ -75,12 +75,12 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Helper
 				throw new ArgumentNullException("fileVersion");
 			}
 			// Only devices whose product type is one of the identification systems are repaired.
-			List<Device> list = (from device in graph.GetIdentifiables<Device>()
+			List<Device> devices = (from device in graph.GetIdentifiables<Device>()
 			where DeviceTypes.IdentificationSystems.All.Contains(device.ProductType)
 			select device).ToList();
 			List<Action> repairActions = new List<Action>();
-			AddNewKeys(list, repairActions);
-			RemoveOldKeys(list, repairActions);
+			AddNewKeys(devices, repairActions);
+			RemoveOldKeys(devices, repairActions);
 			// The repair list is checked only after both add and remove actions have been queued.
 			if (!repairActions.Any())
 			{
@@ -104,11 +104,11 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Helper
 				{
 					continue;
 				}
-				List<KeyValuePair<string, string>> list = UserSelectionPersistenceHelper.GetUserSelections(transponder, null, "UserSelections").ToList();
+				List<KeyValuePair<string, string>> userSelections = UserSelectionPersistenceHelper.GetUserSelections(transponder, null, "UserSelections").ToList();
 				// This check uses substring matching, while RemoveUserSelections matches the old
 				// keys by their last name part, so a device can be queued here and still keep some
 				// of these keys.
-				if (list.Any((KeyValuePair<string, string> pair) => pair.Key.Contains("CommunicationType") || pair.Key.Contains("IoLinkMasterModuleMlfb") || pair.Key.Contains("DirectSwitchConnection")))
+				if (userSelections.Any((KeyValuePair<string, string> pair) => pair.Key.Contains("CommunicationType") || pair.Key.Contains("IoLinkMasterModuleMlfb") || pair.Key.Contains("DirectSwitchConnection")))
 				{
 					repairActions.Add(delegate
 					{
@@ -122,21 +122,21 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Helper
 		{
 			// The list is edited in place, so removals also show up in the list passed in by the
 			// caller.
-			IList<KeyValuePair<string, string>> list = userSelectionsPairs as IList<KeyValuePair<string, string>> ?? new List<KeyValuePair<string, string>>();
-			if (!list.Any<KeyValuePair<string, string>>())
+			IList<KeyValuePair<string, string>> userSelections = userSelectionsPairs as IList<KeyValuePair<string, string>> ?? new List<KeyValuePair<string, string>>();
+			if (!userSelections.Any<KeyValuePair<string, string>>())
 			{
 				return;
 			}
-			foreach (string text in IdentPlantStructureNames.OldKeys.All)
+			foreach (string oldKey in IdentPlantStructureNames.OldKeys.All)
 			{
 				// Only the first pair whose last name part is the old key is removed, so a new key
 				// such as ReaderCommunicationType stays. When nothing matches, FirstOrDefault
 				// returns a default pair and removing it leaves the list unchanged.
-				KeyValuePair<string, string> keyValuePair = list.FirstOrDefault((KeyValuePair<string, string> item) => item.Key == text || item.Key.EndsWith("." + text));
-				list.Remove(keyValuePair);
+				KeyValuePair<string, string> keyValuePair = userSelections.FirstOrDefault((KeyValuePair<string, string> item) => item.Key == oldKey || item.Key.EndsWith("." + oldKey));
+				userSelections.Remove(keyValuePair);
 			}
 			// The selections are written back even when no old key was found.
-			string formattedUserSelections = UserSelectionPersistenceHelper.GetFormattedUserSelections(list);
+			string formattedUserSelections = UserSelectionPersistenceHelper.GetFormattedUserSelections(userSelections);
 			device.SetProperty("UserSelections", formattedUserSelections, true);
 		}
 	}

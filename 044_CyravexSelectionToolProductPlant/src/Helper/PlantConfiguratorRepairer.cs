@@ -259,7 +259,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
 
                 // The index restarts for every unit, so module numbers are per unit, not plant
                 // wide.
-                var tmpId = 0;
+                var newModuleIndex = 0;
 
                 var moduleList = unit.Select(item => item.Selection).ToList();
 
@@ -268,7 +268,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
                     .Where(selection => selection.Key.Contains(string.Format(".{0}", "UnitIoModules")))
                     .ToList();
 
-                 tmpId = RestructuringModules(infos, iomodules, tmpId);
+                 newModuleIndex = RestructuringModules(infos, iomodules, newModuleIndex);
 
                 // FailSafeModulen
                 infos.TargetScopeType = "PlantConfigurator.TableNames.FailsafeModules";
@@ -276,7 +276,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
                     .Where(selection => selection.Key.Contains(string.Format(".{0}", "UnitFailsafeModules")))
                     .ToList();
 
-                tmpId = RestructuringModules(infos, failsaveModules, tmpId);
+                newModuleIndex = RestructuringModules(infos, failsaveModules, newModuleIndex);
 
                 // OtherModulen
                 infos.TargetScopeType = "PlantConfigurator.TableNames.OtherModules";
@@ -284,10 +284,10 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
                     .Where(selection => selection.Key.Contains(string.Format(".{0}", "UnitOtherModules")))
                     .ToList();
 
-                 tmpId = RestructuringModules(infos, otherModules, tmpId);
+                 newModuleIndex = RestructuringModules(infos, otherModules, newModuleIndex);
 
                  // add module selection cnt
-                 infos.SourceUserSelection.Add(new KeyValuePair<string, string>(string.Join(PlantConfiguratorRepairer.PropertyKeySeperator, new List<string>(propertyKeys) { "UnitModules" }), tmpId.ToString()));
+                 infos.SourceUserSelection.Add(new KeyValuePair<string, string>(string.Join(PlantConfiguratorRepairer.PropertyKeySeperator, new List<string>(propertyKeys) { "UnitModules" }), newModuleIndex.ToString()));
                 }
         }
 

@@ -120,13 +120,13 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.DeliveryItems
             var filteredItemViewModels = new List<DeliveryItemViewModel>();
             // In case-insensitive mode the search text and every compared field are upper-cased,
             // so "abc" matches "ABC".
-            var searchString2 = caseSensitive ? searchString : searchString.ToUpper();
+            var comparableSearchString = caseSensitive ? searchString : searchString.ToUpper();
 
             var ipcTypeStructures = GetIpcTypeStuctures(appSettings, ipcService);
 
             // The search text is also read as an order number; structures whose options the
             // service preselects for it count as hits by type name.
-            var mlfbSearchObject = IpcQueries.NormalizeMlfb(searchString2, true);
+            var mlfbSearchObject = IpcQueries.NormalizeMlfb(comparableSearchString, true);
 
             // Computed once before the loop, since the order number match does not depend on the
             // view model.
@@ -160,12 +160,12 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.DeliveryItems
                 // The order number match compares the type name from the structure with the group
                 // name after the same case handling; an empty search text matches every item
                 // through Contains.
-                if (dispText.Contains(searchString2) ||
-                    groupName.Contains(searchString2) ||
-                    priceGroup.Contains(searchString2) ||
-                    ipcTypeStuctureByMlfb.Any(ipcTypeStuctureByMlfb1 => (caseSensitive
-                                                                            ? ipcTypeStuctureByMlfb1.GetSelectedProductType().Name
-                                                                            : ipcTypeStuctureByMlfb1.GetSelectedProductType().Name.ToUpper()) == groupName))
+                if (dispText.Contains(comparableSearchString) ||
+                    groupName.Contains(comparableSearchString) ||
+                    priceGroup.Contains(comparableSearchString) ||
+                    ipcTypeStuctureByMlfb.Any(structure => (caseSensitive
+                                                                            ? structure.GetSelectedProductType().Name
+                                                                            : structure.GetSelectedProductType().Name.ToUpper()) == groupName))
                     filteredItemViewModels.Add(deliveryItemViewModel);
             }
 

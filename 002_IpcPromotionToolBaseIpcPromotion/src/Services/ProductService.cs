@@ -812,17 +812,17 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Services
                 throw new Exception("ipc family structure could not load");
             }
 
-            var typeeNodes = _ipcService.GetIpcTypes(familyStructure).OfType<Group>().ToList();
+            var typeNodes = _ipcService.GetIpcTypes(familyStructure).OfType<Group>().ToList();
 
             // The family name "Ipc" lists every type; any other name lists only the types whose
             // sub-family has that name.
             if (deviceFamily.Name == "Ipc")
             {
-                return typeeNodes.Select(t => new DeviceType(t.Name, deviceFamily)).ToList();
+                return typeNodes.Select(t => new DeviceType(t.Name, deviceFamily)).ToList();
             }
 
             var ipcTypes =
-                typeeNodes.Select(
+                typeNodes.Select(
                     ipcType => new {ipcType, subFamily = DeliveryItemHelper.GetSubFamily(familyStructure, ipcType)}).
                 Where(c => null != c.subFamily && c.subFamily.Name == deviceFamily.Name).
                 Select(c => new DeviceType(c.ipcType.Name, deviceFamily));
@@ -1010,9 +1010,7 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Services
 
             var catalogs = this.GetCatalog(deviceTypeId, rootCatalogItem);
 
-            var retVal = SearchInCatalog(text, catalogs);
-
-            return retVal;
+            return SearchInCatalog(text, catalogs);
         }
 
         public string GetSelectedIpcOptions(string id)

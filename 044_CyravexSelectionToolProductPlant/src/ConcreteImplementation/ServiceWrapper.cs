@@ -240,8 +240,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
         return baseUnitsWithAux;
       }
 
-      var mlfbsWithoutPreferredValue = baseUnitsWithoutAux;
-      return mlfbsWithoutPreferredValue;
+      return baseUnitsWithoutAux;
     }
 
     /// <summary>
@@ -263,8 +262,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
         return mlfbsWithInfeed;
       }
 
-      var mlfbsWithoutPreferredValue = mlfbsWithoutInfeed;
-      return mlfbsWithoutPreferredValue;
+      return mlfbsWithoutInfeed;
     }
 
     /// <summary>
@@ -311,8 +309,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
         return mlfbsWithTemperatureCapture;
       }
 
-      var mlfbsWithoutPreferredValue = mlfbsWithoutTemperatureCapture;
-      return mlfbsWithoutPreferredValue;
+      return mlfbsWithoutTemperatureCapture;
     }
 
     public IEnumerable<string> GetArticleDeviceTypes(string mlfb)

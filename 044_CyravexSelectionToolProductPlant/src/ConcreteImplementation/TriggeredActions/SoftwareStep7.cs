@@ -72,7 +72,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
 
         private static void AdjustSoftwareOption(IGraph model)
         {
-            ((UserSelectionConfiguratorOptionalString) SoftwareStructureHelper.GetSoftwareOptionStep7(model)).Visible = IsUpgrade(model);
+            SoftwareStructureHelper.GetSoftwareOptionStep7(model).Visible = IsUpgrade(model);
         }
 
         /// <summary>

@@ -755,7 +755,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             }
             finally
             {
-                ((IDisposable) _worker)?.Dispose();
+                _worker?.Dispose();
             }
         }
 

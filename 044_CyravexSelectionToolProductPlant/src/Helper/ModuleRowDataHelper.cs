@@ -306,7 +306,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
             Graph.IGraph model)
         {
             // The cast throws if the failsafe option holds no bool.
-            if (!(bool) model.GetFailsafeOption().Value)
+            if (!model.GetFailsafeOption().Value)
             {
                 return Enumerable.Empty<ModuleRowData>();
             }
@@ -410,7 +410,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
         public static IEnumerable<ModuleRowData> GetUnitFailsafeModuleRowData(ServiceWrapper service,
             Graph.IGraph model, Talnedor.Base.UserSelection.Engine.Model.UserSelectionConfiguratorListElement unit)
         {
-            if (!(bool) model.GetFailsafeOption().Value)
+            if (!model.GetFailsafeOption().Value)
             {
                 return Enumerable.Empty<ModuleRowData>();
             }

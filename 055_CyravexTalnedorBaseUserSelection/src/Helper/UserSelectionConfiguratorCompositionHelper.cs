@@ -66,11 +66,11 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Helper
 
         public static UserSelectionConfiguratorOptionalString AddOptionString(IGraph model, string name, UserSelectionConfiguratorComposition parent,IModelInitializer modelInitializer, bool isRequired = false)
         {
-            var boolean = new UserSelectionConfiguratorOptionalString();
-            boolean.IsRequired = isRequired;
-            SetPropertiesAndAdd(model, name, parent, boolean);
-            modelInitializer.ClearSelection(model, boolean);
-            return boolean;
+            var stringOption = new UserSelectionConfiguratorOptionalString();
+            stringOption.IsRequired = isRequired;
+            SetPropertiesAndAdd(model, name, parent, stringOption);
+            modelInitializer.ClearSelection(model, stringOption);
+            return stringOption;
         }
 
         public static UserSelectionConfiguratorComposition AddRoot(IGraph graph, string name)

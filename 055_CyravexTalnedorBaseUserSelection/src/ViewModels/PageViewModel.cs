@@ -69,7 +69,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels
         /// <summary>
         /// The text-key for the description of the page
         /// </summary>
-        public virtual string Description => _textIdPrefix + ".Page." + ((GraphElement)CompositionModel).Name + ".Description";
+        public virtual string Description => _textIdPrefix + ".Page." + CompositionModel.Name + ".Description";
 
         /// <summary>
         /// Returns always true currently
@@ -79,7 +79,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels
         /// <summary>
         /// The path to the icon of the page
         /// </summary>
-        public virtual string IconPath => _iconPath == null ? null : string.Format(_iconPath + "{0}.png", ((GraphElement)CompositionModel).Name);
+        public virtual string IconPath => _iconPath == null ? null : string.Format(_iconPath + "{0}.png", CompositionModel.Name);
 
         /// <summary>
         /// Indicates whether the page header should be displayed
@@ -123,12 +123,12 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels
         /// <summary>
         /// The text-key for the name of the page
         /// </summary>
-        public virtual string Name => _textIdPrefix + ".Page." + ((GraphElement)CompositionModel).Name;
+        public virtual string Name => _textIdPrefix + ".Page." + CompositionModel.Name;
 
         /// <summary>
         /// The name of the page model
         /// </summary>
-        public string PageModelName => ((GraphElement)CompositionModel).Name;
+        public string PageModelName => CompositionModel.Name;
 
         /// <summary>
         /// Indicates whether this page is selectable
@@ -154,7 +154,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels
         /// <summary>
         /// The text-key for the title of the page
         /// </summary>
-        public virtual string Title => _textIdPrefix + "." + ((GraphElement)CompositionModel).Name + ".Header";
+        public virtual string Title => _textIdPrefix + "." + CompositionModel.Name + ".Header";
 
         /// <summary>
         /// Indicates whether the page should be displayed

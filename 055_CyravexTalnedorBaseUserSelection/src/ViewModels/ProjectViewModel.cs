@@ -23,7 +23,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels
 
         public ObservableCollection<ProjectViewModel> Children { get; private set; }
 
-        public string Name => ((GraphElement)Project).Name;
+        public string Name => Project.Name;
 
         public Project Project { get; private set; }
 

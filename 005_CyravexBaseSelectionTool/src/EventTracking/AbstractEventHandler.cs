@@ -104,12 +104,12 @@ namespace Cyravex.Base.SelectionTool.EventTracking
         /// <summary>
         /// Filters the specified sender by a specific type.
         /// </summary>
-        /// <param name="o">The notify collection content (type collection if device, type object if net or projects).</param>
-        /// <param name="o1">The object itself (list with device and a notifycollechtionchangedevents flag).</param>
+        /// <param name="subject">The notify collection content (type collection if device, type object if net or projects).</param>
+        /// <param name="args">The object itself (list with device and a notifycollechtionchangedevents flag).</param>
         /// <returns></returns>
-        protected virtual IEnumerable<IEnumerable<object>> Filter(object o, object o1)
+        protected virtual IEnumerable<IEnumerable<object>> Filter(object subject, object args)
         {
-            var enumerableCollection = o as IEnumerable<IEnumerable<object>>;
+            var enumerableCollection = subject as IEnumerable<IEnumerable<object>>;
             if (enumerableCollection != null)
             {
                 foreach (IEnumerable<object> enumerable in enumerableCollection)

@@ -11,16 +11,16 @@ namespace Cyravex.Base.SelectionTool.Services
     /// </summary>
     public class DecisionGraphService : IDecisionGraphService
     {
-        private IDecisionGraph _dg;
+        private IDecisionGraph _decisionGraph;
 
         /// <summary>
         /// Throws until one of the SetGraph overloads has run.
         /// </summary>
         public IDecisionGraph GetGraph()
         {
-            if (_dg != null)
+            if (_decisionGraph != null)
             {
-                return _dg;
+                return _decisionGraph;
             }
 
             throw new NullReferenceException("Kein DecisonGraph vorhanden!");
@@ -31,12 +31,12 @@ namespace Cyravex.Base.SelectionTool.Services
         /// </summary>
         public void SetGraph(DeviceFamily deviceFamily)
         {
-            _dg = ServiceLocator.Current.GetInstance<IProductService>().CreateDecisionGraph(deviceFamily);
+            _decisionGraph = ServiceLocator.Current.GetInstance<IProductService>().CreateDecisionGraph(deviceFamily);
         }
 
         public void SetGraph(CatalogItem deviceFamilyLayer)
         {
-            _dg = ServiceLocator.Current.GetInstance<IProductService>().CreateDecisionGraph(deviceFamilyLayer);
+            _decisionGraph = ServiceLocator.Current.GetInstance<IProductService>().CreateDecisionGraph(deviceFamilyLayer);
         }
 
     }

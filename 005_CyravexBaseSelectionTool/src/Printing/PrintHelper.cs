@@ -19,13 +19,13 @@ namespace Cyravex.Base.SelectionTool.Printing
         {
             var propertyGroups = new List<DevicePropertiesPrintObject>();
 
-            foreach (var g in deviceProperties.GroupBy(item => item.Topic))
+            foreach (var topicGroup in deviceProperties.GroupBy(item => item.Topic))
             {
                 var printObject = new DevicePropertiesPrintObject();
-                var key = GetText(g.Key, textAppComponent);
-                printObject.Title = key;
+                var title = GetText(topicGroup.Key, textAppComponent);
+                printObject.Title = title;
 
-                foreach (var item in g)
+                foreach (var item in topicGroup)
                 {
                     var settingsName = GetText(item.SettingName, textAppComponent);
                     var settingValue = GetPropertyValueText(item, textAppComponent);

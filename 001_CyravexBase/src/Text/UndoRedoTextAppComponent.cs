@@ -55,9 +55,9 @@ namespace Cyravex.Base.Text
             return GetTextFromPatchGroup(_undoRedo.Manager.CurrentPatchGroup);
         }
 
-        private void OnUndoRedoManagerCurrentPatchGroupChanged(IPatchGroup obj)
+        private void OnUndoRedoManagerCurrentPatchGroupChanged(IPatchGroup patchGroup)
         {
-            CurrentPatchGroupChanged?.Invoke(obj);
+            CurrentPatchGroupChanged?.Invoke(patchGroup);
         }
     }
 }

@@ -139,7 +139,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
                 // InitializeUnitOptions copied when the unit was created.
                 case "UnitMaxWidth":
                 case "MaxWidth":
-                    element.Value = 1500;
+                    element.Value = DefaultValues.MaxWidth;
                     break;
 
                 default:
@@ -295,7 +295,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             UserSelectionConfiguratorCompositionHelper.AddList(model, "Units", pageD, ModelInitializer);
             // Between 1 and 5 load groups; a reset sets it to 1.
             UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "MinLoadGroups", pageD,
-                ModelInitializer, 1, 5, false);
+                ModelInitializer, DefaultValues.MinValueForMinLoadGroups, DefaultValues.MaxValueForMinLoadGroups, false);
             UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "FrontPlug", pageD,
                 ModelInitializer, false);
             UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "NoProfinetIrtSupport", pageD,
@@ -316,7 +316,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
                 ModelInitializer, false);
             // PROFIBUS addresses range from 1 to 125; a reset sets the address to 1.
             UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "BaseProfibusAddress", pageN,
-                ModelInitializer, 1, 125, false);
+                ModelInitializer, DefaultValues.MinProfibusAddress, DefaultValues.MaxProfibusAddress, false);
         }
 
         /// <summary>
@@ -449,7 +449,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
                 ModelInitializer, false);
             // Licence counts start at 1; a reset never yields 0 licences.
             UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "Step7LicenseCount", step7,
-                ModelInitializer, 1, 999, false);
+                ModelInitializer, DefaultValues.MinValueForLicenseCount, DefaultValues.MaxValueForLicenseCount, false);
 
             // Step 7 Safety Dongle
             var step7Safety = UserSelectionConfiguratorCompositionHelper.AddComposition(model, "Step7Safety", pageS);
@@ -460,7 +460,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "Step7SafetyDeliveryType", step7Safety,
                 ModelInitializer, false);
             UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "Step7SafetyLicenseCount", step7Safety,
-                ModelInitializer, 1, 999, false);
+                ModelInitializer, DefaultValues.MinValueForLicenseCount, DefaultValues.MaxValueForLicenseCount, false);
 
             // WinCC Dongle
             var wincc = UserSelectionConfiguratorCompositionHelper.AddComposition(model, "WinCc", pageS);
@@ -477,7 +477,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "WinCcDeliveryType", wincc,
                 ModelInitializer, false);
             UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "WinCcLicenseCount", wincc,
-                ModelInitializer, 1, 999, false);
+                ModelInitializer, DefaultValues.MinValueForLicenseCount, DefaultValues.MaxValueForLicenseCount, false);
         }
 
         /// <summary>
@@ -505,10 +505,10 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             // The system MaxWidth uses the same 200..2000 range as UnitMaxWidth, so the value
             // copied into a new unit stays in range.
             UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "MaxWidth", pageS,
-                ModelInitializer, 200, 2000, false);
+                ModelInitializer, DefaultValues.MinValueForMaxWidth, DefaultValues.MaxValueForMaxWidth, false);
             // Reserve ranges from 0 to 100 and matches the UnitReserve range it is copied into.
             UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "Reserve", pageS,
-                ModelInitializer, 0, 100, false);
+                ModelInitializer, DefaultValues.MinValueForReserve, DefaultValues.MaxValueForReserve, false);
         }
 
         /// <summary>
@@ -792,9 +792,9 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
                 ModelInitializer, false);
             // Both counts range from 0 to 9999 and reset to 0.
             UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "SignalCount", moduleRow,
-                ModelInitializer, 0, 9999, false);
+                ModelInitializer, DefaultValues.MinValueForSignalCount, DefaultValues.MaxValueForSignalCount, false);
             UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "Count2", moduleRow,
-                ModelInitializer, 0, 9999, false);
+                ModelInitializer, DefaultValues.MinValueForSignalCount, DefaultValues.MaxValueForSignalCount, false);
             UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "ConnectionType", moduleRow,
                 ModelInitializer, false);
             UserSelectionConfiguratorCompositionHelper.AddOptionBool(model, "Temperature", moduleRow,
@@ -812,16 +812,16 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
                 ModelInitializer, false);
             // Between 1 and 100; a reset sets it to 1.
             UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "UnitFactor", unit,
-                ModelInitializer, 1, 100, false);
+                ModelInitializer, DefaultValues.MinValueForFactor, DefaultValues.MaxValueForFactor, false);
             // The nested module list of a unit is named "UnitModules". It is handled together with
             // "Modules" when its elements are created.
             UserSelectionConfiguratorCompositionHelper.AddList(model, "UnitModules", unit, ModelInitializer);
             UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "UnitMaxWidth", unit,
-                ModelInitializer, 200, 2000, false);
+                ModelInitializer, DefaultValues.MinValueForMaxWidth, DefaultValues.MaxValueForMaxWidth, false);
             UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "UnitModuleDistance", unit,
                 ModelInitializer, false);
             UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "UnitReserve", unit,
-                ModelInitializer, 0, 100, false);
+                ModelInitializer, DefaultValues.MinValueForReserve, DefaultValues.MaxValueForReserve, false);
             UserSelectionConfiguratorCompositionHelper.AddOptionBool(model, "ConnectToUnit", unit,
                 ModelInitializer, false);
             UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "UnitToConnectTo", unit,

@@ -269,10 +269,10 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
 				}
 				else
 				{
-					antennaCount = 20;
+					antennaCount = Model.IwlanConfigurator.IwlanConstants.AntennaPage.AntennaCableMinLength;
 				}
 
-				return new Multiplier(ValueWithUnit.Create(antennaCount, Unit.Meter)) {Min = 20};
+				return new Multiplier(ValueWithUnit.Create(antennaCount, Unit.Meter)) {Min = Model.IwlanConfigurator.IwlanConstants.AntennaPage.AntennaCableMinLength};
 			}
 
 			// return null by default

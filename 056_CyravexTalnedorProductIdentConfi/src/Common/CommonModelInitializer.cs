@@ -223,7 +223,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Common
         {
             UserSelectionConfiguratorCompositionHelper.AddOptionString(model, "ArticleMlfb", element, this);
             // The quantity is limited to the range 0 to 10000.
-            UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "ArticleCount", element, this, 0, 10000);
+            UserSelectionConfiguratorCompositionHelper.AddOptionInt(model, "ArticleCount", element, this, 0, CommonConstants.DefaultMaxArticleCount);
         }
 
         private void InitializeForeignArticleRow(IGraph model, UserSelectionConfiguratorListElement element)

@@ -95,7 +95,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
                 //Verdrahtung modifiziert wurde. In diesem Fall befindet er sich auch wieder im berechneten Ergebnis
                 //Deswegen diese Verbindungen additional hinzufügen.
                 IEnumerable<LogicalConnection> connections = result.ResultGraph.GetIdentifiableAssociations<LogicalConnection>();
-                IEnumerable<Connection> connections2 = result.ResultGraph.GetIdentifiableAssociations<Connection>();
+                IEnumerable<Connection> topologyConnections = result.ResultGraph.GetIdentifiableAssociations<Connection>();
 
                 var subGraphCommand = new AddConnectedSubGraphsCommand();
                 foreach(var subGraphRoot in result.SubGraphRoots)
@@ -121,7 +121,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
                 // association that is both in the result graph and inside a subgraph is handed
                 // over only once, by its subgraph.
                 IEnumerable<IdentifiableAssociation> networkConnections =
-                    connections.OfType<IdentifiableAssociation>().Concat(connections2).Where(
+                    connections.OfType<IdentifiableAssociation>().Concat(topologyConnections).Where(
                         a => !Exists(subGraphCommand.SubGraphMetaInfos, a));
                 subGraphCommand.Connections.AddRange(networkConnections);
 

@@ -216,11 +216,11 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
             base.Refresh();
             var countryOption = IwlanStructureHelper.GetCountryOption(this.Core.Model);
 
-            var opt = this.GetOptionGroup("AccessPointComposition");
+            var accessPointOptionGroup = this.GetOptionGroup("AccessPointComposition");
             this.AccessPointComposition = new DeviceViewModel(
                 this.Core,
                 this._serviceWrapper,
-                opt,
+                accessPointOptionGroup,
                 countryOption,
                 IwlanDeviceType.DirectSelection,
                 "AccessPointComposition");
@@ -228,11 +228,11 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel
             // bindings would read values that are not filled in yet.
             this.AccessPointComposition.Refresh();
 
-            var opt2 = this.GetOptionGroup("ClientComposition");
+            var clientOptionGroup = this.GetOptionGroup("ClientComposition");
             this.ClientComposition = new DeviceViewModel(
                                                      this.Core,
                                                      this._serviceWrapper,
-                                                     opt2,
+                                                     clientOptionGroup,
                                                      countryOption,
                                                      IwlanDeviceType.DirectSelection,
                                                      "ClientComposition");

@@ -88,7 +88,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Core.ResultCalculation
 			for (var index = 0; index < count; index++)
 			{
 				var device = rfidDevices[index];
-				var article = ResultCalculator.ResultSolutionGraph.GetArticles(device).FirstOrDefault(article1 => ResultCalculator.ServiceWrapper.ProductService.IsMemberOfDeviceType(article1.Mlfb, @"IoLink"));
+				var article = ResultCalculator.ResultSolutionGraph.GetArticles(device).FirstOrDefault(deviceArticle => ResultCalculator.ServiceWrapper.ProductService.IsMemberOfDeviceType(deviceArticle.Mlfb, @"IoLink"));
 
 				var modul = communicationArticles[index] as Module;
 

@@ -425,7 +425,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
                 var firstEmptySlotAfterModulesPosition = firstEmptySlotAfterModules.SlotPositionInRack;
                 for (var i = firstEmptySlotAfterModulesPosition; i > firstModuleSlotPosition; i--)
                 {
-                    var slot = slotsToMove.FirstOrDefault(slot1 => slot1.SlotPositionInRack == i - 1);
+                    var slot = slotsToMove.FirstOrDefault(candidateSlot => candidateSlot.SlotPositionInRack == i - 1);
 
                     var moduleInSlot = solutionGraph.GetModule(slot);
                     var successorSlot = SlotHelper.GetSuccessorSlot(solutionGraph, slot);

@@ -305,10 +305,10 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             // With no supply yet, the smallest one in the ascending list is chosen.
             if (null == _powerSupply && data.Any()) return data.First().Item1;
             // First throws if the current supply is missing from the list.
-            var currentPowerValue = data.First(data2 => data2.Item1 == _powerSupply.Mlfb).Item2;
+            var currentPowerValue = data.First(entry => entry.Item1 == _powerSupply.Mlfb).Item2;
             // The list is sorted by backplane current, so this is the next stronger supply; null
             // when the current one is already the strongest.
-            var result = data.FirstOrDefault(data2 => data2.Item2 > currentPowerValue);
+            var result = data.FirstOrDefault(entry => entry.Item2 > currentPowerValue);
             if (null == result)
             {
                 return null;

@@ -521,7 +521,7 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Services
 
             // PreSelectIpcOptions is used as a match test here, so it changes the selection state
             // of each structure it tries.
-            var product = ipcProducts.FirstOrDefault(ipcStructure1 => _ipcService.PreSelectIpcOptions(ipcStructure1, mlfb, false));
+            var product = ipcProducts.FirstOrDefault(typeStructure => _ipcService.PreSelectIpcOptions(typeStructure, mlfb, false));
 
             if (product == null)
             {

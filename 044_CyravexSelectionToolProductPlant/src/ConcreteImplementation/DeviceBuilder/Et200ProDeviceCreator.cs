@@ -27,10 +27,10 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
                 if (worker != null && worker.CancellationPending)
                     return;
 
-                var isUnitCompositionActive = StructureHelper.GetUnitToConnectToOption(Model, unit);
+                var unitToConnectToOption = StructureHelper.GetUnitToConnectToOption(Model, unit);
                 // A unit is built here only when its connect-to option is hidden or has no value.
                 // Units that connect to something else are handled elsewhere.
-                if (!isUnitCompositionActive.Visible || !isUnitCompositionActive.HasValue)
+                if (!unitToConnectToOption.Visible || !unitToConnectToOption.HasValue)
                 {
                     CreateDevicesForUnit(unit, worker);
                 }

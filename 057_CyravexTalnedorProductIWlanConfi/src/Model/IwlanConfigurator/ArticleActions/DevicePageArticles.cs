@@ -108,8 +108,8 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.Art
                     // added.
                     if (isIndoor != null)
                     {
-                        var needAlsoAll = isIndoor.Value;
-                        var rcoax = needAlsoAll ? "6GK5795-1TN00-1AA0" : "6GK5795-1TR10-0AA6";
+                        var indoor = isIndoor.Value;
+                        var rcoax = indoor ? "6GK5795-1TN00-1AA0" : "6GK5795-1TR10-0AA6";
                         yield return Tuple.Create(rcoax, freeAntennaConnectionCount);
                     }
                 }

@@ -61,27 +61,27 @@ namespace Cyravex.Base.SelectionTool.EventTracking
 
         private void ExecuteStatisticsRecording(IStatisticsService statisticsService, IEnumerable<IEnumerable<object>> updatedSubjects, string source, bool currentApplicationStateShouldBeProcessed)
         {
-            foreach (var e in updatedSubjects.Where(subject => subject != null))
+            foreach (var updatedSubject in updatedSubjects.Where(subject => subject != null))
             {
-                var args = GetActionToBeExecuted(e);
-                if (null == args || !args.Item1.HasValue)
+                var actionToExecute = GetActionToBeExecuted(updatedSubject);
+                if (null == actionToExecute || !actionToExecute.Item1.HasValue)
                 {
                     continue;
                 }
 
-                switch (args.Item1.Value)
+                switch (actionToExecute.Item1.Value)
                 {
                     case NotifyCollectionChangedAction.Add:
                         // An id is marked even when processing is switched off, so an object added
                         // in an ignored state is never counted later either.
-                        if (!_redoIgnoreSet.Contains(args.Item2.Id))
+                        if (!_redoIgnoreSet.Contains(actionToExecute.Item2.Id))
                         {
-                            _redoIgnoreSet.Add(args.Item2.Id);
+                            _redoIgnoreSet.Add(actionToExecute.Item2.Id);
                             if (!currentApplicationStateShouldBeProcessed)
                             {
                                 continue;
                             }
-                            ProcessAdd(statisticsService, args.Item2, source);
+                            ProcessAdd(statisticsService, actionToExecute.Item2, source);
                         }
                         break;
                     case NotifyCollectionChangedAction.Remove:
@@ -89,7 +89,7 @@ namespace Cyravex.Base.SelectionTool.EventTracking
                         // blocked for later adds.
                         if (currentApplicationStateShouldBeProcessed)
                         {
-                            ProcessRemove(statisticsService, args.Item2, source);
+                            ProcessRemove(statisticsService, actionToExecute.Item2, source);
                         }
                         break;
                     default:

@@ -228,10 +228,10 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.Core
         /// </summary>
         private void ShowRestoreIncompleteMessage()
         {
-            var box = TextAppComponent.GetText("UserSelectionConfigurator.RestoreIncomplete.Text");
+            var message = TextAppComponent.GetText("UserSelectionConfigurator.RestoreIncomplete.Text");
             var header = TextAppComponent.GetText("UserSelectionConfigurator.RestoreIncomplete.Title");
 
-            _dialogService?.ShowMessageBox(box, header, MessageBoxButton.OK, MessageBoxImage.Warning);
+            _dialogService?.ShowMessageBox(message, header, MessageBoxButton.OK, MessageBoxImage.Warning);
         }
 
         private bool IsObservedObject(IEnumerable<object> recordedObjects)

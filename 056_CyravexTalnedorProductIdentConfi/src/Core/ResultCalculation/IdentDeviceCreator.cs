@@ -649,12 +649,12 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Core.ResultCalculation
         /// </summary>
         private static int GetNeededDevicesCount(int mainCount, int modulesInDeviceCount)
         {
-            var rest = mainCount / modulesInDeviceCount;
-            if (rest * modulesInDeviceCount < mainCount)
+            var fullDevicesCount = mainCount / modulesInDeviceCount;
+            if (fullDevicesCount * modulesInDeviceCount < mainCount)
             {
-                return rest + 1;
+                return fullDevicesCount + 1;
             }
-            return rest;
+            return fullDevicesCount;
         }
 
         private void ModifyForConnectionWithCommunication(Device reader, Identifiable communication)

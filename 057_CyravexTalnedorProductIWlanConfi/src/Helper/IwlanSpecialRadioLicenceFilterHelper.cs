@@ -17,8 +17,8 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
 
             // Repeating an id is harmless, because Except already drops the listed numbers and a
             // second pass removes nothing more.
-            foreach (var ids in filterIds)
-                switch (ids)
+            foreach (var filterId in filterIds)
+                switch (filterId)
                 {
                     case 4:
                         result = Filter4(result);

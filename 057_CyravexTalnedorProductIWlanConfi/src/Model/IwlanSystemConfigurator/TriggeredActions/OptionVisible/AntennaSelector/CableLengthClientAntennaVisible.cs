@@ -128,11 +128,10 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
                 return;
             }
 
-            var cableOption = cableLengthOption;
             // An unset bushing or outside flag counts as no. Example: bushing unset, outside
             // false, antenna visible and chosen, and mounting Remote show the option; bushing true
             // or outside true hides it.
-            cableOption.Visible = 
+            cableLengthOption.Visible = 
                                   ((!cabinetBushingOption.HasValue || !cabinetBushingOption.Value) &&
                                    (!clientIsPlacedOutsideOption.HasValue || !clientIsPlacedOutsideOption.Value) &&
                                    (antennaOption.Visible && antennaOption.HasValue && antennaMontageTypeOption.HasValue &&

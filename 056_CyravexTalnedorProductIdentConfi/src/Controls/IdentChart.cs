@@ -239,20 +239,19 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Controls
 			var offsetData = new List<double>();
 			var dataWithIntermediateRings = new List<double>();
 			var dataWithoutIntermediateRings = new List<double>();
-			foreach (var objectives in Objectives)
+			foreach (var objective in Objectives)
 			{
-				var offset = CalculateOffset(objectives);
-				var estimatedDistance = objectives.MinDistance;
-				var fieldOfViewForMinDistance = CodePointDimension(objectives);
+				var offset = CalculateOffset(objective);
+				var estimatedDistance = objective.MinDistance;
+				var fieldOfViewForMinDistance = CodePointDimension(objective);
 
-				var offsetValue = offset;
 				// Taking the smaller of MinDistance and the code point dimension keeps the ring
 				// segment from running past the end of the bar. It becomes negative when the
 				// offset exceeds both values.
-				var ringArea = Math.Min(estimatedDistance, fieldOfViewForMinDistance) - offsetValue;
+				var ringArea = Math.Min(estimatedDistance, fieldOfViewForMinDistance) - offset;
 				var codePointArea = fieldOfViewForMinDistance - estimatedDistance;
 
-				offsetData.Add(offsetValue);
+				offsetData.Add(offset);
 				if (Reader.UseIntermediateRings)
 				{
 					dataWithIntermediateRings.Add(ringArea);

@@ -65,10 +65,9 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
             {
                 throw new PlantConfiguratorException("Sum of signal counts is 0 for mlfb: " + result.Mlfb);
             }
-            var moduleSignalCount = signalCountsSum;
             // Example: 26 target signals on a module with 16 inputs and 0 mixed needs 2 modules,
             // leaving 32 actual inputs.
-            var moduleCount = DivideAndRoundUp(targetSignalCountInput, moduleSignalCount);
+            var moduleCount = DivideAndRoundUp(targetSignalCountInput, signalCountsSum);
 
             result.TargetSignalCountInput = targetSignalCountInput;
             result.ActualSignalCountInput = moduleCount*moduleSignalCountInput;
@@ -136,8 +135,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
             {
                 throw new PlantConfiguratorException("Sum of signal counts is 0 for mlfb: " + result.Mlfb);
             }
-            var moduleSignalCount = signalCountsSum;
-            var moduleCount = DivideAndRoundUp(targetSignalCountOutput, moduleSignalCount);
+            var moduleCount = DivideAndRoundUp(targetSignalCountOutput, signalCountsSum);
 
             result.TargetSignalCountOutput = targetSignalCountOutput;
             result.ActualSignalCountOutput = moduleCount*moduleSignalCountOutput;

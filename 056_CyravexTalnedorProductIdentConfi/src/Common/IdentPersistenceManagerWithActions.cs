@@ -34,7 +34,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Common
 
             Identifiable target = solutionGraph.GetIdentifiable<Identifiable>(targetId);
 
-            ConnectionHelper.Add(solutionGraph, connection, (Device)(object)this.Identifiable, target);
+            ConnectionHelper.Add(solutionGraph, connection, (Device)this.Identifiable, target);
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Common
         /// </summary>
         private void ChangeConnection(string targetId, ISolutionGraph solutionGraph, string connectionType)
         {
-            Connection connection = ConnectionHelper.GetDirectOutgoingConnections(solutionGraph, (Identifiable)(object)this.Identifiable, c => c.ConnectionType == connectionType).FirstOrDefault();
+            Connection connection = ConnectionHelper.GetDirectOutgoingConnections(solutionGraph, (Identifiable)this.Identifiable, c => c.ConnectionType == connectionType).FirstOrDefault();
 
             if (null == connection)
             {
@@ -81,7 +81,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Common
         {
             ISolutionGraph solutionGraph = ServiceLocation.ServiceLocator.Current.GetInstance<ISolutionGraph>();
             IProductService productService = ServiceLocation.ServiceLocator.Current.GetInstance<IProductService>();
-            var device = (Device)(object)this.Identifiable;
+            var device = (Device)this.Identifiable;
 
             if (device.DeviceTypeId == "RfidSystems" || device.DeviceTypeId == "CodeReadingSystems")
             {

@@ -16,19 +16,19 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             DeviceInfo deviceInfo, string cableLength, Project parent) : base(serviceWrapper, solutionGraph, deviceInfo, parent)
         {
             _cableLength = cableLength;
-            _rack1 = CreateRack(false, "Central", 0);
-            _rack2 = CreateRack(false, "Extension", 1);
+            _centralRack = CreateRack(false, "Central", 0);
+            _extensionRack = CreateRack(false, "Extension", 1);
         }
 
         /// <summary>
-        /// With this constructor _rack1 stays null, so rack lookups have to go through the Et200Sp
+        /// With this constructor _centralRack stays null, so rack lookups have to go through the Et200Sp
         /// branches.
         /// </summary>
         public Et200AlBuilder(ServiceWrapper serviceWrapper, ISolutionGraph solutionGraph,
             DeviceInfo deviceInfo, string cableLength, Device device) : base(serviceWrapper, solutionGraph, deviceInfo, device)
         {
             _cableLength = cableLength;
-            _rack2 = CreateRack(false, "Extension", 1);
+            _extensionRack = CreateRack(false, "Extension", 1);
         }
 
         protected override int RackOrderQuantity
@@ -81,9 +81,9 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             // tried first, then the extension rack.
             if (DeviceInfo.DeviceType == Constants.DeviceTypeInstances.Et200Sp)
             {
-                return GetPlugableSlot(_rack2, module);
+                return GetPlugableSlot(_extensionRack, module);
             }
-            return GetPlugableSlot(_rack1, module) ?? GetPlugableSlot(_rack2, module);
+            return GetPlugableSlot(_centralRack, module) ?? GetPlugableSlot(_extensionRack, module);
         }
 
         private Slot GetPlugableSlot(Rack rack, Module module)
@@ -146,11 +146,11 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             {
                 // Only the module in central slot 1 or extension slot 0 is wired to the interface
                 // module, through port "1" or port "0" respectively.
-                if (IsModuleInSlot(module, _rack1, 1))
+                if (IsModuleInSlot(module, _centralRack, 1))
                 {
                     CreateConnection(module, "1");
                 }
-                else if (IsModuleInSlot(module, _rack2, 0))
+                else if (IsModuleInSlot(module, _extensionRack, 0))
                 {
                     CreateConnection(module, "0");
                 }
@@ -164,8 +164,8 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
         };
 
         private readonly string _cableLength;
-        private readonly Rack _rack1;
-        private readonly Rack _rack2;
+        private readonly Rack _centralRack;
+        private readonly Rack _extensionRack;
         private Module _interfaceModule;
     }
 }

@@ -16,7 +16,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
         {
             AddFailsafeProperty();
             AddFailsafeTypeProperty();
-            _rack1 = CreateRack(false, "Central", 0);
+            _centralRack = CreateRack(false, "Central", 0);
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
         protected override Slot GetPlugableSlot(Module module)
         {
             var orderedSlots =
-                SolutionGraph.GetSlots(_rack1).OrderBy(slot => slot.SlotPositionInRack);
+                SolutionGraph.GetSlots(_centralRack).OrderBy(slot => slot.SlotPositionInRack);
             return orderedSlots.FirstOrDefault(slot => CanPlugInto(slot, module));
         }
 
@@ -204,6 +204,6 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             }
         }
 
-        private readonly Rack _rack1;
+        private readonly Rack _centralRack;
     }
 }

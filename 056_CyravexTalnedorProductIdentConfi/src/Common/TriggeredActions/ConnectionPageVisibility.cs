@@ -34,11 +34,11 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Common.TriggeredActions {
       var hasCommunicationModule = HasCommunicationModule(communicationModuleMlfbOption);
       var communicationPage = UserSelectionStructureHelper.GetPage(model, "CommunicationPage");
       var hasIdentCommunicationDeviceOption = CommonStructureHelper.GetIdentCommunicationDeviceOption(model).HasValue;
-      var ConnectionPage = UserSelectionStructureHelper.GetPage(model, "ConnectionPage");
+      var connectionPage = UserSelectionStructureHelper.GetPage(model, "ConnectionPage");
       var isForeignIoLink = CheckIfisForeignIoLink(model);
       // A hidden communication page always hides the connection page, even if options behind it
       // still hold values.
-      ConnectionPage.Visible = communicationPage.Visible && (hasCommunicationModule || hasIdentCommunicationDeviceOption || isForeignIoLink);
+      connectionPage.Visible = communicationPage.Visible && (hasCommunicationModule || hasIdentCommunicationDeviceOption || isForeignIoLink);
     }
 
     private bool CheckIfisForeignIoLink(IGraph model) {

@@ -148,7 +148,7 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels
 
                 // An empty or missing price is shown as the localized on-demand text instead of a
                 // blank field.
-                return ((ITextProvider<string>)_core.TextAppComponent).GetText("PlantConfigurator.Result.OnDemand");
+                return _core.TextAppComponent.GetText("PlantConfigurator.Result.OnDemand");
             }
             private set
             {

@@ -380,7 +380,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel.Popups
     {
       if (!string.IsNullOrEmpty(header))
       {
-        Header = ((ITextProvider<string>)compositionViewModel.Core.TextAppComponent).GetText(header);
+        Header = compositionViewModel.Core.TextAppComponent.GetText(header);
       }
 
       CompositionViewModel = compositionViewModel;

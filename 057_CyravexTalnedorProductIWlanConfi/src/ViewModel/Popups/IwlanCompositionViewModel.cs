@@ -233,9 +233,9 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.ViewModel.Popups
         return device.DeviceName;
       }
     }
-    private bool OnClearCommandCanExecute(TextOptionViewModel arg)
+    private bool OnClearCommandCanExecute(TextOptionViewModel option)
     {
-      return arg != null && arg.HasValue;
+      return option != null && option.HasValue;
     }
 
     private void OnClearCommandExecute(TextOptionViewModel option)

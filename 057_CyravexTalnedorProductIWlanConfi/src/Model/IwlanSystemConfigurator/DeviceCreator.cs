@@ -353,29 +353,29 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
 
                 NetworkingGroupHelper.SetPlacementInfo(device, placementInfo);
 
-                var ifa = GetNetworkInterface(localGraph, device);
+                var networkInterface = GetNetworkInterface(localGraph, device);
 
-                if (ifa != null)
+                if (networkInterface != null)
                 {
-                    NetworkHelper.Connect(localGraph, ifa, network);
+                    NetworkHelper.Connect(localGraph, networkInterface, network);
                 }
             }
         }
         
         private static NetworkInterface GetNetworkInterface(ISolutionGraph localGraph, Device device)
         {
-            var ifs = NetworkHelper.GetNetworkInterfaces(localGraph, device).ToList();
+            var networkInterfaces = NetworkHelper.GetNetworkInterfaces(localGraph, device).ToList();
 
             // An Ethernet interface is preferred, then Profinet. When neither exists the result is
             // null and the device stays unconnected.
-            var ifa = ifs.FirstOrDefault(ni => ni.NetworkType == "Ethernet");
+            var networkInterface = networkInterfaces.FirstOrDefault(ni => ni.NetworkType == "Ethernet");
 
-            if (ifa == null)
+            if (networkInterface == null)
             {
-                ifa = ifs.FirstOrDefault(ni => ni.NetworkType == "Profinet");
+                networkInterface = networkInterfaces.FirstOrDefault(ni => ni.NetworkType == "Profinet");
             }
 
-            return ifa;
+            return networkInterface;
         }
 
         private static UserSelectionConfiguratorComposition GetNewAntennaElement(

@@ -257,8 +257,8 @@ namespace Cyravex.SelectionTool.Program.State.App {
         /// </summary>
         private void SetTransitions<TTrigger>(IState targetState, params IState[] sourceStates) {
             foreach (var sourceState in sourceStates) {
-                var truck = new Transition<TTrigger>(sourceState, targetState);
-                StateMachine.AddTransition(truck);
+                var transition = new Transition<TTrigger>(sourceState, targetState);
+                StateMachine.AddTransition(transition);
             }
         }
     }

@@ -24,44 +24,42 @@ namespace Cyravex.Base.Windows.SelectionTool.Converters
             {
                 return string.Empty;
             }
-            var current = ServiceLocator.Current;
-            var currentCulture = current.GetInstance<ILocaleAppComponent>().CurrentCulture;
+            var serviceLocator = ServiceLocator.Current;
+            var currentCulture = serviceLocator.GetInstance<ILocaleAppComponent>().CurrentCulture;
             // A parameter that is not a string throws InvalidCastException here. A null parameter
             // matches no case and falls through to the empty result.
-            var parameter2 = (string) parameter;
-            switch (parameter2)
+            var textType = (string) parameter;
+            switch (textType)
             {
                 case "ShortText":
-                    return current.GetInstance<IProductService>().GetTextShort((string) value, currentCulture);
+                    return serviceLocator.GetInstance<IProductService>().GetTextShort((string) value, currentCulture);
                 case "Topic":
-                    return current.GetInstance<IProductService>().GetTopic((string) value, currentCulture);
+                    return serviceLocator.GetInstance<IProductService>().GetTopic((string) value, currentCulture);
                 case "Description":
-                    return current.GetInstance<IProductService>().GetDescription((string) value, currentCulture);
+                    return serviceLocator.GetInstance<IProductService>().GetDescription((string) value, currentCulture);
                 case "Text":
-                    return current.GetInstance<IProductService>().GetText((string) value, currentCulture);
+                    return serviceLocator.GetInstance<IProductService>().GetText((string) value, currentCulture);
                 case "DirectText":
                 {
-                    var text2 =
-                        current.GetInstance<IProductService>().GetIdText((string) value, currentCulture, false);
-                    return text2;
+                    return
+                        serviceLocator.GetInstance<IProductService>().GetIdText((string) value, currentCulture, false);
                 }
                 case "DynamicText":
-                    return current.GetInstance<IProductService>().GetText((string) value, currentCulture);
+                    return serviceLocator.GetInstance<IProductService>().GetText((string) value, currentCulture);
                 case "Technical":
-                    return current.GetInstance<IProductService>().GetTechnicalText((string) value, currentCulture);
+                    return serviceLocator.GetInstance<IProductService>().GetTechnicalText((string) value, currentCulture);
                 case "DeviceFamilyText":
                 {
-                    var instance = current.GetInstance<IProductService>();
+                    var productService = serviceLocator.GetInstance<IProductService>();
                     // The article property holds a text id of its own. When it is null, the
                     // product's normal text is shown instead.
-                    var articlePropertyValue = instance.GetArticlePropertyValue((string) value, "DeviceFamilyText");
+                    var articlePropertyValue = productService.GetArticlePropertyValue((string) value, "DeviceFamilyText");
                     if (articlePropertyValue.IsNull)
                     {
-                        var text3 = instance.GetText((string) value, currentCulture);
-                        return text3;
+                        return productService.GetText((string) value, currentCulture);
                     }
                     var idText =
-                        instance.GetIdText(articlePropertyValue.AsString(null, false),
+                        productService.GetIdText(articlePropertyValue.AsString(null, false),
                             currentCulture, false);
                     return idText;
                 }
@@ -71,17 +69,17 @@ namespace Cyravex.Base.Windows.SelectionTool.Converters
                         return string.Empty;
                     }
                     return
-                        current.GetInstance<IProductService>()
+                        serviceLocator.GetInstance<IProductService>()
                             .GetIdText((string) value, currentCulture, false);
                 case "CableLength":
                 {
-                    var str = value.ToString();
+                    var id = value.ToString();
                     // The length value and the meter unit text are joined with no separator
                     // between them.
                     return
-                        (current.GetInstance<IProductService>()
-                            .GetPropertyValueById(str, "Length", false) +
-                         current.GetInstance<ITextAppComponent>().GetText("WlanDistanceCalculator.Units.Meter"));
+                        (serviceLocator.GetInstance<IProductService>()
+                            .GetPropertyValueById(id, "Length", false) +
+                         serviceLocator.GetInstance<ITextAppComponent>().GetText("WlanDistanceCalculator.Units.Meter"));
                 }
             }
             return string.Empty;

@@ -112,19 +112,18 @@ namespace Cyravex.Base.Windows.SelectionTool.Controls.Rating
             }
             // Example: Current 3, Maximum 10 and RatingCount 5 give 0.3 / 0.2 = 1.5, which rounds
             // up to 2 filled icons out of 5.
-            var num = rating.Current/(double) rating.Maximum;
-            var num2 = 1.0/rating.RatingCount;
+            var ratio = rating.Current/(double) rating.Maximum;
+            var ratioPerIcon = 1.0/rating.RatingCount;
             // A ratio below 0.05 fills nothing, and any higher ratio fills at least one icon. If
             // Current exceeds Maximum, all icons are filled. A Maximum of 0 gives NaN or infinity,
             // so it fills nothing. A RatingCount of 0
             // gives an empty list.
-            var num3 = rating.Maximum == 0 || num < 0.05 ? 0 : Convert.ToInt32(Math.Ceiling(num/num2));
+            var filledCount = rating.Maximum == 0 || ratio < 0.05 ? 0 : Convert.ToInt32(Math.Ceiling(ratio/ratioPerIcon));
             var list = new List<RatingItem>();
             for (var i = 0; i < rating.RatingCount; i++)
             {
-                var ratingItem = list;
                 RatingItem item;
-                if (i >= num3)
+                if (i >= filledCount)
                 {
                     item = new RatingItem();
                 }
@@ -132,7 +131,7 @@ namespace Cyravex.Base.Windows.SelectionTool.Controls.Rating
                 {
                     item = new RatingItem {IsFilled = true};
                 }
-                ratingItem.Add(item);
+                list.Add(item);
             }
             // A new list is assigned each time, so the changed reference notifies bindings.
             rating.Ratings = list;

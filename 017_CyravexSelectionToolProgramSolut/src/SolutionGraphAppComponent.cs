@@ -113,48 +113,48 @@ namespace Cyravex.SelectionTool.Program.Solution
 
 		public SolutionGraphAppComponent()
 		{
-			IServiceLocator instance = ServiceLocator.Current;
-			this._localeAppComponent = instance.GetInstance<ILocaleAppComponent>();
-			this._changeTracking = instance.GetInstance<IChangeTrackingService>();
-			this._graph = instance.GetInstance<ISolutionGraph>();
+			IServiceLocator serviceLocator = ServiceLocator.Current;
+			this._localeAppComponent = serviceLocator.GetInstance<ILocaleAppComponent>();
+			this._changeTracking = serviceLocator.GetInstance<IChangeTrackingService>();
+			this._graph = serviceLocator.GetInstance<ISolutionGraph>();
 			this._graph.RaiseAggregatesObjectChanged = true;
 			this._changeTracking.Manager.Transaction.TransactionCompleted += this.OnTransactionCompleted;
 			this._changeTracking.Manager.Attach(this, 1);
 			this._changeTracking.Manager.RegisterSubject(this._graph);
-			this._messenger = instance.GetInstance<IMessenger>();
+			this._messenger = serviceLocator.GetInstance<IMessenger>();
 			this._messenger.Subscribe<FileOpenTechMessage>(new Action<FileOpenTechMessage>(this.OnFileOpen));
 			this._messenger.Subscribe<FileCloseTechMessage>(new Action<FileCloseTechMessage>(this.OnFileClose));
 			this._messenger.Subscribe<FileNewTechMessage>(new Action<FileNewTechMessage>(this.OnFileNew));
 			this._messenger.Subscribe<SelectedIdentifiableTechMessage>(new Action<SelectedIdentifiableTechMessage>(this.OnSelectedIdentifiableTechMessage));
-			this._rulesEngine = instance.GetInstance<IRulesEngine>();
+			this._rulesEngine = serviceLocator.GetInstance<IRulesEngine>();
 			this._rulesEngine.AddGlobal(this._graph);
-			this._rulesEngine.AddGlobal(instance.GetInstance<INetworkDevicePlacementService>());
-			this._rulesEngine.AddGlobal(instance.GetInstance<IProductService>());
-			this._rulesEngine.AddGlobal(instance.GetInstance<ITextProvider<string>>());
-			this._rulesEngine.AddGlobal(instance.GetInstance<IChangeTrackingService>());
-			this._rulesEngine.AddGlobal(instance.GetInstance<INonPersistentProductService>());
-			this._rulesEngine.AddGlobal(instance.GetInstance<ISoftwareForHardwareUpdater>());
-			this._rulesEngine.AddGlobal(instance.GetInstance<IGroupService>());
+			this._rulesEngine.AddGlobal(serviceLocator.GetInstance<INetworkDevicePlacementService>());
+			this._rulesEngine.AddGlobal(serviceLocator.GetInstance<IProductService>());
+			this._rulesEngine.AddGlobal(serviceLocator.GetInstance<ITextProvider<string>>());
+			this._rulesEngine.AddGlobal(serviceLocator.GetInstance<IChangeTrackingService>());
+			this._rulesEngine.AddGlobal(serviceLocator.GetInstance<INonPersistentProductService>());
+			this._rulesEngine.AddGlobal(serviceLocator.GetInstance<ISoftwareForHardwareUpdater>());
+			this._rulesEngine.AddGlobal(serviceLocator.GetInstance<IGroupService>());
 			this.Logger.Info("SolutionGraphAppComponent: Loading RulesEngine", this);
 			RulesLoader.Load(this._rulesEngine);
-			this._rulesEngine.AddGlobal(instance.GetInstance<ICalculationServiceLocator>());
-			this._rulesEngine.AddGlobal(instance.GetInstance<ILogger>());
-			this._stateMachineClientBusiness = instance.GetInstance<IStateMachineClientBusiness>();
+			this._rulesEngine.AddGlobal(serviceLocator.GetInstance<ICalculationServiceLocator>());
+			this._rulesEngine.AddGlobal(serviceLocator.GetInstance<ILogger>());
+			this._stateMachineClientBusiness = serviceLocator.GetInstance<IStateMachineClientBusiness>();
 			this._stateMachineClientBusiness.Subscribe(new Action<IState>(this.OnBusinessStateChanged));
-			this._stateMachineClientApplication = instance.GetInstance<IStateMachineClientApplication>();
+			this._stateMachineClientApplication = serviceLocator.GetInstance<IStateMachineClientApplication>();
 			this._stateMachineClientApplication.Subscribe(new Action<IState>(this.OnApplicationStateChanged));
-			this._textAppComponent = instance.GetInstance<ITextAppComponent>();
-			this._infoWaitingPopUpService = instance.GetInstance<IInfoWaitingPopUpService>();
-			this._commandService = instance.GetInstance<ICommandService>();
-			IUndoRedoService instance2 = instance.GetInstance<IUndoRedoService>();
-			this._undoRedoManager = instance2.Manager;
-			this._rulesPopupPresenter = instance.TryGetInstance<IRulesPopupPresenter>();
-			this._dialogService = instance.GetInstance<IDialogService>();
-			IApplicationTerminationService instance3 = instance.GetInstance<IApplicationTerminationService>();
-			this._applicationTerminationObserver = instance3.CreateObserver();
+			this._textAppComponent = serviceLocator.GetInstance<ITextAppComponent>();
+			this._infoWaitingPopUpService = serviceLocator.GetInstance<IInfoWaitingPopUpService>();
+			this._commandService = serviceLocator.GetInstance<ICommandService>();
+			IUndoRedoService undoRedoService = serviceLocator.GetInstance<IUndoRedoService>();
+			this._undoRedoManager = undoRedoService.Manager;
+			this._rulesPopupPresenter = serviceLocator.TryGetInstance<IRulesPopupPresenter>();
+			this._dialogService = serviceLocator.GetInstance<IDialogService>();
+			IApplicationTerminationService applicationTerminationService = serviceLocator.GetInstance<IApplicationTerminationService>();
+			this._applicationTerminationObserver = applicationTerminationService.CreateObserver();
 			this._applicationTerminationObserver.PublisherNotification += this.OnApplicationTermination;
-			instance3.Subscribe(this._applicationTerminationObserver, 1, Cyravex.Windows.Threading.AsynchronousPublisher.CallMode.Queued);
-			this._statisticsService = instance.GetInstance<IStatisticsService>();
+			applicationTerminationService.Subscribe(this._applicationTerminationObserver, 1, Cyravex.Windows.Threading.AsynchronousPublisher.CallMode.Queued);
+			this._statisticsService = serviceLocator.GetInstance<IStatisticsService>();
 		}
 
 		private IAppSettings AppSettings
@@ -1235,7 +1235,7 @@ namespace Cyravex.SelectionTool.Program.Solution
 			if (errorMlfbs.Count > 0)
 			{
 				StringBuilder stringBuilder = new StringBuilder();
-				StringBuilder stringBuilder1 = new StringBuilder();
+				StringBuilder gsdFilesBuilder = new StringBuilder();
 
 				foreach (string item in errorMlfbs)
 				{
@@ -1243,9 +1243,9 @@ namespace Cyravex.SelectionTool.Program.Solution
 				}
 				foreach (string item in HwConfigImportHelper.GetAllGsdFiles(ProductService))
 				{
-					stringBuilder1.Append(Environment.NewLine + item);
+					gsdFilesBuilder.Append(Environment.NewLine + item);
 				}
-				this._dialogService.ShowMessageBox(null, this._textAppComponent.GetText("HwConfig.ImportMessage.ErrorText") + stringBuilder + Environment.NewLine + Environment.NewLine + this._textAppComponent.GetText("HwConfig.ImportMessage.ErrorTextCurrentGsd") + stringBuilder1, this._textAppComponent.GetText("HwConfig.ImportMessage.Title"), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+				this._dialogService.ShowMessageBox(null, this._textAppComponent.GetText("HwConfig.ImportMessage.ErrorText") + stringBuilder + Environment.NewLine + Environment.NewLine + this._textAppComponent.GetText("HwConfig.ImportMessage.ErrorTextCurrentGsd") + gsdFilesBuilder, this._textAppComponent.GetText("HwConfig.ImportMessage.Title"), MessageBoxButton.OK, MessageBoxImage.Exclamation);
 			}
 
 			if (importedGraph.GetDevices(projectTarget).Any())

@@ -130,10 +130,10 @@ namespace Cyravex.Talnedor.Product.SimaticNetSoftwareConfigurator
 
             // The current state may be some other state, so the stored selection is looked up
             // separately.
-            var deviceState2 = _businessStateMachineClient.GetState<DevicesSelectedState>();
-            if (null != deviceState2 && _solutionGraph.ExistsIdentifiable(deviceState2.Device) && DeviceTypes.IndustrialCommunication.GetAll().Contains(deviceState2.Device.DeviceTypeId))
+            var storedDeviceState = _businessStateMachineClient.GetState<DevicesSelectedState>();
+            if (null != storedDeviceState && _solutionGraph.ExistsIdentifiable(storedDeviceState.Device) && DeviceTypes.IndustrialCommunication.GetAll().Contains(storedDeviceState.Device.DeviceTypeId))
             {
-                return deviceState2.Device;
+                return storedDeviceState.Device;
             }
 
             return null;

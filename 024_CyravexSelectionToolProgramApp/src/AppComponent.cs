@@ -904,23 +904,23 @@ namespace Cyravex.SelectionTool.Program.App
             const string newOutlookDefaultClient = @"HKEY_CURRENT_USER\SOFTWARE\Clients\Mail";
             const string oldOutlookDefaultClient = @"HKEY_LOCAL_MACHINE\SOFTWARE\Clients\Mail";
 
-            object value1 = Registry.GetValue(newOutlookDefaultClient, "", "none");
-            object value2 = Registry.GetValue(oldOutlookDefaultClient, "", "none");
+            object newClientValue = Registry.GetValue(newOutlookDefaultClient, "", "none");
+            object oldClientValue = Registry.GetValue(oldOutlookDefaultClient, "", "none");
 
             // Registry.GetValue returns null when the key is missing and the default "none" when
             // only the value is missing. So an existing current-user key decides on its own, and
             // the machine-wide key is used only as a fallback.
-            if ( null != value1 )
+            if ( null != newClientValue )
             {
-                return value1.ToString() == "Microsoft Outlook";
+                return newClientValue.ToString() == "Microsoft Outlook";
             }
 
-            if ( null == value2 )
+            if ( null == oldClientValue )
             {
                 return false;
             }
 
-            return value2.ToString() == "Microsoft Outlook";
+            return oldClientValue.ToString() == "Microsoft Outlook";
         }
 
         /// <summary>
@@ -1225,7 +1225,7 @@ namespace Cyravex.SelectionTool.Program.App
             this.SetMainWindowTitle("");
         }
 
-        private void OnBusinessStateChanged( IState obj )
+        private void OnBusinessStateChanged( IState state )
         {
             this.RaiseCanExecuteChanged();
         }

@@ -324,7 +324,7 @@ namespace Cyravex.SelectionTool.Product.ProductSearch.ViewModels
 			_core.MallPrices = datas.ToDictionary(x => x.Mlfb, y => y);
 		}
 
-		private void OnCultureChanged(CultureInfo obj)
+		private void OnCultureChanged(CultureInfo culture)
 		{
 			if (!string.IsNullOrEmpty(_searchTerm))
 			{

@@ -287,7 +287,7 @@ namespace Cyravex.SelectionTool.Program.MainMenuBar.ViewModel
             new ValidateInBackgroundCommand { Identifiable = _validationObject }.Execute(null);
         }
 
-        private void OnStateChanged(IState obj)
+        private void OnStateChanged(IState state)
         {
             // The null-conditional covers a notification that arrives before RegisterCommands has
             // set the command.
@@ -297,7 +297,7 @@ namespace Cyravex.SelectionTool.Program.MainMenuBar.ViewModel
         /// <summary>
         /// Undo and redo descriptions follow the current patch group, so both tooltips are re-read.
         /// </summary>
-        private void OnUndoRedoPatchGroupChanged(IPatchGroup obj)
+        private void OnUndoRedoPatchGroupChanged(IPatchGroup patchGroup)
         {
             RaisePropertyChanged(() => RedoToolTip);
             RaisePropertyChanged(() => UndoToolTip);

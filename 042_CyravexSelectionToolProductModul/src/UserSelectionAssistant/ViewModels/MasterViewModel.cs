@@ -322,7 +322,7 @@ namespace Cyravex.SelectionTool.Product.Modules.UserSelectionAssistant.ViewModel
             _onPopupClosedAction = onPopupClosed;
         }
 
-        private void OnPopupClosed(PopupCloseStates state, object arg2)
+        private void OnPopupClosed(PopupCloseStates state, object parameter)
         {
             if (_onPopupClosedAction != null)
             {

@@ -31,8 +31,8 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.ViewModel.EditorAera
             get
             {
                 if (null == Option || _decisionGraphEditorModel == null || null == _decisionGraphEditorModel.DecisionGraph) return null;
-                var res = _decisionGraphEditorModel.DecisionGraph.GetSelectionCategory(Option);
-                return null == res ? null : res.SelectionCategoryType;
+                var selectionCategory = _decisionGraphEditorModel.DecisionGraph.GetSelectionCategory(Option);
+                return null == selectionCategory ? null : selectionCategory.SelectionCategoryType;
             }
         }
 
@@ -56,12 +56,12 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.ViewModel.EditorAera
                 {
                     return null;
                 }
-                var tmp = Option as BooleanOption;
-                if (string.IsNullOrEmpty(tmp.Description))
+                var booleanOption = Option as BooleanOption;
+                if (string.IsNullOrEmpty(booleanOption.Description))
                 {
                     return null;
                 }
-                return ((Cyravex.Text.ITextProvider<string>)ServiceLocation.ServiceLocator.Current.GetInstance<Cyravex.Base.Text.ITextAppComponent>()).GetText(tmp.Description);
+                return ((Cyravex.Text.ITextProvider<string>)ServiceLocation.ServiceLocator.Current.GetInstance<Cyravex.Base.Text.ITextAppComponent>()).GetText(booleanOption.Description);
             }
         }
 
@@ -85,13 +85,13 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.ViewModel.EditorAera
                 {
                     return null;
                 }
-                var tmp = Option as BooleanOption;
-                if (string.IsNullOrEmpty(tmp.ImagePath))
+                var booleanOption = Option as BooleanOption;
+                if (string.IsNullOrEmpty(booleanOption.ImagePath))
                 {
                     return null;
                 }
                 return _decisionGraphEditorModel.ProductService.GetImagePath(ConfigurationHelper.DataFolderPath,
-                                                                             tmp.ImagePath);
+                                                                             booleanOption.ImagePath);
             }
         }
 
@@ -144,8 +144,8 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.ViewModel.EditorAera
         {
             get
             {
-                var tmp = Option as SpinnerOption;
-                return tmp == null ? null : tmp.StepSize;
+                var spinnerOption = Option as SpinnerOption;
+                return spinnerOption == null ? null : spinnerOption.StepSize;
             }
         }
 
@@ -236,7 +236,7 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.ViewModel.EditorAera
         private int GetCount(ListOption option, KeyValuePair<string, object> valueListItem)
         {
             var culture = ServiceLocation.ServiceLocator.Current.GetInstance<Base.Locale.ILocaleAppComponent>().CurrentCulture;
-            var tmpValue = option.Value;
+            var previousValue = option.Value;
             option.Value = valueListItem.Value.ToString();
             var resultCount = _decisionGraphEditorModel.DecisionGraphEvaluationService.
                                                                GetCountOfIdentifiablesForOption(
@@ -248,7 +248,7 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.ViewModel.EditorAera
                                                                    culture);
             // With no previous value, the temporary "Value" entry is removed instead of restored,
             // so counting leaves an unset option unset.
-            if (string.IsNullOrEmpty(tmpValue))
+            if (string.IsNullOrEmpty(previousValue))
             {
                 if (option.Properties.ContainsKey("Value"))
                 {
@@ -258,7 +258,7 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.ViewModel.EditorAera
             }
             else
             {
-                option.Value = tmpValue;
+                option.Value = previousValue;
             }
             return resultCount;
         }

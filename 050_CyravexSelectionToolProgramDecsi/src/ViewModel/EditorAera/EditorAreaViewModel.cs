@@ -289,8 +289,8 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.ViewModel.EditorAera
             }
             // When the search option has lost its "Value" entry, the text box is emptied so it
             // does not keep showing text that no longer filters anything.
-            var tmp = _decisionGraphEditorModel.DecisionGraph.GetSearchOption(DeviceFamily).Properties.ContainsKey("Value");
-            if (!tmp)
+            var hasValue = _decisionGraphEditorModel.DecisionGraph.GetSearchOption(DeviceFamily).Properties.ContainsKey("Value");
+            if (!hasValue)
             {
                 SearchTextboxText = string.Empty;
             }
@@ -300,12 +300,12 @@ namespace Cyravex.SelectionTool.Program.DecsionGraphEditor.ViewModel.EditorAera
         {
             get
             {
-                var tmpOption = _decisionGraphEditorModel.DecisionGraph.GetSearchOption(DeviceFamily);
-                if (null == tmpOption)
+                var searchOption = _decisionGraphEditorModel.DecisionGraph.GetSearchOption(DeviceFamily);
+                if (null == searchOption)
                 {
                     return null;
                 }
-                return tmpOption.Properties.GetKeyValue("Value") as string;
+                return searchOption.Properties.GetKeyValue("Value") as string;
             }
             set
             {

@@ -79,7 +79,7 @@ namespace Cyravex.Talnedor.Product.SitopAccessoryConfigurator.Configurator.ViewM
             var pricesArticles = DeviceHelper.GetArticles<Article>(_solutionGraph, device).ToList();
             var previewArticles = CreatePreviewArticles(pricesArticles).ToList();
 
-            var previewDevice = new PreviewDevice(device.DeviceTypeId, ((Identifiable)device).Name, previewArticles);
+            var previewDevice = new PreviewDevice(device.DeviceTypeId, device.Name, previewArticles);
             PreviewDevice = new PreviewDeviceViewModel(previewDevice, Core);
 
             // Hides the preview when the device has no articles.

@@ -147,9 +147,9 @@ namespace Cyravex.SelectionTool.Product.Assistent.ViewModel.Assistent
         {
             DeviceResult = new AssistentResultViewModel(_assistentModel);
             TechnicalCompareArea = new CompareChooserViewModel(_assistentModel);
-            ((BindableBase) TechnicalCompareArea).PropertyChanged += OnAdditionalInfoClosed;
+            TechnicalCompareArea.PropertyChanged += OnAdditionalInfoClosed;
             PropertiesArea = new PropertiesViewModel(_assistentModel);
-            ((BindableBase) PropertiesArea).PropertyChanged += OnAdditionalInfoClosed;
+            PropertiesArea.PropertyChanged += OnAdditionalInfoClosed;
             DecisionGraphEditor = new DecisionGraphEditorViewModel(_assistentModel.DecisionGraph, "Filter");
             DecisionGraphEditor.DecisionGraphChanged += OnDecisionGraphChanged;
         }
@@ -274,19 +274,19 @@ namespace Cyravex.SelectionTool.Product.Assistent.ViewModel.Assistent
             DeviceResult = null;
             if (TechnicalCompareArea != null)
             {
-                ((BindableBase) TechnicalCompareArea).PropertyChanged -= OnAdditionalInfoClosed;
+                TechnicalCompareArea.PropertyChanged -= OnAdditionalInfoClosed;
                 TechnicalCompareArea.Reset();
                 TechnicalCompareArea = null;
             }
             if (PropertiesArea != null)
             {
-                ((BindableBase) PropertiesArea).PropertyChanged -= OnAdditionalInfoClosed;
+                PropertiesArea.PropertyChanged -= OnAdditionalInfoClosed;
                 PropertiesArea.Reset();
                 PropertiesArea = null;
             }
             if (DecisionGraphEditor != null)
             {
-                ((ViewModelBase) DecisionGraphEditor).Reset();
+                DecisionGraphEditor.Reset();
                 DecisionGraphEditor.DecisionGraphChanged -= OnDecisionGraphChanged;
             }
             DecisionGraphEditor = null;

@@ -146,7 +146,7 @@ namespace Cyravex.Product.ConfigurationWizardAssistent.ViewModels.Assistent
                 // The previous area is disposed and cleared here on the UI thread; a null area
                 // (unknown family) leaves CompareArea cleared.
                 if (CompareArea is IDisposable)
-                    ((IDisposable)CompareArea).Dispose();
+                    CompareArea.Dispose();
                 CompareArea = null;
                 if (null == taskResult?.Result)
                 {
@@ -164,7 +164,7 @@ namespace Cyravex.Product.ConfigurationWizardAssistent.ViewModels.Assistent
             base.Dispose();
             UnregistCommands();
             if (CompareArea is IDisposable)
-            ((IDisposable)CompareArea).Dispose();
+            CompareArea.Dispose();
             CompareArea = null;
             // After this, a later Refresh would pass a null scheduler to ContinueWith, which
             // throws.

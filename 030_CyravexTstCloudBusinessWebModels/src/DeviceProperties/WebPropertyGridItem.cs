@@ -125,7 +125,7 @@ namespace Cyravex.TstCloud.Business.Web.Models.DeviceProperties
                     {
                         // Keys are the option values as strings and values are the localized
                         // labels; duplicate value strings throw ArgumentException.
-                        item.PossibleValues = comboBoxPropertyItem.PossibleValues.ToDictionary(k => ((object)k.Value).ToString(), v => textProvider.GetText(v.Key));
+                        item.PossibleValues = comboBoxPropertyItem.PossibleValues.ToDictionary(k => k.Value.ToString(), v => textProvider.GetText(v.Key));
                     }
 
                     // A key that is present but holds null falls back to the default value.
@@ -214,7 +214,7 @@ namespace Cyravex.TstCloud.Business.Web.Models.DeviceProperties
 
                     // Unlike the article variant, null PossibleValues throws ArgumentNullException
                     // from ToDictionary.
-                    item.PossibleValues = comboBoxPropertyItem.PossibleValues.ToDictionary(k => ((object)k.Value).ToString(), v => textProvider.GetText(v.Key));
+                    item.PossibleValues = comboBoxPropertyItem.PossibleValues.ToDictionary(k => k.Value.ToString(), v => textProvider.GetText(v.Key));
                     // A key that is present but holds null falls back to the default value.
                     item.CurrentStringValue = device.Properties.ContainsKey(propertyGridItem.SettingName)  && device.Properties[propertyGridItem.SettingName] != null ? device.Properties[propertyGridItem.SettingName].ToString() : propertyGridItem.DefaultValue;
 

@@ -155,7 +155,7 @@ namespace Cyravex.TstCloud.Base.Printing
         /// </summary>
         private IEnumerable<Identifiable> GetAllPrintingChildren(ISolutionGraph graph, Identifiable parent)
         {
-            return Search<IGraph, INode, IEdge>.DepthFirst.OutgoingNodes(graph as IGraph, parent, edge => ((IEdge<INode>) edge).Target is Device || ((IEdge<INode>) edge).Target is Project).OfType<Identifiable>().ToList();
+            return Search<IGraph, INode, IEdge>.DepthFirst.OutgoingNodes(graph, parent, edge => edge.Target is Device || edge.Target is Project).OfType<Identifiable>().ToList();
         }
 
         public void Print(PrintOptions printOptions, IEnumerable<IPrintProvider> providers)

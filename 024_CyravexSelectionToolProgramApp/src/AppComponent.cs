@@ -496,7 +496,7 @@ namespace Cyravex.SelectionTool.Program.App
                 return false;
             }
 
-            ((IMessenger)this._services.Messenger).Publish(
+            this._services.Messenger.Publish(
                 new FileSaveTechMessage(this)
                 {
                     IsAutoSave = false
@@ -827,7 +827,7 @@ namespace Cyravex.SelectionTool.Program.App
                 unknownDeviceTypeConverter.Convert(graphToSave);
             }
 
-            ((IMessenger)this._services.Messenger).Publish(new FileSaveTechMessage(this){ IsAutoSave = true });
+            this._services.Messenger.Publish(new FileSaveTechMessage(this){ IsAutoSave = true });
 
             return true;
         }
@@ -1016,7 +1016,7 @@ namespace Cyravex.SelectionTool.Program.App
 
             this._fileProperties.FileSimaticSelectionToolOpened = true;
 
-            ApplicationModuleSelectedState projectState = ((IStateMachineClient)this._services.StateMachineClientApplication).GetCurrentState() as ApplicationModuleSelectedState;
+            ApplicationModuleSelectedState projectState = this._services.StateMachineClientApplication.GetCurrentState() as ApplicationModuleSelectedState;
 
             // This subscribes before Process. The result message may arrive while Process runs,
             // and LoadedGraph is read straight after it.

@@ -117,7 +117,7 @@ namespace Cyravex.SelectionTool.Product.Assistent.ViewModel.Assistent
 
         private bool IsHideInAssistent(string deviceTypeId)
         {
-            return ((IBaseProductService) _assistentModel.ProductService).GetPropertyValueById(deviceTypeId, "HideDeviceTypeInAssistent", false).AsBool();
+            return _assistentModel.ProductService.GetPropertyValueById(deviceTypeId, "HideDeviceTypeInAssistent", false).AsBool();
         }
 
         private void OnAssistentModelPropertyChanged(object sender, PropertyChangedEventArgs e)

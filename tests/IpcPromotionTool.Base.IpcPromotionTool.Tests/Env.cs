@@ -101,7 +101,7 @@ namespace IpcPromotionTool.Base.IpcPromotionTool.Tests
         }
     }
 
-    // 002's own IAppSettings belongs to the IPC promotion program, which is not in the first commit: no part implements it.
+    // 002's own IAppSettings belongs to the IPC promotion program, which is not among the parts: no part implements it.
     internal sealed class Settings : IAppSettings
     {
         public IEnumerable<string> ChangeSetFiles => null;

@@ -161,8 +161,8 @@ namespace Cyravex.Talnedor.Product.SitopAccessoryConfigurator.Core
                 "ModuleCount",
                 element,
                 this,
-                0,
-                999,
+                Constants.MinModulesCount,
+                Constants.MaxModulesCount,
                 false
             );
         }

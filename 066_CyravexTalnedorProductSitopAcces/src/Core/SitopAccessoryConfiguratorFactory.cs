@@ -117,7 +117,7 @@ namespace Cyravex.Talnedor.Product.SitopAccessoryConfigurator.Core
                 "CurrentDistributionCount",
                 selectivityPage,
                 ModelInitializer,
-                0,
+                Constants.MinCurrentDistributionCount,
                 99,
                 false
             );

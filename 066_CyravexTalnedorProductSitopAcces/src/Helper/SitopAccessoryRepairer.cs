@@ -111,26 +111,26 @@ namespace Cyravex.Talnedor.Product.SitopAccessoryConfigurator.Helper
                 throw new ArgumentNullException(nameof(groupService));
             }
 
-            var module = articleGroups.SelectMany(groupService.GetGroupMembers);
+            var modules = articleGroups.SelectMany(groupService.GetGroupMembers);
 
             var filteredModules = new List<string>();
 
             // Keeps only members matching the Siplus status of the power supply, so a Siplus
             // supply is given only Siplus modules and the reverse.
-            foreach (var mod in module)
+            foreach (var module in modules)
             {
                 if (shouldBeSiplus)
                 {
-                    if (groupService.IsMemberOfGroup(mod, "Siplus"))
+                    if (groupService.IsMemberOfGroup(module, "Siplus"))
                     {
-                        filteredModules.Add(mod);
+                        filteredModules.Add(module);
                     }
                 }
                 else
                 {
-                    if (!groupService.IsMemberOfGroup(mod, "Siplus"))
+                    if (!groupService.IsMemberOfGroup(module, "Siplus"))
                     {
-                        filteredModules.Add(mod);
+                        filteredModules.Add(module);
                     }
                 }
 

@@ -93,20 +93,20 @@ namespace Cyravex.Talnedor.Product.SitopAccessoryConfigurator.Core.TriggeredActi
                 return articleNumbers;
             }
 
-            double? opItem =
+            double? supplyOutputCurrent =
                 _serviceWrapper.ProductService.GetArticlePropertyValue(globalSolutionGraphArticle.Mlfb, "OutputCurrent")
                     ?.AsDouble();
             // An unknown supply current, or one of 5 or more, leaves the list unchanged.
-            if (opItem == null || opItem >= 5)
+            if (supplyOutputCurrent == null || supplyOutputCurrent >= 5)
             {
                 return articleNumbers;
             }
             articleNumbers.ForEach(art =>
             {
-                double? opItemNew = _serviceWrapper.ProductService.GetArticlePropertyValue(art, "OutputCurrent")?.AsDouble();
+                double? articleOutputCurrent = _serviceWrapper.ProductService.GetArticlePropertyValue(art, "OutputCurrent")?.AsDouble();
                 // An article without OutputCurrent gives null, and null <= 3 is false, so such
                 // articles are dropped.
-                if (opItemNew <= 3)
+                if (articleOutputCurrent <= 3)
                 {
                     returnList.Add(art);
                 }

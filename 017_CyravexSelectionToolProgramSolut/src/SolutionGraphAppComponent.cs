@@ -655,27 +655,27 @@ namespace Cyravex.SelectionTool.Program.Solution
 		/// </summary>
 		private void UpdateLastWriteTime(Identifiable identifiable)
 		{
-			var isSolution = identifiable as Solution;
-			if (null != isSolution)
+			var solution = identifiable as Solution;
+			if (null != solution)
 			{
-				isSolution.LastWriteTime = DateTime.Now;
+				solution.LastWriteTime = DateTime.Now;
 				return;
 			}
 
-			var isProject = identifiable as Project;
-			if (null != isProject)
+			var project = identifiable as Project;
+			if (null != project)
 			{
-				isProject.LastWriteTime = DateTime.Now;
+				project.LastWriteTime = DateTime.Now;
 				return;
 			}
 
-			var isDevice = identifiable as Device;
+			var changedDevice = identifiable as Device;
 			// if the changed identifiable is a device, update its last write time and the last write time
 			// of the parent project
-			if (null != isDevice)
+			if (null != changedDevice)
 			{
-				isDevice.LastWriteTime = DateTime.Now;
-				UpdateDeviceParentLastWriteTime(isDevice);
+				changedDevice.LastWriteTime = DateTime.Now;
+				UpdateDeviceParentLastWriteTime(changedDevice);
 				return;
 			}
 

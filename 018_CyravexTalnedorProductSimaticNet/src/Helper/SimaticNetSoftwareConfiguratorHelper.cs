@@ -51,8 +51,7 @@ namespace Cyravex.Talnedor.Product.SimaticNetSoftwareConfigurator.Helper
             var cpDevice = metaInfos.SolutionGraph.GetChildren<Article>(device, false).FirstOrDefault(article => metaInfos.ProductService.IsMemberOfArticleGroup(article.Mlfb, "CommunicationProcessor"));
             if (cpDevice != null)
             {
-                IEnumerable<string> ids = new List<string> { cpDevice.Id };
-                return ids;
+                return new List<string> { cpDevice.Id };
             }
             return Enumerable.Empty<string>();
         }

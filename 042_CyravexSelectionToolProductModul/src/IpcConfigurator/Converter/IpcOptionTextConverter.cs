@@ -152,8 +152,7 @@ namespace Cyravex.SelectionTool.Product.Modules.IpcConfigurator.Converter
       }
 
       // Each option becomes one line, e.g. two options give "A\nB".
-      var text = string.Join("\n", informationOptions.Select(informationOption => textAppComponent.GetText(textIdPrefix + informationOption.TextId)));
-      return text;
+      return string.Join("\n", informationOptions.Select(informationOption => textAppComponent.GetText(textIdPrefix + informationOption.TextId)));
     }
 
     private static string GetTextFromOptionListValue(OptionListValue value, string textIdPrefix, ITextAppComponent textAppComponent)

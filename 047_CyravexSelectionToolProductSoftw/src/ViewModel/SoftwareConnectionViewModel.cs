@@ -117,8 +117,7 @@ namespace Cyravex.SelectionTool.Product.SoftwareConnections.ViewModel
         public IGraphicPresenterArea CreateDeviceImage(Device device)
         {
             var graphicMetaInfos = new GraphicMetaInfos(_solutionGraph, _productService, _logger, ImageTypes.Standard);
-            var commonGraphicPresenterArea = GraphicPresenterFactory.GetGraphicPresenter(device, graphicMetaInfos, null);
-            return commonGraphicPresenterArea;
+            return GraphicPresenterFactory.GetGraphicPresenter(device, graphicMetaInfos, null);
         }
 
         /// <summary>
@@ -129,8 +128,7 @@ namespace Cyravex.SelectionTool.Product.SoftwareConnections.ViewModel
         public IGraphicPresenterArea CreateMlfbImage(string mlfb)
         {
             var graphicMetaInfos = new GraphicMetaInfos(_solutionGraph, _productService, _logger, ImageTypes.Standard);
-            var commonGraphicPresenterArea = GraphicPresenterFactory.GetGraphicPresenter(mlfb, graphicMetaInfos, null);
-            return commonGraphicPresenterArea;
+            return GraphicPresenterFactory.GetGraphicPresenter(mlfb, graphicMetaInfos, null);
         }
 
         private void DefineServices()

@@ -123,8 +123,7 @@ namespace Cyravex.Talnedor.Product.ProductsConfigurator.MobilePanel2ndConfigurat
         {
             var currentCulture = _metaInfos.LocaleAppComponent.CurrentCulture;
             string deviceTypeId = _metaInfos.SelectedDevice.DeviceTypeId;
-            var deviceTypeText = _metaInfos.ProductService.GetText(deviceTypeId, currentCulture);
-            return deviceTypeText;
+            return _metaInfos.ProductService.GetText(deviceTypeId, currentCulture);
         }
 
         public void ObserverSubjectUpdated(object sender, object arg)

@@ -64,13 +64,13 @@ namespace Cyravex.TstCloud.Base.Printing
             }
 
             var printDatas = new List<PrintContent>();
-            var list = printingIdentifiables.ToList();
+            var identifiables = printingIdentifiables.ToList();
 
             // The loop body is empty, so printDatas stays empty and no content is added.
             foreach (var type in printTypes)
             {
             }
-            printDatas = SortPrintDatas(printDatas, list).ToList();
+            printDatas = SortPrintDatas(printDatas, identifiables).ToList();
             printDatas.ForEach(printDocument.AddContent);
         }
 
@@ -110,8 +110,8 @@ namespace Cyravex.TstCloud.Base.Printing
         /// </summary>
         private void CanUsePrintTypes(IDictionary<string, IPrintProvider> providers, IEnumerable<PrintTypes> printTypes)
         {
-            var enumerable = printTypes.ToList();
-            foreach (var type in enumerable)
+            var printTypeList = printTypes.ToList();
+            foreach (var type in printTypeList)
             {
             }
         }
@@ -192,13 +192,13 @@ namespace Cyravex.TstCloud.Base.Printing
 
                 CheckPrintOptions(printOptions);
 
-                var list = GetPrintingIdentifiables(_solutionGraph, _stateMachineClientBusiness).ToList();
+                var printingIdentifiables = GetPrintingIdentifiables(_solutionGraph, _stateMachineClientBusiness).ToList();
 
                 var document = new C1Document(printOptions);
                 // The feature-toggle configuration is added separately afterwards with no
                 // identifiables, so it is not sorted and always follows the other content.
                 var normalDocuments = printTypes.Where(type => type != PrintTypes.PrintFeatureToggleConfiguration).ToList();
-                AddPrintDocument(document, list, normalDocuments);
+                AddPrintDocument(document, printingIdentifiables, normalDocuments);
 
                 // Returning here skips output; nothing is written to file, stream or printer.
                 if (IsCancelled)

@@ -191,8 +191,8 @@ namespace Cyravex.SelectionTool.Program.State.Business
         /// </summary>
         private void SetNullTransition(IState sourceState, IState targetState)
         {
-            var t = new NullTransition(sourceState, targetState);
-            StateMachine.AddTransition(t);
+            var transition = new NullTransition(sourceState, targetState);
+            StateMachine.AddTransition(transition);
         }
 
         private void SetState<TState>() where TState : IState, new()
@@ -364,8 +364,8 @@ namespace Cyravex.SelectionTool.Program.State.Business
         {
             foreach (var sourceState in sourceStates)
             {
-                var t = new Transition<TTrigger>(sourceState, targetState);
-                StateMachine.AddTransition(t);
+                var transition = new Transition<TTrigger>(sourceState, targetState);
+                StateMachine.AddTransition(transition);
             }
         }
     }

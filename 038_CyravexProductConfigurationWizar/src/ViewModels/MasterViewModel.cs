@@ -348,13 +348,13 @@ namespace Cyravex.Product.ConfigurationWizardAssistent.ViewModels
                 throw new ConfigurationWizardAssistentException("DeviceFamily not currently supported by module logic!");
             }
 
-            var project = _configurationWizardAssistentModel.ProductDefinitionGraph as IProductDefinitionGraph;
+            var productDefinitionGraph = _configurationWizardAssistentModel.ProductDefinitionGraph as IProductDefinitionGraph;
             var configurationWizardAssistantFilterItems = ConfigurationWizardAssistentHelper.GetFilterItems(RootCategories);
             var logger = _configurationWizardAssistentModel.Logger;
 
             // An explicit article number from the result item wins. Otherwise an initial one is
             // derived from the device type and the current filter items.
-            var initialArticleMlfb = mlfb ?? ConfigurationWizardAssistentHelper.GetInitialIpcArticleMlfb(deviceTypeId,project, configurationWizardAssistantFilterItems, logger, ProductService);
+            var initialArticleMlfb = mlfb ?? ConfigurationWizardAssistentHelper.GetInitialIpcArticleMlfb(deviceTypeId,productDefinitionGraph, configurationWizardAssistantFilterItems, logger, ProductService);
 
             CreateIpcCommand createIpcCommand = new CreateIpcCommand();
             createIpcCommand.Target = _configurationWizardAssistentModel.Project;

@@ -361,8 +361,8 @@ namespace Cyravex.SelectionTool.Product.Assistent.ViewModel
 		/// </summary>
 		private void CreateFromDirectSelector()
 		{
-			var createMasterViewModel = (DirectDeviceSelectorContentViewModel)CurrentAssistentViewModel;
-			var createSucces = createMasterViewModel.Model.CreateDevice(this);
+			var directSelectorViewModel = (DirectDeviceSelectorContentViewModel)CurrentAssistentViewModel;
+			var createSucces = directSelectorViewModel.Model.CreateDevice(this);
 			if (!createSucces)
 				return;
 

@@ -229,11 +229,11 @@ namespace Cyravex.SelectionTool.Program.MainMenuBar.ViewModel
         {
             // Used when no project arrives with the event: a project is found only if the machine
             // currently sits in ProjectsSelectedState.
-            var stateMachine = _stateMachineClientBusiness.GetCurrentState();
+            var currentState = _stateMachineClientBusiness.GetCurrentState();
 
-            if (stateMachine is ProjectsSelectedState)
+            if (currentState is ProjectsSelectedState)
             {
-                var state = stateMachine as ProjectsSelectedState;
+                var state = currentState as ProjectsSelectedState;
                 return state.Project;
             }
 

@@ -11,10 +11,10 @@ namespace Cyravex.Talnedor.Product.SimaticNetSoftwareConfigurator.Converters
   {
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
-      var stringIsTrue = value as string;
+      var statusText = value as string;
       // Only the exact text of bool.TrueString counts as selected; null, other casing and any
       // other value show the not-selected text.
-      return global::Cyravex.ServiceLocation.ServiceLocator.Current.GetInstance<ITextProvider<string>>().GetText(stringIsTrue == bool.TrueString ? Constants.SoftwareStatusSelectedId : Constants.SoftwareStatusNotSelectedId);
+      return global::Cyravex.ServiceLocation.ServiceLocator.Current.GetInstance<ITextProvider<string>>().GetText(statusText == bool.TrueString ? Constants.SoftwareStatusSelectedId : Constants.SoftwareStatusNotSelectedId);
     }
 
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

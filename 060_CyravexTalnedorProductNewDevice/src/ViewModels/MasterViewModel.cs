@@ -285,13 +285,13 @@ namespace Cyravex.Talnedor.Product.NewDevice.ViewModels
             _messenger.Unsubscribe<IdentifiableMessage>(OnDeviceCreatedMessage);
 
             // The cast holds because every subscription filters for DevicesCreatedMessage.
-            var deviceVsMessage = (DevicesCreatedMessage)message;
+            var devicesCreatedMessage = (DevicesCreatedMessage)message;
 
-            if (!deviceVsMessage.Devices.Any())
+            if (!devicesCreatedMessage.Devices.Any())
                 throw new NewDeviceException("Device in State is null");
 
             // Only the first created device decides where navigation goes.
-            var goAppItem = GetGoToMessage(deviceVsMessage.Devices.First());
+            var goAppItem = GetGoToMessage(devicesCreatedMessage.Devices.First());
             _applicationStateClient.Process(goAppItem);
         }
 

@@ -255,9 +255,9 @@ namespace Cyravex.SelectionTool.Program.Solution
 		/// Only devices are checked for graph membership. Any other fact, including one that is not
 		/// an INode, is always allowed.
 		/// </summary>
-		private bool FactIsAllowed(object f)
+		private bool FactIsAllowed(object fact)
 		{
-			INode node = f as INode;
+			INode node = fact as INode;
 			if (node is Device && !_graph.Exists(node))
 				return false;
 			return true;

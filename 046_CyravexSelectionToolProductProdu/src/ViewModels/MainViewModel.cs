@@ -466,9 +466,9 @@ namespace Cyravex.SelectionTool.Product.ProductSearch.ViewModels
 			_searchLocked = false;
 		}
 
-		private bool IsVisibleInProductSearch(DeviceFamily df)
+		private bool IsVisibleInProductSearch(DeviceFamily deviceFamily)
 		{
-			ValueWithUnit value = ProductService.GetArticlePropertyValue(df.Name, "HideInProductSearch");
+			ValueWithUnit value = ProductService.GetArticlePropertyValue(deviceFamily.Name, "HideInProductSearch");
 			// A family is hidden only when the property is explicitly true. A missing value counts
 			// as visible.
 			return value.IsNull || value == ValueWithUnit.Create(false);

@@ -253,7 +253,7 @@ namespace Cyravex.Base.Windows.Prism.Dialogs
 			// Closing the dialog shuts this thread's dispatcher down, which ends Dispatcher.Run
 			// below and lets the thread finish.
 			dialog.Closed +=
-				(sender2, e2) => { Dispatcher.CurrentDispatcher.BeginInvokeShutdown(DispatcherPriority.Background); };
+				(sender, e) => { Dispatcher.CurrentDispatcher.BeginInvokeShutdown(DispatcherPriority.Background); };
 			dialog.Show();
 
 			// Blocks until the dialog closes, so the method always returns null and never a dialog

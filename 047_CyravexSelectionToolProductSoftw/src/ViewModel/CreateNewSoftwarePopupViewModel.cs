@@ -170,15 +170,15 @@ namespace Cyravex.SelectionTool.Product.SoftwareConnections.ViewModel
         /// </summary>
         private void OnNewSoftwareIsCheckedChanged(NewSoftwareViewModel sender, bool isChecked)
         {
-            bool selectedMore1;
+            bool moreThanOneSelected;
 
             if (isChecked)
             {
                 // Example: with A checked, checking B gives a count of 2, so A is unchecked and B
                 // stays.
-                selectedMore1 = NewSoftwares.Count(item => item.IsChecked) > 1;
+                moreThanOneSelected = NewSoftwares.Count(item => item.IsChecked) > 1;
 
-                if (selectedMore1)
+                if (moreThanOneSelected)
                 {
                     foreach (var item in NewSoftwares)
                     {

@@ -772,7 +772,7 @@ namespace Cyravex.SelectionTool.Program.Solution
 				}
 
 				// A network that has any "SizerDriveSystem" device connected is refused.
-				if (this._graph.GetConnectedDevices(network).Any(device1 => device1.DeviceTypeId == "SizerDriveSystem"))
+				if (this._graph.GetConnectedDevices(network).Any(connectedDevice => connectedDevice.DeviceTypeId == "SizerDriveSystem"))
 					return "HwConfig.ExportMessageDeviceNotSupported.Sizer";
 				
 			}

@@ -62,10 +62,10 @@ namespace Cyravex.TstCloud.Business.Web.Models
         /// </summary>
         public override int GetHashCode()
         {
-            var hashcode1 = PropertyKey == null ? 0 : PropertyKey.GetHashCode();
-            var hashcode2 = LocalizedPropertyKey == null ? 0 : LocalizedPropertyKey.GetHashCode();
+            var propertyKeyHash = PropertyKey == null ? 0 : PropertyKey.GetHashCode();
+            var localizedPropertyKeyHash = LocalizedPropertyKey == null ? 0 : LocalizedPropertyKey.GetHashCode();
 
-            return hashcode1 ^ hashcode2;
+            return propertyKeyHash ^ localizedPropertyKeyHash;
         }
 
         /// <summary>

@@ -49,10 +49,10 @@ namespace Cyravex.Talnedor.Product.SizerConfigurator.Helpers
             }
 
             var deviceProject = solutionGraph.GetParent<Project>(device);
-            var siblingsDevices = solutionGraph.GetChildren<Project>(deviceProject, false);
+            var siblingProjects = solutionGraph.GetChildren<Project>(deviceProject, false);
             // Only the first sibling carrying the property is compared, so other siblings with
             // different counts are not checked.
-            var siblingWithCount = siblingsDevices.FirstOrDefault(project => project.GetProperty("SizerDevicesCount") != null);
+            var siblingWithCount = siblingProjects.FirstOrDefault(project => project.GetProperty("SizerDevicesCount") != null);
             if (siblingWithCount == null)
             {
                 return false;

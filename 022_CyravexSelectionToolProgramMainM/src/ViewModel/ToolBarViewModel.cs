@@ -344,12 +344,12 @@ namespace Cyravex.SelectionTool.Program.MainMenuBar.ViewModel
                 // A device takes precedence over a project. If the selection holds no Device, only
                 // the first selected object's parent chain is searched, so the other selected
                 // objects never decide the result.
-                var project = selectedObjects.OfType<Device>().FirstOrDefault() ??
+                var device = selectedObjects.OfType<Device>().FirstOrDefault() ??
                               _solutionGraph.GetParent<Device>(selectedObjects.First());
-                if (null != project)
+                if (null != device)
                 {
                     CurrentValidationState = ValidationStateDevice;
-                    _validationObject = project;
+                    _validationObject = device;
 
                     return true;
                 }

@@ -118,17 +118,17 @@ namespace Cyravex.SelectionTool.Product.SoftwareConnections.ViewModel.Master
             
             foreach (var connection in connections)
             {
-                var sourceDevice = NetworkHelper.GetDeviceForNetworkInterface(SolutionGraph, connection.Target as NetworkInterface);
-                var connectedDevice = NetworkHelper.GetDeviceForNetworkInterface(SolutionGraph, connection.Source as NetworkInterface);
+                var targetDevice = NetworkHelper.GetDeviceForNetworkInterface(SolutionGraph, connection.Target as NetworkInterface);
+                var sourceDevice = NetworkHelper.GetDeviceForNetworkInterface(SolutionGraph, connection.Source as NetworkInterface);
                 // Each end whose device differs from the selected one, compared by reference, adds
                 // an entry. A connection between two other devices therefore gives two entries.
+                if (targetDevice != device)
+                {
+                    result.Add(new System.Tuple<Connection,Device>(connection, targetDevice));
+                }
                 if (sourceDevice != device)
                 {
                     result.Add(new System.Tuple<Connection,Device>(connection, sourceDevice));
-                }
-                if (connectedDevice != device)
-                {
-                    result.Add(new System.Tuple<Connection,Device>(connection, connectedDevice));
                 }
             }
             

@@ -303,7 +303,6 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.Helper
         public static IEnumerable<ModuleRowData> GetCentralModulesFailsafeModuleRowData(ServiceWrapper service,
             Graph.IGraph model)
         {
-            // The cast throws if the failsafe option holds no bool.
             if (!model.GetFailsafeOption().Value)
             {
                 return Enumerable.Empty<ModuleRowData>();

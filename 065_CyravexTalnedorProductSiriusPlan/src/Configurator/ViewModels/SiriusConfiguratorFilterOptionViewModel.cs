@@ -29,8 +29,7 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Configurator.ViewMode
         public override bool DisableIfInvisible => false;
 
         /// <summary>
-        /// Recomputed on every read. The chooser is cast to ChooseModuleViewModel, which throws for
-        /// any other chooser type, and its options pass through Filter each time.
+        /// Recomputed on every read: the chooser's options pass through Filter each time.
         /// </summary>
         public IEnumerable<OptionViewModelBase> OriginalOptions => Filter(ChooserViewModel.Options);
 

@@ -9,7 +9,6 @@ using Cyravex.Base.Services.Resources;
 using Cyravex.Base.ValueObjects.Search;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Business.Services;
 using Cyravex.Collections;
 
 namespace Cyravex.Base.Prism.SelectionTool.Services

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
-using Cyravex.Graph;
 
 namespace Cyravex.SelectionTool.Platform.File
 {

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 
 using Cyravex.Business.SelectionTool.Model;
-using Cyravex.Graph;
 using Cyravex.Windows.Prism;
 
 namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels

@@ -16,7 +16,6 @@ using Cyravex.Collections;
 using Cyravex.Collections.Generic;
 using Cyravex.ComponentModel;
 using Cyravex.DesignPatterns;
-using Cyravex.Graph;
 using Cyravex.Logging;
 using Cyravex.Net;
 using Cyravex.ServiceLocation;

@@ -6,7 +6,6 @@ using Cyravex.Graph;
 using Cyravex.Logging;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
-using Cyravex.Business.Model;
 
 namespace Cyravex.Base.Prism.SelectionTool.BaseModules.UserSelectorAccessoryChooser
 {

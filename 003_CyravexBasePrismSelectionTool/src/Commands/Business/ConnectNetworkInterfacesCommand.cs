@@ -6,7 +6,6 @@ using static Cyravex.Business.GlobalConstants;
 using Cyravex.Business.SelectionTool.Helper;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
-using Cyravex.Text;
 using Cyravex.Transaction;
 
 namespace Cyravex.Base.Prism.SelectionTool.Commands.Business

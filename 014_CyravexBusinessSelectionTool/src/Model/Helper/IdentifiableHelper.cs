@@ -1,5 +1,4 @@
 using System;
-using Cyravex.Graph;
 
 namespace Cyravex.Business.SelectionTool.Model.Helper
 {

@@ -4,10 +4,8 @@ using Cyravex.Business.SelectionTool.Model;
 using Cyravex.SelectionTool.Product.Assistent.Model;
 using Cyravex.SelectionTool.Product.Assistent.ViewModel.Compare;
 using Cyravex.SelectionTool.Program.DecsionGraphEditor.ViewModel;
-using Cyravex.Windows.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Cyravex.Base.Windows.Prism;
-using Microsoft.Practices.Prism.Mvvm;
 
 namespace Cyravex.SelectionTool.Product.Assistent.ViewModel.Assistent
 {

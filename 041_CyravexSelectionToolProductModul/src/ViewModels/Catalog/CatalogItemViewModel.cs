@@ -6,7 +6,6 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Ca
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
-    using Cyravex.Business.Services;
     using Cyravex.Business.SelectionTool.Model;
     using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core;
     using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core.ValueObjects;

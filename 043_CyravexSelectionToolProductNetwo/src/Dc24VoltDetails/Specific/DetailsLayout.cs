@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Graph;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails.Controls;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails.ViewModels;
 using Cyravex.Base.Locale;

@@ -6,7 +6,6 @@ using Cyravex.Base.Windows.Prism;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Collections;
-using Cyravex.Graph;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.Core;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails.Controls;
 using Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails.Specific;

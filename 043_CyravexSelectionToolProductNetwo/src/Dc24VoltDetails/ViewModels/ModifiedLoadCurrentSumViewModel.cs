@@ -6,7 +6,6 @@ using Cyravex.Base.Locale;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Cyravex.Business.SelectionTool.Services;
-using Cyravex.Graph;
 using Cyravex.Windows.Prism;
 
 namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Dc24VoltDetails.ViewModels

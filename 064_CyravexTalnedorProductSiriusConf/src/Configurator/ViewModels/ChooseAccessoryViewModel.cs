@@ -9,7 +9,6 @@ using Cyravex.Business.Services;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Collections;
 using Cyravex.Collections.Generic;
-using Cyravex.FrameworkExtension.Graph;
 using Cyravex.Graph;
 
 using Cyravex.Talnedor.Product.SiriusConfigurator.ConfigurationWizard.ViewModels;

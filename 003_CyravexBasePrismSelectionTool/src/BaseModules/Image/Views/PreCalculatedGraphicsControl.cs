@@ -8,7 +8,6 @@ using System.Windows.Controls;
 
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ViewModels.Areas;
 
-using Microsoft.Practices.Prism.Mvvm;
 
 
 

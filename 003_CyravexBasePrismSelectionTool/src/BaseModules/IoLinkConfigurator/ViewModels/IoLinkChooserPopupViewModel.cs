@@ -1,4 +1,3 @@
-using Microsoft.Practices.Prism.Commands;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleChooser.ValueObjects;

@@ -4,7 +4,9 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Cyravex.Base.Prism.SelectionTool.Commands;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business;
+using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.Commands.Exceptions;
 using Cyravex.Base.Services;
 using Cyravex.Base.Text;
@@ -321,6 +323,20 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
         }
 
         [Fact]
+        public void ArticlesCreatedOnADevice_AreUndoneAsRemoved()
+        {
+            // The program's product service, which the command creates the articles with.
+            Assert.NotNull(_program.Products);
+            var create = _program.Commands.GetCommand<CreateArticlesToDeviceCommand>();
+            create.Device = _program.Plc;
+            create.Articles.Add(new ArticleMetaInfo { Mlfb = "6ES7521-1BH00-0AB0", Multiplier = 2, Properties = new Dictionary<string, object>(), Accessories = new string[0] });
+
+            var transaction = RunStep(create).TransactionContext;
+            Assert.Equal(2, ((ArticleCreatedMessage)transaction.Action).Identifiables.Count());
+            Assert.Equal(2, Assert.IsType<ArticleRemovedMessage>(transaction.InverseAction).Identifiables.Count());
+        }
+
+        [Fact]
         public void MovingRightFromAnEmptyFirstSlot_IsRefused()
         {
             var device = _program.Graph.CreateDevice(_program.Project, "PLC_2", "S7_1500");
@@ -334,6 +350,14 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             move.Slot = first;
             move.Execute(null);
             Assert.Same(cpu, second.Target);
+        }
+
+        /// <summary>
+        /// The step a business command runs in its transaction, which is not opened here (017).
+        /// </summary>
+        private static CommandResult RunStep(BusinessCommand command, object parameter = null)
+        {
+            return (CommandResult)typeof(BusinessCommand).GetMethod("ExecuteInternal", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(command, new[] { parameter });
         }
 
         private NetworkInterface AddInterface(Article module, string networkType)

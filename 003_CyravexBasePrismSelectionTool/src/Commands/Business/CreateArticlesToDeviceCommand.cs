@@ -96,7 +96,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             var articles = Articles.SelectMany(CreateArticlesToDevice).ToList();
 
             var message = new ArticleCreatedMessage(this, articles);
-            var rollbackMesssage = new ArticleCreatedMessage(this, articles);
+            var rollbackMesssage = new ArticleRemovedMessage(this, articles);
 
             var transactionContext = new TransactionContext(ModuleCreate, message, rollbackMesssage);
             var commandResult = new CommandResult {TransactionContext = transactionContext};

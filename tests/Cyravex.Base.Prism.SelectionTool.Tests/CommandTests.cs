@@ -310,6 +310,20 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
         }
 
         [Fact]
+        public void DevicesRemovedOrCutTogetherInTheNetworkView_AreAllBroughtBackByUndo()
+        {
+            var pc = _program.Graph.CreateDevice(_program.Project, "PC_1", "S7_1500");
+            var removal = RunStep(_program.Commands.GetCommand<RemoveFromNetworkConfiguratorCommand>(), new[] { _program.Plc, pc }).TransactionContext;
+            Assert.Equal(new[] { _program.Plc, pc }, ((DevicesRemovedMessage)removal.Action).Devices);
+            Assert.Equal(new[] { _program.Plc, pc }, ((DevicesCreatedMessage)removal.InverseAction).Devices);
+
+            var first = _program.Graph.CreateDevice(_program.Project, "PC_2", "S7_1500");
+            var second = _program.Graph.CreateDevice(_program.Project, "PC_3", "S7_1500");
+            var cut = RunStep(_program.Commands.GetCommand<CutFromNetworkConfiguratorCommand>(), new[] { first, second }).TransactionContext;
+            Assert.Equal(new[] { first, second }, ((DevicesCreatedMessage)cut.InverseAction).Devices);
+        }
+
+        [Fact]
         public void CopiesMultipliedPastTheFreeSlots_GoOntoTheDevice_WithTheGivenProperties()
         {
             // As the catalogue's multiply placement does: the first copy into the selected slot, the

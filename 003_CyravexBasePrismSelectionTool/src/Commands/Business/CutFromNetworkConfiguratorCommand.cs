@@ -74,6 +74,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             string actionContext = string.Empty;
 
             var facts = new List<IIdentifiable<string>>();
+            var removedDevices = new List<Device>();
 
             foreach (var device in _devices)
             {
@@ -84,13 +85,16 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
 
                 IMessage factoryMessage;
                 var identifiableToSelect = Remove(SolutionGraph, device, out factoryMessage, out actionContext, out removeMessage, out addMessage);
+                removedDevices.Add(device);
+                removeMessage = new DevicesRemovedMessage(SolutionGraph, removedDevices);
+                addMessage = new DevicesCreatedMessage(SolutionGraph, removedDevices);
 
                 facts.Add(identifiableToSelect);
                 facts.Add(device);
             }
 
-            // Only the action context and messages from the last removed device go into the
-            // transaction; with no devices removed, both messages are null and the context is
+            // The action context comes from the last removed device and the messages name every
+            // removed device; with no devices removed, both messages are null and the context is
             // empty.
             var transactionContext = new TransactionContext(actionContext, removeMessage, addMessage);
             return new CommandResult

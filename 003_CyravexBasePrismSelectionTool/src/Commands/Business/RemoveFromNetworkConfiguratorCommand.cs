@@ -57,6 +57,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
             IdentifiableMessage redoMessage = null;
             string transactionMessage = string.Empty;
             var identifiableList = new List<IIdentifiable<string>>();
+            var removedDevices = new List<Device>();
             IMessage stateEngineMessage = null;
 
             foreach (var device in _devices)
@@ -65,9 +66,13 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                 // earlier one took them along.
                 if (!SolutionGraph.ExistsIdentifiable(device)) continue;
 
-                // Each call overwrites the out values, so the transaction and state messages come
-                // from the last device removed.
+                // Each call overwrites the out values, so the transaction name and state message
+                // come from the last device removed; the transaction messages are made anew for
+                // every device removed so far.
                 var identifiable = Remove(SolutionGraph, device, out stateEngineMessage, out transactionMessage, out undoMessage, out redoMessage);
+                removedDevices.Add(device);
+                undoMessage = new DevicesRemovedMessage(SolutionGraph, removedDevices);
+                redoMessage = new DevicesCreatedMessage(SolutionGraph, removedDevices);
 
                 // Only the first removed device and its returned identifiable are reported as
                 // facts.

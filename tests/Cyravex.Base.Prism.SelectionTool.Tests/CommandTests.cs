@@ -310,6 +310,22 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
         }
 
         [Fact]
+        public void DevicesDeletedTogether_AreAllReportedToTheRules()
+        {
+            var pc = _program.Graph.CreateDevice(_program.Project, "PC_1", "S7_1500");
+            _program.Business.Process(new DevicesSelectedMessage(this, new[] { _program.Plc, pc }));
+            var facts = RunStep(_program.Commands.GetCommand<RemoveCommand>()).Facts;
+            Assert.Contains(_program.Plc, facts);
+            Assert.Contains(pc, facts);
+
+            var first = _program.Graph.CreateDevice(_program.Project, "PC_2", "S7_1500");
+            var second = _program.Graph.CreateDevice(_program.Project, "PC_3", "S7_1500");
+            facts = RunStep(_program.Commands.GetCommand<RemoveFromNetworkConfiguratorCommand>(), new[] { first, second }).Facts;
+            Assert.Contains(first, facts);
+            Assert.Contains(second, facts);
+        }
+
+        [Fact]
         public void DevicesRemovedOrCutTogetherInTheNetworkView_AreAllBroughtBackByUndo()
         {
             var pc = _program.Graph.CreateDevice(_program.Project, "PC_1", "S7_1500");

@@ -123,13 +123,10 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                 // The out values are overwritten on each pass, so the transaction name, messages
                 // and state transition all come from the last removed item.
                 var removed = Remove(SolutionGraph, identifiable, out transitionMessage, out transactionContextName, out networkInterfaceChangedMessage, out portChangedMessage);
-                // Only the first removal is reported as facts: the removed result plus the item it
-                // was called for.
-                if (!deletedElements.Any())
-                {
-                    deletedElements.Add(removed);
-                    deletedElements.Add(identifiable);
-                }
+                // Each removal is reported as facts: the removed result plus the item it was called
+                // for.
+                deletedElements.Add(removed);
+                deletedElements.Add(identifiable);
             }
             if (transitionMessage != null)
             {

@@ -74,13 +74,9 @@ namespace Cyravex.Base.Prism.SelectionTool.Commands.Business
                 undoMessage = new DevicesRemovedMessage(SolutionGraph, removedDevices);
                 redoMessage = new DevicesCreatedMessage(SolutionGraph, removedDevices);
 
-                // Only the first removed device and its returned identifiable are reported as
-                // facts.
-                if (!identifiableList.Any())
-                {
-                    identifiableList.Add(identifiable);
-                    identifiableList.Add(device);
-                }
+                // Each removed device and its returned identifiable are reported as facts.
+                identifiableList.Add(identifiable);
+                identifiableList.Add(device);
             }
 
             if (stateEngineMessage != null)

@@ -1,10 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business;
 using Cyravex.Base.Prism.SelectionTool.Commands.Exceptions;
 using Cyravex.Base.Prism.SelectionTool.DeviceCreation;
+using Cyravex.Base.Prism.SelectionTool.Services;
+using Cyravex.Base.Services;
 using Cyravex.Business.SelectionTool.Model;
+using Cyravex.Business.SelectionTool.Services;
+using Cyravex.Logging;
+using Microsoft.Practices.Unity;
 using Xunit;
 
 namespace Cyravex.Base.Prism.SelectionTool.Tests
@@ -13,8 +19,8 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
     /// Device creation from articles as the configurators' device factories (Sirius, Ident, WLAN,
     /// software controllers) do it: the device's user selection saves the chosen articles onto it
     /// through 003's FactoryUserSelectionService, over 035's product service. The device factory
-    /// service can't give its own factories here: it asks for the accessory type service first,
-    /// which holds 007's DialogService through the configuration wizard service.
+    /// service gives its own factories here only with an accessory type service built without the
+    /// configuration wizard service, which holds 007's DialogService.
     /// </summary>
     public class DeviceCreationTests : IDisposable
     {
@@ -53,6 +59,33 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             articles = graph.GetArticles<Article>(device).ToDictionary(article => article.Mlfb);
             Assert.Equal(new[] { DigitalInput, DigitalOutput }, articles.Keys.OrderBy(mlfb => mlfb));
             Assert.Equal(1, articles[DigitalInput].ProposedOrderQuantity);
+        }
+
+        [Fact]
+        public void AnS71500_PutsNoCpuNextToAnEmptySlot()
+        {
+            // Behind the PLC's empty slot "2" (position 1), an empty slot "3" and a slot "4" of the
+            // type the data gives the CPU's place, at position 3.
+            var rack = _program.Graph.GetParent<Rack>(_program.EmptySlot);
+            var fourth = SolutionFactory.CreateSlot("4", 3);
+            fourth.SlotTypeId = 3;
+            _program.Graph.AddSlot(rack, SolutionFactory.CreateSlot("3", 2), fourth);
+
+            var secondCpu = Modifier(_program.Plc).AddArticleToAnySlot(Cpu);
+            Assert.Null(_program.Graph.GetSlot(secondCpu));
+        }
+
+        /// <summary>
+        /// The device factory service's modifier of the device, over the services it looks up (the
+        /// accessory type service without the configuration wizard service and texts).
+        /// </summary>
+        private IDeviceModifier Modifier(Device device)
+        {
+            var logger = _program.Container.Resolve<ILogger>();
+            _program.Container.RegisterType<IIpcService, IpcService>(new ContainerControlledLifetimeManager(), new InjectionConstructor(logger, null, _program.Graph, null));
+            _program.Container.RegisterType<IAccessoryTypeService, AccessoryTypeService>(new ContainerControlledLifetimeManager(), new InjectionConstructor(logger, _program.Products,
+                _program.Container.Resolve<IGroupService>(), null, null, _program.Container.Resolve<ILocaleAppComponent>(), _program.Graph));
+            return new DeviceFactoryService().GetDeviceModifier(_program.Graph, device);
         }
 
         [Fact]

@@ -44,12 +44,12 @@ namespace Cyravex.Base.Prism.SelectionTool.DeviceCreation.WithRackDeviceFactorie
                 var rack = SolutionGraph.GetParent<Rack>(slot);
                 var previousSlot = RackHelper.GetSlots(SolutionGraph, rack).FirstOrDefault(s => s.SlotPositionInRack == slot.SlotPositionInRack - 1);
 
-                // With the left slot empty the result is decided here: refused only when the
-                // module is both CPU and power module; the catalog filter is not run.
+                // With the left slot empty the result is decided here: refused when the module is
+                // a CPU or a power module; the catalog filter is not run.
                 if (null != previousSlot && !SlotHelper.HasModule(SolutionGraph, previousSlot))
                 {
                     return !(ProductService.IsMemberOfArticleGroup(module.Mlfb, "Cpu") 
-                    && ProductService.IsMemberOfArticleGroup(module.Mlfb, "Powermodule"));
+                    || ProductService.IsMemberOfArticleGroup(module.Mlfb, "Powermodule"));
                 }
             }
 

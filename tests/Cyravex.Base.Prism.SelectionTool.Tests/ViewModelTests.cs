@@ -23,6 +23,10 @@ using Cyravex.Base.Prism.SelectionTool.BaseModules.SoftwareForHardware;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.SoftwareForHardware.ViewModels;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.Services;
+using Cyravex.Base.Services;
+using Cyravex.Base.Services.Resources;
+using Cyravex.Business.ProductDefinition.Model;
+using Cyravex.Business.ProductDefinition.Model.Structure;
 using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Helper;
@@ -237,6 +241,31 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             var area = (SoftwareForHardwareViewModel)SoftwareForHardwareFactory.GetSoftwareContentArea("EngineeringSoftware");
 
             Assert.Equal("STEP7V14:True WinCCV14:False OpenDevelopmentKit:False", string.Join(" ", area.NewSoftwareViewModels.Select(item => item.DeviceTypeId + ":" + item.IsEnabled)));
+        }
+
+        /// <summary>
+        /// Beneath the catalog's wizard options: the configuration wizard service their core edits
+        /// through, on the definition of an OpenDevelopmentKitTarget whose "Colour" group is given an
+        /// assistant product type the data defines no graph for.
+        /// </summary>
+        [Fact]
+        public void ConfigurationWizard_EditingNextToAnAssistantTypeWithoutAGraph_KeepsTheDefinition()
+        {
+            var graph = ProgramServices.Resolve<ISolutionGraph>();
+            var device = graph.CreateDevice(ProgramServices.NewProject(), "Kit", "OpenDevelopmentKitTarget");
+            var wizard = new ConfigurationWizardService(ProgramServices.Resolve<IChangeTrackingService>(), ProgramServices.Resolve<IProductService>(), ProgramServices.Resolve<ILocaleTextService>(),
+                ProgramServices.Resolve<ILocaleAppComponent>(), ProgramServices.Resolve<ILogger>(), graph, ProgramServices.Resolve<IMessenger>(), ProgramServices.Resolve<IXmlResourceService>(), null, null, null);
+            var definition = (ProductDefinitionGraph)wizard.GetProductDefinitionGraph(device, out _);
+            var colour = definition.GetGroupsFromParent((Group)wizard.GetStartGroup(definition, device)).Single();
+            var type = ProductDefinitionFactory.CreateGroup("Unknown");
+            type.DefaultActive = type.DefaultVisible = type.IsAssistentType = true;
+            type.ProductType = true;
+            definition.AddSubGroups(colour, type);
+            var option = definition.GetOptionsFromGroup(colour).Single();
+
+            wizard.EditOption(definition, option, definition.GetOptionValues(option).Single(value => value.Name == "blue"), true, 0);
+
+            Assert.Equal(new[] { "Unknown" }, definition.GetGroupsFromParent(colour).Select(group => group.Name));
         }
 
         /// <summary>

@@ -663,8 +663,12 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             }
 
             // The product-type graph is loaded with the group name as its type id and merged in. A
-            // failed load (null) is passed on to MergeNodes.
+            // failed load (null) leaves the graph as it is.
             var pdGraph = DeserializeProductDefinitionGraph(productFamily, ProductLevels.ProductType, group.Name);
+            if (null == pdGraph)
+            {
+                return;
+            }
 
             // Only plain input elements such as groups and options are merged; articles,
             // conditioned actions, logical operators and expressions are excluded by the

@@ -22,6 +22,7 @@ using Cyravex.Base.Prism.SelectionTool.BaseModules.RulesViewer.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.SoftwareForHardware;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.SoftwareForHardware.ViewModels;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business.ValueObjects;
+using Cyravex.Base.Prism.SelectionTool.ImageGenerator.ViewModel;
 using Cyravex.Base.Prism.SelectionTool.Services;
 using Cyravex.Base.Services;
 using Cyravex.Base.Services.Resources;
@@ -241,6 +242,20 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             var area = (SoftwareForHardwareViewModel)SoftwareForHardwareFactory.GetSoftwareContentArea("EngineeringSoftware");
 
             Assert.Equal("STEP7V14:True WinCCV14:False OpenDevelopmentKit:False", string.Join(" ", area.NewSoftwareViewModels.Select(item => item.DeviceTypeId + ":" + item.IsEnabled)));
+        }
+
+        /// <summary>
+        /// The images of a station's slots, its CPU's and an empty one's: the data has no picture of
+        /// the CPU, and the empty slot has no default image.
+        /// </summary>
+        [Fact]
+        public void ArticleImages_OfARacksSlots_AreLookedUpInTheProductData()
+        {
+            var device = ProgramServices.S7300Station(ProgramServices.NewProject(), "Station_1");
+
+            var images = new ArticleImageViewModel(device, new[] { new[] { "6ES7314-1AG14-0AB0" }, new string[0] });
+
+            Assert.Equal(new[] { 0, 0 }, images.ArticleImageItemViewModels.Select(item => item.ImageXamls.Count));
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using Cyravex.Base.Windows.SelectionTool;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Collections.Generic;
+using Cyravex.ServiceLocation;
 using Cyravex.Windows.Controls.Xaml;
 using Cyravex.Windows.Prism;
 
@@ -49,12 +50,13 @@ namespace Cyravex.Base.Prism.SelectionTool.ImageGenerator.ViewModel
         }
 
         /// <summary>
-        /// Builds one item per slot; _defaultImage and _productService are still null here, so
-        /// every slot gets an empty default and CreateXamlContent can only succeed for empty slots.
+        /// Builds one item per slot with the program's product service; _defaultImage is still null
+        /// here, so every slot gets an empty default.
         /// </summary>
         public ArticleImageViewModel(Identifiable item, IEnumerable<IEnumerable<string>> slots)
         {
             _item = item;
+            _productService = ServiceLocator.Current.GetInstance<IProductService>();
             if (slots == null)
                 throw new ArticleImageException("Slots are null.");
             // Empty slots in this path produce no image, because the empty default has no

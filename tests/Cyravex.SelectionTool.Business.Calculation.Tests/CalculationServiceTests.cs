@@ -58,6 +58,17 @@ namespace Cyravex.SelectionTool.Business.Calculation.Tests
         }
 
         [Fact]
+        public void Et200MpDigitalInputAddressSpaceIsOneBitPerChannel()
+        {
+            var graph = NewGraph();
+            var rack = graph.CreateRack(graph.CreateDevice(graph.GetProjects(graph.GetSolution()).Single(), "D1", "ET200_MP"), "6ES7590-1AB60-0AA0");
+            var module = graph.CreateModule(graph.CreateSlots(rack, new[] { "1" }).Single(), S71500Di);
+
+            // 16 digital inputs take 16 bit.
+            Assert.Equal(16, AddressSpaceHelperEt200Mp.DigitalInput(Catalogue.Products, module).AsUnit(Unit.Bit).AsDouble());
+        }
+
+        [Fact]
         public void S7300HeightAddsRackDistancesUnlessAModuleIsTaller()
         {
             // Rails are 40 mm high, the input module 125 mm.

@@ -60,9 +60,8 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             if (count.IsNull)
                 return ValueWithUnit.CreateNull(Unit.Bit);
 
-            // The count is multiplied by a null bit value, so the result follows whatever null
-            // arithmetic ValueWithUnit defines.
-            return (count * ValueWithUnit.CreateNull(Unit.Bit)).Ceiling();
+            // The count is multiplied by one bit, so 16 inputs give 16 bit.
+            return (count * ValueWithUnit.Create("1", Unit.Bit)).Ceiling();
         }
 
         /// <summary>
@@ -77,7 +76,7 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
             if (count == null)
                 return ValueWithUnit.CreateNull(Unit.Bit);
 
-            return (count * ValueWithUnit.CreateNull(Unit.Bit)).Ceiling();
+            return (count * ValueWithUnit.Create("1", Unit.Bit)).Ceiling();
         }
 
         /// <summary>

@@ -235,12 +235,8 @@ namespace Cyravex.Business
             OpenShareDialog = 73,
             [Description("Select - Sirius Overview")]
             SelectSiriusOverview = 74,
-            /// <summary>
-            /// This member and OpenRecommendationPopup both have the value 75, so converting 75
-            /// back to the enum can give either name.
-            /// </summary>
             [Description("PriceRequestTimeout - Desktop")]
-            PriceRequestTimeoutFromDesktop = 75,
+            PriceRequestTimeoutFromDesktop = 135,
             [Description("Select - Recommendation")]
             OpenRecommendationPopup = 75,
             [Description("Update - Connection")]

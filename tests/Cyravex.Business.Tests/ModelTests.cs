@@ -35,5 +35,12 @@ namespace Cyravex.Business.Tests
             Assert.Equal("businessObject", Assert.Throws<ArgumentNullException>(() => BusinessObjectHelper.GetPropertyValue<int>(null, "Count")).ParamName);
             Assert.Equal("propertyKey", Assert.Throws<ArgumentNullException>(() => BusinessObjectHelper.GetPropertyValue<int>(new Identifiable(), "")).ParamName);
         }
+
+        [Fact]
+        public void StatisticsEventsKeepTheirOwnDescription()
+        {
+            Assert.Equal("Select - Recommendation", GlobalConstants.StatisticsEventIds.OpenRecommendationPopup.GetDescription());
+            Assert.Equal("PriceRequestTimeout - Desktop", GlobalConstants.StatisticsEventIds.PriceRequestTimeoutFromDesktop.GetDescription());
+        }
     }
 }

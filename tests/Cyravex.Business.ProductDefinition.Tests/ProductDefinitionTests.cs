@@ -165,6 +165,17 @@ namespace Cyravex.Business.ProductDefinition.Tests
         }
 
         [Fact]
+        public void Associations_PredicateOverloadsFilterTheTypedEdges()
+        {
+            var graph = Build(out _, out _, out var list);
+            var values = graph.GetOptionListValuesFromOption(list).ToList();
+
+            Assert.Single(graph.GetIncomingAssociations<Model.BaseObjects.DefaultAssociation>(values[0], edge => edge.IsDefault));
+            Assert.Empty(graph.GetIncomingAssociations<Model.BaseObjects.DefaultAssociation>(values[1], edge => edge.IsDefault));
+            Assert.Equal(values[0], graph.GetOutgoingAssociations<Model.BaseObjects.DefaultAssociation>(list, edge => edge.IsDefault).Single().Target);
+        }
+
+        [Fact]
         public void Xml_RoundTripKeepsStructureValuesAndActions()
         {
             var graph = Build(out _, out _, out _);

@@ -1748,7 +1748,7 @@ namespace Cyravex.Business.ProductDefinition.Model
                 throw new ArgumentNullException("predicate");
             }
 
-            var edgePredicate = predicate as Func<IXEdge, bool>;
+            Func<IXEdge, bool> edgePredicate = edge => edge is T && predicate((T)edge);
 
             if (edgePredicate == null)
             {
@@ -2080,7 +2080,7 @@ namespace Cyravex.Business.ProductDefinition.Model
 
         public IEnumerable<T> GetOutgoingAssociations<T>(InputElement inputElement, Func<T, bool> predicate) where T : IdentifiableAssociation
         {
-            return Search<IXGraph, IXNode, IXEdge>.BreathFirst.OutgoingEdges(this, inputElement, null, AggregationType.Composite, predicate as Func<IXEdge, bool>).OfType<T>();
+            return Search<IXGraph, IXNode, IXEdge>.BreathFirst.OutgoingEdges(this, inputElement, null, AggregationType.Composite, edge => edge is T && predicate((T)edge)).OfType<T>();
         }
 
         public InputElement GetParent(InputElement inputElement)

@@ -39,6 +39,14 @@ namespace Cyravex.Business.SelectionTool.Specific.Tests
         }
 
         [Fact]
+        public void Et200MpRackGetsThePowerSlotAndSlotsZeroToThirtyOne()
+        {
+            var rack = IoSystems.Mp.Helper.CreateRackEt200Mp(_graph.CreateDevice(Project, "MP", "ET200_MP"), _graph);
+
+            Assert.Equal(new[] { "100" }.Concat(Names(0, 32)), _graph.GetSlots(rack).Select(s => s.Name));
+        }
+
+        [Fact]
         public void Et200AlCentralAndExtensionRacksTakeTheirOwnPositions()
         {
             var racks = IoSystems.Al.Helper.CreateConcreteRacksAndSlots(_graph.CreateDevice(Project, "AL", "ET200AL"), _graph);

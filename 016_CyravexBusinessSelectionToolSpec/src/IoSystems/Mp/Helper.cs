@@ -25,11 +25,11 @@ namespace Cyravex.Business.SelectionTool.Specific.IoSystems.Mp
 
             rack.Properties.Add("RackLength", "Auto");
 
-            // The power module slot "100" comes first, followed by "0" to "33", i.e. 35 slots,
-            // since the loop includes DefaultSlotQuantity.
+            // The power module slot "100" comes first, followed by "0" to "31", i.e. 33 slots,
+            // as CreateSlotNames gives them.
             var slotNames = new List<string> { PowerModuleSlotName };
 
-            for(int i = 0; i <= DefaultSlotQuantity; i++)
+            for(int i = 0; i < DefaultSlotQuantity - 1; i++)
                 slotNames.Add(string.Format("{0:d}", i));
 
             solutionGraph.CreateSlots(rack, slotNames);

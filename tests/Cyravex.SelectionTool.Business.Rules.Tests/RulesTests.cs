@@ -168,6 +168,24 @@ namespace Cyravex.SelectionTool.Business.Rules.Tests
         }
 
         [Fact]
+        public void AutoRulesCompleteOnceTheArticleRuleHasRun()
+        {
+            Func<string, IRule[], RulesEngine> fire = (deviceType, rules) =>
+            {
+                var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "P1");
+                var device = graph.CreateDevice(graph.GetProjects(graph.GetSolution()).Single(), "D1", deviceType);
+                return Fire(graph, new object[] { device }, new IRule[] { new CreateDeviceGraphRule() }.Concat(rules).ToArray());
+            };
+
+            Assert.Single(fire("CompactRtu", new IRule[] { new CompactRtu.Auto.CreateArticleAutoRule(), new CompactRtu.Auto.AllAutoRulesCompletedRule() })
+                .Facts.OfType<IRulePassedFact<CompactRtu.Auto.AllAutoRulesCompletedRule>>());
+            Assert.Single(fire("Y_LINK", new IRule[] { new ET200_Y_Link.Auto.AllAutoRulesCompletedRule(), new ET200_Y_Link.Auto.CreateArticleAutoRule() })
+                .Facts.OfType<IRulePassedFact<ET200_Y_Link.Auto.AllAutoRulesCompletedRule>>());
+            Assert.Single(fire("Im174", new IRule[] { new Et200_Im174.Auto.AllAutoRulesCompletedRule(), new Et200_Im174.Auto.CreateArticleAutoRule() })
+                .Facts.OfType<IRulePassedFact<Et200_Im174.Auto.AllAutoRulesCompletedRule>>());
+        }
+
+        [Fact]
         public void EveryEt200SDeviceWithAModuleLackingATerminalModuleIsReported()
         {
             var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "P1");

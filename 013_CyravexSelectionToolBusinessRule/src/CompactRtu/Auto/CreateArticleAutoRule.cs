@@ -55,6 +55,9 @@ namespace Cyravex.SelectionTool.Business.Rules.CompactRtu.Auto {
 					RuleHelper.ReplaceDeviceSubGraph(solutionGraph, device, this, this.SolutionGraph, this.FactLocator);
 				}
 			}
+
+			// AllAutoRulesCompletedRule waits for this fact.
+			this.MarkAsDone<CreateArticleAutoRule>();
 		}
 
 		#endregion Implementation of RsThenPart

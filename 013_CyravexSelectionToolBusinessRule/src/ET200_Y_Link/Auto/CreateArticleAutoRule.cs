@@ -66,6 +66,9 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_Y_Link.Auto
 					}
 				}
 			}
+
+			// AllAutoRulesCompletedRule waits for this fact.
+			MarkAsDone<CreateArticleAutoRule>();
 		}
 
 		/// <summary>

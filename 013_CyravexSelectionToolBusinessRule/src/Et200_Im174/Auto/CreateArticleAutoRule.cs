@@ -61,6 +61,9 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200_Im174.Auto
                 newIm174.SetNetworkInterfacesAndPortsToArticle(solutionGraph, ProductService);
                 RuleHelper.ReplaceDeviceSubGraph(deviceGraph, device, this, solutionGraph, FactLocator);
             }
+
+            // AllAutoRulesCompletedRule waits for this fact.
+            MarkAsDone<CreateArticleAutoRule>();
         }
 
         public override bool When()

@@ -22,6 +22,7 @@ namespace Cyravex.SelectionTool.Business.Rules.Tests
             var engine = new RulesEngine();
             engine.AddGlobal(graph);
             engine.AddGlobal(Catalogue.Products);
+            engine.AddGlobal(new Calculation.CalculationServiceLocator());
             engine.Assert(facts);
             foreach (var rule in rules)
                 engine.AddRule(rule);
@@ -151,6 +152,23 @@ namespace Cyravex.SelectionTool.Business.Rules.Tests
 
             Assert.Null(graph.GetModule(slots[1]));
             Assert.Equal("6ES7155-6AU01-0BN0", graph.GetModule(slots[2]).Mlfb);
+        }
+
+        [Fact]
+        public void Et200ProL1OverloadIsReportedAgainstTheL1Limit()
+        {
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "P1");
+            var device = graph.CreateDevice(graph.GetProjects(graph.GetSolution()).Single(), "D1", "ET200_PRO");
+            var slots = graph.CreateSlots(graph.CreateRack(device, "RACK"), new[] { "1", "2" }).ToList();
+            graph.CreateModule(slots[0], "6ES7154-4AB10-0AB0");
+            graph.CreateModule(slots[1], "6ES7321-1BH02-0AA0").SetProperty("EncoderCurrent", "1.5", true);
+            var facts = new object[] { device, new RulePassedFact<Et200Pro.Auto.AllAutoRulesCompletedRule>() };
+            var limit = new Calculation.CalculationServiceLocator().GetCalculationService(new DeviceType("ET200_PRO", Catalogue.Products.GetDeviceFamily("ET200_PRO")), Catalogue.Products)
+                .CalculateValueWithUnit("Limits.CurrentL1.Max", device, graph).AsInt();
+
+            var engine = Fire(graph, facts, new CreateDeviceGraphRule(), new Et200Pro.MaxL1CurrentExceededRule());
+
+            Assert.Equal(new object[] { limit }, engine.ConstraintViolations.Single().InvolvedObjects);
         }
 
         [Fact]

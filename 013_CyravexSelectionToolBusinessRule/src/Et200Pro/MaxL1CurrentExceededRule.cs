@@ -9,7 +9,7 @@ using Cyravex.Units;
 namespace Cyravex.SelectionTool.Business.Rules.Et200Pro
 {
   /// <summary>
-  /// checks if current plugged modules use more current than backplanebus width allows
+  /// checks if current plugged modules use more L1 current than the interface module supplies
   /// </summary>
   public class MaxL1CurrentExceededRule : BaseDeviceRuleEt200Pro
   {
@@ -37,21 +37,21 @@ namespace Cyravex.SelectionTool.Business.Rules.Et200Pro
         return;
       }
       
-      int maxBackplaneBusWidth;
-      if (!int.TryParse(CalculationService.CalculateValueWithUnit("Limits.BackplaneBusWidth.Max", device, deviceGraph).ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out maxBackplaneBusWidth))
+      int maxCurrentL1;
+      if (!int.TryParse(CalculationService.CalculateValueWithUnit("Limits.CurrentL1.Max", device, deviceGraph).ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out maxCurrentL1))
       {
         return;
       }
 
-      // The L1 current total is compared against the backplane-bus maximum, not a current limit;
-      // the maximum is the only value passed on for the message.
-      if (lineDeliveredResult > maxBackplaneBusWidth)
+      // The L1 current total is compared against the interface module's L1 limit; the maximum is
+      // the only value passed on for the message.
+      if (lineDeliveredResult > maxCurrentL1)
       {
         ConstraintViolations.Add(new RuleConstraintViolation
                                  {
                                    Object = device,
                                    Rule = this,
-                                   InvolvedObjects = new object[] { maxBackplaneBusWidth }
+                                   InvolvedObjects = new object[] { maxCurrentL1 }
                                  });
 
         // Retracting removes the device and graph from the fact base so no further rules fire on

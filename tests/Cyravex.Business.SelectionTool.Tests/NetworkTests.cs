@@ -1,4 +1,6 @@
 using System.Linq;
+using Cyravex.Business.Messages;
+using Cyravex.Business.SelectionTool.Messages;
 using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Model.Network;
 using Xunit;
@@ -30,6 +32,18 @@ namespace Cyravex.Business.SelectionTool.Tests
             Assert.Equal(new[] { "D1", "D2" }, NetworkHelper.GetConnectedDevices(graph, network).Select(d => d.Name).OrderBy(n => n));
             Assert.Same(network, NetworkHelper.GetNetwork(graph, first));
             Assert.Equal("192.168.0.3", NetworkHelper.FindNextFreeIpInNetwork(graph, network).ToString());
+        }
+
+        [Fact]
+        public void NetworkRemovedMessageIsARemovedMessage()
+        {
+            var network = SolutionFactory.CreateNetwork("Ethernet");
+
+            IdentifiableMessage message = new NetworkRemovedMessage(this, network);
+
+            Assert.IsAssignableFrom<IdentifiableRemovedMessage>(message);
+            Assert.False(message is IdentifiableCreatedMessage);
+            Assert.Same(network, ((NetworkRemovedMessage)message).Network);
         }
     }
 }

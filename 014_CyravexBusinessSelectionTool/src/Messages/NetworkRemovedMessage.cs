@@ -5,10 +5,9 @@ using Cyravex.Business.SelectionTool.Model.Network;
 namespace Cyravex.Business.SelectionTool.Messages
 {
     /// <summary>
-    /// Although the name says removed, this class derives from IdentifiableCreatedMessage, so
-    /// handlers match it by that base type.
+    /// Carries exactly one removed network.
     /// </summary>
-    public class NetworkRemovedMessage : IdentifiableCreatedMessage
+    public class NetworkRemovedMessage : IdentifiableRemovedMessage
     {
         public NetworkRemovedMessage(object sender, Network network)
             : base(sender, network)

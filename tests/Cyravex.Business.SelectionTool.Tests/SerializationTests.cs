@@ -84,6 +84,25 @@ namespace Cyravex.Business.SelectionTool.Tests
         }
 
         [Fact]
+        public void CatalogItemKeepsItsTextTypeChildrenAndParentWhenSerialized()
+        {
+            var folder = new CatalogItem("F1", "Folder text", null, CatalogItem.CatalogItemTypes.Folder) { Position = "1" };
+            folder.Children.Add(new CatalogItem("MLFB-1", "Article text", "A", CatalogItem.CatalogItemTypes.Article, folder));
+
+            var reloaded = SerializationHelper.DeepClone<CatalogItem>(folder);
+
+            Assert.Equal("Folder text", reloaded.Text);
+            Assert.True(reloaded.IsFolder);
+            Assert.True(reloaded.IsEnabled);
+            Assert.Equal("1", reloaded.Position);
+            var article = reloaded.Children.Single();
+            Assert.True(article.IsArticle);
+            Assert.Equal("MLFB-1", article.Mlfb);
+            Assert.Equal("A", article.ArticleType);
+            Assert.Same(reloaded, article.ParentCatalogItem);
+        }
+
+        [Fact]
         public void ReplacingOrderNumbersKeepsTheOldProjectConversionOfUnstoredSelections()
         {
             Project project;

@@ -59,6 +59,34 @@ namespace Cyravex.Business.SelectionTool.Model
 
         protected CatalogItem(SerializationInfo info, StreamingContext context) : base(info, context)
         {
+            // The key names must match those written in GetObjectData.
+            ArticleType = info.GetString("ArticleType");
+            CatalogItemType = info.GetString("CatalogItemType");
+            _children = (IList<CatalogItem>)info.GetValue("Children", typeof(IList<CatalogItem>));
+            ColorStatus = info.GetString("ColorStatus");
+            ColorStatusToolTip = info.GetString("ColorStatusToolTip");
+            IsEnabled = info.GetBoolean("IsEnabled");
+            IsEnabledTextId = info.GetString("IsEnabledTextId");
+            ParentCatalogItem = (CatalogItem)info.GetValue("ParentCatalogItem", typeof(CatalogItem));
+            Position = info.GetString("Position");
+            Source = info.GetString("Source");
+            Text = info.GetString("Text");
+        }
+
+        protected override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("ArticleType", ArticleType);
+            info.AddValue("CatalogItemType", CatalogItemType);
+            info.AddValue("Children", _children);
+            info.AddValue("ColorStatus", ColorStatus);
+            info.AddValue("ColorStatusToolTip", ColorStatusToolTip);
+            info.AddValue("IsEnabled", IsEnabled);
+            info.AddValue("IsEnabledTextId", IsEnabledTextId);
+            info.AddValue("ParentCatalogItem", ParentCatalogItem);
+            info.AddValue("Position", Position);
+            info.AddValue("Source", Source);
+            info.AddValue("Text", Text);
         }
         #endregion
 

@@ -36,5 +36,28 @@ namespace Cyravex.Tests
                 Directory.Delete(root, true);
             }
         }
+
+        [Fact]
+        public void Extract_WritesNoEntryOutsideTheDestination()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            var destination = Path.Combine(root, "d");
+            var stream = new MemoryStream();
+            var writer = new SimpleArchiveWriter(stream);
+            writer.Write(SimpleArchiveFactory.CreateTuple("sub\\in.txt", new byte[] { 1 }, 1));
+            writer.Write(SimpleArchiveFactory.CreateTuple("..\\out.txt", new byte[] { 2 }, 1));
+            stream.Position = 0;
+            try
+            {
+                Assert.Throws<SimpleArchiveHelperException>(() => new SimpleArchive().Extract(stream, destination));
+
+                Assert.Equal(new byte[] { 1 }, File.ReadAllBytes(Path.Combine(destination, "sub", "in.txt")));
+                Assert.False(File.Exists(Path.Combine(root, "out.txt")));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
     }
 }

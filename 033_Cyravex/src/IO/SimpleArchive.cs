@@ -94,6 +94,8 @@ namespace Cyravex.IO
         public void WriteFile(SimpleArchiveTuple tuple, string destinationPath)
         {
             string filePath = Path.IsPathRooted(tuple.Path) ? tuple.Path : string.Format("{0}\\{1}", destinationPath, tuple.Path);
+            if (!Path.GetFullPath(filePath).StartsWith(PathHelper.AddLastSeparator(Path.GetFullPath(destinationPath)), StringComparison.OrdinalIgnoreCase))
+                throw new SimpleArchiveHelperException(string.Format("The archive entry {0} lies outside {1}.", tuple.Path, destinationPath));
             DirectoryHelper.CreateDirectoryRecursively(filePath, true);
 
             using (var file = File.Create(filePath))

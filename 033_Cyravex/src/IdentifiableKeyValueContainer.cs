@@ -13,6 +13,8 @@ namespace Cyravex
   [DebuggerDisplay("Id={Id}")]
   public class IdentifiableKeyValueContainer<TId, TKey, TValue> : KeyValueContainer<TKey, TValue>, IIdentifiableKeyValueContainer<TId, TKey, TValue>
   {
+    const string IdKey = "ContainerId";
+
     /// <summary>
     /// The Id is generated once, at construction, so an instance always has one unless the flag
     /// constructor is used.
@@ -31,9 +33,24 @@ namespace Cyravex
     }
 
     /// <summary>
-    /// Only base state is restored here; IdConverter stays null after deserialization.
+    /// Restores the base state and the Id written by <see cref="GetObjectData"/>, if one was written;
+    /// IdConverter stays null after deserialization.
     /// </summary>
-    protected IdentifiableKeyValueContainer(SerializationInfo info, StreamingContext context) : base(info, context) { }
+    protected IdentifiableKeyValueContainer(SerializationInfo info, StreamingContext context) : base(info, context)
+    {
+      var entries = info.GetEnumerator();
+      while (entries.MoveNext())
+      {
+        if (entries.Name == IdKey)
+          Id = (TId)entries.Value;
+      }
+    }
+
+    protected override void GetObjectData(SerializationInfo info, StreamingContext context)
+    {
+      base.GetObjectData(info, context);
+      info.AddValue(IdKey, Id, typeof(TId));
+    }
 
     public static bool operator ==(IdentifiableKeyValueContainer<TId, TKey, TValue> left, IdentifiableKeyValueContainer<TId, TKey, TValue> right)
     {

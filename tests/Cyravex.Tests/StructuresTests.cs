@@ -133,5 +133,15 @@ namespace Cyravex.Tests
             Assert.Equal("m", clone.Name);
             Assert.Null(clone.Type);
         }
+
+        [Fact]
+        public void IdentifiableKeyValueContainer_KeepsItsIdThroughBinarySerialization()
+        {
+            var container = new IdentifiableKeyValueContainer<string>(new KeyGenerator(), new StringToObjectConverter());
+
+            var read = (IdentifiableKeyValueContainer<string>)container.DeepClone();
+
+            Assert.Equal(container.Id, read.Id);
+        }
     }
 }

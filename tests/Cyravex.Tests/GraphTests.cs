@@ -113,6 +113,17 @@ namespace Cyravex.Tests
         }
 
         [Fact]
+        public void GraphPath_EdgeTermAfterAnEmptyMatch_FindsNothing()
+        {
+            var graph = CreateTree(out var a, out var b, out var c, out var d);
+
+            var found = Graph.GraphPathValues.GraphPathHelper<IGraph, INode, IEdge>.GetGraphElements(
+                graph, "GraphPath{E{TargetType='Other'} E{Type='Edge'}}", null);
+
+            Assert.Empty(found);
+        }
+
+        [Fact]
         public void Aggregation_FiltersEdgesAndCountsUnsetAsComposite()
         {
             var graph = CreateTree(out var a, out var b, out var c, out var d);

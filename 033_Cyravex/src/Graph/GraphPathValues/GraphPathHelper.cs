@@ -28,7 +28,7 @@ namespace Cyravex.Graph.GraphPathValues
             // term, so the order of terms in the path matters.
             var terms = SplitToTerms(graphPath).ToList();
 
-            var edges = new List<TEdge>();
+            List<TEdge> edges = null;
             // The working node set starts as the whole graph and is replaced by Node and Edge
             // terms as the walk proceeds.
             var nodes = graph.Nodes.ToList();
@@ -44,9 +44,9 @@ namespace Cyravex.Graph.GraphPathValues
                     case PathElement.PathElementTypes.Edge:
                         var edgePathElement = ((EdgePathElement)pathElement);
 
-                        // An empty edge set means no term has narrowed the edges yet, so filtering
-                        // starts from all graph edges.
-                        if (!edges.Any())
+                        // A null edge set means no term has narrowed the edges yet, so filtering
+                        // starts from all graph edges; an empty set stays empty.
+                        if (edges == null)
                         {
                             edges = graph.Edges.ToList();
                         }
@@ -93,7 +93,7 @@ namespace Cyravex.Graph.GraphPathValues
                         // Clearing both sets makes later terms see only the neighbours of the
                         // matched nodes and the edges leaving them.
                         nodes.Clear();
-                        edges.Clear();
+                        edges = new List<TEdge>();
                         foreach (var connectedNode in connectedNodes)
                         {
                             nodes.Add((TNode)connectedNode);

@@ -1,5 +1,9 @@
 using System;
+using System.IO;
+using System.Linq.Expressions;
+using System.Xml.Linq;
 using Cyravex.Collections.Generic;
+using Cyravex.Linq;
 using Cyravex.Text;
 using Xunit;
 
@@ -52,6 +56,21 @@ namespace Cyravex.Tests
         {
             Assert.Equal(0, "abc".Count(string.Empty));
             Assert.Equal(2, "aaaa".Count("aa"));
+        }
+
+        [Fact]
+        public void ExpressionXmlSerializer_WritesTheVisitedExpression()
+        {
+            var serializer = new ExpressionXmlSerializer();
+            serializer.Visit(Expression.Add(Expression.Constant(1), Expression.Constant(2)));
+            using (var stream = new MemoryStream())
+            {
+                serializer.Serialize(stream);
+                stream.Position = 0;
+                var root = XDocument.Load(stream).Root;
+                Assert.Equal("Add", root.Element("NodeType").Value);
+                Assert.Equal("2", root.Element("BinaryExpression").Element("Right").Value);
+            }
         }
     }
 }

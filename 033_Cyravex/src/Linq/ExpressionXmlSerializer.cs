@@ -61,9 +61,8 @@ namespace Cyravex.Linq
                 throw new System.ArgumentNullException("writer");
             }
 
-            // Writes only the XML declaration into a new document; elements built by Visit are not
-            // added to it.
-            _doc = new XDocument(new XDeclaration("1.0", "utf-8", "yes"));
+            // Writes the element built for the last visited expression as the document's root.
+            _doc = new XDocument(new XDeclaration("1.0", "utf-8", "yes"), _lastAddedElement);
             _doc.Save(writer);
         }
 
@@ -85,7 +84,8 @@ namespace Cyravex.Linq
 
         /// <summary>
         /// Each visit starts a new element and makes it the parent for the binary node that
-        /// follows, so only the most recent element keeps its children.
+        /// follows, so only the most recent element keeps its children. Once the operands are
+        /// visited, the node's own element is the current one again.
         /// </summary>
         public override Expression Visit(Expression node)
         {
@@ -94,7 +94,9 @@ namespace Cyravex.Linq
             Parent.Add(new XElement("NodeType", node.NodeType));
             Parent.Add(new XElement("Type", node.Type));
             _lastAddedElement = Parent;
-            return base.Visit(node);
+            Expression visited = base.Visit(node);
+            _lastAddedElement = Parent;
+            return visited;
         }
 
         protected override Expression VisitBinary(BinaryExpression node)

@@ -1,3 +1,5 @@
+using System;
+using System.Xml.Linq;
 using Cyravex.Undo;
 using Xunit;
 
@@ -54,6 +56,21 @@ namespace Cyravex.Tests
             Assert.Equal("c", third.Value);
             Assert.Equal("d", fourth.Value);
             Assert.Throws<UndoRedoManagerException>(() => manager.MaxPatchGroupCount = 0);
+        }
+
+        [Fact]
+        public void ChangeOrRemoveXmlElement_ReturnsTheChangeThatRedoesIt()
+        {
+            var property = new XElement("value", "new");
+            var patch = new Patch<XElement, string, string>(new XElement("root", property));
+            var action = new ChangeOrRemoveXmlElementAction();
+            Tuple<ActionType, XElement, string> redo, undo;
+
+            action.Execute(patch, Tuple.Create(ActionType.Change, property, "old"), null, out redo);
+            Assert.Equal("old", property.Value);
+
+            action.Execute(patch, redo, null, out undo);
+            Assert.Equal("new", property.Value);
         }
     }
 }

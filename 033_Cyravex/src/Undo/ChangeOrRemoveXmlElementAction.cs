@@ -23,6 +23,7 @@ namespace Cyravex.Undo
             if (null == targetElementTuple)
                 throw new ArgumentNullException("targetElementTuple");
 
+            var currentValue = targetElementTuple.Item2.Value;
             // Item1 is the recorded action, Item2 the element and Item3 its previous value. Any
             // other ActionType leaves the document unchanged.
             switch(targetElementTuple.Item1) // ActionType
@@ -37,8 +38,8 @@ namespace Cyravex.Undo
                     break;
             }
 
-            // The input tuple is passed back unchanged as the removed value.
-            removed = targetElementTuple; // nothing was removed, ActionType.Change will be the correct inverse action
+            // The value the element held before this call is passed back as the removed value.
+            removed = new Tuple<ActionType, XElement, string>(ActionType.Change, targetElementTuple.Item2, currentValue); // nothing was removed, ActionType.Change will be the correct inverse action
             return patch.Value;
         }
     }

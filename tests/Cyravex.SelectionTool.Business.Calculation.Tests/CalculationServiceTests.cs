@@ -69,6 +69,16 @@ namespace Cyravex.SelectionTool.Business.Calculation.Tests
         }
 
         [Fact]
+        public void S7400DigitalInputAddressSpaceIsOneBitPerChannel()
+        {
+            var graph = NewGraph();
+            var device = NewDevice(graph, "S7_400", "RACK", S7300Di);
+
+            // 16 digital inputs take 2 bytes.
+            Assert.Equal(2, Calculate("S7_400", "Limits.AdressSpaceIn.Current", graph, device).ValueWithUnit.AsUnit(Unit.Byte).AsDouble());
+        }
+
+        [Fact]
         public void S7300HeightAddsRackDistancesUnlessAModuleIsTaller()
         {
             // Rails are 40 mm high, the input module 125 mm.

@@ -76,12 +76,12 @@ namespace Cyravex.SelectionTool.Business.Calculation.Controller
 
     private ValueWithUnit CalculateAdressSpaceDigitalInput(IArticle countModule)
     {
-      return (_productService.GetArticlePropertyValue(countModule.Mlfb, "DigitalInputCount") * ValueWithUnit.CreateNull(Unit.Bit)).Ceiling();
+      return (_productService.GetArticlePropertyValue(countModule.Mlfb, "DigitalInputCount") * ValueWithUnit.Create("1", Unit.Bit)).Ceiling();
     }
 
     private ValueWithUnit CalculateAdressSpaceDigitalOutput(IArticle countModule)
     {
-      return (_productService.GetArticlePropertyValue(countModule.Mlfb, "DigitalOutputCount") * ValueWithUnit.CreateNull(Unit.Bit)).Ceiling();
+      return (_productService.GetArticlePropertyValue(countModule.Mlfb, "DigitalOutputCount") * ValueWithUnit.Create("1", Unit.Bit)).Ceiling();
     }
 
     private CalculationResult CalculateBackplaneBusCurrent(Device device, ISolutionGraph solutionGraph)

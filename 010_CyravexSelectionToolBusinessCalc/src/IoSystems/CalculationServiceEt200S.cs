@@ -102,16 +102,15 @@ namespace Cyravex.SelectionTool.Business.Calculation.IoSystems
       {
          var digitalInputCount = ProductService.GetArticlePropertyValue(countModule.Mlfb, "DigitalInputCount");
 
-         // The count is scaled by a 1-bit unit value and rounded up; it depends on how the value
-         // type multiplies a count by a unit.
-         return (digitalInputCount * ValueWithUnit.CreateNull(Unit.Bit)).Ceiling();
+         // The count is multiplied by one bit and rounded up, so 16 inputs give 16 bit.
+         return (digitalInputCount * ValueWithUnit.Create("1", Unit.Bit)).Ceiling();
       }
 
       private ValueWithUnit CalculateAdressSpaceDigitalOutputPacked(Module countModule)
       {
          var digitalOutputCount = ProductService.GetArticlePropertyValue(countModule.Mlfb, "DigitalOutputCount");
 
-         return (digitalOutputCount * ValueWithUnit.CreateNull(Unit.Bit)).Ceiling();
+         return (digitalOutputCount * ValueWithUnit.Create("1", Unit.Bit)).Ceiling();
       }
       /// <summary>
       /// The device property AdressSpacePack chooses the packed or unpacked total; only the exact

@@ -18,8 +18,8 @@ namespace Cyravex.Windows.Controls
 				var column = CreateColumn(propertyInfo);
 
 				// Columns are matched by header text, so a property whose name already heads a
-				// column is skipped; a null header throws.
-				if (dataGrid.Columns.Any(c => c.Header.ToString() == propertyInfo.Name) == false)
+				// column is skipped; a column without header matches no property.
+				if (dataGrid.Columns.Any(c => c.Header?.ToString() == propertyInfo.Name) == false)
 				{
 					dataGrid.Columns.Add(column);
 				}

@@ -236,9 +236,9 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Helper
         {
             foreach (DataGridColumn dataGridColumn in dataGrid.Columns)
             {
-                // Empty headers become a single space, because DataTable would otherwise name the
-                // column itself.
-                string text = dataGridColumn.Header.ToString();
+                // Empty or missing headers become a single space, because DataTable would otherwise
+                // name the column itself.
+                string text = dataGridColumn.Header?.ToString();
                 if (string.IsNullOrEmpty(text))
                 {
                     text = " ";

@@ -87,10 +87,10 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.Core
                     if (discountExist)
                     {
                         // The option price is divided by the factor to get the undiscounted list
-                        // price. Example: 80.00 with factor 0.8 prints 100.00 as Price and 80.00
-                        // as PriceWithDiscount.
-                        ipcGroupObject.Price = GetFormatedPrice(master, false, optionPrice / discountFactor);
-                        ipcGroupObject.PriceWithDiscount = GetFormatedPrice(master, false, optionPrice);
+                        // price. Example: 80.00 with factor 0.8 prints 100.00 as PriceWithDiscount
+                        // and 80.00 as Price, under the header texts set for them.
+                        ipcGroupObject.PriceWithDiscount = GetFormatedPrice(master, false, optionPrice / discountFactor);
+                        ipcGroupObject.Price = GetFormatedPrice(master, false, optionPrice);
                     }
                     else
                         ipcGroupObject.Price = GetFormatedPrice(master, false, optionPrice);
@@ -137,8 +137,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.Core
                                 if (discountExist)
                                 {
                                     // Here the base price is divided by the factor to fill the
-                                    // discount column, the opposite of the group-level split
-                                    // above.
+                                    // discount column, as in the group-level split above.
                                     ipcOptionObject.PriceWithDiscount = GetFormatedPrice(master, false, master.IpcBasePrice / discountFactor);
                                 }
                                 ipcOptionObject.Price = GetFormatedPrice(master, false, master.IpcBasePrice);

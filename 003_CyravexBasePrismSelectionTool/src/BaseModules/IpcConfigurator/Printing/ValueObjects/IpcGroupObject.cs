@@ -25,12 +25,13 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.IpcConfigurator.Printing.
     public string MlfbPositionsText { get; set; }
 
     /// <summary>
-    /// Gets or sets the price of the ipc group with out discount.
+    /// Gets or sets the price of the ipc group, with discount when one exists.
     /// </summary>
     public string Price { get; set; }
 
     /// <summary>
-    /// Gets or sets the price of the ipc group with discount.
+    /// Gets or sets the price of the ipc group with out discount, set only when a discount exists
+    /// (the column headed by <see cref="IpcConfigurationPrintObject.PriceWithDiscountText"/>).
     /// </summary>
     public string PriceWithDiscount { get; set; }
 

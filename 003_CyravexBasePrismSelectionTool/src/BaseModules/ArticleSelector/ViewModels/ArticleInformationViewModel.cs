@@ -5,6 +5,7 @@ using System.Linq;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleSelector.Models;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.Image.ValueObjects;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.OrderList.Helper;
 using Cyravex.Base.Prism.SelectionTool.Commands.Business;
 using Cyravex.Base.SelectionTool.Globalization;
 using Cyravex.Business.ProductDefinition.Model.Graphics;
@@ -290,11 +291,11 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleSelector.ViewModel
                     return null;
 
                 // The package unit text is the minimum order quantity in invariant format followed
-                // by the same value again.
+                // by the article's localized quantity unit, e.g. "5 pieces".
                 var minOrderQuantity = OrderHelper.GetMinProposedOrderQuantityValue(_articleSelectorModel.MetaInfos.ProductService, ArticleMlfb);
                 return OrderHelper.GetMinProposedOrderQuantityValue(_articleSelectorModel.MetaInfos.ProductService,
-                    ArticleMlfb).ToString(CultureInfo.InvariantCulture) +
-                    minOrderQuantity;
+                    ArticleMlfb).ToString(CultureInfo.InvariantCulture) + " " +
+                    OrderQuantityHelper.GetLocalizedQuantityUnit(ArticleMlfb, minOrderQuantity == 1, _articleSelectorModel.MetaInfos.ProductService, _articleSelectorModel.MetaInfos.TextAppComponent);
                 
             }
         }

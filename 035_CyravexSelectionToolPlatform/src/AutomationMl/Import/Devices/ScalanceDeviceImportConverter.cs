@@ -24,9 +24,8 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
         #endregion
 
         /// <summary>
-        /// Pairs rack models and device racks by index, so the device must hold at least as many
-        /// racks as the file has rack models; an extra model throws an out-of-range exception
-        /// because no racks are added here.
+        /// Pairs rack models and device racks by index; as no racks are added here, rack models
+        /// beyond the device's racks are skipped.
         /// </summary>
         private void AddRackDeviceItems(IDevice automationDevice, Device device)
         {
@@ -39,7 +38,7 @@ namespace Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices
                 return;
             }
 
-            for (int i = 0; i < rackModelCount; i++)
+            for (int i = 0; i < rackModelCount && i < tstRacks.Count; i++)
             {
                 IEnumerable<IDeviceItem> deviceItems = rackModels[i].Elements.OfType<IDeviceItem>();
                 

@@ -81,6 +81,25 @@ namespace Cyravex.SelectionTool.Platform.Tests
         }
 
         /// <summary>
+        /// A configuration file of another tool with an article whose network connection has
+        /// properties of its own.
+        /// </summary>
+        [Fact]
+        public void ImportedArticle_KeepsItsOwnPropertiesBesideThoseOfItsConnection()
+        {
+            var file = XElement.Parse(
+                "<siemensIndustryConfiguration><business><solution><projects><project><devices><device Type=\"S7_1500\"><articles>" +
+                "<article OrderNumber=\"" + SmallProject.Cpu + "\"><properties><property><key>Comment</key><value>Line 6</value></property></properties>" +
+                "<networkConnections><networkConnection><properties><property><key>Comment</key><value>X1</value></property></properties></networkConnection></networkConnections>" +
+                "</article></articles></device></devices></project></projects></solution></business></siemensIndustryConfiguration>");
+            var graph = SolutionFactory.CreateGraph();
+
+            new ImportFileXmlDeserializer(Catalogue.Products).Deserialize(graph, file);
+
+            Assert.Equal("Line 6", graph.GetArticles(graph.GetDevices().Single()).Single().GetProperty("Comment"));
+        }
+
+        /// <summary>
         /// A file of the older selection tool is repaired after reading: the ET 200S's legacy
         /// address space key gives way to the key the calculation reads.
         /// </summary>

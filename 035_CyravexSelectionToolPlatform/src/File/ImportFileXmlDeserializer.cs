@@ -185,6 +185,13 @@ namespace Cyravex.SelectionTool.Platform.File
 			this._identifiables.Pop();
 		}
 
+		protected override void VisitNetworkConnection(XElement element)
+		{
+			// Connections are not imported; their properties are skipped so they do not land on
+			// the enclosing article at the stack top.
+			this.CheckElement(element, "networkConnection");
+		}
+
 		protected override void VisitProject(XElement element)
 		{
 			var parentProject = (Project)this._identifiables.Peek();

@@ -21,7 +21,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
         ///<param name="libraryHandle">Handle to the library containing the requested function.</param>
         ///<param name="pProgramPath">Path for the client API needs: C:\Progam Files\Siemens\MCTools\MCTools.exe</param>
         ///<param name="pRelease">Release identification like: V1500 </param>
-        public static void OpenConnection(int libraryHandle, string pProgramPath, string pRelease)
+        public static void OpenConnection(IntPtr libraryHandle, string pProgramPath, string pRelease)
         {
             var openConnection = GetFunction<OpenMmcDataConnectionDelegate>(libraryHandle, OpenConnectionFunctionName);
             // Success is judged by the library's own last-error code inside SafeCall, not by the
@@ -41,7 +41,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
 
         /// <summary>Closes the link between the MMC Application and the MMC Data base.</summary>
         /// <param name="libraryHandle">Handle to the library containing the requested function.</param>
-        public static void CloseConnection(int libraryHandle)
+        public static void CloseConnection(IntPtr libraryHandle)
         {
             var closeConnection = GetFunction<CloseMmcDataConnectionDelegate>(libraryHandle, CloseConnectionFunctionName);
             // The lambda returns a dummy 0 so that the void native call fits SafeCall's Func<T>.
@@ -57,7 +57,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
         /// <summary>Returns a handle to be used in subsequent calls to read from the database. This handle opens a session between the data base and the client. Values returned for the same key and type within the same handle are consistent. Each call to OpenMMCDataHandle() opens a new session which has its own cache.</summary>
         /// <param name="libraryHandle">Handle to the library containing the requested function.</param>
         /// <returns> Returns 0 in error case</returns>
-        public static int OpenHandle(int libraryHandle)
+        public static int OpenHandle(IntPtr libraryHandle)
         {
             var openHandle = GetFunction<OpenMmcDataHandleDelegate>(libraryHandle, OpenHandleFunctionName);
             // SafeCall throws on a non-zero last error before the 0 that marks an error case could
@@ -74,7 +74,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
         /// <summary>Request that the handle to a session with the network be closed. Each handle will timeout if unused for a certain amount of time as defined in the <see cref="OpenConnection"/> call.</summary>
         /// <param name="libraryHandle">Handle to the library containing the requested function.</param>
         /// <param name="dataHandle">Handle for which the session shall be closed</param>
-        public static void CloseHandle(int libraryHandle, int dataHandle)
+        public static void CloseHandle(IntPtr libraryHandle, int dataHandle)
         {
             var closeHandle = GetFunction<CloseMmcDataHandleDelegate>(libraryHandle, CloseHandleFunctionName);
             SafeCall(libraryHandle, () => closeHandle(dataHandle));
@@ -95,7 +95,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
         /// <param name="pnType">Type of the data to be read Description</param>
         /// <param name="dataname">SBREF of a component Review</param>
         /// <returns>Data</returns>
-        public static string GetData(int libraryHandle, int dataHandle, string pnKey, int pnType, string dataname)
+        public static string GetData(IntPtr libraryHandle, int dataHandle, string pnKey, int pnType, string dataname)
         {
             var processGetData = GetFunction<GetDataDelegate>(libraryHandle, GetDataFunctionName);
             // The native side writes into this 1024-character buffer, and its capacity is passed

@@ -31,21 +31,21 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
         };
 
         /// <summary>
-        /// Module handles are carried as int throughout this class, matching what NativeLoadLibrary
-        /// returns.
+        /// Module handles are carried as IntPtr throughout this class, matching what
+        /// NativeLoadLibrary returns.
         /// </summary>
         [DllImport("kernel32.dll", EntryPoint = "FreeLibrary")]
-        private static extern Boolean NativeFreeLibrary(int hModule);
+        private static extern Boolean NativeFreeLibrary(IntPtr hModule);
 
 
 
         [DllImport("kernel32.dll", EntryPoint = "GetProcAddress")]
-        private static extern IntPtr NativeGetProcAddress(int hModule, [MarshalAs(UnmanagedType.LPStr)] string lpProcName);
+        private static extern IntPtr NativeGetProcAddress(IntPtr hModule, [MarshalAs(UnmanagedType.LPStr)] string lpProcName);
 
 
 
         [DllImport("kernel32.dll", EntryPoint = "LoadLibrary")]
-        private static extern int NativeLoadLibrary([MarshalAs(UnmanagedType.LPStr)] string lpLibFileName);
+        private static extern IntPtr NativeLoadLibrary([MarshalAs(UnmanagedType.LPStr)] string lpLibFileName);
 
         [UnmanagedFunctionPointer(CallingConvention.StdCall, CharSet = CharSet.Ansi)]
         [return: MarshalAs(UnmanagedType.I4)]
@@ -54,7 +54,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
 
         /// <summary>Decrements the reference count of the loaded dynamic-link library (DLL). When the reference count reaches zero, the module is unloaded from the address space of the calling process and the handle is no longer valid.</summary>
         /// <param name="libraryHandle">Handle to the loaded DLL module. The LoadLibrary or GetModuleHandle function returns this handle.</param>
-        public static void FreeLibrary(int libraryHandle)
+        public static void FreeLibrary(IntPtr libraryHandle)
         {
             // A false result from FreeLibrary is turned into a Ca01Exception rather than being
             // returned.
@@ -69,7 +69,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
         /// <param name="libraryHandle">Handle to the DLL module that contains the function or variable.</param>
         /// <param name="name">Function name</param>
         /// <returns>Adress of function</returns>
-        private static T GetFunction<T>(int libraryHandle, string name)
+        private static T GetFunction<T>(IntPtr libraryHandle, string name)
         {
             // The export is looked up again on every call. Nothing is cached, so each call also
             // works with the library handle passed in.
@@ -89,12 +89,12 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
         /// <summary>Loads the specified module into the address space of the calling process.</summary>
         /// <param name="dllPath">Path to the library</param>
         /// <returns>Handle to the loaded dynamic-link library (DLL).</returns>
-        public static int LoadLibrary(string dllPath)
+        public static IntPtr LoadLibrary(string dllPath)
         {
             var result = NativeLoadLibrary(dllPath);
             // LoadLibrary returns 0 when it fails; any other value is the handle the other methods
             // expect.
-            if (result == 0)
+            if (result == IntPtr.Zero)
             {
                 throw new Ca01Exception("Could not load library " + dllPath);
             }
@@ -106,7 +106,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.Mall
         /// <param name="libraryHandle">Handle to the library containing the requested function.</param>
         /// <param name="function">Function to call.</param>
         /// <returns>A data type of T</returns>
-        private static T SafeCall<T>(int libraryHandle, Func<T> function)
+        private static T SafeCall<T>(IntPtr libraryHandle, Func<T> function)
         {
             lock (Lock)
             {

@@ -28,8 +28,9 @@ namespace Cyravex.SelectionTool.Program.Modules.Projects.Views.Converters
 
 			var ghostItem = CreateDefaultProjectsItem();
 
-			// The ghost entry is inserted into the caller's list itself, not a copy, so converting
-			// the same list twice adds a second entry at index 0.
+			// The ghost entry is inserted into a copy, so the caller's list stays as it is and
+			// converting the same list again still shows a single entry at index 0.
+			viewModels = new List<ProjectItemViewModelBase>(viewModels);
 			viewModels.Insert(0, ghostItem);
 			return viewModels;
 		}

@@ -112,10 +112,15 @@ namespace Cyravex.SelectionTool.Program.Modules.EnvironmentDebugger
                 return;
             }
 
-            if (!string.IsNullOrEmpty(this._lastDialogState.BackgroundAppModule))
+            if (!string.IsNullOrEmpty(this._lastDialogState.BackgroundAppModule) && this._lastDialogState.View == "Portal")
             {
-                // The background module is always restored as a project module, whatever view it
-                // came from.
+                this._stateMachineClientApplication.Process(
+                    new PortalModuleSelectedTechMessage(this, this._lastDialogState.BackgroundAppModule));
+            }
+            else if (!string.IsNullOrEmpty(this._lastDialogState.BackgroundAppModule))
+            {
+                // A background module from any view other than the portal is restored as a project
+                // module.
                 this._stateMachineClientApplication.Process(
                     new ProjectModuleSelectedTechMessage(this, this._lastDialogState.BackgroundAppModule));
             }

@@ -134,10 +134,10 @@ namespace Cyravex.SelectionTool.Product.WlanDistanceConfigurator.ViewModels.Deta
         private void OnAssumeCurrentConfigurationExecute()
         {
             var optionalBool = WlanDistanceStructureHelper.GetAssumeCurrentConfigurationOption(Core.Model);
-            PropertiesAntenna2ViewModel.SuppressOptionChanged = true;
-            // When the option does not exist, this returns while SuppressOptionChanged is still
-            // true on the second antenna view.
+            // When the option does not exist, this returns before the second antenna view is
+            // muted.
             if (null == optionalBool) return;
+            PropertiesAntenna2ViewModel.SuppressOptionChanged = true;
             if (optionalBool.HasValue)
                 optionalBool.Value = !optionalBool.Value;
             else optionalBool.Value = true;

@@ -350,8 +350,16 @@ namespace Cyravex.Talnedor.Base.UserSelection.Engine.ViewModels
                 return;
             }
 
-            // NewProjectName must not be null here, since Trim would throw.
-            CreateDevicesInNewProject(NewProjectName.Trim(), Result);
+            // An empty name puts the devices into the selected existing project; any other name
+            // creates a new project.
+            if (string.IsNullOrWhiteSpace(NewProjectName))
+            {
+                AddDevicesToProject(SelectedProject?.Project, Result);
+            }
+            else
+            {
+                CreateDevicesInNewProject(NewProjectName.Trim(), Result);
+            }
         }
 
         protected override void OnIsSelectedChanged()

@@ -36,8 +36,9 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.RfidConfigurator.TriggeredA
         private IEnumerable<string> GetMlfbs(IGraph model)
         {
             var readerMlfbOption = RfidStructureHelper.GetReaderMlfbOption(model);
-            // An empty array rather than null keeps the update call free of a null case.
-            return readerMlfbOption.HasValue ? ServiceWrapper.GetAccessories(readerMlfbOption.Value) : new string[] { };
+            // A hidden reader counts as not selected. An empty array rather than null keeps the
+            // update call free of a null case.
+            return readerMlfbOption.Visible && readerMlfbOption.HasValue ? ServiceWrapper.GetAccessories(readerMlfbOption.Value) : new string[] { };
         }
     }
 

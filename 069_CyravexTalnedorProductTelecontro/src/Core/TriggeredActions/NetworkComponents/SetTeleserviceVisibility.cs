@@ -19,7 +19,7 @@ namespace Cyravex.Talnedor.Product.TelecontrolConfigurator.Core.TriggeredActions
         {
             get
             {
-                // Unlike SetTeleservice, this action also runs when the controller or protocol
+                // Like SetTeleservice, this action also runs when the controller or protocol
                 // changes.
                 yield return "Redundant";
                 yield return "RedundantNetworkType";

@@ -86,5 +86,25 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Tests
             Assert.Equal(1, count.MaxValue);
             Assert.Equal(1, count.Value);
         }
+
+        [Fact]
+        public void AChosenAntennaCableLength_IsOrderedAsItsCable()
+        {
+            var factory = new IwlanSystemConfiguratorFactory(Services.Wrapper());
+            var model = factory.CreateRootGraph();
+            var client = model.GetDeviceOption(model.GetClientComposition());
+            client.Value = "6GK5774-1FX00-0AA0";
+            new SetInterfaceAndAntennaCount(Services.Wrapper(), factory.ModelInitializer, IwlanConfigurators.IwlanSystemConfigurator).Execute(model, new[] { client });
+            var antenna = IwlanStructureHelper.GetAntennaElements(model, client).First();
+            var antennaOption = IwlanStructureHelper.GetAntennaOption(model, antenna);
+            antennaOption.Value = "6GK5795-6MP00-0AA3";
+            Answer(IwlanStructureHelper.GetClientAntennaCableLengthOption(model, antenna), "IwlanConfigurator.CableLength.Length02");
+
+            var calculator = new AccessoryCalculator(model, client, antennaOption);
+            calculator.StartCalculation();
+
+            // The client's R-SMA connector and 2 m.
+            Assert.Equal(1, calculator.AccessoryList["6XV1875-5CH20"]);
+        }
     }
 }

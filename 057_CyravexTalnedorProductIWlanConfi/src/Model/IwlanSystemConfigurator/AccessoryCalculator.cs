@@ -21,7 +21,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
         private const string CableBaseMlfb = "6XV1875-5";
         private readonly UserSelectionConfiguratorOptionalString _actualAntennaOption;
         private readonly UserSelectionConfiguratorOptionalString _actualDeviceOption;
-        private readonly Dictionary<string, double> _cableLengthDictionary;
+        private readonly Dictionary<string, double> _cableLengthDictionary = new Dictionary<string, double> { { "IwlanConfigurator.CableLength.Length03", 0.3 }, { "IwlanConfigurator.CableLength.Length01", 1.0 }, { "IwlanConfigurator.CableLength.Length02", 2.0 }, { "IwlanConfigurator.CableLength.Length05", 5.0 }, { "IwlanConfigurator.CableLength.Length10", 10.0 } };
         private readonly IGraph _model;
         private readonly IProductService _productService;
         private bool _needRail;

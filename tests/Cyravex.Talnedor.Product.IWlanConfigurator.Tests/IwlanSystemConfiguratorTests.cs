@@ -1,9 +1,12 @@
 using System.Linq;
+using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Helper;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model;
+using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanConfigurator.TriggeredActions;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator;
+using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator.TriggeredActions;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator.TriggeredActions.AccessPointSelector;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator.TriggeredActions.AntennaSelector;
 using Xunit;
@@ -105,6 +108,31 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Tests
 
             // The client's R-SMA connector and 2 m.
             Assert.Equal(1, calculator.AccessoryList["6XV1875-5CH20"]);
+        }
+
+        [Fact]
+        public void EachAntennaOfAnAccessPoint_GetsTheCableLengthsOfItsOwnConnector()
+        {
+            var factory = new IwlanSystemConfiguratorFactory(Services.Wrapper());
+            var model = factory.CreateRootGraph();
+            var accessPoint = model.GetDeviceOption(IwlanStructureHelper.GetAccessPointComposition(model));
+            accessPoint.Value = "6GK5788-1FC00-0AA0";
+            // Two radio cards with one antenna each, as the interface and antenna count leaves them.
+            var interfaces = IwlanStructureHelper.GetInterfaceList(model, accessPoint);
+            UserSelectionConfiguratorListHelper.UpdateCount(model, interfaces, 2, factory.ModelInitializer);
+            foreach (var element in model.GetOrderedChildren(interfaces))
+                UserSelectionConfiguratorListHelper.UpdateCount(model, IwlanStructureHelper.GetAntennaListOption(model, element), 1, factory.ModelInitializer);
+            var antennas = IwlanStructureHelper.GetAntennaElements(model, accessPoint).ToList();
+            // An N antenna on the first card and an R-SMA article on the second.
+            IwlanStructureHelper.GetAntennaOption(model, antennas[0]).Value = "6GK5795-6MP00-0AA3";
+            var second = IwlanStructureHelper.GetAntennaOption(model, antennas[1]);
+            second.Value = "6GK5795-1TR10-0AA6";
+            var cable = IwlanStructureHelper.GetClientAntennaCableLengthOption(model, antennas[1]);
+            cable.Visible = true;
+
+            new ChangeCableLengths(Services.Wrapper(), factory.ModelInitializer).Execute(model, new[] { second });
+
+            Assert.Equal(IwlanConstantLists.CableLengths, cable.AvailableValues);
         }
     }
 }

@@ -47,12 +47,11 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
                 // The last argument is true here for the access point side and false below for the
                 // client side.
                 IEnumerable<UserSelectionConfiguratorListElement> accessPointAntennaComposition = IwlanStructureHelper.GetAntennaListElementByVariousOptions(model, changedOptionList, true);
-                // Fetched once outside the loop, so every antenna composition is checked against
-                // this same antenna article.
-                UserSelectionConfiguratorOptionalString antennaOption = IwlanStructureHelper.GetFirstAntennaOptionFromAccessPoint(model);
 
                 foreach (UserSelectionConfiguratorListElement antennaComposition in accessPointAntennaComposition)
                 {
+                    // Each antenna composition is checked against its own antenna article.
+                    UserSelectionConfiguratorOptionalString antennaOption = IwlanStructureHelper.GetAntennaOption(model, antennaComposition);
                     UserSelectionConfiguratorOptionalString deviceOption = IwlanStructureHelper.GetAccessPointOption(model);
                     // A composition is skipped while its antenna or device has no selection, so
                     // its cable options keep their earlier value lists.
@@ -66,10 +65,10 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
             if (IwlanStructureHelper.AnyOptionIsClient(changedOptionList))
             {
                 IEnumerable<UserSelectionConfiguratorListElement> clientAntennaComposition = IwlanStructureHelper.GetAntennaListElementByVariousOptions(model, changedOptionList, false);
-                UserSelectionConfiguratorOptionalString antennaOption = IwlanStructureHelper.GetFirstAntennaOptionFromClient(model);
 
                 foreach (UserSelectionConfiguratorListElement antennaComposition in clientAntennaComposition)
                 {
+                    UserSelectionConfiguratorOptionalString antennaOption = IwlanStructureHelper.GetAntennaOption(model, antennaComposition);
                     UserSelectionConfiguratorOptionalString deviceOption = IwlanStructureHelper.GetClientDeviceOption(model);
                     if (null != antennaComposition && null != antennaOption && antennaOption.HasValue && null != deviceOption && deviceOption.HasValue)
                     {

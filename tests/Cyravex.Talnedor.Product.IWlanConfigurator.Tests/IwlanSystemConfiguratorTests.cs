@@ -1,4 +1,5 @@
 using System.Linq;
+using Cyravex.Talnedor.Base.UserSelection.Engine.Core;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Helper;
 using Cyravex.Talnedor.Base.UserSelection.Engine.Model;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Helper;
@@ -9,6 +10,7 @@ using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator.TriggeredActions;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator.TriggeredActions.AccessPointSelector;
 using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator.TriggeredActions.AntennaSelector;
+using Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurator.TriggeredActions.OptionVisible.AntennaSelector;
 using Xunit;
 
 namespace Cyravex.Talnedor.Product.IWlanConfigurator.Tests
@@ -133,6 +135,31 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Tests
             new ChangeCableLengths(Services.Wrapper(), factory.ModelInitializer).Execute(model, new[] { second });
 
             Assert.Equal(IwlanConstantLists.CableLengths, cable.AvailableValues);
+        }
+
+        [Fact]
+        public void ARadiatingCableAnsweredAfterTheFrequency_HidesTheMountType()
+        {
+            var factory = new IwlanSystemConfiguratorFactory(Services.Wrapper());
+            var model = factory.CreateRootGraph();
+            var needRcoax = model.GetNeedRcoaxOption();
+            Answer(needRcoax, false);
+            var client = model.GetDeviceOption(model.GetClientComposition());
+            client.Value = "6GK5774-1FX00-0AA0";
+            new SetInterfaceAndAntennaCount(Services.Wrapper(), factory.ModelInitializer, IwlanConfigurators.IwlanSystemConfigurator).Execute(model, new[] { client });
+            var antenna = IwlanStructureHelper.GetAntennaElements(model, client).First();
+            // The processor runs the rule on the changes its triggers name.
+            var processor = new UserSelectionConfiguratorProcessor(new[] { new MontageTypeVisible(Services.Wrapper(), factory.ModelInitializer) }, Enumerable.Empty<IArticleAction>());
+            var frequency = IwlanStructureHelper.GetAntennaFrequencyOption(model, antenna);
+            frequency.Value = "IwlanConfigurator.Frequency.Frequency50";
+            processor.ModelChanged(model, frequency);
+            var montageType = IwlanStructureHelper.GetAntennaMontageTypeOption(model, antenna);
+            Assert.True(montageType.Visible);
+
+            needRcoax.Value = true;
+            processor.ModelChanged(model, needRcoax);
+
+            Assert.False(montageType.Visible);
         }
     }
 }

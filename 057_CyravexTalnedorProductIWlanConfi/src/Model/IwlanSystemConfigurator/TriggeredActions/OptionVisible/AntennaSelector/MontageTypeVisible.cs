@@ -23,6 +23,7 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Model.IwlanSystemConfigurat
             get
             {
                 yield return "Frequency";
+                yield return "NeedRcoax";
             }
         }
 

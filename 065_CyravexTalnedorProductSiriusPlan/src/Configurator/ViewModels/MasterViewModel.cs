@@ -189,13 +189,13 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Configurator.ViewMode
         private void InitChooser(CancellationToken cancellationToken)
         {
             // The choosers are built one after another. After a cancellation, the remaining fields
-            // are overwritten with null.
-            this._contactorChooser = InitChooser("Contactor", cancellationToken);
+            // keep the choosers they hold, so a superseded refresh does not clear those of a newer one.
+            this._contactorChooser = InitChooser("Contactor", cancellationToken) ?? this._contactorChooser;
             // The combination page's chooser is prepared for the "LoadFeeder" device type.
-            this._combinationChooser = InitChooser("LoadFeeder", cancellationToken);
-            this._motorStarterProtectorChooser = InitChooser("MotorStarterProtector", cancellationToken);
-            this._electronicOverloadRelayChooser = InitChooser("ElectronicOverloadRelay", cancellationToken);
-            this._thermalOverloadRelayChooser = InitChooser("ThermalOverloadRelay", cancellationToken);
+            this._combinationChooser = InitChooser("LoadFeeder", cancellationToken) ?? this._combinationChooser;
+            this._motorStarterProtectorChooser = InitChooser("MotorStarterProtector", cancellationToken) ?? this._motorStarterProtectorChooser;
+            this._electronicOverloadRelayChooser = InitChooser("ElectronicOverloadRelay", cancellationToken) ?? this._electronicOverloadRelayChooser;
+            this._thermalOverloadRelayChooser = InitChooser("ThermalOverloadRelay", cancellationToken) ?? this._thermalOverloadRelayChooser;
         }
 
         private ChooseMainModuleViewModel InitChooser(string deviceType, CancellationToken cancellationToken)

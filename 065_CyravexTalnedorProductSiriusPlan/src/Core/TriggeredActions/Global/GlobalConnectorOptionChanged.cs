@@ -48,14 +48,15 @@ namespace Cyravex.Talnedor.Product.SiriusPlantConfigurator.Core.TriggeredActions
             }
 
             var electronicGraphValue = ElectronicOverloadRelayStructureHelper.GetGraphPathValuesOption(model);
+            var thermalGraphValue = ThermalOverloadRelayStructureHelper.GetGraphPathValuesOption(model);
 
             // Both overload relay choosers are switched to the single mounting type when a
             // connector is chosen.
             TrySetSelectedOptionListValue(_electronicOverloadRelayChooser, Constants.ElectronicOverloadRelayMountingTypeSingle, electronicGraphValue, true);
-            TrySetSelectedOptionListValue(_thermalOverloadRelayChooser, Constants.ThermalOverloadRelayMountingTypeSingle, electronicGraphValue, true);
+            TrySetSelectedOptionListValue(_thermalOverloadRelayChooser, Constants.ThermalOverloadRelayMountingTypeSingle, thermalGraphValue, true);
             // Runs after both selections, so the graph path values are written with the mounting
             // types already set.
-            SetGraphPathValues(_thermalOverloadRelayChooser, electronicGraphValue);
+            SetGraphPathValues(_thermalOverloadRelayChooser, thermalGraphValue);
         }
 
         /// <summary>

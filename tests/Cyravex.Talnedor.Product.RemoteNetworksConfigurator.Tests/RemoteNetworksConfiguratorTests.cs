@@ -99,5 +99,19 @@ namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Tests
             var other = UserSelectionConfiguratorCompositionHelper.AddList(model, "Other", StructureHelper.GetPage(model, "System"), _factory);
             Assert.Throws<RemoteNetworksConfiguratorException>(() => UserSelectionConfiguratorListHelper.UpdateCount(model, other, 1, _factory));
         }
+
+        [Fact]
+        public void ScalanceChosenAgainWithNoConnectionType_ShowsTheNetworksPage()
+        {
+            var model = Load();
+            var system = StructureHelper.GetRemoteNetworksOption(model);
+            Choose(model, system, Sinema);
+            system.ClearValue();
+            _processor.ModelChanged(model, system);
+            Assert.False(StructureHelper.GetPage(model, "Networks").Visible);
+
+            Choose(model, system, "RemoteNetworksConfigurator.RemoteNetworks.Scalance");
+            Assert.True(StructureHelper.GetPage(model, "Networks").Visible);
+        }
     }
 }

@@ -19,7 +19,7 @@ namespace Cyravex.Talnedor.Product.RemoteNetworksConfigurator.Core.TriggeredActi
             {
                 yield return "RemoteNetworksType";
                 yield return "SinemaProductUnits";
-                yield return "System";
+                yield return "RemoteNetworks";
             }
         }
 

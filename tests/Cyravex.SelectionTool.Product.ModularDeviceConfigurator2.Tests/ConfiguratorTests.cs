@@ -138,6 +138,27 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
         }
 
         /// <summary>
+        /// The information shown before the accessory chooser, with its "Show this information" box ticked (as set
+        /// out): it stays open and reports no close until the user confirms it.
+        /// </summary>
+        [Fact]
+        public void TheInformationBeforeTheAccessories_StaysOpenUntilConfirmed()
+        {
+            var popups = new PopupManagerViewModel(_core);
+            var closed = new List<PopupTypes>();
+            ConfiguratorLayoutHelper.CloseInfoPopup += (type, infos) => closed.Add(type);
+
+            ConfiguratorLayoutHelper.RaiseOpenInfoPopup(PopupTypes.PreAccessoriesInfo, PopupAreas.Center, new object[] { "Info" });
+            var info = Assert.IsType<PreAccessoriesInfoViewModel>(popups.CenterArea);
+            Assert.Empty(closed);
+
+            info.ApplyCommand.Execute().Wait();
+            Assert.Equal(PopupTypes.PreAccessoriesInfo, Assert.Single(closed));
+            Assert.False(popups.IsPopupActiv);
+            popups.Dispose();
+        }
+
+        /// <summary>
         /// The summary's row of the rack, whose slots but the CPU's are empty, lists the CPU below it, not the rack again.
         /// </summary>
         [Fact]

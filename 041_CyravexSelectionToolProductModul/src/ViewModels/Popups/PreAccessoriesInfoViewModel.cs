@@ -46,7 +46,8 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
     #region Private Methods
 
     /// <summary>
-    /// Liest den Wert aus den Application-Settings und führt anschließend das Apply-Command aus.
+    /// Liest den Wert aus den Application-Settings und führt anschließend das Apply-Command aus,
+    /// wenn die Information nicht mehr angezeigt werden soll.
     /// </summary>
     private void DefineMetaDatas()
     {
@@ -54,9 +55,12 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
       // same value back.
       _oldShowPreAccessoriesInfo = ServiceHelper.AppSettings.ShowPreAccessoriesInfo;
       ShowPreAccessoriesInfo = _oldShowPreAccessoriesInfo;
-      // Apply runs immediately on refresh, so the popup closes again right after it was opened and
-      // the current checkbox value becomes the value saved on close.
-      OnApplyCommandExecute();
+      // Once the user chose not to see this information again, Apply runs immediately on refresh,
+      // so the popup closes again right after it was opened and the flow goes on at once.
+      if (!ShowPreAccessoriesInfo)
+      {
+        OnApplyCommandExecute();
+      }
     }
 
     /// <summary>

@@ -140,10 +140,15 @@ namespace Cyravex.SelectionTool.Product.Assistent.ViewModel.Assistent
                 }
 
                 // Items inside the SIPLUS, connection box and starter kit folders are created with
-                // the device node as parent, not the folder. Their changes are therefore
-                // recomputed from the device node's own children.
+                // the device node as parent, not the folder. Their folder is therefore recomputed
+                // first, then the device node from its own children.
                 if (Parent != null)
                 {
+                    var folder = Parent.Articles.FirstOrDefault(article => article.Articles.Contains(this));
+                    if (folder != null)
+                    {
+                        folder.ChangedCheckStateByChild(value);
+                    }
                     Parent.ChangedCheckStateByChild(value);
                 }
 

@@ -138,6 +138,20 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
         }
 
         /// <summary>
+        /// The catalogue graphic asked for in the right area: with no popup of its own here, the error popup shows in
+        /// the centre.
+        /// </summary>
+        [Fact]
+        public void TheCatalogGraphic_ShowsTheErrorPopup()
+        {
+            var popups = new PopupManagerViewModel(_core);
+            ConfiguratorLayoutHelper.RaiseOpenInfoPopup(PopupTypes.CatalogGraphic, PopupAreas.Right, _device);
+            Assert.IsType<ErrorViewModel>(popups.CenterArea);
+            Assert.True(popups.IsPopupActiv);
+            popups.Dispose();
+        }
+
+        /// <summary>
         /// The information shown before the accessory chooser, with its "Show this information" box ticked (as set
         /// out): it stays open and reports no close until the user confirms it.
         /// </summary>

@@ -187,8 +187,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
                     break;
 
                 case PopupTypes.CatalogGraphic:
-                    popupViewModel = new ErrorViewModel(_core);
-                    break;
+                    goto default;
                 
                 case PopupTypes.PinAssignment:
                     popupViewModel = new PinAssignmentViewModel(_core);

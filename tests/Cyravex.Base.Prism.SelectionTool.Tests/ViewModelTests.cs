@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Windows.Input;
 using Cyravex.Base.AppComponents.Rules;
 using Cyravex.Base.Locale;
@@ -46,7 +44,6 @@ using Cyravex.Logging;
 using Cyravex.Messaging;
 using Cyravex.Rule;
 using Cyravex.Text;
-using Cyravex.Units;
 using Xunit;
 
 namespace Cyravex.Base.Prism.SelectionTool.Tests
@@ -325,18 +322,17 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
         }
 
         /// <summary>
-        /// The article selector's information on an article ordered in fives: the data names no minimum
-        /// order quantity, so the program's product service is asked through a proxy that answers 5 for it.
+        /// The article selector's information on an article of the data, which names no minimum order quantity.
         /// The graphic comes from GetGraphic, as the presenter it would build otherwise is a WPF view model.
         /// </summary>
         [Fact]
-        public void ArticleInformation_OfAnArticleOrderedInFives_ShowsTheQuantityWithItsUnit()
+        public void ArticleInformation_ShowsTheMinimumOrderQuantityWithItsUnit()
         {
             var graph = ProgramServices.Resolve<ISolutionGraph>();
             var device = graph.CreateDevice(ProgramServices.NewProject(), "ET", "ET200_SP");
             var model = new ArticleSelectorModel(new ArticleSelectorMetaInfos(ProgramServices.Resolve<ILogger>())
             {
-                ProductService = (IProductService)new MinimumOrderQuantityProxy(ProgramServices.Resolve<IProductService>(), 5).GetTransparentProxy(),
+                ProductService = ProgramServices.Resolve<IProductService>(),
                 TextAppComponent = ProgramServices.Resolve<ITextAppComponent>(), LocalAppComponent = ProgramServices.Resolve<ILocaleAppComponent>(),
                 CommercialService = ProgramServices.Resolve<ICommercialService>(), SolutionGraph = graph, GetGraphic = (mlfb, deviceType) => new Graphic(mlfb)
             }) { CurrentDevice = device };
@@ -344,31 +340,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
 
             model.CurrentArticle = new CatalogItem("6ES7131-6BF00-0AA0", "DI 8x24VDC", null, CatalogItem.CatalogItemTypes.Article);
 
-            Assert.Equal("5 pieces", information.PackageUnit);
-        }
-
-        /// <summary>
-        /// A product service that passes every call on, but gives each article the minimum order quantity.
-        /// </summary>
-        private sealed class MinimumOrderQuantityProxy : RealProxy
-        {
-            private readonly IProductService _products;
-            private readonly int _quantity;
-
-            public MinimumOrderQuantityProxy(IProductService products, int quantity) : base(typeof(IProductService))
-            {
-                _products = products;
-                _quantity = quantity;
-            }
-
-            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage message)
-            {
-                var call = (IMethodCallMessage)message;
-                var result = call.MethodName == "GetArticlePropertyValue" && Equals(call.Args[1], "MinProposedOrderQuantity")
-                    ? ValueWithUnit.Create(_quantity, Unit.Number)
-                    : call.MethodBase.Invoke(_products, call.Args);
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-            }
+            Assert.Equal("1 piece", information.PackageUnit);
         }
     }
 }

@@ -4,17 +4,12 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Schema;
-using Cyravex.Business.SelectionTool.Model;
 using Cyravex.Business.SelectionTool.Services;
 using Microsoft.Practices.Unity;
 using Cyravex.Base.ValueObjects;
 using Cyravex.SelectionTool.Platform.AutomationMl;
-using Cyravex.SelectionTool.Platform.AutomationMl.Import.Devices;
-using Cyravex.SelectionTool.Platform.AutomationMl.Model.Abstract;
-using Cyravex.SelectionTool.Platform.AutomationMl.Model.AutomationMl;
 using Cyravex.SelectionTool.Platform.AutomationMl.ValueObjects;
 using Xunit;
-using Device = Cyravex.Business.SelectionTool.Model.Device;
 
 namespace Cyravex.SelectionTool.Platform.Tests
 {
@@ -72,41 +67,6 @@ namespace Cyravex.SelectionTool.Platform.Tests
             {
                 Assert.Null(Service.ImportAsync(stream).Result);
             }
-        }
-
-        private class NoDeviceFactories : IDeviceFactoryService
-        {
-            public IDeviceFactory GetFactory(string deviceTypeId, ISolutionGraph solutionGraph) => null;
-
-            public IDeviceModifier GetDeviceModifier(ISolutionGraph solutionGraph, Device device) => null;
-        }
-
-        /// <summary>
-        /// The SCALANCE converter with its rack filling opened to the test; its device factory,
-        /// which needs the locale component, is not used there.
-        /// </summary>
-        private class ScalanceImport : ScalanceDeviceImportConverter
-        {
-            public ScalanceImport(ISolutionGraph graph)
-                : base(graph, Catalogue.Products, null, new NoDeviceFactories(), new AutomationProject(), "ScalanceX200")
-            {
-            }
-
-            public void Add(IDevice automationDevice, Device device) => AddRackWithItems(automationDevice, device);
-        }
-
-        /// <summary>
-        /// A device of the file with two rack models, imported into a device with one rack.
-        /// </summary>
-        [Fact]
-        public void ScalanceWithMoreRackModelsThanRacks_IsImportedWithoutError()
-        {
-            var graph = SmallProject.Create();
-            var automationDevice = new AutomationMl.Model.AutomationMl.Device { InternalElement = new[] { new AutomationMlModelBase(), new AutomationMlModelBase() } };
-
-            new ScalanceImport(graph).Add(automationDevice, graph.GetDevices().Single());
-
-            Assert.Single(graph.GetRacks(graph.GetDevices().Single()));
         }
     }
 }

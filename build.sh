@@ -19,7 +19,16 @@ mkdir -p test-results
 for dll in tests/*/bin/Debug/*.Tests.dll; do
   [ -e "$dll" ] || continue
   name=$(basename "$dll" .dll)
-  mono "$runner" "$dll" -noshadow -xml "test-results/$name.xml" || status=1
+  rm -f "test-results/$name.xml"
+  # Mono can deadlock while xunit unloads the test domain after the last test, when the domain's timer
+  # thread is aborted in the middle of a sort; such a run is stopped after five minutes and run once more.
+  timeout 300 mono "$runner" "$dll" -noshadow -xml "test-results/$name.xml"
+  rc=$?
+  if [ "$rc" -eq 124 ]; then
+    timeout 300 mono "$runner" "$dll" -noshadow -xml "test-results/$name.xml"
+    rc=$?
+  fi
+  [ "$rc" -eq 0 ] || status=1
   ok=$(grep -o 'passed="[0-9]*"' "test-results/$name.xml" | head -1 | grep -o '[0-9]*')
   fails=$(grep -o 'failed="[0-9]*"' "test-results/$name.xml" | head -1 | grep -o '[0-9]*')
   errors=$(grep -o 'errors="[0-9]*"' "test-results/$name.xml" | head -1 | grep -o '[0-9]*')

@@ -149,14 +149,14 @@ namespace Cyravex.Base.Prism.SelectionTool.Filters.Accessories.AccessoryType
         }
 
         /// <summary>
-        /// Any digital output module counts here, fail-safe or not. A module that is only fail-safe
-        /// also counts, so both motor-starter walks stop at the first such module.
+        /// Only a digital output module that is also fail-safe counts, so the motor-starter walks
+        /// pass over plain output modules.
         /// </summary>
         private bool IsFailsafeDigitalOutput(Article article)
         {
-            if (_productService.IsMemberOfArticleGroup(article.Mlfb, "DigitalOutput"))
+            if (!_productService.IsMemberOfArticleGroup(article.Mlfb, "DigitalOutput"))
             {
-                return true;
+                return false;
             }
 
             return IsFailsafe(article.Mlfb);

@@ -39,6 +39,7 @@ using Cyravex.Business.SelectionTool.Model.Helper;
 using Cyravex.Business.SelectionTool.Services;
 using Cyravex.Business.SelectionTool.Services.Editions;
 using Cyravex.Business.SelectionTool.States;
+using Cyravex.Collections.Generic;
 using Cyravex.ComponentModel;
 using Cyravex.Logging;
 using Cyravex.Messaging;
@@ -286,6 +287,21 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             wizard.EditOption(definition, option, definition.GetOptionValues(option).Single(value => value.Name == "blue"), true, 0);
 
             Assert.Equal(new[] { "Unknown" }, definition.GetGroupsFromParent(colour).Select(group => group.Name));
+        }
+
+        /// <summary>
+        /// The graph with graph path values of an S7-300 station, whose family the data has no definition
+        /// graph for.
+        /// </summary>
+        [Fact]
+        public void ConfigurationWizard_GraphWithPathValuesOfAFamilyWithoutAGraph_IsNone()
+        {
+            var device = ProgramServices.S7300Station(ProgramServices.NewProject(), "Station_1");
+            var wizard = new ConfigurationWizardService(ProgramServices.Resolve<IChangeTrackingService>(), ProgramServices.Resolve<IProductService>(), ProgramServices.Resolve<ILocaleTextService>(),
+                ProgramServices.Resolve<ILocaleAppComponent>(), ProgramServices.Resolve<ILogger>(), ProgramServices.Resolve<ISolutionGraph>(), ProgramServices.Resolve<IMessenger>(),
+                ProgramServices.Resolve<IXmlResourceService>(), null, null, null);
+
+            Assert.Null(wizard.GetProductDefinitionGraphWithGraphPathValues(device, new KeyValuePair<string, IScalarTypeDictionary<string, object>>[0], out _));
         }
 
         /// <summary>

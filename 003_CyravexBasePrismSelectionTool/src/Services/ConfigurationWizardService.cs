@@ -1385,7 +1385,7 @@ namespace Cyravex.Base.Prism.SelectionTool.Services
             var productLevel = GetProductLevelFromBusinessObject(businessObject);
             var productFamilyName = GetFamilyNameFromBusinessObject(businessObject);
             var productTypeName = GetProductTypeNameFromBusinessObject(businessObject);
-            return GetProductDefinitionGraphWithNewProcessor(productLevel, productFamilyName, productTypeName, graphPathValues.ToList(), out restoreError).Graph;
+            return GetProductDefinitionGraphWithNewProcessor(productLevel, productFamilyName, productTypeName, graphPathValues.ToList(), out restoreError)?.Graph;
         }
 
         /// <summary>

@@ -254,7 +254,8 @@ namespace Cyravex.SelectionTool.Business.Filters.Catalog
                 {
                     if (slot.SlotPositionInRack > 0)
                     {
-                        var articleAtSlotBefore = SlotHelper.GetArticles(solutionGraph, slot, false, false).FirstOrDefault(a =>
+                        var slotBefore = SlotHelper.GetPredecessorSlot(solutionGraph, slot, false);
+                        var articleAtSlotBefore = null == slotBefore ? null : SlotHelper.GetArticles(solutionGraph, slotBefore, false, false).FirstOrDefault(a =>
                             productService.IsMemberOfArticleGroup(a.Mlfb, "BusModule"));
                         if (null != articleAtSlotBefore && ActivBusModules.GetBusUnitsForTwo40MmModules.Contains(articleAtSlotBefore.Mlfb))
                         {

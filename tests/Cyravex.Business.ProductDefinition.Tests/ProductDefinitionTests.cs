@@ -176,6 +176,19 @@ namespace Cyravex.Business.ProductDefinition.Tests
         }
 
         [Fact]
+        public void ConditionedActionGroup_ParentIsTheGroupAboveNotAChild()
+        {
+            var graph = Build(out _, out _, out _);
+            var outer = ProductDefinitionFactory.CreateConditionedActionGroup("Outer");
+            var inner = ProductDefinitionFactory.CreateConditionedActionGroup("Inner");
+            graph.AddConditionedActionGroup(outer);
+            graph.AddConditionedActionGroup(outer, inner);
+
+            Assert.Null(graph.GetConditionedActionGroup(outer));
+            Assert.Same(outer, graph.GetConditionedActionGroup(inner));
+        }
+
+        [Fact]
         public void Xml_RoundTripKeepsStructureValuesAndActions()
         {
             var graph = Build(out _, out _, out _);

@@ -1346,7 +1346,7 @@ namespace Cyravex.Business.ProductDefinition.Model
         public ConditionedActionGroup GetConditionedActionGroup(ConditionedActionGroup conditionedActionGroup)
         {
             var incomingConditionedActionGroupEdge = conditionedActionGroup.Edges.FirstOrDefault(
-                edge => edge.Source is ConditionedActionGroup && edge.IsOfAggregation(AggregationType.Composite));
+                edge => edge.Target == conditionedActionGroup && edge.Source is ConditionedActionGroup && edge.IsOfAggregation(AggregationType.Composite));
 
             if (incomingConditionedActionGroupEdge != null)
             {

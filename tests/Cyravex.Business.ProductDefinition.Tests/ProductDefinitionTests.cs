@@ -189,6 +189,18 @@ namespace Cyravex.Business.ProductDefinition.Tests
         }
 
         [Fact]
+        public void Clone_KeepsAListValueOfAnOptionInSourceAndCopy()
+        {
+            var graph = Build(out _, out var b, out var list);
+            ProcessorValueHelper.SetOptionValue(graph, b, new Value(graph.GetOptionValues(list).ToList()), null);
+
+            var copy = (ProductDefinitionGraph)graph.Clone();
+
+            Assert.Equal(2, b.Value.ListValue.Count);
+            Assert.Equal(copy.GetOptionValues(copy.GetInputElements<OptionList>().Single()), copy.GetInputElements<OptionText>().Single().Value.ListValue);
+        }
+
+        [Fact]
         public void Xml_RoundTripKeepsStructureValuesAndActions()
         {
             var graph = Build(out _, out _, out _);

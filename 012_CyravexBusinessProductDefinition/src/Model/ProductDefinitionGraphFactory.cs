@@ -69,15 +69,11 @@ namespace Cyravex.Business.ProductDefinition.Model {
                 if (oldOption.Value is null && oldOption.Value is null)
                     continue;
 
-                // The list is cleared before the new Value replaces it, so a list shared with the
-                // source is not left holding source nodes.
-                newOption.Value.ListValue?.Clear();
                 Value newOptionValue = CloneValue(newOptions, oldOption.Value);
                 newOption.Value = newOptionValue;
 
-                // UserValue is only replaced when the source has one; otherwise the cleared copy
+                // UserValue is only replaced when the source has one; otherwise the copied one
                 // stays in place.
-                newOption.UserValue?.ListValue?.Clear();
                 if (oldOption.UserValue is not null) {
                     Value newOptionUserValue = CloneValue(newOptions, oldOption.UserValue);
                     // Assigning UserValue marks it as user-set; ResetUserValue stores the value

@@ -7,8 +7,10 @@ using Cyravex.Business.ProductDefinition.GraphComparison;
 using Cyravex.Business.ProductDefinition.Helper;
 using Cyravex.Business.ProductDefinition.Model;
 using Cyravex.Business.ProductDefinition.Model.ConditionedActions;
+using Cyravex.Business.ProductDefinition.Model.Prices;
 using Cyravex.Business.ProductDefinition.Model.Structure;
 using Cyravex.Business.ProductDefinition.Services;
+using Cyravex.Runtime.Serialization;
 using Xunit;
 
 namespace Cyravex.Business.ProductDefinition.Tests
@@ -198,6 +200,14 @@ namespace Cyravex.Business.ProductDefinition.Tests
 
             Assert.Equal(2, b.Value.ListValue.Count);
             Assert.Equal(copy.GetOptionValues(copy.GetInputElements<OptionList>().Single()), copy.GetInputElements<OptionText>().Single().Value.ListValue);
+        }
+
+        [Fact]
+        public void PriceGroup_DeserializationKeepsTheStoredFactor()
+        {
+            var priceGroup = new PriceGroup("P", false) { Factor = 0.8 };
+
+            Assert.Equal(0.8, SerializationHelper.DeepClone<PriceGroup>(priceGroup).Factor);
         }
 
         [Fact]

@@ -34,7 +34,8 @@ namespace Cyravex.Business.ProductDefinition.Model.Prices
         public PriceGroup()
         {
             // The field starts at 0. Each constructor therefore sets Factor to 1, except the
-            // subclass constructor, which takes the factor it is given.
+            // subclass constructor, which takes the factor it is given, and the deserialization
+            // constructor, which keeps the stored factor.
             Factor = 1d;
         }
 
@@ -63,9 +64,7 @@ namespace Cyravex.Business.ProductDefinition.Model.Prices
         protected PriceGroup(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            // Set after the base deserialization constructor has run, so Factor is 1 once this
-            // constructor returns.
-            Factor = 1d;
+            // The base deserialization constructor has already restored the stored Factor.
         }
 
         public PriceGroup(string name, bool initializeId)

@@ -124,6 +124,19 @@ namespace Cyravex.SelectionTool.Business.Rules.Tests
         }
 
         [Fact]
+        public void Et200IspInterfaceModuleLeftSingleGetsAnInterfaceTerminalModule()
+        {
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "P1");
+            var device = graph.CreateDevice(graph.GetProjects(graph.GetSolution()).Single(), "D1", "ET200_ISP");
+            var slots = graph.CreateSlots(graph.CreateRack(device, "RACK"), new[] { "02", "02" }).ToList();
+            var interfaceModule = graph.CreateModule(slots[0], "6ES7155-6AU01-0BN0");
+
+            Fire(graph, new object[] { device, new Facts.RackExistsFact() }, new CreateDeviceGraphRule(), new ET200_ISP.Auto.RedundantInterfaceModuleAutoRule());
+
+            Assert.Equal(new[] { "6ES7193-7AA00-0AA0" }, graph.GetAccessories(interfaceModule).Select(a => a.Mlfb));
+        }
+
+        [Fact]
         public void FailsafePowerModuleCorrectionShiftsModulesAcrossAGap()
         {
             var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "P1");

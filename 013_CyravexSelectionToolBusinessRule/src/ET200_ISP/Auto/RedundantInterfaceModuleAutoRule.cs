@@ -156,7 +156,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_ISP.Auto
                 var clList = SolutionProductHelper.GetAccessoryInDeviceByArticleGroup(device, "TerminalModuleSpringContacts", solutionGraph, ProductService);
                 var clCount = clList.Count();
 
-                var mlfb = cuCount >= clCount ? "6ES7193-7CA00-0AA0" : "6ES7193-7CA10-0AA0";
+                var mlfb = cuCount >= clCount ? "6ES7193-7AA00-0AA0" : "6ES7193-7AA10-0AA0";
 
                 if (null == terminalModule)
                 {

@@ -152,6 +152,20 @@ namespace Cyravex.SelectionTool.Business.Rules.Tests
         }
 
         [Fact]
+        public void Et200SpDeviceWithACpuPassesTheCpSupportedCpuRule()
+        {
+            var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "P1");
+            var device = graph.CreateDevice(graph.GetProjects(graph.GetSolution()).Single(), "D1", "ET200_SP");
+            graph.CreateModule(graph.CreateSlots(graph.CreateRack(device, "RACK"), new[] { "1" }).Single(), "6ES7511-1AK02-0AB0");
+            var facts = new object[] { device, new RulePassedFact<ET200_SP.Auto.AllAutoRulesCompletedRule>() };
+
+            var engine = Fire(graph, facts, new CreateDeviceGraphRule(), new ET200_SP.CpSupportedCpuRule());
+
+            Assert.Empty(engine.ConstraintViolations);
+            Assert.Single(engine.Facts.OfType<IRulePassedFact<ET200_SP.CpSupportedCpuRule>>());
+        }
+
+        [Fact]
         public void Et200MRedundantInterfaceSlotGetsTheFirstModuleWhileAnEarlierInterfaceSlotIsEmpty()
         {
             var graph = SolutionFactory.CreateGraphWithSolutionAndProject("Solution", "P1");

@@ -29,6 +29,8 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
         {
             var solutionDevice = GetDevice(deviceGraph);
 
+            FactLocator.Insert(new RulePassedFact<CpSupportedCpuRule>(), this);
+
             // Devices without any CP plugged in are not checked.
             if (!HasPluggedMemberOfArticleGroup(deviceGraph, solutionDevice, "Et200SpCp"))
             {
@@ -47,8 +49,6 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
 
             FactLocator.Retract(solutionDevice);
             FactLocator.Retract(deviceGraph);
-
-            FactLocator.Insert(new RulePassedFact<CpSupportedCpuRule>(), this);
         }
 
         public override bool When()

@@ -11,7 +11,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
     public class CpMaxLenghtRule : BaseDeviceRuleEt200Sp
     {
         /// <summary>
-        /// This is the width limit for the summed CPU modules on one rack.
+        /// This is the width limit for the summed CPU and CP modules on one rack.
         /// </summary>
         private static readonly ValueWithUnit MaxTotalWidth = ValueWithUnit.Create(1.0, Unit.Meter);
 
@@ -51,9 +51,9 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
                         continue;
                     }
 
-                    // Only modules in the "Cpu" article group add to the total. All other modules
-                    // are ignored.
-                    if (!ProductService.IsMemberOfArticleGroup(module.Mlfb, "Cpu"))
+                    // Only modules in the "Cpu" and "Et200SpCp" article groups add to the total. All
+                    // other modules are ignored.
+                    if (!ProductService.IsMemberOfArticleGroup(module.Mlfb, "Cpu") && !ProductService.IsMemberOfArticleGroup(module.Mlfb, "Et200SpCp"))
                     {
                         continue;
                     }
@@ -70,7 +70,7 @@ namespace Cyravex.SelectionTool.Business.Rules.ET200_SP
                     }
 
                     // The running total never decreases. After the first overflow, every following
-                    // CPU module on the same rack is also reported.
+                    // CPU or CP module on the same rack is also reported.
                     ConstraintViolations.Add(new RuleConstraintViolation {Object = module, Rule = this});
 
                     FactLocator.Retract(solutionDevice);

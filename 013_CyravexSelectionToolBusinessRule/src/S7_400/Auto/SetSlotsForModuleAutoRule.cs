@@ -98,9 +98,9 @@ namespace Cyravex.SelectionTool.Business.Rules.S7_400.Auto
 
             // Bewege die neuen Module in den Hingergrund.
             RuleHelper.ReplaceDeviceSubGraph(deviceGraph, device, this, newGraph, FactLocator);
-            // This inserts the passed fact of SetRackInfoAutoRule, not of this rule; the fact for
-            // this rule is added in Then.
-            FactLocator.Insert(new RulePassedFact<SetRackInfoAutoRule>(), this);
+            // This inserts the passed fact of this rule for the device; it is added again in
+            // Then.
+            FactLocator.Insert(new RulePassedFact<SetSlotsForModuleAutoRule>(), this);
         }
         
         public override bool When()

@@ -72,6 +72,20 @@ namespace Cyravex.Business.SelectionTool.Tests
         }
 
         [Fact]
+        public void MovingRightWithAnArticleInTheLastSlotKeepsIt()
+        {
+            Project project;
+            var graph = NewGraph(out project);
+            var rack = graph.CreateRack(graph.CreateDevice(project, "D1", "S71500"), "RACK-D1");
+            var slots = graph.CreateSlots(rack, new[] { "1", "2", "3" }).ToList();
+            var module = graph.CreateModule(slots[2], "CPU-D1");
+
+            RackHelper.MoveArticleInSlot(graph, rack, slots[0], RackHelper.MoveDirection.Right);
+
+            Assert.Same(module, slots[2].Target);
+        }
+
+        [Fact]
         public void InsertedSlotAfterTheLastSlotIsAppended()
         {
             Project project;

@@ -501,6 +501,13 @@ namespace Cyravex.Business.SelectionTool.Model
             }
             else
             {
+                // With an article in the last slot there is no room to move right, and nothing
+                // moves, so no article is pushed out of the rack.
+                if (slots.Last().Target != slots.Last().Source)
+                {
+                    return;
+                }
+
                 Article temp = null;
 
                 foreach (var item in slots)
@@ -510,8 +517,7 @@ namespace Cyravex.Business.SelectionTool.Model
                     var article = item.Target as Article;
 
                     // For a right move, the first slot in the walk is emptied and every later slot
-                    // takes its left neighbour's article. The article of the last slot is dropped,
-                    // because temp is never written back.
+                    // takes its left neighbour's article. The last slot is empty, so nothing is lost.
                     if (null == temp)
                     {
                         temp = article;

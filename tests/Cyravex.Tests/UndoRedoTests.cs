@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using System.Xml.Linq;
+using Cyravex.Graph;
 using Cyravex.Undo;
 using Xunit;
 
@@ -71,6 +73,25 @@ namespace Cyravex.Tests
 
             action.Execute(patch, redo, null, out undo);
             Assert.Equal("new", property.Value);
+        }
+
+        [Fact]
+        public void CopyXElementChild_UndoRestoresEveryPropertyItWrote()
+        {
+            var root = new XElement("root",
+                new XElement("sources", new XElement("s", new XAttribute("id", "a"), new XAttribute("color", "red")), new XElement("s", new XAttribute("id", "b"), new XAttribute("color", "blue"))),
+                new XElement("targets",
+                    new XElement("t", new XAttribute("id", "a"), new XElement("properties", XElementHelper.CreateProperty("color", "green"))),
+                    new XElement("t", new XAttribute("id", "b"), new XElement("properties"))));
+            var before = root.ToString();
+            var patch = new CopyXElementChildPatch<string, string>(new Patch<XElement, string, string>(root), "sources/s", "color", s => (string)s.Attribute("id"),
+                "targets", "color", (t, id) => (string)t.Attribute("id") == id, new CopyXElementChildAction(), new RollbackXElementsChangesAction());
+
+            patch.Action();
+            Assert.Equal("red", XElementHelper.GetPropertyValue(root.Element("targets").Elements().First(), "color"));
+            patch.InverseAction();
+
+            Assert.Equal(before, root.ToString());
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
@@ -13,7 +14,7 @@ namespace Cyravex.Undo
     /// </summary>
     public class CopyXElementChildAction : IPatchCopyXElementChildAction<string, string>
     {
-        public XElement Execute(AbstractPatch<XElement> patch, string sourceLocation, string sourceChildElement, Func<XElement, string> targetIdentifierInSource, string targetLocation, string targetChildElement, Func<XElement, string, bool> targetIdPredicate, out Tuple<ActionType, XElement, string> targetElementTuple)
+        public XElement Execute(AbstractPatch<XElement> patch, string sourceLocation, string sourceChildElement, Func<XElement, string> targetIdentifierInSource, string targetLocation, string targetChildElement, Func<XElement, string, bool> targetIdPredicate, out IEnumerable<Tuple<ActionType, XElement, string>> targetElementTuple)
         {
             if (null == patch)
             {
@@ -44,8 +45,10 @@ namespace Cyravex.Undo
                 throw new ArgumentOutOfRangeException("targetLocation");
             }
 
-            // Stays null if no source has the property or no target matches.
-            targetElementTuple = null;
+            // Every write is recorded in order; the list stays empty if no source has the property
+            // or no target matches.
+            var changes = new List<Tuple<ActionType, XElement, string>>();
+            targetElementTuple = changes;
             foreach (var element in elements)
             {
                 var propertyValue = XElementHelper.GetPropertyValue(element, sourceChildElement);
@@ -60,8 +63,7 @@ namespace Cyravex.Undo
                     continue;
                 }
 
-                // When several targets match, each write replaces the tuple, so only the last
-                // touched property is kept for the inverse.
+                // When several targets match, each write is added, so the inverse can undo them all.
                 foreach (var targetElement in xElement.Elements().Where(e => targetIdPredicate(e, targetId)))
                 {
                     var propertyElements = targetElement.Element("properties");
@@ -78,7 +80,7 @@ namespace Cyravex.Undo
                         var newElement = XElementHelper.CreateProperty(targetChildElement, propertyValue);
 
                         propertyElements.Add(newElement);
-                        targetElementTuple = new Tuple<ActionType, XElement, string>(ActionType.Add, newElement, null);
+                        changes.Add(new Tuple<ActionType, XElement, string>(ActionType.Add, newElement, null));
                     }
                     else
                     {
@@ -86,7 +88,7 @@ namespace Cyravex.Undo
                         var oldValueTxt = oldValue.Value;
                         oldValue.Value = propertyValue;
 
-                        targetElementTuple = new Tuple<ActionType, XElement, string>(ActionType.Change, oldValue, oldValueTxt);
+                        changes.Add(new Tuple<ActionType, XElement, string>(ActionType.Change, oldValue, oldValueTxt));
                     }
                 }
             }

@@ -1,12 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Xml.Linq;
 
 namespace Cyravex.Undo
 {
     /// <summary>
-    /// Copies a property from each source element to matching target elements, and keeps the last
-    /// written property so it can be reversed.
+    /// Copies a property from each source element to matching target elements, and keeps every
+    /// written property so they can be reversed.
     /// </summary>
     [DebuggerDisplay("ActionValue={ActionValue}, Location={Location}, OldActionValue={OldActionValue}, Value={Value}")]
     public class CopyXElementChildPatch<TLocation, TActionValue> : BasePatch<XElement, TLocation, TActionValue>
@@ -14,16 +16,16 @@ namespace Cyravex.Undo
         private readonly IPatchCopyXElementChildAction<TLocation, TActionValue> _action;
 
         /// <summary>
-        /// Removes the property recorded by Action. The tuple says whether it was added or changed,
-        /// and holds the old text for a change.
+        /// Rolls back the properties recorded by Action. Each tuple says whether it was added or
+        /// changed, and holds the old text for a change.
         /// </summary>
-        private readonly IPatchRemoveAction<XElement, Tuple<ActionType, XElement, string>, string, Tuple<ActionType, XElement, string>> _inverseAction;
+        private readonly IPatchRollbackChangesAction<XElement, IEnumerable<Tuple<ActionType, XElement, string>>, string> _inverseAction;
 
         /// <summary>
-        /// Set only by Action. It is null until Action has run, and it stays null when no target
+        /// Set only by Action. It is null until Action has run, and it is empty when no target
         /// matched.
         /// </summary>
-        public Tuple<ActionType, XElement, string> TargetElementTuple { get; private set; }
+        public IEnumerable<Tuple<ActionType, XElement, string>> TargetElementTuple { get; private set; }
 
         /// <summary>
         /// Reads the id from a source element. Target children whose id passes TargetSelector
@@ -42,7 +44,7 @@ namespace Cyravex.Undo
         {
         }
 
-        public CopyXElementChildPatch(AbstractPatch<XElement> parent, TLocation sourceLocation, TActionValue sourceProperty, Func<XElement, TActionValue> targetIdentifierSelector, TLocation targetLocation, TActionValue targetProperty, Func<XElement, string, bool> targetSelector, IPatchCopyXElementChildAction<TLocation, TActionValue> action, IPatchRemoveAction<XElement, Tuple<ActionType, XElement, string>, string, Tuple<ActionType, XElement, string>> inverseAction)
+        public CopyXElementChildPatch(AbstractPatch<XElement> parent, TLocation sourceLocation, TActionValue sourceProperty, Func<XElement, TActionValue> targetIdentifierSelector, TLocation targetLocation, TActionValue targetProperty, Func<XElement, string, bool> targetSelector, IPatchCopyXElementChildAction<TLocation, TActionValue> action, IPatchRollbackChangesAction<XElement, IEnumerable<Tuple<ActionType, XElement, string>>, string> inverseAction)
             : base(parent, sourceLocation, sourceProperty)
         {
             TargetIdentifierInSource = targetIdentifierSelector;
@@ -56,11 +58,11 @@ namespace Cyravex.Undo
 
         public override XElement Action()
         {
-            Tuple<ActionType, XElement, string> element;
+            IEnumerable<Tuple<ActionType, XElement, string>> element;
 
             XElement returnX;
-            // The action reports the property element it touched through the out value, so the
-            // inverse can find it later.
+            // The action reports the property elements it touched through the out value, so the
+            // inverse can find them later.
             returnX = _action.Execute(Parent, Location, ActionValue, TargetIdentifierInSource, TargetLocation, TargetProperty, TargetSelector, out element);
             TargetElementTuple = element;
             return returnX;
@@ -72,13 +74,12 @@ namespace Cyravex.Undo
 
         public override XElement InverseAction()
         {
-            Tuple<ActionType, XElement, string> element;
-
+            // The writes are undone last first, so a property written twice gets its first value back.
             if (null == Value)
             {
-                return _inverseAction.Execute(Parent, TargetElementTuple, null, out element);
+                return _inverseAction.Execute(Parent, TargetElementTuple.Reverse(), null);
             }
-            return _inverseAction.Execute(Parent, TargetElementTuple, null, out element);
+            return _inverseAction.Execute(Parent, TargetElementTuple.Reverse(), null);
         }
     }
 }

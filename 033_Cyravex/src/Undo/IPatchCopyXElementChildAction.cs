@@ -9,12 +9,12 @@ namespace Cyravex.Undo
     {
         /// <summary>
         /// Source and target share TLocation. targetIdPredicate tests an element against a string,
-        /// and the out tuple returns an ActionType, an XElement and a string.
+        /// and the out sequence returns one tuple of an ActionType, an XElement and a string per write.
         /// </summary>
         System.Xml.Linq.XElement Execute(AbstractPatch<System.Xml.Linq.XElement> patch, TLocation sourcelocation,
             TActionValue sourceChildElement, System.Func<System.Xml.Linq.XElement, TActionValue> targetIdentifierInSource,
             TLocation targetLocation,
             TActionValue targetChildElement, System.Func<System.Xml.Linq.XElement, string, bool> targetIdPredicate,
-            out System.Tuple<ActionType, System.Xml.Linq.XElement, string> targetElementTuple);
+            out System.Collections.Generic.IEnumerable<System.Tuple<ActionType, System.Xml.Linq.XElement, string>> targetElementTuple);
     }
 }

@@ -93,6 +93,16 @@ namespace Cyravex.Windows.Extensions.ComponentOne.Tests
         }
 
         [Fact]
+        public void UnpackingWithOverrideIntoAFolderAboveTheArchiveKeepsTheArchive()
+        {
+            var archive = At("in/data.zip");
+            _service.PackArchive(archive, true, Write("a.txt"));
+
+            Assert.True(_service.UnpackArchive(archive, true, _root + Path.DirectorySeparatorChar));
+            Assert.True(File.Exists(archive));
+        }
+
+        [Fact]
         public void UnpackingAnEscapingOrCorruptArchiveFailsAndWritesNothing()
         {
             var stream = new MemoryStream();

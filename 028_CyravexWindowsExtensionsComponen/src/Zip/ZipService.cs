@@ -413,9 +413,9 @@ namespace Cyravex.Windows.Extensions.ComponentOne.Zip
       }
 
       var path = Path.GetDirectoryName(archivePath);
-      // The folder holding the archive is never cleared, since deleting it would remove the
-      // archive before extraction.
-      if (path == null || path.Equals(targetPath))
+      // A target holding the archive, in its own folder or any folder below, is never cleared,
+      // since deleting it would remove the archive before extraction.
+      if (path == null || Path.GetFullPath(archivePath).StartsWith(Path.GetFullPath(targetPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
       {
         return ExtractArchive(archivePath, targetPath, null);
       }

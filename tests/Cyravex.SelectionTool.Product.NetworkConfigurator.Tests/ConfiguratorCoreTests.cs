@@ -160,7 +160,22 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.Tests
             Assert.Null(properties.NetworkTypeArea);
 
             properties.SelectedNetworkPortType = "Ethernet";
-            Assert.Null(properties.NetworkTypeArea.CurrentNetwork);
+            Assert.Null(properties.NetworkTypeArea.CurrentNetwork.Network);
+        }
+
+        [Fact]
+        public void AProfibusInterfaceSwitchedToProfinet_OffersTheProfinetNetworks()
+        {
+            var plc = _graph.CreateDevice(_line, "PLC_1", "S7_300");
+            var cpu = _graph.CreateModule(_graph.CreateSlots(_graph.CreateRack(plc, "6ES7390-1AB60-0AA0"), new[] { "2" }).Single(), "6ES7315-2AH14-0AB0");
+            var networkInterface = Container.Resolve<IProductService>().GetNetworkInterfacesWithNetworkPorts(cpu.Mlfb).Keys.Single();
+            _graph.AddNetworkInterfaceAndPorts(cpu, networkInterface);
+            var profinet = SolutionFactory.CreateNetwork(NetworkTypes.Profinet);
+            SolutionHelper.AddNetwork(_graph, _graph.GetSolution(), profinet);
+            var properties = (NetworkInterfacePropertiesViewModel)_core.CreatePropertiesViewModel(_core, networkInterface);
+
+            properties.SelectedNetworkPortType = "Profinet";
+            Assert.Contains(profinet, properties.NetworkTypeArea.Networks.Select(n => n.Network));
         }
 
         [Fact]

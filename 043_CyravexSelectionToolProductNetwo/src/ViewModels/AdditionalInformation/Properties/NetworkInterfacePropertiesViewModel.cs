@@ -156,11 +156,10 @@ namespace Cyravex.SelectionTool.Product.NetworkConfigurator.ViewModels.Additiona
                     return;
                 }
 
-                // The area is switched before the interface type is written, so it is built while
-                // NetworkType still holds the old value; each area reads the type from the
-                // interface itself.
-                ChangedNetworkTypeArea(value);
+                // The interface type is written before the area is switched, because each area
+                // reads the type from the interface itself.
                 _networkInterface.NetworkType = value;
+                ChangedNetworkTypeArea(value);
                 RaisePropertyChanged(() => SelectedNetworkPortType);
             }
         }

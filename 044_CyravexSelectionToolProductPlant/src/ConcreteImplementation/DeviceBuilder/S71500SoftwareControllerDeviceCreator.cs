@@ -59,13 +59,12 @@ namespace Cyravex.SelectionTool.Product.PlantConfigurator.ConcreteImplementation
             if (communicationOption.HasValue)
             {
                 var communication = communicationOption.Value;
-                // Profibus and Profinet both read the Profinet default MLFB property of the IPC
-                // type.
+                // Profibus and Profinet each read their own default MLFB property of the IPC type.
                 if (communication == "PlantConfigurator.System.Profibus" ||
                 communication == "PlantConfigurator.System.Profinet")
                 {
                 return
-                    ServiceWrapper.ProductService.GetPropertyValueById(ipcDeviceType, "DefaultMlfbForPcSystemProfinet")
+                    ServiceWrapper.ProductService.GetPropertyValueById(ipcDeviceType, communication == "PlantConfigurator.System.Profibus" ? "DefaultMlfbForPcSystemProfibus" : "DefaultMlfbForPcSystemProfinet")
                     .AsString();
                 }
             }

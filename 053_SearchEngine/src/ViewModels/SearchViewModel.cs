@@ -316,16 +316,17 @@ namespace SearchEngine.ViewModels
             if( SearchMetaInfo == null || !SearchMetaInfo.ShowIpcFilterPopUp ) return;
             PriceGroups = SearchMetaInfo.PriceGroups;
             IpcFamilyTypes = SearchMetaInfo.IpcFamilyTypes;
-            // Selections are set on the fields without change notification and without calling the
-            // host filter callbacks. If a list is null or empty, the old selection stays.
+            // Selections are set through their properties, so the view is notified and the host
+            // filter callback runs for the one that changes. If a list is null or empty, the old
+            // selection stays.
             if( PriceGroups != null && SearchMetaInfo.PriceGroups.Any() )
             {
-                _selectedPriceGroup = SearchMetaInfo.PriceGroups.First();
+                SelectedPriceGroup = SearchMetaInfo.PriceGroups.First();
             }
 
             if( IpcFamilyTypes != null && SearchMetaInfo.IpcFamilyTypes.Any() )
             {
-                _selectedIpcFamilyType = SearchMetaInfo.IpcFamilyTypes.First();
+                SelectedIpcFamilyType = SearchMetaInfo.IpcFamilyTypes.First();
             }
 
             ShowFilterPopUp = true;

@@ -18,6 +18,7 @@ using Cyravex.Talnedor.Product.IdentConfigurator.Core;
 using Cyravex.Talnedor.Product.IdentConfigurator.Core.ResultCalculation;
 using Cyravex.Talnedor.Product.IdentConfigurator.Helper;
 using Cyravex.Talnedor.Product.IdentConfigurator.IdentFactory;
+using Cyravex.Talnedor.Product.IdentConfigurator.IdentPlantConfigurator;
 using Xunit;
 
 namespace Cyravex.Talnedor.Product.IdentConfigurator.Tests
@@ -153,6 +154,21 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.Tests
             new OpticalIdentificationCreator(calculator).CreatePlantDevices();
 
             Assert.Empty(calculator.ResultSolutionGraph.GetIdentifiables<Device>());
+        }
+
+        [Fact]
+        public void APlantLoadedThenUpdatedBeforeAnySave_ReportsNothingChanged()
+        {
+            var plant = Services.NewDevice("IdentPlantConfiguration");
+            plant.Properties["UserSelections"] = "IdentPlant.StartPage.IdentificationType:Rfid;";
+            var wrapper = new ServiceWrapper(Services.Get<IProductService>(), null, Services.Get<ILogger>(), null, null, Graph, plant, null, null, null, null, null, null);
+            var model = new IdentPlantConfiguratorFactory(wrapper).CreateRootGraph();
+            var persistence = new IdentPlantPersistenceManager(Services.Get<ILogger>(), plant, new LocalGraphUserSelectionService(Graph, Services.Get<IProductService>(), plant));
+            var initializer = new CommonModelInitializer(Services.Get<IProductService>());
+
+            persistence.Load(model, initializer);
+
+            Assert.False(persistence.Update(model, initializer));
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.IdentPlantConfigurator
 
     /// <summary>
     /// Holds the last saved or loaded selections sorted by key, so Update can tell whether stored
-    /// data changed; it is null until Save or Update has run.
+    /// data changed; it is null until Load, Save or Update has run.
     /// </summary>
     private IEnumerable<KeyValuePair<string, string>> _orderedLastSavedPairs;
 
@@ -53,6 +53,8 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.IdentPlantConfigurator
           this.Identifiable,
           ConvertOldDevice,
           "UserSelections");
+
+      this._orderedLastSavedPairs = userSelections.OrderBy(x => x.Key);
 
       return LoadSaveHelper.UpdateUserSelections(this.GetUserSelectionsForModel(model, userSelections), model, modelInitializer, this.Logger);
     }
@@ -86,8 +88,8 @@ namespace Cyravex.Talnedor.Product.IdentConfigurator.IdentPlantConfigurator
       // order.
       var updatedUserSelections = UserSelectionPersistenceHelper.GetUserSelections(this.Identifiable, ConvertOldDevice, "UserSelections").OrderBy(x => x.Key);
 
-      // Unchanged stored data returns false and leaves the model as it is. This throws if neither
-      // Save nor Update has set the field before.
+      // Unchanged stored data returns false and leaves the model as it is. This throws if none of
+      // Load, Save or Update has set the field before.
       if (this._orderedLastSavedPairs.SequenceEqual(updatedUserSelections))
       {
         return false;

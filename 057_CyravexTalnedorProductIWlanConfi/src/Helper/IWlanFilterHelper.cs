@@ -220,13 +220,13 @@ namespace Cyravex.Talnedor.Product.IWlanConfigurator.Helper
         }
 
         /// <summary>
-        /// Keeps centrally managed access points. The redundancy filter is called with false, which
-        /// returns its input unchanged.
+        /// Keeps centrally managed access points. With value true, only those with more than one
+        /// radio card are kept.
         /// </summary>
         public static IEnumerable<string> FilterByCentralManagementRedundancy(IProductService productService, IEnumerable<string> accessPointsList, bool value)
         {
             IEnumerable<string> cmAps = FilterByCentralManagement(productService, accessPointsList, true);
-            return FilterByRedundancy(productService, cmAps, false);
+            return FilterByRedundancy(productService, cmAps, value);
         }
 
         /// <summary>

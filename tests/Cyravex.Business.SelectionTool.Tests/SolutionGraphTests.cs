@@ -86,6 +86,22 @@ namespace Cyravex.Business.SelectionTool.Tests
         }
 
         [Fact]
+        public void MovingLeftPullsTheArticlesIntoTheGapAndEmptiesTheLastSlot()
+        {
+            Project project;
+            var graph = NewGraph(out project);
+            var rack = graph.CreateRack(graph.CreateDevice(project, "D1", "S71500"), "RACK-D1");
+            var slots = graph.CreateSlots(rack, new[] { "1", "2", "3" }).ToList();
+            var first = graph.CreateModule(slots[1], "CPU-D1");
+            var second = graph.CreateModule(slots[2], "DI-D1");
+
+            RackHelper.MoveArticleInSlot(graph, rack, slots[2], RackHelper.MoveDirection.Left);
+            RackHelper.MoveArticleInSlot(graph, rack, slots[1], RackHelper.MoveDirection.Left);
+
+            Assert.Equal(new object[] { first, second, rack }, slots.Select(s => s.Target));
+        }
+
+        [Fact]
         public void InsertedSlotAfterTheLastSlotIsAppended()
         {
             Project project;

@@ -476,13 +476,20 @@ namespace Cyravex.Business.SelectionTool.Model
 
             if (direction == MoveDirection.Left)
             {
+                // With an article in the left neighbour there is no room to move left, and nothing
+                // moves, so that article is not overwritten.
+                if (slots.First() != slot && slots.First().Target != slots.First().Source)
+                {
+                    return;
+                }
+
                 Slot preceding = null;
 
                 foreach (var item in slots)
                 {
                     // For a left move, if the first slot in the walk is the given slot, there is
                     // no left neighbour and nothing moves. Otherwise every target is pulled one
-                    // slot left, and the last slot keeps its own target.
+                    // slot left, and the last slot is emptied below.
                     if (null == preceding)
                     {
                         if (item == slot)
@@ -498,6 +505,8 @@ namespace Cyravex.Business.SelectionTool.Model
                         preceding = item;
                     }
                 }
+
+                preceding.Target = preceding.Source;
             }
             else
             {

@@ -293,8 +293,7 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleSelector.ViewModel
                 // The package unit text is the minimum order quantity in invariant format followed
                 // by the article's localized quantity unit, e.g. "5 pieces".
                 var minOrderQuantity = OrderHelper.GetMinProposedOrderQuantityValue(_articleSelectorModel.MetaInfos.ProductService, ArticleMlfb);
-                return OrderHelper.GetMinProposedOrderQuantityValue(_articleSelectorModel.MetaInfos.ProductService,
-                    ArticleMlfb).ToString(CultureInfo.InvariantCulture) + " " +
+                return minOrderQuantity.ToString(CultureInfo.InvariantCulture) + " " +
                     OrderQuantityHelper.GetLocalizedQuantityUnit(ArticleMlfb, minOrderQuantity == 1, _articleSelectorModel.MetaInfos.ProductService, _articleSelectorModel.MetaInfos.TextAppComponent);
                 
             }

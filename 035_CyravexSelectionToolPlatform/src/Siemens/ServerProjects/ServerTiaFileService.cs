@@ -38,6 +38,7 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
     public class ServerTiaFileService : IServerFileService
     {
         private const int MaxStartSignalrCounter = 10;
+        private const int StartSignalrRetryDelay = 1000;
         private const string CloudTempFolder = "TiaSelectionProjects\\";
 
         private static readonly string RootPath = string.Concat(WebConnectionConstants.GetTstCloudRootUrlPath(), "/");
@@ -114,8 +115,8 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
                 return;
             }
             // This runs off the calling thread because GetConnectionId is polled up to
-            // MaxStartSignalrCounter (10) times with no delay between tries. If no id turns up
-            // after that, the service never registers at the hub and never subscribes.
+            // MaxStartSignalrCounter (10) times, StartSignalrRetryDelay (1 s) apart. If no id
+            // turns up after that, the service never registers at the hub and never subscribes.
             Task.Run(() =>
             {
                 string candidate;
@@ -124,6 +125,10 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
                 {
                     candidate = _cloudNotificationService.GetConnectionId();
                     counter++;
+                    if (string.IsNullOrEmpty(candidate) && counter < MaxStartSignalrCounter)
+                    {
+                        Task.Delay(StartSignalrRetryDelay).Wait();
+                    }
                 } while (string.IsNullOrEmpty(candidate) && counter < MaxStartSignalrCounter);
 
                 if (string.IsNullOrEmpty(candidate))

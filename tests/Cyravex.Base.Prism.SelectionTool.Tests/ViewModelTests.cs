@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Input;
 using Cyravex.Base.AppComponents.Rules;
 using Cyravex.Base.Locale;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleSelector.Models;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleSelector.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ArticleSelector.ViewModels;
+using Cyravex.Base.Prism.SelectionTool.BaseModules.Compare;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions.ValueObjects;
 using Cyravex.Base.Prism.SelectionTool.BaseModules.ConfigurationOptions.ViewModels;
@@ -357,6 +359,25 @@ namespace Cyravex.Base.Prism.SelectionTool.Tests
             model.CurrentArticle = new CatalogItem("6ES7131-6BF00-0AA0", "DI 8x24VDC", null, CatalogItem.CatalogItemTypes.Article);
 
             Assert.Equal("1 piece", information.PackageUnit);
+        }
+
+        /// <summary>
+        /// The article compare with its group selector, refreshed as the assistant's compare chooser does
+        /// (product groups ignored): one article added, then another, then the second taken back.
+        /// </summary>
+        [Fact]
+        public void ArticleCompare_WithGroupsIgnored_KeepsOneGroupOverSeveralRefreshes_FromWhichAnArticleIsRemoved()
+        {
+            ProgramServices.Resolve<IProductService>();
+            var area = TechnicalCompareFactory.GetTechnicalCompareArea(true, new object[] { TaskScheduler.Default, TechnicalCompareOptions.Groupselector }, null);
+
+            area.Refresh(new List<string> { "6ES7131-6BF00-0AA0" }, new List<string>(), false, true);
+            area.Refresh(new List<string> { "6ES7131-6BF00-2AA0" }, new List<string>(), false, true);
+            area.Refresh(new List<string>(), new List<string> { "6ES7131-6BF00-2AA0" }, false, true);
+
+            var groups = ((System.Collections.IEnumerable)Bound(area, "AvailableProductGroups")).Cast<object>().ToList();
+            Assert.Equal("6ES7131-6BF00-0AA0", string.Join(" ", groups.SelectMany(group => ((System.Collections.IEnumerable)Bound(group, "Articles")).Cast<object>().Select(article => Bound(article, "Mlfb")))));
+            Assert.Single(groups);
         }
     }
 }

@@ -425,7 +425,8 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.ViewModels
         }
 
         /// <summary>
-        /// Adds a single product group of all MLFBs which will be ignored.
+        /// Adds all MLFBs, whose product groups will be ignored, to a single product group; a later
+        /// call adds to the group it made.
         /// </summary>
         /// <param name="mlfbs">MLFBs to be ignored.</param>
         private void AddSingleAvailableProductGroupForAllMlfbs(IEnumerable<string> mlfbs)
@@ -434,10 +435,14 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.ViewModels
                 return;
 
             var groupId = GetProductGroup(mlfbs.First());
-            // ReSharper disable once PossiblyMistakenUseOfParamsMethod
-            var commonGroup = new ProductGroupViewModel(groupId, AvailableProductGroups.Count + 1);
-            mlfbs.ForEach(mlfb => commonGroup.Articles.Add(new ArticleViewModel(mlfb, true)));
-            AvailableProductGroups.Add(commonGroup);
+            var commonGroup = AvailableProductGroups.FirstOrDefault(groupViewModel => groupViewModel.GroupId == groupId);
+            if (commonGroup == null)
+            {
+                // ReSharper disable once PossiblyMistakenUseOfParamsMethod
+                commonGroup = new ProductGroupViewModel(groupId, AvailableProductGroups.Count + 1);
+                AvailableProductGroups.Add(commonGroup);
+            }
+            mlfbs.Where(mlfb => commonGroup.Articles.All(article => article.Mlfb != mlfb)).ForEach(mlfb => commonGroup.Articles.Add(new ArticleViewModel(mlfb, true)));
         }
 
 

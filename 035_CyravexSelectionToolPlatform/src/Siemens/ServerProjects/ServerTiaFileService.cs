@@ -137,8 +137,9 @@ namespace Cyravex.SelectionTool.Platform.Siemens.ServerProjects
                 }
                 SignalRRegistAtHub(candidate);
                 // Registration at the hub comes before the subscription, so the server already
-                // knows this connection when pushes start arriving. Each successful run adds
-                // another subscription, because InitSignalR also runs after every reconnect.
+                // knows this connection when pushes start arriving. InitSignalR also runs after
+                // every login, so the earlier subscription is dropped first and each push is shown once.
+                _cloudNotificationService.Unsubscribe<CloudProjectPush>(OnNotifyAction);
                 _cloudNotificationService.Subscribe<CloudProjectPush>(OnNotifyAction);
             });
         }

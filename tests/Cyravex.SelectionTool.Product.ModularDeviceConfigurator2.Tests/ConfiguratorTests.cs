@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cyravex.Base.AppComponents.Rules;
@@ -135,6 +136,36 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
                 new List<CatalogItem> { new CatalogItem("6ES7521-1BH00-0AB0", "DI", "Module", CatalogItem.CatalogItemTypes.Article) });
             Assert.IsType<AccessoriesChooserWrapperViewModel>(popups.FullArea);
             popups.Dispose();
+        }
+
+        /// <summary>
+        /// A module placed from the catalogue with no accessory chosen: after the information, the accessory chooser
+        /// opens, and a listener closes it at once, while it opens. The core takes that close and asks again (still
+        /// no choice saved), showing the information anew.
+        /// </summary>
+        [Fact]
+        public void TheAccessoryChooser_ClosedWhileItOpens_LetsTheCoreGoOnPlacing()
+        {
+            var popups = new PopupManagerViewModel(_core);
+            Action<PopupTypes, PopupAreas, object> closeChooser = (type, area, infos) =>
+            {
+                if (type == PopupTypes.AccessoriesChooser)
+                    popups.FullArea.ClosePopupCommand.Execute("S7_300_FrontConnector20").Wait();
+            };
+            ConfiguratorLayoutHelper.OpenInfoPopup += closeChooser;
+            try
+            {
+                _core.RaisePlaceCatalogItems(new Dictionary<CatalogItem, int> { { new CatalogItem("6ES7321-1BH02-0AA0", "DI", "Module", CatalogItem.CatalogItemTypes.Article), 1 } });
+                var info = Assert.IsType<PreAccessoriesInfoViewModel>(popups.CenterArea);
+
+                info.ApplyCommand.Execute().Wait();
+                Assert.NotSame(info, Assert.IsType<PreAccessoriesInfoViewModel>(popups.CenterArea));
+            }
+            finally
+            {
+                ConfiguratorLayoutHelper.OpenInfoPopup -= closeChooser;
+                popups.Dispose();
+            }
         }
 
         /// <summary>

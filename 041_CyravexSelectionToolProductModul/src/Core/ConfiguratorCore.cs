@@ -303,12 +303,11 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core
                     if (null == catalogItem)
                         return;
 
+                    // Re-subscribe before opening, so that closing the chooser opened just below,
+                    // even synchronously, reaches the AccessoriesChooser branch.
+                    ConfiguratorLayoutHelper.CloseInfoPopup += OnPopupClose;
                     ConfiguratorLayoutHelper.RaiseOpenInfoPopup(PopupTypes.AccessoriesChooser, PopupAreas.Full,
                         new List<CatalogItem> { catalogItem });
-
-                    // Re-subscribe so that closing the chooser opened just above reaches the
-                    // AccessoriesChooser branch.
-                    ConfiguratorLayoutHelper.CloseInfoPopup += OnPopupClose;
                     break;
             }
         }

@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using System.Threading;
 using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Core;
+using Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Popups;
 using Xunit;
 
 namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
@@ -29,6 +31,25 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.Tests
             Assert.Equal(new[] { "Terminal 1", "Assignment 1", "Terminal 2", "Assignment 2" }, table.Columns.Cast<System.Data.DataColumn>().Select(column => column.ColumnName));
             Assert.Equal(new[] { "1", "", "21", "DI1" }, table.Rows[0].ItemArray);
             Assert.Equal(new[] { "2", "DI0", "", "" }, table.Rows[1].ItemArray);
+        }
+
+        /// <summary>
+        /// The pin assignment popup refreshed twice with the CPU, which has no pin assignment: it lists the CPU
+        /// once as undefined.
+        /// </summary>
+        [Fact]
+        public void ThePopupRefreshedAgain_ListsAnUndefinedModuleOnce()
+        {
+            Assert.NotNull(Env.Products);
+            var popup = new PinAssignmentViewModel(new ConfiguratorCore());
+            for (var i = 0; i < 2; i++)
+            {
+                popup.Refresh(new[] { "6ES7511-1AK02-0AB0" });
+                Assert.True(SpinWait.SpinUntil(() => !popup.CreatePinAssignmentRunning, 10000));
+            }
+
+            Assert.Equal(new[] { "6ES7511-1AK02-0AB0" }, popup.UndefinedMlfbs);
+            popup.Dispose();
         }
     }
 }

@@ -30,8 +30,7 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
         /// </summary>
         IEnumerable<Tuple<string, string, DataTable>> _pinAssignmentTables;
         /// <summary>
-        /// Both undefined lists only grow while the popup lives; Refresh on the same instance
-        /// appends to them and never clears them.
+        /// Both undefined lists are cleared when Refresh starts a new lookup.
         /// </summary>
         IList<string> _undefinedMlfbs = new List<string>();
         IList<string> _undefinedMlfbsByEmptyAccessorieSelection = new List<string>();
@@ -148,6 +147,8 @@ namespace Cyravex.SelectionTool.Product.ModularDeviceConfigurator2.ViewModels.Po
                 return;
             }
             CreatePinAssignmentRunning = true;
+            UndefinedMlfbs.Clear();
+            UndefinedMlfbsByEmptyAccessorieSelection.Clear();
             foreach (var module in mlfbs)
             {
                 // A module counts as defined only if its AdditionalInfo values contain the pin

@@ -59,5 +59,29 @@ namespace Cyravex.Tests
                 Directory.Delete(root, true);
             }
         }
+
+        [Fact]
+        public void CsvReader_WithoutHeader_KeepsTheFirstLineAsData()
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, "a;1\r\nb;\"2;3\"\r\n");
+            try
+            {
+                var reader = CsvReader.CreateCsvReader(file, false);
+                var table = reader.GetCsvContent();
+                var parsed = reader.GetCsvContentFromCsvParser();
+
+                Assert.Equal("Column1", table.Columns[0].ColumnName);
+                Assert.Single(table.Rows);
+                Assert.Equal("a", table.Rows[0][0]);
+                Assert.Equal(2, parsed.Rows.Count);
+                Assert.Equal("a", parsed.Rows[0][0]);
+                Assert.Equal("2;3", parsed.Rows[1][1]);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }

@@ -6,7 +6,8 @@ using System.Linq;
 namespace Cyravex.IO
 {
     /// <summary>
-    /// Reads a delimited file into a DataTable whose columns are named after the first line.
+    /// Reads a delimited file into a DataTable whose columns are named after the first line, or
+    /// get default names (Column1, Column2...) when WithHeader is false.
     /// </summary>
     public class CsvReader
     {
@@ -41,7 +42,7 @@ namespace Cyravex.IO
 
         /// <summary>
         /// Splits each line on the separator with no quote handling. Rows whose value count differs
-        /// from the header are skipped without notice. The reader is disposed when the method
+        /// from the first line are skipped without notice. The reader is disposed when the method
         /// returns.
         /// </summary>
         public DataTable GetCsvContent()
@@ -60,7 +61,12 @@ namespace Cyravex.IO
 
             foreach (string item in firstLine.Split(new[] { CsvElementSeperator }))
             {
-                table.Columns.Add(item);
+                table.Columns.Add(WithHeader ? item : null);
+            }
+
+            if (!WithHeader)
+            {
+                table.Rows.Add(firstLine.Split(new[] { CsvElementSeperator }));
             }
 
             while (!streamReader.EndOfStream)
@@ -108,11 +114,12 @@ namespace Cyravex.IO
 
             foreach (string item in firstLine.Split(new[] { CsvElementSeperator }))
             {
-                table.Columns.Add(item);
+                table.Columns.Add(WithHeader ? item : null);
             }
 
             var csvParser = new CsvParser(CsvElementSeperator);
-            string[][] rows = csvParser.Parse(streamReader);
+            // Without a header the first line is parsed again as a data row.
+            string[][] rows = csvParser.Parse(WithHeader ? (TextReader)streamReader : new StringReader(firstLine + CsvLineSeperator + streamReader.ReadToEnd()));
             foreach (object[] row in rows)
             {
                 table.Rows.Add(row);

@@ -191,6 +191,18 @@ namespace Cyravex.Business.ProductDefinition.Tests
         }
 
         [Fact]
+        public void GroupsFromTemplate_AreTheInstancesNotTheTemplateItself()
+        {
+            var graph = Build(out _, out _, out _);
+            var template = ProductDefinitionFactory.CreateGroup("T", true, true);
+            var instance = ProductDefinitionFactory.CreateGroup("T1", true, true);
+            graph.AddTemplateSubGroups(graph.GetProductDefinition(), template);
+            graph.AddTemplateSubGroups(template, instance);
+
+            Assert.Same(instance, graph.GetGroupsFromTemplate(template).Single());
+        }
+
+        [Fact]
         public void Clone_KeepsAListValueOfAnOptionInSourceAndCopy()
         {
             var graph = Build(out _, out var b, out var list);

@@ -1695,7 +1695,7 @@ namespace Cyravex.Business.ProductDefinition.Model
                 templateGroup
                     .Edges
                     .OfType<TemplateAssociation>()
-                    .Where(edge => edge.Target is Group)
+                    .Where(edge => edge.Source == templateGroup && edge.Target is Group)
                     .Select(templateAssociation => templateAssociation.Target as Group);
         }
         /// <summary>

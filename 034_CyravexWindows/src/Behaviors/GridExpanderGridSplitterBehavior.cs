@@ -37,14 +37,23 @@ namespace Cyravex.Windows.Behaviors
             DependencyProperty.RegisterAttached("ParentGrid", typeof(Grid),
                 typeof(GridExpanderGridSplitterBehavior), new PropertyMetadata(OnParentGridPropertyChanged));
 
+        /// <summary>
+        /// The width and height remembered on collapse are kept on each expander.
+        /// </summary>
+        private static readonly DependencyProperty PreviousExpandHeightProperty =
+            DependencyProperty.RegisterAttached("PreviousExpandHeight", typeof(double),
+                typeof(GridExpanderGridSplitterBehavior), new PropertyMetadata(0.0));
+
+        private static readonly DependencyProperty PreviousExpandWidthProperty =
+            DependencyProperty.RegisterAttached("PreviousExpandWidth", typeof(double),
+                typeof(GridExpanderGridSplitterBehavior), new PropertyMetadata(0.0));
+
         private const double DefaultExpandedLenght = 100.0;
         /// <summary>
-        /// These fields are static, so every expander using this behavior shares the same
-        /// remembered width, height and re-entry flag.
+        /// This field is static, so every expander using this behavior shares the same re-entry
+        /// flag.
         /// </summary>
         private static bool _expanderChangedBySizeChangedEvent;
-        private static double _previousExpandHeight;
-        private static double _previousExpandWidth;
 
         public static double GetHeaderToleranceHeight(DependencyObject obj)
         {
@@ -123,13 +132,13 @@ namespace Cyravex.Windows.Behaviors
             {
                 // ActualWidth is captured before switching to Auto, because afterwards it shrinks
                 // to the collapsed header size.
-                _previousExpandWidth = grid.ColumnDefinitions[GetGridColumnIndex(expander)].ActualWidth;
+                expander.SetValue(PreviousExpandWidthProperty, grid.ColumnDefinitions[GetGridColumnIndex(expander)].ActualWidth);
                 grid.ColumnDefinitions[GetGridColumnIndex(expander)].Width = GridLength.Auto;
             }
 
             if (-1 != GetGridRowIndex(expander))
             {
-                _previousExpandHeight = grid.RowDefinitions[GetGridRowIndex(expander)].ActualHeight;
+                expander.SetValue(PreviousExpandHeightProperty, grid.RowDefinitions[GetGridRowIndex(expander)].ActualHeight);
                 grid.RowDefinitions[GetGridRowIndex(expander)].Height = GridLength.Auto;
             }
         }
@@ -151,18 +160,20 @@ namespace Cyravex.Windows.Behaviors
                 // If the remembered size is no larger than the header plus tolerance, the panel
                 // was effectively closed, so it reopens at 100 instead; with a 20 header and 5
                 // tolerance, 25 or less becomes 100.
+                var previousExpandWidth = (double) expander.GetValue(PreviousExpandWidthProperty);
                 grid.ColumnDefinitions[GetGridColumnIndex(expander)].Width =
-                    new GridLength(_previousExpandWidth <= GetExpanderHeaderHeight(expander)
+                    new GridLength(previousExpandWidth <= GetExpanderHeaderHeight(expander)
                         ? DefaultExpandedLenght
-                        : _previousExpandWidth);
+                        : previousExpandWidth);
             }
 
             if (-1 != GetGridRowIndex(expander))
             {
+                var previousExpandHeight = (double) expander.GetValue(PreviousExpandHeightProperty);
                 grid.RowDefinitions[GetGridRowIndex(expander)].Height =
-                    new GridLength(_previousExpandHeight <= GetExpanderHeaderHeight(expander)
+                    new GridLength(previousExpandHeight <= GetExpanderHeaderHeight(expander)
                         ? DefaultExpandedLenght
-                        : _previousExpandHeight);
+                        : previousExpandHeight);
             }
         }
 

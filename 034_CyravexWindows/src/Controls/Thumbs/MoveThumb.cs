@@ -239,11 +239,10 @@ namespace Cyravex.Windows.Controls.Thumbs
             // Changes add up into the reference point. For example, start 100 with changes +3 and
             // +3 gives 106, which is above 105, so dragging begins.
             _currentReferenceXPoint += dragDeltaEventArgs.HorizontalChange;
+            _currentReferenceYPoint += dragDeltaEventArgs.VerticalChange;
             if (_currentReferenceXPoint < _startDragXPoint - Tolerance || _currentReferenceXPoint > _startDragXPoint + Tolerance)
                 return true;
 
-            // Y is only added up when the X test did not already return true.
-            _currentReferenceYPoint += dragDeltaEventArgs.VerticalChange;
             if (_currentReferenceYPoint < _startDragYPoint - Tolerance || _currentReferenceYPoint > _startDragYPoint + Tolerance)
                 return true;
 

@@ -1018,15 +1018,15 @@ namespace Cyravex.Windows.Controls.Xaml
         /// <param name="point">Current position in the xamlRenderer.</param>
         private XamlRendererArea GetXamlRendererArea(Point point)
         {
-            // If any registered area has no action attached, no area is hit at all. The
-            // right-click then falls through to the control-wide XamlContextMenu.
-            if (Areas.Any(item => item.ActionXamlRenderer == null))
+            // Only areas with an action attached can be hit. If none has one, no area is hit and
+            // the right-click falls through to the control-wide XamlContextMenu.
+            if (Areas.All(item => item.ActionXamlRenderer == null))
             {
                 return null;
             }
             // The bounds are inclusive on all four edges. A point on a shared edge goes to the
             // first area in the list.
-            return Areas.FirstOrDefault(xamlRendererArea =>
+            return Areas.FirstOrDefault(xamlRendererArea => xamlRendererArea.ActionXamlRenderer != null &&
                 point.X >= xamlRendererArea.StartX && point.Y >= xamlRendererArea.StartY &&
                 point.X <= xamlRendererArea.StartX + xamlRendererArea.Width &&
                 point.Y <= xamlRendererArea.StartY + xamlRendererArea.Height);

@@ -442,7 +442,11 @@ namespace Cyravex.Base.Prism.SelectionTool.BaseModules.Compare.ViewModels
                 commonGroup = new ProductGroupViewModel(groupId, AvailableProductGroups.Count + 1);
                 AvailableProductGroups.Add(commonGroup);
             }
-            mlfbs.Where(mlfb => commonGroup.Articles.All(article => article.Mlfb != mlfb)).ForEach(mlfb => commonGroup.Articles.Add(new ArticleViewModel(mlfb, true)));
+
+            foreach (var mlfb in mlfbs.Where(mlfb => commonGroup.Articles.All(article => article.Mlfb != mlfb)))
+            {
+                commonGroup.Articles.Add(new ArticleViewModel(mlfb, true));
+            }
         }
 
 
